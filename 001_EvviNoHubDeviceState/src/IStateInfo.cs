@@ -1,0 +1,11 @@
+namespace EvviNo.Hub.DeviceState
+{
+    public interface IStateInfo
+    {
+        string Name { get; }
+
+        string Namespace { get; }
+
+        string FullyQualifiedName { get; }
+    }
+}

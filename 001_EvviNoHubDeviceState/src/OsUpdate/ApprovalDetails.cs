@@ -1,0 +1,10 @@
+using System;
+
+namespace EvviNo.Hub.DeviceState.OsUpdate
+{
+    public class ApprovalDetails
+    {
+        [System.Runtime.Serialization.DataMember(Name = "approved_time", IsRequired = false)]
+        public DateTime ApprovedTime { get; set; }
+    }
+}

@@ -1,0 +1,14 @@
+namespace Provider
+	{
+		
+		
+public  partial class CustomQueryLatestValue
+	{
+
+        public int AttributeId { get; set; }
+
+        public string Value { get; set; }
+
+	}
+
+}

@@ -1,0 +1,14 @@
+namespace Provider
+	{
+		
+		
+public  partial class DeviceSensorChange
+	{
+
+        public System.DateTime EvaluatedTime { get; set; }
+
+        public string ChangedSensors { get; set; }
+
+	}
+
+}

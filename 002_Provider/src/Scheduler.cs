@@ -1,0 +1,28 @@
+namespace Provider
+	{
+		
+		public partial class Scheduler
+
+	{
+
+        public long Id { get; set; }
+
+        public string Uuid { get; set; }
+
+        public string ActionAndContext { get; set; }
+
+        public long Interval { get; set; }
+
+        public string NextRunTime { get; set; }
+
+        public string LastRunTime { get; set; }
+
+        public string State { get; set; }
+
+        public string StepName { get; set; }
+
+        public string StepScheduleMessageTypeName { get; set; }
+
+	}
+
+}

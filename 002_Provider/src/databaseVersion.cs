@@ -1,0 +1,12 @@
+namespace Provider
+	{
+		
+		
+public  partial class databaseVersion
+	{
+
+        public string VersionId { get; set; }
+
+	}
+
+}

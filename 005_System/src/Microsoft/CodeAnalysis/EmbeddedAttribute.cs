@@ -1,0 +1,5 @@
+using System;
+
+namespace Microsoft.CodeAnalysis {
+  internal sealed class EmbeddedAttribute : Attribute { }
+}

@@ -1,0 +1,8 @@
+using Intel.Ccs.Client.Core;
+
+namespace Intel.Ccs.Client.Discovery
+{
+    public class ClientDiscoveryOptions : LogOptions
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Intel.Ccs.Client.Modules
+{
+    public class ForceExecuteParameters : ExecuteParameters
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Intel.Ccs.Client.Settings
+{
+    internal interface ISettingsProviderFactory
+    {
+        SettingsProvider Create(DependencyHolder dependencyHolder, string moduleId);
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+using Intel.Ccs.Client.Utils;
+
+namespace Intel.Ccs.Client.Storage
+{
+    internal class FileSystemStorage :
+        IFileSystemStorage
+    {
+        private readonly IDirectoryHelper _directoryHelper;
+        public FileSystemStorage(IDirectoryHelper directoryHelper)
+        {
+            _directoryHelper = directoryHelper ?? throw new ArgumentNullException(nameof(directoryHelper));
+        }
+
+        public string DataDirectory => _directoryHelper.GetCurrentBaseDirectory() + "/.data/";
+
+        public void DeleteAllData()
+        {
+            // There is no API to just delete the content from the current working directory
+            // We need to delete the directory and recreate it again
+            _directoryHelper.DeleteDirectory(DataDirectory);
+            _directoryHelper.CreateDirectory(DataDirectory);
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using Intel.Ccs.Client.Wrappers;
+using System;
+using System.Reflection;
+
+namespace Intel.Ccs.Client.Utils
+{
+    internal class AssemblyWrapperProvider : IAssemblyWrapperProvider
+    {
+        public IAssemblyWrapper CreateAssembly(AssemblyInfo assemblyInfo)
+        {
+            if (assemblyInfo == null) throw new ArgumentNullException(nameof(assemblyInfo));
+
+            return new AssemblyWrapper(Assembly.LoadFile(assemblyInfo.FileName));
+        }
+    }
+}

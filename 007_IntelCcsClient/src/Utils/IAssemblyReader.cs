@@ -1,0 +1,7 @@
+namespace Intel.Ccs.Client.Utils
+{
+    internal interface IAssemblyReader
+    {
+        AssemblyInfo Read(string fileName);
+    }
+}

@@ -1,0 +1,9 @@
+using Intel.Ccs.Client.Wrappers;
+
+namespace Intel.Ccs.Client.Utils
+{
+    internal interface IAssemblyWrapperProvider
+    {
+        IAssemblyWrapper CreateAssembly(AssemblyInfo assemblyInfo);
+    }
+}

@@ -1,0 +1,12 @@
+namespace Intel.Ccs.Client.Wrappers
+{
+    using System;
+
+    internal class DateTimeWrapper : IDateTimeWrapper
+    {
+        public DateTime UtcNow()
+        {
+            return DateTime.UtcNow;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Intel.Ccs.Client.Wrappers
+{
+    internal interface IDateTimeWrapper
+    {
+        DateTime UtcNow();
+    }
+}

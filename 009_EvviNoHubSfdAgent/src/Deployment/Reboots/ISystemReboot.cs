@@ -1,0 +1,25 @@
+using System;
+
+namespace EvviNo.Hub.SfdAgent.Deployment.Reboots
+{
+    public interface ISystemReboot
+    {
+        /// <summary>
+        /// Calls the functions in order to inform the OS to reboot for these apps. This will call InformMdmOfRebootReason => RebootWithTimeout => UpdateState
+        /// </summary>
+        /// <param name="apps">App id, version, and reboot method sent from Hub Service.</param>
+        /// <param name="flags">Reboot type. e.g RebootNow.</param>
+        /// <param name="timeout">Number of minutes to wait before starting a reboot.</param>
+        /// <param name="deadline">UTC timestamp of the absolute deadline (a timestamp &lt;= now indicates that the reboot deadline was reached).</param>
+        /// <returns>bool</returns>
+        bool AppsRequireReboot((Guid appId, string appVersion, uint rebootMethod)[] apps, uint flags, uint timeout, ulong deadline);
+
+        /// <summary>
+        /// Calls the function in order to inform the MDM server that a reboot has successfully occured.
+        /// </summary>
+        /// <param name="apps">App id, version, and reboot method sent from Hub Service.</param>
+        void AppsInstalledOnReboot((Guid appId, string appVersion, uint rebootMethod)[] apps);
+
+        bool CancelAppsReboot((Guid appId, string appVersion, uint rebootMethod)[] apps, uint reasonCode);
+    }
+}

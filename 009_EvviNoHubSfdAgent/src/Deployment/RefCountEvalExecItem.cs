@@ -1,0 +1,431 @@
+using EvviNo.Hub.HubApi.Apps;
+using EvviNo.Hub.SfdAgent.Common;
+using EvviNo.Hub.SfdAgent.Configuration;
+using EvviNo.Hub.SfdAgent.Diagnostics;
+using EvviNo.Hub.SfdAgent.Security;
+using System;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace EvviNo.Hub.SfdAgent.Deployment
+{
+    public class RefCountEvalExecItem : ExecutionItem
+    {
+        private const string DependencyLabel = "Dependency";
+        private const string AppLabel = "App";
+
+        public RefCountEvalExecItem(
+            IExecutionPlan executionPlan,
+            ExecutionRecord executionRecord)
+            : base(executionPlan, executionRecord)
+        {
+        }
+
+        public DeploymentManager DeploymentManager { get; set; }
+
+        public IStateStore StateStore { get; set; }
+
+        public override Task<(uint, uint, bool)> ExecuteAsync(
+            CancellationToken cancellationToken)
+        {
+            bool installAction = RefCountEvalArguments.IsInstallAction(ExecutionRecord.Argument);
+            bool allowUserInstall = RefCountEvalArguments.AllowUserInstall(ExecutionRecord.Argument);
+            bool hasDependencies = RefCountEvalArguments.HasDependencies(ExecutionRecord.Argument);
+            bool isDependencyCountingAllowed = RefCountEvalArguments.AllowDependencyCounting(ExecutionRecord.Argument);
+            bool isRequiredApp = RefCountEvalArguments.IsRequiredApp(ExecutionRecord.Argument);
+            bool hideNotifications = RefCountEvalArguments.HideNotifications(ExecutionRecord.Argument);
+
+            bool isDependency = ExecutionRecord.ManifestId != ExecutionRecord.RootManifestId;
+            bool isRollback = isDependency && allowUserInstall;
+
+            return ExecuteAsync(installAction, allowUserInstall, isRequiredApp, hideNotifications, isDependency, hasDependencies, isDependencyCountingAllowed, isRollback);
+        }
+
+        public async Task<(uint, uint, bool)> ExecuteAsync(
+            bool installAction,
+            bool allowUserInstall,
+            bool isRequiredApp,
+            bool hideNotifications,
+            bool isDependency,
+            bool hasDependencies,
+            bool isDependencyCountingAllowed,
+            bool isRollback)
+        {
+            string id = isDependency ? RefCountEvalExecItem.DependencyLabel : RefCountEvalExecItem.AppLabel;
+            DeploymentState state = this.ExecutionRecord.GetState();
+            
+            this.ExStatus.ReasonCode = ExReasonCode.Success;
+            if (!this.GetDeploymentUser(out var targetSid))
+            {
+                this.ExecutionLogger?.Log(0, "Failed to determine deployment sid.", "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 76);
+                this.ExStatus.Description = string.Format("<{0}> Failed to determine deployment sid", (object) state);
+                this.ExStatus.SealTimestamp();
+                return (0x80004005U, 0U, false);
+            }
+            await Task.Yield();
+            this.ExecutionLogger?.Log(0, string.Format("{0}: {1} {2}, Dependency: {3}, Dependency Counting: {4}", (object) this.ExecutionRecord.ManifestId, installAction ? (object) "INSTALL" : (object) "UNINSTALL", isRollback ? (object) " (ROLLBACK)" : (object) string.Empty, (object) isDependency, (object) isDependencyCountingAllowed), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 84);
+            this.ExecutionLogger?.Log(0, string.Format("{0} - Target SID: {1}", (object) this.ExecutionRecord.ManifestId, (object) targetSid.Value), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 87);
+            
+            uint refCount1 = GetDeploymentInstallCount(targetSid, this.ExecutionRecord.ManifestId);
+            
+            IStateRecord record;
+            if (isDependency)
+            {
+                this.DeploymentManager.UpgradeDependencyStructure(this.ExecutionPlan, this.ExecutionRecord.ManifestId, targetSid);
+                this.StateStore.OpenRecord(Sids.GetSystemSid(), this.ExecutionRecord.ManifestId.AsString(false), false, out record);
+            }
+            else
+            {
+                this.StateStore.OpenRecord(targetSid.Value, this.ExecutionRecord.ManifestId.AsString(false), false, refCount1 == 0U, out record);
+            }
+            
+            if (record == null)
+            {
+                this.ExecutionLogger?.Log(0, "Failed to load deployment record", "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 130);
+                this.ExStatus.Description = string.Format("<{0}> Failed to load deployment record", (object) state);
+                this.ExStatus.SealTimestamp();
+                return (0x80004005U, 0U, false);
+            }
+            
+            using (IStateRecord stateRecord = record)
+            {
+                stateRecord.GetValue<uint>("InstallCount", out refCount1);
+                uint refCount2 = refCount1;
+                
+                bool db_installed;
+                if (!stateRecord.GetValue<bool>("IsInstalled", out db_installed))
+                {
+                    db_installed = InstallCountFlags.GetReferenceCount(refCount1) != 0U;
+                }
+                
+                if (allowUserInstall && isDependency)
+                {
+                    allowUserInstall = false;
+                }
+                
+                string str = string.Concat(
+                    string.Format("Original State --> Installed: {0}, ", (object) db_installed),
+                    string.Format("RefCount: {0}, ", (object) InstallCountFlags.GetReferenceCount(refCount1)),
+                    string.Format("UserInstalled: {0}, ", (object) InstallCountFlags.IsPermanent(refCount1)),
+                    string.Format("OverrideUserInstall: {0}, ", (object) allowUserInstall),
+                    string.Format("AssumeManaged: {0}", (object) InstallCountFlags.IsAssumeManaged(refCount1)));
+                
+                this.ExecutionLogger?.Log(0, str, "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 163);
+                
+                if (!isRollback && !stateRecord.SetValue<uint>("PreviousInstallCount", refCount1))
+                {
+                    this.ExecutionLogger?.Log(0, string.Format("Failed to write PreviousInstallCount ({0})", (object) refCount1), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 171);
+                    this.ExStatus.Description = string.Format("<{0}> Failed to write PreviousInstallCount ({1})", (object) state, (object) refCount1);
+                    this.ExStatus.SealTimestamp();
+                    return (0x80004005U, 0U, false);
+                }
+                
+                if (!allowUserInstall && installAction && !isRollback)
+                {
+                    InstallCountFlags.ClearAssumeManaged(ref refCount1);
+                }
+                
+                if (installAction && InstallCountFlags.IsPermanent(refCount1) && (!db_installed || InstallCountFlags.GetReferenceCount(refCount1) == 0U && !isRollback))
+                {
+                    InstallCountFlags.ClearPermanent(ref refCount1);
+                }
+
+                bool hasDependency_SystemSid = this.HandleDependencyAction(targetSid.Value, DependencyAction.CheckAvailable);
+                bool hasDependency_TargetSid = isDependency && hasDependency_SystemSid && this.HandleDependencyAction(targetSid.Value, DependencyAction.Check);
+                
+                if (installAction)
+                {
+                    if (!isDependency && !hasDependency_SystemSid && !hasDependencies && !isRollback)
+                    {
+                        this.HandleDependencyAction(targetSid.Value, DependencyAction.RemoveAll);
+                    }
+                    
+                    if (db_installed && !isRollback)
+                    {
+                        this.ExecutionLogger?.Log(0, "Trying to install an already installed app", "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 220);
+                        
+                        if (InstallCountFlags.GetReferenceCount(refCount1) == 0U)
+                        {
+                            InstallCountFlags.SetPermanent(ref refCount1);
+                        }
+                        
+                        if (allowUserInstall && InstallCountFlags.IsPermanent(refCount1) && db_installed)
+                        {
+                            this.ExecutionLogger?.Log(0, "Assuming management of user installed application", "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 231);
+                            InstallCountFlags.SetAssumeManaged(ref refCount1);
+                        }
+                        else
+                        {
+                            allowUserInstall = false;
+                        }
+                    }
+                    
+                    if (!db_installed && InstallCountFlags.GetReferenceCount(refCount1) > 0U)
+                    {
+                        this.ExecutionLogger?.Log(0, string.Concat(id, " should already be installed but wasn't detected."), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 242);
+                    }
+                    
+                    if (!isDependency && InstallCountFlags.GetReferenceCount(refCount1) == 0U || (isDependency && (!hasDependency_TargetSid || InstallCountFlags.GetReferenceCount(refCount1) == 0U) && isDependencyCountingAllowed))
+                    {
+                        InstallCountFlags.IncrementReferenceCount(ref refCount1);
+                        
+                        this.ExecutionLogger?.Log(0, string.Format("Incremented InstallCount to {0}.", (object) InstallCountFlags.GetReferenceCount(refCount1)), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 255);
+                        Logger.TraceSource.Verbose(string.Format("{0}: Increment reference count to {1} - {2}", (object) this.ExecutionRecord.ManifestId, (object) InstallCountFlags.GetReferenceCount(refCount1), (object) refCount1), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 258);
+                    }
+                    
+                    if (isDependency && !hasDependency_TargetSid)
+                    {
+                        this.HandleDependencyAction(targetSid.Value, DependencyAction.Add);
+                    }
+                }
+                else if (!isDependencyCountingAllowed)
+                {
+                    this.ExecutionLogger?.Log(0, "Skipping reference counting of duplicate uninstall.", "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 268);
+                    
+                    if (InstallCountFlags.GetReferenceCount(refCount1) == 0U & db_installed && !isRollback)
+                    {
+                        InstallCountFlags.SetPermanent(ref refCount1);
+                    }
+                }
+                else
+                {
+                    if (!isDependency && !hasDependency_SystemSid && !hasDependencies && !isRollback)
+                    {
+                        this.HandleDependencyAction(targetSid.Value, DependencyAction.RemoveAll);
+                    }
+                    
+                    if (InstallCountFlags.GetReferenceCount(refCount1) == 0U & db_installed && !isRollback)
+                    {
+                        this.ExecutionLogger?.Log(0, "Setting permanent flag on uninstall.", "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 284);
+                        InstallCountFlags.SetPermanent(ref refCount1);
+                        
+                        if (allowUserInstall)
+                        {
+                            InstallCountFlags.IncrementReferenceCount(ref refCount1);
+                            InstallCountFlags.SetAssumeManaged(ref refCount1);
+                            Logger.TraceSource.Verbose(string.Format("{0}: Increment reference count to {1} - {2}", (object) this.ExecutionRecord.ManifestId, (object) InstallCountFlags.GetReferenceCount(refCount1), (object) refCount1), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 296);
+                        }
+                    }
+                    
+                    if (InstallCountFlags.GetReferenceCount(refCount1) == 0U)
+                    {
+                        this.ExecutionLogger?.Log(0, string.Concat(id, " has already been removed."), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 302);
+                    }
+                    else
+                    {
+                        InstallCountFlags.DecrementRefrenceCount(ref refCount1);
+                        
+                        this.ExecutionLogger?.Log(0, string.Format("Decrementing InstallCount to {0}.", (object) InstallCountFlags.GetReferenceCount(refCount1)), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 307);
+                        Logger.TraceSource.Verbose(string.Format("{0}: Decrement reference count to {1} - {2}", (object) this.ExecutionRecord.ManifestId, (object) InstallCountFlags.GetReferenceCount(refCount1), (object) refCount1), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 310);
+                    }
+                    
+                    if (isDependency && hasDependency_TargetSid)
+                    {
+                        this.HandleDependencyAction(targetSid.Value, DependencyAction.Remove);
+                    }
+                }
+                
+                if (InstallCountFlags.IsPermanent(refCount1))
+                {
+                    if (allowUserInstall)
+                    {
+                        this.ExecutionLogger?.Log(0, string.Concat(id, " was installed externally, but is marked for Assume Management."), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 323);
+                    }
+                    else if (!installAction && InstallCountFlags.IsAssumeManaged(refCount1))
+                    {
+                        if (InstallCountFlags.GetReferenceCount(refCount2) > 0U)
+                        {
+                            this.ExecutionLogger?.Log(0, string.Concat(id, " was installed externally, but is marked for Assume Management, so Proceeding with uninstall."), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 331);
+                        }
+                        else
+                        {
+                            this.ExecutionLogger?.Log(0, string.Concat(id, " was installed externally and is Assume Managed, but has already been removed."), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 337);
+                        }
+                    }
+                    else
+                    {
+                        this.ExecutionLogger?.Log(0, string.Concat(id, " installed externally and will not be added/removed."), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 344);
+                    }
+                }
+                
+                bool change;
+                
+                if (isRollback)
+                {
+                    stateRecord.GetValue<uint>("PreviousInstallCount", out uint previousInstallCount);
+                    
+                    if (InstallCountFlags.IsAssumeManaged(previousInstallCount))
+                    {
+                        InstallCountFlags.SetAssumeManaged(ref refCount1);
+                    }
+                    else
+                    {
+                        InstallCountFlags.ClearAssumeManaged(ref refCount1);
+                    }
+                    
+                    if (InstallCountFlags.IsPermanent(previousInstallCount))
+                    {
+                        InstallCountFlags.SetPermanent(ref refCount1);
+                    }
+                    else
+                    {
+                        InstallCountFlags.ClearPermanent(ref refCount1);
+                    }
+                    
+                    if (InstallCountFlags.IsRequired(previousInstallCount))
+                    {
+                        if (installAction)
+                        {
+                            InstallCountFlags.ClearRequired(ref refCount1);
+                        }
+                        else
+                        {
+                            InstallCountFlags.SetRequired(ref refCount1);
+                        }
+                    }
+                    else
+                    {
+                        InstallCountFlags.ClearRequired(ref refCount1);
+                    }
+                }
+                else
+                {
+                    if (installAction && isRequiredApp)
+                    {
+                        InstallCountFlags.SetRequired(ref refCount1);
+                    }
+                    else
+                    {
+                        InstallCountFlags.ClearRequired(ref refCount1);
+                    }
+                    
+                    if (installAction)
+                    {
+                        if (hideNotifications)
+                        {
+                            InstallCountFlags.SetHideNotifications(ref refCount1);
+                        }
+                        else
+                        {
+                            InstallCountFlags.ClearHideNotifications(ref refCount1);
+                        }
+                    }
+                }
+                
+                string str2 = string.Concat(
+                    string.Format("New State --> RefCount: {0}, ", (object) InstallCountFlags.GetReferenceCount(refCount1)),
+                    string.Format("UserInstalled: {0}, ", (object) InstallCountFlags.IsPermanent(refCount1)),
+                    string.Format("OverrideUserInstall: {0}, ", (object) allowUserInstall),
+                    string.Format("AssumeManaged: {0}", (object) InstallCountFlags.IsAssumeManaged(refCount1)));
+                
+                this.ExecutionLogger?.Log(0, str2, "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 428);
+                
+                if (!stateRecord.SetValue<uint>("InstallCount", refCount1))
+                {
+                    this.ExecutionLogger?.Log(0, string.Format("Failed to write InstallCount ({0})", (object) refCount1), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 432);
+                    this.ExStatus.Description = string.Format("<{0}> Failed to write InstallCount ({1})", (object) state, (object) refCount1);
+                    this.ExStatus.SealTimestamp();
+                    return (0x80004005U, 0U, false);
+                }
+                
+                change = !(InstallCountFlags.GetReferenceCount(refCount1) == InstallCountFlags.GetReferenceCount(refCount2));
+                this.ExStatus.Description = string.Format("<{0}> {1}", (object) state, (object) str2);
+                this.ExStatus.SealTimestamp();
+                return (0U, 0U, change);
+            }
+        }
+
+        public override Task RollbackAsync()
+        {
+            bool installAction = RefCountEvalArguments.IsInstallAction(ExecutionRecord.Argument);
+            bool allowUserInstall = RefCountEvalArguments.AllowUserInstall(ExecutionRecord.Argument);
+            bool hasDependencies = RefCountEvalArguments.HasDependencies(ExecutionRecord.Argument);
+            bool isDependencyCountingAllowed = RefCountEvalArguments.AllowDependencyCounting(ExecutionRecord.Argument);
+            bool isRequiredApp = RefCountEvalArguments.IsRequiredApp(ExecutionRecord.Argument);
+            bool hideNotifications = RefCountEvalArguments.HideNotifications(ExecutionRecord.Argument);
+
+            bool isDependency = ExecutionRecord.ManifestId != ExecutionRecord.RootManifestId;
+
+            return ExecuteAsync(!installAction, allowUserInstall, isRequiredApp, hideNotifications, isDependency, hasDependencies, isDependencyCountingAllowed, true);
+        }
+
+        private uint GetDeploymentInstallCount(
+            System.Security.Principal.SecurityIdentifier targetSid,
+            Guid manifestId)
+        {
+            uint num;
+            if (targetSid == null)
+            {
+                Logger.TraceSource.Error(string.Format("Argument NULL: {0}", (object) targetSid), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof (GetDeploymentInstallCount), 477);
+                num = 0U;
+            }
+            else if (this.StateStore.OpenRecord(targetSid.Value, manifestId.AsString(false), true, out IStateRecord record))
+            {
+                uint refCount;
+                using (record)
+                {
+                    record.GetValue<uint>("InstallCount", out refCount);
+                    num = refCount;
+                }
+            }
+            else
+                num = 0U;
+            return num;
+        }
+
+        private bool HandleDependencyAction(string targetSid, DependencyAction action)
+        {
+            if (!this.StateStore.OpenRecord(targetSid, this.ExecutionRecord.RootManifestId.AsString(false), false, out IStateRecord record2))
+            {
+                this.ExecutionLogger?.Log(0, string.Format("Failed to load root deployment record {0} for targetSid {1}", (object) this.ExecutionRecord.RootManifestId, (object) targetSid), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof (HandleDependencyAction), 497);
+                return false;
+            }
+            Logger.TraceSource.Information(string.Format("OpenDeploymentRecord context: {0}", (object) this.ExecutionRecord.RootManifestId), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof (HandleDependencyAction), 501);
+            using (record2)
+            {
+                bool value = record2.GetValue<string>("ReferencedDependencies", out var strValue);
+                string upper = (strValue ?? string.Empty).ToUpper();
+                switch (action)
+                {
+                    case DependencyAction.CheckAvailable:
+                        return value;
+                    case DependencyAction.Check:
+                        if (!value || !upper.Contains(this.ExecutionRecord.ManifestId.AsString(false)))
+                        {
+                            this.ExecutionLogger?.Log(0, "Registered dependency not found: " + this.ExecutionRecord.ManifestId.AsString(false), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof (HandleDependencyAction), 521);
+                            return false;
+                        }
+                        this.ExecutionLogger?.Log(0, string.Format("Registered dependency found: {0} ", (object) this.ExecutionRecord.ManifestId), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof (HandleDependencyAction), 527);
+                        break;
+                    case DependencyAction.Add:
+                        if (!value || !upper.Contains(this.ExecutionRecord.ManifestId.AsString(false)))
+                        {
+                            upper = !value ? this.ExecutionRecord.ManifestId.AsString(false) : upper + this.ExecutionRecord.ManifestId.AsString(false);
+                            record2.SetValue<string>("ReferencedDependencies", upper);
+                            this.ExecutionLogger?.Log(0, string.Format("Added registered dependency: {0}", (object) this.ExecutionRecord.ManifestId), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof (HandleDependencyAction), 548);
+                            break;
+                        }
+                        break;
+                    case DependencyAction.Remove:
+                        if (value && upper.Contains(this.ExecutionRecord.ManifestId.AsString(false)))
+                        {
+                            upper = upper.Replace(this.ExecutionRecord.ManifestId.AsString(false), string.Empty);
+                            record2.SetValue<string>("ReferencedDependencies", upper);
+                            this.ExecutionLogger?.Log(0, string.Format("Removed registered dependency: {0}", (object) this.ExecutionRecord.ManifestId), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof (HandleDependencyAction), 565);
+                            break;
+                        }
+                        break;
+                    case DependencyAction.RemoveAll:
+                        this.ExecutionLogger?.Log(0, "Reset registered dependencies.", "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof (HandleDependencyAction), 576);
+                        return record2.SetValue<string>("ReferencedDependencies", string.Empty);
+                    default:
+                        Logger.TraceSource.Error(string.Format("Unrecognized action: {0}", (object) action), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof (HandleDependencyAction), 581);
+                        return false;
+                }
+            }
+            return true;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace EvviNo.Hub.SfdAgent.Extensions
+{
+    public enum OverwriteMode
+    {
+        Never,
+
+        Always,
+
+        Newer
+    }
+}

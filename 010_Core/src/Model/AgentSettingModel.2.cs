@@ -1,0 +1,23 @@
+using Newtonsoft.Json;
+using System.Runtime.Serialization;
+
+namespace Core.Model
+{
+    /// <summary>
+    /// Key/value setting. Null members are left out when serialized through DataContract.
+    /// </summary>
+    [DataContract]
+    public sealed class AgentSettingModel
+    {
+        [DataMember(Name = "Key", EmitDefaultValue = false)]
+        [JsonProperty("Key")]
+        public string Key { get; set; }
+
+        /// <summary>
+        /// Always kept as text; typed reads parse it in the provider extensions.
+        /// </summary>
+        [DataMember(Name = "Value", EmitDefaultValue = false)]
+        [JsonProperty("Value")]
+        public string Value { get; set; }
+    }
+}

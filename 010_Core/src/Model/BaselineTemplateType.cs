@@ -1,0 +1,13 @@
+namespace Core.Model
+{
+    /// <summary>
+    /// Stored by ordinal, so new members belong at the end.
+    /// </summary>
+    public enum BaselineTemplateType
+    {
+        NONE,
+        LGPOSEEDED,
+        LGPOCUSTOM,
+        GPOSEEDED
+    }
+}

@@ -1,0 +1,10 @@
+namespace Core.Model
+{
+    /// <summary>
+    /// Defaults to false.
+    /// </summary>
+    public class ClaimValidationResult
+    {
+        public bool Valid { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Core.Model.Dem
+{
+    /// <summary>
+    /// Only one feature is defined so far.
+    /// </summary>
+    public enum DemFeatureType
+    {
+        PrivilegeElevation
+    }
+}

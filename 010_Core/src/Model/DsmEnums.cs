@@ -1,0 +1,29 @@
+namespace Core.Model
+{
+    /// <summary>
+    /// Starts at 1, so 0 has no name.
+    /// </summary>
+    public enum ProcessType
+    {
+        Reapply = 1,
+        NotReapply = 2
+    }
+
+    public enum SchedulerState
+    {
+        Pending,
+        Running
+    }
+
+    /// <summary>
+    /// Numbers are explicit because the state is persisted.
+    /// </summary>
+    public enum DsmTaskSchedulerState
+    {
+        Pending = 0,
+        Running = 1,
+        Completed = 2,
+        Failed = 3
+    }
+
+}

@@ -1,0 +1,25 @@
+using Core.Data.Contracts;
+using LiteDB;
+using System.ComponentModel;
+
+namespace Core.Model
+{
+    /// <summary>
+    /// Integer key; ProfileGroupId links the setting to its group.
+    /// </summary>
+    public class ProfileGroupSettingModel : AgentBaseModel, IUnique
+    {
+        [BsonId]
+        public int ProfileGroupSettingsID { get; set; }
+
+        [TypeConverter(typeof(IDCoverter))]
+        public string ProfileGroupId { get; set; }
+
+        /// <summary>
+        /// Nullable, so a setting may have no id.
+        /// </summary>
+        public int? SettingId { get; set; }
+
+        public string Value { get; set; }
+    }
+}

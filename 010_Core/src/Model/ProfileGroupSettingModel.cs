@@ -1,0 +1,16 @@
+namespace Core.Model
+{
+    /// <summary>
+    /// One name and value setting that belongs to a profile group.
+    /// </summary>
+    public class  ProfileGroupSettingModel 
+    {
+        public string Id { get; set; }
+
+        public string Name { get; set; }
+
+        public string Value { get; set; }
+
+        public string ProfileGroupId { get; set; }
+    }
+}

@@ -1,0 +1,24 @@
+using Core.Data.Contracts;
+using LiteDB;
+using Newtonsoft.Json;
+using System;
+
+namespace Core.Model
+{
+    /// <summary>
+    /// Integer key; the udid is a separate lookup field.
+    /// </summary>
+    public class ProvisionJobModel : AgentBaseModel, IUnique
+    {
+        [BsonId]
+        public int ProvisionJobId { get; set; }
+        public string ProvisionJobUdid { get; set; }
+        /// <summary>
+        /// Free text rather than an enum.
+        /// </summary>
+        public string JobStatus { get; set; }
+        public DateTime JobTime { get; set; }
+        public string ProductId { get; set; }
+        public int ProductProvisionId { get; set; }
+    }
+}

@@ -1,0 +1,26 @@
+namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs;
+
+[System.CodeDom.Compiler.GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
+[System.Text.Json.Serialization.JsonConverter(typeof(System.Text.Json.Serialization.JsonStringEnumConverter))]
+[Newtonsoft.Json.JsonConverter(typeof(Newtonsoft.Json.Converters.StringEnumConverter))]
+[ProtoBuf.ProtoContract(UseProtoMembersOnly = true, Name = "DeviceSupportedBaselineComplianceStatus", Origin = "device_ns.baseline.proto")]
+public enum SupportedBaselineComplianceStatus
+{
+    /// <summary>
+    /// Value: "DEVICE_NS_SUPPORTED_BASELINE_COMPLIANCE_STATUS_UNKNOWN"
+    /// </summary>
+    [ProtoBuf.ProtoEnum(Name = "DEVICE_NS_SUPPORTED_BASELINE_COMPLIANCE_STATUS_UNKNOWN")]
+    UNKNOWN,
+
+    /// <summary>
+    /// Value: "DEVICE_NS_SUPPORTED_BASELINE_COMPLIANCE_STATUS_COMPLIANT"
+    /// </summary>
+    [ProtoBuf.ProtoEnum(Name = "DEVICE_NS_SUPPORTED_BASELINE_COMPLIANCE_STATUS_COMPLIANT")]
+    COMPLIANT,
+
+    /// <summary>
+    /// Value: "DEVICE_NS_SUPPORTED_BASELINE_COMPLIANCE_STATUS_NON_COMPLIANT"
+    /// </summary>
+    [ProtoBuf.ProtoEnum(Name = "DEVICE_NS_SUPPORTED_BASELINE_COMPLIANCE_STATUS_NON_COMPLIANT")]
+    NON_COMPLIANT,
+}

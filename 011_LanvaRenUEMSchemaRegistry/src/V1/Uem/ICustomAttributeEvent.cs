@@ -1,0 +1,10 @@
+using System.CodeDom.Compiler;
+
+namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
+{
+    [GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
+    partial interface ICustomAttributeEvent : IEvent
+    {
+
+    }
+}

@@ -1,0 +1,49 @@
+namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
+{
+	#pragma warning disable CS0105
+
+	using System.Collections.Concurrent;
+	using System.Collections.Immutable;
+	using ProtoBuf;
+	using ProtoBuf.Meta;
+	using LanvaRen.UEM.SchemaRegistry;
+	using Avro;
+	using Avro.Generic;
+	using Avro.IO;
+	using Avro.Specific;
+	using Newtonsoft.Json.Converters;
+	using System.CodeDom.Compiler;
+	using System.Runtime.CompilerServices;
+	using System.Diagnostics.CodeAnalysis;
+	using global::Microsoft.Extensions.DependencyInjection;
+
+	// -------------------------------------------------------------------------
+	// ENUMS
+	// -------------------------------------------------------------------------
+
+	[System.CodeDom.Compiler.GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
+	[global::ProtoBuf.ProtoContract(UseProtoMembersOnly = true, Name = "UemSupportedOrganizationGroupType", Origin = "uem.organization_group.proto")]
+	[Newtonsoft.Json.JsonConverterAttribute(typeof(Newtonsoft.Json.Converters.StringEnumConverter))]
+	[System.Text.Json.Serialization.JsonConverterAttribute(typeof(System.Text.Json.Serialization.JsonStringEnumConverter))]
+	public enum SupportedOrganizationGroupType 
+	{
+		[global::ProtoBuf.ProtoEnum(Name = "UEM_SUPPORTED_ORGANIZATION_GROUP_TYPE_UNKNOWN")]
+		UNKNOWN = 0,
+		[global::ProtoBuf.ProtoEnum(Name = "UEM_SUPPORTED_ORGANIZATION_GROUP_TYPE_CONTAINER")]
+		CONTAINER = 1,
+		[global::ProtoBuf.ProtoEnum(Name = "UEM_SUPPORTED_ORGANIZATION_GROUP_TYPE_CUSTOMER")]
+		CUSTOMER = 2,
+		[global::ProtoBuf.ProtoEnum(Name = "UEM_SUPPORTED_ORGANIZATION_GROUP_TYPE_DIVISION")]
+		DIVISION = 3,
+		[global::ProtoBuf.ProtoEnum(Name = "UEM_SUPPORTED_ORGANIZATION_GROUP_TYPE_GLOBAL")]
+		GLOBAL = 4,
+		[global::ProtoBuf.ProtoEnum(Name = "UEM_SUPPORTED_ORGANIZATION_GROUP_TYPE_PARTNER")]
+		PARTNER = 5,
+		[global::ProtoBuf.ProtoEnum(Name = "UEM_SUPPORTED_ORGANIZATION_GROUP_TYPE_PROSPECT")]
+		PROSPECT = 6,
+		[global::ProtoBuf.ProtoEnum(Name = "UEM_SUPPORTED_ORGANIZATION_GROUP_TYPE_REGION")]
+		REGION = 7,
+		[global::ProtoBuf.ProtoEnum(Name = "UEM_SUPPORTED_ORGANIZATION_GROUP_TYPE_USER_DEFINED")]
+		USER_DEFINED = 8,
+	}
+}

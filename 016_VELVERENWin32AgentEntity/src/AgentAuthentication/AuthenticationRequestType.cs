@@ -1,0 +1,8 @@
+namespace VELVEREN.Win32.Agent.Entity.AgentAuthentication
+{
+    public enum AuthenticationRequestType
+    {
+        HmacRequest,
+        DeviceCheckout  
+    }
+}

@@ -1,0 +1,43 @@
+namespace VELVEREN.Win32.Agent.Entity
+{
+    public enum EnrollmentRequestType
+    {
+        Unknown = 0,
+        ValidateGroupIdentifier = 1,
+        ValidateGroupIdentifierSelector = 2,
+        DoSamlAuthentication = 3,
+        ValidateLoginCredentials = 4,
+        ValidateOnBehalfOfUsername = 5,
+        ConfirmOnBehalfOfUsername = 6,
+        CreateNewEnrollmentUser = 7,
+        ValidateAuthenticationToken = 8,
+        ValidateDeviceDetails = 9,
+        ValidateEulaAcceptance = 10,
+        CheckIfDirectoryUserExists = 11,
+        CheckEnrollmentStatus = 12,
+        CreateMdmInstallUrl = 13,
+        CreateAgentInstallUrl = 14,
+        GetUnmanagedProfileList = 15,
+        GetUnmanagedProfilePayload = 16,
+        GetPostEnrollmentUrl = 17,
+        RedirectToMdmInstallUrl = 18,
+        RedirectToAgentInstallUrl = 19,
+        EnrollmentBlocked = 20,
+        DisplayWelcomeMessage = 21,
+        DisplayMdmInstallationMessage = 22,
+        ValidateStagingModeSelector = 23,
+        SamlRedirectionPage = 100,
+        BitLockerProgressPage = 111,
+        BitLockerSuccessPage = 112,
+        BitLockerMainPage = 113,
+        BitLockerHardwareCheckPage = 114,
+        BitLockerPreparationPage = 115,
+        ComplianceViolation = 116,
+        BitLockerBasicProtectorPage = 117,
+        BitLockerUsedSpaceOption = 118,
+        EmailEnrollmentPage = 119,
+        ManualDeviceCheckout = 120,
+        DmReadCertificatePage = 999,
+        AgentSideLoad = -1
+    }
+}

@@ -1,0 +1,7 @@
+namespace VELVEREN.Win32.Agent.Entity.GoogleEv
+{
+    public class GoogleEvJsonDeviceEntity
+    {
+        public GoogleEvJsonResourceEntity Device { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace VELVEREN.Win32.Agent.Entity.Ipc
+{
+    public class IpcContext
+    {
+        public ProcessContextEnum Context { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace VELVEREN.Win32.Agent.Entity.Ipc
+{
+    public class IpcCustomObject
+    {
+        public string[] CustomObjectDetails { get; set; }
+    }
+}

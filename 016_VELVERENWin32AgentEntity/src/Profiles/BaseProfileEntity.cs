@@ -1,0 +1,7 @@
+namespace VELVEREN.Win32.Agent.Entity.Profiles
+{
+    public class BaseProfileEntity
+    {
+        public string AwCommandType { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace VELVEREN.Win32.Agent.Entity.ProvisionJob.Conditions
+{
+    public enum AdapterSelectioMethod
+    {
+        DoNotSelect = 0,
+        SelectFromDropDown = 1,
+        TypeName = 2
+    }
+}

@@ -1,0 +1,12 @@
+namespace VELVEREN.Win32.Agent.Entity.ProvisionJob.Conditions
+{
+    using EvviNo.Hub.Common;
+    public class LogExecutionResult : ExecutionResult
+    {
+        public LogProcessorResult LogOperationResult
+        {
+            get;
+            set;
+        }
+    }
+}

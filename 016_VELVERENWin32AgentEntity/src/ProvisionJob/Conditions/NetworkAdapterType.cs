@@ -1,0 +1,23 @@
+namespace VELVEREN.Win32.Agent.Entity.ProvisionJob.Conditions
+{
+    /// <summary>
+    /// Network Adapter Type Enum..
+    /// </summary>
+    public enum NetWorkAdapterType
+    {
+        /// <summary>Wifi Adapter.</summary>
+        WLAN_CLASS = 0,
+
+        /// <summary>Ethernet Adapter.</summary>
+        ETHERNET_CRADLE_CLASS,
+
+        /// <summary>Mobile broadband Network Adapter.</summary>
+        WWAN_CLASS,
+
+        /// <summary>ActiveSync Network Adapter.</summary>
+        ACTIVESYNC_CLASS,
+
+        /// <summary>VPN Network Adapter.</summary>
+        VPN_CLASS
+    }
+}

@@ -1,0 +1,10 @@
+namespace VELVEREN.Win32.Agent.Entity.ProvisionJob
+{
+    public enum RelayServerDownloadProtocol
+    {
+        Unknown = 0,
+        Ftp = 1,
+        Ftps = 2,
+        Https = 4
+    }
+}

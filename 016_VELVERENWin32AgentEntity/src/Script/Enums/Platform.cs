@@ -1,0 +1,12 @@
+namespace VELVEREN.Win32.Agent.Entity.Script.Enums
+{
+    // All supported platform.
+    public enum Platform
+    {
+        // Windows RT  platform.
+        WIN_RT = 0,
+
+        // PC platform.
+        WINDOWS_PC
+    }
+}

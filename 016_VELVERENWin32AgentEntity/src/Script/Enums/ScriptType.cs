@@ -1,0 +1,9 @@
+namespace VELVEREN.Win32.Agent.Entity.Script.Enums
+{
+    // All  supported script type.
+    public enum ScriptType
+    {
+        // Powershell command support.
+        POWERSHELL = 1
+    }
+}

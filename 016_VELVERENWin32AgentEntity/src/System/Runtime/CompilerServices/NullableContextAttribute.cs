@@ -1,0 +1,18 @@
+namespace System.Runtime.CompilerServices
+{
+    [AttributeUsage(
+        AttributeTargets.Class |
+        AttributeTargets.Struct |
+        AttributeTargets.Delegate |
+        AttributeTargets.Method |
+        AttributeTargets.Interface,
+        AllowMultiple = false,
+        Inherited = false)]
+    internal sealed partial class NullableContextAttribute : Attribute
+    {
+        public NullableContextAttribute(byte n)
+        {
+            Flag = n;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace VELVEREN.Win32.Agent.Entity.Telemetry
+{
+    public class TelemetryCredentialsRequest
+    {
+        public bool UpdateRefreshToken = false;
+    }
+}

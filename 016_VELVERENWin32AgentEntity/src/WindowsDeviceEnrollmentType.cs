@@ -1,0 +1,12 @@
+namespace VELVEREN.Win32.Agent.Entity
+{
+    public enum WindowsDeviceEnrollmentType
+    {
+        Unknown,
+        Regular,
+        Oobe,
+        Byod,
+        Auto,
+        AgentSilent,
+    }
+}

@@ -1,0 +1,8 @@
+namespace VELVEREN.Win32.Agent.Entity.WindowsUpdates.Enum;
+
+public enum DismRestartType
+{
+	No = 0,
+	Possible = 1,
+	Required = 2
+}

@@ -1,0 +1,15 @@
+namespace LanvaRen.UEM.DesiredStateManagement.Messaging.Contracts.Enums
+{
+    public enum ActionStatus
+    {
+        /// <summary>
+        /// UNKNOWN is first, so an unset field defaults to it.
+        /// </summary>
+        UNKNOWN,
+        SUCCESS,
+        FAILED,
+        BLOCKED,
+        DEVICE_STATE_CONFIRMED,
+        IN_PROGRESS
+    }
+}

@@ -1,0 +1,13 @@
+namespace LanvaRen.UEM.DesiredStateManagement.Messaging.Contracts.Enums
+{
+    public enum OverrideStatus
+    {
+        /// <summary>
+        /// UNKNOWN is first, so a default value means unknown.
+        /// </summary>
+        UNKNOWN,
+        PENDING,
+        COMPLETED,
+        FAILED
+    }
+}

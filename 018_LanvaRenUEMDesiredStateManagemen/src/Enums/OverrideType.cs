@@ -1,0 +1,13 @@
+namespace LanvaRen.UEM.DesiredStateManagement.Messaging.Contracts.Enums
+{
+    public enum OverrideType
+    {
+        /// <summary>
+        /// ONE_TIME is value 0, so an unset OverrideType means one-time.
+        /// </summary>
+        ONE_TIME,
+        PERMANENT,
+        ONETIME_PERSISTABLE
+
+    }
+}

@@ -1,0 +1,7 @@
+namespace Intel.Ccs.ClientCollector.Interfaces
+{
+    internal interface ICertificateWrapperProvider
+    {
+        bool TryCreate(byte[] bytes, out ICertificateWrapper certificate);
+    }
+}

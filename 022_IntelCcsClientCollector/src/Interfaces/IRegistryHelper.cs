@@ -1,0 +1,7 @@
+namespace Intel.Ccs.ClientCollector.Interfaces
+{
+    internal interface IRegistryHelper
+    {
+        IRegistryKeyHelper OpenSubKey(string baseKey);
+    }
+}

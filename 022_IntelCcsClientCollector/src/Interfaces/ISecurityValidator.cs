@@ -1,0 +1,8 @@
+namespace Intel.Ccs.ClientCollector.Interfaces
+{
+    internal interface ISecurityValidator
+    {
+        bool DependencyLoaded();
+        bool VerifySignature();
+    }
+}

@@ -1,0 +1,8 @@
+namespace Intel.Ccs.ClientCollector.Wrappers
+{
+    internal interface IFileWrapper
+    {
+        byte[] ReadAllBytes(string path);
+        bool Exists(string path);
+    }
+}

@@ -1,0 +1,21 @@
+using Intel.Ccs.ClientCollector.Interfaces;
+using System;
+using System.Security.Cryptography;
+
+namespace Intel.Ccs.ClientCollector.Wrappers
+{
+    internal class Sha384Wrapper : ISha384Wrapper
+    {
+        private readonly SHA384 _sha384;
+
+        public Sha384Wrapper()
+        {
+            _sha384 = SHA384.Create();
+        }
+
+        public string ComputeHash(byte[] bytes)
+        {
+            return Convert.ToBase64String(_sha384.ComputeHash(bytes));
+        }
+    }
+}

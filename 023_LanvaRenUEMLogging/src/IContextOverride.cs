@@ -1,0 +1,10 @@
+using Microsoft.Extensions.Logging;
+
+namespace LanvaRen.UEM.Logging;
+
+public interface IContextOverride
+{
+    bool IsVerboseEnabled(string category);
+
+    string ToString();
+}

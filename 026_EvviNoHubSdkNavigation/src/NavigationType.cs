@@ -1,0 +1,33 @@
+namespace EvviNo.Hub.Sdk.Navigation
+{
+    /// <summary>
+    /// Specifies whether new navigation is taking place. It returns an enumeration specifying navigation type (back, forward, new, or unknown) that can manage how the app's state is saved and how resources are loaded.
+    /// </summary>
+    public enum NavigationType
+    {
+        /// <summary>
+        /// The navigation type is unknown.
+        /// </summary>
+        Unknown,
+
+        /// <summary>
+        /// Navigating to the previous page.
+        /// </summary>
+        Back,
+
+        /// <summary>
+        /// Navigating going forward.
+        /// </summary>
+        Forward,
+
+        /// <summary>
+        /// Navigating to a new page.
+        /// </summary>
+        New,
+
+        /// <summary>
+        ///  Refreshing an existing page.
+        /// </summary>
+        Refresh
+    }
+}

@@ -1,0 +1,58 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using CommunityToolkit.WinUI.UI;
+using Microsoft.UI.Xaml;
+using Microsoft.UI.Xaml.Controls;
+using EvviNo.IntelligentHub.App.Logic.ViewModels.Native;
+using EvviNo.IntelligentHub.App.WinUI.Resolver;
+
+namespace EvviNo.IntelligentHub.App.WinUI.ContentDialogs;
+
+/// <summary>
+///     Dialog for selecting a different registered MFA device
+/// </summary>
+public sealed partial class ChangeMfaDeviceContentDialog : ContentDialog
+{
+    private ChangeMfaDeviceContentDialogViewModel viewModel;
+
+    /// <summary>
+    ///     To provide the task completion for the UI.
+    ///     This is particularly essential in the Non-admin view, where before the
+    ///     dialog close, it performs the dashboard refresh.
+    /// </summary>
+    public Task<bool> Task => TaskCompletion.Task;
+
+    /// <summary>
+    /// Nothing here completes this source, so Task stays pending unless other code sets a result.
+    /// </summary>
+    private TaskCompletionSource<bool> TaskCompletion { get; set; } = new();
+
+    /// <summary>
+    /// Constructor of this ContentDialog
+    /// </summary>
+    /// <param name="myMfaDevices">Collection of MFA Devices registered</param>
+    public ChangeMfaDeviceContentDialog(IEnumerable<Modules.Infra.Contract.DataContract.MyMfaDevice> myMfaDevices)
+    {
+        InitializeComponent();
+        this.viewModel = ViewModelResolver.AutowireViewModel<ChangeMfaDeviceContentDialogViewModel>(this);
+        // SetData runs before the close handler is attached, so a close raised during SetData is
+        // not seen here.
+        this.viewModel?.SetData(myMfaDevices);
+        this.viewModel.OnCloseDialog += OnCloseDialog;
+    }
+
+    private void OnCloseDialog(object? sender, EventArgs e)
+    {
+        // The view model may raise the close event off the UI thread, so Hide runs through its
+        // dispatcher.
+        this.viewModel.UiDispatcher.SafeAction(() =>
+                                               {
+                                                   Hide();
+                                                   // Unsubscribing inside the close handler keeps the
+                                                   // view model from holding this dialog alive after it
+                                                   // is hidden.
+                                                   this.viewModel.OnCloseDialog -= OnCloseDialog;
+                                               });
+    }
+}

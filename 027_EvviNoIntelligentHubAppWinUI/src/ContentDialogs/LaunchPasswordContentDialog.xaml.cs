@@ -1,0 +1,34 @@
+using Microsoft.UI.Xaml;
+using Microsoft.UI.Xaml.Controls;
+using EvviNo.IntelligentHub.App.WinUI.Resolver;
+using EvviNo.IntelligentHub.Storage.Contract.Models;
+using System;
+
+namespace EvviNo.IntelligentHub.App.WinUI.ContentDialogs
+{
+    public sealed partial class LaunchPasswordContentDialog : ContentDialog
+    {
+        public LaunchPasswordContentDialog(Entitlement entitlement, string launchClient)
+        {
+            this.InitializeComponent();
+            // The view model must exist before the close handler is attached and the data is set
+            // below.
+            ViewModel = ViewModelResolver.AutowireViewModel<App.Logic.ViewModels.Native.ILaunchPasswordContentDialogViewModel>(this);
+
+            ViewModel.OnCloseDialog += OnCloseDialog;
+            // The handler is attached before SetData so a close raised while data is being set is
+            // not missed.
+            ViewModel.SetData(entitlement, launchClient);
+        }
+
+
+        public App.Logic.ViewModels.Native.ILaunchPasswordContentDialogViewModel ViewModel { get; private set; }
+
+        private void OnCloseDialog(object sender, EventArgs e)
+        {
+            // OnCloseDialog may be raised off the UI thread; Hide has to run through the
+            // dispatcher.
+            ViewModel.UiDispatcher.SafeAction(() => { this.Hide(); });
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using Microsoft.UI.Xaml;
+using Microsoft.UI.Xaml.Controls;
+using Microsoft.UI.Xaml.Hosting;
+
+namespace EvviNo.IntelligentHub.App.WinUI
+{
+    /// <summary>
+    /// Holds one settable FrameworkElement for use by callers.
+    /// </summary>
+    public class DialogHelper : IDialogHelper
+    {
+        public FrameworkElement Element { get; set; }
+    }
+}

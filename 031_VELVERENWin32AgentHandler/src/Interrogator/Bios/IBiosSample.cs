@@ -1,0 +1,14 @@
+namespace VELVEREN.Win32.AgentHandler.Interrogator.Bios
+{
+    /// <summary>
+    /// Sample wrapper that carries one firmware data snapshot.
+    /// </summary>
+    public interface IBiosSample : IInterrogatorSample
+    {
+        IBiosData BiosData
+        {
+            get;
+            set;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace VELVEREN.Win32.TaskScheduler
+{
+    internal struct ServiceFailureActionsFlag
+    {
+        public bool fFailureActionsOnNonCrashFailures;
+    }
+}

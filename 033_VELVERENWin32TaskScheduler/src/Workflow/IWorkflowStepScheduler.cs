@@ -1,0 +1,10 @@
+using System.Threading.Tasks;
+
+namespace VELVEREN.Win32.TaskScheduler.Workflow
+{
+    public interface IWorkflowStepScheduler
+    {
+        Task ScheduleWorkflowStepsAsync();
+        Task UnScheduleWorkflowStepsAsync();
+    }
+}

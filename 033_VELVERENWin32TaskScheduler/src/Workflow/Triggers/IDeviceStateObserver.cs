@@ -1,0 +1,7 @@
+namespace VELVEREN.Win32.TaskScheduler.Workflow.Triggers
+{
+    public interface IDeviceStateObserver
+    {
+        void Subscribe();
+    }
+}

@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Core.Model;
+using LiteDB.Async;
+using Storage.LiteDB.Repositories;
+
+namespace EvviNo.Hub.Storage.LiteDB.Repositories.Workflow
+{
+    public class WorkflowTriggerRepository
+        : GenericRepositoryAsync<WorkflowTriggerModel>, IWorkflowTriggerRepository
+    {
+        public WorkflowTriggerRepository(ILiteDatabaseAsync db) : base(db)
+        {
+        }
+
+        public override Task<int> DeleteManyAsync(ICollection<WorkflowTriggerModel> collection)
+        {
+            return DbSet.DeleteManyAsync(e => collection.Contains(e));
+        }
+    }
+}

@@ -1,0 +1,35 @@
+using Microsoft.Extensions.Logging;
+using EvviNo.Hub.HubApi.Common;
+using EvviNo.Hub.Sdk.ClientPlatform.CommonUtilities;
+
+namespace EvviNo.IntelligentHub.Modules.HubClientCommunicationPlatform.Logic.DI
+{
+    /// <summary>
+    /// Adapts ICommonLogger calls onto the shared HubLogger so platform components log through the
+    /// agent's logger.
+    /// </summary>
+    public class CommonHubLogger : ICommonLogger
+    {
+        public void Log(LogLevel logLevel, string logMessage)
+        {
+            // Only Debug, Information, Warning and Error are forwarded; Trace, Critical and None
+            // are dropped silently, and nothing is logged while HubLogger.Logger is null.
+            switch (logLevel)
+            {
+                case LogLevel.Debug:
+                    HubLogger.Logger?.LogDebug("{logMessage}", logMessage);
+                    break;
+                case LogLevel.Information:
+                    HubLogger.Logger?.LogInformation("{logMessage}", logMessage);
+                    break;
+                case LogLevel.Warning:
+                    HubLogger.Logger?.LogWarning("{logMessage}", logMessage);
+                    break;
+                case LogLevel.Error:
+                    HubLogger.Logger?.LogError("{logMessage}", logMessage);
+                    break;
+            }
+
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace LanvaRen.UEM.DesiredStateManagement.Entity.DeviceSampling
+{
+    public class CoreAttribute
+    {
+        public DateTimeOffset? LastSeenAt {get; set; }
+    }
+}

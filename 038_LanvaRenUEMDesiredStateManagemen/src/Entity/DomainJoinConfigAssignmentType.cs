@@ -1,0 +1,13 @@
+#pragma warning disable CS1591
+
+namespace LanvaRen.UEM.DesiredStateManagement.Entity
+{
+    public enum DomainJoinConfigAssignmentType
+    {
+        Default = 0,
+        WorkFlowAssigned = 1,
+        Both = 2,
+        WorkflowDeleted = 3,
+        Unknown = 4
+    }
+}

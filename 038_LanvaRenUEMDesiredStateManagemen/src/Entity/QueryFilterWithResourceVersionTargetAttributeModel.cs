@@ -1,0 +1,30 @@
+using System;
+
+namespace LanvaRen.UEM.DesiredStateManagement.Entity
+{
+    /// <summary>
+    /// Entity used for filtering.
+    /// </summary>
+    public class QueryFilterWithResourceVersionTargetAttributeModel
+    {
+        /// <summary>
+        /// Gets or sets QueryFilterAttribute.
+        /// </summary>
+        public QueryFilterAttributeModel QueryFilterModel { get; set; }
+
+        /// <summary>
+        /// Gets or sets ResourceUUID.
+        /// </summary>
+        public Guid ResourceUuid { get; set; }
+
+        /// <summary>
+        /// Gets or sets version.
+        /// </summary>
+        public string Version { get; set; }
+
+        /// <summary>
+        /// Gets or sets target.
+        /// </summary>
+        public string Target { get; set; }
+    }
+}

@@ -1,0 +1,30 @@
+namespace LanvaRen.UEM.DesiredStateManagement.Entity
+{
+    /// <summary>
+    /// Resource type should not be dependent on Resource.
+    ///
+    /// Why, Profiles OobResources to include in Workflows.
+    /// Workflows does not make sense to have ResourceType of Profiles.
+    /// </summary>
+    public enum ResourceType
+    {
+        UNKNOWN = 0,
+        APPS,
+        WORKFLOWS,
+        PROFILES,
+        TIME_WINDOW,
+        SCRIPTS,
+        SENSORS,
+        PROVISIONING_PRODUCT,
+        UPDATE_POLICY,
+        OSUPDATE,
+        BOOKS,
+        // all type is for Integrity check to get all resources.
+        ALL,
+        COMPLIANCE_POLICY,
+        ASSET,
+        DOMAIN_JOIN_CONFIG,
+        TARGETED_SYSTEM_UPDATE,
+        BASELINE
+    }
+}

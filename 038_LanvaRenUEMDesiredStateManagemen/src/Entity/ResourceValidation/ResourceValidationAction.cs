@@ -1,0 +1,10 @@
+#pragma warning disable CS1591
+namespace LanvaRen.UEM.DesiredStateManagement.Entity.ResourceValidation
+{
+    public enum ResourceValidationAction
+    {
+        UNKNOWN,
+        NOT_ALLOWED,
+        ALLOWED
+    }
+}

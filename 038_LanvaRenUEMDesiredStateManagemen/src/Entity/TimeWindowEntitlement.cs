@@ -1,0 +1,6 @@
+namespace LanvaRen.UEM.DesiredStateManagement.Entity
+{
+    public class TimeWindowEntitlement : Entitlement
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace LanvaRen.UEM.DesiredStateManagement.Entity
+{
+    public class UpdatePolicyEntitlement : Entitlement
+    {
+        public DeploymentMode DeploymentMode { get; set; }
+    }
+}

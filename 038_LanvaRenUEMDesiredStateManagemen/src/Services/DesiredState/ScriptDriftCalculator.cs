@@ -1,0 +1,78 @@
+using LanvaRen.UEM.DesiredStateManagement.Entity;
+using LanvaRen.UEM.DesiredStateManagement.Entity.ConflictResolution;
+using LanvaRen.UEM.DesiredStateManagement.Entity.DeviceState;
+using EnsureThat;
+using FluentResults;
+using Microsoft.Extensions.Logging;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
+{
+    public class ScriptDriftCalculator : IDriftCalculator
+    {
+        private readonly ILogger<ScriptDriftCalculator> logger;
+
+        public ScriptDriftCalculator(ILogger<ScriptDriftCalculator> logger)
+        {
+            this.logger = logger;
+        }
+
+        public Result<DriftOutput> CalculateDrift(DesiredResources desiredResource,
+                                                  DeviceStateEntity? deviceState,
+                                                  IDictionary<string, string> driftProperties)
+        {
+            Ensure.That(desiredResource, nameof(desiredResource)).IsNotNull();
+
+            var resources = desiredResource.AutoResources?.Where(x => x.Type == ResourceType.SCRIPTS)
+                                          .ToArray() ?? Array.Empty<DesiredResource>();
+
+            if (logger.IsEnabled(LogLevel.Debug))
+            {
+                logger.LogDebug("Entitled Resources with script for drift calculation: {@EntitledResources}",
+                    resources.Select(r => new { r.Uuid, r.ActionType, r.Version, r.ResourceIdentifier }));
+            }
+
+            var resourceActions = new List<ResourceAction>();
+            var resourceArray = resources as DesiredResource[] ?? resources.ToArray();
+
+            var resourcesInDesiredState = new List<ResourceInDesiredState>(); // There is no resources in desired state
+
+            resourceActions.AddRange(resourceArray.Where(res => res.Type == ResourceType.SCRIPTS)
+                .Select(res =>
+                {
+                    var result = new ResourceAction(string.Format("{0} assigned to device and scheduled for execution.", "Script"))
+                    {
+                        ResourceUuid = res.Uuid,
+                        Type = ResourceType.SCRIPTS,
+                        Action = "INSTALL",
+                        Properties = res.Properties,
+                        Sources = res.ActionSources?.Any(a => a?.Source != null && a.IsWinningSource) != true
+                            ? new List<Source> { new Source { Type = "Entitlement" } }
+                            : res.ActionSources.Where(a => a?.Source != null && a.IsWinningSource)
+                                                   .Select(a => a.Source)
+                                                   .ToList(),
+                        StatusReason = ActionStatusReason.ResourceAssigned
+                    };
+                    return result;
+                }));
+
+            var driftOutput = new DriftOutput
+            {
+                ResourceActions = resourceActions,
+                ResourcesInDesiredState = resourcesInDesiredState
+            };
+
+            if (logger.IsEnabled(LogLevel.Information))
+            {
+                logger.LogInformation(
+                    "CalculateDrift output for Scripts: {@DriftOutputResourceActions} {@DriftOutputResourceInDesiredState}",
+                    driftOutput.ResourceActions.Select(a => new { a.Action, a.ResourceUuid, a.ActionUuid }),
+                    driftOutput.ResourcesInDesiredState.Select(r => new { r.ResourceUuid }));
+            }
+
+            return Result.Ok(driftOutput);
+        }
+    }
+}

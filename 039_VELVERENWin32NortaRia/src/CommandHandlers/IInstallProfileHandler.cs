@@ -1,0 +1,23 @@
+using VELVEREN.Win32.Agent.Entity;
+using VELVEREN.Win32.Agent.Entity.ProvisionJob.Conditions;
+using VELVEREN.Win32.Agent.Entity.Profiles;
+using Microsoft.Extensions.Logging;
+using VELVEREN.Win32.NortaRia.Profiles.Handlers;
+using System.Threading.Tasks;
+using EvviNo.Hub.Device.Management;
+using EvviNo.Hub.Win32Agent.Common.Util;
+using EvviNo.Hub.Win32Agent.Common.SystemIdentity;
+using EvviNo.Hub.Win32Agent.Common.Extensions;
+using VELVEREN.Win32.Utilities.GenericHelper;
+using VELVEREN.Win32.NortaRia.ProfileEntity.WinRT;
+using VELVEREN.Win32.ProjectResources.ConstantResources;
+using Newtonsoft.Json;
+using VELVEREN.Win32.Agent.Entity.AppManager;
+
+namespace VELVEREN.Win32.NortaRia.CommandHandlers
+{
+    public interface IInstallProfileHandler : ICommandHandler
+    {
+        Task<ExecutionResult> ProcessProfilePayloadAsync(ProfilePayloadEntity profilePayload);
+    }
+}

@@ -1,0 +1,9 @@
+namespace VELVEREN.Win32.NortaRia.CommandHandlers
+{
+    public interface IProfileSubTypeHandlerFactory
+    {
+        bool IsAvailable(string subType);
+
+        IProfileSubTypeHandler CreateObject(string subType);
+    }
+}

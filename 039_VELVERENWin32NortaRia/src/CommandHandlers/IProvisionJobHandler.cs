@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace VELVEREN.Win32.NortaRia.CommandHandlers
+{
+    public interface IProvisionJobHandler
+    {
+        Task UnInstallAllFilesAndActionsAsync();
+    }
+}

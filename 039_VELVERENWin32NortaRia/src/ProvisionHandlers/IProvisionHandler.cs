@@ -1,0 +1,11 @@
+using VELVEREN.Win32.Agent.Entity;
+using VELVEREN.Win32.Agent.Entity.ProvisionJob.Conditions;
+using System.Threading.Tasks;
+
+namespace VELVEREN.Win32.NortaRia.ProvisionHandlers
+{
+    public interface IProvisionHandler
+    {
+        Task<ExecutionResult> ProcessCommandAsync(ProvisionProduct provisionJobEntity);
+    }
+}

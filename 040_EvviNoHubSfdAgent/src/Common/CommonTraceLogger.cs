@@ -1,0 +1,27 @@
+using System.Diagnostics;
+using Microsoft.Extensions.Logging;
+using EvviNo.Hub.HubApi.Common;
+
+namespace EvviNo.Hub.SfdAgent.Common
+{
+    public class CommonTraceLogger : ICommonLogger
+    {
+        public void Log(LogLevel logLevel, string logMessage)
+        {
+            // Trace, Critical and None are dropped. Debug is logged at information level.
+            switch (logLevel)
+            {
+                case LogLevel.Debug:
+                case LogLevel.Information:
+                    Trace.TraceInformation(logMessage);
+                    break;
+                case LogLevel.Warning:
+                    Trace.TraceWarning(logMessage);
+                    break;
+                case LogLevel.Error:
+                    Trace.TraceError(logMessage);
+                    break;
+            }
+        }
+    }
+}

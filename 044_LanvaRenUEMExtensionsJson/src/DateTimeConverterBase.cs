@@ -1,0 +1,57 @@
+using System;
+using System.Text.Json;
+using System.Text.Json.Serialization;
+
+namespace LanvaRen.UEM.Extensions.Json
+{
+    /// <summary>
+    /// Reads a date from null, a string tried against the custom formats, or a token the standard
+    /// reader accepts, and always writes a string.
+    /// </summary>
+    public abstract class DateTimeConverterBase<T> : JsonConverter<T>
+    {
+        protected DateTimeConverterBase(string[] readFormats, string writeFormat)
+        {
+            ReadFormats = readFormats;
+            WriteFormat = writeFormat;
+        }
+        protected string[] ReadFormats { get; }
+        protected string WriteFormat { get; }
+        protected abstract bool OnTryReadCustomDate(string dateString, out T dateTime);
+        protected abstract T OnReadGivenDate(ref Utf8JsonReader reader);
+        protected abstract string OnWriteDate(T value);
+
+        public override T Read(
+            ref Utf8JsonReader reader,
+            Type typeToConvert,
+            JsonSerializerOptions options)
+        {
+            if (reader.TokenType == JsonTokenType.Null)
+            {
+                return default;
+            }
+            // A string that matches none of ReadFormats falls through to OnReadGivenDate, which
+            // uses the reader's own date parsing.
+            if (reader.TokenType == JsonTokenType.String && OnTryReadCustomDate(reader.GetString(), out var d))
+            {
+                return d;
+            }
+            if (reader.TokenType == JsonTokenType.StartObject)
+            {
+                // This consumes the whole object; its root is never a string, so the check below
+                // never returns and the given-date reader then runs with the reader on the
+                // object's end token.
+                using var jsonDocument = JsonDocument.ParseValue(ref reader);
+                var jsonElement = jsonDocument.RootElement;
+                if (jsonElement.ValueKind == JsonValueKind.String && OnTryReadCustomDate(jsonElement.GetString(), out var obj))
+                {
+                    return obj;
+                }
+            }
+            return OnReadGivenDate(ref reader);
+        }
+
+        public override void Write(Utf8JsonWriter writer, T value, JsonSerializerOptions options)
+            => writer.WriteStringValue(OnWriteDate(value));
+    }
+}

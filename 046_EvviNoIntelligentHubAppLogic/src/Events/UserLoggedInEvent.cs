@@ -1,0 +1,12 @@
+using Microsoft.Toolkit.Mvvm.Messaging.Messages;
+
+namespace EvviNo.IntelligentHub.App.Logic.Events
+{
+    /// <summary>
+    /// Signal only; the value is always true.
+    /// </summary>
+    public class UserLoggedInEvent : ValueChangedMessage<bool>
+    {
+        public UserLoggedInEvent() : base(true) { }
+    }
+}

@@ -1,0 +1,42 @@
+namespace LanvaRen.UEM.WorkflowEngine.Entity
+{
+    public enum ComparisionOperatorType
+    {
+        And,
+        BooleanEquals,
+        Not,
+        NumericEquals,
+        NumericGreaterThan,
+        NumericGreaterThanEquals,
+        NumericLessThan,
+        NumericLessThanEquals,
+        Or,
+        StringEquals,
+        StringGreaterThan,
+        StringGreaterThanEquals,
+        StringLessThan,
+        StringLessThanEquals,
+        TimestampEquals,
+        TimestampGreaterThan,
+        TimestampGreaterThanEquals,
+        TimestampLessThan,
+        TimestampLessThanEquals,
+        VersionEquals,
+        VersionGreaterThan,
+        VersionGreaterThanEquals,
+        VersionLessThan,
+        VersionLessThanEquals,
+        Contains,
+        NumericNotEquals,
+        StringStartsWith,
+        StringIncludes,
+        StringNotIncludes,
+        RuleEvaluates,
+        DateTimeWithin,
+        DateTimeNotWithin,
+        RuleEvaluatesV2,
+        IsNull,
+        StringEqualsIgnoreCase,
+        StringEqualsIgnoreCasePath
+    }
+}

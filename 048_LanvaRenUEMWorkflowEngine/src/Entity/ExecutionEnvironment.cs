@@ -1,0 +1,9 @@
+namespace LanvaRen.UEM.WorkflowEngine.Entity
+{
+    public enum ExecutionEnvironment
+    {
+        Default,
+        Device,
+        FreestyleWorker
+    }
+}

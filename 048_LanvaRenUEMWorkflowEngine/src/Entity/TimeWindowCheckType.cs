@@ -1,0 +1,8 @@
+namespace LanvaRen.UEM.WorkflowEngine.Entity
+{
+    public enum TimeWindowCheckType
+    {
+        In,
+        Out
+    }
+}

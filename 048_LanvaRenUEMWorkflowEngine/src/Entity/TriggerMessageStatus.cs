@@ -1,0 +1,9 @@
+namespace LanvaRen.UEM.WorkflowEngine.Entity
+{
+    public enum TriggerMessageStatus
+    {
+        Active,
+
+        Inactive
+    }
+}

@@ -1,0 +1,13 @@
+namespace LanvaRen.UEM.WorkflowEngine.Entity
+{
+    public enum TriggerSource
+    {
+        DEFAULT = 0,
+        SCHEDULE = 1,
+        LOGIN = 2,
+        LOGOUT = 3,
+        STARTUP = 4,
+        NETWORKCHANGE = 5,
+        CLIENTTRIGGER = 6
+    }
+}

@@ -1,0 +1,22 @@
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+
+namespace LanvaRen.UEM.WorkflowEngine.Entity
+{
+    public class WorkflowDefinition
+    {
+        [JsonIgnore]
+        public string Name { get; set; }
+        [JsonIgnore]
+        public Guid Uuid { get; set; }
+
+        public string Version { get; set; }
+        public string Comment { get; set; }
+
+        public string StartAt { get; set; }
+
+        public IDictionary<string, BaseState> States { get; set; }
+
+    }
+}

@@ -1,0 +1,9 @@
+namespace LanvaRen.UEM.WorkflowEngine.Enums
+{
+    public enum AuditEventType
+    {
+        Unknown,
+        Workflow,
+        WorkflowStep
+    }
+}

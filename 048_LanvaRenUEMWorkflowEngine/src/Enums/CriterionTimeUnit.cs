@@ -1,0 +1,10 @@
+namespace LanvaRen.UEM.WorkflowEngine.Enums
+{
+    public enum CriterionTimeUnit
+    {
+        Hours,
+        Days,
+        Weeks,
+        Months
+    }
+}

@@ -1,0 +1,9 @@
+namespace LanvaRen.UEM.WorkflowEngine.Enums
+{
+    public enum DeviceContext
+    {
+        Unkown,
+        DeviceOnly,
+        DeviceAndUser
+    }
+}

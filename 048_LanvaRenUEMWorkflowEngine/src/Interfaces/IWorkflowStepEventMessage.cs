@@ -1,0 +1,7 @@
+namespace LanvaRen.UEM.WorkflowEngine.Interfaces
+{
+    public interface IWorkflowStepEventMessage : IMessage
+    {
+        string StepName { get; }
+    }
+}

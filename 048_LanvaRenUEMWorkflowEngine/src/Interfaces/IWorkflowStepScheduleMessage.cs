@@ -1,0 +1,7 @@
+namespace LanvaRen.UEM.WorkflowEngine.Interfaces
+{
+    public interface IWorkflowStepScheduleMessage : IMessage
+    {
+        string StepName { get; }
+    }
+}

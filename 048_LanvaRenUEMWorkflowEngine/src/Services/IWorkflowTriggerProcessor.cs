@@ -1,0 +1,11 @@
+using LanvaRen.UEM.WorkflowEngine.Entity;
+using System;
+using System.Threading.Tasks;
+
+namespace LanvaRen.UEM.WorkflowEngine.Services
+{
+    public interface IWorkflowTriggerProcessor
+    {
+        Task TriggerAllWorkflowsForEventAsync(TriggerEvent triggerEvent, Guid deviceUuid);
+    }
+}

@@ -1,0 +1,23 @@
+namespace LanvaRen.UEM.WorkflowEngine
+{
+    public enum WorkflowStatus
+    {
+        Unknown,
+
+        /// <summary>
+        /// Maps to Not Complied in Device Detail
+        /// </summary>
+        ConditionNotMet,
+
+        NotEvaluated,
+
+        InProgress,
+
+        Completed,
+
+        Failed,
+
+        Blocked,
+        CompletedWithException
+    }
+}

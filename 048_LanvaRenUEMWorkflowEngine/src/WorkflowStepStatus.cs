@@ -1,0 +1,46 @@
+namespace LanvaRen.UEM.WorkflowEngine
+{
+    public enum WorkflowStepStatus
+    {
+        Unknown,
+
+        /// <summary>
+        /// Maps to Not Complied in Device Detail
+        /// </summary>
+        ConditionNotMet,
+
+        NotEvaluated,
+
+        InProgress,
+
+        Completed,
+
+        Failed,
+
+        Blocked,
+
+        WaitingForEvent,
+
+        WaitingForSchedule,
+
+        WaitingToBeRetried,
+
+        WaitingForTimeWindow,
+
+        VersionConflictResolved,
+
+        /// <summary>
+        /// This should never be sent to the Resource Status Messaging API 
+        /// This is only meant to be used for callbacks for V2Installers (Currently just RecordsUpdated as a callback for DataSync)
+        /// </summary>
+        CompletedWithException,
+
+        ConditionEvaluationFailed,
+
+        ConditionEvaluationBlocked,
+
+        RemovalFailed,
+
+        BlockRemovalFailed
+    }
+}

@@ -1,0 +1,9 @@
+namespace LanvaRen.UEM.Telemetry.Core
+{
+    public interface IBufferedMetricWriter
+    {
+        void AddToBuffer(string metricData);
+
+        void Flush();
+    }
+}

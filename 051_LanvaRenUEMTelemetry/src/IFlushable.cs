@@ -1,0 +1,7 @@
+namespace LanvaRen.UEM.Telemetry
+{
+    internal interface IFlushable
+    {
+        void Flush();
+    }
+}

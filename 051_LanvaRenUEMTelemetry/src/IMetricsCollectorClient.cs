@@ -1,0 +1,7 @@
+namespace LanvaRen.UEM.Telemetry
+{
+    public interface IMetricsCollectorClient
+    {
+        bool Send(string metricData);
+    }
+}

@@ -1,0 +1,10 @@
+namespace LanvaRen.UEM.Telemetry
+{
+    public enum MetricType
+    {
+        Counter,
+        Timer,
+        Gauge,
+        Compound
+    }
+}

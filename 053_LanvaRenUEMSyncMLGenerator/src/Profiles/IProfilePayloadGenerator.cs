@@ -1,0 +1,13 @@
+using LanvaRen.UEM.SyncML.Generator.Profiles.Model;
+
+namespace LanvaRen.UEM.SyncML.Generator.Profiles
+{
+    /// <summary>
+    /// Builds add and remove payloads for a profile on a given device.
+    /// </summary>
+    public interface IProfilePayloadGenerator
+    {
+        string GeneratePayload(ProfileContext profileContext, DeviceContext deviceContext);
+        (string payload, bool hasDeletedAlli) GenerateRemovePayload(ProfileContext profileContext, DeviceContext deviceContext);
+    }
+}

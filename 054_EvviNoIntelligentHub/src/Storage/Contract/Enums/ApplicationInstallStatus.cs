@@ -1,0 +1,39 @@
+namespace EvviNo.IntelligentHub.Storage.Contract.Enums
+{
+	/// <summary>
+	/// Enum for tracking application install status
+	/// </summary>
+	public enum ApplicationInstallStatus
+	{
+		/// <summary>
+		/// New members belong at the end: an entity stores this enum as its underlying number, so
+		/// reordering would change the meaning of stored rows.
+		/// </summary>
+		Unknown,
+		Queued,
+		Downloading,
+		Downloaded,
+		Installing,
+		Running,
+		Installed,
+		Updating,
+		Updated,
+		Uninstalling,
+		Uninstalled,
+		Configuring,
+		Configured,
+		InstallFailed,
+		DownloadFailed,
+		CatastrophicFailure,
+		StatusChanged,
+		UninstallFailed,
+		UninstallCatastrophicFailure,
+		Waiting,
+		Aborted,
+		Pending,
+		DownloadScheduled,
+		InstallScheduled,
+		PendingReboot,
+		Deferred
+	}
+}

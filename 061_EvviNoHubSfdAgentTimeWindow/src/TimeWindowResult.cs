@@ -1,0 +1,9 @@
+namespace EvviNo.Hub.SfdAgent.TimeWindow
+{
+    public enum TimeWindowResult
+    {
+        Open = 1,
+        Closed = 2,
+        Broken = 3
+    }
+}

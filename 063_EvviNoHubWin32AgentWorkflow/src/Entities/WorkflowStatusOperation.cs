@@ -1,0 +1,8 @@
+namespace EvviNo.Hub.Win32Agent.Workflow.Entities
+{
+    public enum WorkflowStatusOperation
+    {
+        Update,
+        Delete
+    }
+}

@@ -1,0 +1,7 @@
+namespace EvviNo.Hub.Win32Agent.Workflow.StepExecutors
+{
+    public interface IWorkflowFeedbackFromDsmAsyncObserver
+    {
+        void Subscribe();
+    }
+}

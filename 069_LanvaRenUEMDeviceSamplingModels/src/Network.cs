@@ -1,0 +1,16 @@
+using System;
+
+namespace LanvaRen.UEM.DeviceSampling.Models
+{
+    /// <summary>
+    /// Plain device attributes with no fingerprint logic of their own.
+    /// </summary>
+    [Serializable]
+    public class Network : DeviceAttribute
+    {
+        public string PublicIpAddress { get; set; }
+        public string WanIpAddress { get; set; }
+        public string EthernetMacAddress { get; set; }
+        public string WirelessMacAddress { get; set; }
+    }
+}

@@ -1,0 +1,67 @@
+using System.Linq;
+using System.Text;
+using FluentValidation;
+
+using System.Collections.Generic;
+
+namespace LanvaRen.UEM.DeviceSampling.Models.V2
+{
+    /// <summary>
+    /// Managed media list keyed by event type, with selected and deleted media identifiers per key.
+    /// </summary>
+    public class SelectiveManagedMediaListSample : ManagedMediaListSample
+    {
+        public Dictionary<string, List<string>> SelectedMediaIdentifiers { get; set; }
+
+        public Dictionary<string, List<string>> DeletedMediaIdentifiers { get; set; }
+
+        public override string GetSampleValueToComputeHash(StringBuilder stringBuilder)
+        {
+            stringBuilder.Append(this.SampleType);
+
+            if (this.SelectedMediaIdentifiers != null)
+            {
+                // Keys are taken in dictionary order and not sorted, and the keys themselves are
+                // not hashed; only identifiers within each key are sorted.
+                foreach(string eventType in this.SelectedMediaIdentifiers.Keys)
+                {
+                    // A null list under a key throws here.
+                    foreach(string mediaIdentifier in this.SelectedMediaIdentifiers[eventType].OrderBy(s=>s))
+                        stringBuilder.Append(mediaIdentifier);
+                }
+            }
+
+            // Deleted identifiers are appended after selected ones with no separator, so moving
+            // one between them can leave the hash unchanged.
+            if (this.DeletedMediaIdentifiers != null)
+            {
+                foreach (string eventType in this.DeletedMediaIdentifiers.Keys)
+                {
+                    foreach (string mediaIdentifier in this.DeletedMediaIdentifiers[eventType].OrderBy(s => s))
+                        stringBuilder.Append(mediaIdentifier);
+                }
+            }
+
+            return base.GetSampleValueToComputeHash(stringBuilder);
+        }
+
+        internal sealed class Validator : AbstractValidator<SelectiveManagedMediaListSample>
+        {
+            internal static Validator Instance { get; } = new Validator();
+
+            private Validator()
+            {
+                RuleForEach(s => s.Entries).SetValidator(ManagedMediaEntry.Validator.Instance).When(s => s.Entries != null);
+
+                // At least one of the two dictionaries must hold a key; a key with an empty list
+                // still counts as non-empty.
+                RuleFor(s => s.SelectedMediaIdentifiers).Must(
+                    (selectiveManagedApplicationList, selectedIdentifiers) =>
+                    (selectedIdentifiers != null && selectedIdentifiers.Count > 0) ||
+                    (selectiveManagedApplicationList.DeletedMediaIdentifiers != null && selectiveManagedApplicationList.DeletedMediaIdentifiers.Count > 0))
+                    .WithName("SelectedMediaIdentifiers & DeletedMediaIdentifiers")
+                    .WithMessage("Both SelectedMediaIdentifiers & DeletedMediaIdentifiers should not be empty");
+            }
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using VELVEREN.Win32.Interop.Interfaces;
+using BITSReference1_5;
+using System;
+using System.Net;
+using System.Security.Principal;
+using System.Threading;
+using System.Threading.Tasks;
+using EvviNo.Hub.Common.Json;
+using EvviNo.Hub.Win32Agent.Business.Sdk.ClientSdks.Entity;
+using BITS_BOOL = System.Int32;
+using HRESULT = System.Int32;
+
+namespace EvviNo.Hub.UpdateManager.Bits
+{
+  /// <summary>
+  /// Downloads a single file in the background with Windows BITS so a large upgrade package can
+  /// arrive without blocking the update loop.
+  /// </summary>
+  public interface IBitsDownloader
+  {
+    /// <summary>
+    /// Returns whether the download succeeded, together with the HTTP status, so a caller can tell
+    /// a server refusal from a local failure.
+    /// </summary>
+    Task<(bool success, HttpStatusCode statusCode)> DownloadFileAsync(string destinationPath, string sourceUrl, CancellationToken cancellationToken);
+  }
+
+}

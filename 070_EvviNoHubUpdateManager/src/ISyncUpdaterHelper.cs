@@ -1,0 +1,19 @@
+using VELVEREN.Win32.Agent.Entity.Logging;
+using VELVEREN.Win32.Interop.Interfaces;
+using VELVEREN.Win32.Mdm.Entity;
+using Microsoft.Extensions.Logging;
+using System.Xml.XPath;
+using EvviNo.Hub.Common;
+
+
+namespace EvviNo.Hub.UpdateManager
+{
+  /// <summary>
+  /// Prepares the updater before a run, using the context that holds the current upgrade's
+  /// progress.
+  /// </summary>
+  public interface ISyncUpdaterHelper
+  {
+    void InitializeUpdater(UpdateContext updateContext);
+  }
+}

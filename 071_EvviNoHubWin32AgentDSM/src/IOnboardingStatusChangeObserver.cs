@@ -1,0 +1,7 @@
+namespace EvviNo.Hub.Win32Agent.DSM
+{
+    public interface IOnboardingStatusChangeObserver
+    {
+        void Subscribe();
+    }
+}

@@ -1,0 +1,7 @@
+namespace EvviNo.Hub.Win32Agent.DSM
+{
+    public interface ISyncMessageRequestObserver
+    {
+        void Subscribe();
+    }
+}

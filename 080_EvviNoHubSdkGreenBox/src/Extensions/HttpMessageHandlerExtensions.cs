@@ -1,0 +1,34 @@
+using System.Net.Http;
+using EvviNo.Hub.Sdk.GreenBox.Http.Exceptions;
+
+namespace EvviNo.Hub.Sdk.GreenBox.Extensions
+{
+    /// <summary>
+    /// Extension for HttpMessageHandler
+    /// </summary>
+    public static class HttpMessageHandlerExtensions
+    {
+        /// <summary>
+        /// Parses the base HttpClientHandler from the supplied HttpHandler.
+        /// </summary>
+        /// <exception cref="InvalidBaseHandlerException"></exception>
+        /// <returns>HttpClientHandler</returns>
+        public static HttpClientHandler GetBaseHttpClientHandler(this HttpMessageHandler handler)
+        {
+            // A null handler throws the same exception as a chain that has no HttpClientHandler at
+            // its end.
+            if (handler == null) throw new InvalidBaseHandlerException("Missing base HttpClientHandler");
+
+            // The type must match HttpClientHandler exactly, so subclasses are walked past instead
+            // of being returned.
+            while (handler.GetType() != typeof(HttpClientHandler))
+            {
+                // A handler that is not a DelegatingHandler makes the cast yield null, which
+                // causes a NullReferenceException rather than the custom exception.
+                handler = (handler as DelegatingHandler).InnerHandler ?? throw new InvalidBaseHandlerException("Missing base HttpClientHandler");
+            }
+
+            return handler as HttpClientHandler;
+        }
+    }
+}

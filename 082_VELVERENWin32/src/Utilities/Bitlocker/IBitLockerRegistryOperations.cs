@@ -1,0 +1,9 @@
+namespace VELVEREN.Win32.Utilities.Bitlocker
+{
+    public interface IBitLockerRegistryOperations
+    {
+        void UpdateTpmRegistryWow6432Node();
+
+        void UpdateGroupPoliciesInRegistryForBitlockerEncryption();
+    }
+}

@@ -1,0 +1,24 @@
+namespace VELVEREN.Win32.Utilities.Bitsadmin
+{
+    using VELVEREN.Win32.Agent.Entity.ProxyConfiguration;
+    using System.Collections.Generic;
+
+    public interface IGetInetProxyConfig
+    {
+        bool? GetAutoDetectProxy();
+
+        bool? GetAutoDetectProxyFromHkcu();
+
+        string GetAutoScriptProxy();
+
+        string GetManualProxy();
+
+        string GetManualProxyFromHkcu();
+
+        string GetAutoScriptProxyFromHkcu();
+
+        List<string> GetProxyBypassFromHkcu();
+
+        List<string> GetProxyBypass();
+    }
+}

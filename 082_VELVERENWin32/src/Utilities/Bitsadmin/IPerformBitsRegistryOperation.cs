@@ -1,0 +1,11 @@
+namespace VELVEREN.Win32.Utilities.Bitsadmin
+{
+    using System.Threading.Tasks;
+
+    public interface IPerformBitsRegistryOperation
+    {
+        void CreateRegistryKeyForBitsAdminProxy();
+
+        Task<bool?> CopyINetSettingsAsync(string sid);
+    }
+}

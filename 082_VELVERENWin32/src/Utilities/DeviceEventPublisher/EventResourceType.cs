@@ -1,0 +1,11 @@
+namespace VELVEREN.Win32.Utilities.DeviceEventPublisher
+{
+    /// <summary>
+    /// Device Event Resource Type
+    /// </summary>
+    public enum EventResourceType
+    {
+        App,
+        TargetedSystemUpdate
+    }
+}

@@ -1,0 +1,10 @@
+using EvviNo.Hub.Device.Management.X509;
+
+namespace VELVEREN.Win32.Utilities.FileSignatureValidator
+{
+    public interface IFileSignatureValidator
+    {
+        bool VerifyFileTrustAndSignature(string fileName, string certificateName);
+        bool VerifyFileTrustAndSigningCertSubject(string fileName, string certSubjectPartial);
+    }
+}

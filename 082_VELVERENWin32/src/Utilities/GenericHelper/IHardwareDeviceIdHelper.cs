@@ -1,0 +1,7 @@
+namespace VELVEREN.Win32.Utilities.GenericHelper
+{
+	public interface IHardwareDeviceIdHelper
+	{
+		string GetOmadmHardwareDeviceId();
+	}
+}

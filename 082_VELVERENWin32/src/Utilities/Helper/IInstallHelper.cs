@@ -1,0 +1,7 @@
+namespace VELVEREN.Win32.Utilities.Helper
+{
+    public interface IInstallHelper
+    {
+        void CreateRegistryKeyForOSRebootedCheck();
+    }
+}

@@ -1,0 +1,13 @@
+using System.Threading.Tasks;
+
+namespace VELVEREN.Win32.Utilities.Hub
+{
+    public interface IProvideHubServiceTenantInfo
+    {
+        Task<string> GetTenantUrlFromDBAsync();
+
+        Task<bool> IsVidmConfiguredAsync();
+
+        Task<bool> IsGreenboxCatalogEnabledAsync();
+    }
+}

@@ -1,0 +1,7 @@
+namespace VELVEREN.Win32.Utilities.MSI
+{
+    public interface IMsiInProgress
+    {
+        bool MsiAlreadyRunning();
+    }
+}

@@ -1,0 +1,9 @@
+using System.Management.Automation;
+
+namespace VELVEREN.Win32.Utilities.Notification
+{
+	public enum ToastButtonType
+	{
+		Primary, Secondary, Tertiary
+    }
+}

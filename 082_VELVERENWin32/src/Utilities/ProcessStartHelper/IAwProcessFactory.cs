@@ -1,0 +1,8 @@
+namespace VELVEREN.Win32.Utilities.ProcessStartHelper
+{
+    public interface IAwProcessFactory
+    {
+        IAwProcess GetNewAwProcessInstance();
+
+    }
+}

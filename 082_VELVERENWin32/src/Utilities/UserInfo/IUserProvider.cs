@@ -1,0 +1,13 @@
+using System;
+using System.Threading.Tasks;
+using EvviNo.Hub.Win32Agent.Common.FuncResult;
+
+namespace VELVEREN.Win32.Utilities.UserInfo
+{
+    public interface IUserProvider
+    {
+        Task<string> GetUserUuidAsync();
+
+        Task<Result<(string entitlement, string ownership)>> IsCurrentUserEntitledAsync(Guid userUuid);
+    }
+}

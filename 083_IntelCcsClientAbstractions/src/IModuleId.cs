@@ -1,0 +1,9 @@
+using System;
+
+namespace Intel.Ccs.Client.Abstractions
+{
+  public interface IModuleId
+  {
+    Guid Id { get; }
+  }
+}

@@ -1,0 +1,7 @@
+namespace Intel.Ccs.Client.Abstractions
+{
+  public interface IModuleInfo : IModuleId
+  {
+    string Name { get; }
+  }
+}

@@ -1,0 +1,23 @@
+namespace EvviNo.IntelligentHub.Modules.Infra.Contract.Enums
+{
+    /// <summary>
+    /// Represents the ordering of Apps.
+    /// </summary>
+    public enum AppDisplayOrder
+    {
+        /// <summary>
+        /// No Value
+        /// </summary>
+        None = 0,
+
+        /// <summary>
+        /// List
+        /// </summary>
+        List = 1,
+
+        /// <summary>
+        /// Grid
+        /// </summary>
+        Grid = 2
+    }
+}

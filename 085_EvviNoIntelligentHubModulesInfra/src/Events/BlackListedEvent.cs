@@ -1,0 +1,15 @@
+using Microsoft.Toolkit.Mvvm.Messaging.Messages;
+
+namespace EvviNo.IntelligentHub.Modules.Infra.Contract.Events
+{
+    public class BlackListedEvent : ValueChangedMessage<bool>
+    {
+        /// <summary>
+        /// The value is always true. Receiving the message is the signal.
+        /// </summary>
+        public BlackListedEvent() : base(true)
+        {
+            
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace EvviNo.Hub.Common
+{
+    public interface IObjectMap
+    {
+        object GetValue(string name);
+    }
+}

@@ -1,0 +1,9 @@
+namespace EvviNo.Hub.Win32Agent.HealthMonitoringServiceBusiness.Interface
+{
+    public interface ITriggerRepair
+    {
+        bool TriggerRepair();
+
+        bool LaunchRepair(string productCode);
+    }
+}

@@ -1,0 +1,81 @@
+using LanvaRen.UEM.TimeWindow.Entities;
+using LanvaRen.UEM.TimeWindow.Extensions;
+using LanvaRen.UEM.TimeWindow.Services;
+using LanvaRen.UEM.WorkflowEngine.Interfaces;
+
+using EnsureThat;
+
+using Microsoft.Extensions.Logging;
+
+using Newtonsoft.Json.Linq;
+
+using System.Linq;
+using System.Threading.Tasks;
+
+namespace EvviNo.Hub.Win32Agent.TimeWindow.Workflow.ChoiceValueProviders
+{
+    /// <summary>
+    /// Choice provider to determine if the device is within the time window.
+    /// </summary>
+    /// <seealso cref="LanvaRen.UEM.WorkflowEngine.Interfaces.IChoiceValueProvider" />
+    public class IsInTimeWindowChoiceValueProvider : IChoiceValueProvider
+    {
+        private readonly ILogger<IsInTimeWindowChoiceValueProvider> logger;
+        private readonly ITimeWindowEvaluationService evaluationService;
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="IsInTimeWindowChoiceValueProvider"/> class.
+        /// </summary>
+        /// <param name="logger">The logger.</param>
+        /// <param name="evaluationService">The evaluation service.</param>
+        public IsInTimeWindowChoiceValueProvider(
+            ILogger<IsInTimeWindowChoiceValueProvider> logger,
+            ITimeWindowEvaluationService evaluationService)
+        {
+            this.logger = logger;
+            this.evaluationService = evaluationService;
+        }
+
+        /// <summary>
+        /// Gets the choice value for the Workflow Engine.
+        /// </summary>
+        /// <param name="context">The StepExecutionContext instance.</param>
+        /// <param name="arguments">The vector of arguments.</param>
+        /// <returns>
+        /// The choice value as JSON token.
+        /// </returns>
+        public async Task<JToken> GetValueAsync(StepExecutionContext context, params string[] arguments)
+        {
+            // A null context, a null argument array or an empty one throws here, before the try
+            // block, so the caller sees the exception rather than a false result.
+            Ensure.That(context, nameof(context)).IsNotNull();
+            Ensure.That(arguments, nameof(arguments)).IsNotNull();
+            Ensure.That(arguments, nameof(arguments)).HasItems();
+
+            try
+            {
+                logger.LogInformation("Evaluating time window for Workflow to determine if the device is IN time window. Context: {@Context}, Arguments: {@Arguments}", context, arguments);
+
+                // Only the first argument is read; any further arguments are logged but otherwise
+                // ignored.
+                var type = arguments.First().GetEnumMember<TimeWindowType>();
+                var result = await evaluationService.EvaluateAsync(type);
+
+                // When the evaluation reports no window available, the step is treated as inside a
+                // window, so a device without windows is never held back by this check.
+                if (!result.IsAvailable)
+                {
+                    result.Value = true; // IN time window gets enabled
+                }
+
+                logger.LogInformation("Evaluation result of the device IN time window {@result} - Context: {@Context}, Arguments: {@Arguments}", result, context, arguments);
+                return JToken.FromObject(result);
+            }
+            catch (System.Exception e)
+            {
+                logger.LogError(e, "An error occurred while evaluating time window for Workflow. Context: {@Context}, Arguments: {@Arguments}", context, arguments);
+                return JToken.FromObject(new TimeWindowEvaluationResult(false));
+            }
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace LanvaRen.UEM.Messaging.DbPersistentQueue
+{
+    public interface ICleanupMessages
+    {
+        void Clean();
+    }
+}

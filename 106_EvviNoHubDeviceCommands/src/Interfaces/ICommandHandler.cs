@@ -1,0 +1,9 @@
+using EvviNo.Hub.DeviceCommands.Utils;
+
+namespace EvviNo.Hub.DeviceCommands.Interfaces
+{
+    public interface ICommandHandler
+    {
+        System.IObservable<CommandResult> Execute(CommandContext context);
+    }
+}

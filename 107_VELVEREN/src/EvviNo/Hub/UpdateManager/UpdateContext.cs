@@ -1,0 +1,40 @@
+using System;
+
+namespace EvviNo.Hub.UpdateManager
+{
+    public class UpdateContext
+    {
+        #region Properties
+        public string UpdateVersion { get; set; }
+        public string SfdUpdateVersion { get; set; }
+
+        public int UpdateAttempts { get; set; }
+
+        public UpdateError ErrorType { get; set; }
+
+        public string ErrorDescription { get; set; }
+
+        public bool IsImageScenario { get; set; }
+
+        public UpdateState State { get; set; }
+
+        public UpdateStatus StateStatus { get; set; }
+
+        public UpdateStatus OverallStatus { get; set; }
+
+        public DateTimeOffset OverallStatusTimestamp { get; set; }
+
+        public DateTimeOffset StateTimestamp { get; set; }
+
+        public DateTimeOffset StateStatusTimestamp { get; set; }
+
+        public DateTimeOffset LastDownloadAttempt { get; set; } = DateTimeOffset.MinValue;
+
+        public DateTimeOffset NextDownloadAttempt { get; set; } = DateTimeOffset.MinValue;
+
+        public string LastReportedHubVersion { get; set; }
+
+        public bool Done => this.OverallStatus >= UpdateStatus.Completed;
+        #endregion
+    }
+}

@@ -1,0 +1,10 @@
+namespace VELVEREN.Win32.Agent.Entity.Process
+{
+    public class ProcessResult
+    {
+        public int ExitCode { get; set; } = int.MinValue;
+        public string StandardOutput { get; set; }
+        public string StandardError { get; set; }
+        public bool IsWaitForExitEnabled { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace EvviNo.Hub.Storage.LiteDB.Upgrade.SqliteSchemaMigration
+{
+    public interface ISqliteSchemaMigration
+    {
+        bool MigrateSQLiteSchema();
+    }
+}

@@ -1,0 +1,9 @@
+namespace VELVEREN.Windows.SystemAndSecurity.Firewall
+{
+    public enum FirewallProfileType
+    {
+        Private = 1,
+        Public,
+        Domain,
+    }
+}
