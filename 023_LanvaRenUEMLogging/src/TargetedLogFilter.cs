@@ -21,11 +21,19 @@ internal sealed class TargetedLogFilter
             {
                 b.AddFilter(child.Key, LogLevel.None);
             }
+
+            b.AddProvider(InMemoryProvider.Instance);
         });
 
         innerFactory = services.BuildServiceProvider().GetRequiredService<ILoggerFactory>();
 
         this.targetedLoggingProvider = targetedLoggingProvider;
+    }
+
+    public bool Filter(string category, LogLevel logLevel)
+    {
+        return targetedLoggingProvider.GetCurrent().IsVerboseEnabled(category)
+            || cache.GetOrAdd(category, innerFactory.CreateLogger).IsEnabled(logLevel);
     }
 
     private sealed class InMemoryProvider : ILoggerProvider
