@@ -48,7 +48,11 @@ namespace LanvaRen.UEM.SamplesDataModel.BitLocker {
     /// <summary>
     /// Zero is the proto3 default, so this member is what an absent field decodes to.
     /// </summary>
-    EncryptionInProgress = 0,
+    [pbr::OriginalName("CONVERSION_STATUS_TYPE_ENCRYPTION_IN_PROGRESS")] EncryptionInProgress = 0,
+    [pbr::OriginalName("CONVERSION_STATUS_TYPE_USED_SPACE_ONLY_ENCRYPTED")] UsedSpaceOnlyEncrypted = 1,
+    [pbr::OriginalName("CONVERSION_STATUS_TYPE_FULLY_ENCRYPTED")] FullyEncrypted = 2,
+    [pbr::OriginalName("CONVERSION_STATUS_TYPE_FULLY_DECRYPTED")] FullyDecrypted = 3,
+    [pbr::OriginalName("CONVERSION_STATUS_TYPE_DECRYPTION_IN_PROGRESS")] DecryptionInProgress = 4,
   }
 
   #endregion

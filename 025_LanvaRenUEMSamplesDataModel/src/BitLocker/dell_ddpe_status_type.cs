@@ -42,6 +42,10 @@ namespace LanvaRen.UEM.SamplesDataModel.BitLocker {
   /// Represents  Dell DDPE status types.
   /// </summary>
   public enum DellDdpeStatusType {
+    [pbr::OriginalName("DELL_DDPE_STATUS_TYPE_NOT_FOUND")] NotFound = 0,
+    [pbr::OriginalName("DELL_DDPE_STATUS_TYPE_ENABLED")] Enabled = 1,
+    [pbr::OriginalName("DELL_DDPE_STATUS_TYPE_DISABLED")] Disabled = 2,
+    [pbr::OriginalName("DELL_DDPE_STATUS_TYPE_INVALID")] Invalid = 3,
   }
 
   #endregion

@@ -28,7 +28,7 @@ public class TimeWindowEvaluationResult
     {
     }
 
-    public TimeWindowEvaluationResult(bool isAvailable, bool value)
+    public TimeWindowEvaluationResult(bool isAvailable, bool value = false)
     {
         IsAvailable = isAvailable;
         Value = value;

@@ -38,7 +38,7 @@ public static class EnumExtensions
             throw new ArgumentNullException(nameof(memberName));
         }
 
-        // Matching ignores case and accepts either the EnumMember value or the C# name. When
+        // Matching ignores case and uses the EnumMember value, or the C# name of a member without one. When
         // nothing matches, defaultValue is returned.
         var fields = typeof(T).GetFields(
             BindingFlags.Public | BindingFlags.Static);
