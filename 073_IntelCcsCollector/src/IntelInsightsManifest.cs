@@ -55,7 +55,7 @@ public class IntelInsightsManifest : ModuleBase
     {
         try
         {
-            Logger.LogMessage(LogLevel.Info, $"Starting {Name}");
+            Logger.LogMessage(LogLevel.Information, $"Starting {Name}");
 
             // Log every execution in order to keep track of the execution times
             _executionScheduler.UpdateExecutionProperties(moduleArgs);
@@ -67,7 +67,7 @@ public class IntelInsightsManifest : ModuleBase
                 var timeUntilNextRun = _executionScheduler.TimeUntilNextRun();
                 var message = $"ExecuteAsync(): Time until next execution: {timeUntilNextRun}. Skipping.";
 
-                Logger.LogMessage(LogLevel.Info, message);
+                Logger.LogMessage(LogLevel.Information, message);
                 // A skipped run reports false but carries the remaining wait, so the caller can
                 // tell when to try again.
                 return new ModuleExecutionResult(false, message, timeUntilNextRun);
@@ -113,7 +113,7 @@ public class IntelInsightsManifest : ModuleBase
                 return new ModuleExecutionResult(false, resultDetails, _executionScheduler.TimeUntilNextRun());
             }
 
-            Logger.LogMessage(LogLevel.Info, "Successfully collected manifest information");
+            Logger.LogMessage(LogLevel.Information, "Successfully collected manifest information");
 
             // Upload happens only after a successful collection, and the settings are passed so
             // the upload can use the same configuration.
@@ -128,7 +128,7 @@ public class IntelInsightsManifest : ModuleBase
                     _executionScheduler.TimeUntilNextRun());
             }
 
-            Logger.LogMessage(LogLevel.Info, "Manifest uploaded successfully");
+            Logger.LogMessage(LogLevel.Information, "Manifest uploaded successfully");
 
             // At this point jobSucceeded is always true; the message is the collector's own.
             return new ModuleExecutionResult(jobSucceeded, resultDetails, _executionScheduler.TimeUntilNextRun());

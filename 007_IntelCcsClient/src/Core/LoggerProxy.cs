@@ -52,12 +52,12 @@ namespace Intel.Ccs.Client.Core
         {
             var logLevel = _options.LogLevel;
 
-            if (logLevel == LogLevel.NoLogging)
+            if (logLevel == LogLevel.None)
             {
                 return false;
             }
 
-            if (targetLogLevel == LogLevel.NoLogging)
+            if (targetLogLevel == LogLevel.None)
             {
                 return false;
             }

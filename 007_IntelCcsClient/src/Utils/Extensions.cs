@@ -13,7 +13,7 @@ namespace Intel.Ccs.Client.Utils
         /// <param name="timeSpan1">The first <see cref="TimeSpan"/>.</param>
         /// <param name="timeSpan2">The second <see cref="TimeSpan"/>.</param>
         /// <returns>The smallest <see cref="TimeSpan"/> object amongst the parameters.</returns>
-        public static TimeSpan MinTimeSpan(TimeSpan timeSpan1, TimeSpan timeSpan2)
+        public static TimeSpan MinTimeSpan(this TimeSpan timeSpan1, TimeSpan timeSpan2)
         {
             // If the first time span is less than the second then return the first.
             // Guaranteeing that the first is returned when the two timespans are equal.

@@ -42,7 +42,7 @@ namespace Intel.Ccs.Client.Wrappers
             }
             catch (PlatformNotSupportedException)
             {
-                _logger.LogMessage(LogLevel.Warn, "Certificate Revocation List validation is not available on this platform. Proceeding without revocation checks.");
+                _logger.LogMessage(LogLevel.Warning, "Certificate Revocation List validation is not available on this platform. Proceeding without revocation checks.");
             }
 
             httpClientHandler.UseProxy = _clientOptions.UseProxy;

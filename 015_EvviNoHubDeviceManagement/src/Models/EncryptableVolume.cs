@@ -925,5 +925,10 @@ namespace EvviNo.Hub.Device.Management.Models
                 return (uint)result.ReturnValue.Value;
             }
         }
+
+        public string ReportToConsole()
+        {
+            return $@"Win32_EncryptableVolume.DeviceID=""{this.DeviceID}""";
+        }
     }
 }

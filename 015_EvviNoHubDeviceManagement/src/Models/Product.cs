@@ -169,5 +169,10 @@ namespace EvviNo.Hub.Device.Management.Models
                 return (uint)client.InvokeMethod(this.instance, "Upgrade", methodParameters).ReturnValue.Value;
             }
         }
+
+        public string ReportToConsole()
+        {
+            return $@"Win32_Product.IdentifyingNumber=""{this.IdentifyingNumber}"",Name=""{this.Name}"",Version=""{this.Version}""";
+        }
     }
 }

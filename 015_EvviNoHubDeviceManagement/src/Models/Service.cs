@@ -202,5 +202,10 @@ namespace EvviNo.Hub.Device.Management.Models
                 return (uint)client.InvokeMethod(this.instance, "Delete", methodParameters).ReturnValue.Value;
             }
         }
+
+        public string ReportToConsole()
+        {
+            return $@"Win32_Service.Name=""{this.Name}""";
+        }
     }
 }

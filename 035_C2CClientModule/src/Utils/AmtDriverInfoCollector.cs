@@ -24,12 +24,12 @@ namespace C2CClientModule.Utils
             List<AmtDriverInfo> components = new List<AmtDriverInfo>();
             try
             {
-                _logger.LogMessage(LogLevel.Info, "Collecting AMT driver information...", nameof(GetAmtDrivers));
+                _logger.LogMessage(LogLevel.Information, "Collecting AMT driver information...", nameof(GetAmtDrivers));
                 components = GetDriversUsingCmd();
 
                 if (components.Count == 0)
                 {
-                    _logger.LogMessage(LogLevel.Info, "No Intel AMT drivers detected.", nameof(GetAmtDrivers));
+                    _logger.LogMessage(LogLevel.Information, "No Intel AMT drivers detected.", nameof(GetAmtDrivers));
                     return null;
                 }
             }
@@ -155,11 +155,11 @@ namespace C2CClientModule.Utils
         /// </summary>
         public void DisplayComponentVersions(List<AmtDriverInfo> components)
         {
-            _logger.LogMessage(LogLevel.Info, "------------------ Intel AMT drivers --------------------", nameof(DisplayComponentVersions));
+            _logger.LogMessage(LogLevel.Information, "------------------ Intel AMT drivers --------------------", nameof(DisplayComponentVersions));
             foreach (var comp in components) {
-                _logger.LogMessage(LogLevel.Info, $"{comp.DeviceName}: {comp.DriverVersion}", nameof(DisplayComponentVersions));
+                _logger.LogMessage(LogLevel.Information, $"{comp.DeviceName}: {comp.DriverVersion}", nameof(DisplayComponentVersions));
             }
-            _logger.LogMessage(LogLevel.Info, "---------------------------------------------------------", nameof(DisplayComponentVersions));
+            _logger.LogMessage(LogLevel.Information, "---------------------------------------------------------", nameof(DisplayComponentVersions));
         }
 
         public string GetAmtDriversStr(List<AmtDriverInfo> components) {

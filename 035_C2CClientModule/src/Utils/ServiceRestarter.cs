@@ -24,23 +24,23 @@ namespace C2CClientModule.Utils
             // else is attempted.
             if (string.IsNullOrEmpty(serviceName))
             {
-                _logger.LogMessage(LogLevel.Info, $"Can not restart LMS service, because is not installed in the device...", nameof(RestartService));
+                _logger.LogMessage(LogLevel.Information, $"Can not restart LMS service, because is not installed in the device...", nameof(RestartService));
                 return;
             }
 
             ServiceControllerStatus serviceStatus = _serviceWrapper.GetServiceStatus();
 
-            _logger.LogMessage(LogLevel.Info, $"Restarting {serviceName} service...", nameof(RestartService));
-            _logger.LogMessage(LogLevel.Info, $"{serviceName} service status: {serviceStatus}", nameof(RestartService));
+            _logger.LogMessage(LogLevel.Information, $"Restarting {serviceName} service...", nameof(RestartService));
+            _logger.LogMessage(LogLevel.Information, $"{serviceName} service status: {serviceStatus}", nameof(RestartService));
 
             // Stop the service if it's not already stopped
             if (!_serviceWrapper.IsServiceStopped())
             {
-                _logger.LogMessage(LogLevel.Info, $"Stopping {serviceName} service...", nameof(RestartService));
+                _logger.LogMessage(LogLevel.Information, $"Stopping {serviceName} service...", nameof(RestartService));
 
                 if (_serviceWrapper.StopService())
                 {
-                    _logger.LogMessage(LogLevel.Info, $"{serviceName} service stopped", nameof(RestartService));
+                    _logger.LogMessage(LogLevel.Information, $"{serviceName} service stopped", nameof(RestartService));
                 }
                 else
                 {
@@ -52,13 +52,13 @@ namespace C2CClientModule.Utils
             }
 
             // Start the service
-            _logger.LogMessage(LogLevel.Info, $"Starting {serviceName} service...", nameof(RestartService));
+            _logger.LogMessage(LogLevel.Information, $"Starting {serviceName} service...", nameof(RestartService));
 
             // Start also runs when the service was already stopped, so a stopped service ends up
             // running.
             if (_serviceWrapper.StartService())
             {
-                _logger.LogMessage(LogLevel.Info, $"{serviceName} service started", nameof(RestartService));
+                _logger.LogMessage(LogLevel.Information, $"{serviceName} service started", nameof(RestartService));
             }
             else
             {

@@ -11,7 +11,7 @@ namespace C2CClientModule.wrappers
             return RpcClient.rpcCheckAccess();
         }
 
-        public (int Code, string Result) RpcExec([In] byte[] rpcCmd)
+        public (int ReturnValue, string SolResponse) RpcExec([In] byte[] rpcCmd)
         {
             var ptrResult = IntPtr.Zero;
             // The native side fills ptrResult; it stays zero if nothing is returned.

@@ -41,7 +41,7 @@ namespace Intel.Ccs.Collector.Core
                     // The upsert task is not awaited, so a read straight after it may still see
                     // the old value.
                     _storage.UpsertAsync(NextExecutionDateKey, nextExecutionDate);
-                    _logger.LogMessage(LogLevel.Info, $"Updated: '{NextExecutionDateKey}' to {nextExecutionDate}'", nameof(UpdateExecutionProperties));
+                    _logger.LogMessage(LogLevel.Information, $"Updated: '{NextExecutionDateKey}' to {nextExecutionDate}'", nameof(UpdateExecutionProperties));
                 }
                 else
                 {
@@ -114,7 +114,7 @@ namespace Intel.Ccs.Collector.Core
                 nextExecutionDate = nextExecutionDate.AddMinutes(randomNumberInMinutes);
 
                 _storage.UpsertAsync(NextExecutionDateKey, nextExecutionDate);
-                _logger.LogMessage(LogLevel.Info, $"Next execution date: '{nextExecutionDate}'", nameof(SaveNextExecTime));
+                _logger.LogMessage(LogLevel.Information, $"Next execution date: '{nextExecutionDate}'", nameof(SaveNextExecTime));
             }
         }
 
@@ -127,7 +127,7 @@ namespace Intel.Ccs.Collector.Core
             {
                 var value = TimeSpan.FromSeconds(dblValue);
                 _storage.UpsertAsync(key, value);
-                _logger.LogMessage(LogLevel.Info, $"Updated: '{key}' to ({dblValue}) sec.", nameof(SetExecutionProperties));
+                _logger.LogMessage(LogLevel.Information, $"Updated: '{key}' to ({dblValue}) sec.", nameof(SetExecutionProperties));
             }
             else
             {

@@ -43,7 +43,7 @@ public class ConfigurationService : IConfigurationService
         }
 
         // Deserialize the features settings
-        if (!settings.FeaturesSettings.TryGet(out System.Collections.Generic.List<FeatureSettings> features))
+        if (!settings.FeaturesSettings.TryGet(out System.Collections.Generic.List<Models.FeatureSettings> features))
         {
             _logger.LogMessage(LogLevel.Debug, "Was not possible to deserialize the features settings");
             return string.Empty;

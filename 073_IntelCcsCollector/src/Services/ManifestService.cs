@@ -64,7 +64,7 @@ namespace Intel.Ccs.Collector.Services
                     var deviceId = jsonData.GetProperty("system").GetProperty("id").GetProperty("device").GetString();
 
                     var manifestEndpoint = $"api/v3/devices/{deviceId}/manifests";
-                    _logger.LogMessage(LogLevel.Info, $"Sending payload to {moduleArgs.TargetApi}{manifestEndpoint}", nameof(UploadManifestAsync));
+                    _logger.LogMessage(LogLevel.Information, $"Sending payload to {moduleArgs.TargetApi}{manifestEndpoint}", nameof(UploadManifestAsync));
 
                     var manifestResult = await PostManifestAsync(manifestEndpoint, content, moduleSettings);
 
@@ -75,14 +75,14 @@ namespace Intel.Ccs.Collector.Services
                 }
                 catch (Exception ex)
                 {
-                    _logger.LogMessage(LogLevel.Info, "Could not post manifest, check the path.", nameof(UploadManifestAsync));
+                    _logger.LogMessage(LogLevel.Information, "Could not post manifest, check the path.", nameof(UploadManifestAsync));
 
                     // A stored flag for testing: when it is set, a failed post still advances the
                     // schedule, so the collector does not retry right away.
                     var ignorePostManifestFailure = _storage.GetStorageValue(IgnorePostManifestFailureKey, false);
                     if (ignorePostManifestFailure)
                     {
-                        _logger.LogMessage(LogLevel.Info, "Test mode IgnorePostManifestFailure property is set.", nameof(UploadManifestAsync));
+                        _logger.LogMessage(LogLevel.Information, "Test mode IgnorePostManifestFailure property is set.", nameof(UploadManifestAsync));
                         _executionScheduler.SaveNextExecTime(moduleArgs.IsForcedExecution);
                     }
 
@@ -91,7 +91,7 @@ namespace Intel.Ccs.Collector.Services
 
                     // Writes the whole manifest to the log at Info level so the failed payload can
                     // be inspected.
-                    _logger.LogMessage(LogLevel.Info, manifestResponse.ManifestString, nameof(UploadManifestAsync));
+                    _logger.LogMessage(LogLevel.Information, manifestResponse.ManifestString, nameof(UploadManifestAsync));
 
                     return false;
                 }
@@ -118,16 +118,16 @@ namespace Intel.Ccs.Collector.Services
 
             // The labels are swapped: ReasonPhrase is printed as the code and StatusCode as the
             // reason.
-            _logger.LogMessage(LogLevel.Info, $"Response Code: {httpResponse.ReasonPhrase}\nResponse Reason: {httpResponse.StatusCode}", nameof(PostManifestAsync));
+            _logger.LogMessage(LogLevel.Information, $"Response Code: {httpResponse.ReasonPhrase}\nResponse Reason: {httpResponse.StatusCode}", nameof(PostManifestAsync));
 
             if (httpResponse.Headers.TryGetValues("x-amzn-RequestId", out var requestIds))
             {
                 var firstRequestId = requestIds.FirstOrDefault();
-                _logger.LogMessage(LogLevel.Info, $"X-Request-Id: {firstRequestId}", nameof(PostManifestAsync));
+                _logger.LogMessage(LogLevel.Information, $"X-Request-Id: {firstRequestId}", nameof(PostManifestAsync));
             }
             else
             {
-                _logger.LogMessage(LogLevel.Info, "X-Request-Id header not found", nameof(PostManifestAsync));
+                _logger.LogMessage(LogLevel.Information, "X-Request-Id header not found", nameof(PostManifestAsync));
             }
 
             // Reads the body before checking the status, because both the error and success paths
@@ -146,8 +146,8 @@ namespace Intel.Ccs.Collector.Services
                 {
                     foreach (var error in errorResponse.Errors)
                     {
-                        _logger.LogMessage(LogLevel.Info, $"Error Code: {error?.Code}", nameof(PostManifestAsync));
-                        _logger.LogMessage(LogLevel.Info, $"Error Detail: {error?.Detail}", nameof(PostManifestAsync));
+                        _logger.LogMessage(LogLevel.Information, $"Error Code: {error?.Code}", nameof(PostManifestAsync));
+                        _logger.LogMessage(LogLevel.Information, $"Error Detail: {error?.Detail}", nameof(PostManifestAsync));
                     }
                 }
 

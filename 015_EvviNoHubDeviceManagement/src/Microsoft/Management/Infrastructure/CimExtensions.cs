@@ -11,5 +11,15 @@ namespace Microsoft.Management.Infrastructure {
             }
             return t;
         }
+
+        public static uint InvokeMethod(this CimInstance instance, string methodName, params CimMethodParameter[] parameters) {
+            using (var session = CimSession.Create(null)) {
+                var methodParameters = new CimMethodParametersCollection();
+                foreach (var parameter in parameters) {
+                    methodParameters.Add(parameter);
+                }
+                return (uint)session.InvokeMethod(instance, methodName, methodParameters).ReturnValue.Value;
+            }
+        }
     }
 }
