@@ -28,6 +28,31 @@ namespace EvviNo.Hub.Sdk.Navigation
         /// <summary>
         ///  Refreshing an existing page.
         /// </summary>
-        Refresh
+        Refresh,
+
+        /// <summary>
+        /// The navigation mode is not one the SDK maps.
+        /// </summary>
+        Undefined,
+
+        /// <summary>
+        /// No navigation type is given.
+        /// </summary>
+        None,
+
+        /// <summary>
+        /// Navigating to a new page that starts a new task.
+        /// </summary>
+        NewTask,
+
+        /// <summary>
+        /// Pushing a page on top of the current one.
+        /// </summary>
+        Push,
+
+        /// <summary>
+        /// Navigating back before the enrollment restarts.
+        /// </summary>
+        BeforeEnrollRestart
     }
 }

@@ -59,7 +59,7 @@ public class SecureTokenVault : ITokenVault
             // Whitespace-only data is returned as is, without decryption.
             if (!string.IsNullOrWhiteSpace(data))
             {
-                var cryptoAlgorithm = CryptographicProvider.GetSymmetricAlgorithm(SymmetricAlgorithms.Aes);
+                var cryptoAlgorithm = CryptographicProvider.GetSymmetricAlgorithm(SymmetricAlgorithms.AesCbcPkcs7);
                 var keySet = await KeyManager.RetrieveKeySetAsync(key);
 
                 // Stored data with no key set cannot be decrypted, so this fails loudly rather
@@ -141,7 +141,7 @@ public class SecureTokenVault : ITokenVault
                 await KeyManager.StoreKeyAsync(key, keySet);
             }
 
-            var cryptoAlgorithm = CryptographicProvider.GetSymmetricAlgorithm(SymmetricAlgorithms.Aes);
+            var cryptoAlgorithm = CryptographicProvider.GetSymmetricAlgorithm(SymmetricAlgorithms.AesCbcPkcs7);
             cryptoAlgorithm.Key = keySet.Key;
             // The value is UTF-8 encoded, then Base64-encoded, and only that Base64 text is
             // encrypted.

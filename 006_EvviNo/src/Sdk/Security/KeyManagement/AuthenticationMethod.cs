@@ -33,6 +33,11 @@ namespace EvviNo.Sdk.Security.KeyManagement
         /// <summary>
         /// The passport access authentication method.
         /// </summary>
-        Passport
+        Passport,
+
+        /// <summary>
+        /// No user authentication: the device-bound method the key manager adds itself.
+        /// </summary>
+        None
     }
 }

@@ -1,0 +1,10 @@
+namespace EvviNo.Hub.Sdk.Diagnostics.Telemetry
+{
+    /// <summary>
+    /// This interface represents a user action sent through <see cref="ITelemetry"/>; the writer sends its
+    /// Name and its ToString() text.
+    /// </summary>
+    public interface ITelemetryAction : ITelemetryType
+    {
+    }
+}
