@@ -7,6 +7,7 @@ using LanvaRen.UEM.Extensions.Json;
 using System.Collections.Generic;
 using System.Collections.Concurrent;
 using System;
+using LanvaRen.UEM.DeviceSampling.Models.V2;
 using JsonConverterAttribute = System.Text.Json.Serialization.JsonConverterAttribute;
 using JsonIgnoreAttribute = System.Text.Json.Serialization.JsonIgnoreAttribute;
 
@@ -17,8 +18,8 @@ namespace LanvaRen.UEM.DeviceSampling.Models
     public abstract partial class BaseSample:IDeviceAttribute
     {
         /// <summary>
-        /// Type GUID of the open List&lt;&gt;, compared against property types when deciding
-        /// whether to walk a value as a list.
+        /// Type GUID of the open List&lt;&gt;. The list checks compare generic type definitions
+        /// instead, since Mono gives every generic type the same empty GUID.
         /// </summary>
         public static readonly Guid ListTypeGuid = typeof(List<>).GUID;
         protected static readonly byte[] EmptyHash = Array.Empty<byte>();
@@ -77,6 +78,42 @@ namespace LanvaRen.UEM.DeviceSampling.Models
             return hashAlgorithm.ComputeHash(Encoding.UTF8.GetBytes(stringBuilder.ToString()));
         }
 
+        /// <summary>
+        /// Walks the object and everything it holds, depth first, and appends each value-type or
+        /// string property to the builder. Properties named in the ignored set are skipped at every
+        /// depth. A caller may pass the stack to use; null starts a new one.
+        /// </summary>
+        protected void DeptHash(object objectToHash, StringBuilder stringBuilder, Stack<object> stack = null)
+        {
+            stack ??= new Stack<object>();
+            stack.Push(objectToHash);
+            while (stack.Count > 0)
+            {
+                object current = stack.Pop();
+                // A null list item adds nothing, like a null property.
+                if (current == null)
+                {
+                    continue;
+                }
+
+                // Items taken from a list may themselves be values or strings.
+                if (current is string || !current.GetType().IsClass)
+                {
+                    stringBuilder.Append(current);
+                    continue;
+                }
+
+                foreach (PropertyInfo property in GetPropertyInfos(current))
+                {
+                    // Indexers have no single value to read.
+                    if (property.GetIndexParameters().Length == 0)
+                    {
+                        this.CheckAndAppendOrStackProperty(current, stringBuilder, stack, property);
+                    }
+                }
+            }
+        }
+
         private static PropertyInfo[] GetPropertyInfos(object propertyInstance)
         {
             Type type = propertyInstance.GetType();
@@ -109,7 +146,7 @@ namespace LanvaRen.UEM.DeviceSampling.Models
         {
             // Lists and other enumerables except string push each element to be walked later.
             // Strings fall through and are appended whole.
-            if (property.PropertyType.IsGenericType && property.PropertyType.GUID == ListTypeGuid
+            if (property.PropertyType.IsGenericType && property.PropertyType.GetGenericTypeDefinition() == typeof(List<>)
                             || typeof(System.Collections.IEnumerable).IsAssignableFrom(property.PropertyType) && (property.PropertyType != typeof(string)))
             {
                 foreach (object obj in (System.Collections.IEnumerable)propertyValue)

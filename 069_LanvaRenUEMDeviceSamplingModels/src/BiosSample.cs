@@ -6,6 +6,7 @@ using System.Text;
 
 using System.Text.Json;
 using FluentValidation;
+using LanvaRen.UEM.DeviceSampling.Models.V2;
 using JsonConverterAttribute = System.Text.Json.Serialization.JsonConverterAttribute;
 #nullable enable annotations
 

@@ -5,6 +5,7 @@ using System.Text;
 using System.Text.Json.Serialization;
 using LanvaRen.UEM.Extensions.Json;
 using FluentValidation;
+using LanvaRen.UEM.DeviceSampling.Models.V2;
 
 namespace LanvaRen.UEM.DeviceSampling.Models
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.Text.Json.Serialization;
 using LanvaRen.UEM.Extensions.Json;
+using LanvaRen.UEM.DeviceSampling.Models.V2;
 
 namespace LanvaRen.UEM.DeviceSampling.Models
 {

@@ -1,4 +1,5 @@
 using System;
+using LanvaRen.UEM.DeviceSampling.Models.V2;
 
 namespace LanvaRen.UEM.DeviceSampling.Models
 {

@@ -1,4 +1,5 @@
 using LanvaRen.UEM.Extensions.Json;
+using LanvaRen.UEM.DeviceSampling.Models.V2.MdmAgent;
 using Newtonsoft.Json;
 using System;
 using System.Collections;

@@ -10,6 +10,7 @@ using LanvaRen.UEM.DeviceSampling.Models.V2.Printers.ZebraPrinter;
 using LanvaRen.UEM.DeviceSampling.Models.V2.Resource;
 using LanvaRen.UEM.DeviceSampling.Models.V2.SystemUpdates;
 using LanvaRen.UEM.DeviceSampling.Models.V2.Workflow;
+using LanvaRen.UEM.DeviceSampling.Models.V2.MdmAgent;
 
 namespace LanvaRen.UEM.DeviceSampling.Models.V2
 {

@@ -37,7 +37,7 @@ namespace LanvaRen.UEM.DeviceSampling.Models.V2
                     return null;
                 }
 
-                // For example, a reported value of 255 that is not a defined member of
+                // For example, a reported value of 128 that is not a defined member of
                 // AcLineStatus yields AcLineStatus.Unknown.
                 return Enum.IsDefined(typeof(AcLineStatus), (int)ACLineStatus)
                     ? (AcLineStatus)(int)ACLineStatus

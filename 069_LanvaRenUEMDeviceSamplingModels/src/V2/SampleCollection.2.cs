@@ -4,17 +4,14 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Text.Json.Serialization;
-using LanvaRen.UEM.Common.Model.Security;
 using LanvaRen.UEM.DeviceSampling.Models.V2.Application;
 using LanvaRen.UEM.DeviceSampling.Models.V2.Asset;
-using LanvaRen.UEM.DeviceSampling.Models.V2.BaselineModels;
 using LanvaRen.UEM.DeviceSampling.Models.V2.Content;
 using LanvaRen.UEM.DeviceSampling.Models.V2.Resource;
 using LanvaRen.UEM.DeviceSampling.Models.V2.Workflow;
 using LanvaRen.UEM.DeviceSampling.Models.V2.Notifications;
 using LanvaRen.UEM.DeviceSampling.Models.V2.SystemUpdates;
 using LanvaRen.UEM.DeviceSampling.Models.V2.TargetedSystemUpdates;
-using LanvaRen.UEM.Util;
 using FluentValidation;
 
 namespace LanvaRen.UEM.DeviceSampling.Models.V2
@@ -127,7 +124,7 @@ namespace LanvaRen.UEM.DeviceSampling.Models.V2
         public NotificationV2 NotificationV2 { get; set; }
 
         [JsonIgnore(Condition = JsonIgnoreCondition.WhenWritingNull)]
-        public virtual List<Models.V2.BaselineModels.BaselineV2Sample> BaselineV2Sample { get; set; }
+        public virtual List<BaselineV2Sample> BaselineV2Sample { get; set; }
 
         [JsonIgnore(Condition = JsonIgnoreCondition.WhenWritingNull)]
         public virtual List<LocalUsersAndGroups.LocalUsersAndGroupsListSample> LocalUsersAndGroupsListSamples { get; set; }
@@ -437,7 +434,7 @@ namespace LanvaRen.UEM.DeviceSampling.Models.V2
             foreach (var propertyInfo in typeof(SampleCollection).GetProperties())
             {
                 if (propertyInfo.PropertyType.IsGenericType 
-                    && propertyInfo.PropertyType.GUID == typeof(List<>).GUID
+                    && propertyInfo.PropertyType.GetGenericTypeDefinition() == typeof(List<>)
                     && typeof(InterrogatorTypedSample).IsAssignableFrom(propertyInfo.PropertyType.GetGenericArguments().Single()))
                 {
                     var sampleType = propertyInfo.PropertyType.GetGenericArguments()[0];
@@ -450,7 +447,7 @@ namespace LanvaRen.UEM.DeviceSampling.Models.V2
                     SampleTypeToNameDictionary.Add(sampleType, propertyInfo.Name);
                 }
                 else if (propertyInfo.PropertyType.IsGenericType
-                         && propertyInfo.PropertyType.GUID == typeof(List<>).GUID
+                         && propertyInfo.PropertyType.GetGenericTypeDefinition() == typeof(List<>)
                          && typeof(BaseSample).IsAssignableFrom(propertyInfo.PropertyType.GetGenericArguments().Single()))
                 {
                     var sampleType = propertyInfo.PropertyType.GetGenericArguments()[0];
@@ -464,7 +461,7 @@ namespace LanvaRen.UEM.DeviceSampling.Models.V2
                     // table. Both checks run, but a List type never passes the second, so a
                     // property registers at most once.
                     if (propertyInfo.PropertyType.IsGenericType
-                        && propertyInfo.PropertyType.GUID == typeof(List<>).GUID
+                        && propertyInfo.PropertyType.GetGenericTypeDefinition() == typeof(List<>)
                         && typeof(DeviceAttribute).IsAssignableFrom(propertyInfo.PropertyType.GetGenericArguments().Single()))
                     {
                         var sampleType = propertyInfo.PropertyType.GetGenericArguments()[0];

@@ -17,12 +17,11 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System;
 using LanvaRen.UEM.Extensions.Json;
+using LanvaRen.UEM.DeviceSampling.Models.V2.MdmAgent;
 
 namespace LanvaRen.UEM.DeviceSampling.Models.V2
 {
-    using GeneratedModels.Apple;
     // ReSharper disable InconsistentNaming
-    [JsonObject(ItemNullValueHandling = NullValueHandling.Ignore)]
     public partial class SampleCollection
     {
         /// <summary>
@@ -343,7 +342,7 @@ namespace LanvaRen.UEM.DeviceSampling.Models.V2
                 this.RuleForEach(s => s.SelectiveApplicationDeploymentParametersSamples)
                     .ChildRules(s =>
                     {
-                        s.RuleForEach(y => y.Samples).Custom(ValidateAndUpdateCustomState<ApplicationDeploymentParametersSample, SelectiveSample<ApplicationDeploymentParametersSample>>(ApplicationDeploymentParametersSample.Validator.Instance, typeof(SelectiveSample<WorkflowStepStatusMessageSample>)));
+                        s.RuleForEach(y => y.Samples).Custom(ValidateAndUpdateCustomState<ApplicationDeploymentParametersSample, SelectiveSample<ApplicationDeploymentParametersSample>>(ApplicationDeploymentParametersSample.Validator.Instance, typeof(SelectiveSample<ApplicationDeploymentParametersSample>)));
                     })
                     .When(s => s.SelectiveApplicationDeploymentParametersSamples != null);
 

@@ -28,7 +28,7 @@ namespace LanvaRen.UEM.DeviceSampling.Models.V2
                         // replaced.
                         result.CustomState = new
                         {
-                            SampleType = GetSampleName(sampleType),
+                            sampleName = GetSampleName(sampleType),
                             ErrorMessage = result.ErrorMessage
                         };
                         c.AddFailure(result);

@@ -1,5 +1,6 @@
 using LanvaRen.UEM.DeviceSampling.Models.Utilities;
 using LanvaRen.UEM.Extensions.Json;
+using LanvaRen.UEM.DeviceSampling.Models.V2.MdmAgent;
 
 using System;
 using System.Collections.Generic;
@@ -134,6 +135,22 @@ namespace LanvaRen.UEM.DeviceSampling.Models.V2
                 .Union(BaseSampleCollectionMappingDictionary)
                 .Union(DeviceAttributeCollectionMappingDictionary)
                 .ToDictionary((x) => x.Key, (y) => y.Value);
+
+        /// <summary>
+        /// The interrogator sample types this class holds lists of; the validator reports the
+        /// failures of those lists under this name.
+        /// </summary>
+        public static IEnumerable<Type> InterrogatorTypedSamples => InterrogatorSampleCollectionMappingDictionary.Keys;
+
+        /// <summary>
+        /// The other sample types this class holds lists of.
+        /// </summary>
+        public static IEnumerable<Type> BaseSamples => BaseSampleCollectionMappingDictionary.Keys;
+
+        /// <summary>
+        /// The device attribute types this class holds, alone or in lists.
+        /// </summary>
+        public static IEnumerable<Type> DeviceAttributes => DeviceAttributeCollectionMappingDictionary.Keys;
 
         /// <summary>
         /// Gets or sets the guid that represents the user/owner of the enrollment.

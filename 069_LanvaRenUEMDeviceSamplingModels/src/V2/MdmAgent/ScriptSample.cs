@@ -1,5 +1,4 @@
 using LanvaRen.UEM.DeviceSampling.Models.V2.DeclarativeManagement;
-using LanvaRen.UEM.DeviceSampling.Models.V2.LiteMonitorSampleModel;
 using LanvaRen.UEM.DeviceSampling.Models.V2.Scripts;
 using FluentValidation;
 using System;
