@@ -1,5 +1,7 @@
 using VELVEREN.Win32.Utilities.RegistryManager;
 using Microsoft.Win32;
+using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Reflection;
 
@@ -27,6 +29,25 @@ namespace EvviNo.Hub.Device.Management.WinMock.Extensions
             }
 
             return c;
+        }
+
+        /// <summary>
+        /// One item per subkey of the given key, each built around its own writable subkey and
+        /// loaded from it, as the provider's collection getters do.
+        /// </summary>
+        public static ICollection<T> LoadSubKeys<T>(this IRegistryManager instance, RegistryKey registryKey, Func<RegistryKey, T> create) where T : class
+        {
+            var result = new List<T>();
+            foreach (var keysName in instance.GetSubKeyNames(registryKey))
+            {
+                var incomingKey = instance.OpenSubKey(registryKey, keysName, true);
+                if (incomingKey != null)
+                {
+                    result.Add(instance.LoadProperties(incomingKey, create(incomingKey)));
+                }
+            }
+
+            return result;
         }
 
         public static T AddProperties<T>(this IRegistryManager instance, RegistryKey registryKey, T mockObject) where T : class

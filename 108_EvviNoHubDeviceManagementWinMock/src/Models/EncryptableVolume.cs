@@ -45,7 +45,7 @@ namespace EvviNo.Hub.Device.Management.WinMock.Models
         /// field falls back to 0 when its value is missing or not a uint. For example, "30" written
         /// by Encrypt reads back as 30.
         /// </summary>
-        public (uint returnValue, uint conversionStatus, uint encryptionFlags, uint encryptionPercentage, uint wipingPercentage, uint wipingStatus) GetConversionStatus(uint precisionFactor)
+        public (uint, uint, uint, uint, uint, uint) GetConversionStatus(uint precisionFactor)
         {
             var convStatus = GetRegistryValue("ConversionStatus");
             var encFlag = GetRegistryValue("EncryptionFlags");
@@ -55,30 +55,30 @@ namespace EvviNo.Hub.Device.Management.WinMock.Models
             return (0, uint.TryParse(convStatus, out var convValue) ? convValue : 0, uint.TryParse(encFlag, out var encValue) ? encValue : 0, uint.TryParse(encPrecent, out var encPercentValue) ? encPercentValue : 0, uint.TryParse(wipeingPercentage, out var wipePercValue) ? wipePercValue : 0, uint.TryParse(wipingStatus, out var wipingStatusValue) ? wipingStatusValue : 0);
         }
 
-        public (uint returnValue, uint effectiveStatus, uint percentage) GetHardwareTestStatus()
+        public (uint, uint, uint) GetHardwareTestStatus()
         {
             throw new System.NotImplementedException();
         }
 
-        public (uint returnValue, uint lockStatus) GetLockStatus()
+        public (uint, uint) GetLockStatus()
         {
             var lockStatus = GetRegistryValue("LockStatus");
             return (0, uint.TryParse(lockStatus, out var lockValue) ? lockValue : 0);
         }
 
-        public (uint returnValue, uint protectionStatus) GetProtectionStatus()
+        public (uint, uint) GetProtectionStatus()
         {
             var protectionStatus = GetRegistryValue("ProtectionStatus");
             return (0, uint.TryParse(protectionStatus, out var protectionValue) ? protectionValue : 0);
         }
 
-        public (uint returnValue, uint count) GetSuspendCount()
+        public (uint, uint) GetSuspendCount()
         {
             var count = GetRegistryValue("SuspendCount");
             return (0, uint.TryParse(count, out var countValue) ? countValue : 0);
         }
 
-        public (uint returnValue, uint statusFlags) GetHardwareEncryptionStatus()
+        public (uint, uint) GetHardwareEncryptionStatus()
         {
             throw new System.NotImplementedException();
         }
@@ -106,7 +106,7 @@ namespace EvviNo.Hub.Device.Management.WinMock.Models
         /// The third element is returned as the raw stored string. It is empty when the value is
         /// missing, not null.
         /// </summary>
-        public (uint returnValue, uint numericalEncryptionMethod, uint numericalEncryptionMethodFlags, string stringEncryptionMethod) GetEncryptionMethod()
+        public (uint, uint, uint, string) GetEncryptionMethod()
         {
             var numerial = GetRegistryValue("EncryptionMethod");
             var method = GetRegistryValue("EncryptionMethodFlags");
@@ -238,7 +238,7 @@ namespace EvviNo.Hub.Device.Management.WinMock.Models
         /// Enabled is true only if the stored value parses as a bool. Storing the boolean true
         /// depends on the registry manager writing it as text that bool.TryParse accepts.
         /// </summary>
-        public (uint returnValue, bool isEnabled, string volumeKeyProtectorID) IsAutoUnlockEnabled()
+        public (uint, bool, string) IsAutoUnlockEnabled()
         {
             var enabled = GetRegistryValue("IsAutoUnlockEnabled");
             var agent = GetRegistryValue("AutoUnlockProtectorID");
@@ -255,7 +255,7 @@ namespace EvviNo.Hub.Device.Management.WinMock.Models
             return 0;
         }
 
-        public (uint returnValue, bool result) IsAutoUnlockKeyStored()
+        public (uint, bool) IsAutoUnlockKeyStored()
         {
             throw new System.NotImplementedException();
         }
@@ -270,7 +270,7 @@ namespace EvviNo.Hub.Device.Management.WinMock.Models
             throw new System.NotImplementedException();
         }
 
-        public (uint returnValue, byte[] externalKeyData) GetExternalKeyFromFile(string pathWithFileName)
+        public (uint, byte[]) GetExternalKeyFromFile(string pathWithFileName)
         {
             throw new System.NotImplementedException();
         }
@@ -280,7 +280,7 @@ namespace EvviNo.Hub.Device.Management.WinMock.Models
         /// each unset slot, so the array always has five entries. Any other number reads that one
         /// slot, and an unsupported type yields a single empty entry.
         /// </summary>
-        public (uint returnValue, string[] volumeKeyProtectorIDs) GetKeyProtectors(uint keyProtectorType)
+        public (uint, string[]) GetKeyProtectors(uint keyProtectorType)
         {
             if (keyProtectorType == 0)
             {
@@ -401,7 +401,7 @@ namespace EvviNo.Hub.Device.Management.WinMock.Models
             throw new System.NotImplementedException();
         }
 
-        public (uint returnValue, bool result) IsNumericalPasswordValid(string numericalPassword)
+        public (uint, bool) IsNumericalPasswordValid(string numericalPassword)
         {
             throw new System.NotImplementedException();
         }
@@ -410,7 +410,7 @@ namespace EvviNo.Hub.Device.Management.WinMock.Models
         /// A missing slot reads as empty, not null, so this reports true for every type, whether
         /// set or not.
         /// </summary>
-        public (uint returnValue, bool result) IsKeyProtectorAvailable(uint keyProtectorType)
+        public (uint, bool) IsKeyProtectorAvailable(uint keyProtectorType)
         {
             var value = GetRegistryValue("ProtectorType" + keyProtectorType);
             return (0, value != null);
@@ -420,7 +420,7 @@ namespace EvviNo.Hub.Device.Management.WinMock.Models
         /// Checks the slots in the order 1, 2, 3, 4, 8 and returns the first match. An empty ID
         /// matches the first unset slot. Returns 0 when no slot matches.
         /// </summary>
-        public (uint returnValue, uint keyProtectorType) GetKeyProtectorType(string volumeKeyProtectorID)
+        public (uint, uint) GetKeyProtectorType(string volumeKeyProtectorID)
         {
             if (GetRegistryValue("ProtectorType1") == volumeKeyProtectorID)
             {
@@ -451,7 +451,7 @@ namespace EvviNo.Hub.Device.Management.WinMock.Models
             throw new System.NotImplementedException();
         }
 
-        public (uint returnValue, byte[] externalKey) GetKeyProtectorExternalKey(string volumeKeyProtectorID)
+        public (uint, byte[]) GetKeyProtectorExternalKey(string volumeKeyProtectorID)
         {
             throw new System.NotImplementedException();
         }
@@ -460,13 +460,13 @@ namespace EvviNo.Hub.Device.Management.WinMock.Models
         /// Returns whatever payload is stored under that ID. This is not limited to
         /// numerical-password protectors, and it is empty when the ID is unknown.
         /// </summary>
-        public (uint returnValue, string numericalPassword) GetKeyProtectorNumericalPassword(string volumeKeyProtectorID)
+        public (uint, string) GetKeyProtectorNumericalPassword(string volumeKeyProtectorID)
         {
             var agent = GetRegistryValue(volumeKeyProtectorID);
             return (0, agent);
         }
 
-        public (uint returnValue, byte[] platformValidationProfile) GetKeyProtectorPlatformValidationProfile(string volumeKeyProtectorID)
+        public (uint, byte[]) GetKeyProtectorPlatformValidationProfile(string volumeKeyProtectorID)
         {
             throw new System.NotImplementedException();
         }
@@ -476,12 +476,12 @@ namespace EvviNo.Hub.Device.Management.WinMock.Models
             throw new System.NotImplementedException();
         }
 
-        public (uint returnValue, uint flags, string sidString) GetKeyProtectorAdSidInformation(string volumeKeyProtectorID)
+        public (uint, uint, string) GetKeyProtectorAdSidInformation(string volumeKeyProtectorID)
         {
             throw new System.NotImplementedException();
         }
 
-        public (uint returnValue, byte[] keyPackage) GetKeyPackage(string volumeKeyProtectorID)
+        public (uint, byte[]) GetKeyPackage(string volumeKeyProtectorID)
         {
             throw new System.NotImplementedException();
         }
@@ -516,7 +516,7 @@ namespace EvviNo.Hub.Device.Management.WinMock.Models
             throw new System.NotImplementedException();
         }
 
-        public (uint returnValue, string identificationField) GetIdentificationField()
+        public (uint, string) GetIdentificationField()
         {
             var agent = GetRegistryValue("IdentificationField");
             return (0, agent);
@@ -528,7 +528,7 @@ namespace EvviNo.Hub.Device.Management.WinMock.Models
             return 0;
         }
 
-        public (uint returnValue, uint version) GetVersion()
+        public (uint, uint) GetVersion()
         {
             // The value name is "GetVersion", the same as the method name rather than "Version".
             // Any test setup must write to that name.
@@ -541,12 +541,12 @@ namespace EvviNo.Hub.Device.Management.WinMock.Models
             throw new System.NotImplementedException();
         }
 
-        public (uint returnValue, string[] thumbprints) FindValidCertificates()
+        public (uint, string[]) FindValidCertificates()
         {
             throw new System.NotImplementedException();
         }
 
-        public (uint returnValue, uint secureBootBindingState) GetSecureBootBindingState()
+        public (uint, uint) GetSecureBootBindingState()
         {
             throw new System.NotImplementedException();
         }
