@@ -26,8 +26,8 @@ public abstract class ApplicationSettings : DeviceSettings, IApplicationSettings
     /// </summary>
     public AuthenticationProvider AuthenticationProvider
     {
-        get => Cache.Get<AuthenticationProvider>();
-        set => Cache.Set(value);
+        get => Cache.Get<AuthenticationProvider>(nameof(AuthenticationProvider));
+        set => Cache.Set(nameof(AuthenticationProvider), value);
     }
 
     /// <summary>
@@ -35,8 +35,8 @@ public abstract class ApplicationSettings : DeviceSettings, IApplicationSettings
     /// </summary>
     public Version ConsoleVersion
     {
-        get => Cache.Get<Version>() ?? new Version("0.0.0.0");
-        set => Cache.Set(value);
+        get => Cache.Get<Version>(nameof(ConsoleVersion)) ?? new Version("0.0.0.0");
+        set => Cache.Set(nameof(ConsoleVersion), value);
     }
 
     /// <summary>
@@ -45,8 +45,8 @@ public abstract class ApplicationSettings : DeviceSettings, IApplicationSettings
     public string? GroupId
     {
         // Null means no group has been stored.
-        get => Cache.Get<string>();
-        set => Cache.Set(value);
+        get => Cache.Get<string>(nameof(GroupId));
+        set => Cache.Set(nameof(GroupId), value);
     }
 
     /// <summary>
@@ -55,7 +55,7 @@ public abstract class ApplicationSettings : DeviceSettings, IApplicationSettings
     public string? Idp
     {
         // Null means no identity provider has been stored.
-        get => Cache.Get<string>();
-        set => Cache.Set(value);
+        get => Cache.Get<string>(nameof(Idp));
+        set => Cache.Set(nameof(Idp), value);
     }
 }

@@ -6,7 +6,7 @@ namespace EvviNo.Hub.Sdk.Console.Authentication;
 /// Mutable bag of sign-in inputs; which fields must be set depends on the authentication path
 /// taken.
 /// </summary>
-public interface IAuthenticatorAccount
+public partial interface IAuthenticatorAccount
 {
     string ActivationCode { get; set; }
 

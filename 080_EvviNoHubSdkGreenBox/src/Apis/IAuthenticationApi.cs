@@ -1,6 +1,5 @@
 #nullable enable
 using System.Threading.Tasks;
-using EvviNo.Hub.Sdk.Contracts;
 using EvviNo.Hub.Sdk.GreenBox.DataContract;
 using EvviNo.Hub.Sdk.GreenBox.Security.Models;
 

@@ -1,6 +1,5 @@
 using System.Net.Http;
 using System.Threading.Tasks;
-using EvviNo.Hub.Sdk.Contracts;
 using EvviNo.Hub.Sdk.GreenBox.Models;
 
 namespace EvviNo.Hub.Sdk.GreenBox.Apis

@@ -1,7 +1,6 @@
 #nullable enable
 using System.Threading;
 using System.Threading.Tasks;
-using EvviNo.Hub.Sdk.Contracts;
 using EvviNo.Hub.Sdk.GreenBox.DataContract;
 
 namespace EvviNo.Hub.Sdk.GreenBox.Apis

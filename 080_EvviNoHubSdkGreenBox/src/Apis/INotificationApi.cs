@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Threading.Tasks;
-using EvviNo.Hub.Sdk.Contracts;
 
 namespace EvviNo.Hub.Sdk.GreenBox.Apis
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Net.Http;
 using System.Threading.Tasks;
-using EvviNo.Hub.Sdk.Contracts;
 
 namespace EvviNo.Hub.Sdk.GreenBox.Apis
 {

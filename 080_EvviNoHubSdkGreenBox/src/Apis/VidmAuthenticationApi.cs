@@ -9,13 +9,10 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
 using System.Threading.Tasks;
-using EvviNo.Hub.Sdk.Contracts;
 using EvviNo.Hub.Sdk.Diagnostics;
-using EvviNo.Hub.Sdk.GreenBox.Contracts;
 using EvviNo.Hub.Sdk.GreenBox.DataContract;
 using EvviNo.Hub.Sdk.GreenBox.Exceptions;
 using EvviNo.Hub.Sdk.GreenBox.Models;
-using EvviNo.Hub.Sdk.GreenBox.Models.Communication;
 using EvviNo.Hub.Sdk.GreenBox.Security;
 using EvviNo.Hub.Sdk.GreenBox.Security.Models;
 using EvviNo.Hub.Sdk.GreenBox.Settings;
@@ -41,7 +38,7 @@ namespace EvviNo.Hub.Sdk.GreenBox.Apis
                    httpClientFactory: httpClientFactory,
                    greenBoxEndpoints: greenBoxEndpoints,
                    greenBoxTokenVault: greenBoxTokenVault,
-                   apiFrameworkSettings: apiFrameworkSettings,
+                   gbSettings: apiFrameworkSettings,
                    systemInfo: systemInfo)
         {
 
@@ -65,7 +62,7 @@ namespace EvviNo.Hub.Sdk.GreenBox.Apis
             {
                 // Rejects an invalid suite token before any device data is gathered or any request
                 // is sent.
-                Validator.ValidateString(data: suiteToken, argumentName: nameof(suiteToken));
+                Validator.ValidateString(parameter: suiteToken, parameterName: nameof(suiteToken));
                 var userDevice = new UserDevice()
                 {
                     DeviceId = this.Settings.Udid,
@@ -76,7 +73,7 @@ namespace EvviNo.Hub.Sdk.GreenBox.Apis
                 };
 
                 var settings = new VidmOAuthSettings();
-                var activationUrl = this.GreenBoxEndpoints.GenerateVidmAuthUrl(userDevice: userDevice, settings: settings);
+                var activationUrl = this.GreenBoxEndpoints.GenerateVidmAuthUrl(userDevice: userDevice, oAuthSettings: settings);
                 // This client is named for no-redirect use, so a redirect comes back as the
                 // response itself. Its Location header is what gets parsed below.
                 var httpClient = HttpClientFactory.CreateClient(name: "GreenBoxNoRedirect");
@@ -134,7 +131,7 @@ namespace EvviNo.Hub.Sdk.GreenBox.Apis
         {
             try
             {
-                Validator.ValidateString(data: activationCode, argumentName: nameof(activationCode));
+                Validator.ValidateString(parameter: activationCode, parameterName: nameof(activationCode));
                 Validator.ValidateEndpointIsNotMissing(GreenBoxEndpoints.ActivateOauthTokenUrl, nameof(GreenBoxEndpoints.ActivateOauthTokenUrl));
                 var client = HttpClientFactory.CreateClient(name: "GreenBox");
                 var stringContent = new StringContent(content: activationCode, encoding: new UTF8Encoding(), mediaType: "text/plain");
@@ -169,9 +166,9 @@ namespace EvviNo.Hub.Sdk.GreenBox.Apis
         {
             try
             {
-                Validator.ValidateString(data: code, argumentName: nameof(code));
-                Validator.ValidateString(data: activationCode, argumentName: nameof(activationCode));
-                Validator.ValidateObject(data: activationResponse, argumentName: nameof(activationResponse));
+                Validator.ValidateString(parameter: code, parameterName: nameof(code));
+                Validator.ValidateString(parameter: activationCode, parameterName: nameof(activationCode));
+                Validator.ValidateObject(parameter: activationResponse, parameterName: nameof(activationResponse));
                 Validator.ValidateEndpointIsNotMissing(GreenBoxEndpoints.OAuthTokenUrl, nameof(GreenBoxEndpoints.OAuthTokenUrl));
                 // Builds HTTP Basic credentials from id:secret. For example, "abc" and "xyz" give
                 // Base64 of "abc:xyz", which is "YWJjOnh5eg==".
@@ -285,8 +282,8 @@ namespace EvviNo.Hub.Sdk.GreenBox.Apis
                 var requestUrl = GreenBoxEndpoints.LanvarenExternalAccessTokenExchangeUrl;
                 // Udid and BundleId must be set in settings. The one-time token itself is not
                 // validated.
-                Validator.ValidateString(data: this.Settings.Udid, argumentName: nameof(this.Settings.Udid));
-                Validator.ValidateString(data: this.Settings.BundleId, argumentName: nameof(this.Settings.BundleId));
+                Validator.ValidateString(parameter: this.Settings.Udid, parameterName: nameof(this.Settings.Udid));
+                Validator.ValidateString(parameter: this.Settings.BundleId, parameterName: nameof(this.Settings.BundleId));
                 var client = HttpClientFactory.CreateClient(name: "GreenBox");
                 var externalAccessTokenReq = new ExternalAccessTokenRequest()
                                              {
@@ -357,7 +354,7 @@ namespace EvviNo.Hub.Sdk.GreenBox.Apis
             var requestUrl = this.GreenBoxEndpoints.OAuthTokenUrl;
             var authHeader = await this.GreenBoxTokenVault.GetAuthenticationHeaderValueAsync();
             var refreshToken = (await this.GreenBoxTokenVault.GetIdmTokenAsync())?.RefreshToken;
-            Validator.ValidateString(data: refreshToken, argumentName: nameof(refreshToken));
+            Validator.ValidateString(parameter: refreshToken, parameterName: nameof(refreshToken));
             var bodyString = "grant_type=refresh_token&refresh_token=" + refreshToken;
             // TryAddWithoutValidation does not overwrite, so a reused client keeps any Accept
             // value it already has.

@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using System.Runtime.Serialization;
 using EvviNo.Hub.Sdk.Http.HttpResource;
-using EvviNo.Hub.Sdk.Http.HttpResponse;
 
 #pragma warning disable IDE1006
 namespace EvviNo.Hub.Sdk.GreenBox.DataContract

@@ -1,5 +1,7 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
+using System.Runtime.CompilerServices;
+using EvviNo.Hub.Sdk.GreenBox.Models;
 
 namespace EvviNo.Hub.Sdk.GreenBox.Exceptions
 {
@@ -18,6 +20,15 @@ namespace EvviNo.Hub.Sdk.GreenBox.Exceptions
         }
 
         public RefreshTokenInvalidGrantException(string message, Exception innerException) : base(message, innerException)
+        {
+        }
+
+        /// <summary>
+        /// The message has the form "{method} ~ {code}:{message}", where method defaults to the
+        /// calling member's name.
+        /// </summary>
+        public RefreshTokenInvalidGrantException(HttpError error, [CallerMemberName] string method = "")
+        : base($"{method} ~ {error.Code}:{error.Message}")
         {
         }
     }

@@ -113,7 +113,7 @@ public class TokenValidatorService : ITokenValidatorService
                 {
                     // An existing HZN entry is replaced in place so the header never carries two
                     // HZN values.
-                    var (cookieKey, _) = cookieHeaders[i].GetCookieNameValue();
+                    var (cookieKey, _, _) = cookieHeaders[i].GetCookieNameValue();
                     if (cookieKey == HZN)
                     {
                         // Runs at most once because of the break. An empty access token leaves the
