@@ -68,7 +68,7 @@ public static class ConvertLogicalType
         });
     }
 
-    internal static Guid? FromSerializedUuid(string? value)
+    internal static Guid? FromSerializedUuid(this string? value)
     {
         return ConvertFromClass<string, Guid?>(value, static v =>
         {
@@ -76,7 +76,7 @@ public static class ConvertLogicalType
         });
     }
 
-    internal static Version? FromSerializedVersion(string? value)
+    internal static Version? FromSerializedVersion(this string? value)
     {
         return ConvertFromClass(value, Version.Parse);
     }
@@ -121,12 +121,12 @@ public static class ConvertLogicalType
         return ConvertFromStruct<DateTimeOffset, long?>(value, static v => v.ToUnixTimeMilliseconds());
     }
 
-    internal static string? ToSerializedUuid(Guid? value)
+    internal static string? ToSerializedUuid(this Guid? value)
     {
         return ConvertFromStruct<Guid, string?>(value, static v => v.ToString("D"));
     }
 
-    internal static string? ToSerializedVersion(Version? value)
+    internal static string? ToSerializedVersion(this Version? value)
     {
         return ConvertFromClass<Version, string?>(value, static v => v.ToString());
     }

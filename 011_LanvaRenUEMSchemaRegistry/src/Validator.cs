@@ -78,7 +78,7 @@ namespace LanvaRen.UEM.SchemaRegistry
             throw new ValidationException(instance.GetType(), errors, null);
         }
 
-        internal static TValue ValidateAndReturn<TEntity, TValue>(this TEntity instance, string alias, TValue value, bool isNullable)
+        internal static TValue ValidateAndReturn<TEntity, TValue>(this TEntity instance, string alias, TValue value, bool isNullable = false)
             where TEntity : IValidatableInternal
         {
             value = WrapListOrDictionary(value);
@@ -238,6 +238,23 @@ namespace LanvaRen.UEM.SchemaRegistry
             return RuleCache.GetOrAdd((typeof(TValue), isNullable), key => WrapNullabilityRule<TValue>(key.Item2))
                 is Func<TValue, object> valueRule
                     ? valueRule(value)
+                    : null;
+        }
+
+        /// <summary>
+        ///     Returns the error that the default value of <typeparamref name="TValue"/> gives for <paramref name="property"/>
+        ///     (per its alias nullability), or null when it gives none, so a new entity can start with the errors of its unset values.
+        /// </summary>
+        internal static object CanValidateProperty<TValue>(PropertyInfo property)
+        {
+            var alias = property.GetCustomAttribute<AliasAttribute>()
+                        ?? property.DeclaringType?.GetProperty($"Serialized{property.Name}")?.GetCustomAttribute<AliasAttribute>();
+            if (alias == null)
+                return null;
+
+            return RuleCache.GetOrAdd((typeof(TValue), alias.IsNullable), key => WrapNullabilityRule<TValue>(key.Item2))
+                is Func<TValue, object> valueRule
+                    ? valueRule(default)
                     : null;
         }
 
@@ -508,6 +525,12 @@ namespace LanvaRen.UEM.SchemaRegistry
 
         private sealed partial class Rule<TValue> : Rule
         {
+            internal Rule(Func<TValue, string> validateValue)
+                : base(typeof(TValue))
+            {
+                ValidateValue = validateValue;
+            }
+
             internal Func<TValue, string> ValidateValue { get; }
         }
     }

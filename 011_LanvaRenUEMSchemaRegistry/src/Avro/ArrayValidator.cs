@@ -1,7 +1,7 @@
 namespace LanvaRen.UEM.SchemaRegistry.Avro
 {
     using System.Linq;
-    using Avro;
+    using global::Avro;
     using Newtonsoft.Json.Linq;
 
     /// <summary>

@@ -2,7 +2,7 @@ namespace LanvaRen.UEM.SchemaRegistry.Avro
 {
     using System.Collections.Generic;
     using System.Linq;
-    using Avro;
+    using global::Avro;
     using Newtonsoft.Json.Linq;
 
     /// <summary>

@@ -6,6 +6,7 @@ namespace LanvaRen.UEM.SchemaRegistry.Repositories.Embedded
     using System.Linq;
     using System.Reflection;
     using global::Avro;
+    using Avro;
     using Newtonsoft.Json;
     using Newtonsoft.Json.Linq;
 

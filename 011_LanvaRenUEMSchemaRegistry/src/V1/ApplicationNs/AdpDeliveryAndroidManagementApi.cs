@@ -6,9 +6,6 @@ using System.Text.Json;
 using System.Text.Json.Serialization;
 using Avro;
 using Avro.Reflect;
-using LanvaRen.UEM.SchemaRegistry.V1.Primitives;
-using LanvaRen.UEM.SchemaRegistry.V1.TenantNs;
-using LanvaRen.UEM.Messaging.Configuration;
 using ProtoBuf;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
@@ -144,7 +141,7 @@ public string? SerializedAmapiVpnConfigUuid {
 		/// <summary>
 		/// This property has no setter or initializer in this class.
 		/// </summary>
-		IDictionary<string, object?> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, object?> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 		/// <summary>
 		/// This is the static object.Equals, which handles null on either side before calling the

@@ -172,7 +172,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.ApplicationNs{
             }
         }
         #endregion
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
         #region IEquatable Methods
         #pragma warning disable CS0660, CS0661
         public static bool operator ==(AdpDeliveryIos left, AdpDeliveryIos right)

@@ -90,7 +90,7 @@ public sealed class AmapiSettings : IEquatable<AmapiSettings>, IApplicationEntit
     set => PolicyBlobUuid = ConvertLogicalType.FromSerializedUuid(value);
   }
 
-  IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+  IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
   public static bool operator ==(AmapiSettings left, AmapiSettings right) => Equals(left, right);
 

@@ -9,7 +9,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.ApplicationNs
 
     [ProtoContract(Origin = "application_ns.adp_delivery_ios.proto", UseProtoMembersOnly = true, Name = "ApplicationApplicationInstallationAssets")]
     [GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
-    public sealed class ApplicationInstallationAssets : IEquatable<ApplicationInstallationAssets>, IApplicationEntity
+    public sealed class ApplicationInstallationAssets : IEquatable<ApplicationInstallationAssets>, IApplicationEntity, IValidatable, IValidatableInternal
     {
         private bool? _IsRemovedOnUnenrollField;
 
@@ -26,7 +26,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.ApplicationNs
             }
             set
             {
-                _IsRemovedOnUnenrollField = Validator.ValidateAndReturn(this, "is_removed_on_unenroll", value, isValueNullable: true);
+                _IsRemovedOnUnenrollField = Validator.ValidateAndReturn(this, "is_removed_on_unenroll", value, isNullable: true);
             }
         }
 
@@ -45,7 +45,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.ApplicationNs
             }
             set
             {
-                _IsBackupPreventedField = Validator.ValidateAndReturn(this, "is_backup_prevented", value, isValueNullable: true);
+                _IsBackupPreventedField = Validator.ValidateAndReturn(this, "is_backup_prevented", value, isNullable: true);
             }
         }
 
@@ -64,11 +64,11 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.ApplicationNs
             }
             set
             {
-                _IsManagementAllowedField = Validator.ValidateAndReturn(this, "is_management_allowed", value, isValueNullable: true);
+                _IsManagementAllowedField = Validator.ValidateAndReturn(this, "is_management_allowed", value, isNullable: true);
             }
         }
 
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         public static bool operator ==(ApplicationInstallationAssets left, ApplicationInstallationAssets right)
         {

@@ -21,7 +21,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.ApplicationNs
 		public bool? IsRemovalPrevented
 		{
 			get => _IsRemovalPreventedField;
-			set => _IsRemovalPreventedField = Validator.ValidateAndReturn(this, "is_removal_prevented", value, allowNull: true);
+			set => _IsRemovalPreventedField = Validator.ValidateAndReturn(this, "is_removal_prevented", value, isNullable: true);
 		}
 
 		[global::Newtonsoft.Json.JsonIgnoreAttribute]
@@ -29,7 +29,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.ApplicationNs
 		public global::System.Guid? AttributesBlobUuid
 		{
 			get => _AttributesBlobUuidField;
-			set => _AttributesBlobUuidField = Validator.ValidateAndReturn(this, "attributes_blob_uuid", value, allowNull: true);
+			set => _AttributesBlobUuidField = Validator.ValidateAndReturn(this, "attributes_blob_uuid", value, isNullable: true);
 		}
 
 		[Alias("attributes_blob_uuid", IsNullable = true)]
@@ -48,7 +48,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.ApplicationNs
 		public global::System.Guid? ConfigurationBlobUuid
 		{
 			get => _ConfigurationBlobUuidField;
-			set => _ConfigurationBlobUuidField = Validator.ValidateAndReturn(this, "configuration_blob_uuid", value, allowNull: true);
+			set => _ConfigurationBlobUuidField = Validator.ValidateAndReturn(this, "configuration_blob_uuid", value, isNullable: true);
 		}
 
 		[Alias("configuration_blob_uuid", IsNullable = true)]
@@ -67,7 +67,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.ApplicationNs
 		public global::System.Guid? VpnConfigUuid
 		{
 			get => _VpnConfigUuidField;
-			set => _VpnConfigUuidField = Validator.ValidateAndReturn(this, "vpn_config_uuid", value, allowNull: true);
+			set => _VpnConfigUuidField = Validator.ValidateAndReturn(this, "vpn_config_uuid", value, isNullable: true);
 		}
 
 		[Alias("vpn_config_uuid", IsNullable = true)]
@@ -86,7 +86,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.ApplicationNs
 		public global::System.Guid? DnsProxyProfileUuid
 		{
 			get => _DnsProxyProfileUuidField;
-			set => _DnsProxyProfileUuidField = Validator.ValidateAndReturn(this, "dns_proxy_profile_uuid", value, allowNull: true);
+			set => _DnsProxyProfileUuidField = Validator.ValidateAndReturn(this, "dns_proxy_profile_uuid", value, isNullable: true);
 		}
 
 		[Alias("dns_proxy_profile_uuid", IsNullable = true)]
@@ -105,7 +105,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.ApplicationNs
 		public global::System.Guid? ContentFilterProfileUuid
 		{
 			get => _ContentFilterProfileUuidField;
-			set => _ContentFilterProfileUuidField = Validator.ValidateAndReturn(this, "content_filter_profile_uuid", value, allowNull: true);
+			set => _ContentFilterProfileUuidField = Validator.ValidateAndReturn(this, "content_filter_profile_uuid", value, isNullable: true);
 		}
 
 		[Alias("content_filter_profile_uuid", IsNullable = true)]
@@ -124,7 +124,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.ApplicationNs
 		public global::System.Guid? RelayProfileUuid
 		{
 			get => _RelayProfileUuidField;
-			set => _RelayProfileUuidField = Validator.ValidateAndReturn(this, "relay_profile_uuid", value, allowNull: true);
+			set => _RelayProfileUuidField = Validator.ValidateAndReturn(this, "relay_profile_uuid", value, isNullable: true);
 		}
 
 		[Alias("relay_profile_uuid", IsNullable = true)]
@@ -139,7 +139,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.ApplicationNs
 		}
 
 
-		System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 		public static bool operator ==(ApplicationSettingsAssets left, ApplicationSettingsAssets right)
 		{

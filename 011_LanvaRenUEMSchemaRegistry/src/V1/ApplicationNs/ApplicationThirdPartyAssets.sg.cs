@@ -97,7 +97,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.ApplicationNs{
                 ConfigurationBlobUuid = ConvertLogicalType.FromSerializedUuid(value);
             }
         }
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
         #region IEquatable Methods
         #pragma warning disable CS0660, CS0661
         public static bool operator ==(ApplicationThirdPartyAssets left, ApplicationThirdPartyAssets right)

@@ -105,7 +105,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.ApplicationNs
 		public override bool Equals(object obj) => Equals(obj as AdpDeliveryAndroidForWork);
 		public override int GetHashCode() => GetUniqueKeys().GetHashCode();
 		IImmutableDictionary<string, object> IValidatable.Validate(string groupName) => Validator.ConvertErrorMap(this, null, groupName);
-		private object GetUniqueKeys() => new U<ApplicationThirdPartyAssets, global::System.Guid?, global::System.Guid?, global::System.Guid?>(ThirdPartyAssets, SdkSettingsConfigUuid, SettingsConfigUuid, AfwVpnConfigUuid);
+		private object GetUniqueKeys() => new { ThirdPartyAssets, SdkSettingsConfigUuid, SettingsConfigUuid, AfwVpnConfigUuid };
 		private void SetUniqueKeys(dynamic value)
 		{
 			ThirdPartyAssets = value.ThirdPartyAssets;

@@ -13,7 +13,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.BaselineNs
     [global::ProtoBuf.ProtoContractAttribute(Name = "BaselinePolicy", Origin = "baseline_ns.policy.proto", UseProtoMembersOnly = true)]
     [Alias("baseline_ns.policy", SchemaUri="avro://baseline_ns/policy")]
     public sealed class Policy :
-         global::System.IEquatable<Policy>, global::LanvaRen.UEM.SchemaRegistry.IBaselineEntity, global::LanvaRen.UEM.SchemaRegistry.IValidatable, global::LanvaRen.UEM.SchemaRegistry.IValidatableInternal
+         global::System.IEquatable<Policy>, global::LanvaRen.UEM.SchemaRegistry.V1.Uem.IBaselineEntity, global::LanvaRen.UEM.SchemaRegistry.IValidatable, global::LanvaRen.UEM.SchemaRegistry.IValidatableInternal
     {
         /// <summary>
         /// Not serialized directly; SerializedUuid is the wire form, and JSON ignores this property

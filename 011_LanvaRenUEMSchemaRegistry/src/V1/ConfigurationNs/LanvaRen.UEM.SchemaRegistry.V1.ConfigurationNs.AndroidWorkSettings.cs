@@ -17,7 +17,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.ConfigurationNs
   [global::System.CodeDom.Compiler.GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
   [Alias("configuration_ns.android_work_settings", SchemaUri = "avro://configuration_ns/android_work_settings")]
   [global::ProtoBuf.ProtoContract(UseProtoMembersOnly = true, Name = @"ConfigurationAndroidWorkSettings", Origin = @"configuration_ns.android_work_settings.proto")]
-  public sealed class AndroidWorkSettings : IEquatable<AndroidWorkSettings>, IConfigurationEntity
+  public sealed class AndroidWorkSettings : IEquatable<AndroidWorkSettings>, IConfigurationEntity, IValidatable, IValidatableInternal
   {
     private string _EnterpriseIdField;
     /// <summary>
@@ -35,10 +35,10 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.ConfigurationNs
 
       set
       {
-        _EnterpriseIdField = global::LanvaRen.UEM.SchemaRegistry.Validation.Validator.ValidateAndReturn(this, "enterprise_id", value, true);
+        _EnterpriseIdField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "enterprise_id", value, true);
       }
     }
-    System.Collections.Generic.IDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.Validation.IValidatableInternal.ErrorMap { get; } =
+    System.Collections.Generic.IDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.IValidatableInternal.ErrorMap { get; } =
         new System.Collections.Concurrent.ConcurrentDictionary<string, object>();
     /// <summary>
     /// Two null references compare equal, and null against an instance does not.
@@ -57,9 +57,9 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.ConfigurationNs
     {
       return this.GetUniqueKeys().GetHashCode();
     }
-    System.Collections.Immutable.IImmutableDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.Validation.IValidatable.Validate(string groupName)
+    System.Collections.Immutable.IImmutableDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.IValidatable.Validate(string groupName)
     {
-      return global::LanvaRen.UEM.SchemaRegistry.Validation.Validator.ConvertErrorMap<AndroidWorkSettings>(this, groupName: groupName);
+      return global::LanvaRen.UEM.SchemaRegistry.Validator.ConvertErrorMap<AndroidWorkSettings>(this, groupName: groupName);
     }
     /// <summary>
     /// Null and the empty string count as different keys here.

@@ -17,7 +17,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.ConfigurationNs
   [global::System.CodeDom.Compiler.GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
   [Alias("configuration_ns.enrollment_authentication", SchemaUri = "avro://configuration_ns/enrollment_authentication")]
   [global::ProtoBuf.ProtoContract(UseProtoMembersOnly = true, Name = @"ConfigurationEnrollmentAuthentication", Origin = @"configuration_ns.enrollment_authentication.proto")]
-  public sealed class EnrollmentAuthentication : IEquatable<EnrollmentAuthentication>, IConfigurationEntity
+  public sealed class EnrollmentAuthentication : IEquatable<EnrollmentAuthentication>, IConfigurationEntity, IValidatable, IValidatableInternal
   {
     private bool _VidmConfigurationEnabledField;
     /// <summary>
@@ -34,10 +34,10 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.ConfigurationNs
 
       set
       {
-        _VidmConfigurationEnabledField = global::LanvaRen.UEM.SchemaRegistry.Validation.Validator.ValidateAndReturn(this, "vidm_configuration_enabled", value, false);
+        _VidmConfigurationEnabledField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "vidm_configuration_enabled", value, false);
       }
     }
-    System.Collections.Generic.IDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.Validation.IValidatableInternal.ErrorMap { get; } =
+    System.Collections.Generic.IDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.IValidatableInternal.ErrorMap { get; } =
         new System.Collections.Concurrent.ConcurrentDictionary<string, object>();
     public static bool operator ==(EnrollmentAuthentication left, EnrollmentAuthentication right) => Equals(left, right);
     public static bool operator !=(EnrollmentAuthentication left, EnrollmentAuthentication right) => !Equals(left, right);
@@ -56,9 +56,9 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.ConfigurationNs
     {
       return this.GetUniqueKeys().GetHashCode();
     }
-    System.Collections.Immutable.IImmutableDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.Validation.IValidatable.Validate(string groupName)
+    System.Collections.Immutable.IImmutableDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.IValidatable.Validate(string groupName)
     {
-      return global::LanvaRen.UEM.SchemaRegistry.Validation.Validator.ConvertErrorMap<EnrollmentAuthentication>(this, groupName: groupName);
+      return global::LanvaRen.UEM.SchemaRegistry.Validator.ConvertErrorMap<EnrollmentAuthentication>(this, groupName: groupName);
     }
     private object GetUniqueKeys()
     {

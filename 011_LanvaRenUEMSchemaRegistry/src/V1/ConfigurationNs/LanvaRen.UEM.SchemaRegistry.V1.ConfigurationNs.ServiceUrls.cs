@@ -13,7 +13,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.ConfigurationNs
   [global::System.CodeDom.Compiler.GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
   [Alias("configuration_ns.service_urls", SchemaUri = "avro://configuration_ns/service_urls")]
   [global::ProtoBuf.ProtoContract(UseProtoMembersOnly = true, Name = @"ConfigurationServiceUrls", Origin = @"configuration_ns.service_urls.proto")]
-  public sealed class ServiceUrls : IEquatable<ServiceUrls>, IConfigurationEntity
+  public sealed class ServiceUrls : IEquatable<ServiceUrls>, IConfigurationEntity, IValidatable, IValidatableInternal
   {
     /// <summary>
     /// Runs once, before the first instance exists, so the URI rule is in place before any setter
@@ -22,7 +22,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.ConfigurationNs
     /// </summary>
     static ServiceUrls()
     {
-      global::LanvaRen.UEM.SchemaRegistry.Validation.Validator.RuleFor<ServiceUrls, string>((_, val) =>
+      global::LanvaRen.UEM.SchemaRegistry.Validator.RuleFor<ServiceUrls, string>((_, val) =>
       {
         // Only absolute URIs pass, so a relative path such as /api gets the message.
         return !System.Uri.IsWellFormedUriString(val, System.UriKind.Absolute) ? "Should be a valid absolute URI." : null;
@@ -44,10 +44,10 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.ConfigurationNs
 
       set
       {
-        _ConsoleApiBaseUrlField = global::LanvaRen.UEM.SchemaRegistry.Validation.Validator.ValidateAndReturn(this, "console_api_base_url", value, true);
+        _ConsoleApiBaseUrlField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "console_api_base_url", value, true);
       }
     }
-    System.Collections.Generic.IDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.Validation.IValidatableInternal.ErrorMap { get; } =
+    System.Collections.Generic.IDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.IValidatableInternal.ErrorMap { get; } =
         new System.Collections.Concurrent.ConcurrentDictionary<string, object>();
     public static bool operator ==(ServiceUrls left, ServiceUrls right) => Equals(left, right);
     public static bool operator !=(ServiceUrls left, ServiceUrls right) => !Equals(left, right);
@@ -63,9 +63,9 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.ConfigurationNs
     {
       return this.GetUniqueKeys().GetHashCode();
     }
-    System.Collections.Immutable.IImmutableDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.Validation.IValidatable.Validate(string groupName)
+    System.Collections.Immutable.IImmutableDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.IValidatable.Validate(string groupName)
     {
-      return global::LanvaRen.UEM.SchemaRegistry.Validation.Validator.ConvertErrorMap<ServiceUrls>(this, groupName: groupName);
+      return global::LanvaRen.UEM.SchemaRegistry.Validator.ConvertErrorMap<ServiceUrls>(this, groupName: groupName);
     }
     /// <summary>
     /// Equality and hashing rest on the URL alone, compared ordinally and case-sensitively.

@@ -15,9 +15,6 @@ using Newtonsoft.Json.Serialization;
 
 using ProtoBuf;
 
-using LanvaRen.UEM.Messaging.SchemaRegistry;
-using LanvaRen.UEM.Messaging.SchemaRegistry.Extensions;
-using LanvaRen.UEM.Messaging.SerDes.Avro;
 
 namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 {
@@ -28,7 +25,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 	{
 		private DateTimeOffset? _LastCheckinAtField;
 		[JsonIgnore]
-		[System.Text.Json.Serialization.JsonIgnore]
+		[global::System.Text.Json.Serialization.JsonIgnore]
 		public DateTimeOffset? LastCheckinAt {
 			get {
 				return _LastCheckinAtField;
@@ -42,7 +39,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		[ProtoMember(1, Name = "last_checkin_at")]
 		[global::ProtoBuf.NullWrappedValue]
 		[JsonProperty("last_checkin_at")]
-		[System.Text.Json.Serialization.JsonPropertyName("last_checkin_at")]
+		[global::System.Text.Json.Serialization.JsonPropertyName("last_checkin_at")]
 		public string SerializedLastCheckinAt
 		{
 			get => ConvertLogicalType.ToSerializedIso8601Utc(this.LastCheckinAt);
@@ -52,7 +49,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		
 		private DateTimeOffset? _LastEntitlementEvaluationAtField;
 		[JsonIgnore]
-		[System.Text.Json.Serialization.JsonIgnore]
+		[global::System.Text.Json.Serialization.JsonIgnore]
 		public DateTimeOffset? LastEntitlementEvaluationAt {
 			get {
 				return _LastEntitlementEvaluationAtField;
@@ -66,7 +63,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		[ProtoMember(2, Name = "last_entitlement_evaluation_at")]
 		[global::ProtoBuf.NullWrappedValue]
 		[JsonProperty("last_entitlement_evaluation_at")]
-		[System.Text.Json.Serialization.JsonPropertyName("last_entitlement_evaluation_at")]
+		[global::System.Text.Json.Serialization.JsonPropertyName("last_entitlement_evaluation_at")]
 		public string SerializedLastEntitlementEvaluationAt
 		{
 			get => ConvertLogicalType.ToSerializedIso8601Utc(this.LastEntitlementEvaluationAt);
@@ -76,7 +73,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		
 		private DateTimeOffset? _HubLastSeenAtField;
 		[JsonIgnore]
-		[System.Text.Json.Serialization.JsonIgnore]
+		[global::System.Text.Json.Serialization.JsonIgnore]
 		public DateTimeOffset? HubLastSeenAt {
 			get {
 				return _HubLastSeenAtField;
@@ -90,7 +87,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		[ProtoMember(3, Name = "hub_last_seen_at")]
 		[global::ProtoBuf.NullWrappedValue]
 		[JsonProperty("hub_last_seen_at")]
-		[System.Text.Json.Serialization.JsonPropertyName("hub_last_seen_at")]
+		[global::System.Text.Json.Serialization.JsonPropertyName("hub_last_seen_at")]
 		public string SerializedHubLastSeenAt
 		{
 			get => ConvertLogicalType.ToSerializedIso8601Utc(this.HubLastSeenAt);
@@ -100,7 +97,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		
 		private DateTimeOffset? _LastComplianceEvaluationAtField;
 		[JsonIgnore]
-		[System.Text.Json.Serialization.JsonIgnore]
+		[global::System.Text.Json.Serialization.JsonIgnore]
 		public DateTimeOffset? LastComplianceEvaluationAt {
 			get {
 				return _LastComplianceEvaluationAtField;
@@ -114,7 +111,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		[ProtoMember(4, Name = "last_compliance_evaluation_at")]
 		[global::ProtoBuf.NullWrappedValue]
 		[JsonProperty("last_compliance_evaluation_at")]
-		[System.Text.Json.Serialization.JsonPropertyName("last_compliance_evaluation_at")]
+		[global::System.Text.Json.Serialization.JsonPropertyName("last_compliance_evaluation_at")]
 		public string SerializedLastComplianceEvaluationAt
 		{
 			get => ConvertLogicalType.ToSerializedIso8601Utc(this.LastComplianceEvaluationAt);
@@ -124,7 +121,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		
 		private DateTimeOffset? _NativeMdmLastSeenAtField;
 		[JsonIgnore]
-		[System.Text.Json.Serialization.JsonIgnore]
+		[global::System.Text.Json.Serialization.JsonIgnore]
 		public DateTimeOffset? NativeMdmLastSeenAt {
 			get {
 				return _NativeMdmLastSeenAtField;
@@ -138,7 +135,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		[ProtoMember(5, Name = "native_mdm_last_seen_at")]
 		[global::ProtoBuf.NullWrappedValue]
 		[JsonProperty("native_mdm_last_seen_at")]
-		[System.Text.Json.Serialization.JsonPropertyName("native_mdm_last_seen_at")]
+		[global::System.Text.Json.Serialization.JsonPropertyName("native_mdm_last_seen_at")]
 		public string SerializedNativeMdmLastSeenAt
 		{
 			get => ConvertLogicalType.ToSerializedIso8601Utc(this.NativeMdmLastSeenAt);
@@ -148,7 +145,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		
 		private DateTimeOffset? _ApplicationLastSeenAtField;
 		[JsonIgnore]
-		[System.Text.Json.Serialization.JsonIgnore]
+		[global::System.Text.Json.Serialization.JsonIgnore]
 		public DateTimeOffset? ApplicationLastSeenAt {
 			get {
 				return _ApplicationLastSeenAtField;
@@ -162,7 +159,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		[ProtoMember(6, Name = "application_last_seen_at")]
 		[global::ProtoBuf.NullWrappedValue]
 		[JsonProperty("application_last_seen_at")]
-		[System.Text.Json.Serialization.JsonPropertyName("application_last_seen_at")]
+		[global::System.Text.Json.Serialization.JsonPropertyName("application_last_seen_at")]
 		public string SerializedApplicationLastSeenAt
 		{
 			get => ConvertLogicalType.ToSerializedIso8601Utc(this.ApplicationLastSeenAt);
@@ -172,7 +169,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		
 		private DateTimeOffset? _BaselineLastSeenAtField;
 		[JsonIgnore]
-		[System.Text.Json.Serialization.JsonIgnore]
+		[global::System.Text.Json.Serialization.JsonIgnore]
 		public DateTimeOffset? BaselineLastSeenAt {
 			get {
 				return _BaselineLastSeenAtField;
@@ -186,7 +183,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		[ProtoMember(7, Name = "baseline_last_seen_at")]
 		[global::ProtoBuf.NullWrappedValue]
 		[JsonProperty("baseline_last_seen_at")]
-		[System.Text.Json.Serialization.JsonPropertyName("baseline_last_seen_at")]
+		[global::System.Text.Json.Serialization.JsonPropertyName("baseline_last_seen_at")]
 		public string SerializedBaselineLastSeenAt
 		{
 			get => ConvertLogicalType.ToSerializedIso8601Utc(this.BaselineLastSeenAt);
@@ -221,7 +218,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		
 
 		/// <summary>The local error map for this instance.</summary>
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 		
 		/// <inheritdoc/>
 		public static bool operator ==(Activity? left, Activity? right) => Equals(left, right);

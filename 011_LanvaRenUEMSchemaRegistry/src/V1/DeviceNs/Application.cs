@@ -3,16 +3,16 @@
 
 namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs;
 
-using System;
-using System.Linq;
-using System.Collections.Generic;
-using System.Collections.Immutable;
-using System.Text.Json;
-using System.Text.Json.Serialization;
+using global::System;
+using global::System.Linq;
+using global::System.Collections.Generic;
+using global::System.Collections.Immutable;
+using global::System.Text.Json;
+using global::System.Text.Json.Serialization;
 using Newtonsoft.Json;
 using LanvaRen.UEM.Messaging;
-using Avro;
-using Avro.Specific;
+using global::Avro;
+using global::Avro.Specific;
 
 using LanvaRen.UEM.SchemaRegistry.V1.DeviceNs;
 using LanvaRen.UEM.SchemaRegistry.V1.EntityNs;
@@ -41,7 +41,7 @@ public sealed class Application :
   [Alias("resource_match_hash", IsNullable = false)]
   [ProtoBuf.ProtoMember(1, Name=@"resource_match_hash")]
   [Newtonsoft.Json.JsonProperty("resource_match_hash")]
-  [System.Text.Json.Serialization.JsonPropertyName("resource_match_hash")]
+  [global::System.Text.Json.Serialization.JsonPropertyName("resource_match_hash")]
   public byte[] ResourceMatchHash
   {
     // The hash is recomputed from the same three identity fields on every read and never stored.
@@ -57,7 +57,7 @@ public sealed class Application :
   [Alias("bundle_identifier", IsNullable = false)]
   [ProtoBuf.ProtoMember(2, Name=@"bundle_identifier")]
   [Newtonsoft.Json.JsonProperty("bundle_identifier")]
-  [System.Text.Json.Serialization.JsonPropertyName("bundle_identifier")]
+  [global::System.Text.Json.Serialization.JsonPropertyName("bundle_identifier")]
   public string BundleIdentifier 
   {
     get => _BundleIdentifierField;
@@ -71,7 +71,7 @@ public sealed class Application :
   [ProtoBuf.ProtoMember(3, Name=@"is_installed")]
   [ProtoBuf.NullWrappedValue]
   [Newtonsoft.Json.JsonProperty("is_installed")]
-  [System.Text.Json.Serialization.JsonPropertyName("is_installed")]
+  [global::System.Text.Json.Serialization.JsonPropertyName("is_installed")]
   public bool? IsInstalled 
   {
     get => _IsInstalledField;
@@ -83,7 +83,7 @@ public sealed class Application :
   [ProtoBuf.ProtoMember(4, Name=@"is_system_app")]
   [ProtoBuf.NullWrappedValue]
   [Newtonsoft.Json.JsonProperty("is_system_app")]
-  [System.Text.Json.Serialization.JsonPropertyName("is_system_app")]
+  [global::System.Text.Json.Serialization.JsonPropertyName("is_system_app")]
   public bool? IsSystemApp 
   {
     get => _IsSystemAppField;
@@ -95,7 +95,7 @@ public sealed class Application :
   [ProtoBuf.ProtoMember(5, Name=@"is_installed_via_provisioning_product")]
   [ProtoBuf.NullWrappedValue]
   [Newtonsoft.Json.JsonProperty("is_installed_via_provisioning_product")]
-  [System.Text.Json.Serialization.JsonPropertyName("is_installed_via_provisioning_product")]
+  [global::System.Text.Json.Serialization.JsonPropertyName("is_installed_via_provisioning_product")]
   public bool? IsInstalledViaProvisioningProduct 
   {
     get => _IsInstalledViaProvisioningProductField;
@@ -107,7 +107,7 @@ public sealed class Application :
   [ProtoBuf.ProtoMember(6, Name=@"is_device_scope")]
   [ProtoBuf.NullWrappedValue]
   [Newtonsoft.Json.JsonProperty("is_device_scope")]
-  [System.Text.Json.Serialization.JsonPropertyName("is_device_scope")]
+  [global::System.Text.Json.Serialization.JsonPropertyName("is_device_scope")]
   public bool? IsDeviceScope 
   {
     get => _IsDeviceScopeField;
@@ -118,7 +118,7 @@ public sealed class Application :
   [Alias("type", IsNullable = false)]
   [ProtoBuf.ProtoMember(7, Name=@"type")]
   [Newtonsoft.Json.JsonProperty("type")]
-  [System.Text.Json.Serialization.JsonPropertyName("type")]
+  [global::System.Text.Json.Serialization.JsonPropertyName("type")]
   public LanvaRen.UEM.SchemaRegistry.V1.EntityNs.SupportedApplicationType Type 
   {
     get => _TypeField;
@@ -132,7 +132,7 @@ public sealed class Application :
   [ProtoBuf.ProtoMember(8, Name=@"dynamic_size_kilobytes")]
   [ProtoBuf.NullWrappedValue]
   [Newtonsoft.Json.JsonProperty("dynamic_size_kilobytes")]
-  [System.Text.Json.Serialization.JsonPropertyName("dynamic_size_kilobytes")]
+  [global::System.Text.Json.Serialization.JsonPropertyName("dynamic_size_kilobytes")]
   public double? DynamicSizeKilobytes 
   {
     get => _DynamicSizeKilobytesField;
@@ -145,7 +145,7 @@ public sealed class Application :
   /// under the "application_uuid" key. Exposing both would emit duplicate keys.
   /// </summary>
   [Newtonsoft.Json.JsonIgnore]
-  [System.Text.Json.Serialization.JsonIgnore]
+  [global::System.Text.Json.Serialization.JsonIgnore]
   public global::System.Guid? ApplicationUuid 
   {
     get => _ApplicationUuidField;
@@ -156,7 +156,7 @@ public sealed class Application :
   [ProtoBuf.ProtoMember(9, Name=@"application_uuid")]
   [ProtoBuf.NullWrappedValue]
   [Newtonsoft.Json.JsonProperty("application_uuid")]
-  [System.Text.Json.Serialization.JsonPropertyName("application_uuid")]
+  [global::System.Text.Json.Serialization.JsonPropertyName("application_uuid")]
   public string SerializedApplicationUuid
   {
     // The Guid is carried in messages as a string. This pair is the wire form, and ApplicationUuid
@@ -171,7 +171,7 @@ public sealed class Application :
   [Alias("management", IsNullable = true)]
   [ProtoBuf.ProtoMember(10, Name=@"management")]
   [Newtonsoft.Json.JsonProperty("management")]
-  [System.Text.Json.Serialization.JsonPropertyName("management")]
+  [global::System.Text.Json.Serialization.JsonPropertyName("management")]
   public ApplicationManagement Management 
   {
     get => _ManagementField;
@@ -183,7 +183,7 @@ public sealed class Application :
   [ProtoBuf.ProtoMember(11, Name=@"version")]
   [ProtoBuf.NullWrappedValue]
   [Newtonsoft.Json.JsonProperty("version")]
-  [System.Text.Json.Serialization.JsonPropertyName("version")]
+  [global::System.Text.Json.Serialization.JsonPropertyName("version")]
   public string Version 
   {
     get => _VersionField;
@@ -195,7 +195,7 @@ public sealed class Application :
   [ProtoBuf.ProtoMember(12, Name=@"version_code")]
   [ProtoBuf.NullWrappedValue]
   [Newtonsoft.Json.JsonProperty("version_code")]
-  [System.Text.Json.Serialization.JsonPropertyName("version_code")]
+  [global::System.Text.Json.Serialization.JsonPropertyName("version_code")]
   public int? VersionCode 
   {
     get => _VersionCodeField;
@@ -207,7 +207,7 @@ public sealed class Application :
   [ProtoBuf.ProtoMember(13, Name=@"reported_name")]
   [ProtoBuf.NullWrappedValue]
   [Newtonsoft.Json.JsonProperty("reported_name")]
-  [System.Text.Json.Serialization.JsonPropertyName("reported_name")]
+  [global::System.Text.Json.Serialization.JsonPropertyName("reported_name")]
   public string ReportedName 
   {
     get => _ReportedNameField;
@@ -219,7 +219,7 @@ public sealed class Application :
   [ProtoBuf.ProtoMember(14, Name=@"reported_version")]
   [ProtoBuf.NullWrappedValue]
   [Newtonsoft.Json.JsonProperty("reported_version")]
-  [System.Text.Json.Serialization.JsonPropertyName("reported_version")]
+  [global::System.Text.Json.Serialization.JsonPropertyName("reported_version")]
   public string ReportedVersion 
   {
     get => _ReportedVersionField;
@@ -230,7 +230,7 @@ public sealed class Application :
   [Alias("sample_source", IsNullable = false)]
   [ProtoBuf.ProtoMember(15, Name=@"sample_source")]
   [Newtonsoft.Json.JsonProperty("sample_source")]
-  [System.Text.Json.Serialization.JsonPropertyName("sample_source")]
+  [global::System.Text.Json.Serialization.JsonPropertyName("sample_source")]
   public SupportedApplicationSampleSource SampleSource 
   {
     get => _SampleSourceField;
@@ -242,7 +242,7 @@ public sealed class Application :
   [ProtoBuf.ProtoMember(16, Name=@"version_identifier")]
   [ProtoBuf.NullWrappedValue]
   [Newtonsoft.Json.JsonProperty("version_identifier")]
-  [System.Text.Json.Serialization.JsonPropertyName("version_identifier")]
+  [global::System.Text.Json.Serialization.JsonPropertyName("version_identifier")]
   public string VersionIdentifier 
   {
     get => _VersionIdentifierField;
@@ -254,7 +254,7 @@ public sealed class Application :
   [ProtoBuf.ProtoMember(17, Name=@"distributor_identifier")]
   [ProtoBuf.NullWrappedValue]
   [Newtonsoft.Json.JsonProperty("distributor_identifier")]
-  [System.Text.Json.Serialization.JsonPropertyName("distributor_identifier")]
+  [global::System.Text.Json.Serialization.JsonPropertyName("distributor_identifier")]
   public string DistributorIdentifier 
   {
     get => _DistributorIdentifierField;
@@ -266,7 +266,7 @@ public sealed class Application :
   /// Excluded from JSON. SerializedInstalledAt emits this value under "installed_at".
   /// </summary>
   [Newtonsoft.Json.JsonIgnore]
-  [System.Text.Json.Serialization.JsonIgnore]
+  [global::System.Text.Json.Serialization.JsonIgnore]
   public global::System.DateTimeOffset? InstalledAt 
   {
     get => _InstalledAtField;
@@ -277,7 +277,7 @@ public sealed class Application :
   [ProtoBuf.ProtoMember(18, Name=@"installed_at")]
   [ProtoBuf.NullWrappedValue]
   [Newtonsoft.Json.JsonProperty("installed_at")]
-  [System.Text.Json.Serialization.JsonPropertyName("installed_at")]
+  [global::System.Text.Json.Serialization.JsonPropertyName("installed_at")]
   public string SerializedInstalledAt
   {
     // The install time is written date-only. Any time-of-day or offset in InstalledAt does not
@@ -291,7 +291,7 @@ public sealed class Application :
   [ProtoBuf.ProtoMember(19, Name=@"reported_publisher")]
   [ProtoBuf.NullWrappedValue]
   [Newtonsoft.Json.JsonProperty("reported_publisher")]
-  [System.Text.Json.Serialization.JsonPropertyName("reported_publisher")]
+  [global::System.Text.Json.Serialization.JsonPropertyName("reported_publisher")]
   public string ReportedPublisher 
   {
     get => _ReportedPublisherField;
@@ -303,7 +303,7 @@ public sealed class Application :
   [ProtoBuf.ProtoMember(20, Name=@"installation_path")]
   [ProtoBuf.NullWrappedValue]
   [Newtonsoft.Json.JsonProperty("installation_path")]
-  [System.Text.Json.Serialization.JsonPropertyName("installation_path")]
+  [global::System.Text.Json.Serialization.JsonPropertyName("installation_path")]
   public string InstallationPath 
   {
     get => _InstallationPathField;
@@ -315,7 +315,7 @@ public sealed class Application :
   [ProtoBuf.ProtoMember(21, Name=@"installed_locale")]
   [ProtoBuf.NullWrappedValue]
   [Newtonsoft.Json.JsonProperty("installed_locale")]
-  [System.Text.Json.Serialization.JsonPropertyName("installed_locale")]
+  [global::System.Text.Json.Serialization.JsonPropertyName("installed_locale")]
   public string InstalledLocale 
   {
     get => _InstalledLocaleField;
@@ -331,7 +331,7 @@ public sealed class Application :
   [Alias("reported_architecture", IsNullable = false)]
   [ProtoBuf.ProtoMember(22, Name=@"reported_architecture")]
   [Newtonsoft.Json.JsonProperty("reported_architecture")]
-  [System.Text.Json.Serialization.JsonPropertyName("reported_architecture")]
+  [global::System.Text.Json.Serialization.JsonPropertyName("reported_architecture")]
   public SupportedApplicationArchitecture ReportedArchitecture 
   {
     get => _ReportedArchitectureField;
@@ -342,7 +342,7 @@ public sealed class Application :
   [Alias("reported_type", IsNullable = false)]
   [ProtoBuf.ProtoMember(23, Name=@"reported_type")]
   [Newtonsoft.Json.JsonProperty("reported_type")]
-  [System.Text.Json.Serialization.JsonPropertyName("reported_type")]
+  [global::System.Text.Json.Serialization.JsonPropertyName("reported_type")]
   public SupportedApplicationType ReportedType 
   {
     get => _ReportedTypeField;
@@ -354,7 +354,7 @@ public sealed class Application :
   [ProtoBuf.ProtoMember(24, Name=@"uninstall_command_string")]
   [ProtoBuf.NullWrappedValue]
   [Newtonsoft.Json.JsonProperty("uninstall_command_string")]
-  [System.Text.Json.Serialization.JsonPropertyName("uninstall_command_string")]
+  [global::System.Text.Json.Serialization.JsonPropertyName("uninstall_command_string")]
   public string UninstallCommandString 
   {
     get => _UninstallCommandStringField;
@@ -366,7 +366,7 @@ public sealed class Application :
   [ProtoBuf.ProtoMember(25, Name=@"quiet_uninstall_command_string")]
   [ProtoBuf.NullWrappedValue]
   [Newtonsoft.Json.JsonProperty("quiet_uninstall_command_string")]
-  [System.Text.Json.Serialization.JsonPropertyName("quiet_uninstall_command_string")]
+  [global::System.Text.Json.Serialization.JsonPropertyName("quiet_uninstall_command_string")]
   public string QuietUninstallCommandString 
   {
     get => _QuietUninstallCommandStringField;
@@ -377,7 +377,7 @@ public sealed class Application :
   [Alias("windows", IsNullable = true)]
   [ProtoBuf.ProtoMember(26, Name=@"windows")]
   [Newtonsoft.Json.JsonProperty("windows")]
-  [System.Text.Json.Serialization.JsonPropertyName("windows")]
+  [global::System.Text.Json.Serialization.JsonPropertyName("windows")]
   public ApplicationWindows Windows 
   {
     get => _WindowsField;
@@ -389,7 +389,7 @@ public sealed class Application :
   [ProtoBuf.ProtoMember(27, Name=@"bundle_size_kilobytes")]
   [ProtoBuf.NullWrappedValue]
   [Newtonsoft.Json.JsonProperty("bundle_size_kilobytes")]
-  [System.Text.Json.Serialization.JsonPropertyName("bundle_size_kilobytes")]
+  [global::System.Text.Json.Serialization.JsonPropertyName("bundle_size_kilobytes")]
   public double? BundleSizeKilobytes 
   {
     get => _BundleSizeKilobytesField;
@@ -401,7 +401,7 @@ public sealed class Application :
   [ProtoBuf.ProtoMember(28, Name=@"is_update_available")]
   [ProtoBuf.NullWrappedValue]
   [Newtonsoft.Json.JsonProperty("is_update_available")]
-  [System.Text.Json.Serialization.JsonPropertyName("is_update_available")]
+  [global::System.Text.Json.Serialization.JsonPropertyName("is_update_available")]
   public bool? IsUpdateAvailable 
   {
     get => _IsUpdateAvailableField;
@@ -412,7 +412,7 @@ public sealed class Application :
   [Alias("source", IsNullable = true)]
   [ProtoBuf.ProtoMember(29, Name=@"source")]
   [Newtonsoft.Json.JsonProperty("source")]
-  [System.Text.Json.Serialization.JsonPropertyName("source")]
+  [global::System.Text.Json.Serialization.JsonPropertyName("source")]
   public SupportedApplicationSource? Source 
   {
     get => _SourceField;
@@ -422,7 +422,7 @@ public sealed class Application :
   [Alias("inferred_type", IsNullable = true)]
   [ProtoBuf.ProtoMember(30, Name=@"inferred_type")]
   [Newtonsoft.Json.JsonProperty("inferred_type")]
-  [System.Text.Json.Serialization.JsonPropertyName("inferred_type")]
+  [global::System.Text.Json.Serialization.JsonPropertyName("inferred_type")]
   public ApplicationInferredType? InferredType 
   {
     // Derived on every read from Type, IsSystemApp and IsInstalledViaProvisioningProduct. Set
@@ -438,7 +438,7 @@ public sealed class Application :
   /// Excluded from JSON. SerializedInstallReportedAt emits this value under "install_reported_at".
   /// </summary>
   [Newtonsoft.Json.JsonIgnore]
-  [System.Text.Json.Serialization.JsonIgnore]
+  [global::System.Text.Json.Serialization.JsonIgnore]
   public global::System.DateTimeOffset? InstallReportedAt 
   {
     get => _InstallReportedAtField;
@@ -449,7 +449,7 @@ public sealed class Application :
   [ProtoBuf.ProtoMember(31, Name=@"install_reported_at")]
   [ProtoBuf.NullWrappedValue]
   [Newtonsoft.Json.JsonProperty("install_reported_at")]
-  [System.Text.Json.Serialization.JsonPropertyName("install_reported_at")]
+  [global::System.Text.Json.Serialization.JsonPropertyName("install_reported_at")]
   public string SerializedInstallReportedAt
   {
     // In contrast to InstalledAt, this time is written as a full UTC timestamp, so the instant is
@@ -461,7 +461,7 @@ public sealed class Application :
   #endregion
 
   #region AvroValidatable implementation
-  IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+  IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
   #endregion
 
   #region Equatability

@@ -1,15 +1,15 @@
 namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 {
-  using System;
-    using System.Collections.Generic;
+  using global::System;
+    using global::System.Collections.Generic;
     using ProtoBuf;
     using Newtonsoft.Json;
-  using Avro;
-  using Avro.Specific;
-  using System.Collections.Immutable;
-  using System.Xml.Serialization;
+  using global::Avro;
+  using global::Avro.Specific;
+  using global::System.Collections.Immutable;
+  using global::System.Xml.Serialization;
 
-  using System.Text.Json.Serialization;
+  using global::System.Text.Json.Serialization;
 
 
   ///<summary>
@@ -23,7 +23,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
     private SupportedApplicationManagementStatus _StatusField;
 
     [Alias(@"status", IsNullable=false)]
-    [ProtoMember(1, Name = @"status"), JsonProperty("status"), System.Text.Json.Serialization.JsonPropertyName("status")]
+    [ProtoMember(1, Name = @"status"), JsonProperty("status"), global::System.Text.Json.Serialization.JsonPropertyName("status")]
     public SupportedApplicationManagementStatus Status { 
       get {
         return _StatusField;
@@ -35,7 +35,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
     }
     private global::System.Nullable<global::System.Guid> _DeploymentVersionUuidField;
 
-    [Newtonsoft.Json.JsonIgnore, System.Text.Json.Serialization.JsonIgnore]
+    [Newtonsoft.Json.JsonIgnore, global::System.Text.Json.Serialization.JsonIgnore]
     public global::System.Nullable<global::System.Guid> DeploymentVersionUuid { 
       get {
         return _DeploymentVersionUuidField;
@@ -51,7 +51,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
     /// passes through the conversion here.
     /// </summary>
     [Alias(@"deployment_version_uuid", IsNullable=true)]
-    [ProtoMember(2, Name = @"deployment_version_uuid"), ProtoBuf.NullWrappedValue, JsonProperty("deployment_version_uuid"), System.Text.Json.Serialization.JsonPropertyName("deployment_version_uuid")]
+    [ProtoMember(2, Name = @"deployment_version_uuid"), ProtoBuf.NullWrappedValue, JsonProperty("deployment_version_uuid"), global::System.Text.Json.Serialization.JsonPropertyName("deployment_version_uuid")]
     public string SerializedDeploymentVersionUuid { 
       get {
         return ConvertLogicalType.ToSerializedUuid(DeploymentVersionUuid);
@@ -65,7 +65,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
     private P2pBranchCache _P2pBranchCacheEntryField;
 
     [Alias(@"p2p_branch_cache_entry", IsNullable=true)]
-    [ProtoMember(3, Name = @"p2p_branch_cache_entry"), JsonProperty("p2p_branch_cache_entry"), System.Text.Json.Serialization.JsonPropertyName("p2p_branch_cache_entry")]
+    [ProtoMember(3, Name = @"p2p_branch_cache_entry"), JsonProperty("p2p_branch_cache_entry"), global::System.Text.Json.Serialization.JsonPropertyName("p2p_branch_cache_entry")]
     public P2pBranchCache P2pBranchCacheEntry { 
       get {
         return _P2pBranchCacheEntryField;
@@ -77,7 +77,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
     private global::LanvaRen.UEM.SchemaRegistry.V1.EntityNs.ApplicationDeploymentParameters _ApplicationDeploymentParametersField;
 
     [Alias(@"application_deployment_parameters", IsNullable=true)]
-    [ProtoMember(4, Name = @"application_deployment_parameters"), JsonProperty("application_deployment_parameters"), System.Text.Json.Serialization.JsonPropertyName("application_deployment_parameters")]
+    [ProtoMember(4, Name = @"application_deployment_parameters"), JsonProperty("application_deployment_parameters"), global::System.Text.Json.Serialization.JsonPropertyName("application_deployment_parameters")]
     public global::LanvaRen.UEM.SchemaRegistry.V1.EntityNs.ApplicationDeploymentParameters ApplicationDeploymentParameters { 
       get {
         return _ApplicationDeploymentParametersField;
@@ -89,7 +89,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
     private global::System.Nullable<bool> _IsManagedField;
 
     [Alias(@"is_managed", IsNullable=true)]
-    [ProtoMember(5, Name = @"is_managed"), ProtoBuf.NullWrappedValue, JsonProperty("is_managed"), System.Text.Json.Serialization.JsonPropertyName("is_managed")]
+    [ProtoMember(5, Name = @"is_managed"), ProtoBuf.NullWrappedValue, JsonProperty("is_managed"), global::System.Text.Json.Serialization.JsonPropertyName("is_managed")]
     public global::System.Nullable<bool> IsManaged { 
       get {
         return _IsManagedField;
@@ -103,14 +103,14 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
     /// </summary>
     IDictionary<string, object> IValidatableInternal.ErrorMap {
       get;
-    }
+    } = new global::System.Collections.Generic.Dictionary<string, object>();
 
-    [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1062:ValidateArgumentsOfPublicMethods", Justification="Performing validation")]
+    [global::System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1062:ValidateArgumentsOfPublicMethods", Justification="Performing validation")]
     public static bool operator==(ApplicationManagement left, ApplicationManagement right) {
       return object.Equals(left, right);
     }
 
-    [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1062:ValidateArgumentsOfPublicMethods", Justification="Performing validation")]
+    [global::System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1062:ValidateArgumentsOfPublicMethods", Justification="Performing validation")]
     public static bool operator!=(ApplicationManagement left, ApplicationManagement right) {
       return !object.Equals(left, right); 
     }
@@ -134,7 +134,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
       return this.GetUniqueKeys().GetHashCode();
     }
 
-    [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Usage", "CA1801:UnusedParameter", Justification="Reserved for future use")]
+    [global::System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Usage", "CA1801:UnusedParameter", Justification="Reserved for future use")]
     IImmutableDictionary<string, object> IValidatable.Validate(string groupName) {
       return Validator.ConvertErrorMap(this, null, groupName);
     }

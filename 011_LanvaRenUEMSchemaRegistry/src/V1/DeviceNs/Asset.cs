@@ -14,22 +14,22 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 {
     [global::System.CodeDom.Compiler.GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
     [global::ProtoBuf.ProtoContract(Name=@"DeviceAsset", UseProtoMembersOnly=true, Origin=@"device_ns.asset.proto")]
-    [Avro.Reflect.Alias(@"device_ns.asset", SchemaUri=@"avro://device_ns/asset")]
-    public sealed partial class Asset : System.IComparable<Asset>, System.IEquatable<Asset>, IDeviceEntity, IEntity, IHasDefinedUniqueKeys, IValidatable, IValidatableInternal
+    [Alias(@"device_ns.asset", SchemaUri=@"avro://device_ns/asset")]
+    public sealed partial class Asset : global::System.IComparable<Asset>, global::System.IEquatable<Asset>, IDeviceEntity, IEntity, IHasDefinedUniqueKeys, IValidatable, IValidatableInternal
     {
         /// <summary>
         /// Backing fields hold already validated values. Setters store whatever
         /// Validator.ValidateAndReturn returns, so validation is never skipped when a property is
         /// assigned.
         /// </summary>
-        private System.Guid _UuidField;
+        private global::System.Guid _UuidField;
         private int _VersionField;
         private LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SupportedAssetStatus _StatusField;
         private bool _IsActivatedField;
         private string _NameField;
-        private System.Nullable<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SupportedDeviceAssetInstallationStatus> _InstallationStatusField;
+        private global::System.Nullable<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SupportedDeviceAssetInstallationStatus> _InstallationStatusField;
         private string _ReasonField;
-        private System.Nullable<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SupportedDeviceAssetContext> _ContextField;
+        private global::System.Nullable<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SupportedDeviceAssetContext> _ContextField;
 
         /// <summary>
         /// The Guid itself is kept out of both JSON serializers. Its wire form is the string
@@ -37,8 +37,8 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         /// key "uuid".
         /// </summary>
         [Newtonsoft.Json.JsonIgnore]
-        [System.Text.Json.Serialization.JsonIgnore]
-        public System.Guid Uuid
+        [global::System.Text.Json.Serialization.JsonIgnore]
+        public global::System.Guid Uuid
         {
             get => _UuidField;
             // The final false marks the field as non-nullable, matching IsNullable=false on its
@@ -50,10 +50,10 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         /// This is protobuf tag 1. Tag numbers must not be reused or renumbered, or existing
         /// payloads will decode into the wrong members.
         /// </summary>
-        [Avro.Reflect.Alias(@"uuid", IsNullable=false)]
+        [Alias(@"uuid", IsNullable=false)]
         [ProtoBuf.ProtoMember(1, Name=@"uuid")]
         [Newtonsoft.Json.JsonProperty("uuid")]
-        [System.Text.Json.Serialization.JsonPropertyName("uuid")]
+        [global::System.Text.Json.Serialization.JsonPropertyName("uuid")]
         public string SerializedUuid
         {
             // If the conversion yields null, the string default is written instead, so the getter
@@ -62,13 +62,13 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
             // This assigns through Uuid rather than the backing field, so a deserialized value is
             // validated exactly like one set in code. Input that does not convert falls back to
             // the Guid default.
-            set => Uuid = ConvertLogicalType.FromSerializedUuid(value) ?? DefaultValue.For<System.Guid>();
+            set => Uuid = ConvertLogicalType.FromSerializedUuid(value) ?? DefaultValue.For<global::System.Guid>();
         }
 
-        [Avro.Reflect.Alias(@"version", IsNullable=false)]
+        [Alias(@"version", IsNullable=false)]
         [ProtoBuf.ProtoMember(2, Name=@"version")]
         [Newtonsoft.Json.JsonProperty("version")]
-        [System.Text.Json.Serialization.JsonPropertyName("version")]
+        [global::System.Text.Json.Serialization.JsonPropertyName("version")]
         public int Version
         {
             get => _VersionField;
@@ -79,21 +79,21 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         /// Although obsolete, the field still occupies tag 3 and is still serialized and validated.
         /// The file suppresses CS0618 so its own uses of the member compile without warnings.
         /// </summary>
-        [System.ObsoleteAttribute]
-        [Avro.Reflect.Alias(@"status", IsNullable=false)]
+        [global::System.ObsoleteAttribute]
+        [Alias(@"status", IsNullable=false)]
         [ProtoBuf.ProtoMember(3, Name=@"status")]
         [Newtonsoft.Json.JsonProperty("status")]
-        [System.Text.Json.Serialization.JsonPropertyName("status")]
+        [global::System.Text.Json.Serialization.JsonPropertyName("status")]
         public LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SupportedAssetStatus Status
         {
             get => _StatusField;
             set => _StatusField = Validator.ValidateAndReturn(this, "status", value, false);
         }
 
-        [Avro.Reflect.Alias(@"is_activated", IsNullable=false)]
+        [Alias(@"is_activated", IsNullable=false)]
         [ProtoBuf.ProtoMember(4, Name=@"is_activated")]
         [Newtonsoft.Json.JsonProperty("is_activated")]
-        [System.Text.Json.Serialization.JsonPropertyName("is_activated")]
+        [global::System.Text.Json.Serialization.JsonPropertyName("is_activated")]
         public bool IsActivated
         {
             get => _IsActivatedField;
@@ -104,70 +104,49 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         /// NullWrappedValue lets protobuf-net tell a null string apart from an absent or empty one.
         /// The Avro alias and the true passed to the validator both mark this field as nullable.
         /// </summary>
-        [Avro.Reflect.Alias(@"name", IsNullable=true)]
+        [Alias(@"name", IsNullable=true)]
         [ProtoBuf.ProtoMember(5, Name=@"name")]
         [ProtoBuf.NullWrappedValue()]
         [Newtonsoft.Json.JsonProperty("name")]
-        [System.Text.Json.Serialization.JsonPropertyName("name")]
+        [global::System.Text.Json.Serialization.JsonPropertyName("name")]
         public string Name
         {
             get => _NameField;
             set => _NameField = Validator.ValidateAndReturn(this, "name", value, true);
         }
 
-        [Avro.Reflect.Alias(@"installation_status", IsNullable=true)]
+        [Alias(@"installation_status", IsNullable=true)]
         [ProtoBuf.ProtoMember(6, Name=@"installation_status")]
         [Newtonsoft.Json.JsonProperty("installation_status")]
-        [System.Text.Json.Serialization.JsonPropertyName("installation_status")]
+        [global::System.Text.Json.Serialization.JsonPropertyName("installation_status")]
         public LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SupportedDeviceAssetInstallationStatus? InstallationStatus
         {
             get => _InstallationStatusField;
             set => _InstallationStatusField = Validator.ValidateAndReturn(this, "installation_status", value, true);
         }
 
-        [Avro.Reflect.Alias(@"reason", IsNullable=true)]
+        [Alias(@"reason", IsNullable=true)]
         [ProtoBuf.ProtoMember(7, Name=@"reason")]
         [ProtoBuf.NullWrappedValue()]
         [Newtonsoft.Json.JsonProperty("reason")]
-        [System.Text.Json.Serialization.JsonPropertyName("reason")]
+        [global::System.Text.Json.Serialization.JsonPropertyName("reason")]
         public string Reason
         {
             get => _ReasonField;
             set => _ReasonField = Validator.ValidateAndReturn(this, "reason", value, true);
         }
 
-        [Avro.Reflect.Alias(@"context", IsNullable=true)]
+        [Alias(@"context", IsNullable=true)]
         [ProtoBuf.ProtoMember(8, Name=@"context")]
         [Newtonsoft.Json.JsonProperty("context")]
-        [System.Text.Json.Serialization.JsonPropertyName("context")]
+        [global::System.Text.Json.Serialization.JsonPropertyName("context")]
         public LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SupportedDeviceAssetContext? Context
         {
             get => _ContextField;
             set => _ContextField = Validator.ValidateAndReturn(this, "context", value, true);
         }
 
-        /// <summary>
-        /// One entry per serialized field, in field order. The status entry goes through a switch
-        /// that can substitute null in place of this["status"].
-        /// </summary>
-        IDictionary<string, object> IValidatableInternal.ErrorMap => true switch
-        {
-            _ => ImmutableDictionary.Create<string, object>()
-                .SetItems(
-                    this["uuid"],
-                    this["version"],
-                    true switch
-                    {
-                        _ when _StatusField == null => null,
-                        _ when 5 == -1 => null,
-                        _ => this["status"]
-                    },
-                    this["is_activated"],
-                    this["name"],
-                    this["installation_status"],
-                    this["reason"],
-                    this["context"])
-        };
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new Dictionary<string, object>();
 
         /// <summary>
         /// object.Equals handles the cases where either side or both are null before calling

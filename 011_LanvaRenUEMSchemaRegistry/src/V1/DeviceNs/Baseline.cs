@@ -15,41 +15,41 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 {
     [global::System.CodeDom.Compiler.GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
     [global::ProtoBuf.ProtoContract(Name=@"DeviceBaseline", UseProtoMembersOnly=true, Origin=@"device_ns.baseline.proto")]
-    [Avro.Reflect.Alias(@"device_ns.baseline", SchemaUri=@"avro://device_ns/baseline")]
-    public sealed partial class Baseline : System.IComparable<Baseline>, System.IEquatable<Baseline>, IDeviceEntity, IEntity, IHasDefinedUniqueKeys, IValidatable, IValidatableInternal
+    [Alias(@"device_ns.baseline", SchemaUri=@"avro://device_ns/baseline")]
+    public sealed partial class Baseline : global::System.IComparable<Baseline>, global::System.IEquatable<Baseline>, IDeviceEntity, IEntity, IHasDefinedUniqueKeys, IValidatable, IValidatableInternal
     {
         /// <summary>
         /// Backing fields hold already validated values. Each setter stores the result of
         /// Validator.ValidateAndReturn, and its final argument mirrors the IsNullable flag of the
         /// serialized alias.
         /// </summary>
-        private System.Guid _UuidField;
+        private global::System.Guid _UuidField;
         private int _VersionField;
         private LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SupportedBaselineInstallationStatus _InstallationStatusField;
         private bool _IsInstalledInActiveUserSessionField;
-        private System.Nullable<int> _InstallationErrorCodeField;
+        private global::System.Nullable<int> _InstallationErrorCodeField;
         private string _InstallationErrorMessageField;
-        private System.Nullable<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SupportedBaselineComplianceStatus> _ComplianceStatusField;
-        private System.Nullable<int> _CompliancePercentageField;
-        private System.Nullable<bool> _IsComplianceCheckedInActiveUserSessionField;
-        private System.Collections.Generic.IList<System.Guid> _NonCompliantPolicyUuidsField;
+        private global::System.Nullable<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SupportedBaselineComplianceStatus> _ComplianceStatusField;
+        private global::System.Nullable<int> _CompliancePercentageField;
+        private global::System.Nullable<bool> _IsComplianceCheckedInActiveUserSessionField;
+        private global::System.Collections.Generic.IList<global::System.Guid> _NonCompliantPolicyUuidsField;
 
         /// <summary>
         /// The Guid is kept out of both JSON serializers. SerializedUuid carries it as text under
         /// "uuid" in every format.
         /// </summary>
         [Newtonsoft.Json.JsonIgnore]
-        [System.Text.Json.Serialization.JsonIgnore]
-        public System.Guid Uuid
+        [global::System.Text.Json.Serialization.JsonIgnore]
+        public global::System.Guid Uuid
         {
             get => _UuidField;
             set => _UuidField = Validator.ValidateAndReturn(this, "uuid", value, false);
         }
 
-        [Avro.Reflect.Alias(@"uuid", IsNullable=false)]
+        [Alias(@"uuid", IsNullable=false)]
         [ProtoBuf.ProtoMember(1, Name=@"uuid")]
         [Newtonsoft.Json.JsonProperty("uuid")]
-        [System.Text.Json.Serialization.JsonPropertyName("uuid")]
+        [global::System.Text.Json.Serialization.JsonPropertyName("uuid")]
         public string SerializedUuid
         {
             // A null conversion result is replaced with the string default, so the getter never
@@ -57,13 +57,13 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
             get => ConvertLogicalType.ToSerializedUuid(Uuid) ?? DefaultValue.For<string>();
             // This assigns through Uuid so that deserialized input is validated. Unconvertible
             // input falls back to the Guid default.
-            set => Uuid = ConvertLogicalType.FromSerializedUuid(value) ?? DefaultValue.For<System.Guid>();
+            set => Uuid = ConvertLogicalType.FromSerializedUuid(value) ?? DefaultValue.For<global::System.Guid>();
         }
 
-        [Avro.Reflect.Alias(@"version", IsNullable=false)]
+        [Alias(@"version", IsNullable=false)]
         [ProtoBuf.ProtoMember(2, Name=@"version")]
         [Newtonsoft.Json.JsonProperty("version")]
-        [System.Text.Json.Serialization.JsonPropertyName("version")]
+        [global::System.Text.Json.Serialization.JsonPropertyName("version")]
         public int Version
         {
             get => _VersionField;
@@ -74,20 +74,20 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         /// This InstallationStatus is non-nullable, unlike ComplianceStatus below, so every record
         /// must carry one.
         /// </summary>
-        [Avro.Reflect.Alias(@"installation_status", IsNullable=false)]
+        [Alias(@"installation_status", IsNullable=false)]
         [ProtoBuf.ProtoMember(3, Name=@"installation_status")]
         [Newtonsoft.Json.JsonProperty("installation_status")]
-        [System.Text.Json.Serialization.JsonPropertyName("installation_status")]
+        [global::System.Text.Json.Serialization.JsonPropertyName("installation_status")]
         public LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SupportedBaselineInstallationStatus InstallationStatus
         {
             get => _InstallationStatusField;
             set => _InstallationStatusField = Validator.ValidateAndReturn(this, "installation_status", value, false);
         }
 
-        [Avro.Reflect.Alias(@"is_installed_in_active_user_session", IsNullable=false)]
+        [Alias(@"is_installed_in_active_user_session", IsNullable=false)]
         [ProtoBuf.ProtoMember(4, Name=@"is_installed_in_active_user_session")]
         [Newtonsoft.Json.JsonProperty("is_installed_in_active_user_session")]
-        [System.Text.Json.Serialization.JsonPropertyName("is_installed_in_active_user_session")]
+        [global::System.Text.Json.Serialization.JsonPropertyName("is_installed_in_active_user_session")]
         public bool IsInstalledInActiveUserSession
         {
             get => _IsInstalledInActiveUserSessionField;
@@ -98,32 +98,32 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         /// NullWrappedValue keeps a null code distinct from 0 on the protobuf wire. Without it, "no
         /// error" and "error code 0" would read back the same.
         /// </summary>
-        [Avro.Reflect.Alias(@"installation_error_code", IsNullable=true)]
+        [Alias(@"installation_error_code", IsNullable=true)]
         [ProtoBuf.ProtoMember(5, Name=@"installation_error_code")]
         [ProtoBuf.NullWrappedValue()]
         [Newtonsoft.Json.JsonProperty("installation_error_code")]
-        [System.Text.Json.Serialization.JsonPropertyName("installation_error_code")]
+        [global::System.Text.Json.Serialization.JsonPropertyName("installation_error_code")]
         public int? InstallationErrorCode
         {
             get => _InstallationErrorCodeField;
             set => _InstallationErrorCodeField = Validator.ValidateAndReturn(this, "installation_error_code", value, true);
         }
 
-        [Avro.Reflect.Alias(@"installation_error_message", IsNullable=true)]
+        [Alias(@"installation_error_message", IsNullable=true)]
         [ProtoBuf.ProtoMember(6, Name=@"installation_error_message")]
         [ProtoBuf.NullWrappedValue()]
         [Newtonsoft.Json.JsonProperty("installation_error_message")]
-        [System.Text.Json.Serialization.JsonPropertyName("installation_error_message")]
+        [global::System.Text.Json.Serialization.JsonPropertyName("installation_error_message")]
         public string InstallationErrorMessage
         {
             get => _InstallationErrorMessageField;
             set => _InstallationErrorMessageField = Validator.ValidateAndReturn(this, "installation_error_message", value, true);
         }
 
-        [Avro.Reflect.Alias(@"compliance_status", IsNullable=true)]
+        [Alias(@"compliance_status", IsNullable=true)]
         [ProtoBuf.ProtoMember(7, Name=@"compliance_status")]
         [Newtonsoft.Json.JsonProperty("compliance_status")]
-        [System.Text.Json.Serialization.JsonPropertyName("compliance_status")]
+        [global::System.Text.Json.Serialization.JsonPropertyName("compliance_status")]
         public LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SupportedBaselineComplianceStatus? ComplianceStatus
         {
             get => _ComplianceStatusField;
@@ -133,11 +133,11 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         /// <summary>
         /// Null means no percentage was reported. The wrapper keeps it distinct from a reported 0.
         /// </summary>
-        [Avro.Reflect.Alias(@"compliance_percentage", IsNullable=true)]
+        [Alias(@"compliance_percentage", IsNullable=true)]
         [ProtoBuf.ProtoMember(8, Name=@"compliance_percentage")]
         [ProtoBuf.NullWrappedValue()]
         [Newtonsoft.Json.JsonProperty("compliance_percentage")]
-        [System.Text.Json.Serialization.JsonPropertyName("compliance_percentage")]
+        [global::System.Text.Json.Serialization.JsonPropertyName("compliance_percentage")]
         public int? CompliancePercentage
         {
             get => _CompliancePercentageField;
@@ -147,11 +147,11 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         /// <summary>
         /// A nullable bool with a wrapper has three states on the wire: null, false and true.
         /// </summary>
-        [Avro.Reflect.Alias(@"is_compliance_checked_in_active_user_session", IsNullable=true)]
+        [Alias(@"is_compliance_checked_in_active_user_session", IsNullable=true)]
         [ProtoBuf.ProtoMember(9, Name=@"is_compliance_checked_in_active_user_session")]
         [ProtoBuf.NullWrappedValue()]
         [Newtonsoft.Json.JsonProperty("is_compliance_checked_in_active_user_session")]
-        [System.Text.Json.Serialization.JsonPropertyName("is_compliance_checked_in_active_user_session")]
+        [global::System.Text.Json.Serialization.JsonPropertyName("is_compliance_checked_in_active_user_session")]
         public bool? IsComplianceCheckedInActiveUserSession
         {
             get => _IsComplianceCheckedInActiveUserSessionField;
@@ -163,8 +163,8 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         /// strings at tag 10.
         /// </summary>
         [Newtonsoft.Json.JsonIgnore]
-        [System.Text.Json.Serialization.JsonIgnore]
-        public System.Collections.Generic.IList<System.Guid> NonCompliantPolicyUuids
+        [global::System.Text.Json.Serialization.JsonIgnore]
+        public global::System.Collections.Generic.IList<global::System.Guid> NonCompliantPolicyUuids
         {
             get => _NonCompliantPolicyUuidsField;
             // Null is allowed here. The list instance is stored as given, so later changes made by
@@ -172,10 +172,10 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
             set => _NonCompliantPolicyUuidsField = Validator.ValidateAndReturn(this, "non_compliant_policy_uuids", value, true);
         }
 
-        [Avro.Reflect.Alias(@"non_compliant_policy_uuids", IsNullable=true)]
+        [Alias(@"non_compliant_policy_uuids", IsNullable=true)]
         [ProtoBuf.ProtoMember(10, Name=@"non_compliant_policy_uuids")]
         [Newtonsoft.Json.JsonProperty("non_compliant_policy_uuids")]
-        [System.Text.Json.Serialization.JsonPropertyName("non_compliant_policy_uuids")]
+        [global::System.Text.Json.Serialization.JsonPropertyName("non_compliant_policy_uuids")]
         public IImmutableList<string> SerializedNonCompliantPolicyUuids
         {
             // Each read builds a new immutable list, so changes to the returned list never reach
@@ -188,35 +188,11 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
             // fails conversion becomes the Guid default rather than being dropped, so three
             // strings always yield three Guids.
             set => NonCompliantPolicyUuids = value?
-                .Select(val => ConvertLogicalType.FromSerializedUuid(val) ?? DefaultValue.For<System.Guid>())
+                .Select(val => ConvertLogicalType.FromSerializedUuid(val) ?? DefaultValue.For<global::System.Guid>())
                 .ToList();
         }
 
-        /// <summary>
-        /// One entry per serialized field, in field order. The compliance_status entry goes through
-        /// a switch that yields null when _ComplianceStatusField is null, so an unset status
-        /// contributes no entry.
-        /// </summary>
-        IDictionary<string, object> IValidatableInternal.ErrorMap => true switch
-        {
-            _ => ImmutableDictionary.Create<string, object>()
-                .SetItems(
-                    this["uuid"],
-                    this["version"],
-                    this["installation_status"],
-                    this["is_installed_in_active_user_session"],
-                    this["installation_error_code"],
-                    this["installation_error_message"],
-                    true switch
-                    {
-                        _ when _ComplianceStatusField == null => null,
-                        _ when 5 == -1 => null,
-                        _ => this["compliance_status"]
-                    },
-                    this["compliance_percentage"],
-                    this["is_compliance_checked_in_active_user_session"],
-                    this["non_compliant_policy_uuids"])
-        };
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new Dictionary<string, object>();
 
         /// <summary>
         /// object.Equals handles null operands before calling Equals(Baseline), so these operators

@@ -2,19 +2,19 @@
 
 namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 {
-	using System;
-	using System.Collections;
-	using System.Collections.Concurrent;
-	using System.Collections.Generic;
-	using System.Collections.Immutable;
-	using System.Runtime.ExceptionServices;
-	using System.Runtime.CompilerServices;
+	using global::System;
+	using global::System.Collections;
+	using global::System.Collections.Concurrent;
+	using global::System.Collections.Generic;
+	using global::System.Collections.Immutable;
+	using global::System.Runtime.ExceptionServices;
+	using global::System.Runtime.CompilerServices;
 
 #nullable enable annotations
 
-	using System.Text.Json.Serialization;
-	using Avro;
-	using Avro.IO;
+	using global::System.Text.Json.Serialization;
+	using global::Avro;
+	using global::Avro.IO;
 	using Microsoft.Extensions.ObjectPool;
 	using Newtonsoft.Json;
 	using ProtoBuf;
@@ -78,7 +78,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 			set => _IsTrustedExecutionEnabledField = Validator.ValidateAndReturn(this, "is_trusted_execution_enabled", value, isNullable: true);
 		}
 
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 		#region IEquatable<Bios> Members
 
@@ -98,7 +98,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 
 		/// <inheritdoc />
 		IImmutableDictionary<string, object> IValidatable.Validate(string? groupName) =>
-			Validator.ConvertErrorMap(this, errors: null, groupName: groupName);
+			Validator.ConvertErrorMap(this, key: null, groupName: groupName);
 
 		#endregion
 

@@ -2,20 +2,20 @@
 
 namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 {
-	using System;
-	using System.Collections;
-	using System.Collections.Concurrent;
-	using System.Collections.Generic;
-	using System.Collections.Immutable;
-	using System.ComponentModel;
-	using System.Runtime.ExceptionServices;
-	using System.Runtime.CompilerServices;
+	using global::System;
+	using global::System.Collections;
+	using global::System.Collections.Concurrent;
+	using global::System.Collections.Generic;
+	using global::System.Collections.Immutable;
+	using global::System.ComponentModel;
+	using global::System.Runtime.ExceptionServices;
+	using global::System.Runtime.CompilerServices;
 
 #nullable enable annotations
 
-	using System.Text.Json.Serialization;
-	using Avro;
-	using Avro.IO;
+	using global::System.Text.Json.Serialization;
+	using global::Avro;
+	using global::Avro.IO;
 	using Microsoft.Extensions.ObjectPool;
 	using Newtonsoft.Json;
 	using ProtoBuf;
@@ -70,7 +70,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 
 		/// <summary>Field {Uuid} is defined as the Unique.</summary>
 		[Newtonsoft.Json.JsonIgnore]
-		[System.Text.Json.Serialization.JsonIgnore]
+		[global::System.Text.Json.Serialization.JsonIgnore]
 		public Guid Uuid
 		{
 			// The Guid is the only identity field, used by CompareTo, Equals and GetHashCode
@@ -160,7 +160,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 			set => _StatusField = Validator.ValidateAndReturn(this, "status", value, isNullable: false);
 		}
 
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 		#region IComparable<Book> Members
 
@@ -200,7 +200,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 
 		/// <inheritdoc />
 		IImmutableDictionary<string, object> IValidatable.Validate(string? groupName) =>
-			Validator.ConvertErrorMap(this, errors: null, groupName: groupName);
+			Validator.ConvertErrorMap(this, key: null, groupName: groupName);
 
 		#endregion
 

@@ -2,23 +2,22 @@
 
 namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 {
-	using System;
-	using System.Collections;
-	using System.Collections.Generic;
-	using System.Collections.Immutable;
-	using System.Linq.Expressions;
-	using System.Text.Json.Serialization;
+	using global::System;
+	using global::System.Collections;
+	using global::System.Collections.Generic;
+	using global::System.Collections.Immutable;
+	using global::System.Linq.Expressions;
+	using global::System.Text.Json.Serialization;
 	using Microsoft.Extensions.ObjectPool;
-	using Avro;
-	using Avro.Generic;
-	using Avro.Specific;
+	using global::Avro;
+	using global::Avro.Generic;
+	using global::Avro.Specific;
 	using Newtonsoft.Json;
-	using LanvaRen.UEM.Messaging.Rabbit;
 
 	[Alias("device_ns.cell_information", SchemaUri = "avro://device_ns/cell_information")]
 	[global::System.CodeDom.Compiler.GeneratedCodeAttribute("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
 	[global::ProtoBuf.ProtoContractAttribute(Name=@"DeviceCellInformation", Origin="device_ns.cell_information.proto", UseProtoMembersOnly=true)]
-	public sealed class CellInformation : global::System.IEquatable<CellInformation>, global::LanvaRen.UEM.Messaging.Rabbit.IDeviceEntity, IEntity, IValidatable, IValidatableInternal
+	public sealed class CellInformation : global::System.IEquatable<CellInformation>, global::LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.IDeviceEntity, IEntity, IValidatable, IValidatableInternal
 	{
 		/// <summary>
 		/// The identifier associated with the card provisioned on the device. Example - iccid on iOS.
@@ -306,8 +305,8 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		{
 			// A null ProvisionedAt is passed to the converter as is, so its null handling decides
 			// what is written.
-			get { return global::LanvaRen.UEM.Messaging.ConvertLogicalType.ToSerializedIso8601Utc(this.ProvisionedAt); }
-			set { this.ProvisionedAt = global::LanvaRen.UEM.Messaging.ConvertLogicalType.FromSerializedIso8601Utc(value); }
+			get { return global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedIso8601Utc(this.ProvisionedAt); }
+			set { this.ProvisionedAt = global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedIso8601Utc(value); }
 		}
 		
 		/// <summary>
@@ -405,8 +404,8 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		[global::System.Text.Json.Serialization.JsonPropertyName("first_seen_at")]
 		public string SerializedFirstSeenAt
 		{
-			get { return global::LanvaRen.UEM.Messaging.ConvertLogicalType.ToSerializedIso8601Utc(this.FirstSeenAt); }
-			set { this.FirstSeenAt = global::LanvaRen.UEM.Messaging.ConvertLogicalType.FromSerializedIso8601Utc(value); }
+			get { return global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedIso8601Utc(this.FirstSeenAt); }
+			set { this.FirstSeenAt = global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedIso8601Utc(value); }
 		}
 		
 		/// <summary>
@@ -438,11 +437,11 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		[global::System.Text.Json.Serialization.JsonPropertyName("last_seen_at")]
 		public string SerializedLastSeenAt
 		{
-			get { return global::LanvaRen.UEM.Messaging.ConvertLogicalType.ToSerializedIso8601Utc(this.LastSeenAt); }
-			set { this.LastSeenAt = global::LanvaRen.UEM.Messaging.ConvertLogicalType.FromSerializedIso8601Utc(value); }
+			get { return global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedIso8601Utc(this.LastSeenAt); }
+			set { this.LastSeenAt = global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedIso8601Utc(value); }
 		}
 		
-		global::System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		global::System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 
 		

@@ -8,25 +8,25 @@ using Avro.Specific;
 
 
 namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs {
-    [System.CodeDom.Compiler.GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
+    [global::System.CodeDom.Compiler.GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
     [ProtoBuf.ProtoContractAttribute(UseProtoMembersOnly=true, Name="DeviceCellInformationServiceSubscription", Origin="device_ns.cell_information.proto")]
-    public sealed class CellInformationServiceSubscription : System.IEquatable<CellInformationServiceSubscription>, IDeviceEntity, IEntity, IValidatable, IValidatableInternal {
+    public sealed class CellInformationServiceSubscription : global::System.IEquatable<CellInformationServiceSubscription>, IDeviceEntity, IEntity, IValidatable, IValidatableInternal {
         #region private backing fields
         
         private string _ImeiField;
         
-        private System.Nullable<bool> _IsEnabledField;
+        private global::System.Nullable<bool> _IsEnabledField;
         
-        private System.Nullable<System.DateTimeOffset> _ProvisionedAtField;
+        private global::System.Nullable<global::System.DateTimeOffset> _ProvisionedAtField;
         
-        private System.Nullable<SupportedCellInformationSimType> _SimTypeField;
+        private global::System.Nullable<SupportedCellInformationSimType> _SimTypeField;
         
-        private System.Nullable<int> _SubscriptionIdField;
+        private global::System.Nullable<int> _SubscriptionIdField;
         #endregion
             
         #region interfaces
         
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
         #endregion
             
         #region properties
@@ -34,7 +34,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs {
         [Alias("imei", IsNullable=true)]
         [ProtoBuf.ProtoMemberAttribute(1, Name="imei")]
         [Newtonsoft.Json.JsonPropertyAttribute("imei")]
-        [System.Text.Json.Serialization.JsonPropertyNameAttribute("imei")]
+        [global::System.Text.Json.Serialization.JsonPropertyNameAttribute("imei")]
         [ProtoBuf.NullWrappedValueAttribute]
         public string Imei {
             get => this._ImeiField;
@@ -44,24 +44,24 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs {
         [Alias("is_enabled", IsNullable=true)]
         [ProtoBuf.ProtoMemberAttribute(2, Name="is_enabled")]
         [Newtonsoft.Json.JsonPropertyAttribute("is_enabled")]
-        [System.Text.Json.Serialization.JsonPropertyNameAttribute("is_enabled")]
+        [global::System.Text.Json.Serialization.JsonPropertyNameAttribute("is_enabled")]
         [ProtoBuf.NullWrappedValueAttribute]
-        public System.Nullable<bool> IsEnabled {
+        public global::System.Nullable<bool> IsEnabled {
             get => this._IsEnabledField;
-            set => this._IsEnabledField = Validator.ValidateAndReturn<CellInformationServiceSubscription, System.Nullable<bool>>(this, "is_enabled", value, true);
+            set => this._IsEnabledField = Validator.ValidateAndReturn<CellInformationServiceSubscription, global::System.Nullable<bool>>(this, "is_enabled", value, true);
         }
         
         [Newtonsoft.Json.JsonIgnoreAttribute]
-        [System.Text.Json.Serialization.JsonIgnoreAttribute]
-        public System.Nullable<System.DateTimeOffset> ProvisionedAt {
+        [global::System.Text.Json.Serialization.JsonIgnoreAttribute]
+        public global::System.Nullable<global::System.DateTimeOffset> ProvisionedAt {
             get => this._ProvisionedAtField;
-            set => this._ProvisionedAtField = Validator.ValidateAndReturn<CellInformationServiceSubscription, System.Nullable<System.DateTimeOffset>>(this, "provisioned_at", value, true);
+            set => this._ProvisionedAtField = Validator.ValidateAndReturn<CellInformationServiceSubscription, global::System.Nullable<global::System.DateTimeOffset>>(this, "provisioned_at", value, true);
         }
         
         [Alias("provisioned_at", IsNullable=true)]
         [ProtoBuf.ProtoMemberAttribute(3, Name="provisioned_at")]
         [Newtonsoft.Json.JsonPropertyAttribute("provisioned_at")]
-        [System.Text.Json.Serialization.JsonPropertyNameAttribute("provisioned_at")]
+        [global::System.Text.Json.Serialization.JsonPropertyNameAttribute("provisioned_at")]
         [ProtoBuf.NullWrappedValueAttribute]
         public string SerializedProvisionedAt {
             get => ConvertLogicalType.ToSerializedIso8601Utc(this.ProvisionedAt);
@@ -71,20 +71,20 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs {
         [Alias("sim_type", IsNullable=true)]
         [ProtoBuf.ProtoMemberAttribute(4, Name="sim_type")]
         [Newtonsoft.Json.JsonPropertyAttribute("sim_type")]
-        [System.Text.Json.Serialization.JsonPropertyNameAttribute("sim_type")]
-        public System.Nullable<SupportedCellInformationSimType> SimType {
+        [global::System.Text.Json.Serialization.JsonPropertyNameAttribute("sim_type")]
+        public global::System.Nullable<SupportedCellInformationSimType> SimType {
             get => this._SimTypeField;
-            set => this._SimTypeField = Validator.ValidateAndReturn<CellInformationServiceSubscription, System.Nullable<SupportedCellInformationSimType>>(this, "sim_type", value, true);
+            set => this._SimTypeField = Validator.ValidateAndReturn<CellInformationServiceSubscription, global::System.Nullable<SupportedCellInformationSimType>>(this, "sim_type", value, true);
         }
         
         [Alias("subscription_id", IsNullable=true)]
         [ProtoBuf.ProtoMemberAttribute(5, Name="subscription_id")]
         [Newtonsoft.Json.JsonPropertyAttribute("subscription_id")]
-        [System.Text.Json.Serialization.JsonPropertyNameAttribute("subscription_id")]
+        [global::System.Text.Json.Serialization.JsonPropertyNameAttribute("subscription_id")]
         [ProtoBuf.NullWrappedValueAttribute]
-        public System.Nullable<int> SubscriptionId {
+        public global::System.Nullable<int> SubscriptionId {
             get => this._SubscriptionIdField;
-            set => this._SubscriptionIdField = Validator.ValidateAndReturn<CellInformationServiceSubscription, System.Nullable<int>>(this, "subscription_id", value, true);
+            set => this._SubscriptionIdField = Validator.ValidateAndReturn<CellInformationServiceSubscription, global::System.Nullable<int>>(this, "subscription_id", value, true);
         }
         #endregion
             

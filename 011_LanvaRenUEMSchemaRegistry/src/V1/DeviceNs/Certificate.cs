@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using Alias=Avro.Specific.AliasAttribute;
 
 namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 {
@@ -28,7 +27,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		private string _BundleIdentifierField;
 
 		[Newtonsoft.Json.JsonIgnore]
-		[System.Text.Json.Serialization.JsonIgnore]
+		[global::System.Text.Json.Serialization.JsonIgnore]
 		public Guid Uuid {
 			get { return _UuidField; }
 			set { _UuidField = Validator.ValidateAndReturn<Certificate, Guid>(this, "uuid", value, false); }
@@ -37,7 +36,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		[Alias("uuid", IsNullable = false)]
 		[ProtoBuf.ProtoMember(1, Name = "uuid")]
 		[Newtonsoft.Json.JsonProperty("uuid")]
-		[System.Text.Json.Serialization.JsonPropertyName("uuid")]
+		[global::System.Text.Json.Serialization.JsonPropertyName("uuid")]
 		public string SerializedUuid {
 			get { return ConvertLogicalType.ToSerializedUuid(Uuid) ?? DefaultValue.For<string>(); }
 			set { Uuid = ConvertLogicalType.FromSerializedUuid(value) ?? DefaultValue.For<Guid>(); }
@@ -46,7 +45,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		[Alias("subject_name", IsNullable = false)]
 		[ProtoBuf.ProtoMember(2, Name = "subject_name")]
 		[Newtonsoft.Json.JsonProperty("subject_name")]
-		[System.Text.Json.Serialization.JsonPropertyName("subject_name")]
+		[global::System.Text.Json.Serialization.JsonPropertyName("subject_name")]
 		public string SubjectName {
 			get { return _SubjectNameField; }
 			set { _SubjectNameField = Validator.ValidateAndReturn<Certificate, string>(this, "subject_name", value, false); }
@@ -55,7 +54,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		[Alias("thumbprint", IsNullable = false)]
 		[ProtoBuf.ProtoMember(3, Name = "thumbprint")]
 		[Newtonsoft.Json.JsonProperty("thumbprint")]
-		[System.Text.Json.Serialization.JsonPropertyName("thumbprint")]
+		[global::System.Text.Json.Serialization.JsonPropertyName("thumbprint")]
 		public string Thumbprint {
 			get { return _ThumbprintField; }
 			set { _ThumbprintField = Validator.ValidateAndReturn<Certificate, string>(this, "thumbprint", value, false); }
@@ -64,14 +63,14 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		[Alias("issuer_name", IsNullable = false)]
 		[ProtoBuf.ProtoMember(4, Name = "issuer_name")]
 		[Newtonsoft.Json.JsonProperty("issuer_name")]
-		[System.Text.Json.Serialization.JsonPropertyName("issuer_name")]
+		[global::System.Text.Json.Serialization.JsonPropertyName("issuer_name")]
 		public string IssuerName {
 			get { return _IssuerNameField; }
 			set { _IssuerNameField = Validator.ValidateAndReturn<Certificate, string>(this, "issuer_name", value, false); }
 		}
 
 		[Newtonsoft.Json.JsonIgnore]
-		[System.Text.Json.Serialization.JsonIgnore]
+		[global::System.Text.Json.Serialization.JsonIgnore]
 		public DateTimeOffset ValidFrom {
 			get { return _ValidFromField; }
 			set { _ValidFromField = Validator.ValidateAndReturn<Certificate, DateTimeOffset>(this, "valid_from", value, false); }
@@ -80,14 +79,14 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		[Alias("valid_from", IsNullable = false)]
 		[ProtoBuf.ProtoMember(5, Name = "valid_from")]
 		[Newtonsoft.Json.JsonProperty("valid_from")]
-		[System.Text.Json.Serialization.JsonPropertyName("valid_from")]
+		[global::System.Text.Json.Serialization.JsonPropertyName("valid_from")]
 		public string SerializedValidFrom {
 			get { return ConvertLogicalType.ToSerializedIso8601Utc(ValidFrom) ?? DefaultValue.For<string>(); }
 			set { ValidFrom = ConvertLogicalType.FromSerializedIso8601Utc(value) ?? DefaultValue.For<DateTimeOffset>(); }
 		}
 
 		[Newtonsoft.Json.JsonIgnore]
-		[System.Text.Json.Serialization.JsonIgnore]
+		[global::System.Text.Json.Serialization.JsonIgnore]
 		public DateTimeOffset ValidUntil {
 			get { return _ValidUntilField; }
 			set { _ValidUntilField = Validator.ValidateAndReturn<Certificate, DateTimeOffset>(this, "valid_until", value, false); }
@@ -96,7 +95,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		[Alias("valid_until", IsNullable = false)]
 		[ProtoBuf.ProtoMember(6, Name = "valid_until")]
 		[Newtonsoft.Json.JsonProperty("valid_until")]
-		[System.Text.Json.Serialization.JsonPropertyName("valid_until")]
+		[global::System.Text.Json.Serialization.JsonPropertyName("valid_until")]
 		public string SerializedValidUntil {
 			get { return ConvertLogicalType.ToSerializedIso8601Utc(ValidUntil) ?? DefaultValue.For<string>(); }
 			set { ValidUntil = ConvertLogicalType.FromSerializedIso8601Utc(value) ?? DefaultValue.For<DateTimeOffset>(); }
@@ -105,7 +104,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		[Alias("status", IsNullable = false)]
 		[ProtoBuf.ProtoMember(7, Name = "status")]
 		[Newtonsoft.Json.JsonProperty("status")]
-		[System.Text.Json.Serialization.JsonPropertyName("status")]
+		[global::System.Text.Json.Serialization.JsonPropertyName("status")]
 		public SupportedCertificateStatus Status {
 			get { return _StatusField; }
 			set { _StatusField = Validator.ValidateAndReturn<Certificate, SupportedCertificateStatus>(this, "status", value, false); }
@@ -115,14 +114,14 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		[ProtoBuf.ProtoMember(8, Name = "is_identity")]
 		[ProtoBuf.NullWrappedValue]
 		[Newtonsoft.Json.JsonProperty("is_identity")]
-		[System.Text.Json.Serialization.JsonPropertyName("is_identity")]
+		[global::System.Text.Json.Serialization.JsonPropertyName("is_identity")]
 		public bool? IsIdentity {
 			get { return _IsIdentityField; }
 			set { _IsIdentityField = Validator.ValidateAndReturn<Certificate, bool?>(this, "is_identity", value, true); }
 		}
 
 		[Newtonsoft.Json.JsonIgnore]
-		[System.Text.Json.Serialization.JsonIgnore]
+		[global::System.Text.Json.Serialization.JsonIgnore]
 		public Guid? ProfileUuid {
 			get { return _ProfileUuidField; }
 			set { _ProfileUuidField = Validator.ValidateAndReturn<Certificate, Guid?>(this, "profile_uuid", value, true); }
@@ -132,14 +131,14 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		[ProtoBuf.ProtoMember(9, Name = "profile_uuid")]
 		[ProtoBuf.NullWrappedValue]
 		[Newtonsoft.Json.JsonProperty("profile_uuid")]
-		[System.Text.Json.Serialization.JsonPropertyName("profile_uuid")]
+		[global::System.Text.Json.Serialization.JsonPropertyName("profile_uuid")]
 		public string SerializedProfileUuid {
 			get { return ConvertLogicalType.ToSerializedUuid(ProfileUuid); }
 			set { ProfileUuid = ConvertLogicalType.FromSerializedUuid(value); }
 		}
 
 		[Newtonsoft.Json.JsonIgnore]
-		[System.Text.Json.Serialization.JsonIgnore]
+		[global::System.Text.Json.Serialization.JsonIgnore]
 		public Guid? AuthorityUuid {
 			get { return _AuthorityUuidField; }
 			set { _AuthorityUuidField = Validator.ValidateAndReturn<Certificate, Guid?>(this, "authority_uuid", value, true); }
@@ -149,7 +148,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		[ProtoBuf.ProtoMember(10, Name = "authority_uuid")]
 		[ProtoBuf.NullWrappedValue]
 		[Newtonsoft.Json.JsonProperty("authority_uuid")]
-		[System.Text.Json.Serialization.JsonPropertyName("authority_uuid")]
+		[global::System.Text.Json.Serialization.JsonPropertyName("authority_uuid")]
 		public string SerializedAuthorityUuid {
 			get { return ConvertLogicalType.ToSerializedUuid(AuthorityUuid); }
 			set { AuthorityUuid = ConvertLogicalType.FromSerializedUuid(value); }
@@ -158,7 +157,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		[Alias("certificate_context", IsNullable = false)]
 		[ProtoBuf.ProtoMember(11, Name = "certificate_context")]
 		[Newtonsoft.Json.JsonProperty("certificate_context")]
-		[System.Text.Json.Serialization.JsonPropertyName("certificate_context")]
+		[global::System.Text.Json.Serialization.JsonPropertyName("certificate_context")]
 		public SupportedCertificateContext CertificateContext {
 			get { return _CertificateContextField; }
 			set { _CertificateContextField = Validator.ValidateAndReturn<Certificate, SupportedCertificateContext>(this, "certificate_context", value, false); }
@@ -168,7 +167,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		[ProtoBuf.ProtoMember(12, Name = "bundle_identifier")]
 		[ProtoBuf.NullWrappedValue]
 		[Newtonsoft.Json.JsonProperty("bundle_identifier")]
-		[System.Text.Json.Serialization.JsonPropertyName("bundle_identifier")]
+		[global::System.Text.Json.Serialization.JsonPropertyName("bundle_identifier")]
 		public string BundleIdentifier {
 			get { return _BundleIdentifierField; }
 			set { _BundleIdentifierField = Validator.ValidateAndReturn<Certificate, string>(this, "bundle_identifier", value, true); }
@@ -177,13 +176,13 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		[Alias("unique_hash", IsNullable = false)]
 		[ProtoBuf.ProtoMember(13, Name = "unique_hash")]
 		[Newtonsoft.Json.JsonProperty("unique_hash")]
-		[System.Text.Json.Serialization.JsonPropertyName("unique_hash")]
+		[global::System.Text.Json.Serialization.JsonPropertyName("unique_hash")]
 		public byte[] UniqueHash {
 			get { return ComputedValue.Sha256Bytes(new object[] { Uuid, CertificateContext, BundleIdentifier }); }
 			private set { }
 		}
 
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 		public static bool operator ==(Certificate left, Certificate right) {
 			return Equals(left, right);
@@ -230,26 +229,5 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 			CertificateContext = value.CertificateContext;
 			BundleIdentifier = value.BundleIdentifier;
 		}
-	}
-
-	[System.ComponentModel.TypeConverter(typeof(StringAvroEnumTypeConvertor<SupportedCertificateStatus>))]
-	[Newtonsoft.Json.JsonConverter(typeof(StringAvroEnumJsonConverter<SupportedCertificateStatus>))]
-	[System.Text.Json.Serialization.JsonConverter(typeof(StringAvroEnumJsonConverter<SupportedCertificateStatus>))]
-	[GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
-	public enum SupportedCertificateStatus {
-		[System.ComponentModel.Description("REVOKED")][global::Avro.Specific.SymbolAttribute("REVOKED")]
-		REVOKED,
-		[System.ComponentModel.Description("VALID")][global::Avro.Specific.SymbolAttribute("VALID")]
-		VALID,
-		[System.ComponentModel.Description("SUPERCEDED")][global::Avro.Specific.SymbolAttribute("SUPERCEDED")]
-		SUPERCEDED,
-		[System.ComponentModel.Description("EXPIRED")][global::Avro.Specific.SymbolAttribute("EXPIRED")]
-		EXPIRED,
-		[System.ComponentModel.Description("UNKNOWN")][global::Avro.Specific.SymbolAttribute("UNKNOWN")]
-		UNKNOWN,
-		[System.ComponentModel.Description("RENEWED")][global::Avro.Specific.SymbolAttribute("RENEWED")]
-		RENEWED,
-		[System.ComponentModel.Description("NOT_EXIST")][global::Avro.Specific.SymbolAttribute("NOT_EXIST")]
-		NOT_EXIST,
 	}
 }

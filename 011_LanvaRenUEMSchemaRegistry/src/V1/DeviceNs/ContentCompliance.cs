@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Runtime.CompilerServices;
-using Alias=Avro.Specific.AliasAttribute;
 
 namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 {
@@ -20,7 +19,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		[ProtoBuf.ProtoMember(1, Name = "is_latest_non_compliant")]
 		[ProtoBuf.NullWrappedValue]
 		[Newtonsoft.Json.JsonProperty("is_latest_non_compliant")]
-		[System.Text.Json.Serialization.JsonPropertyName("is_latest_non_compliant")]
+		[global::System.Text.Json.Serialization.JsonPropertyName("is_latest_non_compliant")]
 		public bool? IsLatestNonCompliant {
 			get { return _IsLatestNonCompliantField; }
 			set { _IsLatestNonCompliantField = Validator.ValidateAndReturn<ContentCompliance, bool?>(this, "is_latest_non_compliant", value, true); }
@@ -30,13 +29,13 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		[ProtoBuf.ProtoMember(2, Name = "is_required_non_compliant")]
 		[ProtoBuf.NullWrappedValue]
 		[Newtonsoft.Json.JsonProperty("is_required_non_compliant")]
-		[System.Text.Json.Serialization.JsonPropertyName("is_required_non_compliant")]
+		[global::System.Text.Json.Serialization.JsonPropertyName("is_required_non_compliant")]
 		public bool? IsRequiredNonCompliant {
 			get { return _IsRequiredNonCompliantField; }
 			set { _IsRequiredNonCompliantField = Validator.ValidateAndReturn<ContentCompliance, bool?>(this, "is_required_non_compliant", value, true); }
 		}
 
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 		public static bool operator ==(ContentCompliance left, ContentCompliance right) {
 			return Equals(left, right);

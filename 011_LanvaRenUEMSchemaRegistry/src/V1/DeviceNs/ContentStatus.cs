@@ -6,15 +6,13 @@ using System.Linq;
 using System.Collections;
 using Newtonsoft.Json;
 using Microsoft.Extensions.ObjectPool;
-using LanvaRen.UEM.Messaging.Validation;
-using LanvaRen.UEM.Messaging.Entities;
 
 namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 {
     [GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
     [Alias("device_ns.content_status", SchemaUri = "avro://device_ns/content_status")]
     [global::ProtoBuf.ProtoContractAttribute(Name = @"DeviceContentStatus", UseProtoMembersOnly = true, Origin = @"device_ns.content_status.proto")]
-    public sealed class ContentStatus : global::System.IComparable<ContentStatus>, global::System.IEquatable<ContentStatus>, IValidatable, IValidatableInternal, IDeviceEntity, IEntity, global::LanvaRen.UEM.Messaging.Entities.IForceGenerateItemDiff, global::LanvaRen.UEM.Messaging.Entities.IHasDefinedUniqueKeys
+    public sealed class ContentStatus : global::System.IComparable<ContentStatus>, global::System.IEquatable<ContentStatus>, IValidatable, IValidatableInternal, IDeviceEntity, IEntity, global::LanvaRen.UEM.SchemaRegistry.IForceGenerateItemDiff, global::LanvaRen.UEM.SchemaRegistry.IHasDefinedUniqueKeys
     {
         private global::System.Guid _UuidField;
         [global::System.Text.Json.Serialization.JsonIgnoreAttribute]

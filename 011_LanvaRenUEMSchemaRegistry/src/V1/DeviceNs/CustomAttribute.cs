@@ -5,15 +5,13 @@ using System.CodeDom.Compiler;
 using System.Collections;
 using Newtonsoft.Json;
 using Microsoft.Extensions.ObjectPool;
-using LanvaRen.UEM.Messaging.Validation;
-using LanvaRen.UEM.Messaging.Entities;
 
 namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 {
     [GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
     [Alias("device_ns.custom_attribute", SchemaUri = "avro://device_ns/custom_attribute")]
     [global::ProtoBuf.ProtoContractAttribute(Name = @"DeviceCustomAttribute", UseProtoMembersOnly = true, Origin = @"device_ns.custom_attribute.proto")]
-    public sealed class CustomAttribute : global::System.IComparable<CustomAttribute>, global::System.IEquatable<CustomAttribute>, IValidatable, IValidatableInternal, IDeviceEntity, IEntity, global::LanvaRen.UEM.Messaging.Entities.IHasDefinedUniqueKeys
+    public sealed class CustomAttribute : global::System.IComparable<CustomAttribute>, global::System.IEquatable<CustomAttribute>, IValidatable, IValidatableInternal, IDeviceEntity, IEntity, global::LanvaRen.UEM.SchemaRegistry.IHasDefinedUniqueKeys
     {
         private string _ApplicationGroupNameField;
         [Alias(@"application_group_name", IsNullable = false)]

@@ -10,7 +10,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
     [GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
     [global::ProtoBuf.ProtoContractAttribute(UseProtoMembersOnly=true, Name="DeviceSupportedOriginSourceTypes", Origin="device_ns.application.proto")]
     [JsonConverter(typeof(Newtonsoft.Json.Converters.StringEnumConverter))]
-    [System.Text.Json.Serialization.JsonConverter(typeof(System.Text.Json.Serialization.JsonStringEnumConverter))]
+    [global::System.Text.Json.Serialization.JsonConverter(typeof(global::System.Text.Json.Serialization.JsonStringEnumConverter))]
     public enum SupportedOriginSourceTypes
     {
         [global::ProtoBuf.ProtoEnumAttribute(Name="DEVICE_NS_SUPPORTED_ORIGIN_SOURCE_TYPES_NONE")]
@@ -31,7 +31,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
     [GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
     [global::ProtoBuf.ProtoContractAttribute(UseProtoMembersOnly=true, Name="DeviceSupportedOsUpdateAndroidStatus", Origin="device_ns.os_update.proto")]
     [JsonConverter(typeof(Newtonsoft.Json.Converters.StringEnumConverter))]
-    [System.Text.Json.Serialization.JsonConverter(typeof(System.Text.Json.Serialization.JsonStringEnumConverter))]
+    [global::System.Text.Json.Serialization.JsonConverter(typeof(global::System.Text.Json.Serialization.JsonStringEnumConverter))]
     public enum SupportedOsUpdateAndroidStatus
     {
         [global::ProtoBuf.ProtoEnumAttribute(Name="DEVICE_NS_SUPPORTED_OS_UPDATE_ANDROID_STATUS_UNKNOWN")]
@@ -52,7 +52,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
     [GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
     [global::ProtoBuf.ProtoContractAttribute(UseProtoMembersOnly=true, Name="DeviceSupportedOsUpdateAndroidStatusDetail", Origin="device_ns.os_update.proto")]
     [JsonConverter(typeof(Newtonsoft.Json.Converters.StringEnumConverter))]
-    [System.Text.Json.Serialization.JsonConverter(typeof(System.Text.Json.Serialization.JsonStringEnumConverter))]
+    [global::System.Text.Json.Serialization.JsonConverter(typeof(global::System.Text.Json.Serialization.JsonStringEnumConverter))]
     public enum SupportedOsUpdateAndroidStatusDetail
     {
         [global::ProtoBuf.ProtoEnumAttribute(Name="DEVICE_NS_SUPPORTED_OS_UPDATE_ANDROID_STATUS_DETAIL_UNKNOWN")]
@@ -111,7 +111,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
     [GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
     [global::ProtoBuf.ProtoContractAttribute(UseProtoMembersOnly=true, Name="DeviceSupportedOsUpdateApplePendingReason", Origin="device_ns.os_update.proto")]
     [JsonConverter(typeof(Newtonsoft.Json.Converters.StringEnumConverter))]
-    [System.Text.Json.Serialization.JsonConverter(typeof(System.Text.Json.Serialization.JsonStringEnumConverter))]
+    [global::System.Text.Json.Serialization.JsonConverter(typeof(global::System.Text.Json.Serialization.JsonStringEnumConverter))]
     public enum SupportedOsUpdateApplePendingReason
     {
         [global::ProtoBuf.ProtoEnumAttribute(Name="DEVICE_NS_SUPPORTED_OS_UPDATE_APPLE_PENDING_REASON_UNKNOWN")]
@@ -136,7 +136,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
     [GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
     [global::ProtoBuf.ProtoContractAttribute(UseProtoMembersOnly=true, Name="DeviceSupportedOsUpdateAppleStatus", Origin="device_ns.os_update.proto")]
     [JsonConverter(typeof(Newtonsoft.Json.Converters.StringEnumConverter))]
-    [System.Text.Json.Serialization.JsonConverter(typeof(System.Text.Json.Serialization.JsonStringEnumConverter))]
+    [global::System.Text.Json.Serialization.JsonConverter(typeof(global::System.Text.Json.Serialization.JsonStringEnumConverter))]
     public enum SupportedOsUpdateAppleStatus
     {
         [global::ProtoBuf.ProtoEnumAttribute(Name="DEVICE_NS_SUPPORTED_OS_UPDATE_APPLE_STATUS_UNKNOWN")]
@@ -159,7 +159,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
     [GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
     [global::ProtoBuf.ProtoContractAttribute(UseProtoMembersOnly=true, Name="DeviceSupportedOsUpdateWindowsServer", Origin="device_ns.os_update.proto")]
     [JsonConverter(typeof(Newtonsoft.Json.Converters.StringEnumConverter))]
-    [System.Text.Json.Serialization.JsonConverter(typeof(System.Text.Json.Serialization.JsonStringEnumConverter))]
+    [global::System.Text.Json.Serialization.JsonConverter(typeof(global::System.Text.Json.Serialization.JsonStringEnumConverter))]
     public enum SupportedOsUpdateWindowsServer
     {
         [global::ProtoBuf.ProtoEnumAttribute(Name="DEVICE_NS_SUPPORTED_OS_UPDATE_WINDOWS_SERVER_UNKNOWN")]
@@ -172,7 +172,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
     [GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
     [global::ProtoBuf.ProtoContractAttribute(UseProtoMembersOnly=true, Name="DeviceSupportedOsUpdateWindowsSource", Origin="device_ns.os_update.proto")]
     [JsonConverter(typeof(Newtonsoft.Json.Converters.StringEnumConverter))]
-    [System.Text.Json.Serialization.JsonConverter(typeof(System.Text.Json.Serialization.JsonStringEnumConverter))]
+    [global::System.Text.Json.Serialization.JsonConverter(typeof(global::System.Text.Json.Serialization.JsonStringEnumConverter))]
     public enum SupportedOsUpdateWindowsSource
     {
         [global::ProtoBuf.ProtoEnumAttribute(Name="DEVICE_NS_SUPPORTED_OS_UPDATE_WINDOWS_SOURCE_UNKNOWN")]
@@ -187,7 +187,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
     [GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
     [global::ProtoBuf.ProtoContractAttribute(UseProtoMembersOnly=true, Name="DeviceSupportedOsUpdateWindowsStatus", Origin="device_ns.os_update.proto")]
     [JsonConverter(typeof(Newtonsoft.Json.Converters.StringEnumConverter))]
-    [System.Text.Json.Serialization.JsonConverter(typeof(System.Text.Json.Serialization.JsonStringEnumConverter))]
+    [global::System.Text.Json.Serialization.JsonConverter(typeof(global::System.Text.Json.Serialization.JsonStringEnumConverter))]
     public enum SupportedOsUpdateWindowsStatus
     {
         [global::ProtoBuf.ProtoEnumAttribute(Name="DEVICE_NS_SUPPORTED_OS_UPDATE_WINDOWS_STATUS_UNKNOWN")]
@@ -224,7 +224,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
     [GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
     [global::ProtoBuf.ProtoContractAttribute(UseProtoMembersOnly=true, Name="DeviceSupportedPowerAcLineStatus", Origin="device_ns.power.proto")]
     [JsonConverter(typeof(Newtonsoft.Json.Converters.StringEnumConverter))]
-    [System.Text.Json.Serialization.JsonConverter(typeof(System.Text.Json.Serialization.JsonStringEnumConverter))]
+    [global::System.Text.Json.Serialization.JsonConverter(typeof(global::System.Text.Json.Serialization.JsonStringEnumConverter))]
     public enum SupportedPowerAcLineStatus
     {
         [global::ProtoBuf.ProtoEnumAttribute(Name="DEVICE_NS_SUPPORTED_POWER_AC_LINE_STATUS_UNKNOWN")]
@@ -239,7 +239,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
     [GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
     [global::ProtoBuf.ProtoContractAttribute(UseProtoMembersOnly=true, Name="DeviceSupportedPowerBatteryHealth", Origin="device_ns.power.proto")]
     [JsonConverter(typeof(Newtonsoft.Json.Converters.StringEnumConverter))]
-    [System.Text.Json.Serialization.JsonConverter(typeof(System.Text.Json.Serialization.JsonStringEnumConverter))]
+    [global::System.Text.Json.Serialization.JsonConverter(typeof(global::System.Text.Json.Serialization.JsonStringEnumConverter))]
     public enum SupportedPowerBatteryHealth
     {
         [global::ProtoBuf.ProtoEnumAttribute(Name="DEVICE_NS_SUPPORTED_POWER_BATTERY_HEALTH_UNKNOWN")]
@@ -266,7 +266,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
     [GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
     [global::ProtoBuf.ProtoContractAttribute(UseProtoMembersOnly=true, Name="DeviceSupportedProductComplianceStatus", Origin="device_ns.product.proto")]
     [JsonConverter(typeof(Newtonsoft.Json.Converters.StringEnumConverter))]
-    [System.Text.Json.Serialization.JsonConverter(typeof(System.Text.Json.Serialization.JsonStringEnumConverter))]
+    [global::System.Text.Json.Serialization.JsonConverter(typeof(global::System.Text.Json.Serialization.JsonStringEnumConverter))]
     public enum SupportedProductComplianceStatus
     {
         [global::ProtoBuf.ProtoEnumAttribute(Name="DEVICE_NS_SUPPORTED_PRODUCT_COMPLIANCE_STATUS_UNKNOWN")]

@@ -13,22 +13,22 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
     public sealed class Enrollment : global::System.IEquatable<Enrollment>, IDeviceEntity, IEntity, IValidatable, IValidatableInternal
     {
         private SupportedEnrollmentManagedBy _ManagedByField;
-        private System.Nullable<SupportedEnrollmentMode> _ModeField;
+        private global::System.Nullable<SupportedEnrollmentMode> _ModeField;
         private SupportedEnrollmentStatus _StatusField;
-        private System.Nullable<SupportedEnrollmentTarget> _TargetField;
-        private System.Nullable<global::System.DateTimeOffset> _EnrolledAtField;
+        private global::System.Nullable<SupportedEnrollmentTarget> _TargetField;
+        private global::System.Nullable<global::System.DateTimeOffset> _EnrolledAtField;
         private string _CategoryField;
         private string _TypeField;
-        private System.Nullable<bool> _IsFirmwarePasswordEnabledField;
-        private System.Nullable<bool> _IsMdmManagedField;
-        private System.Nullable<global::System.DateTimeOffset> _UnenrolledAtField;
-        private System.Nullable<bool> _UserApprovedField;
-        private System.Nullable<bool> _IsCheckedOutField;
-        private System.Nullable<global::System.Guid> _LastCheckoutEnrollmentUserUuidField;
-        private System.Nullable<global::System.Guid> _StagingUserUuidField;
-        private System.Nullable<global::System.DateTimeOffset> _LastCheckoutAtField;
-        private System.Nullable<global::System.DateTimeOffset> _LastCheckinAtField;
-        private System.Nullable<bool> _IsAadEnrolledField;
+        private global::System.Nullable<bool> _IsFirmwarePasswordEnabledField;
+        private global::System.Nullable<bool> _IsMdmManagedField;
+        private global::System.Nullable<global::System.DateTimeOffset> _UnenrolledAtField;
+        private global::System.Nullable<bool> _UserApprovedField;
+        private global::System.Nullable<bool> _IsCheckedOutField;
+        private global::System.Nullable<global::System.Guid> _LastCheckoutEnrollmentUserUuidField;
+        private global::System.Nullable<global::System.Guid> _StagingUserUuidField;
+        private global::System.Nullable<global::System.DateTimeOffset> _LastCheckoutAtField;
+        private global::System.Nullable<global::System.DateTimeOffset> _LastCheckinAtField;
+        private global::System.Nullable<bool> _IsAadEnrolledField;
 
         /// <summary>
         /// The name passed to the validator in each setter is the snake_case schema name, not the
@@ -47,7 +47,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
             }
             set
             {
-                _ManagedByField = Validator.ValidateAndReturn<Enrollment, SupportedEnrollmentManagedBy>(this, @"managed_by", value, allowNull: false);
+                _ManagedByField = Validator.ValidateAndReturn<Enrollment, SupportedEnrollmentManagedBy>(this, @"managed_by", value, isNullable: false);
             }
         }
 
@@ -55,7 +55,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         [global::Newtonsoft.Json.JsonPropertyAttribute("mode", Required = global::Newtonsoft.Json.Required.Default)]
         [global::System.Text.Json.Serialization.JsonPropertyNameAttribute("mode")]
         [global::ProtoBuf.ProtoMember((int)2, Name = @"mode")]
-        public System.Nullable<SupportedEnrollmentMode> Mode
+        public global::System.Nullable<SupportedEnrollmentMode> Mode
         {
             get
             {
@@ -63,7 +63,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
             }
             set
             {
-                _ModeField = Validator.ValidateAndReturn<Enrollment, System.Nullable<SupportedEnrollmentMode>>(this, @"mode", value, allowNull: true);
+                _ModeField = Validator.ValidateAndReturn<Enrollment, global::System.Nullable<SupportedEnrollmentMode>>(this, @"mode", value, isNullable: true);
             }
         }
 
@@ -79,7 +79,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
             }
             set
             {
-                _StatusField = Validator.ValidateAndReturn<Enrollment, SupportedEnrollmentStatus>(this, @"status", value, allowNull: false);
+                _StatusField = Validator.ValidateAndReturn<Enrollment, SupportedEnrollmentStatus>(this, @"status", value, isNullable: false);
             }
         }
 
@@ -87,7 +87,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         [global::Newtonsoft.Json.JsonPropertyAttribute("target", Required = global::Newtonsoft.Json.Required.Default)]
         [global::System.Text.Json.Serialization.JsonPropertyNameAttribute("target")]
         [global::ProtoBuf.ProtoMember((int)4, Name = @"target")]
-        public System.Nullable<SupportedEnrollmentTarget> Target
+        public global::System.Nullable<SupportedEnrollmentTarget> Target
         {
             get
             {
@@ -95,7 +95,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
             }
             set
             {
-                _TargetField = Validator.ValidateAndReturn<Enrollment, System.Nullable<SupportedEnrollmentTarget>>(this, @"target", value, allowNull: true);
+                _TargetField = Validator.ValidateAndReturn<Enrollment, global::System.Nullable<SupportedEnrollmentTarget>>(this, @"target", value, isNullable: true);
             }
         }
 
@@ -105,7 +105,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         /// </summary>
         [global::Newtonsoft.Json.JsonIgnore]
         [global::System.Text.Json.Serialization.JsonIgnoreAttribute]
-        public System.Nullable<global::System.DateTimeOffset> EnrolledAt
+        public global::System.Nullable<global::System.DateTimeOffset> EnrolledAt
         {
             get
             {
@@ -113,7 +113,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
             }
             set
             {
-                _EnrolledAtField = Validator.ValidateAndReturn<Enrollment, System.Nullable<global::System.DateTimeOffset>>(this, @"enrolled_at", value, allowNull: true);
+                _EnrolledAtField = Validator.ValidateAndReturn<Enrollment, global::System.Nullable<global::System.DateTimeOffset>>(this, @"enrolled_at", value, isNullable: true);
             }
         }
         [global::Newtonsoft.Json.JsonProperty("enrolled_at", Required = global::Newtonsoft.Json.Required.Default)]
@@ -147,7 +147,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
             }
             set
             {
-                _CategoryField = Validator.ValidateAndReturn<Enrollment, string>(this, @"category", value, allowNull: true);
+                _CategoryField = Validator.ValidateAndReturn<Enrollment, string>(this, @"category", value, isNullable: true);
             }
         }
 
@@ -164,7 +164,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
             }
             set
             {
-                _TypeField = Validator.ValidateAndReturn<Enrollment, string>(this, @"type", value, allowNull: true);
+                _TypeField = Validator.ValidateAndReturn<Enrollment, string>(this, @"type", value, isNullable: true);
             }
         }
 
@@ -173,7 +173,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         [global::System.Text.Json.Serialization.JsonPropertyNameAttribute("is_firmware_password_enabled")]
         [global::ProtoBuf.ProtoMember((int)8, Name = @"is_firmware_password_enabled")]
         [global::ProtoBuf.NullWrappedValue]
-        public System.Nullable<bool> IsFirmwarePasswordEnabled
+        public global::System.Nullable<bool> IsFirmwarePasswordEnabled
         {
             get
             {
@@ -181,7 +181,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
             }
             set
             {
-                _IsFirmwarePasswordEnabledField = Validator.ValidateAndReturn<Enrollment, System.Nullable<bool>>(this, @"is_firmware_password_enabled", value, allowNull: true);
+                _IsFirmwarePasswordEnabledField = Validator.ValidateAndReturn<Enrollment, global::System.Nullable<bool>>(this, @"is_firmware_password_enabled", value, isNullable: true);
             }
         }
 
@@ -190,7 +190,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         [global::System.Text.Json.Serialization.JsonPropertyNameAttribute("is_mdm_managed")]
         [global::ProtoBuf.ProtoMember((int)9, Name = @"is_mdm_managed")]
         [global::ProtoBuf.NullWrappedValue]
-        public System.Nullable<bool> IsMdmManaged
+        public global::System.Nullable<bool> IsMdmManaged
         {
             get
             {
@@ -198,13 +198,13 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
             }
             set
             {
-                _IsMdmManagedField = Validator.ValidateAndReturn<Enrollment, System.Nullable<bool>>(this, @"is_mdm_managed", value, allowNull: true);
+                _IsMdmManagedField = Validator.ValidateAndReturn<Enrollment, global::System.Nullable<bool>>(this, @"is_mdm_managed", value, isNullable: true);
             }
         }
 
         [global::Newtonsoft.Json.JsonIgnore]
         [global::System.Text.Json.Serialization.JsonIgnoreAttribute]
-        public System.Nullable<global::System.DateTimeOffset> UnenrolledAt
+        public global::System.Nullable<global::System.DateTimeOffset> UnenrolledAt
         {
             get
             {
@@ -212,7 +212,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
             }
             set
             {
-                _UnenrolledAtField = Validator.ValidateAndReturn<Enrollment, System.Nullable<global::System.DateTimeOffset>>(this, @"unenrolled_at", value, allowNull: true);
+                _UnenrolledAtField = Validator.ValidateAndReturn<Enrollment, global::System.Nullable<global::System.DateTimeOffset>>(this, @"unenrolled_at", value, isNullable: true);
             }
         }
         [global::Newtonsoft.Json.JsonProperty("unenrolled_at", Required = global::Newtonsoft.Json.Required.Default)]
@@ -236,7 +236,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         [global::System.Text.Json.Serialization.JsonPropertyNameAttribute("user_approved")]
         [global::ProtoBuf.ProtoMember((int)11, Name = @"user_approved")]
         [global::ProtoBuf.NullWrappedValue]
-        public System.Nullable<bool> UserApproved
+        public global::System.Nullable<bool> UserApproved
         {
             get
             {
@@ -244,7 +244,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
             }
             set
             {
-                _UserApprovedField = Validator.ValidateAndReturn<Enrollment, System.Nullable<bool>>(this, @"user_approved", value, allowNull: true);
+                _UserApprovedField = Validator.ValidateAndReturn<Enrollment, global::System.Nullable<bool>>(this, @"user_approved", value, isNullable: true);
             }
         }
 
@@ -253,7 +253,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         [global::System.Text.Json.Serialization.JsonPropertyNameAttribute("is_checked_out")]
         [global::ProtoBuf.ProtoMember((int)12, Name = @"is_checked_out")]
         [global::ProtoBuf.NullWrappedValue]
-        public System.Nullable<bool> IsCheckedOut
+        public global::System.Nullable<bool> IsCheckedOut
         {
             get
             {
@@ -261,13 +261,13 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
             }
             set
             {
-                _IsCheckedOutField = Validator.ValidateAndReturn<Enrollment, System.Nullable<bool>>(this, @"is_checked_out", value, allowNull: true);
+                _IsCheckedOutField = Validator.ValidateAndReturn<Enrollment, global::System.Nullable<bool>>(this, @"is_checked_out", value, isNullable: true);
             }
         }
 
         [global::Newtonsoft.Json.JsonIgnore]
         [global::System.Text.Json.Serialization.JsonIgnoreAttribute]
-        public System.Nullable<global::System.Guid> LastCheckoutEnrollmentUserUuid
+        public global::System.Nullable<global::System.Guid> LastCheckoutEnrollmentUserUuid
         {
             get
             {
@@ -275,7 +275,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
             }
             set
             {
-                _LastCheckoutEnrollmentUserUuidField = Validator.ValidateAndReturn<Enrollment, System.Nullable<global::System.Guid>>(this, @"last_checkout_enrollment_user_uuid", value, allowNull: true);
+                _LastCheckoutEnrollmentUserUuidField = Validator.ValidateAndReturn<Enrollment, global::System.Nullable<global::System.Guid>>(this, @"last_checkout_enrollment_user_uuid", value, isNullable: true);
             }
         }
         [global::Newtonsoft.Json.JsonProperty("last_checkout_enrollment_user_uuid", Required = global::Newtonsoft.Json.Required.Default)]
@@ -296,7 +296,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         }
         [global::Newtonsoft.Json.JsonIgnore]
         [global::System.Text.Json.Serialization.JsonIgnoreAttribute]
-        public System.Nullable<global::System.Guid> StagingUserUuid
+        public global::System.Nullable<global::System.Guid> StagingUserUuid
         {
             get
             {
@@ -304,7 +304,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
             }
             set
             {
-                _StagingUserUuidField = Validator.ValidateAndReturn<Enrollment, System.Nullable<global::System.Guid>>(this, @"staging_user_uuid", value, allowNull: true);
+                _StagingUserUuidField = Validator.ValidateAndReturn<Enrollment, global::System.Nullable<global::System.Guid>>(this, @"staging_user_uuid", value, isNullable: true);
             }
         }
         [global::Newtonsoft.Json.JsonProperty("staging_user_uuid", Required = global::Newtonsoft.Json.Required.Default)]
@@ -325,7 +325,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         }
         [global::Newtonsoft.Json.JsonIgnore]
         [global::System.Text.Json.Serialization.JsonIgnoreAttribute]
-        public System.Nullable<global::System.DateTimeOffset> LastCheckoutAt
+        public global::System.Nullable<global::System.DateTimeOffset> LastCheckoutAt
         {
             get
             {
@@ -333,7 +333,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
             }
             set
             {
-                _LastCheckoutAtField = Validator.ValidateAndReturn<Enrollment, System.Nullable<global::System.DateTimeOffset>>(this, @"last_checkout_at", value, allowNull: true);
+                _LastCheckoutAtField = Validator.ValidateAndReturn<Enrollment, global::System.Nullable<global::System.DateTimeOffset>>(this, @"last_checkout_at", value, isNullable: true);
             }
         }
         [global::Newtonsoft.Json.JsonProperty("last_checkout_at", Required = global::Newtonsoft.Json.Required.Default)]
@@ -354,7 +354,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         }
         [global::Newtonsoft.Json.JsonIgnore]
         [global::System.Text.Json.Serialization.JsonIgnoreAttribute]
-        public System.Nullable<global::System.DateTimeOffset> LastCheckinAt
+        public global::System.Nullable<global::System.DateTimeOffset> LastCheckinAt
         {
             get
             {
@@ -362,7 +362,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
             }
             set
             {
-                _LastCheckinAtField = Validator.ValidateAndReturn<Enrollment, System.Nullable<global::System.DateTimeOffset>>(this, @"last_checkin_at", value, allowNull: true);
+                _LastCheckinAtField = Validator.ValidateAndReturn<Enrollment, global::System.Nullable<global::System.DateTimeOffset>>(this, @"last_checkin_at", value, isNullable: true);
             }
         }
         [global::Newtonsoft.Json.JsonProperty("last_checkin_at", Required = global::Newtonsoft.Json.Required.Default)]
@@ -386,7 +386,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         [global::System.Text.Json.Serialization.JsonPropertyNameAttribute("is_aad_enrolled")]
         [global::ProtoBuf.ProtoMember((int)17, Name = @"is_aad_enrolled")]
         [global::ProtoBuf.NullWrappedValue]
-        public System.Nullable<bool> IsAadEnrolled
+        public global::System.Nullable<bool> IsAadEnrolled
         {
             get
             {
@@ -394,11 +394,11 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
             }
             set
             {
-                _IsAadEnrolledField = Validator.ValidateAndReturn<Enrollment, System.Nullable<bool>>(this, @"is_aad_enrolled", value, allowNull: true);
+                _IsAadEnrolledField = Validator.ValidateAndReturn<Enrollment, global::System.Nullable<bool>>(this, @"is_aad_enrolled", value, isNullable: true);
             }
         }
 
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         /// <summary>
         /// The static object.Equals returns true when both sides are null and false when only one

@@ -293,7 +293,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
     /// alias fails.
     /// </summary>
     [global::System.CodeDom.Compiler.GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
-    [global::Alias("device_ns.supported_channel_context", SchemaUri = "avro://device_ns/supported_channel_context")]
+    [Alias("device_ns.supported_channel_context", SchemaUri = "avro://device_ns/supported_channel_context")]
     [global::ProtoBuf.ProtoContract(UseProtoMembersOnly = true, Name = @"DeviceSupportedChannelContext", Origin = @"device_ns.supported_channel_context.proto")]
     [global::Newtonsoft.Json.JsonConverter(typeof(global::Newtonsoft.Json.Converters.StringEnumConverter))]
     [global::System.Text.Json.Serialization.JsonConverter(typeof(global::System.Text.Json.Serialization.JsonStringEnumConverter))]

@@ -1,6 +1,5 @@
 namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs;
 
-using Alias = global::Avro.Specific.AliasAttribute;
 
 /// <summary>
 /// Avro, protobuf and JSON contract for an event action on a device; equality, hashing and ordering
@@ -9,15 +8,15 @@ using Alias = global::Avro.Specific.AliasAttribute;
 [global::System.CodeDom.Compiler.GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
 [Alias("device_ns.event_action", SchemaUri = "avro://device_ns/event_action")]
 [ProtoBuf.ProtoContract(UseProtoMembersOnly = true, Name = "DeviceEventAction", Origin = "device_ns.event_action.proto")]
-public sealed class EventAction : System.IComparable<EventAction>, System.IEquatable<EventAction>, IDeviceEntity, IEntity, IHasDefinedUniqueKeys, IValidatable, IValidatableInternal
+public sealed class EventAction : global::System.IComparable<EventAction>, global::System.IEquatable<EventAction>, IDeviceEntity, IEntity, IHasDefinedUniqueKeys, IValidatable, IValidatableInternal
 {
-    private System.Guid _UuidField;
+    private global::System.Guid _UuidField;
     private int _VersionField;
     private V1.DeviceNs.SupportedEventActionStatus _StatusField;
 
-    [System.Text.Json.Serialization.JsonIgnore]
+    [global::System.Text.Json.Serialization.JsonIgnore]
     [Newtonsoft.Json.JsonIgnore]
-    public System.Guid Uuid
+    public global::System.Guid Uuid
     {
         get => _UuidField;
         // Every setter goes through the validator with the schema field name, so errors are keyed
@@ -31,7 +30,7 @@ public sealed class EventAction : System.IComparable<EventAction>, System.IEquat
     /// </summary>
     [Alias("uuid", IsNullable = false)]
     [ProtoBuf.ProtoMember(1, Name = "uuid")]
-    [System.Text.Json.Serialization.JsonPropertyName("uuid")]
+    [global::System.Text.Json.Serialization.JsonPropertyName("uuid")]
     [Newtonsoft.Json.JsonProperty("uuid")]
     public string SerializedUuid
     {
@@ -40,12 +39,12 @@ public sealed class EventAction : System.IComparable<EventAction>, System.IEquat
         get => ConvertLogicalType.ToSerializedUuid(Uuid) ?? DefaultValue.For<string>();
         // An input that converts to null becomes the default Guid and still passes through the
         // Uuid setter's validation.
-        set => Uuid = ConvertLogicalType.FromSerializedUuid(value) ?? DefaultValue.For<System.Guid>();
+        set => Uuid = ConvertLogicalType.FromSerializedUuid(value) ?? DefaultValue.For<global::System.Guid>();
     }
 
     [Alias("version", IsNullable = false)]
     [ProtoBuf.ProtoMember(2, Name = "version")]
-    [System.Text.Json.Serialization.JsonPropertyName("version")]
+    [global::System.Text.Json.Serialization.JsonPropertyName("version")]
     [Newtonsoft.Json.JsonProperty("version")]
     public int Version
     {
@@ -55,7 +54,7 @@ public sealed class EventAction : System.IComparable<EventAction>, System.IEquat
 
     [Alias("status", IsNullable = false)]
     [ProtoBuf.ProtoMember(3, Name = "status")]
-    [System.Text.Json.Serialization.JsonPropertyName("status")]
+    [global::System.Text.Json.Serialization.JsonPropertyName("status")]
     [Newtonsoft.Json.JsonProperty("status")]
     public SupportedEventActionStatus Status
     {
@@ -63,7 +62,7 @@ public sealed class EventAction : System.IComparable<EventAction>, System.IEquat
         set => _StatusField = Validator.ValidateAndReturn(this, "status", value, false);
     }
 
-    System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+    global::System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
     public static bool operator ==(EventAction left, EventAction right) => object.Equals(left, right);
     public static bool operator !=(EventAction left, EventAction right) => !object.Equals(left, right);
@@ -95,7 +94,7 @@ public sealed class EventAction : System.IComparable<EventAction>, System.IEquat
     /// </summary>
     public override int GetHashCode() => GetUniqueKeys().GetHashCode();
 
-    System.Collections.Immutable.IImmutableDictionary<string, object> IValidatable.Validate(string groupName)
+    global::System.Collections.Immutable.IImmutableDictionary<string, object> IValidatable.Validate(string groupName)
         => Validator.ConvertErrorMap(this, null, groupName);
 
     private object GetUniqueKeys()

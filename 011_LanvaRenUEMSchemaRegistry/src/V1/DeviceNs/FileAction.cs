@@ -1,6 +1,5 @@
 namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs;
 
-using Alias = global::Avro.Specific.AliasAttribute;
 
 /// <summary>
 /// Same shape as EventAction but with file action statuses; identity again rests on Uuid alone.
@@ -8,15 +7,15 @@ using Alias = global::Avro.Specific.AliasAttribute;
 [global::System.CodeDom.Compiler.GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
 [Alias("device_ns.file_action", SchemaUri = "avro://device_ns/file_action")]
 [ProtoBuf.ProtoContract(UseProtoMembersOnly = true, Name = "DeviceFileAction", Origin = "device_ns.file_action.proto")]
-public sealed class FileAction : System.IComparable<FileAction>, System.IEquatable<FileAction>, IDeviceEntity, IEntity, IHasDefinedUniqueKeys, IValidatable, IValidatableInternal
+public sealed class FileAction : global::System.IComparable<FileAction>, global::System.IEquatable<FileAction>, IDeviceEntity, IEntity, IHasDefinedUniqueKeys, IValidatable, IValidatableInternal
 {
-    private System.Guid _UuidField;
+    private global::System.Guid _UuidField;
     private int _VersionField;
     private V1.DeviceNs.SupportedFileActionStatus _StatusField;
 
-    [System.Text.Json.Serialization.JsonIgnore]
+    [global::System.Text.Json.Serialization.JsonIgnore]
     [Newtonsoft.Json.JsonIgnore]
-    public System.Guid Uuid
+    public global::System.Guid Uuid
     {
         get => _UuidField;
         // Validation uses the schema name "uuid" as its key.
@@ -25,19 +24,19 @@ public sealed class FileAction : System.IComparable<FileAction>, System.IEquatab
 
     [Alias("uuid", IsNullable = false)]
     [ProtoBuf.ProtoMember(1, Name = "uuid")]
-    [System.Text.Json.Serialization.JsonPropertyName("uuid")]
+    [global::System.Text.Json.Serialization.JsonPropertyName("uuid")]
     [Newtonsoft.Json.JsonProperty("uuid")]
     public string SerializedUuid
     {
         // A null conversion result is replaced by the default string because uuid is not nullable.
         get => ConvertLogicalType.ToSerializedUuid(Uuid) ?? DefaultValue.For<string>();
         // Null conversion results become the default Guid before Uuid validation runs.
-        set => Uuid = ConvertLogicalType.FromSerializedUuid(value) ?? DefaultValue.For<System.Guid>();
+        set => Uuid = ConvertLogicalType.FromSerializedUuid(value) ?? DefaultValue.For<global::System.Guid>();
     }
 
     [Alias("version", IsNullable = false)]
     [ProtoBuf.ProtoMember(2, Name = "version")]
-    [System.Text.Json.Serialization.JsonPropertyName("version")]
+    [global::System.Text.Json.Serialization.JsonPropertyName("version")]
     [Newtonsoft.Json.JsonProperty("version")]
     public int Version
     {
@@ -47,7 +46,7 @@ public sealed class FileAction : System.IComparable<FileAction>, System.IEquatab
 
     [Alias("status", IsNullable = false)]
     [ProtoBuf.ProtoMember(3, Name = "status")]
-    [System.Text.Json.Serialization.JsonPropertyName("status")]
+    [global::System.Text.Json.Serialization.JsonPropertyName("status")]
     [Newtonsoft.Json.JsonProperty("status")]
     public SupportedFileActionStatus Status
     {
@@ -55,7 +54,7 @@ public sealed class FileAction : System.IComparable<FileAction>, System.IEquatab
         set => _StatusField = Validator.ValidateAndReturn(this, "status", value, false);
     }
 
-    System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+    global::System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
     public static bool operator ==(FileAction left, FileAction right) => object.Equals(left, right);
     public static bool operator !=(FileAction left, FileAction right) => !object.Equals(left, right);
@@ -86,7 +85,7 @@ public sealed class FileAction : System.IComparable<FileAction>, System.IEquatab
     /// </summary>
     public override int GetHashCode() => GetUniqueKeys().GetHashCode();
 
-    System.Collections.Immutable.IImmutableDictionary<string, object> IValidatable.Validate(string groupName)
+    global::System.Collections.Immutable.IImmutableDictionary<string, object> IValidatable.Validate(string groupName)
         => Validator.ConvertErrorMap(this, null, groupName);
 
     private object GetUniqueKeys()

@@ -2,7 +2,6 @@
 
 namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs;
 
-using Alias = global::Avro.Specific.AliasAttribute;
 
 /// <summary>
 /// GPS position with no separate identifier: both coordinates together act as the key, so equal
@@ -11,7 +10,7 @@ using Alias = global::Avro.Specific.AliasAttribute;
 [global::System.CodeDom.Compiler.GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
 [Alias("device_ns.gps", SchemaUri = "avro://device_ns/gps")]
 [ProtoBuf.ProtoContract(UseProtoMembersOnly = true, Name = "DeviceGps", Origin = "device_ns.gps.proto")]
-public sealed class Gps : System.IEquatable<Gps>, IDeviceEntity, IEntity, IValidatable, IValidatableInternal
+public sealed class Gps : global::System.IEquatable<Gps>, IDeviceEntity, IEntity, IValidatable, IValidatableInternal
 {
     private double? _LatitudeField;
     private double? _LongitudeField;
@@ -19,7 +18,7 @@ public sealed class Gps : System.IEquatable<Gps>, IDeviceEntity, IEntity, IValid
     [Alias("latitude", IsNullable = true)]
     [ProtoBuf.ProtoMember(1, Name = "latitude")]
     [ProtoBuf.NullWrappedValue]
-    [System.Text.Json.Serialization.JsonPropertyName("latitude")]
+    [global::System.Text.Json.Serialization.JsonPropertyName("latitude")]
     [Newtonsoft.Json.JsonProperty("latitude")]
     public double? Latitude
     {
@@ -31,7 +30,7 @@ public sealed class Gps : System.IEquatable<Gps>, IDeviceEntity, IEntity, IValid
     [Alias("longitude", IsNullable = true)]
     [ProtoBuf.ProtoMember(2, Name = "longitude")]
     [ProtoBuf.NullWrappedValue]
-    [System.Text.Json.Serialization.JsonPropertyName("longitude")]
+    [global::System.Text.Json.Serialization.JsonPropertyName("longitude")]
     [Newtonsoft.Json.JsonProperty("longitude")]
     public double? Longitude
     {
@@ -39,7 +38,7 @@ public sealed class Gps : System.IEquatable<Gps>, IDeviceEntity, IEntity, IValid
         set => _LongitudeField = Validator.ValidateAndReturn(this, "longitude", value, true);
     }
 
-    System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+    global::System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
     public static bool operator ==(Gps left, Gps right) => object.Equals(left, right);
     public static bool operator !=(Gps left, Gps right) => !object.Equals(left, right);
@@ -55,7 +54,7 @@ public sealed class Gps : System.IEquatable<Gps>, IDeviceEntity, IEntity, IValid
     /// </summary>
     public override int GetHashCode() => GetUniqueKeys().GetHashCode();
 
-    System.Collections.Immutable.IImmutableDictionary<string, object> IValidatable.Validate(string groupName)
+    global::System.Collections.Immutable.IImmutableDictionary<string, object> IValidatable.Validate(string groupName)
         => Validator.ConvertErrorMap(this, null, groupName);
 
     private object GetUniqueKeys()

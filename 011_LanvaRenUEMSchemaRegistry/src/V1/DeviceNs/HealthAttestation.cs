@@ -5,13 +5,7 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Diagnostics.CodeAnalysis;
 using System.Text.Json.Serialization;
-using LanvaRen.UEM.CodeGen;
-using LanvaRen.UEM.CodeGen.AvroToCSharp;
-using LanvaRen.UEM.CodeGen.AvroToCSharp.Avro;
-using LanvaRen.UEM.Exceptions;
-using LanvaRen.UEM.KafkaMessaging.Validation;
 using LanvaRen.UEM.Messaging;
-using LanvaRen.UEM.Messaging.Dynamic;
 using Newtonsoft.Json;
 using ProtoBuf;
 
@@ -189,7 +183,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 
 		IDictionary<string, object> IValidatableInternal.ErrorMap {
 			get;
-		}
+		} = new global::System.Collections.Generic.Dictionary<string, object>();
 
 		public static bool operator == (HealthAttestation left, HealthAttestation right)
 		{

@@ -18,7 +18,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
   /// </summary>
   [global::System.CodeDom.Compiler.GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
   [global::ProtoBuf.ProtoContract(UseProtoMembersOnly = true, Name = @"DeviceWorkflowStepStatusInfo", Origin = @"device_ns.workflow_step.proto")]
-  public sealed class WorkflowStepStatusInfo : IEquatable<WorkflowStepStatusInfo>, IDeviceEntity
+  public sealed class WorkflowStepStatusInfo : IEquatable<WorkflowStepStatusInfo>, IDeviceEntity, IValidatable, IValidatableInternal
   {
     private int _CodeField;
     private string _MessageField;
@@ -38,7 +38,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 
       set
       {
-        _CodeField = global::LanvaRen.UEM.SchemaRegistry.Validation.Validator.ValidateAndReturn(this, "code", value, false);
+        _CodeField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "code", value, false);
       }
     }
     [Alias("message", IsNullable = false)]
@@ -51,7 +51,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 
       set
       {
-        _MessageField = global::LanvaRen.UEM.SchemaRegistry.Validation.Validator.ValidateAndReturn(this, "message", value, false);
+        _MessageField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "message", value, false);
       }
     }
     /// <summary>
@@ -69,7 +69,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 
       set
       {
-        _ExecutionIdField = global::LanvaRen.UEM.SchemaRegistry.Validation.Validator.ValidateAndReturn(this, "execution_id", value, true);
+        _ExecutionIdField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "execution_id", value, true);
       }
     }
     [Alias("data", IsNullable = true)]
@@ -82,10 +82,10 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 
       set
       {
-        _DataField = global::LanvaRen.UEM.SchemaRegistry.Validation.Validator.ValidateAndReturn(this, "data", value, true);
+        _DataField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "data", value, true);
       }
     }
-    IDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.Validation.IValidatableInternal.ErrorMap { get; } =
+    IDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.IValidatableInternal.ErrorMap { get; } =
         new ConcurrentDictionary<string, object>();
     /// <summary>
     /// Static object.Equals treats two nulls as equal and one null as unequal before calling
@@ -105,9 +105,9 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
     {
       return this.GetUniqueKeys().GetHashCode();
     }
-    global::System.Collections.Immutable.IImmutableDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.Validation.IValidatable.Validate(string groupName)
+    global::System.Collections.Immutable.IImmutableDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.IValidatable.Validate(string groupName)
     {
-      return global::LanvaRen.UEM.SchemaRegistry.Validation.Validator.ConvertErrorMap<WorkflowStepStatusInfo>(this, groupName: groupName);
+      return global::LanvaRen.UEM.SchemaRegistry.Validator.ConvertErrorMap<WorkflowStepStatusInfo>(this, groupName: groupName);
     }
     /// <summary>
     /// Anonymous-type equality compares each member with its default comparer. Data therefore

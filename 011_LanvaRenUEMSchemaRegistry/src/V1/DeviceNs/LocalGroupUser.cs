@@ -47,7 +47,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 				_SidField = Validator.ValidateAndReturn(this, "sid", value, false);
 			}
 		}
-		IDictionary<string, Object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, Object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 		/// <summary>
 		/// Both operators route through object.Equals, so two nulls compare equal and a single null
 		/// compares unequal without calling Equals.

@@ -61,7 +61,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		private set
 		{ }
 		}
-		IDictionary<string, Object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, Object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 		public static bool operator ==(global::LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.LocalUser left, global::LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.LocalUser right) { return object.Equals(left, right); }
 		public static bool operator !=(global::LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.LocalUser left, global::LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.LocalUser right) { return !object.Equals(left, right); }
 		public int CompareTo(global::LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.LocalUser other)

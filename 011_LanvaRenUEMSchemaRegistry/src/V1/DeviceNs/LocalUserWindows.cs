@@ -229,7 +229,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         global::System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap
         {
             get;
-        }
+        } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         /// <summary>
         /// object.Equals handles null on either side first: two nulls are equal, and one null is

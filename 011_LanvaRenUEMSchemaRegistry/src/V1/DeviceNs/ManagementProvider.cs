@@ -217,7 +217,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
             set => _ChromeUserOrganizationalUnitIdentifierField = Validator.ValidateAndReturn<ManagementProvider, string>(this, "chrome_user_organizational_unit_identifier", value, isNullable: true);
         }
 
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         #region Equality
 

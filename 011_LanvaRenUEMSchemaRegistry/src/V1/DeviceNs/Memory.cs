@@ -1,6 +1,4 @@
-using LanvaRen.UEM.CodeGen.AvroToCSharp;
 using LanvaRen.UEM.Messaging;
-using LanvaRen.UEM.SchemaRegistry.Validation;
 using System;
 using System.CodeDom.Compiler;
 using System.Collections.Generic;
@@ -97,7 +95,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 
 	    private double? _PhysicalMemoryTotalKilobytesField;
 
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 	    public static bool operator ==(Memory left, Memory right)
 		{

@@ -1,13 +1,12 @@
 namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 {
-    using System;
-    using System.Collections.Generic;
-    using System.Collections.Immutable;
-    using System.Linq;
-    using System.Net;
-    using System.Text.Encodings.Web;
-    using System.Text.Json;
-    using LanvaRen.UEM.Messaging.Serialization;
+    using global::System;
+    using global::System.Collections.Generic;
+    using global::System.Collections.Immutable;
+    using global::System.Linq;
+    using global::System.Net;
+    using global::System.Text.Encodings.Web;
+    using global::System.Text.Json;
     using ProtoBuf;
 
     /// <summary>
@@ -202,7 +201,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         /// Holds the errors that Validator collects as property setters run. Validate converts this
         /// map into the returned immutable result.
         /// </summary>
-        global::System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        global::System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
         /// <summary>
         /// object.Equals returns true when both sides are null and false when only one is.
         /// Otherwise it defers to Equals(object), which matches by name and type.

@@ -12,18 +12,16 @@
 
 namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 {
-	using Avro;
-	using Avro.Specific;
-	using System;
-	using System.Collections.Concurrent;
-	using System.Collections.Generic;
-	using System.Collections.Immutable;
-	using System.ComponentModel;
-	using System.Linq;
-	using System.Runtime.CompilerServices;
-	using System.Text.Json.Serialization;
-	using LanvaRen.UEM.Messaging.Encoding;
-	using LanvaRen.UEM.Messaging.StableGuid;
+	using global::Avro;
+	using global::Avro.Specific;
+	using global::System;
+	using global::System.Collections.Concurrent;
+	using global::System.Collections.Generic;
+	using global::System.Collections.Immutable;
+	using global::System.ComponentModel;
+	using global::System.Linq;
+	using global::System.Runtime.CompilerServices;
+	using global::System.Text.Json.Serialization;
 
 	[Alias("device_ns.os_update", SchemaUri = "avro://device_ns/os_update")]
 	[global::System.CodeDom.Compiler.GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
@@ -174,7 +172,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 			Validator.ComplexRuleFor<OsUpdate>(osUpdate => new object[] { osUpdate.Windows, osUpdate.Android, osUpdate.Apple }.Count(p => p != null) > 1 ? new[] { "Only one of windows, android, or apple should be set." } : Array.Empty<string>());
 		}
 
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 		public static bool operator ==(OsUpdate left, OsUpdate right)
 		{

@@ -5,7 +5,6 @@ using global::System.Collections;
 using global::System.Collections.Generic;
 using global::System.Text;
 using global::LanvaRen.UEM.Messaging;
-using global::LanvaRen.UEM.Messaging.AvroSchemaRegistry;
 using global::Microsoft.Extensions.DependencyInjection;
 using global::System.Text.Json.Serialization;
 using global::Newtonsoft.Json;
@@ -26,7 +25,7 @@ public sealed class OsUpdateAndroid : IEquatable<OsUpdateAndroid>, IDeviceEntity
     private string _UpdateIdentifierField;
     [global::System.Text.Json.Serialization.JsonPropertyNameAttribute(@"update_identifier")]
     [global::Newtonsoft.Json.JsonPropertyAttribute(@"update_identifier")]
-    [global::LanvaRen.UEM.Messaging.AvroSchemaRegistry.Alias("update_identifier", IsNullable=false)]
+    [Alias("update_identifier", IsNullable=false)]
     [ProtoBuf.ProtoMemberAttribute(1, Name="update_identifier")]
     public string UpdateIdentifier
     {
@@ -39,7 +38,7 @@ public sealed class OsUpdateAndroid : IEquatable<OsUpdateAndroid>, IDeviceEntity
     private SupportedOsUpdateAndroidStatus _StatusField;
     [global::System.Text.Json.Serialization.JsonPropertyNameAttribute(@"status")]
     [global::Newtonsoft.Json.JsonPropertyAttribute(@"status")]
-    [global::LanvaRen.UEM.Messaging.AvroSchemaRegistry.Alias("status", IsNullable=false)]
+    [Alias("status", IsNullable=false)]
     [ProtoBuf.ProtoMemberAttribute(2, Name="status")]
     public SupportedOsUpdateAndroidStatus Status
     {
@@ -50,7 +49,7 @@ public sealed class OsUpdateAndroid : IEquatable<OsUpdateAndroid>, IDeviceEntity
     private SupportedOsUpdateAndroidStatusDetail _StatusDetailField;
     [global::System.Text.Json.Serialization.JsonPropertyNameAttribute(@"status_detail")]
     [global::Newtonsoft.Json.JsonPropertyAttribute(@"status_detail")]
-    [global::LanvaRen.UEM.Messaging.AvroSchemaRegistry.Alias("status_detail", IsNullable=false)]
+    [Alias("status_detail", IsNullable=false)]
     [ProtoBuf.ProtoMemberAttribute(3, Name="status_detail")]
     public SupportedOsUpdateAndroidStatusDetail StatusDetail
     {
@@ -73,7 +72,7 @@ public sealed class OsUpdateAndroid : IEquatable<OsUpdateAndroid>, IDeviceEntity
 
     [global::System.Text.Json.Serialization.JsonPropertyNameAttribute(@"installed_at")]
     [global::Newtonsoft.Json.JsonPropertyAttribute(@"installed_at")]
-    [global::LanvaRen.UEM.Messaging.AvroSchemaRegistry.Alias("installed_at", IsNullable=true)]
+    [Alias("installed_at", IsNullable=true)]
     [ProtoBuf.ProtoMemberAttribute(4, Name="installed_at")]
     [ProtoBuf.NullWrappedValueAttribute]
     public string SerializedInstalledAt
@@ -102,7 +101,7 @@ public sealed class OsUpdateAndroid : IEquatable<OsUpdateAndroid>, IDeviceEntity
 
     [global::System.Text.Json.Serialization.JsonPropertyNameAttribute(@"downloaded_at")]
     [global::Newtonsoft.Json.JsonPropertyAttribute(@"downloaded_at")]
-    [global::LanvaRen.UEM.Messaging.AvroSchemaRegistry.Alias("downloaded_at", IsNullable=true)]
+    [Alias("downloaded_at", IsNullable=true)]
     [ProtoBuf.ProtoMemberAttribute(5, Name="downloaded_at")]
     [ProtoBuf.NullWrappedValueAttribute]
     public string SerializedDownloadedAt
@@ -115,7 +114,7 @@ public sealed class OsUpdateAndroid : IEquatable<OsUpdateAndroid>, IDeviceEntity
     private string _DeploymentIdentifierField;
     [global::System.Text.Json.Serialization.JsonPropertyNameAttribute(@"deployment_identifier")]
     [global::Newtonsoft.Json.JsonPropertyAttribute(@"deployment_identifier")]
-    [global::LanvaRen.UEM.Messaging.AvroSchemaRegistry.Alias("deployment_identifier", IsNullable=true)]
+    [Alias("deployment_identifier", IsNullable=true)]
     [ProtoBuf.ProtoMemberAttribute(6, Name="deployment_identifier")]
     [ProtoBuf.NullWrappedValueAttribute]
     public string DeploymentIdentifier
@@ -127,7 +126,7 @@ public sealed class OsUpdateAndroid : IEquatable<OsUpdateAndroid>, IDeviceEntity
     private string _MessageCodeField;
     [global::System.Text.Json.Serialization.JsonPropertyNameAttribute(@"message_code")]
     [global::Newtonsoft.Json.JsonPropertyAttribute(@"message_code")]
-    [global::LanvaRen.UEM.Messaging.AvroSchemaRegistry.Alias("message_code", IsNullable=true)]
+    [Alias("message_code", IsNullable=true)]
     [ProtoBuf.ProtoMemberAttribute(7, Name="message_code")]
     [ProtoBuf.NullWrappedValueAttribute]
     public string MessageCode
@@ -139,7 +138,7 @@ public sealed class OsUpdateAndroid : IEquatable<OsUpdateAndroid>, IDeviceEntity
     private string _MessageArgsField;
     [global::System.Text.Json.Serialization.JsonPropertyNameAttribute(@"message_args")]
     [global::Newtonsoft.Json.JsonPropertyAttribute(@"message_args")]
-    [global::LanvaRen.UEM.Messaging.AvroSchemaRegistry.Alias("message_args", IsNullable=true)]
+    [Alias("message_args", IsNullable=true)]
     [ProtoBuf.ProtoMemberAttribute(8, Name="message_args")]
     [ProtoBuf.NullWrappedValueAttribute]
     public string MessageArgs
@@ -191,7 +190,7 @@ public sealed class OsUpdateAndroid : IEquatable<OsUpdateAndroid>, IDeviceEntity
     /// </summary>
     IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new Dictionary<string, object>();
 
-    System.Collections.Immutable.IImmutableDictionary<String, object> IValidatable.
+    global::System.Collections.Immutable.IImmutableDictionary<String, object> IValidatable.
            Validate(string groupName)
         => Validator.ConvertErrorMap(this, null, groupName);
 

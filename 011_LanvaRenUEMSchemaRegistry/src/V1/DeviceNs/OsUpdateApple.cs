@@ -62,7 +62,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
             get => _UpdateIdentifierField;
             // Every setter validates under its snake_case name, which must match the Alias and
             // serializer names so errors map to the right field.
-            set => _UpdateIdentifierField = Validator.ValidateAndReturn(this, "update_identifier", value, allowNull: false);
+            set => _UpdateIdentifierField = Validator.ValidateAndReturn(this, "update_identifier", value, isNullable: false);
         }
 
         ///<summary>
@@ -76,7 +76,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         public bool IsPending
         {
             get => _IsPendingField;
-            set => _IsPendingField = Validator.ValidateAndReturn(this, "is_pending", value, allowNull: false);
+            set => _IsPendingField = Validator.ValidateAndReturn(this, "is_pending", value, isNullable: false);
         }
 
         ///<summary>
@@ -90,7 +90,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         public string BuildVersion
         {
             get => _BuildVersionField;
-            set => _BuildVersionField = Validator.ValidateAndReturn(this, "build_version", value, allowNull: false);
+            set => _BuildVersionField = Validator.ValidateAndReturn(this, "build_version", value, isNullable: false);
         }
 
         [Alias("status", IsNullable=false)]
@@ -100,7 +100,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         public SupportedOsUpdateAppleStatus Status
         {
             get => _StatusField;
-            set => _StatusField = Validator.ValidateAndReturn(this, "status", value, allowNull: false);
+            set => _StatusField = Validator.ValidateAndReturn(this, "status", value, isNullable: false);
         }
 
         [Alias("failure_count", IsNullable=false)]
@@ -110,7 +110,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         public int FailureCount
         {
             get => _FailureCountField;
-            set => _FailureCountField = Validator.ValidateAndReturn(this, "failure_count", value, allowNull: false);
+            set => _FailureCountField = Validator.ValidateAndReturn(this, "failure_count", value, isNullable: false);
         }
 
         [Alias("pending_reasons", IsNullable=true)]
@@ -120,7 +120,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         public global::System.Collections.Generic.IList<SupportedOsUpdateApplePendingReason>? PendingReasons
         {
             get => _PendingReasonsField;
-            set => _PendingReasonsField = Validator.ValidateAndReturn(this, "pending_reasons", value, allowNull: true);
+            set => _PendingReasonsField = Validator.ValidateAndReturn(this, "pending_reasons", value, isNullable: true);
         }
 
         /// <summary>
@@ -134,7 +134,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         public string? DeclarationId
         {
             get => _DeclarationIdField;
-            set => _DeclarationIdField = Validator.ValidateAndReturn(this, "declaration_id", value, allowNull: true);
+            set => _DeclarationIdField = Validator.ValidateAndReturn(this, "declaration_id", value, isNullable: true);
         }
 
         ///<summary>
@@ -149,7 +149,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         public string? LatestFailureReason
         {
             get => _LatestFailureReasonField;
-            set => _LatestFailureReasonField = Validator.ValidateAndReturn(this, "latest_failure_reason", value, allowNull: true);
+            set => _LatestFailureReasonField = Validator.ValidateAndReturn(this, "latest_failure_reason", value, isNullable: true);
         }
 
         /// <summary>
@@ -161,7 +161,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         public global::System.Nullable<global::System.DateTimeOffset> LatestFailureAt
         {
             get => _LatestFailureAtField;
-            set => _LatestFailureAtField = Validator.ValidateAndReturn(this, "latest_failure_at", value, allowNull: true);
+            set => _LatestFailureAtField = Validator.ValidateAndReturn(this, "latest_failure_at", value, isNullable: true);
         }
 
         /// <summary>
@@ -193,7 +193,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         public global::System.Nullable<global::System.DateTimeOffset> TargetedInstallationAt
         {
             get => _TargetedInstallationAtField;
-            set => _TargetedInstallationAtField = Validator.ValidateAndReturn(this, "targeted_installation_at", value, allowNull: true);
+            set => _TargetedInstallationAtField = Validator.ValidateAndReturn(this, "targeted_installation_at", value, isNullable: true);
         }
 
         /// <summary>
@@ -215,7 +215,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         /// Has only a getter and no initializer in this class, so it stays null unless set by other
         /// means.
         /// </summary>
-        global::System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        global::System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         public static bool operator ==(OsUpdateApple left, OsUpdateApple right) => object.Equals(left,right);
 
@@ -236,14 +236,14 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         /// </summary>
         public override int GetHashCode() => GetUniqueKeys().GetHashCode();
 
-        System.Collections.Immutable.IImmutableDictionary<string, object> IValidatable.Validate(string groupName) => Validator.ConvertErrorMap(this, null, groupName);
+        global::System.Collections.Immutable.IImmutableDictionary<string, object> IValidatable.Validate(string groupName) => Validator.ConvertErrorMap(this, null, groupName);
 
         /// <summary>
         /// The tuple's generic arguments and constructor arguments must list the same fields in the
         /// same order as SetUniqueKeys. PendingReasons is compared through the list object itself,
         /// so two records with equal reasons in different list instances may not compare equal.
         /// </summary>
-        private object GetUniqueKeys() => new global::LanvaRen.UEM.Messaging.bv<string, bool, string, LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SupportedOsUpdateAppleStatus, int, global::System.Collections.Generic.IList<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SupportedOsUpdateApplePendingReason>, string, string, global::System.Nullable<global::System.DateTimeOffset>, global::System.Nullable<global::System.DateTimeOffset>>(UpdateIdentifier, IsPending, BuildVersion, Status, FailureCount, PendingReasons!, DeclarationId!, LatestFailureReason!, LatestFailureAt, TargetedInstallationAt);
+        private object GetUniqueKeys() => new { UpdateIdentifier, IsPending, BuildVersion, Status, FailureCount, PendingReasons, DeclarationId, LatestFailureReason, LatestFailureAt, TargetedInstallationAt };
 
         /// <summary>
         /// Assigns through the public setters, so each value is validated again. The argument is

@@ -17,7 +17,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs {
         
         private string _DescriptionField;
         
-        private System.Nullable<System.DateTimeOffset> _InstalledAtField;
+        private global::System.Nullable<global::System.DateTimeOffset> _InstalledAtField;
         
         private string _DisplayModelField;
         
@@ -25,7 +25,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs {
         
         private string _ManufacturerNameField;
         
-        private System.Nullable<int> _OsVersionBuildField;
+        private global::System.Nullable<int> _OsVersionBuildField;
         
         private string _OsVersionRevisionField;
         
@@ -159,12 +159,12 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs {
         
         [global::Newtonsoft.Json.JsonIgnoreAttribute()]
         [global::System.Text.Json.Serialization.JsonIgnoreAttribute()]
-        public System.Nullable<System.DateTimeOffset> InstalledAt {
+        public global::System.Nullable<global::System.DateTimeOffset> InstalledAt {
             get {
                 return this._InstalledAtField;
             }
             set {
-                this._InstalledAtField = Validator.ValidateAndReturn<OsUpdateWindows, System.Nullable<System.DateTimeOffset>>(this, "installed_at", value, true);
+                this._InstalledAtField = Validator.ValidateAndReturn<OsUpdateWindows, global::System.Nullable<global::System.DateTimeOffset>>(this, "installed_at", value, true);
             }
         }
 
@@ -233,12 +233,12 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs {
         [Alias("os_version_build", IsNullable=true)]
         [global::Newtonsoft.Json.JsonPropertyAttribute("os_version_build")]
         [global::System.Text.Json.Serialization.JsonPropertyNameAttribute("os_version_build")]
-        public System.Nullable<int> OsVersionBuild {
+        public global::System.Nullable<int> OsVersionBuild {
             get {
                 return this._OsVersionBuildField;
             }
             set {
-                this._OsVersionBuildField = Validator.ValidateAndReturn<OsUpdateWindows, System.Nullable<int>>(this, "os_version_build", value, true);
+                this._OsVersionBuildField = Validator.ValidateAndReturn<OsUpdateWindows, global::System.Nullable<int>>(this, "os_version_build", value, true);
             }
         }
 
@@ -298,14 +298,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs {
             }
         }
         
-        /// <summary>
-        /// Always null from this class, so Validate below passes no extra error entries of its own.
-        /// </summary>
-        global::System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap {
-            get {
-                return null;
-            }
-        }
+        global::System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
         
         /// <summary>
         /// Routed through object.Equals, so two nulls compare equal and one null compares unequal
@@ -342,7 +335,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs {
         }
         
         /// <summary>
-        /// Validates against the named group; the null argument matches the null ErrorMap above.
+        /// Validates against the named group.
         /// </summary>
         global::System.Collections.Immutable.IImmutableDictionary<string, object> IValidatable.Validate(string groupName) {
             return Validator.ConvertErrorMap<OsUpdateWindows>(this, null, groupName);
@@ -373,11 +366,11 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs {
             this.ArticleId = ((string)(value.ArticleId));
             this.Category = ((string)(value.Category));
             this.Description = ((string)(value.Description));
-            this.InstalledAt = ((System.Nullable<System.DateTimeOffset>)(value.InstalledAt));
+            this.InstalledAt = ((global::System.Nullable<global::System.DateTimeOffset>)(value.InstalledAt));
             this.DisplayModel = ((string)(value.DisplayModel));
             this.ProcessorArchitecture = ((string)(value.ProcessorArchitecture));
             this.ManufacturerName = ((string)(value.ManufacturerName));
-            this.OsVersionBuild = ((System.Nullable<int>)(value.OsVersionBuild));
+            this.OsVersionBuild = ((global::System.Nullable<int>)(value.OsVersionBuild));
             this.OsVersionRevision = ((string)(value.OsVersionRevision));
             this.OsDisplayName = ((string)(value.OsDisplayName));
             this.OsVersionDisplayName = ((string)(value.OsVersionDisplayName));

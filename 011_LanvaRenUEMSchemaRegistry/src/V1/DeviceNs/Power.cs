@@ -174,7 +174,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs {
 		/// </summary>
 		IDictionary<string, object?> IValidatableInternal.ErrorMap {
 			get;
-		} = new System.Collections.Generic.Dictionary<string, object?>();
+		} = new global::System.Collections.Generic.Dictionary<string, object?>();
 		#region Equatable
 		/// <summary>
 		/// Equals(left, right) is the static object.Equals, which returns true when both are null

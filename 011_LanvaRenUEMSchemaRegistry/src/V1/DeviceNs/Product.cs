@@ -6,8 +6,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.CompilerServices;
-using LanvaRen.UEM.Messaging.Serialization.Avro;
-using LanvaRen.UEM.Messaging.Serialization.Avro.Specific;
 using ProtoBuf;
 using Microsoft.CSharp.RuntimeBinder;
 using Newtonsoft.Json;
@@ -25,7 +23,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		private ProductJob? _JobField;
 
 		[JsonIgnore]
-		[System.Text.Json.Serialization.JsonIgnore]
+		[global::System.Text.Json.Serialization.JsonIgnore]
 		public Guid Uuid
 		{
 			get => this._UuidField;
@@ -35,7 +33,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		[Alias("uuid", IsNullable = false)]
 		[ProtoMember(1, Name = "uuid", IsRequired = false)]
 		[JsonProperty("uuid")]
-		[System.Text.Json.Serialization.JsonPropertyName("uuid")]
+		[global::System.Text.Json.Serialization.JsonPropertyName("uuid")]
 		public string SerializedUuid
 		{
 			get => ConvertLogicalType.ToSerializedUuid(Uuid) ?? DefaultValue.For<string>();
@@ -45,7 +43,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		[Alias("version", IsNullable = false)]
 		[ProtoMember(2, Name = "version", IsRequired = false)]
 		[JsonProperty("version")]
-		[System.Text.Json.Serialization.JsonPropertyName("version")]
+		[global::System.Text.Json.Serialization.JsonPropertyName("version")]
 		public int Version
 		{
 			get => this._VersionField;
@@ -55,7 +53,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		[Alias("compliance_status", IsNullable = false)]
 		[ProtoMember(3, Name = "compliance_status", IsRequired = false)]
 		[JsonProperty("compliance_status")]
-		[System.Text.Json.Serialization.JsonPropertyName("compliance_status")]
+		[global::System.Text.Json.Serialization.JsonPropertyName("compliance_status")]
 		public SupportedProductComplianceStatus ComplianceStatus
 		{
 			get => this._ComplianceStatusField;
@@ -65,7 +63,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		[Alias("job", IsNullable = true)]
 		[ProtoMember(4, Name = "job", IsRequired = false)]
 		[JsonProperty("job")]
-		[System.Text.Json.Serialization.JsonPropertyName("job")]
+		[global::System.Text.Json.Serialization.JsonPropertyName("job")]
 		public ProductJob? Job
 		{
 			get => this._JobField;
@@ -75,7 +73,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		/// <summary>
 		/// A set of error messages pertaining to object validation.
 		/// </summary>
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 		public static bool operator ==(Product left, Product right) => Equals(left, right);
 

@@ -1,15 +1,15 @@
 namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 {
-    using Avro;
-    using Avro.Specific;
+    using global::Avro;
+    using global::Avro.Specific;
     using Newtonsoft.Json;
-    using System.Text.Json.Serialization;
-    using System;
-    using System.Collections.Generic;
-    using System.Collections.Immutable;
-    using System.Diagnostics.CodeAnalysis;
-    using System.Linq;
-    using System.Xml.Serialization;
+    using global::System.Text.Json.Serialization;
+    using global::System;
+    using global::System.Collections.Generic;
+    using global::System.Collections.Immutable;
+    using global::System.Diagnostics.CodeAnalysis;
+    using global::System.Linq;
+    using global::System.Xml.Serialization;
 
     /// <summary>
     /// Generated C# code from LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator
@@ -32,7 +32,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         /// uuid (Alias: uuid, IsNullable: False)
         /// </summary>
         [Newtonsoft.Json.JsonIgnore]
-        [System.Text.Json.Serialization.JsonIgnore]
+        [global::System.Text.Json.Serialization.JsonIgnore]
         public global::System.Guid Uuid
         {
             get => _UuidField;
@@ -47,7 +47,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         [Alias(@"uuid", IsNullable = false)]
         [ProtoBuf.ProtoMember(1, Name = "uuid")]
         [JsonProperty(PropertyName = "uuid")]
-        [System.Text.Json.Serialization.JsonPropertyName("uuid")]
+        [global::System.Text.Json.Serialization.JsonPropertyName("uuid")]
         public string SerializedUuid
         {
             // Falls back to the string default when conversion yields null, so serializers always
@@ -64,7 +64,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         [Alias(@"job_status", IsNullable = false)]
         [ProtoBuf.ProtoMember(2, Name = "job_status")]
         [JsonProperty(PropertyName = "job_status")]
-        [System.Text.Json.Serialization.JsonPropertyName("job_status")]
+        [global::System.Text.Json.Serialization.JsonPropertyName("job_status")]
         public SupportedProductJobStatus JobStatus
         {
             get => _JobStatusField;
@@ -77,7 +77,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         [Alias(@"retry_count", IsNullable = false)]
         [ProtoBuf.ProtoMember(3, Name = "retry_count")]
         [JsonProperty(PropertyName = "retry_count")]
-        [System.Text.Json.Serialization.JsonPropertyName("retry_count")]
+        [global::System.Text.Json.Serialization.JsonPropertyName("retry_count")]
         public int RetryCount
         {
             get => _RetryCountField;
@@ -90,7 +90,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         [Alias(@"is_force_reprocessed", IsNullable = false)]
         [ProtoBuf.ProtoMember(4, Name = "is_force_reprocessed")]
         [JsonProperty(PropertyName = "is_force_reprocessed")]
-        [System.Text.Json.Serialization.JsonPropertyName("is_force_reprocessed")]
+        [global::System.Text.Json.Serialization.JsonPropertyName("is_force_reprocessed")]
         public bool IsForceReprocessed
         {
             get => _IsForceReprocessedField;
@@ -103,7 +103,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         [Alias(@"error_code", IsNullable = true)]
         [ProtoBuf.ProtoMember(5, Name = "error_code"), ProtoBuf.NullWrappedValue]
         [JsonProperty(PropertyName = "error_code")]
-        [System.Text.Json.Serialization.JsonPropertyName("error_code")]
+        [global::System.Text.Json.Serialization.JsonPropertyName("error_code")]
         public string ErrorCode
         {
             get => _ErrorCodeField;
@@ -116,7 +116,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         [Alias(@"error_message", IsNullable = true)]
         [ProtoBuf.ProtoMember(6, Name = "error_message"), ProtoBuf.NullWrappedValue]
         [JsonProperty(PropertyName = "error_message")]
-        [System.Text.Json.Serialization.JsonPropertyName("error_message")]
+        [global::System.Text.Json.Serialization.JsonPropertyName("error_message")]
         public string ErrorMessage
         {
             get => _ErrorMessageField;
@@ -129,7 +129,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         [Alias(@"execution_logs", IsNullable = true)]
         [ProtoBuf.ProtoMember(7, Name = "execution_logs"), ProtoBuf.NullWrappedValue]
         [JsonProperty(PropertyName = "execution_logs")]
-        [System.Text.Json.Serialization.JsonPropertyName("execution_logs")]
+        [global::System.Text.Json.Serialization.JsonPropertyName("execution_logs")]
         public string ExecutionLogs
         {
             get => _ExecutionLogsField;
@@ -140,7 +140,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         /// updated_at (Alias: updated_at, IsNullable: True)
         /// </summary>
         [Newtonsoft.Json.JsonIgnore]
-        [System.Text.Json.Serialization.JsonIgnore]
+        [global::System.Text.Json.Serialization.JsonIgnore]
         public global::System.Nullable<global::System.DateTimeOffset> UpdatedAt
         {
             get => _UpdatedAtField;
@@ -153,7 +153,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         [Alias(@"updated_at", IsNullable = true)]
         [ProtoBuf.ProtoMember(8, Name = "updated_at"), ProtoBuf.NullWrappedValue]
         [JsonProperty(PropertyName = "updated_at")]
-        [System.Text.Json.Serialization.JsonPropertyName("updated_at")]
+        [global::System.Text.Json.Serialization.JsonPropertyName("updated_at")]
         public string SerializedUpdatedAt
         {
             // Only this string form is written out; the DateTimeOffset property is ignored by both
@@ -170,7 +170,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         [Alias(@"reprocess_count", IsNullable = true)]
         [ProtoBuf.ProtoMember(9, Name = "reprocess_count"), ProtoBuf.NullWrappedValue]
         [JsonProperty(PropertyName = "reprocess_count")]
-        [System.Text.Json.Serialization.JsonPropertyName("reprocess_count")]
+        [global::System.Text.Json.Serialization.JsonPropertyName("reprocess_count")]
         public global::System.Nullable<int> ReprocessCount
         {
             get => _ReprocessCountField;
@@ -182,7 +182,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         /// Errors recorded by the setter-time validation calls are kept here; Validate converts
         /// them into the immutable map it returns.
         /// </summary>
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
         #endregion
 
         #region Comparison operators

@@ -12,17 +12,15 @@
 
 namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 {
-	using Avro;
-	using Avro.Specific;
-	using System;
-	using System.Collections.Concurrent;
-	using System.Collections.Generic;
-	using System.Collections.Immutable;
-	using System.ComponentModel;
-	using System.Runtime.CompilerServices;
-	using System.Text.Json.Serialization;
-	using LanvaRen.UEM.Messaging.Encoding;
-	using LanvaRen.UEM.Messaging.StableGuid;
+	using global::Avro;
+	using global::Avro.Specific;
+	using global::System;
+	using global::System.Collections.Concurrent;
+	using global::System.Collections.Generic;
+	using global::System.Collections.Immutable;
+	using global::System.ComponentModel;
+	using global::System.Runtime.CompilerServices;
+	using global::System.Text.Json.Serialization;
 
 	[Alias("device_ns.profile", SchemaUri = "avro://device_ns/profile")]
 	[global::System.CodeDom.Compiler.GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
@@ -383,7 +381,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 				});
 		}
 
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 		public static bool operator ==(Profile left, Profile right)
 		{

@@ -10,12 +10,12 @@
 namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 {
 	using LanvaRen.UEM.Messaging;
-	using Avro;
+	using global::Avro;
 	using ProtoBuf;
-	using System;
-	using System.Collections.Generic;
-	using System.CodeDom.Compiler;
-	using System.Collections.Immutable;
+	using global::System;
+	using global::System.Collections.Generic;
+	using global::System.CodeDom.Compiler;
+	using global::System.Collections.Immutable;
 	
 	
 	[global::System.CodeDom.Compiler.GeneratedCodeAttribute("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
@@ -109,7 +109,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 			}
 		}
 
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 		public static bool operator == (Security left, Security right) 
 		{ 

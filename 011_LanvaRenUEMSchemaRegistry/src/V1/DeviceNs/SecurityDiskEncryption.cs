@@ -121,7 +121,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         /// that is passed in.
         /// </summary>
         global::System.Collections.Immutable.IImmutableDictionary<string, object> IValidatable.Validate(string groupName) => Validator.ConvertErrorMap<SecurityDiskEncryption>(this, null, groupName);
-        System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        global::System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
         /// <summary>
         /// Every value is cast to its declared type so that the anonymous type's shape stays fixed.
         /// SetUniqueKeys reads back members with these same names, so a renamed or removed member

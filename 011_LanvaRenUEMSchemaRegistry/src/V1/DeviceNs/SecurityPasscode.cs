@@ -36,7 +36,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         [ProtoMemberAttribute(1, Name = "is_passcode_compliant")]
         [NullWrappedValueAttribute]
         [JsonProperty("is_passcode_compliant")]
-        [System.Text.Json.Serialization.JsonPropertyName("is_passcode_compliant")]
+        [global::System.Text.Json.Serialization.JsonPropertyName("is_passcode_compliant")]
         public bool? IsPasscodeCompliant
         {
             get
@@ -59,7 +59,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         [ProtoMemberAttribute(2, Name = "is_passcode_compliant_with_profiles")]
         [NullWrappedValueAttribute]
         [JsonProperty("is_passcode_compliant_with_profiles")]
-        [System.Text.Json.Serialization.JsonPropertyName("is_passcode_compliant_with_profiles")]
+        [global::System.Text.Json.Serialization.JsonPropertyName("is_passcode_compliant_with_profiles")]
         public bool? IsPasscodeCompliantWithProfiles
         {
             get
@@ -82,7 +82,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         [ProtoMemberAttribute(3, Name = "is_passcode_present")]
         [NullWrappedValueAttribute]
         [JsonProperty("is_passcode_present")]
-        [System.Text.Json.Serialization.JsonPropertyName("is_passcode_present")]
+        [global::System.Text.Json.Serialization.JsonPropertyName("is_passcode_present")]
         public bool? IsPasscodePresent
         {
             get
@@ -96,7 +96,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
             }
         }
 
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         public static bool operator ==(SecurityPasscode left, SecurityPasscode right)
         {

@@ -13,8 +13,6 @@ using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json;
 using ProtoBuf;
 using LanvaRen.UEM.Messaging;
-using LanvaRen.UEM.Messaging.Runtime;
-using LanvaRen.UEM.Messaging.Runtime.Conversion;
 namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 {
 	///<summary>
@@ -22,7 +20,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 	///</summary>
 	[global::System.CodeDom.Compiler.GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator","8.2.9692.199")]
 	[ProtoBuf.ProtoContractAttribute(UseProtoMembersOnly=true,Name="DeviceSecurityPlayIntegrity",Origin="device_ns.security.proto")]
-	[System.Diagnostics.CodeAnalysis.SuppressMessage("ReSharper","PartialMethodWithSinglePart")]
+	[global::System.Diagnostics.CodeAnalysis.SuppressMessage("ReSharper","PartialMethodWithSinglePart")]
 	public sealed class SecurityPlayIntegrity:
 		global::System.IEquatable<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SecurityPlayIntegrity>
 		,LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.IDeviceEntity
@@ -62,7 +60,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		global::System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap
 		{
 			get;
-		}
+		} = new global::System.Collections.Generic.Dictionary<string, object>();
 		#endregion
 		#region operators
 		///<summary>

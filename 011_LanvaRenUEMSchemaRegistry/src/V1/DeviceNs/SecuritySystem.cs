@@ -2,7 +2,7 @@
 
 namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 {
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
     [ProtoBuf.ProtoContractAttribute(UseProtoMembersOnly=true, Name=@"DeviceSecuritySystem", Origin=@"device_ns.security.proto")]
     public sealed class SecuritySystem : global::System.IEquatable<SecuritySystem>, IDeviceEntity, IEntity, IValidatable, IValidatableInternal
     {
@@ -85,12 +85,12 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         {
             get
             {
-                return LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.ConvertLogicalType.ToSerializedIso8601Utc(this.TimeMachineBackupAt);
+                return LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedIso8601Utc(this.TimeMachineBackupAt);
             }
 
             set
             {
-                this.TimeMachineBackupAt = LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.ConvertLogicalType.FromSerializedIso8601Utc(value);
+                this.TimeMachineBackupAt = LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedIso8601Utc(value);
             }
         }
 
@@ -138,12 +138,12 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         {
             get
             {
-                return LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.ConvertLogicalType.ToSerializedIso8601Utc(this.RecoveryKeyCreatedAt);
+                return LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedIso8601Utc(this.RecoveryKeyCreatedAt);
             }
 
             set
             {
-                this.RecoveryKeyCreatedAt = LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.ConvertLogicalType.FromSerializedIso8601Utc(value);
+                this.RecoveryKeyCreatedAt = LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedIso8601Utc(value);
             }
         }
 
@@ -172,12 +172,12 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         {
             get
             {
-                return LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.ConvertLogicalType.ToSerializedIso8601Utc(this.RecoveryKeyLastValidAt);
+                return LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedIso8601Utc(this.RecoveryKeyLastValidAt);
             }
 
             set
             {
-                this.RecoveryKeyLastValidAt = LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.ConvertLogicalType.FromSerializedIso8601Utc(value);
+                this.RecoveryKeyLastValidAt = LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedIso8601Utc(value);
             }
         }
 
@@ -203,7 +203,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         global::System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap
         {
             get;
-        }
+        } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         public static bool operator ==(SecuritySystem left, SecuritySystem right)
         {
@@ -232,7 +232,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 
         global::System.Collections.Immutable.IImmutableDictionary<string, object> IValidatable.Validate(string groupName)
         {
-            return LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.Validator.ConvertErrorMap(this, groupName: groupName);
+            return LanvaRen.UEM.SchemaRegistry.Validator.ConvertErrorMap(this, groupName: groupName);
         }
 
         private object GetUniqueKeys()

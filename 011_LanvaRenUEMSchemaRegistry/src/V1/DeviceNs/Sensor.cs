@@ -14,8 +14,6 @@ using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json;
 using ProtoBuf;
 using LanvaRen.UEM.Messaging;
-using LanvaRen.UEM.Messaging.Runtime;
-using LanvaRen.UEM.Messaging.Runtime.Conversion;
 namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 {
 	///<summary>
@@ -24,7 +22,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 	[global::System.CodeDom.Compiler.GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator","8.2.9692.199")]
 	[ProtoBuf.ProtoContractAttribute(UseProtoMembersOnly=true,Name="DeviceSensor",Origin="device_ns.sensor.proto")]
 	[Alias("device_ns.sensor",SchemaUri="avro://device_ns/sensor")]
-	[System.Diagnostics.CodeAnalysis.SuppressMessage("ReSharper","PartialMethodWithSinglePart")]
+	[global::System.Diagnostics.CodeAnalysis.SuppressMessage("ReSharper","PartialMethodWithSinglePart")]
 	public sealed class Sensor:
 		global::System.IComparable<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.Sensor>
 		,global::System.IEquatable<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.Sensor>
@@ -98,16 +96,16 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 			{
 				// Serializes the Guid through the shared converter. If the converter yields null,
 				// the default string value is written in its place.
-				return (LanvaRen.UEM.Messaging.Runtime.Conversion.ConvertLogicalType.ToSerializedUuid(this.VersionUuid) ?? LanvaRen.UEM.Messaging.DefaultValue.For<string>());
+				return (LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedUuid(this.VersionUuid) ?? LanvaRen.UEM.SchemaRegistry.DefaultValue.For<string>());
 			}
 			set
 			{
 				// A string that does not convert gives a null Guid?, which is then replaced by the
 				// default Guid rather than left unset.
-				global::System.Guid? @__value_ = LanvaRen.UEM.Messaging.Runtime.Conversion.ConvertLogicalType.FromSerializedUuid(value);
+				global::System.Guid? @__value_ = LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedUuid(value);
 				// Assigning through VersionUuid rather than the field keeps validation running for
 				// values read from the wire.
-				this.VersionUuid = (@__value_.HasValue ? @__value_.GetValueOrDefault() : LanvaRen.UEM.Messaging.DefaultValue.For<global::System.Guid>());
+				this.VersionUuid = (@__value_.HasValue ? @__value_.GetValueOrDefault() : LanvaRen.UEM.SchemaRegistry.DefaultValue.For<global::System.Guid>());
 			}
 		}
 		///<summary>
@@ -162,14 +160,14 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 			{
 				// Written as ISO 8601 in UTC, so the sender's offset is not kept in the serialized
 				// form.
-				return (LanvaRen.UEM.Messaging.Runtime.Conversion.ConvertLogicalType.ToSerializedIso8601Utc(this.ExecutedAt) ?? LanvaRen.UEM.Messaging.DefaultValue.For<string>());
+				return (LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedIso8601Utc(this.ExecutedAt) ?? LanvaRen.UEM.SchemaRegistry.DefaultValue.For<string>());
 			}
 			set
 			{
 				// Text that does not parse gives null, which becomes the default DateTimeOffset
 				// below.
-				global::System.DateTimeOffset? @__value_ = LanvaRen.UEM.Messaging.Runtime.Conversion.ConvertLogicalType.FromSerializedIso8601Utc(value);
-				this.ExecutedAt = (@__value_.HasValue ? @__value_.GetValueOrDefault() : LanvaRen.UEM.Messaging.DefaultValue.For<global::System.DateTimeOffset>());
+				global::System.DateTimeOffset? @__value_ = LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedIso8601Utc(value);
+				this.ExecutedAt = (@__value_.HasValue ? @__value_.GetValueOrDefault() : LanvaRen.UEM.SchemaRegistry.DefaultValue.For<global::System.DateTimeOffset>());
 			}
 		}
 		///<summary>
@@ -196,7 +194,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		global::System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap
 		{
 			get;
-		}
+		} = new global::System.Collections.Generic.Dictionary<string, object>();
 		#endregion
 		#region operators
 		///<summary>

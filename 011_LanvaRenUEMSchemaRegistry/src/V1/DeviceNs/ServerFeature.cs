@@ -14,8 +14,6 @@ using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json;
 using ProtoBuf;
 using LanvaRen.UEM.Messaging;
-using LanvaRen.UEM.Messaging.Runtime;
-using LanvaRen.UEM.Messaging.Runtime.Conversion;
 namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 {
 	///<summary>
@@ -24,7 +22,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 	[global::System.CodeDom.Compiler.GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator","8.2.9692.199")]
 	[ProtoBuf.ProtoContractAttribute(UseProtoMembersOnly=true,Name="DeviceServerFeature",Origin="device_ns.server_feature.proto")]
 	[Alias("device_ns.server_feature",SchemaUri="avro://device_ns/server_feature")]
-	[System.Diagnostics.CodeAnalysis.SuppressMessage("ReSharper","PartialMethodWithSinglePart")]
+	[global::System.Diagnostics.CodeAnalysis.SuppressMessage("ReSharper","PartialMethodWithSinglePart")]
 	public sealed class ServerFeature:
 		global::System.IComparable<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.ServerFeature>
 		,global::System.IEquatable<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.ServerFeature>
@@ -85,7 +83,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 			{
 				// The serialized uuid is always recomputed from the current Windows name rather
 				// than stored.
-				return (LanvaRen.UEM.Messaging.Runtime.Conversion.ConvertLogicalType.ToSerializedUuid(this.Uuid) ?? LanvaRen.UEM.Messaging.DefaultValue.For<string>());
+				return (LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedUuid(this.Uuid) ?? LanvaRen.UEM.SchemaRegistry.DefaultValue.For<string>());
 			}
 			// The setter exists so serializers can bind the member, but it discards the incoming
 			// value; a received uuid never overrides the one computed from the name.
@@ -99,7 +97,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		global::System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap
 		{
 			get;
-		}
+		} = new global::System.Collections.Generic.Dictionary<string, object>();
 		#endregion
 		#region operators
 		///<summary>

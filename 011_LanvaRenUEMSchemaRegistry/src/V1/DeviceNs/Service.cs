@@ -3,11 +3,8 @@ using System.CodeDom.Compiler;
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using Avro.Specific;
-using LanvaRen.UEM.Messaging.Serialization;
 using Newtonsoft.Json;
 using ProtoBuf;
-using Alias = LanvaRen.UEM.Messaging.Serialization.AvroAliasAttribute;
-using JsonProperty = Newtonsoft.Json.JsonPropertyAttribute;
 
 namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 {
@@ -51,7 +48,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
             }
         }
 
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         public static bool operator ==(Service left, Service right)
         {

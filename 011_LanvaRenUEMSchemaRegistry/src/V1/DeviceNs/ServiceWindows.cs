@@ -145,7 +145,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
       /// Get-only and never assigned in the code shown, so it stays null unless it is set
       /// elsewhere.
       /// </summary>
-      global::System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+      global::System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
       #endregion
 
       #region Eq/Ord

@@ -1,7 +1,7 @@
 namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs;
 
-[System.CodeDom.Compiler.GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
-[System.Text.Json.Serialization.JsonConverter(typeof(System.Text.Json.Serialization.JsonStringEnumConverter))]
+[global::System.CodeDom.Compiler.GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
+[global::System.Text.Json.Serialization.JsonConverter(typeof(global::System.Text.Json.Serialization.JsonStringEnumConverter))]
 [Newtonsoft.Json.JsonConverter(typeof(Newtonsoft.Json.Converters.StringEnumConverter))]
 [ProtoBuf.ProtoContract(UseProtoMembersOnly = true, Name = "DeviceSupportedBaselineComplianceStatus", Origin = "device_ns.baseline.proto")]
 public enum SupportedBaselineComplianceStatus

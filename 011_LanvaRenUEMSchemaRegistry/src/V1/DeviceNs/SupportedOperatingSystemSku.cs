@@ -16,7 +16,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 	[ProtoContract(UseProtoMembersOnly = true, Name = @"DeviceSupportedOperatingSystemSku", Origin = @"device_ns.system.proto")]
 	[global::System.CodeDom.Compiler.GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
 	[Newtonsoft.Json.JsonConverter(typeof(Newtonsoft.Json.Converters.StringEnumConverter))]
-	[System.Text.Json.Serialization.JsonConverter(typeof(JsonStringEnumConverter))]
+	[global::System.Text.Json.Serialization.JsonConverter(typeof(JsonStringEnumConverter))]
 	public enum SupportedOperatingSystemSku : Int32
 	{
 		/// <summary>

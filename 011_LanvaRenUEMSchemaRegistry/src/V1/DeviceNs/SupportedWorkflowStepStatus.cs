@@ -1,10 +1,10 @@
 namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 {
-    using System.CodeDom.Compiler;
+    using global::System.CodeDom.Compiler;
     using global::Avro.Specific;
     using global::ProtoBuf;
     [global::Newtonsoft.Json.JsonConverter(typeof(Newtonsoft.Json.Converters.StringEnumConverter))]
-    [global::System.Text.Json.Serialization.JsonConverter(typeof(System.Text.Json.Serialization.JsonStringEnumConverter))]
+    [global::System.Text.Json.Serialization.JsonConverter(typeof(global::System.Text.Json.Serialization.JsonStringEnumConverter))]
     [GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
     [ProtoContract(UseProtoMembersOnly = true, Name = "DeviceSupportedWorkflowStepStatus", Origin = "device_ns.workflow_step.proto")]
     public enum SupportedWorkflowStepStatus

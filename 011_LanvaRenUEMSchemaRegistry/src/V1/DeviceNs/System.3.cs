@@ -5,7 +5,7 @@ using ProtoBuf;
 
 namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 {
-    public sealed partial class System : global::System.IEquatable<System>
+    public sealed partial class System : global::System.IEquatable<System>, IValidatable, IValidatableInternal
     {
         /// <summary>
         /// The protobuf field number 81 identifies this field on the wire, so it must not be reused
@@ -91,7 +91,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
             return GetUniqueKeys().GetHashCode();
         }
 
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         /// <summary>
         /// Errors are collected for the named group only; the null argument is passed through
@@ -99,7 +99,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         /// </summary>
         global::System.Collections.Immutable.IImmutableDictionary<string, object> IValidatable.Validate(string groupName)
         {
-            return SchemaRegistry.V1.DeviceNs.Validator.ConvertErrorMap<System>(this, null, groupName);
+            return LanvaRen.UEM.SchemaRegistry.Validator.ConvertErrorMap<System>(this, null, groupName);
         }
 
         /// <summary>

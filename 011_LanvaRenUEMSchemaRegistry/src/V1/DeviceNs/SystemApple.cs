@@ -37,7 +37,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		/// The validator records per-field errors here as setters run. Validate then converts them
 		/// into an immutable map.
 		/// </summary>
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 		#endregion
 
 		#region Operators
@@ -114,11 +114,11 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 	{
 		#region Properties
         
-        private System.Nullable<System.DateTimeOffset> _CertificateValidSinceField;
+        private global::System.Nullable<global::System.DateTimeOffset> _CertificateValidSinceField;
 
 		[ Newtonsoft.Json.JsonIgnore ]
-		[ System.Text.Json.Serialization.JsonIgnore ]
-		public System.Nullable<System.DateTimeOffset> CertificateValidSince
+		[ global::System.Text.Json.Serialization.JsonIgnore ]
+		public global::System.Nullable<global::System.DateTimeOffset> CertificateValidSince
 		{
 			get => _CertificateValidSinceField;
 			set => _CertificateValidSinceField = Validator.ValidateAndReturn( this, "certificate_valid_since", value, true );
@@ -140,11 +140,11 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 			set => CertificateValidSince = ConvertLogicalType.FromSerializedIso8601Utc( value );
 		}
         
-        private System.Nullable<System.DateTimeOffset> _CertificateValidTillField;
+        private global::System.Nullable<global::System.DateTimeOffset> _CertificateValidTillField;
 
 		[ Newtonsoft.Json.JsonIgnore ]
-		[ System.Text.Json.Serialization.JsonIgnore ]
-		public System.Nullable<System.DateTimeOffset> CertificateValidTill
+		[ global::System.Text.Json.Serialization.JsonIgnore ]
+		public global::System.Nullable<global::System.DateTimeOffset> CertificateValidTill
 		{
 			get => _CertificateValidTillField;
 			set => _CertificateValidTillField = Validator.ValidateAndReturn( this, "certificate_valid_till", value, true );
@@ -163,24 +163,24 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 			set => CertificateValidTill = ConvertLogicalType.FromSerializedIso8601Utc( value );
 		}
         
-        private System.Nullable<SupportedSystemAppleManagedDeviceAttestationStatus> _StatusField;
+        private global::System.Nullable<SupportedSystemAppleManagedDeviceAttestationStatus> _StatusField;
 
 		[ JsonProperty( "status" ) ]
 		[ JsonPropertyName( "status" ) ]
 		[ Alias( "status", IsNullable = true ) ]
 		[ ProtoMember( 3, Name = @"status" ) ]
-		public System.Nullable<SupportedSystemAppleManagedDeviceAttestationStatus> Status
+		public global::System.Nullable<SupportedSystemAppleManagedDeviceAttestationStatus> Status
 		{
 			get => _StatusField;
 			// Status is nullable, so a record can omit it, and validation runs even for null.
 			set => _StatusField = Validator.ValidateAndReturn( this, "status", value, true );
 		}
 
-        private System.Nullable<System.DateTimeOffset> _LastReceivedAttestedAtField;
+        private global::System.Nullable<global::System.DateTimeOffset> _LastReceivedAttestedAtField;
 
 		[ Newtonsoft.Json.JsonIgnore ]
-		[ System.Text.Json.Serialization.JsonIgnore ]
-		public System.Nullable<System.DateTimeOffset> LastReceivedAttestedAt
+		[ global::System.Text.Json.Serialization.JsonIgnore ]
+		public global::System.Nullable<global::System.DateTimeOffset> LastReceivedAttestedAt
 		{
 			get => _LastReceivedAttestedAtField;
 			set => _LastReceivedAttestedAtField = Validator.ValidateAndReturn( this, "last_received_attested_at", value, true );
@@ -214,14 +214,14 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 			set => _CompromisedReasonField = Validator.ValidateAndReturn( this, "compromised_reason", value, true );
 		}
         
-        private System.Nullable<bool> _IsAppleSiliconField;
+        private global::System.Nullable<bool> _IsAppleSiliconField;
 
 		[ JsonProperty( "is_apple_silicon" ) ]
 		[ JsonPropertyName( "is_apple_silicon" ) ]
 		[ Alias( "is_apple_silicon", IsNullable = true ) ]
 		[ ProtoMember( 6, Name = @"is_apple_silicon" ) ]
 		[ NullWrappedValue ]
-		public System.Nullable<bool> IsAppleSilicon
+		public global::System.Nullable<bool> IsAppleSilicon
 		{
 			get => _IsAppleSiliconField;
 			set => _IsAppleSiliconField = Validator.ValidateAndReturn( this, "is_apple_silicon", value, true );
@@ -229,7 +229,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		#endregion
 
 		#region Validatable
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 		#endregion
 
 		#region Operators

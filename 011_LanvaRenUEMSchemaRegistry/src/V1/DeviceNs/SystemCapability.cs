@@ -13,7 +13,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
     /// </summary>
     [global::System.CodeDom.Compiler.GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
     [global::ProtoBuf.ProtoContractAttribute(UseProtoMembersOnly=true, Name=@"DeviceSystemCapability", Origin=@"device_ns.system.proto")]
-    public sealed class SystemCapability : global::System.IEquatable<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability>, LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.IDeviceEntity
+    public sealed class SystemCapability : global::System.IEquatable<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability>, LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.IDeviceEntity, IValidatable, IValidatableInternal
     {
         /// <summary>
         /// Backing fields are touched only by the getters. Every write goes through the validating
@@ -56,7 +56,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         [global::System.Text.Json.Serialization.JsonPropertyName("enterprise_api_version")]
         [global::ProtoBuf.ProtoMember(1, Name=@"enterprise_api_version")]
         [global::ProtoBuf.NullWrappedValue]
-        [global::Alias("enterprise_api_version",IsNullable=true)]
+        [Alias("enterprise_api_version",IsNullable=true)]
         public int? EnterpriseApiVersion
         {
             get => _EnterpriseApiVersionField;
@@ -64,324 +64,324 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
             // argument. The field name string is the key the validator reports against, so it must
             // match the serialized name above. required: true is passed even though the type is
             // nullable.
-            set => _EnterpriseApiVersionField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, int?>(this, "enterprise_api_version", value, required: true);
+            set => _EnterpriseApiVersionField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, int?>(this, "enterprise_api_version", value, isNullable: true);
         }
     
         [global::Newtonsoft.Json.JsonPropertyAttribute("is_launcher_active")]
         [global::System.Text.Json.Serialization.JsonPropertyName("is_launcher_active")]
         [global::ProtoBuf.ProtoMember(2, Name=@"is_launcher_active")]
         [global::ProtoBuf.NullWrappedValue]
-        [global::Alias("is_launcher_active",IsNullable=true)]
+        [Alias("is_launcher_active",IsNullable=true)]
         public bool? IsLauncherActive
         {
             get => _IsLauncherActiveField;
             // Like every flag below, this is a three-state bool?: null means no value was given,
             // which is distinct from false in both equality and serialization.
-            set => _IsLauncherActiveField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_launcher_active", value, required: true);
+            set => _IsLauncherActiveField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_launcher_active", value, isNullable: true);
         }
     
         [global::Newtonsoft.Json.JsonPropertyAttribute("is_app_at_scale_supported")]
         [global::System.Text.Json.Serialization.JsonPropertyName("is_app_at_scale_supported")]
         [global::ProtoBuf.ProtoMember(3, Name=@"is_app_at_scale_supported")]
         [global::ProtoBuf.NullWrappedValue]
-        [global::Alias("is_app_at_scale_supported",IsNullable=true)]
+        [Alias("is_app_at_scale_supported",IsNullable=true)]
         public bool? IsAppAtScaleSupported
         {
             get => _IsAppAtScaleSupportedField;
-            set => _IsAppAtScaleSupportedField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_app_at_scale_supported", value, required: true);
+            set => _IsAppAtScaleSupportedField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_app_at_scale_supported", value, isNullable: true);
         }
     
         [global::Newtonsoft.Json.JsonPropertyAttribute("is_profile_at_scale_supported")]
         [global::System.Text.Json.Serialization.JsonPropertyName("is_profile_at_scale_supported")]
         [global::ProtoBuf.ProtoMember(4, Name=@"is_profile_at_scale_supported")]
         [global::ProtoBuf.NullWrappedValue]
-        [global::Alias("is_profile_at_scale_supported",IsNullable=true)]
+        [Alias("is_profile_at_scale_supported",IsNullable=true)]
         public bool? IsProfileAtScaleSupported
         {
             get => _IsProfileAtScaleSupportedField;
-            set => _IsProfileAtScaleSupportedField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_profile_at_scale_supported", value, required: true);
+            set => _IsProfileAtScaleSupportedField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_profile_at_scale_supported", value, isNullable: true);
         }
     
         [global::Newtonsoft.Json.JsonPropertyAttribute("is_device_trust_supported")]
         [global::System.Text.Json.Serialization.JsonPropertyName("is_device_trust_supported")]
         [global::ProtoBuf.ProtoMember(5, Name=@"is_device_trust_supported")]
         [global::ProtoBuf.NullWrappedValue]
-        [global::Alias("is_device_trust_supported",IsNullable=true)]
+        [Alias("is_device_trust_supported",IsNullable=true)]
         public bool? IsDeviceTrustSupported
         {
             get => _IsDeviceTrustSupportedField;
-            set => _IsDeviceTrustSupportedField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_device_trust_supported", value, required: true);
+            set => _IsDeviceTrustSupportedField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_device_trust_supported", value, isNullable: true);
         }
     
         [global::Newtonsoft.Json.JsonPropertyAttribute("is_dsm_supported")]
         [global::System.Text.Json.Serialization.JsonPropertyName("is_dsm_supported")]
         [global::ProtoBuf.ProtoMember(6, Name=@"is_dsm_supported")]
         [global::ProtoBuf.NullWrappedValue]
-        [global::Alias("is_dsm_supported",IsNullable=true)]
+        [Alias("is_dsm_supported",IsNullable=true)]
         public bool? IsDsmSupported
         {
             get => _IsDsmSupportedField;
             // The validator key string here and in the other setters repeats the JSON and protobuf
             // name literally. Copying a setter without updating this string files validation
             // errors under the wrong field.
-            set => _IsDsmSupportedField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_dsm_supported", value, required: true);
+            set => _IsDsmSupportedField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_dsm_supported", value, isNullable: true);
         }
     
         [global::Newtonsoft.Json.JsonPropertyAttribute("is_third_party_remote_management_enabled")]
         [global::System.Text.Json.Serialization.JsonPropertyName("is_third_party_remote_management_enabled")]
         [global::ProtoBuf.ProtoMember(7, Name=@"is_third_party_remote_management_enabled")]
         [global::ProtoBuf.NullWrappedValue]
-        [global::Alias("is_third_party_remote_management_enabled",IsNullable=true)]
+        [Alias("is_third_party_remote_management_enabled",IsNullable=true)]
         public bool? IsThirdPartyRemoteManagementEnabled
         {
             // The third-party remote management flag is stored and compared like the rest of the
             // flags. It has no special handling in this class.
             get => _IsThirdPartyRemoteManagementEnabledField;
-            set => _IsThirdPartyRemoteManagementEnabledField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_third_party_remote_management_enabled", value, required: true);
+            set => _IsThirdPartyRemoteManagementEnabledField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_third_party_remote_management_enabled", value, isNullable: true);
         }
     
         [global::Newtonsoft.Json.JsonPropertyAttribute("is_refresh_sensors_supported")]
         [global::System.Text.Json.Serialization.JsonPropertyName("is_refresh_sensors_supported")]
         [global::ProtoBuf.ProtoMember(8, Name=@"is_refresh_sensors_supported")]
         [global::ProtoBuf.NullWrappedValue]
-        [global::Alias("is_refresh_sensors_supported",IsNullable=true)]
+        [Alias("is_refresh_sensors_supported",IsNullable=true)]
         public bool? IsRefreshSensorsSupported
         {
             get => _IsRefreshSensorsSupportedField;
-            set => _IsRefreshSensorsSupportedField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_refresh_sensors_supported", value, required: true);
+            set => _IsRefreshSensorsSupportedField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_refresh_sensors_supported", value, isNullable: true);
         }
     
         [global::Newtonsoft.Json.JsonPropertyAttribute("is_enterprise_reset_supported")]
         [global::System.Text.Json.Serialization.JsonPropertyName("is_enterprise_reset_supported")]
         [global::ProtoBuf.ProtoMember(9, Name=@"is_enterprise_reset_supported")]
         [global::ProtoBuf.NullWrappedValue]
-        [global::Alias("is_enterprise_reset_supported",IsNullable=true)]
+        [Alias("is_enterprise_reset_supported",IsNullable=true)]
         public bool? IsEnterpriseResetSupported
         {
             get => _IsEnterpriseResetSupportedField;
-            set => _IsEnterpriseResetSupportedField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_enterprise_reset_supported", value, required: true);
+            set => _IsEnterpriseResetSupportedField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_enterprise_reset_supported", value, isNullable: true);
         }
     
         [global::Newtonsoft.Json.JsonPropertyAttribute("is_device_reassignment_supported")]
         [global::System.Text.Json.Serialization.JsonPropertyName("is_device_reassignment_supported")]
         [global::ProtoBuf.ProtoMember(10, Name=@"is_device_reassignment_supported")]
         [global::ProtoBuf.NullWrappedValue]
-        [global::Alias("is_device_reassignment_supported",IsNullable=true)]
+        [Alias("is_device_reassignment_supported",IsNullable=true)]
         public bool? IsDeviceReassignmentSupported
         {
             get => _IsDeviceReassignmentSupportedField;
             // Reassignment has separate supported (tag 10) and enabled (tag 11) flags. They are
             // validated and compared independently, and nothing in this class ties one to the
             // other.
-            set => _IsDeviceReassignmentSupportedField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_device_reassignment_supported", value, required: true);
+            set => _IsDeviceReassignmentSupportedField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_device_reassignment_supported", value, isNullable: true);
         }
     
         [global::Newtonsoft.Json.JsonPropertyAttribute("is_device_reassignment_enabled")]
         [global::System.Text.Json.Serialization.JsonPropertyName("is_device_reassignment_enabled")]
         [global::ProtoBuf.ProtoMember(11, Name=@"is_device_reassignment_enabled")]
         [global::ProtoBuf.NullWrappedValue]
-        [global::Alias("is_device_reassignment_enabled",IsNullable=true)]
+        [Alias("is_device_reassignment_enabled",IsNullable=true)]
         public bool? IsDeviceReassignmentEnabled
         {
             get => _IsDeviceReassignmentEnabledField;
             // Setting this flag does not check IsDeviceReassignmentSupported. Every combination of
             // the two values, including null, is accepted here.
-            set => _IsDeviceReassignmentEnabledField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_device_reassignment_enabled", value, required: true);
+            set => _IsDeviceReassignmentEnabledField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_device_reassignment_enabled", value, isNullable: true);
         }
     
         [global::Newtonsoft.Json.JsonPropertyAttribute("is_unified_app_sampling_enabled")]
         [global::System.Text.Json.Serialization.JsonPropertyName("is_unified_app_sampling_enabled")]
         [global::ProtoBuf.ProtoMember(12, Name=@"is_unified_app_sampling_enabled")]
         [global::ProtoBuf.NullWrappedValue]
-        [global::Alias("is_unified_app_sampling_enabled",IsNullable=true)]
+        [Alias("is_unified_app_sampling_enabled",IsNullable=true)]
         public bool? IsUnifiedAppSamplingEnabled
         {
             get => _IsUnifiedAppSamplingEnabledField;
-            set => _IsUnifiedAppSamplingEnabledField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_unified_app_sampling_enabled", value, required: true);
+            set => _IsUnifiedAppSamplingEnabledField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_unified_app_sampling_enabled", value, isNullable: true);
         }
     
         [global::Newtonsoft.Json.JsonPropertyAttribute("is_sfd_delivery_via_hub_enabled")]
         [global::System.Text.Json.Serialization.JsonPropertyName("is_sfd_delivery_via_hub_enabled")]
         [global::ProtoBuf.ProtoMember(13, Name=@"is_sfd_delivery_via_hub_enabled")]
         [global::ProtoBuf.NullWrappedValue]
-        [global::Alias("is_sfd_delivery_via_hub_enabled",IsNullable=true)]
+        [Alias("is_sfd_delivery_via_hub_enabled",IsNullable=true)]
         public bool? IsSfdDeliveryViaHubEnabled
         {
             get => _IsSfdDeliveryViaHubEnabledField;
-            set => _IsSfdDeliveryViaHubEnabledField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_sfd_delivery_via_hub_enabled", value, required: true);
+            set => _IsSfdDeliveryViaHubEnabledField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_sfd_delivery_via_hub_enabled", value, isNullable: true);
         }
     
         [global::Newtonsoft.Json.JsonPropertyAttribute("is_hub_managed_resource_retention_enabled")]
         [global::System.Text.Json.Serialization.JsonPropertyName("is_hub_managed_resource_retention_enabled")]
         [global::ProtoBuf.ProtoMember(14, Name=@"is_hub_managed_resource_retention_enabled")]
         [global::ProtoBuf.NullWrappedValue]
-        [global::Alias("is_hub_managed_resource_retention_enabled",IsNullable=true)]
+        [Alias("is_hub_managed_resource_retention_enabled",IsNullable=true)]
         public bool? IsHubManagedResourceRetentionEnabled
         {
             get => _IsHubManagedResourceRetentionEnabledField;
-            set => _IsHubManagedResourceRetentionEnabledField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_hub_managed_resource_retention_enabled", value, required: true);
+            set => _IsHubManagedResourceRetentionEnabledField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_hub_managed_resource_retention_enabled", value, isNullable: true);
         }
     
         [global::Newtonsoft.Json.JsonPropertyAttribute("is_offline_domain_join_enhancement_enabled")]
         [global::System.Text.Json.Serialization.JsonPropertyName("is_offline_domain_join_enhancement_enabled")]
         [global::ProtoBuf.ProtoMember(15, Name=@"is_offline_domain_join_enhancement_enabled")]
         [global::ProtoBuf.NullWrappedValue]
-        [global::Alias("is_offline_domain_join_enhancement_enabled",IsNullable=true)]
+        [Alias("is_offline_domain_join_enhancement_enabled",IsNullable=true)]
         public bool? IsOfflineDomainJoinEnhancementEnabled
         {
             get => _IsOfflineDomainJoinEnhancementEnabledField;
-            set => _IsOfflineDomainJoinEnhancementEnabledField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_offline_domain_join_enhancement_enabled", value, required: true);
+            set => _IsOfflineDomainJoinEnhancementEnabledField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_offline_domain_join_enhancement_enabled", value, isNullable: true);
         }
     
         [global::Newtonsoft.Json.JsonPropertyAttribute("is_baseline_delivery_via_dsm_enabled")]
         [global::System.Text.Json.Serialization.JsonPropertyName("is_baseline_delivery_via_dsm_enabled")]
         [global::ProtoBuf.ProtoMember(16, Name=@"is_baseline_delivery_via_dsm_enabled")]
         [global::ProtoBuf.NullWrappedValue]
-        [global::Alias("is_baseline_delivery_via_dsm_enabled",IsNullable=true)]
+        [Alias("is_baseline_delivery_via_dsm_enabled",IsNullable=true)]
         public bool? IsBaselineDeliveryViaDsmEnabled
         {
             get => _IsBaselineDeliveryViaDsmEnabledField;
-            set => _IsBaselineDeliveryViaDsmEnabledField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_baseline_delivery_via_dsm_enabled", value, required: true);
+            set => _IsBaselineDeliveryViaDsmEnabledField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_baseline_delivery_via_dsm_enabled", value, isNullable: true);
         }
     
         [global::Newtonsoft.Json.JsonPropertyAttribute("is_relinquish_ownership_for_cope_supported")]
         [global::System.Text.Json.Serialization.JsonPropertyName("is_relinquish_ownership_for_cope_supported")]
         [global::ProtoBuf.ProtoMember(17, Name=@"is_relinquish_ownership_for_cope_supported")]
         [global::ProtoBuf.NullWrappedValue]
-        [global::Alias("is_relinquish_ownership_for_cope_supported",IsNullable=true)]
+        [Alias("is_relinquish_ownership_for_cope_supported",IsNullable=true)]
         public bool? IsRelinquishOwnershipForCopeSupported
         {
             get => _IsRelinquishOwnershipForCopeSupportedField;
             // Like the other flags, this is validated only through its own setter. No cross-field
             // rule in this class relates it to the ownership or mode flags.
-            set => _IsRelinquishOwnershipForCopeSupportedField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_relinquish_ownership_for_cope_supported", value, required: true);
+            set => _IsRelinquishOwnershipForCopeSupportedField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_relinquish_ownership_for_cope_supported", value, isNullable: true);
         }
     
         [global::Newtonsoft.Json.JsonPropertyAttribute("is_hub_managed_mode_supported")]
         [global::System.Text.Json.Serialization.JsonPropertyName("is_hub_managed_mode_supported")]
         [global::ProtoBuf.ProtoMember(18, Name=@"is_hub_managed_mode_supported")]
         [global::ProtoBuf.NullWrappedValue]
-        [global::Alias("is_hub_managed_mode_supported",IsNullable=true)]
+        [Alias("is_hub_managed_mode_supported",IsNullable=true)]
         public bool? IsHubManagedModeSupported
         {
             get => _IsHubManagedModeSupportedField;
             // This flag is independent of the via-hub delivery flags (tags 13, 25, 26 and 28).
             // Each of them is set and validated separately.
-            set => _IsHubManagedModeSupportedField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_hub_managed_mode_supported", value, required: true);
+            set => _IsHubManagedModeSupportedField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_hub_managed_mode_supported", value, isNullable: true);
         }
     
         [global::Newtonsoft.Json.JsonPropertyAttribute("is_targeted_system_update_supported")]
         [global::System.Text.Json.Serialization.JsonPropertyName("is_targeted_system_update_supported")]
         [global::ProtoBuf.ProtoMember(19, Name=@"is_targeted_system_update_supported")]
         [global::ProtoBuf.NullWrappedValue]
-        [global::Alias("is_targeted_system_update_supported",IsNullable=true)]
+        [Alias("is_targeted_system_update_supported",IsNullable=true)]
         public bool? IsTargetedSystemUpdateSupported
         {
             get => _IsTargetedSystemUpdateSupportedField;
-            set => _IsTargetedSystemUpdateSupportedField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_targeted_system_update_supported", value, required: true);
+            set => _IsTargetedSystemUpdateSupportedField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_targeted_system_update_supported", value, isNullable: true);
         }
     
         [global::Newtonsoft.Json.JsonPropertyAttribute("is_step_up_enrollment_supported")]
         [global::System.Text.Json.Serialization.JsonPropertyName("is_step_up_enrollment_supported")]
         [global::ProtoBuf.ProtoMember(20, Name=@"is_step_up_enrollment_supported")]
         [global::ProtoBuf.NullWrappedValue]
-        [global::Alias("is_step_up_enrollment_supported",IsNullable=true)]
+        [Alias("is_step_up_enrollment_supported",IsNullable=true)]
         public bool? IsStepUpEnrollmentSupported
         {
             get => _IsStepUpEnrollmentSupportedField;
-            set => _IsStepUpEnrollmentSupportedField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_step_up_enrollment_supported", value, required: true);
+            set => _IsStepUpEnrollmentSupportedField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_step_up_enrollment_supported", value, isNullable: true);
         }
     
         [global::Newtonsoft.Json.JsonPropertyAttribute("is_deem_configuration_supported")]
         [global::System.Text.Json.Serialization.JsonPropertyName("is_deem_configuration_supported")]
         [global::ProtoBuf.ProtoMember(21, Name=@"is_deem_configuration_supported")]
         [global::ProtoBuf.NullWrappedValue]
-        [global::Alias("is_deem_configuration_supported",IsNullable=true)]
+        [Alias("is_deem_configuration_supported",IsNullable=true)]
         public bool? IsDeemConfigurationSupported
         {
             get => _IsDeemConfigurationSupportedField;
-            set => _IsDeemConfigurationSupportedField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_deem_configuration_supported", value, required: true);
+            set => _IsDeemConfigurationSupportedField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_deem_configuration_supported", value, isNullable: true);
         }
     
         [global::Newtonsoft.Json.JsonPropertyAttribute("is_resource_signing_supported")]
         [global::System.Text.Json.Serialization.JsonPropertyName("is_resource_signing_supported")]
         [global::ProtoBuf.ProtoMember(22, Name=@"is_resource_signing_supported")]
         [global::ProtoBuf.NullWrappedValue]
-        [global::Alias("is_resource_signing_supported",IsNullable=true)]
+        [Alias("is_resource_signing_supported",IsNullable=true)]
         public bool? IsResourceSigningSupported
         {
             get => _IsResourceSigningSupportedField;
-            set => _IsResourceSigningSupportedField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_resource_signing_supported", value, required: true);
+            set => _IsResourceSigningSupportedField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_resource_signing_supported", value, isNullable: true);
         }
     
         [global::Newtonsoft.Json.JsonPropertyAttribute("is_relay_server_content_transfer_supported")]
         [global::System.Text.Json.Serialization.JsonPropertyName("is_relay_server_content_transfer_supported")]
         [global::ProtoBuf.ProtoMember(23, Name=@"is_relay_server_content_transfer_supported")]
         [global::ProtoBuf.NullWrappedValue]
-        [global::Alias("is_relay_server_content_transfer_supported",IsNullable=true)]
+        [Alias("is_relay_server_content_transfer_supported",IsNullable=true)]
         public bool? IsRelayServerContentTransferSupported
         {
             get => _IsRelayServerContentTransferSupportedField;
-            set => _IsRelayServerContentTransferSupportedField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_relay_server_content_transfer_supported", value, required: true);
+            set => _IsRelayServerContentTransferSupportedField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_relay_server_content_transfer_supported", value, isNullable: true);
         }
     
         [global::Newtonsoft.Json.JsonPropertyAttribute("is_compliance_policy_supported")]
         [global::System.Text.Json.Serialization.JsonPropertyName("is_compliance_policy_supported")]
         [global::ProtoBuf.ProtoMember(24, Name=@"is_compliance_policy_supported")]
         [global::ProtoBuf.NullWrappedValue]
-        [global::Alias("is_compliance_policy_supported",IsNullable=true)]
+        [Alias("is_compliance_policy_supported",IsNullable=true)]
         public bool? IsCompliancePolicySupported
         {
             get => _IsCompliancePolicySupportedField;
-            set => _IsCompliancePolicySupportedField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_compliance_policy_supported", value, required: true);
+            set => _IsCompliancePolicySupportedField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_compliance_policy_supported", value, isNullable: true);
         }
     
         [global::Newtonsoft.Json.JsonPropertyAttribute("is_certificate_sampling_via_hub_supported")]
         [global::System.Text.Json.Serialization.JsonPropertyName("is_certificate_sampling_via_hub_supported")]
         [global::ProtoBuf.ProtoMember(25, Name=@"is_certificate_sampling_via_hub_supported")]
         [global::ProtoBuf.NullWrappedValue]
-        [global::Alias("is_certificate_sampling_via_hub_supported",IsNullable=true)]
+        [Alias("is_certificate_sampling_via_hub_supported",IsNullable=true)]
         public bool? IsCertificateSamplingViaHubSupported
         {
             get => _IsCertificateSamplingViaHubSupportedField;
-            set => _IsCertificateSamplingViaHubSupportedField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_certificate_sampling_via_hub_supported", value, required: true);
+            set => _IsCertificateSamplingViaHubSupportedField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_certificate_sampling_via_hub_supported", value, isNullable: true);
         }
     
         [global::Newtonsoft.Json.JsonPropertyAttribute("is_certificate_profile_delivery_via_hub_supported")]
         [global::System.Text.Json.Serialization.JsonPropertyName("is_certificate_profile_delivery_via_hub_supported")]
         [global::ProtoBuf.ProtoMember(26, Name=@"is_certificate_profile_delivery_via_hub_supported")]
         [global::ProtoBuf.NullWrappedValue]
-        [global::Alias("is_certificate_profile_delivery_via_hub_supported",IsNullable=true)]
+        [Alias("is_certificate_profile_delivery_via_hub_supported",IsNullable=true)]
         public bool? IsCertificateProfileDeliveryViaHubSupported
         {
             get => _IsCertificateProfileDeliveryViaHubSupportedField;
-            set => _IsCertificateProfileDeliveryViaHubSupportedField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_certificate_profile_delivery_via_hub_supported", value, required: true);
+            set => _IsCertificateProfileDeliveryViaHubSupportedField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_certificate_profile_delivery_via_hub_supported", value, isNullable: true);
         }
     
         [global::Newtonsoft.Json.JsonPropertyAttribute("is_provisioning_product_mod_stack_supported")]
         [global::System.Text.Json.Serialization.JsonPropertyName("is_provisioning_product_mod_stack_supported")]
         [global::ProtoBuf.ProtoMember(27, Name=@"is_provisioning_product_mod_stack_supported")]
         [global::ProtoBuf.NullWrappedValue]
-        [global::Alias("is_provisioning_product_mod_stack_supported",IsNullable=true)]
+        [Alias("is_provisioning_product_mod_stack_supported",IsNullable=true)]
         public bool? IsProvisioningProductModStackSupported
         {
             get => _IsProvisioningProductModStackSupportedField;
-            set => _IsProvisioningProductModStackSupportedField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_provisioning_product_mod_stack_supported", value, required: true);
+            set => _IsProvisioningProductModStackSupportedField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_provisioning_product_mod_stack_supported", value, isNullable: true);
         }
     
         [global::Newtonsoft.Json.JsonPropertyAttribute("is_time_schedule_profiles_delivery_via_hub_supported")]
         [global::System.Text.Json.Serialization.JsonPropertyName("is_time_schedule_profiles_delivery_via_hub_supported")]
         [global::ProtoBuf.ProtoMember(28, Name=@"is_time_schedule_profiles_delivery_via_hub_supported")]
         [global::ProtoBuf.NullWrappedValue]
-        [global::Alias("is_time_schedule_profiles_delivery_via_hub_supported",IsNullable=true)]
+        [Alias("is_time_schedule_profiles_delivery_via_hub_supported",IsNullable=true)]
         public bool? IsTimeScheduleProfilesDeliveryViaHubSupported
         {
             get => _IsTimeScheduleProfilesDeliveryViaHubSupportedField;
             // Tag 28 is the highest tag in use. A new property should take the next free tag and
             // be appended to GetUniqueKeys and SetUniqueKeys in the same position.
-            set => _IsTimeScheduleProfilesDeliveryViaHubSupportedField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_time_schedule_profiles_delivery_via_hub_supported", value, required: true);
+            set => _IsTimeScheduleProfilesDeliveryViaHubSupportedField = Validator.ValidateAndReturn<LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemCapability, bool?>(this, "is_time_schedule_profiles_delivery_via_hub_supported", value, isNullable: true);
         }
-        System.Collections.Generic.IDictionary<string, object> LanvaRen.UEM.Messaging.Serialization.IValidatableInternal.ErrorMap { get; }
+        global::System.Collections.Generic.IDictionary<string, object> LanvaRen.UEM.SchemaRegistry.IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
         
         /// <summary>
         /// Delegates to object.Equals, so two null operands compare equal and a single null operand
@@ -422,7 +422,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         /// reference. It forwards this record and the group name to Validator.ConvertErrorMap, with
         /// null as the second argument, and returns that method's immutable result.
         /// </summary>
-        System.Collections.Immutable.IImmutableDictionary<string, object> LanvaRen.UEM.Messaging.Serialization.IValidatable.Validate(string groupName) => Validator.ConvertErrorMap(this, null, groupName);
+        global::System.Collections.Immutable.IImmutableDictionary<string, object> LanvaRen.UEM.SchemaRegistry.IValidatable.Validate(string groupName) => Validator.ConvertErrorMap(this, null, groupName);
             
         /// <summary>
         /// Boxes the 28 property values into one ValueTuple. Tuples longer than seven elements nest

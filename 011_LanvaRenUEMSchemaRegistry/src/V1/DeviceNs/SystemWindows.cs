@@ -1,8 +1,6 @@
 using Avro.Specific;
 using ProtoBuf;
 using LanvaRen.UEM.Messaging;
-using LanvaRen.UEM.Messaging.Avro.FieldAliasAttribute;
-using LanvaRen.UEM.Messaging.Avro.LogicalType;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -23,7 +21,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
     public sealed class SystemWindows : global::System.IEquatable<SystemWindows>, global::LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.IDeviceEntity, IEntity, IValidatable, IValidatableInternal
     {
         private global::System.Nullable<SupportedOperatingSystemSku> _OperatingSystemSkuField;
-        [global::LanvaRen.UEM.Messaging.Avro.FieldAliasAttribute.AliasAttribute("operating_system_sku", IsNullable=true)]
+        [AliasAttribute("operating_system_sku", IsNullable=true)]
         [global::ProtoBuf.ProtoMemberAttribute(1, Name=@"operating_system_sku")]
         [global::Newtonsoft.Json.JsonPropertyAttribute("operating_system_sku")]
         [global::System.Text.Json.Serialization.JsonPropertyNameAttribute("operating_system_sku")]
@@ -37,13 +35,13 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
             {
                 // Every assignment passes through the validator under the wire name, so the name
                 // string must match the alias and proto name above.
-                this._OperatingSystemSkuField = global::LanvaRen.UEM.SchemaRegistry.V1.Validator.ValidateAndReturn<global::LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemWindows, global::System.Nullable<SupportedOperatingSystemSku>>(this, "operating_system_sku", value, required:true);
+                this._OperatingSystemSkuField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn<global::LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SystemWindows, global::System.Nullable<SupportedOperatingSystemSku>>(this, "operating_system_sku", value, isNullable: true);
             }
         }
 
         global::System.Collections.Generic.IDictionary<string, object> IValidatableInternal.
             ErrorMap
-        { get; }
+        { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 
 
@@ -80,7 +78,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         global::System.Collections.Immutable.IImmutableDictionary<string, object> IValidatable.
             Validate(
             string groupName)
-        { return global::LanvaRen.UEM.SchemaRegistry.V1.Validator.ConvertErrorMap(this, null, groupName); }
+        { return global::LanvaRen.UEM.SchemaRegistry.Validator.ConvertErrorMap(this, null, groupName); }
 
         private object GetUniqueKeys()
         {

@@ -1,8 +1,6 @@
 using Avro.Specific;
 using ProtoBuf;
 using LanvaRen.UEM.Messaging;
-using LanvaRen.UEM.Messaging.Avro.FieldAliasAttribute;
-using LanvaRen.UEM.Messaging.Avro.LogicalType;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -19,8 +17,8 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
     /// </summary>
     [global::System.CodeDom.Compiler.GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
     [global::ProtoBuf.ProtoContractAttribute(UseProtoMembersOnly=true, Name=@"DeviceTargetedSystemUpdate", Origin=@"device_ns.targeted_system_update.proto")]
-    [global::LanvaRen.UEM.Messaging.Avro.FieldAliasAttribute.AliasAttribute("device_ns.targeted_system_update", SchemaUri = "avro://device_ns/targeted_system_update")]
-    public sealed class TargetedSystemUpdate : global::System.IComparable<global::LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.TargetedSystemUpdate>, global::System.IEquatable<global::LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.TargetedSystemUpdate>, global::LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.IDeviceEntity, IEntity, global::LanvaRen.UEM.Messaging.IForceGenerateItemDiff, IHasDefinedUniqueKeys, IValidatable, IValidatableInternal
+    [AliasAttribute("device_ns.targeted_system_update", SchemaUri = "avro://device_ns/targeted_system_update")]
+    public sealed class TargetedSystemUpdate : global::System.IComparable<global::LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.TargetedSystemUpdate>, global::System.IEquatable<global::LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.TargetedSystemUpdate>, global::LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.IDeviceEntity, IEntity, global::LanvaRen.UEM.SchemaRegistry.IForceGenerateItemDiff, IHasDefinedUniqueKeys, IValidatable, IValidatableInternal
     {
         private global::System.Guid _UuidField;
         [global::Newtonsoft.Json.JsonIgnoreAttribute]
@@ -33,11 +31,11 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
             }
             set
             {
-                this._UuidField = global::LanvaRen.UEM.SchemaRegistry.V1.Validator.ValidateAndReturn<global::LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.TargetedSystemUpdate, global::System.Guid>(this, "uuid", value, required:false);
+                this._UuidField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn<global::LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.TargetedSystemUpdate, global::System.Guid>(this, "uuid", value, isNullable: false);
             }
         }
 
-        [global::LanvaRen.UEM.Messaging.Avro.FieldAliasAttribute.AliasAttribute("uuid", IsNullable=false)]
+        [AliasAttribute("uuid", IsNullable=false)]
         [global::ProtoBuf.ProtoMemberAttribute(1, Name=@"uuid")]
         [global::Newtonsoft.Json.JsonPropertyAttribute("uuid")]
         [global::System.Text.Json.Serialization.JsonPropertyNameAttribute("uuid")]
@@ -47,15 +45,15 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
             {
                 // Uuid is a non-nullable Guid, so this side always has a value. The default string
                 // is a fallback if the converter yields null.
-                return global::LanvaRen.UEM.Messaging.Avro.LogicalType.ConvertLogicalType.ToSerializedUuid(Uuid) ?? LanvaRen.UEM.Messaging.Avro.DefaultValue.For<string>();
+                return global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedUuid(Uuid) ?? LanvaRen.UEM.SchemaRegistry.DefaultValue.For<string>();
             }
             set
             {
                 // An unparsable or missing string gives no value, and Uuid then falls back to the
                 // default Guid instead of staying null. Records that fail to parse can therefore
                 // collide on the same key.
-                var convert = global::LanvaRen.UEM.Messaging.Avro.LogicalType.ConvertLogicalType.FromSerializedUuid(value);
-                Uuid = convert.HasValue ? convert.GetValueOrDefault() : LanvaRen.UEM.Messaging.Avro.DefaultValue.For<global::System.Guid>();
+                var convert = global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedUuid(value);
+                Uuid = convert.HasValue ? convert.GetValueOrDefault() : LanvaRen.UEM.SchemaRegistry.DefaultValue.For<global::System.Guid>();
             }
         }
 
@@ -70,11 +68,11 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
             }
             set
             {
-                this._ReportedAtField = global::LanvaRen.UEM.SchemaRegistry.V1.Validator.ValidateAndReturn<global::LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.TargetedSystemUpdate, global::System.DateTimeOffset>(this, "reported_at", value, required:false);
+                this._ReportedAtField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn<global::LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.TargetedSystemUpdate, global::System.DateTimeOffset>(this, "reported_at", value, isNullable: false);
             }
         }
 
-        [global::LanvaRen.UEM.Messaging.Avro.FieldAliasAttribute.AliasAttribute("reported_at", IsNullable=false)]
+        [AliasAttribute("reported_at", IsNullable=false)]
         [global::ProtoBuf.ProtoMemberAttribute(2, Name=@"reported_at")]
         [global::Newtonsoft.Json.JsonPropertyAttribute("reported_at")]
         [global::System.Text.Json.Serialization.JsonPropertyNameAttribute("reported_at")]
@@ -84,19 +82,19 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
             {
                 // ReportedAt is non-nullable on the wire (IsNullable=false), so a missing value is
                 // written as the default string instead of being left out.
-                return global::LanvaRen.UEM.Messaging.Avro.LogicalType.ConvertLogicalType.ToSerializedIso8601Utc(ReportedAt) ?? LanvaRen.UEM.Messaging.Avro.DefaultValue.For<string>();
+                return global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedIso8601Utc(ReportedAt) ?? LanvaRen.UEM.SchemaRegistry.DefaultValue.For<string>();
             }
             set
             {
-                var convert = global::LanvaRen.UEM.Messaging.Avro.LogicalType.ConvertLogicalType.FromSerializedIso8601Utc(value);
+                var convert = global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedIso8601Utc(value);
                 // As with Uuid, a value that does not convert becomes the default DateTimeOffset,
                 // so the field never holds "absent".
-                ReportedAt = convert.HasValue ? convert.GetValueOrDefault() : LanvaRen.UEM.Messaging.Avro.DefaultValue.For<global::System.DateTimeOffset>();
+                ReportedAt = convert.HasValue ? convert.GetValueOrDefault() : LanvaRen.UEM.SchemaRegistry.DefaultValue.For<global::System.DateTimeOffset>();
             }
         }
 
         private TargetedSystemUpdateWindows _WindowsField;
-        [global::LanvaRen.UEM.Messaging.Avro.FieldAliasAttribute.AliasAttribute("windows", IsNullable=true)]
+        [AliasAttribute("windows", IsNullable=true)]
         [global::ProtoBuf.ProtoMemberAttribute(3, Name=@"windows")]
         [global::Newtonsoft.Json.JsonPropertyAttribute("windows")]
         [global::System.Text.Json.Serialization.JsonPropertyNameAttribute("windows")]
@@ -110,12 +108,12 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
             {
                 // Windows is marked required here while its alias allows null; the validator
                 // decides what a null assignment records.
-                this._WindowsField = global::LanvaRen.UEM.SchemaRegistry.V1.Validator.ValidateAndReturn<global::LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.TargetedSystemUpdate, TargetedSystemUpdateWindows>(this, "windows", value, required:true);
+                this._WindowsField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn<global::LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.TargetedSystemUpdate, TargetedSystemUpdateWindows>(this, "windows", value, isNullable: true);
             }
         }
 
         private global::System.Nullable<int> _FailureCountField;
-        [global::LanvaRen.UEM.Messaging.Avro.FieldAliasAttribute.AliasAttribute("failure_count", IsNullable=true)]
+        [AliasAttribute("failure_count", IsNullable=true)]
         [global::ProtoBuf.ProtoMemberAttribute(4, Name=@"failure_count"), global::ProtoBuf.NullWrappedValue]
         [global::Newtonsoft.Json.JsonPropertyAttribute("failure_count")]
         [global::System.Text.Json.Serialization.JsonPropertyNameAttribute("failure_count")]
@@ -127,7 +125,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
             }
             set
             {
-                this._FailureCountField = global::LanvaRen.UEM.SchemaRegistry.V1.Validator.ValidateAndReturn<global::LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.TargetedSystemUpdate, global::System.Nullable<int>>(this, "failure_count", value, required:true);
+                this._FailureCountField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn<global::LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.TargetedSystemUpdate, global::System.Nullable<int>>(this, "failure_count", value, isNullable: true);
             }
         }
 
@@ -142,11 +140,11 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
             }
             set
             {
-                this._DeploymentVersionUuidField = global::LanvaRen.UEM.SchemaRegistry.V1.Validator.ValidateAndReturn<global::LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.TargetedSystemUpdate, global::System.Nullable<global::System.Guid>>(this, "deployment_version_uuid", value, required:true);
+                this._DeploymentVersionUuidField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn<global::LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.TargetedSystemUpdate, global::System.Nullable<global::System.Guid>>(this, "deployment_version_uuid", value, isNullable: true);
             }
         }
 
-        [global::LanvaRen.UEM.Messaging.Avro.FieldAliasAttribute.AliasAttribute("deployment_version_uuid", IsNullable=true)]
+        [AliasAttribute("deployment_version_uuid", IsNullable=true)]
         [global::ProtoBuf.ProtoMemberAttribute(5, Name=@"deployment_version_uuid"), global::ProtoBuf.NullWrappedValue]
         [global::Newtonsoft.Json.JsonPropertyAttribute("deployment_version_uuid")]
         [global::System.Text.Json.Serialization.JsonPropertyNameAttribute("deployment_version_uuid")]
@@ -156,13 +154,13 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
             {
                 // Unlike SerializedUuid there is no default fallback, so a null
                 // DeploymentVersionUuid serializes as null and round-trips as null.
-                return global::LanvaRen.UEM.Messaging.Avro.LogicalType.ConvertLogicalType.ToSerializedUuid(DeploymentVersionUuid);
+                return global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedUuid(DeploymentVersionUuid);
             }
             set
             {
                 // A string that does not convert clears the field to null instead of substituting
                 // a default Guid.
-                DeploymentVersionUuid = global::LanvaRen.UEM.Messaging.Avro.LogicalType.ConvertLogicalType.FromSerializedUuid(value);
+                DeploymentVersionUuid = global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedUuid(value);
             }
         }
 
@@ -177,11 +175,11 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
             }
             set
             {
-                this._InstalledAtField = global::LanvaRen.UEM.SchemaRegistry.V1.Validator.ValidateAndReturn<global::LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.TargetedSystemUpdate, global::System.Nullable<global::System.DateTimeOffset>>(this, "installed_at", value, required:true);
+                this._InstalledAtField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn<global::LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.TargetedSystemUpdate, global::System.Nullable<global::System.DateTimeOffset>>(this, "installed_at", value, isNullable: true);
             }
         }
 
-        [global::LanvaRen.UEM.Messaging.Avro.FieldAliasAttribute.AliasAttribute("installed_at", IsNullable=true)]
+        [AliasAttribute("installed_at", IsNullable=true)]
         [global::ProtoBuf.ProtoMemberAttribute(6, Name=@"installed_at"), global::ProtoBuf.NullWrappedValue]
         [global::Newtonsoft.Json.JsonPropertyAttribute("installed_at")]
         [global::System.Text.Json.Serialization.JsonPropertyNameAttribute("installed_at")]
@@ -191,13 +189,13 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
             {
                 // Written in UTC ISO 8601; the original offset of InstalledAt is not kept on the
                 // wire.
-                return global::LanvaRen.UEM.Messaging.Avro.LogicalType.ConvertLogicalType.ToSerializedIso8601Utc(InstalledAt);
+                return global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedIso8601Utc(InstalledAt);
             }
             set
             {
                 // Setting the string goes through the InstalledAt setter, so the same validation
                 // runs as for a direct assignment.
-                InstalledAt = global::LanvaRen.UEM.Messaging.Avro.LogicalType.ConvertLogicalType.FromSerializedIso8601Utc(value);
+                InstalledAt = global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedIso8601Utc(value);
             }
         }
 
@@ -212,11 +210,11 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
             }
             set
             {
-                this._DownloadedAtField = global::LanvaRen.UEM.SchemaRegistry.V1.Validator.ValidateAndReturn<global::LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.TargetedSystemUpdate, global::System.Nullable<global::System.DateTimeOffset>>(this, "downloaded_at", value, required:true);
+                this._DownloadedAtField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn<global::LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.TargetedSystemUpdate, global::System.Nullable<global::System.DateTimeOffset>>(this, "downloaded_at", value, isNullable: true);
             }
         }
 
-        [global::LanvaRen.UEM.Messaging.Avro.FieldAliasAttribute.AliasAttribute("downloaded_at", IsNullable=true)]
+        [AliasAttribute("downloaded_at", IsNullable=true)]
         [global::ProtoBuf.ProtoMemberAttribute(7, Name=@"downloaded_at"), global::ProtoBuf.NullWrappedValue]
         [global::Newtonsoft.Json.JsonPropertyAttribute("downloaded_at")]
         [global::System.Text.Json.Serialization.JsonPropertyNameAttribute("downloaded_at")]
@@ -224,17 +222,17 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         {
             get
             {
-                return global::LanvaRen.UEM.Messaging.Avro.LogicalType.ConvertLogicalType.ToSerializedIso8601Utc(DownloadedAt);
+                return global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedIso8601Utc(DownloadedAt);
             }
             set
             {
-                DownloadedAt = global::LanvaRen.UEM.Messaging.Avro.LogicalType.ConvertLogicalType.FromSerializedIso8601Utc(value);
+                DownloadedAt = global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedIso8601Utc(value);
             }
         }
 
         global::System.Collections.Generic.IDictionary<string, object> IValidatableInternal.
             ErrorMap
-        { get; }
+        { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 
 
@@ -285,7 +283,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         global::System.Collections.Immutable.IImmutableDictionary<string, object> IValidatable.
             Validate(
             string groupName)
-        { return global::LanvaRen.UEM.SchemaRegistry.V1.Validator.ConvertErrorMap(this, null, groupName); }
+        { return global::LanvaRen.UEM.SchemaRegistry.Validator.ConvertErrorMap(this, null, groupName); }
 
         private object GetUniqueKeys()
         {

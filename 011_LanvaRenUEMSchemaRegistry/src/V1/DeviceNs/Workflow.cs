@@ -20,13 +20,13 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
     [global::System.Diagnostics.CodeAnalysis.SuppressMessage("StyleCop.CSharp.DocumentationRules", "SA1649:FileHeaderFileNameDocumentationMustMatchTypeName", Justification = "Generated code.")]
     public sealed class Workflow : global::System.IComparable<Workflow>, global::System.IEquatable<Workflow>, global::LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.IDeviceEntity, global::LanvaRen.UEM.SchemaRegistry.IEntity, global::LanvaRen.UEM.SchemaRegistry.IHasDefinedUniqueKeys, global::LanvaRen.UEM.SchemaRegistry.IValidatable, IValidatableInternal
     { // start of record
-        private System.Guid _UuidField;
+        private global::System.Guid _UuidField;
         private string _VersionField;
         private global::LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SupportedWorkflowStatus _StatusField;
-        private System.DateTimeOffset _LastModifiedAtField;
+        private global::System.DateTimeOffset _LastModifiedAtField;
         private global::System.Collections.Generic.IDictionary<string, string> _StatusInfoField;
         private string _ExecutionTrackingDataField;
-        private System.DateTimeOffset? _ReportedAtField;
+        private global::System.DateTimeOffset? _ReportedAtField;
         private string _NameField;
     
         /// <summary>
@@ -35,7 +35,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         /// </summary>
         [global::System.Text.Json.Serialization.JsonIgnore]
         [global::Newtonsoft.Json.JsonIgnore]
-        public System.Guid Uuid {
+        public global::System.Guid Uuid {
             get {
                 return _UuidField;
             }
@@ -51,12 +51,12 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
             get {
                 // Falls back to the default string when conversion yields null, keeping this
                 // non-nullable field filled on output.
-                return global::LanvaRen.UEM.SchemaRegistry.V1.ConvertLogicalType.ToSerializedUuid(Uuid) ?? DefaultValue.For<string>();
+                return global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedUuid(Uuid) ?? DefaultValue.For<string>();
             }
             set {
                 // An input that converts to null becomes the default Guid rather than failing
                 // here; the Uuid setter still validates the result.
-                Uuid = global::LanvaRen.UEM.SchemaRegistry.V1.ConvertLogicalType.FromSerializedUuid(value) ?? DefaultValue.For<System.Guid>();
+                Uuid = global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedUuid(value) ?? DefaultValue.For<global::System.Guid>();
             }
         }
     
@@ -89,7 +89,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         /// </summary>
         [global::System.Text.Json.Serialization.JsonIgnore]
         [global::Newtonsoft.Json.JsonIgnore]
-        public System.DateTimeOffset LastModifiedAt {
+        public global::System.DateTimeOffset LastModifiedAt {
             get {
                 return _LastModifiedAtField;
             }
@@ -103,12 +103,12 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         [global::System.Text.Json.Serialization.JsonPropertyName("last_modified_at")]
         public string SerializedLastModifiedAt {
             get {
-                return global::LanvaRen.UEM.SchemaRegistry.V1.ConvertLogicalType.ToSerializedIso8601Utc(LastModifiedAt) ?? DefaultValue.For<string>();
+                return global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedIso8601Utc(LastModifiedAt) ?? DefaultValue.For<string>();
             }
             set {
                 // Unconvertible input falls back to the default DateTimeOffset, since the field is
                 // not nullable.
-                LastModifiedAt = global::LanvaRen.UEM.SchemaRegistry.V1.ConvertLogicalType.FromSerializedIso8601Utc(value) ?? DefaultValue.For<System.DateTimeOffset>();
+                LastModifiedAt = global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedIso8601Utc(value) ?? DefaultValue.For<global::System.DateTimeOffset>();
             }
         }
     
@@ -146,7 +146,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
     
         [global::System.Text.Json.Serialization.JsonIgnore]
         [global::Newtonsoft.Json.JsonIgnore]
-        public System.DateTimeOffset? ReportedAt {
+        public global::System.DateTimeOffset? ReportedAt {
             get {
                 return _ReportedAtField;
             }
@@ -164,10 +164,10 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         [global::System.Text.Json.Serialization.JsonPropertyName("reported_at")]
         public string SerializedReportedAt {
             get {
-                return global::LanvaRen.UEM.SchemaRegistry.V1.ConvertLogicalType.ToSerializedIso8601Utc(ReportedAt);
+                return global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedIso8601Utc(ReportedAt);
             }
             set {
-                ReportedAt = global::LanvaRen.UEM.SchemaRegistry.V1.ConvertLogicalType.FromSerializedIso8601Utc(value);
+                ReportedAt = global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedIso8601Utc(value);
             }
         }
     
@@ -188,7 +188,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         /// Getter-only and never assigned here, so it stays at its default unless set by
         /// reflection.
         /// </summary>
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
         #endregion
     
         #region operators
@@ -254,7 +254,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         /// The single-element key wrapper is the one source for equality and hashing. Adding a key
         /// field here changes both at once.
         /// </summary>
-        private object GetUniqueKeys() => new UniqueKeys<System.Guid>(Uuid);
+        private object GetUniqueKeys() => new { Uuid };
     
         /// <summary>
         /// Reads Uuid dynamically, so any object exposing a Uuid member is accepted; a missing

@@ -20,21 +20,21 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
     [global::System.Diagnostics.CodeAnalysis.SuppressMessage("StyleCop.CSharp.DocumentationRules", "SA1649:FileHeaderFileNameDocumentationMustMatchTypeName", Justification = "Generated code.")]
     public sealed class WorkflowStep : global::System.IComparable<WorkflowStep>, global::System.IEquatable<WorkflowStep>, global::LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.IDeviceEntity, global::LanvaRen.UEM.SchemaRegistry.IEntity, global::LanvaRen.UEM.SchemaRegistry.IHasDefinedUniqueKeys, global::LanvaRen.UEM.SchemaRegistry.IValidatable, IValidatableInternal
     { // start of record
-        private System.Guid _UuidField;
-        private System.Guid _WorkflowUuidField;
+        private global::System.Guid _UuidField;
+        private global::System.Guid _WorkflowUuidField;
         private string _WorkflowVersionField;
-        private System.DateTimeOffset _LastModifiedAtField;
+        private global::System.DateTimeOffset _LastModifiedAtField;
         private string _NameField;
         private global::LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SupportedWorkflowStepStatus _StatusField;
-        private System.DateTimeOffset _StatusUpdatedAtField;
+        private global::System.DateTimeOffset _StatusUpdatedAtField;
         private global::LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.WorkflowStepStatusInfo _StatusInfoField;
         private string _NextStepNameField;
         private string _ExecutionTrackingDataField;
-        private System.DateTimeOffset? _ReportedAtField;
+        private global::System.DateTimeOffset? _ReportedAtField;
     
         [global::System.Text.Json.Serialization.JsonIgnore]
         [global::Newtonsoft.Json.JsonIgnore]
-        public System.Guid Uuid {
+        public global::System.Guid Uuid {
             get {
                 return _UuidField;
             }
@@ -48,10 +48,10 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         [global::System.Text.Json.Serialization.JsonPropertyName("uuid")]
         public string SerializedUuid {
             get {
-                return global::LanvaRen.UEM.SchemaRegistry.V1.ConvertLogicalType.ToSerializedUuid(Uuid) ?? DefaultValue.For<string>();
+                return global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedUuid(Uuid) ?? DefaultValue.For<string>();
             }
             set {
-                Uuid = global::LanvaRen.UEM.SchemaRegistry.V1.ConvertLogicalType.FromSerializedUuid(value) ?? DefaultValue.For<System.Guid>();
+                Uuid = global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedUuid(value) ?? DefaultValue.For<global::System.Guid>();
             }
         }
     
@@ -61,7 +61,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         /// </summary>
         [global::System.Text.Json.Serialization.JsonIgnore]
         [global::Newtonsoft.Json.JsonIgnore]
-        public System.Guid WorkflowUuid {
+        public global::System.Guid WorkflowUuid {
             get {
                 return _WorkflowUuidField;
             }
@@ -75,12 +75,12 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         [global::System.Text.Json.Serialization.JsonPropertyName("workflow_uuid")]
         public string SerializedWorkflowUuid {
             get {
-                return global::LanvaRen.UEM.SchemaRegistry.V1.ConvertLogicalType.ToSerializedUuid(WorkflowUuid) ?? DefaultValue.For<string>();
+                return global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedUuid(WorkflowUuid) ?? DefaultValue.For<string>();
             }
             set {
                 // The fallback keeps this non-nullable field set, so a missing parent reference
                 // reads as the default Guid, not as an error at this point.
-                WorkflowUuid = global::LanvaRen.UEM.SchemaRegistry.V1.ConvertLogicalType.FromSerializedUuid(value) ?? DefaultValue.For<System.Guid>();
+                WorkflowUuid = global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedUuid(value) ?? DefaultValue.For<global::System.Guid>();
             }
         }
     
@@ -102,7 +102,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
     
         [global::System.Text.Json.Serialization.JsonIgnore]
         [global::Newtonsoft.Json.JsonIgnore]
-        public System.DateTimeOffset LastModifiedAt {
+        public global::System.DateTimeOffset LastModifiedAt {
             get {
                 return _LastModifiedAtField;
             }
@@ -116,10 +116,10 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         [global::System.Text.Json.Serialization.JsonPropertyName("last_modified_at")]
         public string SerializedLastModifiedAt {
             get {
-                return global::LanvaRen.UEM.SchemaRegistry.V1.ConvertLogicalType.ToSerializedIso8601Utc(LastModifiedAt) ?? DefaultValue.For<string>();
+                return global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedIso8601Utc(LastModifiedAt) ?? DefaultValue.For<string>();
             }
             set {
-                LastModifiedAt = global::LanvaRen.UEM.SchemaRegistry.V1.ConvertLogicalType.FromSerializedIso8601Utc(value) ?? DefaultValue.For<System.DateTimeOffset>();
+                LastModifiedAt = global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedIso8601Utc(value) ?? DefaultValue.For<global::System.DateTimeOffset>();
             }
         }
     
@@ -157,7 +157,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         /// </summary>
         [global::System.Text.Json.Serialization.JsonIgnore]
         [global::Newtonsoft.Json.JsonIgnore]
-        public System.DateTimeOffset StatusUpdatedAt {
+        public global::System.DateTimeOffset StatusUpdatedAt {
             get {
                 return _StatusUpdatedAtField;
             }
@@ -171,12 +171,12 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         [global::System.Text.Json.Serialization.JsonPropertyName("status_updated_at")]
         public string SerializedStatusUpdatedAt {
             get {
-                return global::LanvaRen.UEM.SchemaRegistry.V1.ConvertLogicalType.ToSerializedIso8601Utc(StatusUpdatedAt) ?? DefaultValue.For<string>();
+                return global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedIso8601Utc(StatusUpdatedAt) ?? DefaultValue.For<string>();
             }
             set {
                 // Unconvertible input falls back to the default DateTimeOffset, matching the other
                 // required timestamps.
-                StatusUpdatedAt = global::LanvaRen.UEM.SchemaRegistry.V1.ConvertLogicalType.FromSerializedIso8601Utc(value) ?? DefaultValue.For<System.DateTimeOffset>();
+                StatusUpdatedAt = global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedIso8601Utc(value) ?? DefaultValue.For<global::System.DateTimeOffset>();
             }
         }
     
@@ -230,7 +230,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
     
         [global::System.Text.Json.Serialization.JsonIgnore]
         [global::Newtonsoft.Json.JsonIgnore]
-        public System.DateTimeOffset? ReportedAt {
+        public global::System.DateTimeOffset? ReportedAt {
             get {
                 return _ReportedAtField;
             }
@@ -247,10 +247,10 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         [global::System.Text.Json.Serialization.JsonPropertyName("reported_at")]
         public string SerializedReportedAt {
             get {
-                return global::LanvaRen.UEM.SchemaRegistry.V1.ConvertLogicalType.ToSerializedIso8601Utc(ReportedAt);
+                return global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedIso8601Utc(ReportedAt);
             }
             set {
-                ReportedAt = global::LanvaRen.UEM.SchemaRegistry.V1.ConvertLogicalType.FromSerializedIso8601Utc(value);
+                ReportedAt = global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedIso8601Utc(value);
             }
         }
     
@@ -258,7 +258,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         /// <summary>
         /// Getter-only, never assigned here.
         /// </summary>
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
         #endregion
     
         #region operators
@@ -316,7 +316,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         /// <summary>
         /// The single-element key drives both Equals and GetHashCode; any change here changes both.
         /// </summary>
-        private object GetUniqueKeys() => new UniqueKeys<System.Guid>(Uuid);
+        private object GetUniqueKeys() => new { Uuid };
     
         /// <summary>
         /// Late-bound read of Uuid; an object without that member throws at runtime.

@@ -2,16 +2,16 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 {
     using LanvaRen.UEM.Messaging;
     using LanvaRen.UEM.SchemaRegistry;
-    using Avro;
-    using Avro.Specific;
+    using global::Avro;
+    using global::Avro.Specific;
     using Microsoft.CSharp.RuntimeBinder;
     using Newtonsoft.Json;
-    using System;
-    using System.CodeDom.Compiler;
-    using System.Collections.Generic;
-    using System.Collections.Immutable;
-    using System.Linq.Expressions;
-    using System.Runtime.CompilerServices;
+    using global::System;
+    using global::System.CodeDom.Compiler;
+    using global::System.Collections.Generic;
+    using global::System.Collections.Immutable;
+    using global::System.Linq.Expressions;
+    using global::System.Runtime.CompilerServices;
 
     [GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
     [ProtoBuf.ProtoContractAttribute(UseProtoMembersOnly = true, Name = "DeviceP2pBranchCache", Origin = "device_ns.application.proto")]
@@ -88,7 +88,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
             }
         }
 
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         /// <summary>
         /// Compares left to right for equality.
@@ -187,8 +187,8 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         private void SetUniqueKeys(object value)
         {
             this.BranchCacheEnablementStatus = (SupportedBranchCacheEnablementStatus)((dynamic)value).BranchCacheEnablementStatus;
-            this.BytesFromCache = (System.Nullable<long>)((dynamic)value).BytesFromCache;
-            this.BytesFromServer = (System.Nullable<long>)((dynamic)value).BytesFromServer;
+            this.BytesFromCache = (global::System.Nullable<long>)((dynamic)value).BytesFromCache;
+            this.BytesFromServer = (global::System.Nullable<long>)((dynamic)value).BytesFromServer;
             this.OriginSourceType = (SupportedOriginSourceTypes)((dynamic)value).OriginSourceType;
         }
     }
@@ -251,7 +251,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
             }
         }
 
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         /// <summary>
         /// Compares left to right for equality.

@@ -7,7 +7,7 @@ using System;
 namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs {
     [global::System.CodeDom.Compiler.GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
     [global::ProtoBuf.ProtoContractAttribute(UseProtoMembersOnly = true, Name = "DeviceTargetedSystemUpdateWindows", Origin = "device_ns.targeted_system_update.proto")]
-    public sealed partial class TargetedSystemUpdateWindows: global::System.IEquatable<TargetedSystemUpdateWindows>, LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.IDeviceEntity, IEntity, LanvaRen.UEM.SchemaRegistry.V1.IValidatable, LanvaRen.UEM.SchemaRegistry.V1.IValidatableInternal {
+    public sealed partial class TargetedSystemUpdateWindows: global::System.IEquatable<TargetedSystemUpdateWindows>, LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.IDeviceEntity, IEntity, LanvaRen.UEM.SchemaRegistry.IValidatable, LanvaRen.UEM.SchemaRegistry.IValidatableInternal {
         /// <summary>
         /// Holds the update's external id; stays Guid.Empty until a value is assigned, so an unset
         /// record still yields a key.
@@ -37,7 +37,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs {
         [global::System.Text.Json.Serialization.JsonPropertyNameAttribute("external_update_uuid")]
         [global::Newtonsoft.Json.JsonPropertyAttribute("external_update_uuid")]
         [global::ProtoBuf.ProtoMemberAttribute(1, Name = "external_update_uuid")]
-        [global::Avro.Serialization.AliasAttribute("external_update_uuid", IsNullable = false)]
+        [AliasAttribute("external_update_uuid", IsNullable = false)]
         public string SerializedExternalUpdateUuid {
             // The wire form is a string made from the Guid; if the converter returns null, the
             // string default is sent instead of no value.
@@ -59,7 +59,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs {
         [global::System.Text.Json.Serialization.JsonPropertyNameAttribute("revision_number")]
         [global::Newtonsoft.Json.JsonPropertyAttribute("revision_number")]
         [global::ProtoBuf.ProtoMemberAttribute(2, Name = "revision_number")]
-        [global::Avro.Serialization.AliasAttribute("revision_number", IsNullable = false)]
+        [AliasAttribute("revision_number", IsNullable = false)]
         public string RevisionNumber {
             get => _RevisionNumberField;
             // The field is declared non-nullable, so the validator is told that null is not an
@@ -75,7 +75,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs {
         [global::System.Text.Json.Serialization.JsonPropertyNameAttribute("status")]
         [global::Newtonsoft.Json.JsonPropertyAttribute("status")]
         [global::ProtoBuf.ProtoMemberAttribute(3, Name = "status")]
-        [global::Avro.Serialization.AliasAttribute("status", IsNullable = false)]
+        [AliasAttribute("status", IsNullable = false)]
         public SupportedTargetedSystemUpdateStatus Status {
             get => _StatusField;
             // The enum's default value is what a new record holds until Status is set.
@@ -90,7 +90,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs {
         [global::System.Text.Json.Serialization.JsonPropertyNameAttribute("status_detail")]
         [global::Newtonsoft.Json.JsonPropertyAttribute("status_detail")]
         [global::ProtoBuf.ProtoMemberAttribute(4, Name = "status_detail")]
-        [global::Avro.Serialization.AliasAttribute("status_detail", IsNullable = false)]
+        [AliasAttribute("status_detail", IsNullable = false)]
         public SupportedTargetedSystemUpdateStatusDetail StatusDetail {
             get => _StatusDetailField;
             // Validated the same way as Status; the two are assigned separately, so one can be
@@ -106,7 +106,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs {
         [global::System.Text.Json.Serialization.JsonPropertyNameAttribute("article_id")]
         [global::Newtonsoft.Json.JsonPropertyAttribute("article_id")]
         [global::ProtoBuf.ProtoMemberAttribute(5, Name = "article_id")]
-        [global::Avro.Serialization.AliasAttribute("article_id", IsNullable = false)]
+        [AliasAttribute("article_id", IsNullable = false)]
         public string ArticleId {
             get => _ArticleIdField;
             // Part of the record key, so changing ArticleId changes both the equality result and
@@ -173,13 +173,13 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs {
         /// The interface gives no setter, so the map is only assigned when the record is built; the
         /// validator reads and writes errors through it.
         /// </summary>
-        global::System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        global::System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
     
         global::System.Collections.Immutable.IImmutableDictionary<string, object> IValidatable.Validate(string? groupName)
         {
             // No validation context is passed, so only the group name selects which rules are
             // reported.
-            return LanvaRen.UEM.SchemaRegistry.V1.Validator.ConvertErrorMap(this, validationContext: null, groupName);
+            return LanvaRen.UEM.SchemaRegistry.Validator.ConvertErrorMap(this, key: null, groupName);
         }
     
         private object GetUniqueKeys()

@@ -6,9 +6,9 @@ using System;
 
 namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs {
     [global::System.CodeDom.Compiler.GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
-    [global::Avro.Serialization.AliasAttribute("device_ns.trust_policy", SchemaUri = "avro://device_ns/trust_policy")]
+    [AliasAttribute("device_ns.trust_policy", SchemaUri = "avro://device_ns/trust_policy")]
     [global::ProtoBuf.ProtoContractAttribute(UseProtoMembersOnly = true, Name = "DeviceTrustPolicy", Origin = "device_ns.trust_policy.proto")]
-    public sealed partial class TrustPolicy: global::System.IComparable<TrustPolicy>, global::System.IEquatable<TrustPolicy>, LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.IDeviceEntity, IEntity, LanvaRen.UEM.SchemaRegistry.V1.IHasDefinedUniqueKeys, LanvaRen.UEM.SchemaRegistry.V1.IValidatable, LanvaRen.UEM.SchemaRegistry.V1.IValidatableInternal {
+    public sealed partial class TrustPolicy: global::System.IComparable<TrustPolicy>, global::System.IEquatable<TrustPolicy>, LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.IDeviceEntity, IEntity, LanvaRen.UEM.SchemaRegistry.IHasDefinedUniqueKeys, LanvaRen.UEM.SchemaRegistry.IValidatable, LanvaRen.UEM.SchemaRegistry.IValidatableInternal {
         /// <summary>
         /// Name is optional; null is a valid value, and it is not part of the key.
         /// </summary>
@@ -20,7 +20,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs {
         [global::System.Text.Json.Serialization.JsonPropertyNameAttribute("name")]
         [global::Newtonsoft.Json.JsonPropertyAttribute("name")]
         [global::ProtoBuf.ProtoMemberAttribute(1, Name = "name")]
-        [global::Avro.Serialization.AliasAttribute("name", IsNullable = true)]
+        [AliasAttribute("name", IsNullable = true)]
         [global::ProtoBuf.NullWrappedValueAttribute]
         public string? Name
         {
@@ -53,7 +53,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs {
         [global::System.Text.Json.Serialization.JsonPropertyNameAttribute("uuid")]
         [global::Newtonsoft.Json.JsonPropertyAttribute("uuid")]
         [global::ProtoBuf.ProtoMemberAttribute(2, Name = "uuid")]
-        [global::Avro.Serialization.AliasAttribute("uuid", IsNullable = false)]
+        [AliasAttribute("uuid", IsNullable = false)]
         public string SerializedUuid {
             // Sent as a string; if the conversion returns null, the string default is written
             // instead.
@@ -87,7 +87,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs {
         [global::System.Text.Json.Serialization.JsonPropertyNameAttribute("version")]
         [global::Newtonsoft.Json.JsonPropertyAttribute("version")]
         [global::ProtoBuf.ProtoMemberAttribute(3, Name = "version")]
-        [global::Avro.Serialization.AliasAttribute("version", IsNullable = false)]
+        [AliasAttribute("version", IsNullable = false)]
         public string SerializedVersion {
             get => ConvertLogicalType.ToSerializedUuid(Version) ?? DefaultValue.For<string>();
             // A missing version falls back to the Guid default, which then counts as a key value.
@@ -102,7 +102,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs {
         [global::System.Text.Json.Serialization.JsonPropertyNameAttribute("compliance_status")]
         [global::Newtonsoft.Json.JsonPropertyAttribute("compliance_status")]
         [global::ProtoBuf.ProtoMemberAttribute(4, Name = "compliance_status")]
-        [global::Avro.Serialization.AliasAttribute("compliance_status", IsNullable = false)]
+        [AliasAttribute("compliance_status", IsNullable = false)]
         public SupportedComplianceStatus ComplianceStatus {
             get => _ComplianceStatusField;
             // The compliance status is not part of the key, so a new evaluation result leaves the
@@ -118,7 +118,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs {
         [global::System.Text.Json.Serialization.JsonPropertyNameAttribute("type")]
         [global::Newtonsoft.Json.JsonPropertyAttribute("type")]
         [global::ProtoBuf.ProtoMemberAttribute(5, Name = "type")]
-        [global::Avro.Serialization.AliasAttribute("type", IsNullable = false)]
+        [AliasAttribute("type", IsNullable = false)]
         public string Type {
             get => _TypeField;
             // Not part of the key; two policies that differ only in type are still equal.
@@ -149,7 +149,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs {
         [global::System.Text.Json.Serialization.JsonPropertyNameAttribute("last_evaluated_at")]
         [global::Newtonsoft.Json.JsonPropertyAttribute("last_evaluated_at")]
         [global::ProtoBuf.ProtoMemberAttribute(6, Name = "last_evaluated_at")]
-        [global::Avro.Serialization.AliasAttribute("last_evaluated_at", IsNullable = false)]
+        [AliasAttribute("last_evaluated_at", IsNullable = false)]
         public string SerializedLastEvaluatedAt {
             // Serialized as ISO 8601 in UTC; the offset is normalized in the wire form.
             get => ConvertLogicalType.ToSerializedIso8601Utc(LastEvaluatedAt) ?? DefaultValue.For<string>();
@@ -185,7 +185,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs {
         [global::System.Text.Json.Serialization.JsonPropertyNameAttribute("next_evaluation_at")]
         [global::Newtonsoft.Json.JsonPropertyAttribute("next_evaluation_at")]
         [global::ProtoBuf.ProtoMemberAttribute(7, Name = "next_evaluation_at")]
-        [global::Avro.Serialization.AliasAttribute("next_evaluation_at", IsNullable = true)]
+        [AliasAttribute("next_evaluation_at", IsNullable = true)]
         [global::ProtoBuf.NullWrappedValueAttribute]
         public string SerializedNextEvaluationAt
         {
@@ -277,11 +277,11 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs {
             return GetUniqueKeys().GetHashCode();
         }
     
-        global::System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        global::System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
     
         global::System.Collections.Immutable.IImmutableDictionary<string, object> IValidatable.Validate(string? groupName)
         {
-            return LanvaRen.UEM.SchemaRegistry.V1.Validator.ConvertErrorMap(this, validationContext: null, groupName);
+            return LanvaRen.UEM.SchemaRegistry.Validator.ConvertErrorMap(this, key: null, groupName);
         }
     
         private object GetUniqueKeys()

@@ -14,16 +14,15 @@ using System.Buffers;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 using LanvaRen.UEM.Messaging;
-using LanvaRen.UEM.Messaging.Internal;
 using Avro;
 using Avro.IO;
 using Avro.Specific;
 namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
 {
-	using System;
-	using System.Collections.Generic;
-	using Avro;
-	using Avro.Specific;
+	using global::System;
+	using global::System.Collections.Generic;
+	using global::Avro;
+	using global::Avro.Specific;
 	
 	/// <summary>
 	/// Information about an application installed on a device.
@@ -47,7 +46,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
 		/// </summary>
 		[global::Newtonsoft.Json.JsonIgnoreAttribute]
 		[global::System.Text.Json.Serialization.JsonIgnoreAttribute]
-		public System.Guid DeviceUuid
+		public global::System.Guid DeviceUuid
 		{
 			get
 			{
@@ -159,7 +158,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
 		/// </summary>
 		[global::Newtonsoft.Json.JsonIgnoreAttribute]
 		[global::System.Text.Json.Serialization.JsonIgnoreAttribute]
-		public System.Version Version
+		public global::System.Version Version
 		{
 			get
 			{
@@ -266,7 +265,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
 			}
 		}
 		
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 		
 		public static bool operator ==(Application left, Application right) {
 			return object.Equals(left, right);

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Immutable;
 using Microsoft.CSharp.RuntimeBinder;
 using System.Collections.Generic;
-using Alias = Avro.Alias;
 using JsonIgnore = Newtonsoft.Json.JsonIgnoreAttribute;
 using JsonProperty = Newtonsoft.Json.JsonPropertyAttribute;
 using JsonIgnoreST = System.Text.Json.Serialization.JsonIgnoreAttribute;
@@ -46,7 +45,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
             {
                 // The validator runs on every write, including writes made during deserialization.
                 // Empty values are not rejected here.
-                _DeviceUuidField = Validator.ValidateAndReturn(this, "device_uuid", value, isEmptyCheck: false);
+                _DeviceUuidField = Validator.ValidateAndReturn(this, "device_uuid", value, isNullable: false);
             }
        }
 
@@ -96,7 +95,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
             }
             set
             {
-                _DeviceIdField = Validator.ValidateAndReturn(this, "device_id", value, isEmptyCheck: false);
+                _DeviceIdField = Validator.ValidateAndReturn(this, "device_id", value, isNullable: false);
             }
        }
 
@@ -124,7 +123,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
             }
             set
             {
-                _DriveField = Validator.ValidateAndReturn(this, "drive", value, isEmptyCheck: false);
+                _DriveField = Validator.ValidateAndReturn(this, "drive", value, isNullable: false);
             }
 
         }
@@ -151,7 +150,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
             }
             set
             {
-                _ProtectionStatusField = Validator.ValidateAndReturn(this, "protection_status", value, isEmptyCheck: false);
+                _ProtectionStatusField = Validator.ValidateAndReturn(this, "protection_status", value, isNullable: false);
             }
         }
         
@@ -180,7 +179,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
             }
             set
             {
-                _EncryptionMethodField = Validator.ValidateAndReturn(this, "encryption_method", value, isEmptyCheck: false);
+                _EncryptionMethodField = Validator.ValidateAndReturn(this, "encryption_method", value, isNullable: false);
             }
 
         }
@@ -207,13 +206,13 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
             }
             set
             {
-                _VersionField = Validator.ValidateAndReturn(this, "version", value, isEmptyCheck: false);
+                _VersionField = Validator.ValidateAndReturn(this, "version", value, isNullable: false);
             }
 
 
         }
 
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
         public static bool operator ==(Bitlocker left, Bitlocker right)
         {
           // object.Equals returns true when both sides are null and false when only one is, before

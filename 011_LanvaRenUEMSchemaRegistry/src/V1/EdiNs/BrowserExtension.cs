@@ -6,7 +6,6 @@ using System.Diagnostics.CodeAnalysis;
 
 using Avro.Specific;
 
-using LanvaRen.UEM.Messaging.ClientStateHandling;
 
 using System.Text.Json;
 using System.Text.Json.Serialization;
@@ -16,14 +15,14 @@ using ProtoBuf;
 
 namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs {
     /// <summary>Advertise a browser extension or plugin that a web browser has installed.</summary>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
     [ProtoContract(Name=@"EdiBrowserExtension", UseProtoMembersOnly=true, Origin=@"edi_ns.browser_extension.proto")]
     [Alias(@"edi_ns.browser_extension", SchemaUri=@"avro://edi_ns/browser_extension")]
     public sealed class BrowserExtension : IEquatable<BrowserExtension>, IEDIEntity, IEntity, IValidatable, IValidatableInternal {
-        private System.Guid _DeviceUuidField;
+        private global::System.Guid _DeviceUuidField;
         private string _BrowserNameField;
         private string _ExtensionNameField;
-        private System.Version _VersionField;
+        private global::System.Version _VersionField;
         private string _DescriptionField;
 
         /// <summary>
@@ -33,8 +32,8 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs {
         /// Unique device identifier for the device where the browser extension was detected.
         /// </remarks>
         [Newtonsoft.Json.JsonIgnore]
-        [System.Text.Json.Serialization.JsonIgnore]
-        public System.Guid DeviceUuid {
+        [global::System.Text.Json.Serialization.JsonIgnore]
+        public global::System.Guid DeviceUuid {
             get { return this._DeviceUuidField; }
             set { this._DeviceUuidField = Validator.ValidateAndReturn(this, "device_uuid", value, false); }
         }
@@ -48,7 +47,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs {
         [ProtoMember(1, Name="device_uuid")]
         public string SerializedDeviceUuid {
             get { return (ConvertLogicalType.ToSerializedUuid(DeviceUuid)) ?? DefaultValue.For<string>(); }
-            set { DeviceUuid = ConvertLogicalType.FromSerializedUuid(value) ?? DefaultValue.For<System.Guid>(); }
+            set { DeviceUuid = ConvertLogicalType.FromSerializedUuid(value) ?? DefaultValue.For<global::System.Guid>(); }
         }
 
         /// <summary>
@@ -88,8 +87,8 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs {
         /// Version of the set up that is in use.
         /// </remarks>
         [Newtonsoft.Json.JsonIgnore]
-        [System.Text.Json.Serialization.JsonIgnore]
-        public System.Version Version {
+        [global::System.Text.Json.Serialization.JsonIgnore]
+        public global::System.Version Version {
             get { return this._VersionField; }
             set { this._VersionField = Validator.ValidateAndReturn(this, "version", value, false); }
         }
@@ -103,7 +102,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs {
         [ProtoMember(4, Name="version")]
         public string SerializedVersion {
             get { return (ConvertLogicalType.ToSerializedVersion(Version)) ?? DefaultValue.For<string>(); }
-            set { Version = ConvertLogicalType.FromSerializedVersion(value) ?? DefaultValue.For<System.Version>(); }
+            set { Version = ConvertLogicalType.FromSerializedVersion(value) ?? DefaultValue.For<global::System.Version>(); }
         }
 
         /// <summary>
@@ -128,7 +127,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs {
         /// This is intentionally not publicly exposed and should be accessed using one of the
         /// Validate* methods (ex. Validate).
         /// </remarks>
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         /// <summary>
         /// Equality operator comparing this instance with another instance.

@@ -25,7 +25,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
         private long _MaxClockSpeedField;
         private string _SocketDesignationField;
 
-        [System.Text.Json.Serialization.JsonIgnore]
+        [global::System.Text.Json.Serialization.JsonIgnore]
         [Newtonsoft.Json.JsonIgnore]
         public global::System.Guid DeviceUuid
         {
@@ -143,7 +143,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
             set { this._SocketDesignationField = Validator.ValidateAndReturn(this, "socket_designation", value, false); }
         }
 
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         public static bool operator ==(Cpu left, Cpu right)
         {

@@ -1,6 +1,4 @@
 using LanvaRen.UEM.Messaging;
-using LanvaRen.UEM.Messaging.Avro;
-using LanvaRen.UEM.Messaging.Serialization;
 using Newtonsoft.Json;
 using ProtoBuf;
 using System;
@@ -16,7 +14,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
     public sealed class Disk : IEquatable<Disk>, IEDIEntity, IEntity, IValidatable, IValidatableInternal
     {
         private Guid _DeviceUuidField;
-        [System.Text.Json.Serialization.JsonIgnore, Newtonsoft.Json.JsonIgnore]
+        [global::System.Text.Json.Serialization.JsonIgnore, Newtonsoft.Json.JsonIgnore]
         public Guid DeviceUuid
         {
             get => _DeviceUuidField;
@@ -94,7 +92,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
             set => _DescriptionField = Validator.ValidateAndReturn(this, "description", value, false);
         }
 
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         public static bool operator ==(Disk left, Disk right)
             => object.Equals(left, right);

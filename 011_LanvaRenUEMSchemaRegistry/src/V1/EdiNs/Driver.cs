@@ -1,17 +1,11 @@
 using System;
-using LanvaRen.UEM.Messaging.Avro;
-using LanvaRen.UEM.Messaging.Avro.Json;
-using LanvaRen.UEM.Messaging.Avro.Logical;
-using LanvaRen.UEM.Messaging.Avro.Protobuf;
-using LanvaRen.UEM.Messaging.Avro.Schema;
-using LanvaRen.UEM.Messaging.Avro.Validation;
 using Newtonsoft.Json;
 using ProtoMember = global::ProtoBuf.ProtoMemberAttribute;
 
 
 namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
 {
-    [System.CodeDom.Compiler.GeneratedCode(@"LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", @"8.2.9692.199")]
+    [global::System.CodeDom.Compiler.GeneratedCode(@"LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", @"8.2.9692.199")]
     [ProtoBuf.ProtoContract(Name = @"EdiDriver", UseProtoMembersOnly = true, Origin = @"edi_ns.driver.proto")]
     [Alias(@"edi_ns.driver", SchemaUri = @"avro://edi_ns/driver")]
     public sealed class Driver :
@@ -19,11 +13,11 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
         IValidatableInternal, 
         global::System.IEquatable<Driver>
     {
-        private System.Guid _DeviceUuidField;
+        private global::System.Guid _DeviceUuidField;
         
         [JsonIgnore]
         [global::System.Text.Json.Serialization.JsonIgnore]
-        public System.Guid DeviceUuid
+        public global::System.Guid DeviceUuid
         {
             get => _DeviceUuidField;
             set => _DeviceUuidField = Validator.ValidateAndReturn(this, "device_uuid", value);
@@ -36,7 +30,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
         public String SerializedDeviceUuid
         {
             get => ConvertLogicalType.ToSerializedUuid(DeviceUuid) ?? DefaultValue.For<String>();
-            set => DeviceUuid = ConvertLogicalType.FromSerializedUuid(value) ?? DefaultValue.For<System.Guid>();
+            set => DeviceUuid = ConvertLogicalType.FromSerializedUuid(value) ?? DefaultValue.For<global::System.Guid>();
         }
         
         private String _DeviceIdField;
@@ -63,11 +57,11 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
             set => _DeviceNameField = Validator.ValidateAndReturn(this, "device_name", value);
         }
         
-        private System.Version _VersionField;
+        private global::System.Version _VersionField;
         
         [JsonIgnore]
         [global::System.Text.Json.Serialization.JsonIgnore]
-        public System.Version Version
+        public global::System.Version Version
         {
             get => _VersionField;
             set => _VersionField = Validator.ValidateAndReturn(this, "version", value);
@@ -80,7 +74,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
         public String SerializedVersion
         {
             get => ConvertLogicalType.ToSerializedVersion(Version) ?? DefaultValue.For<String>();
-            set => Version = ConvertLogicalType.FromSerializedVersion(value) ?? DefaultValue.For<System.Version>();
+            set => Version = ConvertLogicalType.FromSerializedVersion(value) ?? DefaultValue.For<global::System.Version>();
         }
         
         private String _ClassField;
@@ -143,11 +137,11 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
             set => _DriverKeyField = Validator.ValidateAndReturn(this, "driver_key", value);
         }
         
-        private System.DateTimeOffset _DateField;
+        private global::System.DateTimeOffset _DateField;
         
         [JsonIgnore]
         [global::System.Text.Json.Serialization.JsonIgnore]
-        public System.DateTimeOffset Date
+        public global::System.DateTimeOffset Date
         {
             get => _DateField;
             set => _DateField = Validator.ValidateAndReturn(this, "date", value);
@@ -160,7 +154,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
         public Int64 SerializedDate
         {
             get => ConvertLogicalType.ToSerializedUnixEpochMs(Date) ?? DefaultValue.For<Int64>();
-            set => Date = ConvertLogicalType.FromSerializedUnixEpochMs(value) ?? DefaultValue.For<System.DateTimeOffset>();
+            set => Date = ConvertLogicalType.FromSerializedUnixEpochMs(value) ?? DefaultValue.For<global::System.DateTimeOffset>();
         }
         
         private Int32 _SignedField;
@@ -180,10 +174,10 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
         public Boolean SerializedSigned
         {
             get => ConvertLogicalType.ToSerializedIntBoolean(Signed) ?? DefaultValue.For<Boolean>();
-            set => Signed = ConvertLogicalType.FromSerializedIntBoolean(value) ?? DefaultValue.For<System.Int32>();
+            set => Signed = ConvertLogicalType.FromSerializedIntBoolean(value) ?? DefaultValue.For<global::System.Int32>();
         }
         
-        global::System.Collections.Generic.IDictionary<System.String, System.Object> IValidatableInternal.ErrorMap { get; }
+        global::System.Collections.Generic.IDictionary<global::System.String, global::System.Object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
         
         public static Boolean operator==(Driver left, Driver right)
             => object.Equals(left, right);
@@ -194,13 +188,13 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
         public Boolean Equals(Driver other)
             => other != null && GetUniqueKeys().Equals(other.GetUniqueKeys());
         
-        public override Boolean Equals(System.Object obj)
+        public override Boolean Equals(global::System.Object obj)
             => Equals(obj as Driver);
         
         public override Int32 GetHashCode()
             => GetUniqueKeys().GetHashCode();
         
-        global::System.Collections.Immutable.IImmutableDictionary<System.String, System.Object> IValidatable.Validate(System.String groupName)
+        global::System.Collections.Immutable.IImmutableDictionary<global::System.String, global::System.Object> IValidatable.Validate(global::System.String groupName)
         {
             return Validator.ConvertErrorMap(this, default, groupName);
         }

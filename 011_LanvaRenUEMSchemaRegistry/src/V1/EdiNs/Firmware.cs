@@ -8,7 +8,7 @@ using SystemTextSerialization = System.Text.Json.Serialization;
 
 namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
 {
-    using A = Avro;
+    using A = global::Avro;
     
     
     /// <summary>
@@ -18,10 +18,10 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
     [AliasAttribute("edi_ns.firmware", SchemaUri="avro://edi_ns/firmware")]
     [ProtoContract(UseProtoMembersOnly=true, Name="EdiFirmware", Origin="edi_ns.firmware.proto")]
-    public sealed class Firmware : System.IEquatable<Firmware>, IEDIEntity, IEntity, IValidatable, IValidatableInternal
+    public sealed class Firmware : global::System.IEquatable<Firmware>, IEDIEntity, IEntity, IValidatable, IValidatableInternal
     {
         
-        private System.Guid _DeviceUuidField;
+        private global::System.Guid _DeviceUuidField;
         
         private string _PlatformRoleField;
         
@@ -34,7 +34,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
         /// </remarks>
         [JsonIgnore()]
         [SystemTextSerialization.JsonIgnore()]
-        public System.Guid DeviceUuid
+        public global::System.Guid DeviceUuid
         {
             get
             {
@@ -116,7 +116,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
             }
         }
         
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
         
         public static bool operator ==(Firmware left, Firmware right)
         {
@@ -165,7 +165,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
         {
             // Each cast must match the property type exactly, since a dynamic value of another
             // type fails only at run time.
-            this.DeviceUuid = ((System.Guid)(value.DeviceUuid));
+            this.DeviceUuid = ((global::System.Guid)(value.DeviceUuid));
             this.PlatformRole = ((string)(value.PlatformRole));
             this.FirmwareType = ((string)(value.FirmwareType));
             this.SecureBoot = ((string)(value.SecureBoot));

@@ -8,7 +8,7 @@ using SystemTextSerialization = System.Text.Json.Serialization;
 
 namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
 {
-    using A = Avro;
+    using A = global::Avro;
     
     
     /// <summary>
@@ -18,10 +18,10 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
     [AliasAttribute("edi_ns.hotfix", SchemaUri="avro://edi_ns/hotfix")]
     [ProtoContract(UseProtoMembersOnly=true, Name="EdiHotfix", Origin="edi_ns.hotfix.proto")]
-    public sealed class Hotfix : System.IEquatable<Hotfix>, IEDIEntity, IEntity, IValidatable, IValidatableInternal
+    public sealed class Hotfix : global::System.IEquatable<Hotfix>, IEDIEntity, IEntity, IValidatable, IValidatableInternal
     {
         
-        private System.Guid _DeviceUuidField;
+        private global::System.Guid _DeviceUuidField;
         
         private string _HotfixIdField;
         
@@ -31,14 +31,14 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
         
         private string _InstalledByField;
         
-        private System.DateTimeOffset _InstalledOnField;
+        private global::System.DateTimeOffset _InstalledOnField;
         
         /// <remarks>
         /// This property is not generated as part of Avro serialization.
         /// </remarks>
         [JsonIgnore()]
         [SystemTextSerialization.JsonIgnore()]
-        public System.Guid DeviceUuid
+        public global::System.Guid DeviceUuid
         {
             get
             {
@@ -139,7 +139,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
         /// </remarks>
         [JsonIgnore()]
         [SystemTextSerialization.JsonIgnore()]
-        public System.DateTimeOffset InstalledOn
+        public global::System.DateTimeOffset InstalledOn
         {
             get
             {
@@ -173,7 +173,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
             }
         }
         
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
         
         public static bool operator ==(Hotfix left, Hotfix right)
         {
@@ -219,14 +219,14 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
         
         private void SetUniqueKeys(dynamic value)
         {
-            this.DeviceUuid = ((System.Guid)(value.DeviceUuid));
+            this.DeviceUuid = ((global::System.Guid)(value.DeviceUuid));
             this.HotfixId = ((string)(value.HotfixId));
             this.Caption = ((string)(value.Caption));
             this.Description = ((string)(value.Description));
             this.InstalledBy = ((string)(value.InstalledBy));
             // Casts on the dynamic value are checked only at run time; a member of another type
             // throws rather than converting.
-            this.InstalledOn = ((System.DateTimeOffset)(value.InstalledOn));
+            this.InstalledOn = ((global::System.DateTimeOffset)(value.InstalledOn));
         }
     }
 }

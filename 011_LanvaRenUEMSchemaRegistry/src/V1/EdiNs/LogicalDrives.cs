@@ -5,8 +5,7 @@ using System.Collections.Generic;
 using Avro;
 using Avro.Specific;
 namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs {
-    using System.Collections.Immutable;
-using Alias = Avro.AliasAttribute;
+    using global::System.Collections.Immutable;
 #nullable enable
     [global::System.CodeDom.Compiler.GeneratedCode ("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator","8.2.9692.199")]
     [Alias("edi_ns.logical_drives", SchemaUri="avro://edi_ns/logical_drives")]
@@ -22,9 +21,9 @@ using Alias = Avro.AliasAttribute;
         /// Equality and hashing compare all eight fields by value, so every field here is part of
         /// the identity of a record, not just the device id.
         /// </summary>
-        private System.Guid _DeviceUuidField;
+        private global::System.Guid _DeviceUuidField;
         [global::Newtonsoft.Json.JsonIgnore][global::System.Text.Json.Serialization.JsonIgnore]
-        public System.Guid DeviceUuid {
+        public global::System.Guid DeviceUuid {
             get {
                 return _DeviceUuidField;
             }
@@ -52,7 +51,7 @@ using Alias = Avro.AliasAttribute;
             // still passes through the DeviceUuid setter and its validation.
             set { @DeviceUuid = 
                 ConvertLogicalType.FromSerializedUuid(value) 
-                ?? DefaultValue.For<System.Guid>()
+                ?? DefaultValue.For<global::System.Guid>()
                 ;
             }
         }
@@ -180,7 +179,7 @@ using Alias = Avro.AliasAttribute;
         /// Holds validation errors per field; Validate builds its immutable result from this map
         /// for the given group.
         /// </summary>
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         public static bool operator == (LogicalDrives left, LogicalDrives right) 
             => object.Equals(left, right);

@@ -1,11 +1,11 @@
 namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
 {
-    using System;
-    using System.CodeDom.Compiler;
-    using System.Collections.Generic;
-    using System.Collections.Immutable;
-    using System.Text.Json.Serialization;
-    using Avro.Specific;
+    using global::System;
+    using global::System.CodeDom.Compiler;
+    using global::System.Collections.Generic;
+    using global::System.Collections.Immutable;
+    using global::System.Text.Json.Serialization;
+    using global::Avro.Specific;
     using Newtonsoft.Json;
     using ProtoBuf;
 
@@ -44,7 +44,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
             }
             set
             {
-                this._DeviceUuidField = global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Validator.ValidateAndReturn<global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Memory, System.Guid>(this, "device_uuid", value, false);
+                this._DeviceUuidField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn<global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Memory, global::System.Guid>(this, "device_uuid", value, false);
             }
         }
 
@@ -56,11 +56,11 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
         {
             get
             {
-                return global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.ConvertLogicalType.ToSerializedUuid(this.DeviceUuid) ?? global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.DefaultValue.For<string>();
+                return global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedUuid(this.DeviceUuid) ?? global::LanvaRen.UEM.SchemaRegistry.DefaultValue.For<string>();
             }
             set
             {
-                this.DeviceUuid = global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.ConvertLogicalType.FromSerializedUuid(value) ?? DefaultValue.For<Guid>();
+                this.DeviceUuid = global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedUuid(value) ?? DefaultValue.For<Guid>();
             }
         }
 
@@ -76,7 +76,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
             }
             set
             {
-                this._DataWidthField = global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Validator.ValidateAndReturn<global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Memory, long>(this, "data_width", value, false);
+                this._DataWidthField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn<global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Memory, long>(this, "data_width", value, false);
             }
         }
 
@@ -92,7 +92,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
             }
             set
             {
-                this._CapacityField = global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Validator.ValidateAndReturn<global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Memory, long>(this, "capacity", value, false);
+                this._CapacityField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn<global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Memory, long>(this, "capacity", value, false);
             }
         }
 
@@ -108,7 +108,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
             }
             set
             {
-                this._DeviceLocatorField = global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Validator.ValidateAndReturn<global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Memory, string>(this, "device_locator", value, false);
+                this._DeviceLocatorField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn<global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Memory, string>(this, "device_locator", value, false);
             }
         }
 
@@ -124,7 +124,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
             }
             set
             {
-                this._BankLocatorField = global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Validator.ValidateAndReturn<global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Memory, string>(this, "bank_locator", value, false);
+                this._BankLocatorField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn<global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Memory, string>(this, "bank_locator", value, false);
             }
         }
 
@@ -140,7 +140,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
             }
             set
             {
-                this._MemoryTypeField = global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Validator.ValidateAndReturn<global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Memory, string>(this, "memory_type", value, false);
+                this._MemoryTypeField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn<global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Memory, string>(this, "memory_type", value, false);
             }
         }
 
@@ -156,7 +156,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
             }
             set
             {
-                this._ManufacturerField = global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Validator.ValidateAndReturn<global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Memory, string>(this, "manufacturer", value, false);
+                this._ManufacturerField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn<global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Memory, string>(this, "manufacturer", value, false);
             }
         }
 
@@ -172,7 +172,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
             }
             set
             {
-                this._PartNumberField = global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Validator.ValidateAndReturn<global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Memory, string>(this, "part_number", value, false);
+                this._PartNumberField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn<global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Memory, string>(this, "part_number", value, false);
             }
         }
 
@@ -188,7 +188,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
             }
             set
             {
-                this._SerialField = global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Validator.ValidateAndReturn<global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Memory, string>(this, "serial", value, false);
+                this._SerialField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn<global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Memory, string>(this, "serial", value, false);
             }
         }
 
@@ -204,14 +204,14 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
             }
             set
             {
-                this._SpeedField = global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Validator.ValidateAndReturn<global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Memory, long>(this, "speed", value, false);
+                this._SpeedField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn<global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Memory, long>(this, "speed", value, false);
             }
         }
 
         IDictionary<string, object> IValidatableInternal.ErrorMap
         {
             get;
-        }
+        } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         public static bool operator ==(Memory left, Memory right)
         {
@@ -239,7 +239,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
         }
         IImmutableDictionary<string, object> IValidatable.Validate(string groupName)
         {
-            return global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Validator.ConvertErrorMap<global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Memory>(this, null, groupName);
+            return global::LanvaRen.UEM.SchemaRegistry.Validator.ConvertErrorMap<global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Memory>(this, null, groupName);
         }
 
         private object GetUniqueKeys()

@@ -4,9 +4,6 @@ using System.ComponentModel;
 using System.Net;
 using System.Text.Json.Serialization;
 using ProtoBuf;
-using LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Internal;
-using LanvaRen.UEM.Messaging.Avro;
-using LanvaRen.UEM.Messaging.Avro.Attributes;
 using JsonIgnoreAttribute = System.Text.Json.Serialization.JsonIgnoreAttribute;
 using JsonPropertyAttribute = System.Text.Json.Serialization.JsonPropertyNameAttribute;
 
@@ -15,7 +12,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
 	[GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
     [ProtoBuf.ProtoContract(Name = "EdiNetworkAdapter", UseProtoMembersOnly = true, Origin = "edi_ns.network_adapter.proto")]
     [Alias("edi_ns.network_adapter", SchemaUri = "avro://edi_ns/network_adapter")]
-    public sealed class NetworkAdapter : global::System.IEquatable<NetworkAdapter>, LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Internal.IEDIEntity, global::LanvaRen.UEM.Messaging.Avro.IValidatable, global::LanvaRen.UEM.Messaging.Avro.IValidatableInternal
+    public sealed class NetworkAdapter : global::System.IEquatable<NetworkAdapter>, LanvaRen.UEM.SchemaRegistry.V1.EdiNs.IEDIEntity, global::LanvaRen.UEM.SchemaRegistry.IValidatable, global::LanvaRen.UEM.SchemaRegistry.IValidatableInternal
     {
 		private global::System.Guid _DeviceUuidField;
 		private string _NameField;
@@ -36,7 +33,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
 		{
 			get => _DeviceUuidField;
 
-			set => _DeviceUuidField = LanvaRen.UEM.Messaging.Avro.Validator.ValidateAndReturn(this, "device_uuid", value, false);
+			set => _DeviceUuidField = LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "device_uuid", value, false);
 		}
 
         /// <b><i>Field device_uuid</i></b>
@@ -47,9 +44,9 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
         [Alias("device_uuid", IsNullable = false)]
 		public string SerializedDeviceUuid
 		{
-			get => LanvaRen.UEM.Messaging.Avro.ConvertLogicalType.ToSerializedUuid(DeviceUuid) ?? LanvaRen.UEM.Messaging.Avro.DefaultValue.For<string>();
+			get => LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedUuid(DeviceUuid) ?? LanvaRen.UEM.SchemaRegistry.DefaultValue.For<string>();
 
-			set => DeviceUuid = LanvaRen.UEM.Messaging.Avro.ConvertLogicalType.FromSerializedUuid(value) ?? LanvaRen.UEM.Messaging.Avro.DefaultValue.For<global::System.Guid>();
+			set => DeviceUuid = LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedUuid(value) ?? LanvaRen.UEM.SchemaRegistry.DefaultValue.For<global::System.Guid>();
 		}
 
         /// <b><i>Field name</i></b>
@@ -59,7 +56,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
 		{
 			get => _NameField;
 
-			set => _NameField = LanvaRen.UEM.Messaging.Avro.Validator.ValidateAndReturn(this, "name", value, false);
+			set => _NameField = LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "name", value, false);
 		}
 
         /// <b><i>Field connection_id</i></b>
@@ -69,7 +66,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
 		{
 			get => _ConnectionIdField;
 
-			set => _ConnectionIdField = LanvaRen.UEM.Messaging.Avro.Validator.ValidateAndReturn(this, "connection_id", value, false);
+			set => _ConnectionIdField = LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "connection_id", value, false);
 		}
 
         /// <b><i>Field type</i></b>
@@ -79,7 +76,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
 		{
 			get => _TypeField;
 
-			set => _TypeField = LanvaRen.UEM.Messaging.Avro.Validator.ValidateAndReturn(this, "type", value, false);
+			set => _TypeField = LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "type", value, false);
 		}
 
         /// <b><i>Field description</i></b>
@@ -89,7 +86,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
 		{
 			get => _DescriptionField;
 
-			set => _DescriptionField = LanvaRen.UEM.Messaging.Avro.Validator.ValidateAndReturn(this, "description", value, false);
+			set => _DescriptionField = LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "description", value, false);
 		}
 
         /// <b><i>Field mac</i></b>
@@ -99,7 +96,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
 		{
 			get => _MacField;
 
-			set => _MacField = LanvaRen.UEM.Messaging.Avro.Validator.ValidateAndReturn(this, "mac", value, false);
+			set => _MacField = LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "mac", value, false);
 		}
 
         /// <b><i>Field manufacturer</i></b>
@@ -109,7 +106,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
 		{
 			get => _ManufacturerField;
 
-			set => _ManufacturerField = LanvaRen.UEM.Messaging.Avro.Validator.ValidateAndReturn(this, "manufacturer", value, false);
+			set => _ManufacturerField = LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "manufacturer", value, false);
 		}
 
 		[ProtoMember(8, Name = "service")] [JsonProperty("service")] [Newtonsoft.Json.JsonProperty("service")]
@@ -118,7 +115,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
 		{
 			get => _ServiceField;
 
-			set => _ServiceField = LanvaRen.UEM.Messaging.Avro.Validator.ValidateAndReturn(this, "service", value, false);
+			set => _ServiceField = LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "service", value, false);
 		}
 
         /// <b><i>Field dhcp_enabled</i></b>
@@ -128,7 +125,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
 		{
 			get => _DhcpEnabledField;
 
-			set => _DhcpEnabledField = LanvaRen.UEM.Messaging.Avro.Validator.ValidateAndReturn(this, "dhcp_enabled", value, false);
+			set => _DhcpEnabledField = LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "dhcp_enabled", value, false);
 		}
 
         /// <b><i>Field dhcp_server</i></b>
@@ -137,7 +134,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
 		{
 			get => _DhcpServerField;
 
-			set => _DhcpServerField = LanvaRen.UEM.Messaging.Avro.Validator.ValidateAndReturn(this, "dhcp_server", value, false);
+			set => _DhcpServerField = LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "dhcp_server", value, false);
 		}
 
         /// <b><i>Field dhcp_server</i></b>
@@ -148,9 +145,9 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
         [Alias("dhcp_server", IsNullable = false)]
 		public string SerializedDhcpServer
 		{
-			get => LanvaRen.UEM.Messaging.Avro.ConvertLogicalType.ToSerializedIpAddressV4(DhcpServer) ?? LanvaRen.UEM.Messaging.Avro.DefaultValue.For<string>();
+			get => LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedIpAddressV4(DhcpServer) ?? LanvaRen.UEM.SchemaRegistry.DefaultValue.For<string>();
 
-			set => DhcpServer = LanvaRen.UEM.Messaging.Avro.ConvertLogicalType.FromSerializedIpAddressV4(value) ?? LanvaRen.UEM.Messaging.Avro.DefaultValue.For<global::System.Net.IPAddress>();
+			set => DhcpServer = LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedIpAddressV4(value) ?? LanvaRen.UEM.SchemaRegistry.DefaultValue.For<global::System.Net.IPAddress>();
 		}
 
         /// <b><i>Field dns_domain</i></b>
@@ -160,7 +157,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
 		{
 			get => _DnsDomainField;
 
-			set => _DnsDomainField = LanvaRen.UEM.Messaging.Avro.Validator.ValidateAndReturn(this, "dns_domain", value, false);
+			set => _DnsDomainField = LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "dns_domain", value, false);
 		}
 
         /// <b><i>Field dns_server_search_order</i></b>
@@ -170,10 +167,10 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
 		{
 			get => _DnsServerSearchOrderField;
 
-			set => _DnsServerSearchOrderField = LanvaRen.UEM.Messaging.Avro.Validator.ValidateAndReturn(this, "dns_server_search_order", value, false);
+			set => _DnsServerSearchOrderField = LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "dns_server_search_order", value, false);
 		}
 
-		global::System.Collections.Generic.IDictionary<string, object> global::LanvaRen.UEM.Messaging.Avro.IValidatableInternal.ErrorMap { get; }
+		global::System.Collections.Generic.IDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 		public static bool operator ==(NetworkAdapter left, NetworkAdapter right) => object.Equals(left, right);
 
@@ -185,7 +182,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
 
 		public override int GetHashCode() => GetUniqueKeys().GetHashCode();
 
-		global::System.Collections.Immutable.IImmutableDictionary<string, object> global::LanvaRen.UEM.Messaging.Avro.IValidatable.Validate(string groupName) => LanvaRen.UEM.Messaging.Avro.Validator.ConvertErrorMap<NetworkAdapter>(this, null, groupName);
+		global::System.Collections.Immutable.IImmutableDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.IValidatable.Validate(string groupName) => LanvaRen.UEM.SchemaRegistry.Validator.ConvertErrorMap<NetworkAdapter>(this, null, groupName);
 
 		private object GetUniqueKeys() => (DeviceUuid, Name, ConnectionId, Type, Description, Mac, Manufacturer, this.Service, DhcpEnabled, DhcpServer, DnsDomain, DnsServerSearchOrder);
 

@@ -1,13 +1,12 @@
 namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
 {
-    using static LanvaRen.UEM.Messaging.Validation;
     using ProtoBuf;
-    using System.CodeDom.Compiler;
-    using System.Collections.Generic;
-    using System.Collections.Immutable;
-    using System.Text.Json.Serialization;
+    using global::System.CodeDom.Compiler;
+    using global::System.Collections.Generic;
+    using global::System.Collections.Immutable;
+    using global::System.Text.Json.Serialization;
     using Newtonsoft.Json;
-    using Avro.Specific;
+    using global::Avro.Specific;
     
     /// <summary>This entity represents an operating system that is running on a device.</summary>
     [GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
@@ -171,7 +170,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
         /// <summary>
         /// The errors that occurred during validation.
         /// </summary>
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         /// <summary>
         /// Returns true if the two instances are equivalent.

@@ -124,7 +124,7 @@ public sealed class OptionalFeature : global::System.IEquatable<OptionalFeature>
         }
     }
 
-    global::System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+    global::System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
     public static bool operator ==(OptionalFeature left, OptionalFeature right)
     {

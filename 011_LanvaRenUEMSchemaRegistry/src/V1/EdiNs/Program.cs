@@ -32,7 +32,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
             set {
                 // Every setter passes through the validator with its schema field name and false,
                 // so the name must stay in step with the Alias on the serialized property.
-                this._DeviceUuidField = global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Validator.ValidateAndReturn(this, "device_uuid", value, false);
+                this._DeviceUuidField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "device_uuid", value, false);
             }
         }
         
@@ -47,13 +47,13 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
             get {
                 // When conversion yields null the default string is sent instead, so the wire
                 // value is never null even though the field is not nullable.
-                return (global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.ConvertLogicalType.ToSerializedUuid(this.DeviceUuid) ?? global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.DefaultValue.For<global::System.String>());
+                return (global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedUuid(this.DeviceUuid) ?? global::LanvaRen.UEM.SchemaRegistry.DefaultValue.For<global::System.String>());
             }
             set {
                 // An unparsable or null string does not fail here; it becomes the default Guid,
                 // which the DeviceUuid setter then validates.
-                global::System.Guid? converted = global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.ConvertLogicalType.FromSerializedUuid(value);
-                this.DeviceUuid = (converted != null ? converted.Value : global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.DefaultValue.For<global::System.Guid>());
+                global::System.Guid? converted = global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedUuid(value);
+                this.DeviceUuid = (converted != null ? converted.Value : global::LanvaRen.UEM.SchemaRegistry.DefaultValue.For<global::System.Guid>());
             }
         }
 
@@ -71,7 +71,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
                 return this._NameField;
             }
             set {
-                this._NameField = global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Validator.ValidateAndReturn(this, "name", value, false);
+                this._NameField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "name", value, false);
             }
         }
 
@@ -89,7 +89,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
                 return this._IdField;
             }
             set {
-                this._IdField = global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Validator.ValidateAndReturn(this, "id", value, false);
+                this._IdField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "id", value, false);
             }
         }
 
@@ -107,7 +107,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
                 return this._PublisherField;
             }
             set {
-                this._PublisherField = global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Validator.ValidateAndReturn(this, "publisher", value, false);
+                this._PublisherField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "publisher", value, false);
             }
         }
 
@@ -126,7 +126,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
                 return this._VersionField;
             }
             set {
-                this._VersionField = global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Validator.ValidateAndReturn(this, "version", value, false);
+                this._VersionField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "version", value, false);
             }
         }
         
@@ -139,12 +139,12 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
         [JsonPropertyName("version")]
         public string SerializedVersion {
             get {
-                return (global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.ConvertLogicalType.ToSerializedVersion(this.Version) ?? global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.DefaultValue.For<global::System.String>());
+                return (global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedVersion(this.Version) ?? global::LanvaRen.UEM.SchemaRegistry.DefaultValue.For<global::System.String>());
             }
             set {
                 // FromSerializedVersion returning null falls back to the default Version before
                 // validation runs in the Version setter.
-                this.Version = (global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.ConvertLogicalType.FromSerializedVersion(value) ?? global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.DefaultValue.For<global::System.Version>());
+                this.Version = (global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedVersion(value) ?? global::LanvaRen.UEM.SchemaRegistry.DefaultValue.For<global::System.Version>());
             }
         }
 
@@ -162,7 +162,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
                 return this._LocationField;
             }
             set {
-                this._LocationField = global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Validator.ValidateAndReturn(this, "location", value, false);
+                this._LocationField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "location", value, false);
             }
         }
 
@@ -180,7 +180,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
                 return this._InstallSourceField;
             }
             set {
-                this._InstallSourceField = global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Validator.ValidateAndReturn(this, "install_source", value, false);
+                this._InstallSourceField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "install_source", value, false);
             }
         }
 
@@ -198,7 +198,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
                 return this._LanguageField;
             }
             set {
-                this._LanguageField = global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Validator.ValidateAndReturn(this, "language", value, false);
+                this._LanguageField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "language", value, false);
             }
         }
 
@@ -216,7 +216,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
                 return this._UninstallStringField;
             }
             set {
-                this._UninstallStringField = global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Validator.ValidateAndReturn(this, "uninstall_string", value, false);
+                this._UninstallStringField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "uninstall_string", value, false);
             }
         }
 
@@ -235,7 +235,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
                 return this._InstallDateField;
             }
             set {
-                this._InstallDateField = global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Validator.ValidateAndReturn(this, "install_date", value, false);
+                this._InstallDateField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "install_date", value, false);
             }
         }
         
@@ -250,13 +250,13 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
             get {
                 // InstallDate is written as an ISO 8601 UTC string; any offset on the stored value
                 // is expressed in UTC on the wire.
-                return (global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.ConvertLogicalType.ToSerializedIso8601Utc(this.InstallDate) ?? global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.DefaultValue.For<global::System.String>());
+                return (global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedIso8601Utc(this.InstallDate) ?? global::LanvaRen.UEM.SchemaRegistry.DefaultValue.For<global::System.String>());
             }
             set {
                 // A null conversion result falls back to the default DateTimeOffset, so a bad date
                 // string is stored as that default rather than rejected here.
-                System.DateTimeOffset? converted = global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.ConvertLogicalType.FromSerializedIso8601Utc(value);
-                this.InstallDate = (converted != null ? converted.Value : global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.DefaultValue.For<global::System.DateTimeOffset>());
+                global::System.DateTimeOffset? converted = global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedIso8601Utc(value);
+                this.InstallDate = (converted != null ? converted.Value : global::LanvaRen.UEM.SchemaRegistry.DefaultValue.For<global::System.DateTimeOffset>());
             }
         }
         
@@ -264,7 +264,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
         /// Declared with no initializer and no setter, so this stays at its default unless set by a
         /// constructor.
         /// </summary>
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         /// <inheritdoc />
         public static bool operator ==(Program left, Program right)

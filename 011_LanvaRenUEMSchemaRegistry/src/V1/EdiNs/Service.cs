@@ -81,7 +81,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
         [global::ProtoBuf.ProtoMemberAttribute(9, Name = "account")]
         public string Account { get => _AccountField; set => _AccountField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "account", value, false); }
 
-        global::System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        global::System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         /// <summary>Compares two <see cref="Service" /> instances to identify if the Unique Key(s) indicated by the schema annotations across each instance appear to represent the same entity in the database.</summary>
         /// <remarks>The Unique keys identified for an instance of <see cref="Service" /> are: <c>device_uuid</c>, <c>name</c>, <c>display_name</c>, <c>service_type</c>, <c>path</c>, <c>description</c>, <c>start_type</c>, <c>status</c>, <c>account</c>. To ensure that comparison between two objects of type <see cref="Service" /> conform to the conceptual objects they represent, consider using the <c>==</c> operator or the <see cref="Service.Equals(global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Service)" /> method instead of <see cref="Service.ReferenceEquals(global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Service, global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.Service)" />.</remarks>

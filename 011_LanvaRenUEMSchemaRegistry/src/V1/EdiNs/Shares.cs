@@ -25,7 +25,7 @@ Shares>, IEDIEntity, IEntity, IValidatable, IValidatableInternal
     private string _StatusField;
     
     [Newtonsoft.Json.JsonIgnore()]
-    [System.Text.Json.Serialization.JsonIgnore()]
+    [global::System.Text.Json.Serialization.JsonIgnore()]
     public global::System.Guid DeviceUuid
     {
         get
@@ -47,7 +47,7 @@ Shares>, IEDIEntity, IEntity, IValidatable, IValidatableInternal
     [Alias(@"device_uuid", IsNullable=false)]
     [ProtoBuf.ProtoMember(1, Name=@"device_uuid")]
     [Newtonsoft.Json.JsonProperty("device_uuid")]
-    [System.Text.Json.Serialization.JsonPropertyName("device_uuid")]
+    [global::System.Text.Json.Serialization.JsonPropertyName("device_uuid")]
     public string SerializedDeviceUuid
     {
         get
@@ -67,7 +67,7 @@ Shares>, IEDIEntity, IEntity, IValidatable, IValidatableInternal
     [Alias(@"name", IsNullable=false)]
     [ProtoBuf.ProtoMember(2, Name=@"name")]
     [Newtonsoft.Json.JsonProperty("name")]
-    [System.Text.Json.Serialization.JsonPropertyName("name")]
+    [global::System.Text.Json.Serialization.JsonPropertyName("name")]
     public string Name
     {
         get
@@ -83,7 +83,7 @@ Shares>, IEDIEntity, IEntity, IValidatable, IValidatableInternal
     [Alias(@"description", IsNullable=false)]
     [ProtoBuf.ProtoMember(3, Name=@"description")]
     [Newtonsoft.Json.JsonProperty("description")]
-    [System.Text.Json.Serialization.JsonPropertyName("description")]
+    [global::System.Text.Json.Serialization.JsonPropertyName("description")]
     public string Description
     {
         get
@@ -99,7 +99,7 @@ Shares>, IEDIEntity, IEntity, IValidatable, IValidatableInternal
     [Alias(@"path", IsNullable=false)]
     [ProtoBuf.ProtoMember(4, Name=@"path")]
     [Newtonsoft.Json.JsonProperty("path")]
-    [System.Text.Json.Serialization.JsonPropertyName("path")]
+    [global::System.Text.Json.Serialization.JsonPropertyName("path")]
     public string Path
     {
         get
@@ -115,7 +115,7 @@ Shares>, IEDIEntity, IEntity, IValidatable, IValidatableInternal
     [Alias(@"status", IsNullable=false)]
     [ProtoBuf.ProtoMember(5, Name=@"status")]
     [Newtonsoft.Json.JsonProperty("status")]
-    [System.Text.Json.Serialization.JsonPropertyName("status")]
+    [global::System.Text.Json.Serialization.JsonPropertyName("status")]
     public string Status
     {
         get
@@ -131,7 +131,7 @@ Shares>, IEDIEntity, IEntity, IValidatable, IValidatableInternal
     global::System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap
     {
         get;
-    }
+    } = new global::System.Collections.Generic.Dictionary<string, object>();
     
     public static bool operator==(Shares left, Shares right)
     {

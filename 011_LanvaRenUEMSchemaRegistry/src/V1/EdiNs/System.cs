@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Immutable;
-using LanvaRen.UEM.Messaging.Extensions.Avro;
 #pragma warning disable 26495
 #pragma warning disable 109
 #pragma warning disable 28
@@ -64,7 +63,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
         /// Holds the validation errors gathered by the setters; Validate turns this map into the
         /// immutable result for a group.
         /// </summary>
-        global::System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        global::System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         [Alias("hostname", IsNullable=false)]
         [global::ProtoBuf.ProtoMember(3, Name="hostname")]

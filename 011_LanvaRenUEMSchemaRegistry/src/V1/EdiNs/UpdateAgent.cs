@@ -19,7 +19,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
     [global::ProtoBuf.ProtoContractAttribute(Name = "EdiUpdateAgent", Origin = "edi_ns.update_agent.proto", UseProtoMembersOnly = true)]
     [Alias("edi_ns.update_agent", SchemaUri="avro://edi_ns/update_agent")]
     public sealed class UpdateAgent :
-         global::System.IEquatable<UpdateAgent>, global::LanvaRen.UEM.SchemaRegistry.IEDIEntity, global::LanvaRen.UEM.SchemaRegistry.IValidatable, global::LanvaRen.UEM.SchemaRegistry.IValidatableInternal
+         global::System.IEquatable<UpdateAgent>, global::LanvaRen.UEM.SchemaRegistry.V1.EdiNs.IEDIEntity, global::LanvaRen.UEM.SchemaRegistry.IValidatable, global::LanvaRen.UEM.SchemaRegistry.IValidatableInternal
     {
         /// <summary>
         /// Typed value for code; the wire carries it only as the string in SerializedDeviceUuid, so

@@ -5,7 +5,6 @@
 #nullable disable
 #pragma warning disable 1591, 8019
 using LanvaRen.UEM.SchemaRegistry;
-using LanvaRen.UEM.SchemaRegistry.Serialization;
 using Avro;
 using Avro.Generic;
 using Avro.Specific;
@@ -29,15 +28,15 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
     [Alias("edi_ns.bios", SchemaUri = "avro://edi_ns/bios")]
     public sealed class Bios : IEquatable<Bios>, IEDIEntity, IEntity, IValidatable, IValidatableInternal
     {
-        private System.Guid _DeviceUuidField;
+        private global::System.Guid _DeviceUuidField;
         private string _NameField;
         private string _ManufacturerField;
         private string _SerialField;
         private string _VersionField;
         private string _BiosVersionField;
         [Newtonsoft.Json.JsonIgnore]
-        [System.Text.Json.Serialization.JsonIgnore]
-        public System.Guid DeviceUuid
+        [global::System.Text.Json.Serialization.JsonIgnore]
+        public global::System.Guid DeviceUuid
         {
             get
             {
@@ -53,7 +52,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
         [ProtoMember(1, Name = @"device_uuid")]
         [Alias("device_uuid", IsNullable = false)]
         [JsonProperty(PropertyName = @"device_uuid")]
-        [System.Text.Json.Serialization.JsonPropertyName("device_uuid")]
+        [global::System.Text.Json.Serialization.JsonPropertyName("device_uuid")]
         public string SerializedDeviceUuid
         {
             get
@@ -63,14 +62,14 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
 
             set
             {
-                DeviceUuid = ConvertLogicalType.FromSerializedUuid(value) ?? DefaultValue.For<System.Guid>();
+                DeviceUuid = ConvertLogicalType.FromSerializedUuid(value) ?? DefaultValue.For<global::System.Guid>();
             }
         }
 
         [Alias("name", IsNullable = false)]
         [ProtoMember(2, Name = @"name")]
         [JsonProperty(PropertyName = @"name")]
-        [System.Text.Json.Serialization.JsonPropertyName("name")]
+        [global::System.Text.Json.Serialization.JsonPropertyName("name")]
         public string Name
         {
             get
@@ -87,7 +86,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
         [Alias("manufacturer", IsNullable = false)]
         [ProtoMember(3, Name = @"manufacturer")]
         [JsonProperty(PropertyName = @"manufacturer")]
-        [System.Text.Json.Serialization.JsonPropertyName("manufacturer")]
+        [global::System.Text.Json.Serialization.JsonPropertyName("manufacturer")]
         public string Manufacturer
         {
             get
@@ -104,7 +103,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
         [Alias("serial", IsNullable = false)]
         [ProtoMember(4, Name = @"serial")]
         [JsonProperty(PropertyName = @"serial")]
-        [System.Text.Json.Serialization.JsonPropertyName("serial")]
+        [global::System.Text.Json.Serialization.JsonPropertyName("serial")]
         public string Serial
         {
             get
@@ -121,7 +120,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
         [Alias("version", IsNullable = false)]
         [ProtoMember(5, Name = @"version")]
         [JsonProperty(PropertyName = @"version")]
-        [System.Text.Json.Serialization.JsonPropertyName("version")]
+        [global::System.Text.Json.Serialization.JsonPropertyName("version")]
         public string Version
         {
             get
@@ -138,7 +137,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
         [Alias("bios_version", IsNullable = false)]
         [ProtoMember(6, Name = @"bios_version")]
         [JsonProperty(PropertyName = @"bios_version")]
-        [System.Text.Json.Serialization.JsonPropertyName("bios_version")]
+        [global::System.Text.Json.Serialization.JsonPropertyName("bios_version")]
         public string BiosVersion
         {
             get
@@ -152,7 +151,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs
             }
         }
 
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
         public static bool operator ==(Bios left, Bios right)
         {
             return object.Equals(left, right);

@@ -134,7 +134,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EdiNs {
     /// changes its hash.
     /// </summary>
     private object GetUniqueKeys() {
-      return new dl<global::System.Guid, string, string, string, string, string, string>(this.DeviceUuid, this.ChassisTypes, this.Model, this.Serial, this.Description, this.Manufacturer, this.Status);
+      return new { this.DeviceUuid, this.ChassisTypes, this.Model, this.Serial, this.Description, this.Manufacturer, this.Status };
     }
     /// <summary>
     /// Values are read by member name through dynamic binding, so the argument needs properties

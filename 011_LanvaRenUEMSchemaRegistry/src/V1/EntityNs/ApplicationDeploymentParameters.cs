@@ -5,15 +5,15 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EntityNs
     using System.Collections.Generic;
     using System.Collections.Immutable;
     using System.ComponentModel;
-    using Avro;
-    using Avro.Specific;
+    using global::Avro;
+    using global::Avro.Specific;
     using Newtonsoft.Json;
     using ProtoBuf;
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
     [Alias("entity_ns.application_deployment_parameters", SchemaUri="avro://entity_ns/application_deployment_parameters")]
     [ProtoContract(UseProtoMembersOnly=true, Name="EntityApplicationDeploymentParameters", Origin="entity_ns.application_deployment_parameters.proto")]
-    public sealed class ApplicationDeploymentParameters : System.IEquatable<ApplicationDeploymentParameters>, ICommonEntity
+    public sealed class ApplicationDeploymentParameters : System.IEquatable<ApplicationDeploymentParameters>, ICommonEntity, IValidatable, IValidatableInternal
     {
         private System.Nullable<System.Guid> _AfwVpnConfigUuidField;
         
@@ -463,7 +463,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EntityNs
         
         IDictionary<string, object> IValidatableInternal.ErrorMap {
             get;
-        }
+        } = new global::System.Collections.Generic.Dictionary<string, object>();
         
         public static bool operator ==(ApplicationDeploymentParameters left, ApplicationDeploymentParameters right) {
             return object.Equals(left, right);

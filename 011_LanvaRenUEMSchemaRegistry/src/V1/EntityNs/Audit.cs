@@ -10,8 +10,8 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EntityNs
     using global::System;
     using global::System.Collections.Generic;
     using global::System.Text.RegularExpressions;
-    using Avro;
-    using Avro.Specific;
+    using global::Avro;
+    using global::Avro.Specific;
     using ProtoBuf;
 
     [Alias("entity_ns.audit", SchemaUri = "avro://entity_ns/audit")]
@@ -110,7 +110,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EntityNs
         }
         #endregion
 
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         #region Operators
         public static bool operator ==(Audit left, Audit right) => Object.Equals(left, right);

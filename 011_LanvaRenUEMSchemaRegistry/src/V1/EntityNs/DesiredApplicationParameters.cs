@@ -26,7 +26,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EntityNs
 {
     [GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
     [global::ProtoBuf.ProtoContract(Name = @"EntityDesiredApplicationParameters", UseProtoMembersOnly = true, Origin=@"entity_ns.desired_application_parameters.proto")]
-    [Alias(@"entity_ns.desired_application_parameters", SchemaUri = @"avro://entity_ns/desired_application_parameters")] public sealed class DesiredApplicationParameters : global::System.IEquatable<DesiredApplicationParameters>, global::LanvaRen.UEM.Messaging.ICommonEntity, global::LanvaRen.UEM.Messaging.IEntity, global::LanvaRen.UEM.Messaging.IValidatable, global::LanvaRen.UEM.Messaging.IValidatableInternal
+    [Alias(@"entity_ns.desired_application_parameters", SchemaUri = @"avro://entity_ns/desired_application_parameters")] public sealed class DesiredApplicationParameters : global::System.IEquatable<DesiredApplicationParameters>, global::LanvaRen.UEM.SchemaRegistry.V1.EntityNs.ICommonEntity, global::LanvaRen.UEM.SchemaRegistry.IEntity, global::LanvaRen.UEM.SchemaRegistry.IValidatable, global::LanvaRen.UEM.SchemaRegistry.IValidatableInternal
     {
         private bool? _IsRemovedOnUnenrollField;
         [Alias(@"is_removed_on_unenroll", IsNullable=true)]
@@ -64,7 +64,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EntityNs
         [global::ProtoBuf.NullWrappedValue()]
         public string SerializedResourceEffectiveAt { get => ConvertLogicalType.ToSerializedIso8601Utc(ResourceEffectiveAt); set => ResourceEffectiveAt = ConvertLogicalType.FromSerializedIso8601Utc(value); }
 
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         /// <summary>
         /// Determines whether specified instances are considered equal.

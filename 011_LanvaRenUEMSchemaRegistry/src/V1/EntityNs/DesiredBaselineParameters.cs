@@ -26,7 +26,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EntityNs
 {
     [GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
     [global::ProtoBuf.ProtoContract(Name = @"EntityDesiredBaselineParameters", UseProtoMembersOnly = true, Origin=@"entity_ns.desired_baseline_parameters.proto")]
-    [Alias(@"entity_ns.desired_baseline_parameters", SchemaUri = @"avro://entity_ns/desired_baseline_parameters")] public sealed class DesiredBaselineParameters : global::System.IEquatable<DesiredBaselineParameters>, global::LanvaRen.UEM.Messaging.ICommonEntity, global::LanvaRen.UEM.Messaging.IEntity, global::LanvaRen.UEM.Messaging.IValidatable, global::LanvaRen.UEM.Messaging.IValidatableInternal
+    [Alias(@"entity_ns.desired_baseline_parameters", SchemaUri = @"avro://entity_ns/desired_baseline_parameters")] public sealed class DesiredBaselineParameters : global::System.IEquatable<DesiredBaselineParameters>, global::LanvaRen.UEM.SchemaRegistry.V1.EntityNs.ICommonEntity, global::LanvaRen.UEM.SchemaRegistry.IEntity, global::LanvaRen.UEM.SchemaRegistry.IValidatable, global::LanvaRen.UEM.SchemaRegistry.IValidatableInternal
     {
         private string _ResourceTemplateNameField;
         [Alias(@"resource_template_name", IsNullable=true)]
@@ -44,7 +44,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EntityNs
         [global::ProtoBuf.NullWrappedValue()]
         public bool? IsResourceComplianceNotApplicable { get => _IsResourceComplianceNotApplicableField; set => _IsResourceComplianceNotApplicableField = Validator.ValidateAndReturn(this, "is_resource_compliance_not_applicable", value, true); }
 
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         /// <summary>
         /// Determines whether specified instances are considered equal.

@@ -26,7 +26,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EntityNs
 {
     [GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
     [global::ProtoBuf.ProtoContract(Name = @"EntityDesiredProfileParameters", UseProtoMembersOnly = true, Origin=@"entity_ns.desired_profile_parameters.proto")]
-    [Alias(@"entity_ns.desired_profile_parameters", SchemaUri = @"avro://entity_ns/desired_profile_parameters")] public sealed class DesiredProfileParameters : global::System.IEquatable<DesiredProfileParameters>, global::LanvaRen.UEM.Messaging.ICommonEntity, global::LanvaRen.UEM.Messaging.IEntity, global::LanvaRen.UEM.Messaging.IValidatable, global::LanvaRen.UEM.Messaging.IValidatableInternal
+    [Alias(@"entity_ns.desired_profile_parameters", SchemaUri = @"avro://entity_ns/desired_profile_parameters")] public sealed class DesiredProfileParameters : global::System.IEquatable<DesiredProfileParameters>, global::LanvaRen.UEM.SchemaRegistry.V1.EntityNs.ICommonEntity, global::LanvaRen.UEM.SchemaRegistry.IEntity, global::LanvaRen.UEM.SchemaRegistry.IValidatable, global::LanvaRen.UEM.SchemaRegistry.IValidatableInternal
     {
         private SupportedDesiredProfileParametersResourceTarget? _ResourceTargetField;
         [Alias(@"resource_target", IsNullable=true)]
@@ -42,7 +42,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EntityNs
         [global::ProtoBuf.ProtoMember(2, Name=@"resource_context")]
         public SupportedDesiredProfileParametersResourceContext? ResourceContext { get => _ResourceContextField; set => _ResourceContextField = Validator.ValidateAndReturn(this, "resource_context", value, true); }
 
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         /// <summary>
         /// Determines whether specified instances are considered equal.

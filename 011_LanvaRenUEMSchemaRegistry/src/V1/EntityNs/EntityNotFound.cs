@@ -125,6 +125,8 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EntityNs
                 this.CustomerUuid = ConvertLogicalType.FromSerializedUuid(value);
             }
         }
+        private readonly IDictionary<string, object> ErrorMap = new Dictionary<string, object>();
+
         [Newtonsoft.Json.JsonIgnore]
         [System.Text.Json.Serialization.JsonIgnore]
         IDictionary<string, object> IValidatableInternal.ErrorMap

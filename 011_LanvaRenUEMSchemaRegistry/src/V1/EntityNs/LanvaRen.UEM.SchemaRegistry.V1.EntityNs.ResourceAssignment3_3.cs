@@ -15,7 +15,6 @@ using System.Text.Json.Serialization;
 using System.Collections.Immutable;
 using System.Linq;
 using System.Collections.Generic;
-using Generators;
 
 namespace LanvaRen.UEM.SchemaRegistry.V1.EntityNs
 {
@@ -82,7 +81,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EntityNs
 				this.ExcludedSmartGroupUuids = value.Select(val => ConvertLogicalType.FromSerializedUuid(val) ?? DefaultValue.For<System.Guid>()).ToList();
 			}
 		}
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 		public static bool operator ==(ResourceAssignment left, ResourceAssignment right) => Equals(left, right);
 		public static bool operator !=(ResourceAssignment left, ResourceAssignment right) => !Equals(left, right);
 		public bool Equals(ResourceAssignment other) => other != null && GetUniqueKeys().Equals(other.GetUniqueKeys());

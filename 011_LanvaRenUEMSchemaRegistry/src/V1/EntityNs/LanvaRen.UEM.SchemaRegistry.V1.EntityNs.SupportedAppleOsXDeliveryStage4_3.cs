@@ -9,7 +9,6 @@ using System.Collections.Immutable;
 using Avro;
 using Avro.Specific;
 using Avro.Generic;
-using Generators;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using ProtoBuf;

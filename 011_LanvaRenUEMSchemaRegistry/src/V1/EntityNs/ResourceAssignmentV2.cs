@@ -136,6 +136,6 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EntityNs
             set   { _ExcludedAssignmentExpressionField = Validator.ValidateAndReturn(this, "excluded_assignment_expression", value, true); }
         }
 
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
     }
 }

@@ -1,10 +1,8 @@
 #region Aliases
 
-using Alias = Avro.SchemaNameAttribute;
 
 #endregion
 
-using LanvaRen.UEM.CodeGen.AvroToCSharp;
 using Avro;
 using Avro.Specific;
 using Newtonsoft.Json;

@@ -146,7 +146,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EventLogNs
 			set { this._EventNotesField = Validator.ValidateAndReturn<Event, string>(this, "event_notes", value, true); }
 		}
 
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 		/// <summary>
 		/// Publicly indicates equality by comparing all fields of the type.

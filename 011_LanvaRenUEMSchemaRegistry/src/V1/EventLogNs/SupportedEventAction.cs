@@ -4,7 +4,7 @@
 namespace LanvaRen.UEM.SchemaRegistry.V1.EventLogNs;
 
 [System.CodeDom.Compiler.GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
-[global::Avro.Alias("event_log_ns.supported_event_action", SchemaUri = "avro://event_log_ns/supported_event_action")]
+[Alias("event_log_ns.supported_event_action", SchemaUri = "avro://event_log_ns/supported_event_action")]
 [global::ProtoBuf.ProtoContract(UseProtoMembersOnly = true, Name = "EventLogSupportedEventAction", Origin = "event_log_ns.supported_event_action.proto")]
 [System.Text.Json.Serialization.JsonConverter(typeof(global::System.Text.Json.Serialization.JsonStringEnumConverter))]
 [global::Newtonsoft.Json.JsonConverter(typeof(global::Newtonsoft.Json.Converters.StringEnumConverter))]

@@ -4,7 +4,7 @@
 namespace LanvaRen.UEM.SchemaRegistry.V1.EventLogNs;
 
 [System.CodeDom.Compiler.GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
-[global::Avro.Alias("event_log_ns.supported_event_group_type", SchemaUri = "avro://event_log_ns/supported_event_group_type")]
+[Alias("event_log_ns.supported_event_group_type", SchemaUri = "avro://event_log_ns/supported_event_group_type")]
 [global::ProtoBuf.ProtoContract(UseProtoMembersOnly = true, Name = "EventLogSupportedEventGroupType", Origin = "event_log_ns.supported_event_group_type.proto")]
 [System.Text.Json.Serialization.JsonConverter(typeof(global::System.Text.Json.Serialization.JsonStringEnumConverter))]
 [global::Newtonsoft.Json.JsonConverter(typeof(global::Newtonsoft.Json.Converters.StringEnumConverter))]

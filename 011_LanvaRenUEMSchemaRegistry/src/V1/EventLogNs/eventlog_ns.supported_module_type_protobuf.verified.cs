@@ -4,7 +4,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EventLogNs
 
     [GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
     [global::ProtoBuf.ProtoContract(UseProtoMembersOnly = true, Name = "EventLogSupportedModuleType", Origin = "event_log_ns.supported_module_type.proto")]
-    [global::Alias("event_log_ns.supported_module_type", SchemaUri = "avro://event_log_ns/supported_module_type")]
+    [Alias("event_log_ns.supported_module_type", SchemaUri = "avro://event_log_ns/supported_module_type")]
     [global::Newtonsoft.Json.JsonConverter(typeof(global::Newtonsoft.Json.Converters.StringEnumConverter))]
     [global::System.Text.Json.Serialization.JsonConverter(typeof(global::System.Text.Json.Serialization.JsonStringEnumConverter))]
     public enum SupportedModuleType

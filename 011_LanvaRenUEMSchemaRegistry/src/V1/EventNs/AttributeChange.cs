@@ -3,15 +3,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EventNs {
     using System.Collections.Generic;
     using System.Collections.Immutable;
     using System.Runtime.CompilerServices;
-    using LanvaRen.UEM.Messaging.Validatable.Primitives;
-    using LanvaRen.UEM.Messaging.Validatable.Uem.Attributes.Primitives;
-    using LanvaRen.UEM.Messaging.Validatable.Uem.Constraints.Primitives;
-    using LanvaRen.UEM.Messaging.Validatable.Uem.Constraints;
     using Microsoft.Extensions.ObjectPool;
-    using LanvaRen.UEM.Messaging.Validatable.Uem.Constraints.String;
-    using LanvaRen.UEM.Messaging.Validatable.Uem.Constraints.Datetime;
-    using LanvaRen.UEM.Messaging.Validatable.Uem.Constraints.Bytes;
-    using LanvaRen.UEM.Messaging.Validatable.Primitives.Constraints;
     using System.Linq.Expressions;
     using System.Reflection;
     using System.Threading;
@@ -23,7 +15,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EventNs {
     [global::System.CodeDom.Compiler.GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
     [ProtoBuf.ProtoContract(UseProtoMembersOnly = true, Name = "EventAttributeChange", Origin = "event_ns.attribute_change.proto")]
     [Alias("event_ns.attribute_change", SchemaUri = "avro://event_ns/attribute_change")]
-    public sealed class AttributeChange: IEquatable<AttributeChange>, Messaging.Common.IEvent, IValidatable, IValidatableInternal, ICommonEvent {
+    public sealed class AttributeChange: IEquatable<AttributeChange>, LanvaRen.UEM.SchemaRegistry.IEvent, IValidatable, IValidatableInternal, ICommonEvent {
 
         #region Backing fields
         private string _AttributeReferenceField = default!;
@@ -75,7 +67,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EventNs {
             }
 
 
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }= Messaging.Validatable.Tenancy.IUnifiedEndpointManagementTenantKeyValidatable.ErrorMap;
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new Dictionary<string, object>();
 
 
 

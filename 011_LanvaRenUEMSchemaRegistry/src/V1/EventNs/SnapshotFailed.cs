@@ -8,8 +8,6 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EventNs
     using System.Text.Json.Serialization;
     using Newtonsoft.Json;
     using ProtoBuf;
-    using LanvaRen.UEM.SchemaRegistry.Messaging.Avro;
-    using LanvaRen.UEM.Avro.Runtime;
 
     [GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
     [ProtoContract(Name = @"EventSnapshotFailed", UseProtoMembersOnly = true, Origin = @"event_ns.snapshot_failed.proto")]
@@ -70,7 +68,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EventNs
             set { this.TenantUuids = value.Select(val => ConvertLogicalType.FromSerializedUuid(val) ?? DefaultValue.For<global::System.Guid>()).ToList(); }
         }
         
-        System.Collections.Generic.IDictionary<string, object> global::LanvaRen.UEM.Avro.Runtime.IValidatableInternal.ErrorMap { get; }
+        System.Collections.Generic.IDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         public static bool operator ==(SnapshotFailed left, SnapshotFailed right)
         {
@@ -97,7 +95,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EventNs
             return GetUniqueKeys().GetHashCode();
         }
         
-        System.Collections.Immutable.IImmutableDictionary<string, object> global::LanvaRen.UEM.Avro.Runtime.IValidatable.Validate(string groupName)
+        System.Collections.Immutable.IImmutableDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.IValidatable.Validate(string groupName)
         {
             return Validator.ConvertErrorMap(this, null, groupName);
         }

@@ -62,6 +62,8 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EventNs
                 this.TenantUuids = value.Select(val => ConvertLogicalType.FromSerializedUuid(val) ?? DefaultValue.For<global::System.Guid>()).ToList();
             }
         }
+        private readonly IDictionary<string, object> ErrorMap = new Dictionary<string, object>();
+
         [Newtonsoft.Json.JsonIgnore]
         [System.Text.Json.Serialization.JsonIgnore]
         IDictionary<string, object> IValidatableInternal.ErrorMap

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Text.Json.Serialization;
 using LanvaRen.UEM.Messaging;
-using LanvaRen.UEM.Messaging.Contracts;
-using LanvaRen.UEM.Messaging.Utilities;
 using Newtonsoft.Json;
 using ProtoBuf;
 
@@ -305,6 +303,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.IgelNs
             }
         }
         
+        private readonly IDictionary<string, object> __ErrorMap = new Dictionary<string, object>();
         IDictionary<string, object> IValidatableInternal.ErrorMap => this.__ErrorMap;
         
         public bool Equals(SystemInformation other)

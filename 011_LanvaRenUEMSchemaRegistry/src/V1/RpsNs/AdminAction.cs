@@ -45,7 +45,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.RpsNs
 			set => _PayloadField = Validator.ValidateAndReturn(this, "payload", value, false);
 		}
 		
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 
         public static bool operator == (AdminAction left, AdminAction right)

@@ -79,7 +79,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.RpsNs
 			set => _DeviceTypeStatusField = Validator.ValidateAndReturn(this, "device_type_status", value, false);
 		}
 
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 
         public static bool operator == (DeviceType left, DeviceType right)

@@ -2,15 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using Avro;
-using LanvaRen.UEM.Messaging.Json;
-using LanvaRen.UEM.Validations;
 using LanvaRen.UEM.SchemaRegistry;
 using LanvaRen.UEM.SchemaRegistry.V1;
 using LanvaRen.UEM.SchemaRegistry.V1.RpsNs;
-using LanvaRen.UEM.SchemaRegistry.V1.CegNs;
-using LanvaRen.UEM.SchemaRegistry.V1.CmdNs;
-using LanvaRen.UEM.SchemaRegistry.V1.ComplianceNs;
-using LanvaRen.UEM.SchemaRegistry.V1.IoTNs;
 using ProtoBuf;
 using LanvaRen.UEM.Messaging;
 using System.Text.Json.Serialization;
@@ -90,7 +84,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.RpsNs
             get  =>  _SupportedDeviceTypesField;
             set  =>  _SupportedDeviceTypesField = Validator.ValidateAndReturn(this, "supported_device_types", value, false);
         }  
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         public static bool operator ==(PartnerService left, PartnerService right) => Equals(left, right);
         public static bool operator !=(PartnerService left, PartnerService right) => !Equals(left, right);

@@ -11,8 +11,6 @@ using System.Threading.Tasks;
 using global::Avro;
 using global::Avro.Specific;
 using LanvaRen.UEM.SchemaRegistry.Events;
-using LanvaRen.UEM.SchemaRegistry.Internal;
-using LanvaRen.UEM.SchemaRegistry.Events.Internal;
 using PD = System.ComponentModel.PropertyDescriptor;
 
 /// <summary>
@@ -278,7 +276,7 @@ public sealed class AdminRole : ICreatable<AdminRole, AdminRoleCreate>, IEntityR
 	/// This is an empty immutable dictionary exposed as IDictionary, so any attempt to add errors
 	/// through it throws.
 	/// </summary>
-	IDictionary<string, object?> IValidatableInternal.ErrorMap { get; } = ImmutableDictionary<string, object?>.Empty;
+	IDictionary<string, object?> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 	IImmutableDictionary<string, object?> IValidatable.Validate(string? groupName)
 	{
 		return Validator.ConvertErrorMap(this, null, groupName);

@@ -6,9 +6,9 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 	using System.Collections.Generic;
 	using System.Collections.Immutable;
 	using System.Text.Json.Serialization;
-	using Avro;
-	using Avro.Generic;
-	using Avro.Specific;
+	using global::Avro;
+	using global::Avro.Generic;
+	using global::Avro.Specific;
 	using LanvaRen.UEM.Messaging;
 	
 	/// <summary>
@@ -18,9 +18,9 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 	///		schemaUri: avro://uem/admin_role_create
 	///	</summary>
 	[global::System.CodeDom.Compiler.GeneratedCodeAttribute("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
-	[global::LanvaRen.UEM.Messaging.Alias("uem.admin_role_create", SchemaUri = "avro://uem/admin_role_create")]
+	[Alias("uem.admin_role_create", SchemaUri = "avro://uem/admin_role_create")]
 	[global::ProtoBuf.ProtoContractAttribute(Name = @"UemAdminRoleCreate", UseProtoMembersOnly = true, Origin = @"uem.admin_role_create.proto")]
-	public sealed class AdminRoleCreate : global::System.IEquatable<AdminRoleCreate>, global::LanvaRen.UEM.Messaging.IEvent, global::LanvaRen.UEM.Messaging.IUserEvent, global::LanvaRen.UEM.Messaging.IValidatable, global::LanvaRen.UEM.Messaging.IValidatableInternal
+	public sealed class AdminRoleCreate : global::System.IEquatable<AdminRoleCreate>, global::LanvaRen.UEM.SchemaRegistry.IEvent, global::LanvaRen.UEM.SchemaRegistry.V1.Uem.IUserEvent, global::LanvaRen.UEM.SchemaRegistry.IValidatable, global::LanvaRen.UEM.SchemaRegistry.IValidatableInternal
 	{
 		#region Private Fields
 	
@@ -38,7 +38,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		/// </summary>
 		[global::System.Text.Json.Serialization.JsonPropertyNameAttribute("admin_role")]
 		[global::Newtonsoft.Json.JsonProperty("admin_role")]
-		[global::LanvaRen.UEM.Messaging.Alias("admin_role", IsNullable = false)]
+		[Alias("admin_role", IsNullable = false)]
 		[global::ProtoBuf.ProtoMemberAttribute(1, Name = @"admin_role")]
 		public LanvaRen.UEM.SchemaRegistry.V1.Uem.AdminRole AdminRole
 		{
@@ -48,7 +48,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			}
 			set
 			{
-				this._AdminRoleField = global::LanvaRen.UEM.Messaging.Validator.ValidateAndReturn(this, "admin_role", value, false);
+				this._AdminRoleField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "admin_role", value, false);
 			}
 		}
 
@@ -58,7 +58,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		/// </summary>
 		[global::System.Text.Json.Serialization.JsonPropertyNameAttribute("sequence_number")]
 		[global::Newtonsoft.Json.JsonProperty("sequence_number")]
-		[global::LanvaRen.UEM.Messaging.Alias("sequence_number", IsNullable = false)]
+		[Alias("sequence_number", IsNullable = false)]
 		[global::ProtoBuf.ProtoMemberAttribute(2, Name = @"sequence_number")]
 		public System.Int64 SequenceNumber
 		{
@@ -68,7 +68,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			}
 			set
 			{
-				this._SequenceNumberField = global::LanvaRen.UEM.Messaging.Validator.ValidateAndReturn(this, "sequence_number", value, false);
+				this._SequenceNumberField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "sequence_number", value, false);
 			}
 		}
 
@@ -76,7 +76,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 
 		#region Private Error Maps
 
-		System.Collections.Generic.IDictionary<string, object> global::LanvaRen.UEM.Messaging.IValidatableInternal.ErrorMap { get; }
+		System.Collections.Generic.IDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 		#endregion
 
@@ -159,9 +159,9 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		/// </summary>
 		/// <param name="groupName">Name of the validation group.</param>
 		/// <returns>Invalid properties.</returns>
-		global::System.Collections.Immutable.IImmutableDictionary<string, object> global::LanvaRen.UEM.Messaging.IValidatable.Validate(string groupName)
+		global::System.Collections.Immutable.IImmutableDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.IValidatable.Validate(string groupName)
 		{
-			return global::LanvaRen.UEM.Messaging.Validator.ConvertErrorMap<AdminRoleCreate>(this, default(object), groupName);
+			return global::LanvaRen.UEM.SchemaRegistry.Validator.ConvertErrorMap<AdminRoleCreate>(this, null, groupName);
 		}
 
 		#endregion

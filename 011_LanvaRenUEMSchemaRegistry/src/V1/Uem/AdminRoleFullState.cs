@@ -22,7 +22,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 	[ProtoContract(Name = @"UemAdminRoleFullState", UseProtoMembersOnly = true, Origin = "uem.admin_role_full_state.proto")]
 	public sealed partial class AdminRoleFullState
 		: global::LanvaRen.UEM.SchemaRegistry.V1.EventNs.IFullStateEvent
-		, global::System.IEquatable<AdminRoleFullState>
+		, global::System.IEquatable<AdminRoleFullState>, IValidatable, IValidatableInternal
 	{
 		private System.Guid _TenantUuidField;
 		private System.Guid _AdminRoleUuidField;
@@ -133,7 +133,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		/// <summary>
 		/// This is never assigned here, so it stays null unless set elsewhere.
 		/// </summary>
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 		/// <summary>
 		/// Object.Equals returns true for two nulls and false when only one is null, before it

@@ -55,7 +55,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         [Newtonsoft.Json.JsonProperty("changes"), System.Text.Json.Serialization.JsonPropertyName("changes")]
         public System.Collections.Generic.IList<LanvaRen.UEM.SchemaRegistry.V1.EventNs.AttributeChange> Changes {
             get => _ChangesField;
-            set => _ChangesField = Validator.ValidateAndReturn(this, "changes", value, isOptional: false);
+            set => _ChangesField = Validator.ValidateAndReturn(this, "changes", value, isNullable: false);
         }
         /// <summary>
         /// An identifier designating ordering for events which share the same timestamp and event label combination. Defaults to 0.
@@ -65,7 +65,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         [Newtonsoft.Json.JsonProperty("sequence_number"), System.Text.Json.Serialization.JsonPropertyName("sequence_number")]
         public long SequenceNumber {
             get => _SequenceNumberField;
-            set => _SequenceNumberField = Validator.ValidateAndReturn(this, "sequence_number", value, isOptional: false);
+            set => _SequenceNumberField = Validator.ValidateAndReturn(this, "sequence_number", value, isNullable: false);
         }
         /// <summary>
         /// Identifies the customer that the tenant specified in tenant_uuid belongs to, if any.
@@ -87,7 +87,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         [Newtonsoft.Json.JsonIgnore, System.Text.Json.Serialization.JsonIgnore]
         public System.Guid TenantUuid {
             get => _TenantUuidField;
-            set => _TenantUuidField = Validator.ValidateAndReturn(this, "tenant_uuid", value, isOptional: false);
+            set => _TenantUuidField = Validator.ValidateAndReturn(this, "tenant_uuid", value, isNullable: false);
         }
         /// <summary>
         /// Identifies the admin role being updated
@@ -96,7 +96,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         [Newtonsoft.Json.JsonIgnore, System.Text.Json.Serialization.JsonIgnore]
         public System.Guid AdminRoleUuid {
             get => _AdminRoleUuidField;
-            set => _AdminRoleUuidField = Validator.ValidateAndReturn(this, "admin_role_uuid", value, isOptional: false);
+            set => _AdminRoleUuidField = Validator.ValidateAndReturn(this, "admin_role_uuid", value, isNullable: false);
         }
         /// <summary>
         /// Identifies the customer that the tenant specified in tenant_uuid belongs to, if any.
@@ -105,7 +105,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         [Newtonsoft.Json.JsonIgnore, System.Text.Json.Serialization.JsonIgnore]
         public System.Guid? CustomerUuid {
             get => _CustomerUuidField;
-            set => _CustomerUuidField = Validator.ValidateAndReturn(this, "customer_uuid", value, isOptional: true);
+            set => _CustomerUuidField = Validator.ValidateAndReturn(this, "customer_uuid", value, isNullable: true);
         }
 
         #region Equality and validation

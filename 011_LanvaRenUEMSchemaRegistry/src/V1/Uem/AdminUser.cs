@@ -322,7 +322,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		IDictionary<string, object> IValidatableInternal.ErrorMap
 		{
 			get;
-		}
+		} = new global::System.Collections.Generic.Dictionary<string, object>();
 
 		public static bool operator ==(AdminUser left, AdminUser right)
 		{

@@ -159,7 +159,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             return Validator.ConvertErrorMap(this, null, groupName);
         }
 
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         private object GetUniqueKeys()
         {

@@ -1,7 +1,3 @@
-using LanvaRen.UEM.Messaging.Extensions.Avro;
-using LanvaRen.UEM.Messaging.Extensions.Json;
-using LanvaRen.UEM.Messaging.Extensions.Protobuf;
-using LanvaRen.UEM.Messaging.Validation;
 using Avro;
 using Avro.Specific;
 using Newtonsoft.Json;
@@ -19,9 +15,9 @@ using System.Text.Json.Serialization;
 namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 {
     [System.CodeDom.Compiler.GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
-    [global::Avro.Specific.Alias("uem.smart_group_touch", SchemaUri = "avro://uem/smart_group_touch")]
+    [Alias("uem.smart_group_touch", SchemaUri = "avro://uem/smart_group_touch")]
     [global::ProtoBuf.ProtoContract(UseProtoMembersOnly = true, Name = @"UemSmartGroupTouch", Origin = "uem.smart_group_touch.proto")]
-    public sealed class SmartGroupTouch : global::System.IEquatable<SmartGroupTouch>, IEvent, ISmartGroupEvent, IValidatable, global::LanvaRen.UEM.Messaging.Validation.IValidatableInternal
+    public sealed class SmartGroupTouch : global::System.IEquatable<SmartGroupTouch>, IEvent, ISmartGroupEvent, IValidatable, global::LanvaRen.UEM.SchemaRegistry.IValidatableInternal
     {
         public static bool operator ==(SmartGroupTouch left, SmartGroupTouch right) => object.Equals(left, right);
         public static bool operator !=(SmartGroupTouch left, SmartGroupTouch right) => !object.Equals(left, right);
@@ -40,7 +36,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             set => _TenantUuidField = Validator.ValidateAndReturn(this, "tenant_uuid", value);
         }
 
-        [global::Avro.Specific.Alias("tenant_uuid", IsNullable = false)]
+        [Alias("tenant_uuid", IsNullable = false)]
         [global::ProtoBuf.ProtoMember(1, Name = @"tenant_uuid")]
         [Newtonsoft.Json.JsonProperty("tenant_uuid")]
         [System.Text.Json.Serialization.JsonPropertyName("tenant_uuid")]
@@ -60,7 +56,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             set => _SmartGroupUuidField = Validator.ValidateAndReturn(this, "smart_group_uuid", value);
         }
 
-        [global::Avro.Specific.Alias("smart_group_uuid", IsNullable = false)]
+        [Alias("smart_group_uuid", IsNullable = false)]
         [global::ProtoBuf.ProtoMember(2, Name = @"smart_group_uuid")]
         [Newtonsoft.Json.JsonProperty("smart_group_uuid")]
         [System.Text.Json.Serialization.JsonPropertyName("smart_group_uuid")]
@@ -72,7 +68,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 
         private long _SequenceNumberField;
 
-        [global::Avro.Specific.Alias("sequence_number", IsNullable = false)]
+        [Alias("sequence_number", IsNullable = false)]
         [global::ProtoBuf.ProtoMember(3, Name = @"sequence_number")]
         [Newtonsoft.Json.JsonProperty("sequence_number")]
         [System.Text.Json.Serialization.JsonPropertyName("sequence_number")]
@@ -92,7 +88,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             set => _CustomerUuidField = Validator.ValidateAndReturn(this, "customer_uuid", value, isNullable: true);
         }
 
-        [global::Avro.Specific.Alias("customer_uuid", IsNullable = true)]
+        [Alias("customer_uuid", IsNullable = true)]
         [global::ProtoBuf.ProtoMember(4, Name = @"customer_uuid")]
         [global::ProtoBuf.NullWrappedValue]
         [Newtonsoft.Json.JsonProperty("customer_uuid")]
@@ -103,8 +99,8 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             set => CustomerUuid = ConvertLogicalType.FromSerializedUuid(value);
         }
 
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
-        IImmutableDictionary<string, object> IValidatable.Validate(string groupName) => global::LanvaRen.UEM.Messaging.Validation.Validator.ConvertErrorMap(this, null, groupName);
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
+        IImmutableDictionary<string, object> IValidatable.Validate(string groupName) => global::LanvaRen.UEM.SchemaRegistry.Validator.ConvertErrorMap(this, null, groupName);
         
         
         private object GetUniqueKeys()
@@ -129,9 +125,9 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 {
     [System.CodeDom.Compiler.GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
-    [global::Avro.Specific.Alias("uem.tag_create", SchemaUri = "avro://uem/tag_create")]
+    [Alias("uem.tag_create", SchemaUri = "avro://uem/tag_create")]
     [global::ProtoBuf.ProtoContract(UseProtoMembersOnly = true, Name = @"UemTagCreate", Origin = "uem.tag_create.proto")]
-    public sealed class TagCreate : global::System.IEquatable<TagCreate>, IEvent, ITagEvent, IValidatable, global::LanvaRen.UEM.Messaging.Validation.IValidatableInternal
+    public sealed class TagCreate : global::System.IEquatable<TagCreate>, IEvent, ITagEvent, IValidatable, global::LanvaRen.UEM.SchemaRegistry.IValidatableInternal
     {
         public static bool operator ==(TagCreate left, TagCreate right) => object.Equals(left, right);
         public static bool operator !=(TagCreate left, TagCreate right) => !object.Equals(left, right);
@@ -142,7 +138,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 
         private Tag _TagField;
 
-        [global::Avro.Specific.Alias("tag", IsNullable = false)]
+        [Alias("tag", IsNullable = false)]
         [global::ProtoBuf.ProtoMember(1, Name = @"tag")]
         [Newtonsoft.Json.JsonProperty("tag")]
         [System.Text.Json.Serialization.JsonPropertyName("tag")]
@@ -154,7 +150,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 
         private long _SequenceNumberField;
 
-        [global::Avro.Specific.Alias("sequence_number", IsNullable = false)]
+        [Alias("sequence_number", IsNullable = false)]
         [global::ProtoBuf.ProtoMember(2, Name = @"sequence_number")]
         [Newtonsoft.Json.JsonProperty("sequence_number")]
         [System.Text.Json.Serialization.JsonPropertyName("sequence_number")]
@@ -164,8 +160,8 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             set => _SequenceNumberField = Validator.ValidateAndReturn(this, "sequence_number", value);
         }
 
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
-        IImmutableDictionary<string, object> IValidatable.Validate(string groupName) => global::LanvaRen.UEM.Messaging.Validation.Validator.ConvertErrorMap(this, null, groupName);
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
+        IImmutableDictionary<string, object> IValidatable.Validate(string groupName) => global::LanvaRen.UEM.SchemaRegistry.Validator.ConvertErrorMap(this, null, groupName);
         
         
         private object GetUniqueKeys()

@@ -269,7 +269,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         [System.Text.Json.Serialization.JsonPropertyName("display_name")]
         public string DisplayName { get => _DisplayNameField; set => _DisplayNameField = Validator.ValidateAndReturn((Application)this, "display_name", value, true); }
 
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         public static bool operator ==(Application left, Application right)
         => object.Equals(left, right);

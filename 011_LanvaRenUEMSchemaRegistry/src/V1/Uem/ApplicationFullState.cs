@@ -16,7 +16,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 	[GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
 	[ProtoBuf.ProtoContract(Name = "UemApplicationFullState", Origin = "uem.application_full_state.proto", UseProtoMembersOnly = true)]
 	[Alias("uem.application_full_state", SchemaUri = "avro://uem/application_full_state")]
-	public sealed class ApplicationFullState : IFullStateEvent, IEquatable<ApplicationFullState>, IApplicationEvent
+	public sealed class ApplicationFullState : IFullStateEvent, IEquatable<ApplicationFullState>, IApplicationEvent, IValidatable, IValidatableInternal
 	{
 		private Guid _TenantUuidField;
 
@@ -151,7 +151,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			}
 		}
 
-		IDictionary<string, object> IValidatableInternal.ErrorMap => null;
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 		public static bool operator ==(ApplicationFullState left, ApplicationFullState right)
 		{

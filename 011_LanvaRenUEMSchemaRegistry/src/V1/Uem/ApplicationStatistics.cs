@@ -3,7 +3,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
     using System.Text.Json.Serialization;
     using System.Collections.Generic;
     using System.Collections.Immutable;
-    using ConvertLogicalType = LanvaRen.UEM.Messaging.ConvertLogicalType;
+    using ConvertLogicalType = LanvaRen.UEM.SchemaRegistry.ConvertLogicalType;
     using Newtonsoft.Json;
     using System.CodeDom.Compiler;
     [GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
@@ -84,7 +84,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
         
         IDictionary<string, object> IValidatableInternal.ErrorMap {
             get;
-        }
+        } = new global::System.Collections.Generic.Dictionary<string, object>();
         
         public static bool operator == (ApplicationStatistics left, ApplicationStatistics right) {
             return object.Equals(left, right);

@@ -1,7 +1,7 @@
 namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 {
     [System.CodeDom.Compiler.GeneratedCode ("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
-    [global::Avro.Alias ("uem.asset", SchemaUri = "avro://uem/asset")]
+    [Alias ("uem.asset", SchemaUri = "avro://uem/asset")]
     [global::ProtoBuf.ProtoContract (Name = "UemAsset", Origin = "uem.asset.proto", UseProtoMembersOnly = true)]
     public sealed class Asset
         : global::LanvaRen.UEM.SchemaRegistry.Events.ICreatable<UEM.SchemaRegistry.V1.Uem.Asset,UEM.SchemaRegistry.V1.Uem.AssetCreate>
@@ -12,16 +12,16 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         , global::LanvaRen.UEM.SchemaRegistry.Events.IHasOrganizationGroupUuid
         , global::System.IComparable<Asset>
         , global::System.IEquatable<Asset>
-        , global::LanvaRen.UEM.SchemaRegistry.V1.Entity.IAssetEntity
-        , global::LanvaRen.UEM.SchemaRegistry.V1.Entity.IAuditable
-        , global::LanvaRen.UEM.SchemaRegistry.V1.Entity.IEntity
-        , global::LanvaRen.UEM.SchemaRegistry.Data.IHasDefinedUniqueKeys
-        , global::LanvaRen.UEM.SchemaRegistry.Data.IValidatable
-        , global::LanvaRen.UEM.SchemaRegistry.Data.IValidatableInternal
+        , IAssetEntity
+        , global::LanvaRen.UEM.SchemaRegistry.IAuditable
+        , global::LanvaRen.UEM.SchemaRegistry.IEntity
+        , global::LanvaRen.UEM.SchemaRegistry.IHasDefinedUniqueKeys
+        , global::LanvaRen.UEM.SchemaRegistry.IValidatable
+        , global::LanvaRen.UEM.SchemaRegistry.IValidatableInternal
     {
-        private readonly System.Collections.Generic.IDictionary<string, object> _ErrorMapField;
+        private readonly System.Collections.Generic.IDictionary<string, object> _ErrorMapField = new System.Collections.Generic.Dictionary<string, object>();
 
-        System.Collections.Generic.IDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.Data.IValidatableInternal.ErrorMap { get { return _ErrorMapField; } }
+        System.Collections.Generic.IDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.IValidatableInternal.ErrorMap { get { return _ErrorMapField; } }
         object global::LanvaRen.UEM.SchemaRegistry.Events.IEntityRef<UEM.SchemaRegistry.V1.Uem.Asset>.UniqueKeys { get { return GetUniqueKeys(); } }
         object global::LanvaRen.UEM.SchemaRegistry.Events.IUpdatable<UEM.SchemaRegistry.V1.Uem.Asset,UEM.SchemaRegistry.V1.Uem.AssetUpdate>.UniqueKeys { get { return GetUniqueKeys(); } set { SetUniqueKeys(value); } }
 
@@ -51,7 +51,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         [global::Newtonsoft.Json.JsonIgnore]
         public global::System.Guid TenantUuid { get { return _TenantUuidField; } set { _TenantUuidField = Validator.ValidateAndReturn (this, "tenant_uuid", value, false); } }
 
-        [global::Avro.Alias ("tenant_uuid", IsNullable = false)]
+        [Alias ("tenant_uuid", IsNullable = false)]
         [global::ProtoBuf.ProtoMember (1, Name = "tenant_uuid")]
         [global::System.Text.Json.Serialization.JsonPropertyName ("tenant_uuid")]
         [global::Newtonsoft.Json.JsonProperty ("tenant_uuid")]
@@ -63,7 +63,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         [global::Newtonsoft.Json.JsonIgnore]
         public global::System.Guid Uuid { get { return _UuidField; } set { _UuidField = Validator.ValidateAndReturn (this, "uuid", value, false); } }
 
-        [global::Avro.Alias ("uuid", IsNullable = false)]
+        [Alias ("uuid", IsNullable = false)]
         [global::ProtoBuf.ProtoMember (2, Name = "uuid")]
         [global::System.Text.Json.Serialization.JsonPropertyName ("uuid")]
         [global::Newtonsoft.Json.JsonProperty ("uuid")]
@@ -71,7 +71,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 
         private LanvaRen.UEM.SchemaRegistry.V1.EntityNs.SupportedResourceAssignmentType _AssignmentTypeField;
 
-        [global::Avro.Alias ("assignment_type", IsNullable = false)]
+        [Alias ("assignment_type", IsNullable = false)]
         [global::ProtoBuf.ProtoMember (3, Name = "assignment_type")]
         [global::System.Text.Json.Serialization.JsonPropertyName ("assignment_type")]
         [global::Newtonsoft.Json.JsonProperty ("assignment_type")]
@@ -79,7 +79,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 
         private LanvaRen.UEM.SchemaRegistry.V1.EntityNs.Audit _AuditField;
 
-        [global::Avro.Alias ("audit", IsNullable = false)]
+        [Alias ("audit", IsNullable = false)]
         [global::ProtoBuf.ProtoMember (4, Name = "audit")]
         [global::System.Text.Json.Serialization.JsonPropertyName ("audit")]
         [global::Newtonsoft.Json.JsonProperty ("audit")]
@@ -87,7 +87,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 
         private string _DescriptionField;
 
-        [global::Avro.Alias ("description", IsNullable = false)]
+        [Alias ("description", IsNullable = false)]
         [global::ProtoBuf.ProtoMember (5, Name = "description")]
         [global::System.Text.Json.Serialization.JsonPropertyName ("description")]
         [global::Newtonsoft.Json.JsonProperty ("description")]
@@ -95,7 +95,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 
         private LanvaRen.UEM.SchemaRegistry.V1.EntityNs.SupportedDeviceType _DeviceTypeField;
 
-        [global::Avro.Alias ("device_type", IsNullable = false)]
+        [Alias ("device_type", IsNullable = false)]
         [global::ProtoBuf.ProtoMember (6, Name = "device_type")]
         [global::System.Text.Json.Serialization.JsonPropertyName ("device_type")]
         [global::Newtonsoft.Json.JsonProperty ("device_type")]
@@ -103,7 +103,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 
         private bool _IsActiveField;
 
-        [global::Avro.Alias ("is_active", IsNullable = false)]
+        [Alias ("is_active", IsNullable = false)]
         [global::ProtoBuf.ProtoMember (7, Name = "is_active")]
         [global::System.Text.Json.Serialization.JsonPropertyName ("is_active")]
         [global::Newtonsoft.Json.JsonProperty ("is_active")]
@@ -111,7 +111,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 
         private string _NameField;
 
-        [global::Avro.Alias ("name", IsNullable = false)]
+        [Alias ("name", IsNullable = false)]
         [global::ProtoBuf.ProtoMember (8, Name = "name")]
         [global::System.Text.Json.Serialization.JsonPropertyName ("name")]
         [global::Newtonsoft.Json.JsonProperty ("name")]
@@ -123,7 +123,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         [global::Newtonsoft.Json.JsonIgnore]
         public global::System.Guid OrganizationGroupUuid { get { return _OrganizationGroupUuidField; } set { _OrganizationGroupUuidField = Validator.ValidateAndReturn (this, "organization_group_uuid", value, false); } }
 
-        [global::Avro.Alias ("organization_group_uuid", IsNullable = false)]
+        [Alias ("organization_group_uuid", IsNullable = false)]
         [global::ProtoBuf.ProtoMember (9, Name = "organization_group_uuid")]
         [global::System.Text.Json.Serialization.JsonPropertyName ("organization_group_uuid")]
         [global::Newtonsoft.Json.JsonProperty ("organization_group_uuid")]
@@ -131,7 +131,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 
         private global::System.Collections.Generic.IList<string> _PayloadTypesField;
 
-        [global::Avro.Alias ("payload_types", IsNullable = true)]
+        [Alias ("payload_types", IsNullable = true)]
         [global::ProtoBuf.ProtoMember (10, Name = "payload_types")]
         [global::System.Text.Json.Serialization.JsonPropertyName ("payload_types")]
         [global::Newtonsoft.Json.JsonProperty ("payload_types")]
@@ -143,7 +143,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         [global::Newtonsoft.Json.JsonIgnore]
         public global::System.Nullable<global::System.Guid>  CustomerUuid { get { return _CustomerUuidField; } set { _CustomerUuidField = Validator.ValidateAndReturn (this, "customer_uuid", value, true); } }
 
-        [global::Avro.Alias ("customer_uuid", IsNullable = true)]
+        [Alias ("customer_uuid", IsNullable = true)]
         [global::ProtoBuf.ProtoMember (11, Name = "customer_uuid")]
         [global::ProtoBuf.NullWrappedValue]
         [global::System.Text.Json.Serialization.JsonPropertyName ("customer_uuid")]
@@ -172,7 +172,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 
         public override int GetHashCode () { return GetUniqueKeys ().GetHashCode (); }
 
-        System.Collections.Immutable.IImmutableDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.Data.IValidatable.Validate (string groupName) { return Validator.ConvertErrorMap (this, default, groupName); }
+        System.Collections.Immutable.IImmutableDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.IValidatable.Validate (string groupName) { return Validator.ConvertErrorMap (this, default, groupName); }
 
         private object GetUniqueKeys ()
         {

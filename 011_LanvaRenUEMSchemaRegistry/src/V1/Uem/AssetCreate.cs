@@ -42,7 +42,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
         
         IDictionary<string, object> IValidatableInternal.ErrorMap {
             get;
-        }
+        } = new global::System.Collections.Generic.Dictionary<string, object>();
         
         public static bool operator == (AssetCreate left, AssetCreate right) {
             return object.Equals(left, right);

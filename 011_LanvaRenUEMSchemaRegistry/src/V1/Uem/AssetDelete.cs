@@ -8,8 +8,8 @@ using System.Collections.Immutable;
 using System.Text.Json;
 using Newtonsoft.Json;
 using LanvaRen.UEM.Messaging;
-using Avro;
-using Avro.Specific;
+using global::Avro;
+using global::Avro.Specific;
 using ProtoBuf;
 using JsonPropertyNameAttribute = System.Text.Json.Serialization.JsonPropertyNameAttribute;
 
@@ -91,7 +91,7 @@ public sealed class AssetDelete : IAssetEvent, IEquatable<AssetDelete>, IEvent, 
   public override int GetHashCode() =>
     this.GetUniqueKeys().GetHashCode();
 
-  IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+  IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
   IImmutableDictionary<string, object> IValidatable.Validate(string groupName) =>
     Validator.ConvertErrorMap(this, null, groupName);

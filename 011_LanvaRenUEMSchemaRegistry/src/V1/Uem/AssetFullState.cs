@@ -14,7 +14,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 	[Alias("uem.asset_full_state", SchemaUri = "avro://uem/asset_full_state")]
 	[ProtoContract(UseProtoMembersOnly = true, Name = "UemAssetFullState", Origin = "uem.asset_full_state.proto")]
 	[System.CodeDom.Compiler.GeneratedCodeAttribute("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
-	public sealed class AssetFullState : IFullStateEvent, IEquatable<AssetFullState>
+	public sealed class AssetFullState : IFullStateEvent, IEquatable<AssetFullState>, IValidatable, IValidatableInternal
 	{
 		private Guid _TenantUuidField;
 
@@ -94,7 +94,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		}
 		
 
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 		public static bool operator ==(AssetFullState left, AssetFullState right) => object.Equals(left, right);
 		public static bool operator !=(AssetFullState left, AssetFullState right) => !object.Equals(left, right);

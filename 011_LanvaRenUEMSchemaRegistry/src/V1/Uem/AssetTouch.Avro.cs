@@ -75,7 +75,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			set { CustomerUuid = ConvertLogicalType.FromSerializedUuid(value); }
 		}
 
-		System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 		public static bool operator ==(AssetTouch left, AssetTouch right)
 		{
@@ -109,7 +109,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 
 		private object GetUniqueKeys()
 		{
-			return new CompositeKey<System.Guid, System.Guid, long, System.Guid?>(TenantUuid, AssetUuid, SequenceNumber, CustomerUuid);
+			return new { TenantUuid, AssetUuid, SequenceNumber, CustomerUuid };
 		}
 
 		private void SetUniqueKeys(dynamic value)

@@ -3,12 +3,10 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
     using System;
     using System.CodeDom.Compiler;
     using System.Collections.Generic;
-    using Avro;
-    using Avro.Specific;
-    using Avro.Generic;
+    using global::Avro;
+    using global::Avro.Specific;
+    using global::Avro.Generic;
     using ProtoBuf;
-    using LanvaRen.UEM.Messaging.Core.Subject.Validation;
-    using LanvaRen.UEM.Messaging.Core.Subject;
     using Newtonsoft.Json;
     using System.Text.Json.Serialization;
     using System.Collections.Immutable;
@@ -17,7 +15,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
     [GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
     [ProtoContract(Name="UemAssetUpdate", Origin="uem.asset_update.proto", UseProtoMembersOnly=true)]
     [Alias("uem.asset_update", SchemaUri="avro://uem/asset_update")]
-    public sealed class AssetUpdate : global::LanvaRen.UEM.SchemaRegistry.V1.EventNs.IUpdateEvent, System.IEquatable<AssetUpdate>, global::IAssetEvent
+    public sealed class AssetUpdate : global::LanvaRen.UEM.SchemaRegistry.V1.EventNs.IUpdateEvent, System.IEquatable<AssetUpdate>, IAssetEvent, IValidatable, IValidatableInternal
     {
         /// <summary>Asset tenant uuid</summary>
         private global::System.Guid _TenantUuidField;
@@ -147,7 +145,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             }
         }
 
-        System.Collections.Generic.IDictionary<string, object> LanvaRen.UEM.Messaging.Core.Subject.Validation.IValidatableInternal.ErrorMap { get; }
+        System.Collections.Generic.IDictionary<string, object> LanvaRen.UEM.SchemaRegistry.IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         public static bool operator == (AssetUpdate left, AssetUpdate right)
         {

@@ -35,7 +35,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		[System.Text.Json.Serialization.JsonPropertyName(@"new_value")]
 		public string NewValue { get => _NewValueField; set => _NewValueField = Validator.ValidateAndReturn(this, "new_value", value, false); }
 
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 		public static bool operator ==(AttributeChanged left, AttributeChanged right) => Equals(left, right);
 		public static bool operator !=(AttributeChanged left, AttributeChanged right) => !Equals(left, right);
 		public bool Equals(AttributeChanged other) => !(other is null) && GetUniqueKeys().Equals(other.GetUniqueKeys());

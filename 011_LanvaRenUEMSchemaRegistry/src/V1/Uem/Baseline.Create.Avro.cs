@@ -28,7 +28,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			set { _SequenceNumberField = Validator.ValidateAndReturn<BaselineCreate, long>(this, "sequence_number", value, false); }
 		}
 
-		System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 		public static bool operator ==(BaselineCreate left, BaselineCreate right)
 		{
@@ -62,7 +62,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 
 		private object GetUniqueKeys()
 		{
-			return new CompositeKey<Baseline, long>(this.Baseline, SequenceNumber);
+			return new { this.Baseline, SequenceNumber };
 		}
 
 		private void SetUniqueKeys(dynamic value)

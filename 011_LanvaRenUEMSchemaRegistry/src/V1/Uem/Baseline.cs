@@ -11,8 +11,8 @@ using System.ComponentModel;
 using LanvaRen.UEM.SchemaRegistry.V1.Uem;
 namespace LanvaRen.UEM.SchemaRegistry.V1.Uem{
     using System;
-    using Avro;
-    using Avro.Specific;
+    using global::Avro;
+    using global::Avro.Specific;
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
     [ProtoBuf.ProtoContractAttribute(Name=@"UemBaseline", UseProtoMembersOnly=true, Origin=@"uem.baseline.proto")]
@@ -464,7 +464,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem{
             }
         }
 
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         public static bool operator ==(Baseline left, Baseline right)
         {
@@ -509,7 +509,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem{
 
         private object GetUniqueKeys()
         {
-            return new UniqueKey<Guid> (this.Uuid);
+            return new { this.Uuid };
         }
 
         private void SetUniqueKeys(object value)

@@ -1,5 +1,3 @@
-using LanvaRen.UEM.Messaging.Events.Validation;
-using LanvaRen.UEM.Messaging.Logical;
 using global::System;
 using global::System.Collections;
 using global::System.Collections.Generic;
@@ -176,7 +174,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		/// The field order must match SetUniqueKeys and the Equals contract.
 		/// </summary>
 		private object GetUniqueKeys() =>
-			new TupleExtensions.TupleN<global::System.Guid,global::System.Guid,long,global::System.Guid?>(this.TenantUuid,this.Uuid,this.SequenceNumber,this.CustomerUuid);
+			new { this.TenantUuid, this.Uuid, this.SequenceNumber, this.CustomerUuid };
 
 		/// <summary>
 		/// Each assignment goes through the validating setters. Member names are resolved at

@@ -74,7 +74,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		[System.Text.Json.Serialization.JsonPropertyName("customer_uuid")]
 		public global::System.String SerializedCustomerUuid { get => ConvertLogicalType.ToSerializedUuid(CustomerUuid); set => CustomerUuid = ConvertLogicalType.FromSerializedUuid(value); }
 
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 		/// <summary>
 		/// object.Equals returns true when both sides are null and false when only one is, and

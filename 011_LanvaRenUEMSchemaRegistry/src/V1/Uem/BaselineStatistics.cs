@@ -1,5 +1,3 @@
-using LanvaRen.UEM.Messaging.Events.Validation;
-using LanvaRen.UEM.Messaging.Logical;
 using global::System;
 using global::System.Collections;
 using global::System.Collections.Generic;
@@ -129,7 +127,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		/// which events compare equal.
 		/// </summary>
 		private object GetUniqueKeys() =>
-			new TupleExtensions.TupleN<global::System.Guid,global::System.Guid,int>(this.TenantUuid,this.CustomerUuid,this.Count);
+			new { this.TenantUuid, this.CustomerUuid, this.Count };
 
 		/// <summary>
 		/// Assigns through the validating setters. A value lacking one of these members fails at

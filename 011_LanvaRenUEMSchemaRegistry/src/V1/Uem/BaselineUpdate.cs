@@ -1,5 +1,4 @@
 namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
-  using Alias = Avro.AliasAttribute;
   using System;
   using System.Collections.Generic;
   using System.Collections.Immutable;
@@ -110,7 +109,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
       }
     }
     
-    IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+    IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
     
     /// <summary>
     /// <para>Determines whether the specified <see cref="global::LanvaRen.UEM.SchemaRegistry.V1.Uem.BaselineUpdate"/> values are same.</para>

@@ -547,7 +547,7 @@ public sealed class Book :
         return Validator.ConvertErrorMap<Book>(this, null, groupName);
     }
     
-    System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+    System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
     
     private object GetUniqueKeys()
     {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Text.Json.Serialization;
-using LanvaRen.UEM.Messaging.Serialization;
 
 // @generated
 // This file is auto-generated. Do not edit manually.
@@ -133,7 +132,7 @@ public sealed class BookDelete : IEquatable<BookDelete>, IBookEvent, IEvent, IVa
     System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap
     {
         get;
-    }
+    } = new global::System.Collections.Generic.Dictionary<string, object>();
 
     public override int GetHashCode() => GetUniqueKeys().GetHashCode();
 

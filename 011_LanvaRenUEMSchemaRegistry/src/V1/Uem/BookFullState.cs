@@ -177,7 +177,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         /// <summary>
         /// Gets the error dictionary (for internal use only)
         /// </summary>
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         #region Public override Methods
         public static bool operator ==(BookFullState left, BookFullState right)

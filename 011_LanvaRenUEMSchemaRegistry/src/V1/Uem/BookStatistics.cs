@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Text.Json.Serialization;
-using LanvaRen.UEM.Messaging.Serialization;
 
 // @generated
 // This file is auto-generated. Do not edit manually.
@@ -101,7 +100,7 @@ public sealed class BookStatistics : IEquatable<BookStatistics>, IBookEvent, IEv
     System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap
     {
         get;
-    }
+    } = new global::System.Collections.Generic.Dictionary<string, object>();
 
     public override int GetHashCode() => GetUniqueKeys().GetHashCode();
 

@@ -89,7 +89,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		IDictionary<string, object> IValidatableInternal.ErrorMap
 		{
 			get;
-		}
+		} = new global::System.Collections.Generic.Dictionary<string, object>();
 		public static bool operator ==(BookSupport left, BookSupport right)
 		{
 			return object.Equals(left, right);

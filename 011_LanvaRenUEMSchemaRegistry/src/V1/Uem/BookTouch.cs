@@ -30,7 +30,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             get { return this._TenantUuidField; }
             // The setter validates before storing, so any assignment, including one from
             // deserialization, goes through the validator for tenant_uuid.
-            set { this._TenantUuidField = Validator.ValidateAndReturn(this, @"tenant_uuid", value, suppressException: false); }
+            set { this._TenantUuidField = Validator.ValidateAndReturn(this, @"tenant_uuid", value, isNullable: false); }
         }
 
         [Alias("tenant_uuid", IsNullable = false)]
@@ -50,7 +50,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         public System.Guid Uuid
         {
             get { return this._UuidField; }
-            set { this._UuidField = Validator.ValidateAndReturn(this, @"uuid", value, suppressException: false); }
+            set { this._UuidField = Validator.ValidateAndReturn(this, @"uuid", value, isNullable: false); }
         }
 
         [Alias("uuid", IsNullable = false)]
@@ -70,7 +70,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         public long SequenceNumber
         {
             get { return this._SequenceNumberField; }
-            set { this._SequenceNumberField = Validator.ValidateAndReturn(this, @"sequence_number", value, suppressException: false); }
+            set { this._SequenceNumberField = Validator.ValidateAndReturn(this, @"sequence_number", value, isNullable: false); }
         }
 
         [JsonIgnore, System.Text.Json.Serialization.JsonIgnore]
@@ -79,7 +79,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             get { return this._CustomerUuidField; }
             // Unlike the required fields, the exception is suppressed here. Whatever the validator
             // returns is stored.
-            set { this._CustomerUuidField = Validator.ValidateAndReturn(this, @"customer_uuid", value, suppressException: true); }
+            set { this._CustomerUuidField = Validator.ValidateAndReturn(this, @"customer_uuid", value, isNullable: true); }
         }
 
         /// <summary>
@@ -96,7 +96,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             set { this.CustomerUuid = ConvertLogicalType.FromSerializedUuid(value); }
         }
 
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         /// <summary>
         /// Returns true if values are equal.

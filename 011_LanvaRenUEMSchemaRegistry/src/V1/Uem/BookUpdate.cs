@@ -154,7 +154,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         IDictionary <string, object> IValidatableInternal.ErrorMap
         {
             get;
-        }
+        } = new global::System.Collections.Generic.Dictionary<string, object>();
         
         private object GetUniqueKeys()
         {

@@ -7,7 +7,6 @@ using Binder = Microsoft.CSharp.RuntimeBinder.Binder;
 using Avro;
 using Avro.Specific;
 using LanvaRen.UEM.Messaging;
-using LanvaRen.UEM.Messaging.Attributes;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -22,7 +21,6 @@ using BufferList = Microsoft.Extensions.ObjectPool.ObjectPool<System.Collections
 namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 {
     using System.CodeDom.Compiler;
-    using Alias = LanvaRen.UEM.Messaging.Attributes.AliasAttribute;
     using JsonIgnoreAttribute = System.Text.Json.Serialization.JsonIgnoreAttribute;
     using JsonPropertyNameAttribute = System.Text.Json.Serialization.JsonPropertyNameAttribute;
     [GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
@@ -329,7 +327,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             get => ConvertLogicalType.ToSerializedUuid(CustomerUuid);
             set => CustomerUuid = ConvertLogicalType.FromSerializedUuid(value);
         }
-        System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
         public static bool operator ==(Certificate left, Certificate right) => Equals(left, right);
         public static bool operator !=(Certificate left, Certificate right) => !Equals(left, right);
         public int CompareTo(Certificate other)

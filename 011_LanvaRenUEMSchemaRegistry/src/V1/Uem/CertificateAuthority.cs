@@ -1,7 +1,6 @@
 using Avro;
 using Avro.Generic;
 using LanvaRen.UEM.SchemaRegistry.Events;
-using LanvaRen.UEM.SchemaRegistry.Utils;
 using LanvaRen.UEM.SchemaRegistry.V1.EntityNs;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -279,6 +278,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             set => _DescriptionField = Validator.ValidateAndReturn(this, "description", value, isNullable: true);
         }
 
+        private readonly IDictionary<String, Object> _ErrError = new Dictionary<String, Object>();
         IDictionary<String, Object> IValidatableInternal.ErrorMap => _ErrError;
 
         IImmutableDictionary<String, Object> IValidatable.Validate(String groupName)

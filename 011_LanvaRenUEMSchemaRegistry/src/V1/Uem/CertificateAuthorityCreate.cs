@@ -33,7 +33,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         {
             get { return this._CertificateAuthorityField; }
             // A required field. The validator runs with exceptions enabled on every assignment.
-            set { this._CertificateAuthorityField = Validator.ValidateAndReturn(this, @"certificate_authority", value, suppressException: false); }
+            set { this._CertificateAuthorityField = Validator.ValidateAndReturn(this, @"certificate_authority", value, isNullable: false); }
         }
 
         [Alias("sequence_number", IsNullable = false)]
@@ -44,10 +44,10 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             get { return this._SequenceNumberField; }
             // Protobuf field 2 here, whereas in BookTouch sequence_number is field 3, so tag
             // numbers are per message.
-            set { this._SequenceNumberField = Validator.ValidateAndReturn(this, @"sequence_number", value, suppressException: false); }
+            set { this._SequenceNumberField = Validator.ValidateAndReturn(this, @"sequence_number", value, isNullable: false); }
         }
 
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         /// <summary>
         /// Returns true if values are equal.

@@ -90,7 +90,7 @@ public sealed class CertificateAuthorityDelete : IEquatable<CertificateAuthority
     }
 
     /// <inheritdoc />
-    IDictionary<string, object?> IValidatableInternal.ErrorMap { get; }
+    IDictionary<string, object?> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
     public static bool operator ==(CertificateAuthorityDelete? left, CertificateAuthorityDelete? right) =>
         Equals(left, right);

@@ -7,7 +7,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
     [System.CodeDom.Compiler.GeneratedCodeAttribute("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
     [Alias("uem.certificate_authority_full_state", SchemaUri = "avro://uem/certificate_authority_full_state")]
     [ProtoBuf.ProtoContractAttribute(UseProtoMembersOnly = true, Name = "UemCertificateAuthorityFullState", Origin = "uem.certificate_authority_full_state.proto")]
-    public sealed class CertificateAuthorityFullState : System.IEquatable<global::LanvaRen.UEM.SchemaRegistry.V1.Uem.CertificateAuthorityFullState>, global::LanvaRen.UEM.SchemaRegistry.V1.EventNs.IFullStateEvent, ICertificateAuthorityEvent
+    public sealed class CertificateAuthorityFullState : System.IEquatable<global::LanvaRen.UEM.SchemaRegistry.V1.Uem.CertificateAuthorityFullState>, global::LanvaRen.UEM.SchemaRegistry.V1.EventNs.IFullStateEvent, ICertificateAuthorityEvent, IValidatable, IValidatableInternal
     {
         private System.Guid _TenantUuidField;
         [Newtonsoft.Json.JsonIgnore]
@@ -31,11 +31,11 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         {
             get
             {
-                return global::LanvaRen.UEM.SchemaRegistry.V1.Uem.ConvertLogicalType.ToSerializedUuid(TenantUuid) ?? global::LanvaRen.UEM.SchemaRegistry.V1.EventNs.DefaultValue.For<string>();
+                return global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedUuid(TenantUuid) ?? global::LanvaRen.UEM.SchemaRegistry.DefaultValue.For<string>();
             }
             set
             {
-                TenantUuid = global::LanvaRen.UEM.SchemaRegistry.V1.Uem.ConvertLogicalType.FromSerializedUuid(value) ?? global::LanvaRen.UEM.SchemaRegistry.V1.EventNs.DefaultValue.For<System.Guid>();
+                TenantUuid = global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedUuid(value) ?? global::LanvaRen.UEM.SchemaRegistry.DefaultValue.For<System.Guid>();
             }
         }
         private System.Guid _CertificateAuthorityUuidField;
@@ -60,11 +60,11 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         {
             get
             {
-                return global::LanvaRen.UEM.SchemaRegistry.V1.Uem.ConvertLogicalType.ToSerializedUuid(CertificateAuthorityUuid) ?? global::LanvaRen.UEM.SchemaRegistry.V1.EventNs.DefaultValue.For<string>();
+                return global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedUuid(CertificateAuthorityUuid) ?? global::LanvaRen.UEM.SchemaRegistry.DefaultValue.For<string>();
             }
             set
             {
-                CertificateAuthorityUuid = global::LanvaRen.UEM.SchemaRegistry.V1.Uem.ConvertLogicalType.FromSerializedUuid(value) ?? global::LanvaRen.UEM.SchemaRegistry.V1.EventNs.DefaultValue.For<System.Guid>();
+                CertificateAuthorityUuid = global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedUuid(value) ?? global::LanvaRen.UEM.SchemaRegistry.DefaultValue.For<System.Guid>();
             }
         }
         private System.Collections.Generic.IList<global::LanvaRen.UEM.SchemaRegistry.V1.EventNs.AttributeChange> _AttributesField;
@@ -122,14 +122,14 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         {
             get
             {
-                return global::LanvaRen.UEM.SchemaRegistry.V1.Uem.ConvertLogicalType.ToSerializedUuid(CustomerUuid);
+                return global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedUuid(CustomerUuid);
             }
             set
             {
-                CustomerUuid = global::LanvaRen.UEM.SchemaRegistry.V1.Uem.ConvertLogicalType.FromSerializedUuid(value);
+                CustomerUuid = global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedUuid(value);
             }
         }
-        System.Collections.Generic.IDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.V1.EventNs.IValidatableInternal.ErrorMap { get; }
+        System.Collections.Generic.IDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
         /// <summary>
         /// Compares the values of all suitable fields in two <see cref="global::LanvaRen.UEM.SchemaRegistry.V1.Uem.CertificateAuthorityFullState"/> objects for equality using natural equality rules.
         /// </summary>
@@ -159,7 +159,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         {
             return GetUniqueKeys().GetHashCode();
         }
-        System.Collections.Immutable.IImmutableDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.V1.EventNs.IValidatable.Validate(string? groupName)
+        System.Collections.Immutable.IImmutableDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.IValidatable.Validate(string? groupName)
         {
             return Validator.ConvertErrorMap<global::LanvaRen.UEM.SchemaRegistry.V1.Uem.CertificateAuthorityFullState?>(this, null, groupName);
         }

@@ -69,7 +69,7 @@ public sealed class CertificateAuthorityStatistics : IEquatable<CertificateAutho
     }
 
     /// <inheritdoc />
-    IDictionary<string, object?> IValidatableInternal.ErrorMap { get; }
+    IDictionary<string, object?> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
     public static bool operator ==(CertificateAuthorityStatistics? left, CertificateAuthorityStatistics? right) =>
         Equals(left, right);

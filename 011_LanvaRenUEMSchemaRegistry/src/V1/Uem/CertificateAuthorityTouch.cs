@@ -4,10 +4,6 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Text.Json.Serialization;
 using LanvaRen.UEM.Messaging;
-using LanvaRen.UEM.Messaging.Avro;
-using LanvaRen.UEM.Messaging.Avro.Extensions;
-using LanvaRen.UEM.Messaging.Avro.Extensions.Protobuf;
-using LanvaRen.UEM.Messaging.Validation;
 using Microsoft.Extensions.ObjectPool;
 using Newtonsoft.Json;
 using ProtoBuf;
@@ -106,7 +102,7 @@ public long SequenceNumber
     [JsonPropertyName("customer_uuid")]
 public string SerializedCustomerUuid { get => ConvertLogicalType.ToSerializedUuid(CustomerUuid); set => CustomerUuid = ConvertLogicalType.FromSerializedUuid(value); }
 
-    IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+    IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
     /// <summary>
     ///     Override ==

@@ -136,7 +136,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         /// Surface hidden properties and methods for errors.
         /// </summary>
 
-        System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap {get;}
+        System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap {get;} = new global::System.Collections.Generic.Dictionary<string, object>();
         /// <summary>
         /// The anonymous object's generated Equals and GetHashCode make it the single source for
         /// equality and hashing; adding a member here changes both at once.

@@ -100,7 +100,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             set => CustomerUuid = ConvertLogicalType.FromSerializedUuid(value);
         }
 
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
         public static bool operator ==(CertificateDelete left, CertificateDelete right) => Equals(left, right);
         public static bool operator !=(CertificateDelete left, CertificateDelete right) => !Equals(left, right);
         public bool Equals(CertificateDelete other) => !(other is null) && GetUniqueKeys().Equals(other.GetUniqueKeys());

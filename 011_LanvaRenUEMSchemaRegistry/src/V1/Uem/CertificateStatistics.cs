@@ -76,7 +76,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             set => _CountField = Validator.ValidateAndReturn(this, "count", value, false);
         }
 
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
         public static bool operator ==(CertificateStatistics left, CertificateStatistics right) => Equals(left, right);
         public static bool operator !=(CertificateStatistics left, CertificateStatistics right) => !Equals(left, right);
         public bool Equals(CertificateStatistics other) => !(other is null) && GetUniqueKeys().Equals(other.GetUniqueKeys());

@@ -30,7 +30,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		[System.Text.Json.Serialization.JsonPropertyName(@"enrollment_user")]
 		public EnrollmentUser EnrollmentUser { get => _EnrollmentUserField; set => _EnrollmentUserField = Validator.ValidateAndReturn(this, "enrollment_user", value, false); }
 
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 		public static bool operator ==(Channel left, Channel right) => Equals(left, right);
 		public static bool operator !=(Channel left, Channel right) => !Equals(left, right);
 		public bool Equals(Channel other) => !(other is null) && GetUniqueKeys().Equals(other.GetUniqueKeys());

@@ -105,7 +105,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         public override int GetHashCode() => this.GetUniqueKeys().GetHashCode();
 
         // IValidatable
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         IImmutableDictionary<string, object> IValidatable.Validate(string groupName) => Validator.ConvertErrorMap(this, null, groupName);
 

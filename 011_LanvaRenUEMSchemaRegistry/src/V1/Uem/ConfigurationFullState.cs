@@ -97,7 +97,7 @@ public sealed class ConfigurationFullState : IFullStateEvent, System.IEquatable<
 		set => CustomerUuid = ConvertLogicalType.FromSerializedUuid(value);
 	}
 
-	IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+	IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 	public static bool operator ==(ConfigurationFullState? left, ConfigurationFullState? right) => Equals(left, right);
 

@@ -7,12 +7,10 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
 	/*
 		DSL dependency files
 	*/
-	using LanvaRen.UEM.SchemaRegistry.V1.EventNs.Internal;
-	using Avro;
-	using Avro.Generic;
+	using global::Avro;
+	using global::Avro.Generic;
 	using LanvaRen.UEM.SchemaRegistry.V1.EventNs;
 	
-	using Alias = LanvaRen.UEM.SchemaRegistry.Avro.AliasAttribute;
 	
 	
 	[System.CodeDom.Compiler.GeneratedCodeAttribute("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
@@ -134,7 +132,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
 		
 		IDictionary<string, object> IValidatableInternal.ErrorMap {
 			get;
-		}
+		} = new global::System.Collections.Generic.Dictionary<string, object>();
 		
 		/// <summary>
 		/// Equality test operator. Performs a deep equality comparison.

@@ -419,7 +419,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem{
             get { return ConvertLogicalType.ToSerializedUuid(CustomerUuid); }
             set { CustomerUuid = ConvertLogicalType.FromSerializedUuid(value); }
         }
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
         object IEntityRef<Content>.UniqueKeys
         {
             get { return GetUniqueKeys(); }

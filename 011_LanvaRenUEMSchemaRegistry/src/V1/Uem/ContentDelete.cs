@@ -26,7 +26,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         public Guid TenantUuid
         {
             get { return _TenantUuidField; }            
-            set { _TenantUuidField = ValidateAndReturn(this, "tenant_uuid", value, isNullableType: false); }
+            set { _TenantUuidField = Validator.ValidateAndReturn(this, "tenant_uuid", value, isNullable: false); }
         }
 
         [Alias(@"tenant_uuid", IsNullable=false)]
@@ -41,7 +41,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         public Guid ContentUuid
         {
             get { return _ContentUuidField; }            
-            set { _ContentUuidField = ValidateAndReturn(this, "content_uuid", value, isNullableType: false); }
+            set { _ContentUuidField = Validator.ValidateAndReturn(this, "content_uuid", value, isNullable: false); }
         }
 
         [Alias(@"content_uuid", IsNullable=false)]
@@ -58,13 +58,13 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         public long SequenceNumber
         {
             get { return _SequenceNumberField; }            
-            set { _SequenceNumberField = ValidateAndReturn(this, "sequence_number", value, isNullableType: false); }
+            set { _SequenceNumberField = Validator.ValidateAndReturn(this, "sequence_number", value, isNullable: false); }
         }
         [JsonIgnore, STJ::JsonIgnore]
         public Guid? CustomerUuid
         {
             get { return _CustomerUuidField; }            
-            set { _CustomerUuidField = ValidateAndReturn(this, "customer_uuid", value, isNullableType: true); }
+            set { _CustomerUuidField = Validator.ValidateAndReturn(this, "customer_uuid", value, isNullable: true); }
         }
 
         [Alias(@"customer_uuid", IsNullable=true)]
@@ -75,7 +75,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             get { return ConvertLogicalType.ToSerializedUuid(CustomerUuid); }
             set { CustomerUuid = ConvertLogicalType.FromSerializedUuid(value); }
         }
-        IDictionary<String, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<String, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
         public static bool operator ==(ContentDelete left, ContentDelete right)
         {
             return Object.Equals(left, right);
@@ -103,7 +103,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         
         IImmutableDictionary<String, object> IValidatable.Validate(String groupName)
         {
-            return ConvertErrorMap<ContentDelete>(this, groupName: groupName);
+            return Validator.ConvertErrorMap<ContentDelete>(this, groupName: groupName);
         }
 
         private Object GetUniqueKeys()

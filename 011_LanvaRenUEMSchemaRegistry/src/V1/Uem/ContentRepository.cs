@@ -8,9 +8,8 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
     using LanvaRen.UEM.SchemaRegistry.Events;
     using LanvaRen.UEM.SchemaRegistry.V1.EntityNs;
     using LanvaRen.UEM.SchemaRegistry.V1.Uem;
-    using LanvaRen.UEM.SchemaRegistry.Validation;
-    using Avro;
-    using Avro.Specific;
+    using global::Avro;
+    using global::Avro.Specific;
     using Newtonsoft;
     using Newtonsoft.Json;
     using ProtoBuf;
@@ -44,7 +43,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         private IList<Guid> _ParentOrganizationGroupUuidsField;
         private Guid? _CustomerUuidField;
 
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         ContentRepositoryCreate ICreatable<ContentRepository, ContentRepositoryCreate>.GetEventPayload(long sequenceNumber)
         {

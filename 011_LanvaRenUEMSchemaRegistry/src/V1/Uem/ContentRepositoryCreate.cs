@@ -26,7 +26,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         public ContentRepository Content
         {
             get { return _ContentField; }            
-            set { _ContentField = ValidateAndReturn(this, "content", value, isNullableType: false); }
+            set { _ContentField = Validator.ValidateAndReturn(this, "content", value, isNullable: false); }
         }
         [Alias(@"sequence_number", IsNullable=false)]
         [ProtoMember(2, Name = "sequence_number")]
@@ -34,9 +34,9 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         public long SequenceNumber
         {
             get { return _SequenceNumberField; }            
-            set { _SequenceNumberField = ValidateAndReturn(this, "sequence_number", value, isNullableType: false); }
+            set { _SequenceNumberField = Validator.ValidateAndReturn(this, "sequence_number", value, isNullable: false); }
         }
-        IDictionary<String, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<String, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
         public static bool operator ==(ContentRepositoryCreate left, ContentRepositoryCreate right)
         {
             return Object.Equals(left, right);
@@ -64,7 +64,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         
         IImmutableDictionary<String, object> IValidatable.Validate(String groupName)
         {
-            return ConvertErrorMap<ContentRepositoryCreate>(this, groupName: groupName);
+            return Validator.ConvertErrorMap<ContentRepositoryCreate>(this, groupName: groupName);
         }
 
         private Object GetUniqueKeys()

@@ -14,9 +14,9 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
     /// and collide in sets and dictionary keys.
     /// </summary>
     [global::System.CodeDom.Compiler.GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
-    [global::Alias("uem.content_repository_delete", SchemaUri = "avro://uem/content_repository_delete")]
+    [Alias("uem.content_repository_delete", SchemaUri = "avro://uem/content_repository_delete")]
     [global::ProtoBuf.ProtoContractAttribute(UseProtoMembersOnly = true, Name = "UemContentRepositoryDelete", Origin = "uem.content_repository_delete.proto")]
-    public sealed class ContentRepositoryDelete : global::System.IEquatable<ContentRepositoryDelete>, global::LanvaRen.UEM.SchemaRegistry.V1.Uem.IContentEvent
+    public sealed class ContentRepositoryDelete : global::System.IEquatable<ContentRepositoryDelete>, global::LanvaRen.UEM.SchemaRegistry.V1.Uem.IContentEvent, IValidatable, IValidatableInternal
     {
         private global::System.Guid _TenantUuidField;
         [global::Newtonsoft.Json.JsonIgnore]
@@ -32,7 +32,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
                 // Every assignment goes through the validator, including the one made while
                 // deserializing, so a bad value fails or is recorded at the moment it is set. The
                 // false argument marks the field as required.
-                _TenantUuidField = global::LanvaRen.UEM.SchemaRegistry.V1.Validator.ValidateAndReturn<global::LanvaRen.UEM.SchemaRegistry.V1.Uem.ContentRepositoryDelete, global::System.Guid>(this, "tenant_uuid", value, false);
+                _TenantUuidField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn<global::LanvaRen.UEM.SchemaRegistry.V1.Uem.ContentRepositoryDelete, global::System.Guid>(this, "tenant_uuid", value, false);
             }
         }
         /// <summary>
@@ -40,7 +40,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         /// libraries, so renaming or retagging this member changes the wire contract for JSON,
         /// Protobuf and Avro together.
         /// </summary>
-        [global::Alias("tenant_uuid", IsNullable = false)]
+        [Alias("tenant_uuid", IsNullable = false)]
         [global::ProtoBuf.ProtoMemberAttribute(1, Name = "tenant_uuid")]
         [global::Newtonsoft.Json.JsonProperty("tenant_uuid")]
         [global::System.Text.Json.Serialization.JsonPropertyName("tenant_uuid")]
@@ -50,15 +50,15 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             {
                 // If conversion yields null, the getter writes the default string instead, so a
                 // non-nullable field never serializes as null.
-                return global::LanvaRen.UEM.SchemaRegistry.V1.ConvertLogicalType.ToSerializedUuid(this.TenantUuid) ?? global::LanvaRen.UEM.SchemaRegistry.V1.DefaultValue.For<global::System.String>();
+                return global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedUuid(this.TenantUuid) ?? global::LanvaRen.UEM.SchemaRegistry.DefaultValue.For<global::System.String>();
             }
             set
             {
                 // A value that does not convert falls back to the default Guid rather than leaving
                 // the previous value in place, so a required UUID is always overwritten on
                 // deserialization.
-                var from = global::LanvaRen.UEM.SchemaRegistry.V1.ConvertLogicalType.FromSerializedUuid(value);
-                this.TenantUuid = from ?? global::LanvaRen.UEM.SchemaRegistry.V1.DefaultValue.For<global::System.Guid>();
+                var from = global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedUuid(value);
+                this.TenantUuid = from ?? global::LanvaRen.UEM.SchemaRegistry.DefaultValue.For<global::System.Guid>();
             }
         }
         private global::System.Guid _ContentRepositoryUuidField;
@@ -72,10 +72,10 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             }
             set
             {
-                _ContentRepositoryUuidField = global::LanvaRen.UEM.SchemaRegistry.V1.Validator.ValidateAndReturn<global::LanvaRen.UEM.SchemaRegistry.V1.Uem.ContentRepositoryDelete, global::System.Guid>(this, "content_repository_uuid", value, false);
+                _ContentRepositoryUuidField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn<global::LanvaRen.UEM.SchemaRegistry.V1.Uem.ContentRepositoryDelete, global::System.Guid>(this, "content_repository_uuid", value, false);
             }
         }
-        [global::Alias("content_repository_uuid", IsNullable = false)]
+        [Alias("content_repository_uuid", IsNullable = false)]
         [global::ProtoBuf.ProtoMemberAttribute(2, Name = "content_repository_uuid")]
         [global::Newtonsoft.Json.JsonProperty("content_repository_uuid")]
         [global::System.Text.Json.Serialization.JsonPropertyName("content_repository_uuid")]
@@ -83,12 +83,12 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         {
             get
             {
-                return global::LanvaRen.UEM.SchemaRegistry.V1.ConvertLogicalType.ToSerializedUuid(this.ContentRepositoryUuid) ?? global::LanvaRen.UEM.SchemaRegistry.V1.DefaultValue.For<global::System.String>();
+                return global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedUuid(this.ContentRepositoryUuid) ?? global::LanvaRen.UEM.SchemaRegistry.DefaultValue.For<global::System.String>();
             }
             set
             {
-                var from = global::LanvaRen.UEM.SchemaRegistry.V1.ConvertLogicalType.FromSerializedUuid(value);
-                this.ContentRepositoryUuid = from ?? global::LanvaRen.UEM.SchemaRegistry.V1.DefaultValue.For<global::System.Guid>();
+                var from = global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedUuid(value);
+                this.ContentRepositoryUuid = from ?? global::LanvaRen.UEM.SchemaRegistry.DefaultValue.For<global::System.Guid>();
             }
         }
         private long _SequenceNumberField;
@@ -96,7 +96,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         /// Protobuf tag 3 and the name sequence_number are part of the wire format; changing either
         /// breaks compatibility with existing messages.
         /// </summary>
-        [global::Alias("sequence_number", IsNullable = false)]
+        [Alias("sequence_number", IsNullable = false)]
         [global::ProtoBuf.ProtoMemberAttribute(3, Name = "sequence_number")]
         [global::Newtonsoft.Json.JsonProperty("sequence_number")]
         [global::System.Text.Json.Serialization.JsonPropertyName("sequence_number")]
@@ -108,7 +108,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             }
             set
             {
-                _SequenceNumberField = global::LanvaRen.UEM.SchemaRegistry.V1.Validator.ValidateAndReturn<global::LanvaRen.UEM.SchemaRegistry.V1.Uem.ContentRepositoryDelete, long>(this, "sequence_number", value, false);
+                _SequenceNumberField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn<global::LanvaRen.UEM.SchemaRegistry.V1.Uem.ContentRepositoryDelete, long>(this, "sequence_number", value, false);
             }
         }
         private global::System.Nullable<global::System.Guid> _CustomerUuidField;
@@ -124,7 +124,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             {
                 // The true argument allows null, matching the optional customer_uuid in the
                 // schema.
-                _CustomerUuidField = global::LanvaRen.UEM.SchemaRegistry.V1.Validator.ValidateAndReturn<global::LanvaRen.UEM.SchemaRegistry.V1.Uem.ContentRepositoryDelete, global::System.Nullable<global::System.Guid>>(this, "customer_uuid", value, true);
+                _CustomerUuidField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn<global::LanvaRen.UEM.SchemaRegistry.V1.Uem.ContentRepositoryDelete, global::System.Nullable<global::System.Guid>>(this, "customer_uuid", value, true);
             }
         }
         /// <summary>
@@ -132,7 +132,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         /// substituting a default. NullWrappedValue lets Protobuf tell an absent customer apart
         /// from a present one.
         /// </summary>
-        [global::Alias("customer_uuid", IsNullable = true)]
+        [Alias("customer_uuid", IsNullable = true)]
         [global::ProtoBuf.ProtoMemberAttribute(4, Name="customer_uuid")]
         [global::ProtoBuf.NullWrappedValueAttribute]
         [global::Newtonsoft.Json.JsonProperty("customer_uuid")]
@@ -141,15 +141,15 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         {
             get
             {
-                return global::LanvaRen.UEM.SchemaRegistry.V1.ConvertLogicalType.ToSerializedUuid(this.CustomerUuid);
+                return global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedUuid(this.CustomerUuid);
             }
             set
             {
-                var from = global::LanvaRen.UEM.SchemaRegistry.V1.ConvertLogicalType.FromSerializedUuid(value);
+                var from = global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedUuid(value);
                 this.CustomerUuid = from;
             }
         }
-        global::System.Collections.Generic.IDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.V1.IValidatableInternal.ErrorMap { get; }
+        global::System.Collections.Generic.IDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
         /// <summary>
         /// The operators go through object.Equals, so two null operands compare equal and a single
         /// null compares unequal without a NullReferenceException.
@@ -169,7 +169,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         public bool Equals(ContentRepositoryDelete other) => other is not null && GetUniqueKeys().Equals(other.GetUniqueKeys());
         public override bool Equals(object obj) => Equals(obj as ContentRepositoryDelete);
         public override int GetHashCode() => GetUniqueKeys().GetHashCode();
-        global::System.Collections.Immutable.IImmutableDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.V1.IValidatable.Validate(string groupName)
+        global::System.Collections.Immutable.IImmutableDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.IValidatable.Validate(string groupName)
         {
               return Validator.ConvertErrorMap<ContentRepositoryDelete>(this, null, groupName);
         }

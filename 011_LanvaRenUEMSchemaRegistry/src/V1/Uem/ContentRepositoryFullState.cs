@@ -158,7 +158,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         IDictionary<string, object> IValidatableInternal.ErrorMap
         {
             get;
-        }
+        } = new global::System.Collections.Generic.Dictionary<string, object>();
         /// <summary>
         /// Indicates whether two models are equal. Two models are considered equal if their field values are equal.
         /// </summary>

@@ -1,7 +1,4 @@
 using Avro;
-using LanvaRen.UEM.Messaging.API;
-using LanvaRen.UEM.Messaging.API.Serialization;
-using LanvaRen.UEM.Utilities.Exceptions;
 using System;
 using System.Collections.Generic;
 using ProtoBuf;
@@ -14,7 +11,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 	    /// Indicates the source content repository potentially contains missing content that needs to be reloaded during next trigger.
 	    /// </summary>
 	[GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
-	[Avro.Alias("uem.content_repository_touch", SchemaUri = "avro://uem/content_repository_touch")]
+	[Alias("uem.content_repository_touch", SchemaUri = "avro://uem/content_repository_touch")]
 	[ProtoBuf.ProtoContract(UseProtoMembersOnly = true, Name = "UemContentRepositoryTouch", Origin = "uem.content_repository_touch.proto")]
 	public sealed class ContentRepositoryTouch : IEquatable<ContentRepositoryTouch>, IContentEvent, IEvent, IValidatable, IValidatableInternal
 	{
@@ -26,7 +23,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			get { return _TenantUuidField; }
 			set { _TenantUuidField = Validator.ValidateAndReturn<ContentRepositoryTouch, System.Guid>(this, "tenant_uuid", value, isNullable: false); }
 		}
-		[Avro.Alias("tenant_uuid", IsNullable = false)]
+		[Alias("tenant_uuid", IsNullable = false)]
 		[ProtoBuf.ProtoMember(1, Name = "tenant_uuid")]
 		[Newtonsoft.Json.JsonProperty("tenant_uuid")]
 		[System.Text.Json.Serialization.JsonPropertyName("tenant_uuid")]
@@ -41,7 +38,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			get { return _ContentRepositoryUuidField; }
 			set { _ContentRepositoryUuidField = Validator.ValidateAndReturn<ContentRepositoryTouch, System.Guid>(this, "content_repository_uuid", value, isNullable: false); }
 		}
-		[Avro.Alias("content_repository_uuid", IsNullable = false)]
+		[Alias("content_repository_uuid", IsNullable = false)]
 		[ProtoBuf.ProtoMember(2, Name = "content_repository_uuid")]
 		[Newtonsoft.Json.JsonProperty("content_repository_uuid")]
 		[System.Text.Json.Serialization.JsonPropertyName("content_repository_uuid")]
@@ -49,7 +46,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		}
 
 		private System.Int64 _SequenceNumberField;
-		[Avro.Alias("sequence_number", IsNullable = false)]
+		[Alias("sequence_number", IsNullable = false)]
 		[ProtoBuf.ProtoMember(3, Name = "sequence_number")]
 		[Newtonsoft.Json.JsonProperty("sequence_number")]
 		[System.Text.Json.Serialization.JsonPropertyName("sequence_number")]
@@ -67,13 +64,13 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			get { return _CustomerUuidField; }
 			set { _CustomerUuidField = Validator.ValidateAndReturn<ContentRepositoryTouch, System.Guid?>(this, "customer_uuid", value, isNullable: true); }
 		}
-		[Avro.Alias("customer_uuid", IsNullable = true)]
+		[Alias("customer_uuid", IsNullable = true)]
 		[ProtoBuf.ProtoMember(4, Name = "customer_uuid")]
 		[ProtoBuf.NullWrappedValue]
 		[Newtonsoft.Json.JsonProperty("customer_uuid")]
 		[System.Text.Json.Serialization.JsonPropertyName("customer_uuid")]
 		public string SerializedCustomerUuid { get => ConvertLogicalType.ToSerializedUuid(this.CustomerUuid); set => this.CustomerUuid = ConvertLogicalType.FromSerializedUuid(value); }
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 		public static bool operator ==(ContentRepositoryTouch left, ContentRepositoryTouch right) => object.Equals(left, right);
 		public static bool operator !=(ContentRepositoryTouch left, ContentRepositoryTouch right) => !object.Equals(left, right);

@@ -5,8 +5,8 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.CodeDom.Compiler;
 using ProtoBuf;
-using Avro;
-using Avro.Specific;
+using global::Avro;
+using global::Avro.Specific;
 using Newtonsoft.Json;
 using Cs = System.SByte;
 using Bts = System.Byte;
@@ -163,7 +163,7 @@ public sealed class ContentRepositoryUpdate : LanvaRen.UEM.SchemaRegistry.V1.Eve
     }
   }
 
-  Df IValidatableInternal.ErrorMap { get; }
+  Df IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
   public static bool operator ==(ContentRepositoryUpdate left, ContentRepositoryUpdate right)
   {

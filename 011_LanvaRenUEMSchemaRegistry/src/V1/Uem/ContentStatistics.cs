@@ -1,7 +1,4 @@
 using Avro;
-using LanvaRen.UEM.Messaging.API;
-using LanvaRen.UEM.Messaging.API.Serialization;
-using LanvaRen.UEM.Utilities.Exceptions;
 using System;
 using System.Collections.Generic;
 using ProtoBuf;
@@ -14,7 +11,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 	    /// A schema for tracking statistics of content
 	    /// </summary>
 	[GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
-	[Avro.Alias("uem.content_statistics", SchemaUri = "avro://uem/content_statistics")]
+	[Alias("uem.content_statistics", SchemaUri = "avro://uem/content_statistics")]
 	[ProtoBuf.ProtoContract(UseProtoMembersOnly = true, Name = "UemContentStatistics", Origin = "uem.content_statistics.proto")]
 	public sealed class ContentStatistics : IEquatable<ContentStatistics>, IContentEvent, IEvent, IValidatable, IValidatableInternal
 	{
@@ -26,7 +23,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			get { return _TenantUuidField; }
 			set { _TenantUuidField = Validator.ValidateAndReturn<ContentStatistics, System.Guid>(this, "tenant_uuid", value, isNullable: false); }
 		}
-		[Avro.Alias("tenant_uuid", IsNullable = false)]
+		[Alias("tenant_uuid", IsNullable = false)]
 		[ProtoBuf.ProtoMember(1, Name = "tenant_uuid")]
 		[Newtonsoft.Json.JsonProperty("tenant_uuid")]
 		[System.Text.Json.Serialization.JsonPropertyName("tenant_uuid")]
@@ -41,7 +38,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			get { return _CustomerUuidField; }
 			set { _CustomerUuidField = Validator.ValidateAndReturn<ContentStatistics, System.Guid>(this, "customer_uuid", value, isNullable: false); }
 		}
-		[Avro.Alias("customer_uuid", IsNullable = false)]
+		[Alias("customer_uuid", IsNullable = false)]
 		[ProtoBuf.ProtoMember(2, Name = "customer_uuid")]
 		[Newtonsoft.Json.JsonProperty("customer_uuid")]
 		[System.Text.Json.Serialization.JsonPropertyName("customer_uuid")]
@@ -49,7 +46,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		}
 
 		private System.Int32 _CountField;
-		[Avro.Alias("count", IsNullable = false)]
+		[Alias("count", IsNullable = false)]
 		[ProtoBuf.ProtoMember(3, Name = "count")]
 		[Newtonsoft.Json.JsonProperty("count")]
 		[System.Text.Json.Serialization.JsonPropertyName("count")]
@@ -58,7 +55,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			get { return _CountField; }
 			set { _CountField = Validator.ValidateAndReturn<ContentStatistics, System.Int32>(this, "count", value, isNullable: false); }
 		}
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 		public static bool operator ==(ContentStatistics left, ContentStatistics right) => object.Equals(left, right);
 		public static bool operator !=(ContentStatistics left, ContentStatistics right) => !object.Equals(left, right);

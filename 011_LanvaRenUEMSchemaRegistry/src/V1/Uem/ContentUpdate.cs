@@ -121,7 +121,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new Dictionary<string, object>();
 
         IImmutableDictionary<string, object> IValidatable.Validate(string groupName) =>
-            Validator.ConvertErrorMap(this, errors: null, groupName: groupName);
+            Validator.ConvertErrorMap(this, key: null, groupName: groupName);
         #endregion
 
         #region helpers

@@ -5,14 +5,8 @@ using System.Collections.Immutable;
 using System.Linq;
 using System.Text.Json;
 using Newtonsoft.Json;
-using LanvaRen.UEM.SchemaRegistry.Tools;
 using LanvaRen.UEM.SchemaRegistry.Avro;
-using LanvaRen.UEM.SchemaRegistry.Containers;
 using LanvaRen.UEM.SchemaRegistry.Events;
-using LanvaRen.UEM.SchemaRegistry.Json;
-using LanvaRen.UEM.SchemaRegistry.Model;
-using LanvaRen.UEM.SchemaRegistry.Protobuf;
-using LanvaRen.UEM.SchemaRegistry.Protobuf.Converters;
 
 namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 {
@@ -238,7 +232,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             set { CustomerUuid = ConvertLogicalType.FromSerializedUuid(value); }
         }
 
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
         public static bool operator ==(CustomAttribute left, CustomAttribute right)
         {
             return Equals(left, right);

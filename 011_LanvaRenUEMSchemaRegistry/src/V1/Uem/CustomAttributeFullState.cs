@@ -102,7 +102,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         public override bool Equals(object obj) => Equals(obj as CustomAttributeFullState);
         public override int GetHashCode() => GetUniqueKeys().GetHashCode();
         IImmutableDictionary<string, object> IValidatable.Validate(string groupName) => Validator.ConvertErrorMap(this, null, groupName);
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = null;
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
         private object GetUniqueKeys() => new
         {
             TenantUuid,

@@ -95,7 +95,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			set => CustomerUuid = ConvertLogicalType.FromSerializedUuid(value);
 		}
 
-		System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 		/// <summary>
 		/// object.Equals handles nulls first, so two null records are equal and a null record never
 		/// equals a non-null one.
@@ -110,7 +110,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		public bool Equals(global::LanvaRen.UEM.SchemaRegistry.V1.Uem.CustomAttributeTouch other) => other != null && GetUniqueKeys().Equals(other.GetUniqueKeys());
 		public override bool Equals(object obj) => Equals(obj as global::LanvaRen.UEM.SchemaRegistry.V1.Uem.CustomAttributeTouch);
 		public override int GetHashCode() => GetUniqueKeys().GetHashCode();
-		System.Collections.Immutable.IImmutableDictionary<string, object> IValidatable.Validate(string groupName) => Validator.ConvertErrorMap(this, errorMap: null, groupName);
+		System.Collections.Immutable.IImmutableDictionary<string, object> IValidatable.Validate(string groupName) => Validator.ConvertErrorMap(this, key: null, groupName);
 		/// <summary>
 		/// Anonymous types compare and hash their properties in declaration order. Adding, removing
 		/// or reordering a member here changes both equality and GetHashCode.

@@ -13,7 +13,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
     /// customer values, so a new field must be added to GetUniqueKeys and SetUniqueKeys too.
     /// </summary>
     [global::System.CodeDom.Compiler.GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
-    [global::Alias("uem.custom_attribute_update", SchemaUri="avro://uem/custom_attribute_update")]
+    [Alias("uem.custom_attribute_update", SchemaUri="avro://uem/custom_attribute_update")]
     [global::ProtoBuf.ProtoContract(Name=@"UemCustomAttributeUpdate", UseProtoMembersOnly=true, Origin=@"uem.custom_attribute_update.proto")]
 public sealed class CustomAttributeUpdate : ICustomAttributeEvent, global::LanvaRen.UEM.SchemaRegistry.V1.EventNs.IUpdateEvent, global::System.IEquatable<CustomAttributeUpdate>, IEvent, IValidatable, IValidatableInternal
 {
@@ -25,63 +25,63 @@ public sealed class CustomAttributeUpdate : ICustomAttributeEvent, global::Lanva
         get => this._TenantUuidField;
         // The false flag marks tenant_uuid as non-nullable for the validator; customer_uuid passes
         // true.
-        set => this._TenantUuidField = global::LanvaRen.UEM.SchemaRegistry.V1.Uem.Validator.ValidateAndReturn(this, "tenant_uuid", value, false);
+        set => this._TenantUuidField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "tenant_uuid", value, false);
     }
     /// <summary>
     /// JSON and protobuf see the tenant only through this string form, since the Guid property is
     /// ignored by both JSON serializers.
     /// </summary>
-    [global::Alias("tenant_uuid", IsNullable=false)]
+    [Alias("tenant_uuid", IsNullable=false)]
     [global::Newtonsoft.Json.JsonProperty("tenant_uuid")]
     [global::System.Text.Json.Serialization.JsonPropertyName("tenant_uuid")]
     [global::ProtoBuf.ProtoMember(1, Name=@"tenant_uuid")]
     public string SerializedTenantUuid
     {
         // If conversion yields null, a default string is written, so the wire field is never null.
-        get => global::LanvaRen.UEM.SchemaRegistry.V1.Uem.ConvertLogicalType.ToSerializedUuid(this.TenantUuid) ?? global::LanvaRen.UEM.SchemaRegistry.V1.Uem.DefaultValue.For<string>();
+        get => global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedUuid(this.TenantUuid) ?? global::LanvaRen.UEM.SchemaRegistry.DefaultValue.For<string>();
         // A null or unconvertible string becomes the default Guid, which still passes through the
         // TenantUuid setter.
-        set => this.TenantUuid = global::LanvaRen.UEM.SchemaRegistry.V1.Uem.ConvertLogicalType.FromSerializedUuid(value) ?? global::LanvaRen.UEM.SchemaRegistry.V1.Uem.DefaultValue.For<global::System.Guid>();
+        set => this.TenantUuid = global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedUuid(value) ?? global::LanvaRen.UEM.SchemaRegistry.DefaultValue.For<global::System.Guid>();
     }
     private string _ApplicationGroupNameField;
-    [global::Alias("application_group_name", IsNullable=false)]
+    [Alias("application_group_name", IsNullable=false)]
     [global::Newtonsoft.Json.JsonProperty("application_group_name")]
     [global::System.Text.Json.Serialization.JsonPropertyName("application_group_name")]
     [global::ProtoBuf.ProtoMember(2, Name=@"application_group_name")]
     public string ApplicationGroupName
     {
         get => this._ApplicationGroupNameField;
-        set => this._ApplicationGroupNameField = global::LanvaRen.UEM.SchemaRegistry.V1.Uem.Validator.ValidateAndReturn(this, "application_group_name", value, false);
+        set => this._ApplicationGroupNameField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "application_group_name", value, false);
     }
     private string _NameField;
-    [global::Alias("name", IsNullable=false)]
+    [Alias("name", IsNullable=false)]
     [global::Newtonsoft.Json.JsonProperty("name")]
     [global::System.Text.Json.Serialization.JsonPropertyName("name")]
     [global::ProtoBuf.ProtoMember(3, Name=@"name")]
     public string Name
     {
         get => this._NameField;
-        set => this._NameField = global::LanvaRen.UEM.SchemaRegistry.V1.Uem.Validator.ValidateAndReturn(this, "name", value, false);
+        set => this._NameField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "name", value, false);
     }
     private global::System.Collections.Generic.IList<global::LanvaRen.UEM.SchemaRegistry.V1.EventNs.AttributeChange> _ChangesField;
-    [global::Alias("changes", IsNullable=false)]
+    [Alias("changes", IsNullable=false)]
     [global::Newtonsoft.Json.JsonProperty("changes")]
     [global::System.Text.Json.Serialization.JsonPropertyName("changes")]
     [global::ProtoBuf.ProtoMember(4, Name=@"changes")]
     public global::System.Collections.Generic.IList<global::LanvaRen.UEM.SchemaRegistry.V1.EventNs.AttributeChange> Changes
     {
         get => this._ChangesField;
-        set => this._ChangesField = global::LanvaRen.UEM.SchemaRegistry.V1.Uem.Validator.ValidateAndReturn(this, "changes", value, false);
+        set => this._ChangesField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "changes", value, false);
     }
     private long _SequenceNumberField;
-    [global::Alias("sequence_number", IsNullable=false)]
+    [Alias("sequence_number", IsNullable=false)]
     [global::Newtonsoft.Json.JsonProperty("sequence_number")]
     [global::System.Text.Json.Serialization.JsonPropertyName("sequence_number")]
     [global::ProtoBuf.ProtoMember(5, Name=@"sequence_number")]
     public long SequenceNumber
     {
         get => this._SequenceNumberField;
-        set => this._SequenceNumberField = global::LanvaRen.UEM.SchemaRegistry.V1.Uem.Validator.ValidateAndReturn(this, "sequence_number", value, false);
+        set => this._SequenceNumberField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "sequence_number", value, false);
     }
     private global::System.Nullable<global::System.Guid> _CustomerUuidField;
     [global::Newtonsoft.Json.JsonIgnoreAttribute]
@@ -89,23 +89,23 @@ public sealed class CustomAttributeUpdate : ICustomAttributeEvent, global::Lanva
     public global::System.Nullable<global::System.Guid> CustomerUuid
     {
         get => this._CustomerUuidField;
-        set => this._CustomerUuidField = global::LanvaRen.UEM.SchemaRegistry.V1.Uem.Validator.ValidateAndReturn(this, "customer_uuid", value, true);
+        set => this._CustomerUuidField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "customer_uuid", value, true);
     }
     /// <summary>
     /// Unlike the tenant, this has no fallback: a null CustomerUuid stays null on the wire.
     /// </summary>
-    [global::Alias("customer_uuid", IsNullable=true)]
+    [Alias("customer_uuid", IsNullable=true)]
     [global::Newtonsoft.Json.JsonProperty("customer_uuid")]
     [global::System.Text.Json.Serialization.JsonPropertyName("customer_uuid")]
     [global::ProtoBuf.ProtoMember(6, Name=@"customer_uuid")]
     [global::ProtoBuf.NullWrappedValue]
     public string SerializedCustomerUuid
     {
-        get => global::LanvaRen.UEM.SchemaRegistry.V1.Uem.ConvertLogicalType.ToSerializedUuid(this.CustomerUuid);
-        set => this.CustomerUuid = global::LanvaRen.UEM.SchemaRegistry.V1.Uem.ConvertLogicalType.FromSerializedUuid(value);
+        get => global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedUuid(this.CustomerUuid);
+        set => this.CustomerUuid = global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedUuid(value);
     }
 
-    global::System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+    global::System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
     public static bool operator ==(CustomAttributeUpdate left, CustomAttributeUpdate right)
     {

@@ -53,7 +53,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             set => _TagField = Validator.ValidateAndReturn(this, "tag", value, false);
         }
 
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         public static bool operator ==(DesiredResourceSource left, DesiredResourceSource right) => Equals(left, right);
         public static bool operator !=(DesiredResourceSource left, DesiredResourceSource right) => !Equals(left, right);

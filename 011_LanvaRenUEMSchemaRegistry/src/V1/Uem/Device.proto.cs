@@ -10,7 +10,6 @@ using System.Linq;
 using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Text.Json.Serialization;
-using LanvaRen.UEM.CodeGen;
 using Newtonsoft.Json;
 using ProtoBuf;
 
@@ -26,7 +25,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
     [Alias("uem.device", SchemaUri = "avro://uem/device")]
     [ProtoContract(UseProtoMembersOnly = true, Name = "UemDevice", Origin = "uem.device.proto")]
     public sealed class Device
-        : Events.ICreatable<V1.Uem.Device, V1.Uem.DeviceCreate>, Events.IEntityRef<V1.Uem.Device>, Events.IDeletable<V1.Uem.Device, V1.Uem.DeviceDelete>, Events.IUpdatable<V1.Uem.Device, V1.Uem.DeviceUpdate>, Events.IFullStateCapturable<V1.Uem.Device, V1.Uem.DeviceFullState>, Events.IHasOrganizationGroupUuid, IComparable<V1.Uem.Device>, IEquatable<V1.Uem.Device>, IAuditable, IDeviceEntity, IEntity, IHasDefinedUniqueKeys, IValidatable, IValidatableInternal
+        : Events.ICreatable<V1.Uem.Device, V1.Uem.DeviceCreate>, Events.IEntityRef<V1.Uem.Device>, Events.IDeletable<V1.Uem.Device, V1.Uem.DeviceDelete>, Events.IUpdatable<V1.Uem.Device, V1.Uem.DeviceUpdate>, Events.IFullStateCapturable<V1.Uem.Device, V1.Uem.DeviceFullState>, Events.IHasOrganizationGroupUuid, IComparable<V1.Uem.Device>, IEquatable<V1.Uem.Device>, IAuditable, V1.DeviceNs.IDeviceEntity, IEntity, IHasDefinedUniqueKeys, IValidatable, IValidatableInternal
     {
         static Device()
         {
@@ -200,7 +199,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         System.Collections.Immutable.IImmutableDictionary<string, object?> IValidatable.Validate(string? groupName)
             => Validator.ConvertErrorMap<V1.Uem.Device>(this, null, groupName);
 
-        System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         private object GetUniqueKeys() => new
         {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Text.Json.Serialization;
 using Avro.Reflect;
-using LanvaRen.UEM.SchemaRegistry.AvroLegacy;
 using Newtonsoft.Json;
 using ProtoBuf;
 
@@ -74,7 +73,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
                 _TagField = Validator.ValidateAndReturn(this, "tag", value, false);
             }
         }
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
         public static bool operator ==(DeviceActionSource left, DeviceActionSource right)
         {
             return Equals(left, right);

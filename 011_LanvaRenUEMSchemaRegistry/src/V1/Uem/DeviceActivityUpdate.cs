@@ -318,7 +318,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         /// The validator fills this error map as setters run. It exists only through the internal
         /// interface and is read by Validate.
         /// </summary>
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         /// <summary>
         /// Object.Equals treats two nulls as equal and one null as unequal, then calls the virtual

@@ -1,8 +1,6 @@
 using System;
 using System.ComponentModel;
-using LanvaRen.UEM.Messaging.Serialization;
 using LanvaRen.UEM.SchemaRegistry;
-using LanvaRen.UEM.SchemaRegistry.Internal.Support;
 using Newtonsoft.Json;
 namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
@@ -290,7 +288,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
 
         global::System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap {
             get;
-        }
+        } = new global::System.Collections.Generic.Dictionary<string, object>();
         public static bool operator == (DeviceDesiredResource left, DeviceDesiredResource right) => object.Equals(left, right);
         public static bool operator != (DeviceDesiredResource left, DeviceDesiredResource right) => !object.Equals(left, right);
         public bool Equals(DeviceDesiredResource other) => other != null && GetUniqueKeys().Equals(other.GetUniqueKeys());

@@ -53,7 +53,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             set => _IsDeferredField = Validator.ValidateAndReturn(this, "is_deferred", value, true);
         }
 
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         public static bool operator ==(DeviceDesiredResourcePhaseDeployment left, DeviceDesiredResourcePhaseDeployment right) => Equals(left, right);
         public static bool operator !=(DeviceDesiredResourcePhaseDeployment left, DeviceDesiredResourcePhaseDeployment right) => !Equals(left, right);

@@ -33,7 +33,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             set => _SourceField = Validator.ValidateAndReturn(this, "source", value, false);
         }
 
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         public static bool operator ==(DeviceDesiredResourceSource left, DeviceDesiredResourceSource right) => Equals(left, right);
         public static bool operator !=(DeviceDesiredResourceSource left, DeviceDesiredResourceSource right) => !Equals(left, right);

@@ -1,6 +1,5 @@
 #pragma warning disable CS1591, CS0592, CS8019, CS1573, CS1571, CS1587
 using LanvaRen.UEM.SchemaRegistry.Events;
-using LanvaRen.UEM.SchemaRegistry.Utils;
 using LanvaRen.UEM.SchemaRegistry.V1.EntityNs;
 using Avro;
 using Avro.Generic;
@@ -23,7 +22,7 @@ using System.Text.Json;
 using System.Text.Json.Serialization;
 using Newtonsoft.Json;
 using ProtoBuf;
-using static LanvaRen.UEM.SchemaRegistry.Utils.Validator;
+using static LanvaRen.UEM.SchemaRegistry.Validator;
 
 namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 {
@@ -417,7 +416,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		IDictionary<string, object> IValidatableInternal.ErrorMap
 		{
 			get;
-		}
+		} = new global::System.Collections.Generic.Dictionary<string, object>();
 		public static bool operator ==(DeviceDesiredResources left, DeviceDesiredResources right)
 		{
 			return object.Equals(left, right);
@@ -459,7 +458,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		}
 		IImmutableDictionary<string, object> IValidatable.Validate(string groupName)
 		{
-			return ConvertErrorMap(this, null, groupName);
+			return Validator.ConvertErrorMap(this, null, groupName);
 		}
 		private object GetUniqueKeys()
 		{

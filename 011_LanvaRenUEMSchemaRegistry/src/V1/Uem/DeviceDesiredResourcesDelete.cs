@@ -151,7 +151,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         IDictionary<string, object> IValidatableInternal.ErrorMap
         {
             get;
-        }
+        } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         public static bool operator ==(LanvaRen.UEM.SchemaRegistry.V1.Uem.DeviceDesiredResourcesDelete left, LanvaRen.UEM.SchemaRegistry.V1.Uem.DeviceDesiredResourcesDelete right)
         {

@@ -26,11 +26,9 @@ using System.Collections.Generic;
 using System.CodeDom.Compiler;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
-using LanvaRen.UEM.SchemaRegistry.V1.Entity;
 
 using global::System.Collections.Immutable;
 using global::Avro.IO;
-using global::Avro.Serialization;
 using global::System.Text.Json.Serialization;
 using global::Newtonsoft.Json;
 using global::ProtoBuf;
@@ -42,15 +40,15 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 	/// Resource desired state changed events
 	/// </summary>
 	[global::System.CodeDom.Compiler.GeneratedCode(@"LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", @"8.2.9692.199")]
-	[global::Avro.Alias(@"uem.device_desired_resources_touch", SchemaUri=@"avro://uem/device_desired_resources_touch")]
+	[Alias(@"uem.device_desired_resources_touch", SchemaUri=@"avro://uem/device_desired_resources_touch")]
 	[global::ProtoBuf.ProtoContract(Name = @"UemDeviceDesiredResourcesTouch", Origin = @"uem.device_desired_resources_touch.proto", UseProtoMembersOnly = true)]
-	public sealed partial class DeviceDesiredResourcesTouch : global::System.IEquatable<DeviceDesiredResourcesTouch>, global::LanvaRen.UEM.Messaging.IDeviceEvent, global::LanvaRen.UEM.Messaging.IEvent, global::LanvaRen.UEM.SchemaRegistry.IValidatable, global::LanvaRen.UEM.SchemaRegistry.IValidatableInternal
+	public sealed partial class DeviceDesiredResourcesTouch : global::System.IEquatable<DeviceDesiredResourcesTouch>, global::LanvaRen.UEM.SchemaRegistry.V1.Uem.IDeviceEvent, global::LanvaRen.UEM.SchemaRegistry.IEvent, global::LanvaRen.UEM.SchemaRegistry.IValidatable, global::LanvaRen.UEM.SchemaRegistry.IValidatableInternal
 	{
 		private global::System.Guid _TenantUuidField;
 		private global::System.Guid _DeviceUuidField;
 		private long _SequenceNumberField;
 		private global::System.Nullable<global::System.Guid> _CustomerUuidField;
-		private global::LanvaRen.UEM.SchemaRegistry.V1.Entity.SupportedResourceType _EvaluatedResourceTypeField;
+		private global::LanvaRen.UEM.SchemaRegistry.V1.EntityNs.SupportedResourceType _EvaluatedResourceTypeField;
 		/// <summary>
 		/// The Guid is hidden from both JSON libraries. Its string twin, SerializedTenantUuid,
 		/// carries the tenant_uuid name in every format.
@@ -75,7 +73,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		/// <summary>
 		/// Used by Avro Binary Encoding of SpecificRecords
 		/// </summary>
-		[global::Avro.Alias(@"tenant_uuid", IsNullable = false)]
+		[Alias(@"tenant_uuid", IsNullable = false)]
 		[global::ProtoBuf.ProtoMember(1, Name = @"tenant_uuid")]
 		[global::System.Text.Json.Serialization.JsonPropertyName(@"tenant_uuid")]
 		[global::Newtonsoft.Json.JsonProperty(@"tenant_uuid")]
@@ -86,14 +84,14 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 				// The Guid is not nullable, so the fallback applies only if the converter returns
 				// null. An unset record still writes the text form of Guid.Empty rather than
 				// leaving the field out.
-				return global::LanvaRen.UEM.SchemaRegistry.V1.Entity.ConvertLogicalType.ToSerializedUuid(this.TenantUuid) ?? global::LanvaRen.UEM.SchemaRegistry.DefaultValue.For<string>();
+				return global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedUuid(this.TenantUuid) ?? global::LanvaRen.UEM.SchemaRegistry.DefaultValue.For<string>();
 			}
 			set
 			{
 				// Text the converter cannot turn into a Guid yields null, and the fallback then
 				// stores the default Guid instead of throwing, so bad input and an absent value
 				// look the same after reading.
-				global::System.Nullable<global::System.Guid> nullableTenantUuid = global::LanvaRen.UEM.SchemaRegistry.V1.Entity.ConvertLogicalType.FromSerializedUuid(value);
+				global::System.Nullable<global::System.Guid> nullableTenantUuid = global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedUuid(value);
 				this.TenantUuid = nullableTenantUuid ?? global::LanvaRen.UEM.SchemaRegistry.DefaultValue.For<global::System.Guid>();
 			}
 		}
@@ -117,7 +115,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		/// <summary>
 		/// Used by Avro Binary Encoding of SpecificRecords
 		/// </summary>
-		[global::Avro.Alias(@"device_uuid", IsNullable = false)]
+		[Alias(@"device_uuid", IsNullable = false)]
 		[global::ProtoBuf.ProtoMember(2, Name = @"device_uuid")]
 		[global::System.Text.Json.Serialization.JsonPropertyName(@"device_uuid")]
 		[global::Newtonsoft.Json.JsonProperty(@"device_uuid")]
@@ -125,13 +123,13 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		{
 			get
 			{
-				return global::LanvaRen.UEM.SchemaRegistry.V1.Entity.ConvertLogicalType.ToSerializedUuid(this.DeviceUuid) ?? global::LanvaRen.UEM.SchemaRegistry.DefaultValue.For<string>();
+				return global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedUuid(this.DeviceUuid) ?? global::LanvaRen.UEM.SchemaRegistry.DefaultValue.For<string>();
 			}
 			set
 			{
 				// Same as tenant_uuid: text that does not convert becomes the default Guid, not an
 				// error.
-				global::System.Nullable<global::System.Guid> nullableDeviceUuid = global::LanvaRen.UEM.SchemaRegistry.V1.Entity.ConvertLogicalType.FromSerializedUuid(value);
+				global::System.Nullable<global::System.Guid> nullableDeviceUuid = global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedUuid(value);
 				this.DeviceUuid = nullableDeviceUuid ?? global::LanvaRen.UEM.SchemaRegistry.DefaultValue.For<global::System.Guid>();
 			}
 		}
@@ -142,7 +140,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		/// wrapper, unlike the Guid fields. The ProtoMember numbers 1 to 5 are the wire identity,
 		/// so keep them fixed when renaming or reordering.
 		/// </summary>
-		[global::Avro.Alias(@"sequence_number", IsNullable = false)]
+		[Alias(@"sequence_number", IsNullable = false)]
 		[global::ProtoBuf.ProtoMember(3, Name = @"sequence_number")]
 		[global::System.Text.Json.Serialization.JsonPropertyName(@"sequence_number")]
 		[global::Newtonsoft.Json.JsonProperty(@"sequence_number")]
@@ -176,7 +174,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		/// <summary>
 		/// Used by Avro Binary Encoding of SpecificRecords
 		/// </summary>
-		[global::Avro.Alias(@"customer_uuid", IsNullable = true)]
+		[Alias(@"customer_uuid", IsNullable = true)]
 		[global::ProtoBuf.ProtoMember(4, Name = @"customer_uuid")]
 		[global::ProtoBuf.NullWrappedValue]
 		[global::System.Text.Json.Serialization.JsonPropertyName(@"customer_uuid")]
@@ -187,22 +185,22 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			{
 				// No fallback here, so a missing customer is written as null, and the
 				// NullWrappedValue attribute lets protobuf tell null apart from an empty value.
-				return global::LanvaRen.UEM.SchemaRegistry.V1.Entity.ConvertLogicalType.ToSerializedUuid(this.CustomerUuid);
+				return global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedUuid(this.CustomerUuid);
 			}
 			set
 			{
 				// Null or text that does not convert sets CustomerUuid to null, which the setter
 				// accepts because this field is validated as nullable.
-				this.CustomerUuid = global::LanvaRen.UEM.SchemaRegistry.V1.Entity.ConvertLogicalType.FromSerializedUuid(value);
+				this.CustomerUuid = global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedUuid(value);
 			}
 		}
 		#pragma warning restore 169
 		
-		[global::Avro.Alias(@"evaluated_resource_type", IsNullable = false)]
+		[Alias(@"evaluated_resource_type", IsNullable = false)]
 		[global::ProtoBuf.ProtoMember(5, Name = @"evaluated_resource_type")]
 		[global::System.Text.Json.Serialization.JsonPropertyName(@"evaluated_resource_type")]
 		[global::Newtonsoft.Json.JsonProperty(@"evaluated_resource_type")]
-		public global::LanvaRen.UEM.SchemaRegistry.V1.Entity.SupportedResourceType EvaluatedResourceType
+		public global::LanvaRen.UEM.SchemaRegistry.V1.EntityNs.SupportedResourceType EvaluatedResourceType
 		{
 			get
 			{
@@ -210,7 +208,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			}
 			set
 			{
-				this._EvaluatedResourceTypeField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn<global::LanvaRen.UEM.SchemaRegistry.V1.Uem.DeviceDesiredResourcesTouch, global::LanvaRen.UEM.SchemaRegistry.V1.Entity.SupportedResourceType>(this, "evaluated_resource_type", value, false);
+				this._EvaluatedResourceTypeField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn<global::LanvaRen.UEM.SchemaRegistry.V1.Uem.DeviceDesiredResourcesTouch, global::LanvaRen.UEM.SchemaRegistry.V1.EntityNs.SupportedResourceType>(this, "evaluated_resource_type", value, false);
 			}
 		}
 		
@@ -218,7 +216,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		/// Holds the validation errors gathered by the setters. It is get-only, so it is filled in
 		/// place rather than replaced.
 		/// </summary>
-		global::System.Collections.Generic.IDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.IValidatableInternal.ErrorMap {get;}
+		global::System.Collections.Generic.IDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.IValidatableInternal.ErrorMap {get;} = new global::System.Collections.Generic.Dictionary<string, object>();
 		public static bool operator ==(DeviceDesiredResourcesTouch? left, DeviceDesiredResourcesTouch? right)
 		{
 			return global::System.Object.Equals(left, right);

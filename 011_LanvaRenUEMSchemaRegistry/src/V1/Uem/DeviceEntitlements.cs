@@ -6,7 +6,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
 	using System.Collections.Immutable;
 	using System.Linq;
 	using System.Text.Json.Serialization;
-	using Avro;
+	using global::Avro;
 	using LanvaRen.UEM.SchemaRegistry;
 	using LanvaRen.UEM.SchemaRegistry.Events;
 	using Newtonsoft.Json;

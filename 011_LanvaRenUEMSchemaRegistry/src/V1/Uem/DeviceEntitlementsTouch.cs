@@ -31,7 +31,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		public System.Guid TenantUuid
 		{
 			get { return this._TenantUuidField; }
-			set { this._TenantUuidField = Validator.ValidateAndReturn(this, "tenant_uuid", value, allowNull: false); }
+			set { this._TenantUuidField = Validator.ValidateAndReturn(this, "tenant_uuid", value, isNullable: false); }
 		}
 
 
@@ -52,7 +52,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		public System.Guid DeviceUuid
 		{
 			get { return this._DeviceUuidField; }
-			set { this._DeviceUuidField = Validator.ValidateAndReturn(this, "device_uuid", value, allowNull: false); }
+			set { this._DeviceUuidField = Validator.ValidateAndReturn(this, "device_uuid", value, isNullable: false); }
 		}
 
 
@@ -77,7 +77,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		public long SequenceNumber
 		{
 			get { return this._SequenceNumberField; }
-			set { this._SequenceNumberField = Validator.ValidateAndReturn(this, "sequence_number", value, allowNull: false); }
+			set { this._SequenceNumberField = Validator.ValidateAndReturn(this, "sequence_number", value, isNullable: false); }
 		}
 		#endregion
 		#region CustomerUuid
@@ -87,7 +87,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		public System.Guid? CustomerUuid
 		{
 			get { return this._CustomerUuidField; }
-			set { this._CustomerUuidField = Validator.ValidateAndReturn(this, "customer_uuid", value, allowNull: true); }
+			set { this._CustomerUuidField = Validator.ValidateAndReturn(this, "customer_uuid", value, isNullable: true); }
 		}
 
 
@@ -113,12 +113,12 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		public LanvaRen.UEM.SchemaRegistry.V1.EntityNs.SupportedResourceType EvaluatedResourceType
 		{
 			get { return this._EvaluatedResourceTypeField; }
-			set { this._EvaluatedResourceTypeField = Validator.ValidateAndReturn(this, "evaluated_resource_type", value, allowNull: false); }
+			set { this._EvaluatedResourceTypeField = Validator.ValidateAndReturn(this, "evaluated_resource_type", value, isNullable: false); }
 		}
 		#endregion
 
 		#region IValidatableInternal members
-		System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 		#endregion
 		#endregion
 		#region operators

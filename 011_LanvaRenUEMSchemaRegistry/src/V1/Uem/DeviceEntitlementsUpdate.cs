@@ -1,7 +1,3 @@
-using LanvaRen.UEM.Messaging.Serialization;
-using LanvaRen.UEM.Messaging.Serialization.Avro.Common;
-using LanvaRen.UEM.Messaging.Serialization.Avro.Message;
-using LanvaRen.UEM.Serialization;
 using System;
 using System.CodeDom.Compiler;
 using System.Buffers;
@@ -156,7 +152,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
 			get => _EvaluatedResourceTypeField;
 			set => _EvaluatedResourceTypeField = Validator.ValidateAndReturn(this, "evaluated_resource_type", value, true);
 		}
-        IDictionary<string, object?> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object?> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
         public static bool operator ==(DeviceEntitlementsUpdate? left, DeviceEntitlementsUpdate? right) => object.Equals(left, right);
         public static bool operator !=(DeviceEntitlementsUpdate? left, DeviceEntitlementsUpdate? right) => !object.Equals(left, right);
         /// <summary>

@@ -32,7 +32,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		public System.Guid TenantUuid
 		{
 			get { return this._TenantUuidField; }
-			set { this._TenantUuidField = Validator.ValidateAndReturn(this, "tenant_uuid", value, allowNull: false); }
+			set { this._TenantUuidField = Validator.ValidateAndReturn(this, "tenant_uuid", value, isNullable: false); }
 		}
 
 
@@ -53,7 +53,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		public System.Guid DeviceUuid
 		{
 			get { return this._DeviceUuidField; }
-			set { this._DeviceUuidField = Validator.ValidateAndReturn(this, "device_uuid", value, allowNull: false); }
+			set { this._DeviceUuidField = Validator.ValidateAndReturn(this, "device_uuid", value, isNullable: false); }
 		}
 
 
@@ -74,7 +74,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		public System.Guid UserUuid
 		{
 			get { return this._UserUuidField; }
-			set { this._UserUuidField = Validator.ValidateAndReturn(this, "user_uuid", value, allowNull: false); }
+			set { this._UserUuidField = Validator.ValidateAndReturn(this, "user_uuid", value, isNullable: false); }
 		}
 
 
@@ -99,7 +99,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		public LanvaRen.UEM.SchemaRegistry.V1.EntityNs.SupportedDeviceType DeviceType
 		{
 			get { return this._DeviceTypeField; }
-			set { this._DeviceTypeField = Validator.ValidateAndReturn(this, "device_type", value, allowNull: false); }
+			set { this._DeviceTypeField = Validator.ValidateAndReturn(this, "device_type", value, isNullable: false); }
 		}
 		#endregion
 		#region NotifyDevice
@@ -113,7 +113,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		public bool NotifyDevice
 		{
 			get { return this._NotifyDeviceField; }
-			set { this._NotifyDeviceField = Validator.ValidateAndReturn(this, "notify_device", value, allowNull: false); }
+			set { this._NotifyDeviceField = Validator.ValidateAndReturn(this, "notify_device", value, isNullable: false); }
 		}
 		#endregion
 		#region Target
@@ -132,12 +132,12 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		public string Target
 		{
 			get { return this._TargetField; }
-			set { this._TargetField = Validator.ValidateAndReturn(this, "target", value, allowNull: true); }
+			set { this._TargetField = Validator.ValidateAndReturn(this, "target", value, isNullable: true); }
 		}
 		#endregion
 
 		#region IValidatableInternal members
-		System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 		#endregion
 		#endregion
 		#region operators

@@ -135,7 +135,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 
 		#endregion
 
-		IDictionary<string, object> IValidatableInternal.ErrorMap => ImmutableDictionary<string, object>.Empty;
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 		#region Equality operators
 

@@ -243,7 +243,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
                 this.CustomerUuid = r;
             }
         }
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         /// <summary>
         /// Object.Equals handles null on either side before calling Equals.

@@ -3,8 +3,8 @@
 
 namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
 	using System;
-	using Avro;
-	using Avro.Specific;
+	using global::Avro;
+	using global::Avro.Specific;
 	using System.Collections.Generic;
 	using System.Collections.Immutable;
 	using System.ComponentModel;
@@ -12,7 +12,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
 	
 	[System.CodeDom.Compiler.GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
 	[ProtoBuf.ProtoContract(UseProtoMembersOnly=true, Name="UemDeviceStatistics", Origin="uem.device_statistics.proto")]
-	[LanvaRen.UEM.Messaging.Alias("uem.device_statistics", SchemaUri="avro://uem/device_statistics")]
+	[Alias("uem.device_statistics", SchemaUri="avro://uem/device_statistics")]
 	public sealed class DeviceStatistics : IEquatable<DeviceStatistics>, IDeviceEvent, IEvent, IValidatable, IValidatableInternal {
 		private global::System.Guid _TenantUuidField;
 	
@@ -32,7 +32,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
 			}
 		}
 	
-		[LanvaRen.UEM.Messaging.Alias("tenant_uuid", IsNullable = false)]
+		[Alias("tenant_uuid", IsNullable = false)]
 		[ProtoBuf.ProtoMember(1, Name = "tenant_uuid")]
 		[global::Newtonsoft.Json.JsonProperty("tenant_uuid")]
 		[global::System.Text.Json.Serialization.JsonPropertyName("tenant_uuid")]
@@ -61,7 +61,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
 			}
 		}
 	
-		[LanvaRen.UEM.Messaging.Alias("customer_uuid", IsNullable = false)]
+		[Alias("customer_uuid", IsNullable = false)]
 		[ProtoBuf.ProtoMember(2, Name = "customer_uuid")]
 		[global::Newtonsoft.Json.JsonProperty("customer_uuid")]
 		[global::System.Text.Json.Serialization.JsonPropertyName("customer_uuid")]
@@ -76,7 +76,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
 				CustomerUuid = ConvertLogicalType.FromSerializedUuid(value) ?? DefaultValue.For<global::System.Guid>();
 			}
 		}
-		[LanvaRen.UEM.Messaging.Alias("count", IsNullable = false)]
+		[Alias("count", IsNullable = false)]
 		[ProtoBuf.ProtoMember(3, Name = "count")]
 		[global::Newtonsoft.Json.JsonProperty("count")]
 		[global::System.Text.Json.Serialization.JsonPropertyName("count")]
@@ -92,7 +92,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
 			}
 		}
 
-		IDictionary<string, object> IValidatableInternal.ErrorMap {get;}
+		IDictionary<string, object> IValidatableInternal.ErrorMap {get;} = new global::System.Collections.Generic.Dictionary<string, object>();
 		public static bool operator ==(DeviceStatistics left, DeviceStatistics right) => object.Equals(left, right);
 		public static bool operator !=(DeviceStatistics left, DeviceStatistics right) => !object.Equals(left, right);
 		public bool Equals(DeviceStatistics other) => other != null && GetUniqueKeys().Equals(other.GetUniqueKeys());

@@ -3,8 +3,8 @@
 
 namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
 	using System;
-	using Avro;
-	using Avro.Specific;
+	using global::Avro;
+	using global::Avro.Specific;
 	using System.Collections.Generic;
 	using System.Collections.Immutable;
 	using System.ComponentModel;
@@ -12,7 +12,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
 	
 	[System.CodeDom.Compiler.GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
 	[ProtoBuf.ProtoContract(UseProtoMembersOnly=true, Name="UemDeviceTouch", Origin="uem.device_touch.proto")]
-	[LanvaRen.UEM.Messaging.Alias("uem.device_touch", SchemaUri="avro://uem/device_touch")]
+	[Alias("uem.device_touch", SchemaUri="avro://uem/device_touch")]
 	public sealed class DeviceTouch : IEquatable<DeviceTouch>, IDeviceEvent, IEvent, IValidatable, IValidatableInternal {
 		private global::System.Guid _TenantUuidField;
 	
@@ -37,7 +37,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
 			}
 		}
 	
-		[LanvaRen.UEM.Messaging.Alias("tenant_uuid", IsNullable = false)]
+		[Alias("tenant_uuid", IsNullable = false)]
 		[ProtoBuf.ProtoMember(1, Name = "tenant_uuid")]
 		[global::Newtonsoft.Json.JsonProperty("tenant_uuid")]
 		[global::System.Text.Json.Serialization.JsonPropertyName("tenant_uuid")]
@@ -52,7 +52,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
 				TenantUuid = ConvertLogicalType.FromSerializedUuid(value) ?? DefaultValue.For<global::System.Guid>();
 			}
 		}
-		[LanvaRen.UEM.Messaging.Alias("channel_context", IsNullable = false)]
+		[Alias("channel_context", IsNullable = false)]
 		[ProtoBuf.ProtoMember(2, Name = "channel_context")]
 		[global::Newtonsoft.Json.JsonProperty("channel_context")]
 		[global::System.Text.Json.Serialization.JsonPropertyName("channel_context")]
@@ -82,7 +82,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
 			}
 		}
 	
-		[LanvaRen.UEM.Messaging.Alias("channel_uuid", IsNullable = false)]
+		[Alias("channel_uuid", IsNullable = false)]
 		[ProtoBuf.ProtoMember(3, Name = "channel_uuid")]
 		[global::Newtonsoft.Json.JsonProperty("channel_uuid")]
 		[global::System.Text.Json.Serialization.JsonPropertyName("channel_uuid")]
@@ -112,7 +112,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
 			}
 		}
 	
-		[LanvaRen.UEM.Messaging.Alias("device_uuid", IsNullable = false)]
+		[Alias("device_uuid", IsNullable = false)]
 		[ProtoBuf.ProtoMember(4, Name = "device_uuid")]
 		[global::Newtonsoft.Json.JsonProperty("device_uuid")]
 		[global::System.Text.Json.Serialization.JsonPropertyName("device_uuid")]
@@ -127,7 +127,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
 				DeviceUuid = ConvertLogicalType.FromSerializedUuid(value) ?? DefaultValue.For<global::System.Guid>();
 			}
 		}
-		[LanvaRen.UEM.Messaging.Alias("sequence_number", IsNullable = false)]
+		[Alias("sequence_number", IsNullable = false)]
 		[ProtoBuf.ProtoMember(5, Name = "sequence_number")]
 		[global::Newtonsoft.Json.JsonProperty("sequence_number")]
 		[global::System.Text.Json.Serialization.JsonPropertyName("sequence_number")]
@@ -157,7 +157,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
 			}
 		}
 	
-		[LanvaRen.UEM.Messaging.Alias("customer_uuid", IsNullable = true)]
+		[Alias("customer_uuid", IsNullable = true)]
 		[ProtoBuf.ProtoMember(6, Name = "customer_uuid")]
 		[ProtoBuf.NullWrappedValue()]
 		[global::Newtonsoft.Json.JsonProperty("customer_uuid")]
@@ -173,7 +173,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
 				CustomerUuid = ConvertLogicalType.FromSerializedUuid(value);
 			}
 		}
-		IDictionary<string, object> IValidatableInternal.ErrorMap {get;}
+		IDictionary<string, object> IValidatableInternal.ErrorMap {get;} = new global::System.Collections.Generic.Dictionary<string, object>();
 		public static bool operator ==(DeviceTouch left, DeviceTouch right) => object.Equals(left, right);
 		public static bool operator !=(DeviceTouch left, DeviceTouch right) => !object.Equals(left, right);
 		public bool Equals(DeviceTouch other) => other != null && GetUniqueKeys().Equals(other.GetUniqueKeys());

@@ -178,7 +178,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             }
         }
 
-        System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         public static bool operator ==(DeviceUpdate left, DeviceUpdate right) => Equals(left, right);
 

@@ -31,6 +31,12 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             Validator.RuleFor<DlqEventProtocol, byte[]>(s => s.Payload, (_, val) => val.Length > 0 ? null : "Should not be empty.");
         }
     
+        public DlqEventProtocol()
+        {
+            this.messageHeadersContainer = new MessageHeadersContainer();
+            this.getPayloadHeaders = Enumerable.Empty<KeyValuePair<string, object>>;
+        }
+
         public DlqEventProtocol(long errorCode, string failureMessage, byte[] payload, Func<IEnumerable<KeyValuePair<string, object>>> getPayloadHeaders = default) : this()
         {
             this.Id = Guid.NewGuid();
@@ -103,7 +109,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             set { _MetadataField = Validator.ValidateAndReturn(this, "metadata", value, true); }
         }
     
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
     
         public Guid Id { get; }
         public Guid CorrelationId { get; private set; }

@@ -13,7 +13,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
     /// A record describing the enrollment user
     /// </summary>
     [System.CodeDom.Compiler.GeneratedCodeAttribute("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
-    [LanvaRen.UEM.SchemaRegistry.Avro.AliasAttribute("uem.enrollment_user", SchemaUri="avro://uem/enrollment_user")]
+    [AliasAttribute("uem.enrollment_user", SchemaUri="avro://uem/enrollment_user")]
     [global::ProtoBuf.ProtoContractAttribute(Name="UemEnrollmentUser", Origin = "uem.enrollment_user.proto", UseProtoMembersOnly=true)]
     public sealed class EnrollmentUser : global::LanvaRen.UEM.SchemaRegistry.Events.ICreatable<EnrollmentUser, EnrollmentUserCreate>, global::LanvaRen.UEM.SchemaRegistry.Events.IEntityRef<EnrollmentUser>, global::LanvaRen.UEM.SchemaRegistry.Events.IDeletable<EnrollmentUser, EnrollmentUserDelete>, global::LanvaRen.UEM.SchemaRegistry.Events.IUpdatable<EnrollmentUser, EnrollmentUserUpdate>, global::LanvaRen.UEM.SchemaRegistry.Events.IFullStateCapturable<EnrollmentUser, EnrollmentUserFullState>, global::LanvaRen.UEM.SchemaRegistry.Events.IHasOrganizationGroupUuid, System.IComparable<EnrollmentUser>, System.IEquatable<EnrollmentUser>, IAuditable, IEntity, IHasDefinedUniqueKeys, IUserEntity, IValidatable, IValidatableInternal
     {
@@ -113,7 +113,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             }
         }
         
-        [LanvaRen.UEM.SchemaRegistry.Avro.AliasAttribute("tenant_uuid", IsNullable=false)]
+        [AliasAttribute("tenant_uuid", IsNullable=false)]
         [global::Newtonsoft.Json.JsonPropertyAttribute("tenant_uuid")]
         [global::ProtoBuf.ProtoMemberAttribute(1, Name="tenant_uuid")]
         [global::System.Text.Json.Serialization.JsonPropertyNameAttribute("tenant_uuid")]
@@ -144,7 +144,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             }
         }
         
-        [LanvaRen.UEM.SchemaRegistry.Avro.AliasAttribute("uuid", IsNullable=false)]
+        [AliasAttribute("uuid", IsNullable=false)]
         [global::Newtonsoft.Json.JsonPropertyAttribute("uuid")]
         [global::ProtoBuf.ProtoMemberAttribute(2, Name="uuid")]
         [global::System.Text.Json.Serialization.JsonPropertyNameAttribute("uuid")]
@@ -161,7 +161,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             }
         }
 
-        [LanvaRen.UEM.SchemaRegistry.Avro.AliasAttribute("audit", IsNullable=false)]
+        [AliasAttribute("audit", IsNullable=false)]
         [global::Newtonsoft.Json.JsonPropertyAttribute("audit")]
         [global::ProtoBuf.ProtoMemberAttribute(3, Name="audit")]
         [global::System.Text.Json.Serialization.JsonPropertyNameAttribute("audit")]
@@ -177,7 +177,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             }
         }
         
-        [LanvaRen.UEM.SchemaRegistry.Avro.AliasAttribute("custom_attributes", IsNullable=false)]
+        [AliasAttribute("custom_attributes", IsNullable=false)]
         [global::Newtonsoft.Json.JsonPropertyAttribute("custom_attributes")]
         [global::ProtoBuf.ProtoMemberAttribute(4, Name="custom_attributes")]
         [global::System.Text.Json.Serialization.JsonPropertyNameAttribute("custom_attributes")]
@@ -207,7 +207,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             }
         }
         
-        [LanvaRen.UEM.SchemaRegistry.Avro.AliasAttribute("managed_organization_group_uuids", IsNullable=false)]
+        [AliasAttribute("managed_organization_group_uuids", IsNullable=false)]
         [global::Newtonsoft.Json.JsonPropertyAttribute("managed_organization_group_uuids")]
         [global::ProtoBuf.ProtoMemberAttribute(5, Name="managed_organization_group_uuids")]
         [global::System.Text.Json.Serialization.JsonPropertyNameAttribute("managed_organization_group_uuids")]
@@ -237,7 +237,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             }
         }
         
-        [LanvaRen.UEM.SchemaRegistry.Avro.AliasAttribute("organization_group_uuid", IsNullable=false)]
+        [AliasAttribute("organization_group_uuid", IsNullable=false)]
         [global::Newtonsoft.Json.JsonPropertyAttribute("organization_group_uuid")]
         [global::ProtoBuf.ProtoMemberAttribute(6, Name="organization_group_uuid")]
         [global::System.Text.Json.Serialization.JsonPropertyNameAttribute("organization_group_uuid")]
@@ -268,7 +268,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             }
         }
         
-        [LanvaRen.UEM.SchemaRegistry.Avro.AliasAttribute("parent_organization_group_uuids", IsNullable=false)]
+        [AliasAttribute("parent_organization_group_uuids", IsNullable=false)]
         [global::Newtonsoft.Json.JsonPropertyAttribute("parent_organization_group_uuids")]
         [global::ProtoBuf.ProtoMemberAttribute(7, Name="parent_organization_group_uuids")]
         [global::System.Text.Json.Serialization.JsonPropertyNameAttribute("parent_organization_group_uuids")]
@@ -284,7 +284,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             }
         }
         
-        [LanvaRen.UEM.SchemaRegistry.Avro.AliasAttribute("source_type", IsNullable=false)]
+        [AliasAttribute("source_type", IsNullable=false)]
         [global::Newtonsoft.Json.JsonPropertyAttribute("source_type")]
         [global::ProtoBuf.ProtoMemberAttribute(8, Name="source_type")]
         [global::System.Text.Json.Serialization.JsonPropertyNameAttribute("source_type")]
@@ -300,7 +300,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             }
         }
         
-        [LanvaRen.UEM.SchemaRegistry.Avro.AliasAttribute("user_name", IsNullable=false)]
+        [AliasAttribute("user_name", IsNullable=false)]
         [global::Newtonsoft.Json.JsonPropertyAttribute("user_name")]
         [global::ProtoBuf.ProtoMemberAttribute(9, Name="user_name")]
         [global::System.Text.Json.Serialization.JsonPropertyNameAttribute("user_name")]
@@ -316,7 +316,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             }
         }
         
-        [LanvaRen.UEM.SchemaRegistry.Avro.AliasAttribute("cost_center", IsNullable=true)]
+        [AliasAttribute("cost_center", IsNullable=true)]
         [global::Newtonsoft.Json.JsonPropertyAttribute("cost_center")]
         [global::ProtoBuf.ProtoMemberAttribute(10, Name="cost_center")]
         [global::ProtoBuf.NullWrappedValue()]
@@ -333,7 +333,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             }
         }
         
-        [LanvaRen.UEM.SchemaRegistry.Avro.AliasAttribute("department", IsNullable=true)]
+        [AliasAttribute("department", IsNullable=true)]
         [global::Newtonsoft.Json.JsonPropertyAttribute("department")]
         [global::ProtoBuf.ProtoMemberAttribute(11, Name="department")]
         [global::ProtoBuf.NullWrappedValue()]
@@ -350,7 +350,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             }
         }
         
-        [LanvaRen.UEM.SchemaRegistry.Avro.AliasAttribute("display_name", IsNullable=true)]
+        [AliasAttribute("display_name", IsNullable=true)]
         [global::Newtonsoft.Json.JsonPropertyAttribute("display_name")]
         [global::ProtoBuf.ProtoMemberAttribute(12, Name="display_name")]
         [global::ProtoBuf.NullWrappedValue()]
@@ -367,7 +367,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             }
         }
         
-        [LanvaRen.UEM.SchemaRegistry.Avro.AliasAttribute("distinguished_name", IsNullable=true)]
+        [AliasAttribute("distinguished_name", IsNullable=true)]
         [global::Newtonsoft.Json.JsonPropertyAttribute("distinguished_name")]
         [global::ProtoBuf.ProtoMemberAttribute(13, Name="distinguished_name")]
         [global::ProtoBuf.NullWrappedValue()]
@@ -384,7 +384,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             }
         }
         
-        [LanvaRen.UEM.SchemaRegistry.Avro.AliasAttribute("domain", IsNullable=true)]
+        [AliasAttribute("domain", IsNullable=true)]
         [global::Newtonsoft.Json.JsonPropertyAttribute("domain")]
         [global::ProtoBuf.ProtoMemberAttribute(14, Name="domain")]
         [global::ProtoBuf.NullWrappedValue()]
@@ -401,7 +401,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             }
         }
         
-        [LanvaRen.UEM.SchemaRegistry.Avro.AliasAttribute("email_address", IsNullable=true)]
+        [AliasAttribute("email_address", IsNullable=true)]
         [global::Newtonsoft.Json.JsonPropertyAttribute("email_address")]
         [global::ProtoBuf.ProtoMemberAttribute(15, Name="email_address")]
         [global::ProtoBuf.NullWrappedValue()]
@@ -418,7 +418,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             }
         }
         
-        [LanvaRen.UEM.SchemaRegistry.Avro.AliasAttribute("email_user_name", IsNullable=true)]
+        [AliasAttribute("email_user_name", IsNullable=true)]
         [global::Newtonsoft.Json.JsonPropertyAttribute("email_user_name")]
         [global::ProtoBuf.ProtoMemberAttribute(16, Name="email_user_name")]
         [global::ProtoBuf.NullWrappedValue()]
@@ -435,7 +435,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             }
         }
         
-        [LanvaRen.UEM.SchemaRegistry.Avro.AliasAttribute("employee_identifier", IsNullable=true)]
+        [AliasAttribute("employee_identifier", IsNullable=true)]
         [global::Newtonsoft.Json.JsonPropertyAttribute("employee_identifier")]
         [global::ProtoBuf.ProtoMemberAttribute(17, Name="employee_identifier")]
         [global::ProtoBuf.NullWrappedValue()]
@@ -452,7 +452,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             }
         }
         
-        [LanvaRen.UEM.SchemaRegistry.Avro.AliasAttribute("external_source_identifier", IsNullable=true)]
+        [AliasAttribute("external_source_identifier", IsNullable=true)]
         [global::Newtonsoft.Json.JsonPropertyAttribute("external_source_identifier")]
         [global::ProtoBuf.ProtoMemberAttribute(18, Name="external_source_identifier")]
         [global::ProtoBuf.NullWrappedValue()]
@@ -469,7 +469,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             }
         }
         
-        [LanvaRen.UEM.SchemaRegistry.Avro.AliasAttribute("first_name", IsNullable=true)]
+        [AliasAttribute("first_name", IsNullable=true)]
         [global::Newtonsoft.Json.JsonPropertyAttribute("first_name")]
         [global::ProtoBuf.ProtoMemberAttribute(19, Name="first_name")]
         [global::ProtoBuf.NullWrappedValue()]
@@ -486,7 +486,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             }
         }
         
-        [LanvaRen.UEM.SchemaRegistry.Avro.AliasAttribute("middle_name", IsNullable=true)]
+        [AliasAttribute("middle_name", IsNullable=true)]
         [global::Newtonsoft.Json.JsonPropertyAttribute("middle_name")]
         [global::ProtoBuf.ProtoMemberAttribute(20, Name="middle_name")]
         [global::ProtoBuf.NullWrappedValue()]
@@ -503,7 +503,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             }
         }
         
-        [LanvaRen.UEM.SchemaRegistry.Avro.AliasAttribute("last_name", IsNullable=true)]
+        [AliasAttribute("last_name", IsNullable=true)]
         [global::Newtonsoft.Json.JsonPropertyAttribute("last_name")]
         [global::ProtoBuf.ProtoMemberAttribute(21, Name="last_name")]
         [global::ProtoBuf.NullWrappedValue()]
@@ -520,7 +520,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             }
         }
         
-        [LanvaRen.UEM.SchemaRegistry.Avro.AliasAttribute("is_active", IsNullable=true)]
+        [AliasAttribute("is_active", IsNullable=true)]
         [global::Newtonsoft.Json.JsonPropertyAttribute("is_active")]
         [global::ProtoBuf.ProtoMemberAttribute(22, Name="is_active")]
         [global::ProtoBuf.NullWrappedValue()]
@@ -551,7 +551,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             }
         }
         
-        [LanvaRen.UEM.SchemaRegistry.Avro.AliasAttribute("last_message_sent", IsNullable=true)]
+        [AliasAttribute("last_message_sent", IsNullable=true)]
         [global::Newtonsoft.Json.JsonPropertyAttribute("last_message_sent")]
         [global::ProtoBuf.ProtoMemberAttribute(23, Name="last_message_sent")]
         [global::ProtoBuf.NullWrappedValue()]
@@ -582,7 +582,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             }
         }
         
-        [LanvaRen.UEM.SchemaRegistry.Avro.AliasAttribute("manager_uuid", IsNullable=true)]
+        [AliasAttribute("manager_uuid", IsNullable=true)]
         [global::Newtonsoft.Json.JsonPropertyAttribute("manager_uuid")]
         [global::ProtoBuf.ProtoMemberAttribute(24, Name="manager_uuid")]
         [global::ProtoBuf.NullWrappedValue()]
@@ -599,7 +599,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             }
         }
         
-        [LanvaRen.UEM.SchemaRegistry.Avro.AliasAttribute("mobile_number", IsNullable=true)]
+        [AliasAttribute("mobile_number", IsNullable=true)]
         [global::Newtonsoft.Json.JsonPropertyAttribute("mobile_number")]
         [global::ProtoBuf.ProtoMemberAttribute(25, Name="mobile_number")]
         [global::ProtoBuf.NullWrappedValue()]
@@ -616,7 +616,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             }
         }
         
-        [LanvaRen.UEM.SchemaRegistry.Avro.AliasAttribute("phone_number", IsNullable=true)]
+        [AliasAttribute("phone_number", IsNullable=true)]
         [global::Newtonsoft.Json.JsonPropertyAttribute("phone_number")]
         [global::ProtoBuf.ProtoMemberAttribute(26, Name="phone_number")]
         [global::ProtoBuf.NullWrappedValue()]
@@ -647,7 +647,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             }
         }
         
-        [LanvaRen.UEM.SchemaRegistry.Avro.AliasAttribute("user_group_uuids", IsNullable=true)]
+        [AliasAttribute("user_group_uuids", IsNullable=true)]
         [global::Newtonsoft.Json.JsonPropertyAttribute("user_group_uuids")]
         [global::ProtoBuf.ProtoMemberAttribute(27, Name="user_group_uuids")]
         [global::System.Text.Json.Serialization.JsonPropertyNameAttribute("user_group_uuids")]
@@ -665,7 +665,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             }
         }
         
-        [LanvaRen.UEM.SchemaRegistry.Avro.AliasAttribute("user_principal_name", IsNullable=true)]
+        [AliasAttribute("user_principal_name", IsNullable=true)]
         [global::Newtonsoft.Json.JsonPropertyAttribute("user_principal_name")]
         [global::ProtoBuf.ProtoMemberAttribute(28, Name="user_principal_name")]
         [global::ProtoBuf.NullWrappedValue()]
@@ -696,7 +696,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             }
         }
         
-        [LanvaRen.UEM.SchemaRegistry.Avro.AliasAttribute("customer_uuid", IsNullable=true)]
+        [AliasAttribute("customer_uuid", IsNullable=true)]
         [global::Newtonsoft.Json.JsonPropertyAttribute("customer_uuid")]
         [global::ProtoBuf.ProtoMemberAttribute(29, Name="customer_uuid")]
         [global::ProtoBuf.NullWrappedValue()]
@@ -713,7 +713,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             }
         }
         
-        [LanvaRen.UEM.SchemaRegistry.Avro.AliasAttribute("full_name", IsNullable=true)]
+        [AliasAttribute("full_name", IsNullable=true)]
         [global::Newtonsoft.Json.JsonPropertyAttribute("full_name")]
         [global::ProtoBuf.ProtoMemberAttribute(30, Name="full_name")]
         [global::ProtoBuf.NullWrappedValue()]
@@ -752,7 +752,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         global::System.Collections.Generic.IDictionary<string, object> LanvaRen.UEM.SchemaRegistry.IValidatableInternal.ErrorMap
         {
             get;
-        }
+        } = new global::System.Collections.Generic.Dictionary<string, object>();
         
         public static bool operator==(EnrollmentUser left, EnrollmentUser right)
         {
@@ -781,7 +781,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         
         private object GetUniqueKeys()
         {
-            return new global::LanvaRen.UEM.SchemaRegistry.Events.UniqueKeyValue<System.Guid>(this.Uuid);
+            return new { this.Uuid };
         }
         
         private void SetUniqueKeys(object value)

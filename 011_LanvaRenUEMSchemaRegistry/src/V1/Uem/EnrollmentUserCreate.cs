@@ -7,10 +7,9 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 	using System.Collections.Generic;
 	using System.Collections.Immutable;
 	using System.Text.Json.Serialization;
-	using Avro;
-	using Avro.Specific;
+	using global::Avro;
+	using global::Avro.Specific;
 	using ProtoBuf;
-	using LanvaRen.UEM.Messaging.Converting;
 	using global::Newtonsoft.Json;
 	
 	#region Schemas
@@ -63,7 +62,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			}
 		}
 
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 		#endregion
 

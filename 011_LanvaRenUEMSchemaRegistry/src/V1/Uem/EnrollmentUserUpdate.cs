@@ -151,7 +151,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		}
 	
 	
-		IDictionary<String, Object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<String, Object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 		
 		public static bool operator== (EnrollmentUserUpdate left, EnrollmentUserUpdate right)
 		{

@@ -58,7 +58,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		[System.Text.Json.Serialization.JsonPropertyName(@"current_timestamp")]
 		public string SerializedCurrentTimestamp { get => ConvertLogicalType.ToSerializedIso8601Utc(CurrentTimestamp) ?? DefaultValue.For<string>(); private set {} }
 
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 		public static bool operator ==(EntitlementContext left, EntitlementContext right) => Equals(left, right);
 		public static bool operator !=(EntitlementContext left, EntitlementContext right) => !Equals(left, right);
 		public bool Equals(EntitlementContext other) => !(other is null) && GetUniqueKeys().Equals(other.GetUniqueKeys());

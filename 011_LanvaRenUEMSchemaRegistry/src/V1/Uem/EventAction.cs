@@ -1,6 +1,4 @@
 using LanvaRen.UEM.SchemaRegistry.Events;
-using LanvaRen.UEM.SchemaRegistry.Util;
-using LanvaRen.UEM.SchemaRegistry.Validation;
 using LanvaRen.UEM.SchemaRegistry.V1.EntityNs;
 using LanvaRen.UEM.SchemaRegistry.V1.Uem;
 using Avro;
@@ -20,7 +18,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
 			return Validator.ConvertErrorMap<EventAction>(this, null, groupName);
 		}
 
-		global::System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		global::System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 		/// <summary>
 		/// The deterministic unique key for a EventAction instance.
@@ -28,7 +26,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
 		private object GetUniqueKeys() {
 			// The unique key is built from Uuid only, and Equals, GetHashCode and the entity-ref
 			// UniqueKeys all read it from here.
-			return new global::LanvaRen.UEM.SchemaRegistry.Util.UniqueKeyStruct<global::System.Guid>(this.Uuid);
+			return new { this.Uuid };
 		}
 
 		/// <summary>

@@ -5,12 +5,10 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
     using System.Collections;
     using System.Collections.Generic;
     using System.Collections.Immutable;
-    using LanvaRen.UEM.Messaging.Messages;
     using global::Avro;
     using global::Avro.IO;
     using global::Avro.Specific;
     using global::Avro.Reflect;
-    using LanvaRen.UEM.SchemaRegistry.V1.Types;
 
 
     [GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
@@ -162,7 +160,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		
 		System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap {
 			get;
-		} = null;
+		} = new global::System.Collections.Generic.Dictionary<string, object>();
 		
 		global::System.Collections.Immutable.IImmutableDictionary<string, object> IValidatable.Validate(string groupName)
 		{

@@ -5,8 +5,8 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
     using System.CodeDom.Compiler;
     using System.Text.Json;
     using System.Text.Json.Serialization;
-    using Avro;
-    using Avro.Specific;
+    using global::Avro;
+    using global::Avro.Specific;
     using Newtonsoft.Json;
     using ProtoBuf;
 
@@ -100,7 +100,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
             }
         }
 
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         #region Equality Operators
 

@@ -151,7 +151,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
                 CustomerUuid = ConvertLogicalType.FromSerializedUuid(value);
             }
         }
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
         
         /// <summary>
         /// Determines whether the specified <see cref="object" />, is equal to this instance.

@@ -24,8 +24,8 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
   [ProtoContract(UseProtoMembersOnly = true, Name = "UemEventProtocol", Origin = "uem.event_protocol.proto")]
   public sealed class EventProtocol : LanvaRen.UEM.Messaging.IMessageWithHeaders, LanvaRen.UEM.Messaging.IMessage, LanvaRen.UEM.Messaging.IMessageBase, IComparable<EventProtocol>, IEquatable<EventProtocol>, IEvent, IHasDefinedUniqueKeys, IValidatable, IValidatableInternal
   {
-    [System.NonSerialized] private readonly List<KeyValuePair<string, object>> metadataHeaders;
-    [System.NonSerialized] private readonly LanvaRen.UEM.SchemaRegistry.Events.MessageHeadersContainer messageHeadersContainer;
+    [System.NonSerialized] private readonly List<KeyValuePair<string, object>> metadataHeaders = new List<KeyValuePair<string, object>>();
+    [System.NonSerialized] private readonly LanvaRen.UEM.SchemaRegistry.Events.MessageHeadersContainer messageHeadersContainer = new LanvaRen.UEM.SchemaRegistry.Events.MessageHeadersContainer();
 
     #region IMessageBase
 
@@ -256,7 +256,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 
     #region IValidatableInternal
 
-    IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+    IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
     #endregion
 

@@ -1,5 +1,4 @@
 using LanvaRen.UEM.SchemaRegistry.Events;
-using LanvaRen.UEM.SchemaRegistry.Ns;
 using LanvaRen.UEM.SchemaRegistry.V1.EntityNs;
 using ProtoBuf;
 using System;
@@ -258,7 +257,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         }
         }
 
-    IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+    IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
     object IEntityRef<FileAction>.UniqueKeys => GetUniqueKeys();
 
@@ -310,7 +309,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 
     private object GetUniqueKeys()
     {
-        return new Ns.Composite1<Guid>(this.Uuid);
+        return new { this.Uuid };
     }
 
     private void SetUniqueKeys(object value)

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.CodeDom.Compiler;
 using System.Text.Json.Serialization;
-using Alias = LanvaRen.UEM.Serialization.AliasAttribute;
 using Newtonsoft.Json;
 using ProtoBuf;
 
@@ -153,7 +152,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         IDictionary<string, object> IValidatableInternal.ErrorMap
         {
             get;
-        }
+        } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         /// <inheritdoc/>
         public static bool operator ==(FileActionDelete left, FileActionDelete right)
@@ -193,7 +192,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 
         private object GetUniqueKeys()
         {
-            return new PrimaryKeyBuilder<System.Guid, System.Guid, long, System.Guid?>(TenantUuid, FileActionUuid, SequenceNumber, CustomerUuid);
+            return new { TenantUuid, FileActionUuid, SequenceNumber, CustomerUuid };
         }
 
 #pragma warning disable 1591

@@ -96,7 +96,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			set => CustomerUuid = ConvertLogicalType.FromSerializedUuid(value);
 		}
 		
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 		
 		public static bool operator==(FileActionFullState? left, FileActionFullState? right)
 			=> Equals(left, right);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.CodeDom.Compiler;
 using System.Text.Json.Serialization;
-using Alias = LanvaRen.UEM.Serialization.AliasAttribute;
 using Newtonsoft.Json;
 using ProtoBuf;
 
@@ -117,7 +116,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         IDictionary<string, object> IValidatableInternal.ErrorMap
         {
             get;
-        }
+        } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         /// <inheritdoc/>
         public static bool operator ==(FileActionStatistics left, FileActionStatistics right)
@@ -157,7 +156,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 
         private object GetUniqueKeys()
         {
-            return new PrimaryKeyBuilder<System.Guid, System.Guid, int>(TenantUuid, CustomerUuid, Count);
+            return new { TenantUuid, CustomerUuid, Count };
         }
 
 #pragma warning disable 1591

@@ -8,9 +8,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 	using System.Runtime.CompilerServices;
 	using global::Microsoft.Extensions.DependencyInjection;
 	using global::LanvaRen.UEM.Messaging;
-	using IEvent = global::LanvaRen.UEM.Messaging.IEvent;
-	using VariantIdentifyEvent = global::LanvaRen.UEM.Messaging.IdentifyEvent<global::LanvaRen.UEM.SchemaRegistry.V1.Uem.FileActionTouch>;
-	using VariantDeserializeEvent = global::LanvaRen.UEM.Messaging.DeserializeEvent<global::LanvaRen.UEM.SchemaRegistry.V1.Uem.FileActionTouch>;
+	using IEvent = global::LanvaRen.UEM.SchemaRegistry.IEvent;
 
 	#region Type Declaration
 
@@ -35,7 +33,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		public Guid TenantUuid
 		{
 			get => this._TenantUuidField;
-			set => this._TenantUuidField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "tenant_uuid", value, nullable: false);
+			set => this._TenantUuidField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "tenant_uuid", value, isNullable: false);
 		}
 
 		[Alias("tenant_uuid", IsNullable = false)]
@@ -53,7 +51,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		public Guid FileActionUuid
 		{
 			get => this._FileActionUuidField;
-			set => this._FileActionUuidField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "file_action_uuid", value, nullable: false);
+			set => this._FileActionUuidField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "file_action_uuid", value, isNullable: false);
 		}
 
 		[Alias("file_action_uuid", IsNullable = false)]
@@ -73,7 +71,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		public long SequenceNumber
 		{
 			get => this._SequenceNumberField;
-			set => this._SequenceNumberField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "sequence_number", value, nullable: false);
+			set => this._SequenceNumberField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "sequence_number", value, isNullable: false);
 		}
 
 		[Newtonsoft.Json.JsonIgnore]
@@ -81,7 +79,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		public Guid? CustomerUuid
 		{
 			get => this._CustomerUuidField;
-			set => this._CustomerUuidField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "customer_uuid", value, nullable: true);
+			set => this._CustomerUuidField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "customer_uuid", value, isNullable: true);
 		}
 
 		[Alias("customer_uuid", IsNullable = true)]
@@ -98,7 +96,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 
 		#region Explicit Implementation
 
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 		#endregion
 	}
 
@@ -106,7 +104,6 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 
 	#region Type Extensions
 
-	[GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
 	public sealed partial class FileActionTouch : IValidatable, IValidatableInternal
 	{
 		// Validatable

@@ -22,8 +22,8 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 {
 	[global::System.CodeDom.Compiler.GeneratedCodeAttribute("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
 	[global::ProtoBuf.ProtoContractAttribute(Name = "UemAdminUserFullState", UseProtoMembersOnly = true, Origin = "uem.admin_user_full_state.proto")]
-	[global::Alias("uem.admin_user_full_state", SchemaUri = "avro://uem/admin_user_full_state")]
-	public sealed partial class AdminUserFullState: global::LanvaRen.UEM.SchemaRegistry.V1.EventNs.IFullStateEvent, global::System.IEquatable<global::LanvaRen.UEM.SchemaRegistry.V1.Uem.AdminUserFullState>
+	[Alias("uem.admin_user_full_state", SchemaUri = "avro://uem/admin_user_full_state")]
+	public sealed partial class AdminUserFullState: global::LanvaRen.UEM.SchemaRegistry.V1.EventNs.IFullStateEvent, global::System.IEquatable<global::LanvaRen.UEM.SchemaRegistry.V1.Uem.AdminUserFullState>, IValidatable, IValidatableInternal
 	{
 		/// <summary>
 		/// object.Equals returns true when both sides are null, false when only one is, and
@@ -42,10 +42,10 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		{
 			get => _TenantUuidField;
 			// isNull false marks this field as required for the validator.
-			set => _TenantUuidField = global::LanvaRen.UEM.SchemaRegistry.V1.Validator.ValidateAndReturn(this, field: "tenant_uuid", value: value, isNull: false);
+			set => _TenantUuidField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "tenant_uuid", value, isNullable: false);
 		}
 		
-		[global::Alias("tenant_uuid", IsNullable = false)]
+		[Alias("tenant_uuid", IsNullable = false)]
 		[global::Newtonsoft.Json.JsonPropertyAttribute("tenant_uuid")]
 		[global::System.Text.Json.Serialization.JsonPropertyNameAttribute("tenant_uuid")]
 		[global::ProtoBuf.ProtoMemberAttribute(1, Name = "tenant_uuid")]
@@ -53,10 +53,10 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		{
 			// A Guid is never null, so the fallback matters only if the converter itself returns
 			// null.
-			get => global::LanvaRen.UEM.SchemaRegistry.V1.Uem.ConvertLogicalType.ToSerializedUuid(TenantUuid) ?? global::LanvaRen.UEM.SchemaRegistry.V1.Uem.DefaultValue.For<string>();
+			get => global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedUuid(TenantUuid) ?? global::LanvaRen.UEM.SchemaRegistry.DefaultValue.For<string>();
 			// When the converter yields null, the field becomes the default Guid instead of
 			// leaving the previous value.
-			set => TenantUuid = global::LanvaRen.UEM.SchemaRegistry.V1.Uem.ConvertLogicalType.FromSerializedUuid(value) ?? global::LanvaRen.UEM.SchemaRegistry.V1.Uem.DefaultValue.For<global::System.Guid>();
+			set => TenantUuid = global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedUuid(value) ?? global::LanvaRen.UEM.SchemaRegistry.DefaultValue.For<global::System.Guid>();
 		}
 		private global::System.Guid _TenantUuidField;
 		
@@ -65,32 +65,32 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		public global::System.Guid AdminUuid
 		{
 			get => _AdminUuidField;
-			set => _AdminUuidField = global::LanvaRen.UEM.SchemaRegistry.V1.Validator.ValidateAndReturn(this, field: "admin_uuid", value: value, isNull: false);
+			set => _AdminUuidField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "admin_uuid", value, isNullable: false);
 		}
 		
-		[global::Alias("admin_uuid", IsNullable = false)]
+		[Alias("admin_uuid", IsNullable = false)]
 		[global::Newtonsoft.Json.JsonPropertyAttribute("admin_uuid")]
 		[global::System.Text.Json.Serialization.JsonPropertyNameAttribute("admin_uuid")]
 		[global::ProtoBuf.ProtoMemberAttribute(2, Name = "admin_uuid")]
 		public string? SerializedAdminUuid
 		{
-			get => global::LanvaRen.UEM.SchemaRegistry.V1.Uem.ConvertLogicalType.ToSerializedUuid(AdminUuid) ?? global::LanvaRen.UEM.SchemaRegistry.V1.Uem.DefaultValue.For<string>();
-			set => AdminUuid = global::LanvaRen.UEM.SchemaRegistry.V1.Uem.ConvertLogicalType.FromSerializedUuid(value) ?? global::LanvaRen.UEM.SchemaRegistry.V1.Uem.DefaultValue.For<global::System.Guid>();
+			get => global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedUuid(AdminUuid) ?? global::LanvaRen.UEM.SchemaRegistry.DefaultValue.For<string>();
+			set => AdminUuid = global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedUuid(value) ?? global::LanvaRen.UEM.SchemaRegistry.DefaultValue.For<global::System.Guid>();
 		}
 		private global::System.Guid _AdminUuidField;
 		
-		[global::Alias("attributes", IsNullable = false)]
+		[Alias("attributes", IsNullable = false)]
 		[global::Newtonsoft.Json.JsonPropertyAttribute("attributes")]
 		[global::System.Text.Json.Serialization.JsonPropertyNameAttribute("attributes")]
 		[global::ProtoBuf.ProtoMemberAttribute(3, Name = "attributes")]
 		public global::System.Collections.Generic.IList<global::LanvaRen.UEM.SchemaRegistry.V1.EventNs.AttributeChange> Attributes
 		{
 			get => _AttributesField;
-			set => _AttributesField = global::LanvaRen.UEM.SchemaRegistry.V1.Validator.ValidateAndReturn(this, field: "attributes", value: value, isNull: false);
+			set => _AttributesField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "attributes", value, isNullable: false);
 		}
 		private global::System.Collections.Generic.IList<global::LanvaRen.UEM.SchemaRegistry.V1.EventNs.AttributeChange> _AttributesField;
 		
-		[global::Alias("sequence_number", IsNullable = false)]
+		[Alias("sequence_number", IsNullable = false)]
 		[global::Newtonsoft.Json.JsonPropertyAttribute("sequence_number")]
 		[global::System.Text.Json.Serialization.JsonPropertyNameAttribute("sequence_number")]
 		[global::ProtoBuf.ProtoMemberAttribute(4, Name = "sequence_number")]
@@ -98,7 +98,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		{
 			get => _SequenceNumberField;
 			// isNull has no effect on a long, which can never be null.
-			set => _SequenceNumberField = global::LanvaRen.UEM.SchemaRegistry.V1.Validator.ValidateAndReturn(this, field: "sequence_number", value: value, isNull: false);
+			set => _SequenceNumberField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "sequence_number", value, isNullable: false);
 		}
 		private long _SequenceNumberField;
 		
@@ -107,13 +107,13 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		public global::System.Guid? CustomerUuid
 		{
 			get => _CustomerUuidField;
-			set => _CustomerUuidField = global::LanvaRen.UEM.SchemaRegistry.V1.Validator.ValidateAndReturn(this, field: "customer_uuid", value: value, isNull: true);
+			set => _CustomerUuidField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "customer_uuid", value, isNullable: true);
 		}
 		
 		/// <summary>
 		/// NullWrappedValue lets protobuf tell an absent value apart from a present one.
 		/// </summary>
-		[global::Alias("customer_uuid", IsNullable = true)]
+		[Alias("customer_uuid", IsNullable = true)]
 		[global::Newtonsoft.Json.JsonPropertyAttribute("customer_uuid")]
 		[global::System.Text.Json.Serialization.JsonPropertyNameAttribute("customer_uuid")]
 		[global::ProtoBuf.ProtoMemberAttribute(5, Name = "customer_uuid")]
@@ -122,11 +122,11 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		{
 			// This field is optional, so it has no fallback: a null string maps to a null Guid and
 			// back.
-			get => global::LanvaRen.UEM.SchemaRegistry.V1.Uem.ConvertLogicalType.ToSerializedUuid(CustomerUuid);
-			set => CustomerUuid = global::LanvaRen.UEM.SchemaRegistry.V1.Uem.ConvertLogicalType.FromSerializedUuid(value);
+			get => global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedUuid(CustomerUuid);
+			set => CustomerUuid = global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedUuid(value);
 		}
 		private global::System.Guid? _CustomerUuidField;
-		global::System.Collections.Generic.IDictionary<string, object?> global::LanvaRen.UEM.SchemaRegistry.V1.IValidatableInternal.ErrorMap { get; }
+		global::System.Collections.Generic.IDictionary<string, object?> global::LanvaRen.UEM.SchemaRegistry.IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 		/// <summary>
 		/// Equality compares the five fields through an anonymous object, and each member uses its
 		/// type's default equality. Attributes is an IList, so two instances match only when both
@@ -145,7 +145,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		/// default is passed where no error map is supplied, and groupName selects which rules
 		/// apply.
 		/// </summary>
-		global::System.Collections.Immutable.IImmutableDictionary<string, object?> global::LanvaRen.UEM.SchemaRegistry.V1.IValidatable.Validate(string? groupName) => global::LanvaRen.UEM.SchemaRegistry.V1.Validator.ConvertErrorMap(this, default, groupName);
+		global::System.Collections.Immutable.IImmutableDictionary<string, object?> global::LanvaRen.UEM.SchemaRegistry.IValidatable.Validate(string? groupName) => global::LanvaRen.UEM.SchemaRegistry.Validator.ConvertErrorMap(this, default, groupName);
 		
 		/// <summary>
 		/// Any field added to the schema must be added here and in SetUniqueKeys, or equality and

@@ -142,7 +142,7 @@ public sealed class DeviceFilterNotificationRequest: IEquatable<DeviceFilterNoti
     /// <summary>
     /// This map has no setter or initializer in this class, so it is fixed at construction.
     /// </summary>
-    IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+    IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
     public static bool operator ==(DeviceFilterNotificationRequest? left, DeviceFilterNotificationRequest right) {
       return Equals(left, right);

@@ -14,7 +14,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 	[Alias("uem.event_action_create", SchemaUri = "avro://uem/event_action_create")]
 	[GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
 	[global::ProtoBuf.ProtoContract(Name = "UemEventActionCreate", Origin = "uem.event_action_create.proto", UseProtoMembersOnly = true)]
-	public sealed class EventActionCreate : global::System.IEquatable<EventActionCreate>, global::LanvaRen.UEM.Messaging.IEvent, global::ObservabilityManager.DataModels.EventAction.IEventActionEvent, IValidatable, IValidatableInternal
+	public sealed class EventActionCreate : global::System.IEquatable<EventActionCreate>, global::LanvaRen.UEM.SchemaRegistry.IEvent, IEventActionEvent, IValidatable, IValidatableInternal
 	{
 		#region Backing fields and fixed schema
 		private EventAction _EventActionField = default!;
@@ -56,7 +56,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		#endregion
 		#region Equality
 		/// <inheritdoc/>
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = ImmutableDictionary<string, object>.Empty;
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 		/// <summary>
 		///  Compares <monospace>left</monospace> and <monospace>right</monospace> for equality.
@@ -126,7 +126,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 	[Alias("uem.event_action_delete", SchemaUri = "avro://uem/event_action_delete")]
 	[GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
 	[global::ProtoBuf.ProtoContract(Name = "UemEventActionDelete", Origin = "uem.event_action_delete.proto", UseProtoMembersOnly = true)]
-	public sealed class EventActionDelete : global::System.IEquatable<EventActionDelete>, global::LanvaRen.UEM.Messaging.IEvent, global::ObservabilityManager.DataModels.EventAction.IEventActionEvent, IValidatable, IValidatableInternal
+	public sealed class EventActionDelete : global::System.IEquatable<EventActionDelete>, global::LanvaRen.UEM.SchemaRegistry.IEvent, IEventActionEvent, IValidatable, IValidatableInternal
 	{
 		#region Backing fields and fixed schema
 		private global::System.Guid _TenantUuidField = default!;
@@ -220,7 +220,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		#endregion
 		#region Equality
 		/// <inheritdoc/>
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = ImmutableDictionary<string, object>.Empty;
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 		/// <summary>
 		///  Compares <monospace>left</monospace> and <monospace>right</monospace> for equality.
@@ -292,7 +292,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 	[Alias("uem.event_action_statistics", SchemaUri = "avro://uem/event_action_statistics")]
 	[GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
 	[global::ProtoBuf.ProtoContract(Name = "UemEventActionStatistics", Origin = "uem.event_action_statistics.proto", UseProtoMembersOnly = true)]
-	public sealed class EventActionStatistics : global::System.IEquatable<EventActionStatistics>, global::LanvaRen.UEM.Messaging.IEvent, global::ObservabilityManager.DataModels.EventAction.IEventActionEvent, IValidatable, IValidatableInternal
+	public sealed class EventActionStatistics : global::System.IEquatable<EventActionStatistics>, global::LanvaRen.UEM.SchemaRegistry.IEvent, IEventActionEvent, IValidatable, IValidatableInternal
 	{
 		#region Backing fields and fixed schema
 		private global::System.Guid _TenantUuidField = default!;
@@ -354,7 +354,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		#endregion
 		#region Equality
 		/// <inheritdoc/>
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = ImmutableDictionary<string, object>.Empty;
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 		/// <summary>
 		///  Compares <monospace>left</monospace> and <monospace>right</monospace> for equality.

@@ -5,22 +5,18 @@ using System.Runtime.InteropServices;
 using System.CodeDom.Compiler;
 using System.Collections.Immutable;
 using System.Linq.Expressions;
-using LanvaRen.Common.Avro;
-using LanvaRen.Common.Avro.LogicalType;
-using LanvaRen.Common.DotNet.Framework.Validation;
 
 using avro = global::Avro;
-using helpr = global::LanvaRen.Common.Avro.LogicalType;
 
 
 namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
 [global::System.CodeDom.Compiler.GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
-[ global::Avro.Alias("uem.certificate_full_state", SchemaUri = "avro://uem/certificate_full_state")]
+[ Alias("uem.certificate_full_state", SchemaUri = "avro://uem/certificate_full_state")]
 [global::ProtoBuf.ProtoContract(Name="UemCertificateFullState", Origin = "uem.certificate_full_state.proto", UseProtoMembersOnly = true)]
-public sealed class CertificateFullState : global::LanvaRen.UEM.SchemaRegistry.V1.EventNs.IEvent
+public sealed class CertificateFullState : global::LanvaRen.UEM.SchemaRegistry.IEvent
    , global::LanvaRen.UEM.SchemaRegistry.V1.EventNs.IFullStateEvent
    , System.IEquatable<CertificateFullState>
-   , global::LanvaRen.Common.Avro.ICertificateEvent
+   , global::LanvaRen.UEM.SchemaRegistry.V1.Uem.ICertificateEvent
    , IValidatable
    , IValidatableInternal
 {
@@ -44,10 +40,10 @@ public System.Guid TenantUuid
             get => _TenantUuidField;
             // Every wire format writes the string form below, and the setter there passes the
             // parsed value through this same validation.
-            set => _TenantUuidField = global::LanvaRen.Common.DotNet.Framework.Validation.Validator.ValidateAndReturn(this, "tenant_uuid", value, false);
+            set => _TenantUuidField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "tenant_uuid", value, false);
         }
 
-[global::Avro.Alias("tenant_uuid", IsNullable = false)]
+[Alias("tenant_uuid", IsNullable = false)]
 [global::ProtoBuf.ProtoMember(1, Name = "tenant_uuid")]
 [global::Newtonsoft.Json.JsonProperty("tenant_uuid")]
 [global::System.Text.Json.Serialization.JsonPropertyName("tenant_uuid")]
@@ -55,10 +51,10 @@ public string SerializedTenantUuid
         {
             // The required ids fall back to a default string rather than null, so this member
             // always serializes with a value.
-            get { return LanvaRen.Common.DotNet.Framework.Utilities.ConvertLogicalType.ToSerializedUuid(this.TenantUuid) ?? global::LanvaRen.Common.DotNet.Framework.Utilities.DefaultValue.For<string>(); }
+            get { return LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedUuid(this.TenantUuid) ?? global::LanvaRen.UEM.SchemaRegistry.DefaultValue.For<string>(); }
             // Text that converts to null becomes the default Guid instead of reaching the
             // validator as null.
-            set { this.TenantUuid = LanvaRen.Common.DotNet.Framework.Utilities.ConvertLogicalType.FromSerializedUuid(value) ?? global::LanvaRen.Common.DotNet.Framework.Utilities.DefaultValue.For<System.Guid>(); }
+            set { this.TenantUuid = LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedUuid(value) ?? global::LanvaRen.UEM.SchemaRegistry.DefaultValue.For<System.Guid>(); }
         }
 
 [global::Newtonsoft.Json.JsonIgnore]
@@ -66,37 +62,37 @@ public string SerializedTenantUuid
 public System.Guid CertificateUuid
         {
             get => _CertificateUuidField;
-            set => _CertificateUuidField = global::LanvaRen.Common.DotNet.Framework.Validation.Validator.ValidateAndReturn(this, "certificate_uuid", value, false);
+            set => _CertificateUuidField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "certificate_uuid", value, false);
         }
 
-[global::Avro.Alias("certificate_uuid", IsNullable = false)]
+[Alias("certificate_uuid", IsNullable = false)]
 [global::ProtoBuf.ProtoMember(2, Name = "certificate_uuid")]
 [global::Newtonsoft.Json.JsonProperty("certificate_uuid")]
 [global::System.Text.Json.Serialization.JsonPropertyName("certificate_uuid")]
 public string SerializedCertificateUuid
         {
-            get { return LanvaRen.Common.DotNet.Framework.Utilities.ConvertLogicalType.ToSerializedUuid(this.CertificateUuid) ?? global::LanvaRen.Common.DotNet.Framework.Utilities.DefaultValue.For<string>(); }
-            set { this.CertificateUuid = LanvaRen.Common.DotNet.Framework.Utilities.ConvertLogicalType.FromSerializedUuid(value) ?? global::LanvaRen.Common.DotNet.Framework.Utilities.DefaultValue.For<System.Guid>(); }
+            get { return LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedUuid(this.CertificateUuid) ?? global::LanvaRen.UEM.SchemaRegistry.DefaultValue.For<string>(); }
+            set { this.CertificateUuid = LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedUuid(value) ?? global::LanvaRen.UEM.SchemaRegistry.DefaultValue.For<System.Guid>(); }
         }
 
-[global::Avro.Alias("attributes", IsNullable = false)]
+[Alias("attributes", IsNullable = false)]
 [global::ProtoBuf.ProtoMember(3, Name = "attributes")]
 [global::Newtonsoft.Json.JsonProperty("attributes")]
 [global::System.Text.Json.Serialization.JsonPropertyName("attributes")]
 public System.Collections.Generic.IList<global::LanvaRen.UEM.SchemaRegistry.V1.EventNs.AttributeChange> Attributes
         {
             get => _AttributesField;
-            set => _AttributesField = global::LanvaRen.Common.DotNet.Framework.Validation.Validator.ValidateAndReturn(this, "attributes", value, false);
+            set => _AttributesField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "attributes", value, false);
         }
 
-[global::Avro.Alias("sequence_number", IsNullable = false)]
+[Alias("sequence_number", IsNullable = false)]
 [global::ProtoBuf.ProtoMember(4, Name = "sequence_number")]
 [global::Newtonsoft.Json.JsonProperty("sequence_number")]
 [global::System.Text.Json.Serialization.JsonPropertyName("sequence_number")]
 public long SequenceNumber
         {
             get => _SequenceNumberField;
-            set => _SequenceNumberField = global::LanvaRen.Common.DotNet.Framework.Validation.Validator.ValidateAndReturn(this, "sequence_number", value, false);
+            set => _SequenceNumberField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "sequence_number", value, false);
         }
 
 [global::Newtonsoft.Json.JsonIgnore]
@@ -106,10 +102,10 @@ public System.Nullable<System.Guid> CustomerUuid
             get => _CustomerUuidField;
             // The last argument is true only for this member, matching IsNullable = true on its
             // serialized alias.
-            set => _CustomerUuidField = global::LanvaRen.Common.DotNet.Framework.Validation.Validator.ValidateAndReturn(this, "customer_uuid", value, true);
+            set => _CustomerUuidField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "customer_uuid", value, true);
         }
 
-[global::Avro.Alias("customer_uuid", IsNullable = true)]
+[Alias("customer_uuid", IsNullable = true)]
 [global::ProtoBuf.ProtoMember(5, Name = "customer_uuid"), global::ProtoBuf.NullWrappedValue]
 [global::Newtonsoft.Json.JsonProperty("customer_uuid")]
 [global::System.Text.Json.Serialization.JsonPropertyName("customer_uuid")]
@@ -117,15 +113,15 @@ public string SerializedCustomerUuid
         {
             // The customer id is optional, so the serialized form has no fallback here, unlike the
             // required ids.
-            get { return LanvaRen.Common.DotNet.Framework.Utilities.ConvertLogicalType.ToSerializedUuid(this.CustomerUuid); }
-            set { this.CustomerUuid = LanvaRen.Common.DotNet.Framework.Utilities.ConvertLogicalType.FromSerializedUuid(value); }
+            get { return LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedUuid(this.CustomerUuid); }
+            set { this.CustomerUuid = LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedUuid(value); }
         }
 
 
     /// <summary>
     /// Filled by the validation framework; Validate reads errors through ConvertErrorMap.
     /// </summary>
-    System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+    System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         /// <summary>
         /// Two null operands compare equal through object.Equals.
@@ -151,7 +147,7 @@ public string SerializedCustomerUuid
         /// No error map is passed here, so results depend on the validator inspecting this instance
         /// for the given group.
         /// </summary>
-        System.Collections.Immutable.IImmutableDictionary<string, object> IValidatable.Validate(string groupName) => global::LanvaRen.Common.DotNet.Framework.Validation.Validator.ConvertErrorMap(this, null, groupName);
+        System.Collections.Immutable.IImmutableDictionary<string, object> IValidatable.Validate(string groupName) => global::LanvaRen.UEM.SchemaRegistry.Validator.ConvertErrorMap(this, null, groupName);
 
 
         private object GetUniqueKeys()

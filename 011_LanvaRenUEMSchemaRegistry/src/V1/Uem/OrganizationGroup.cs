@@ -306,7 +306,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
                 CustomerUuid = ConvertLogicalType.FromSerializedUuid(value);
             }
         }
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
         public static bool operator ==(OrganizationGroup left, OrganizationGroup right)
         {
             return Object.Equals(left, right);

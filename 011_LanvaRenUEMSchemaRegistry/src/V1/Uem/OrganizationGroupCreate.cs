@@ -10,9 +10,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 	using System.Runtime.CompilerServices;
 	using global::Microsoft.Extensions.DependencyInjection;
 	using global::LanvaRen.UEM.Messaging;
-	using IEvent = global::LanvaRen.UEM.Messaging.IEvent;
-	using VariantIdentifyEvent = global::LanvaRen.UEM.Messaging.IdentifyEvent<global::LanvaRen.UEM.SchemaRegistry.V1.Uem.OrganizationGroupCreate>;
-	using VariantDeserializeEvent = global::LanvaRen.UEM.Messaging.DeserializeEvent<global::LanvaRen.UEM.SchemaRegistry.V1.Uem.OrganizationGroupCreate>;
+	using IEvent = global::LanvaRen.UEM.SchemaRegistry.IEvent;
 
 	#region Type Declaration
 
@@ -37,7 +35,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		public OrganizationGroup OrganizationGroup
 		{
 			get => this._OrganizationGroupField;
-			set => this._OrganizationGroupField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "organization_group", value, nullable: false);
+			set => this._OrganizationGroupField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "organization_group", value, isNullable: false);
 		}
 
 		[Alias("sequence_number", IsNullable = false)]
@@ -47,13 +45,13 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		public long SequenceNumber
 		{
 			get => this._SequenceNumberField;
-			set => this._SequenceNumberField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "sequence_number", value, nullable: false);
+			set => this._SequenceNumberField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "sequence_number", value, isNullable: false);
 		}
 		#endregion
 
 		#region Explicit Implementation
 
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 		#endregion
 	}
 
@@ -61,7 +59,6 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 
 	#region Type Extensions
 
-	[GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
 	public sealed partial class OrganizationGroupCreate : IValidatable, IValidatableInternal
 	{
 		// Validatable

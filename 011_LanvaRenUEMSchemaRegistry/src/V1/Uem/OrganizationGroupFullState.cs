@@ -4,9 +4,9 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
     using Newtonsoft.Json;
 
     [global::System.CodeDom.Compiler.GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
-    [global::Avro.Alias("uem.organization_group_full_state", SchemaUri="avro://uem/organization_group_full_state")]
+    [Alias("uem.organization_group_full_state", SchemaUri="avro://uem/organization_group_full_state")]
     [global::ProtoBuf.ProtoContract(Name="UemOrganizationGroupFullState", UseProtoMembersOnly=true, Origin="uem.organization_group_full_state.proto")]
-    public sealed class OrganizationGroupFullState : global::LanvaRen.UEM.SchemaRegistry.V1.EventNs.IFullStateEvent, System.IEquatable<OrganizationGroupFullState>, IEvent, IOrganizationGroupEvent, global::LanvaRen.UEM.SchemaRegistry.V1.Uem.IValidatable, global::LanvaRen.UEM.SchemaRegistry.V1.Uem.IValidatableInternal
+    public sealed class OrganizationGroupFullState : global::LanvaRen.UEM.SchemaRegistry.V1.EventNs.IFullStateEvent, System.IEquatable<OrganizationGroupFullState>, IEvent, IOrganizationGroupEvent, global::LanvaRen.UEM.SchemaRegistry.IValidatable, global::LanvaRen.UEM.SchemaRegistry.IValidatableInternal
     {
         private System.Guid _TenantUuidField;
 
@@ -34,7 +34,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             {
                 // The last argument tells the validator whether the field may be null; it is false
                 // for every required field and true only for customer_uuid.
-                this._TenantUuidField = global::LanvaRen.UEM.SchemaRegistry.V1.Uem.Validator.ValidateAndReturn(this, "tenant_uuid", value, false);
+                this._TenantUuidField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "tenant_uuid", value, false);
             }
         }
 
@@ -42,7 +42,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         /// The protobuf member numbers 1 to 5 and these snake_case names form the wire contract,
         /// and renumbering or renaming them breaks readers of existing messages.
         /// </summary>
-        [global::Avro.Alias("tenant_uuid", IsNullable=false)]
+        [Alias("tenant_uuid", IsNullable=false)]
         [global::ProtoBuf.ProtoMember(1, Name="tenant_uuid")]
         [global::Newtonsoft.Json.JsonPropertyAttribute("tenant_uuid")]
         [global::System.Text.Json.Serialization.JsonPropertyName("tenant_uuid")]
@@ -52,15 +52,15 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             {
                 // The null coalescing guards the wire field, which is declared non-nullable, so
                 // this getter never hands null to a serializer.
-                return global::LanvaRen.UEM.SchemaRegistry.V1.Uem.ConvertLogicalType.ToSerializedUuid(TenantUuid) ?? global::LanvaRen.UEM.SchemaRegistry.V1.Uem.DefaultValue.For<string>();
+                return global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedUuid(TenantUuid) ?? global::LanvaRen.UEM.SchemaRegistry.DefaultValue.For<string>();
             }
             set
             {
-                global::System.Nullable<System.Guid> converted = global::LanvaRen.UEM.SchemaRegistry.V1.Uem.ConvertLogicalType.FromSerializedUuid(value);
+                global::System.Nullable<System.Guid> converted = global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedUuid(value);
                 // A string that does not parse as a UUID leaves converted empty, and the
                 // non-nullable tenant then takes the Guid default rather than staying unset; the
                 // assignment still goes through the validating setter.
-                this.TenantUuid = converted.HasValue ? converted.GetValueOrDefault() : global::LanvaRen.UEM.SchemaRegistry.V1.Uem.DefaultValue.For<System.Guid>();
+                this.TenantUuid = converted.HasValue ? converted.GetValueOrDefault() : global::LanvaRen.UEM.SchemaRegistry.DefaultValue.For<System.Guid>();
             }
         }
 
@@ -74,11 +74,11 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             }
             set
             {
-                this._OrganizationGroupUuidField = global::LanvaRen.UEM.SchemaRegistry.V1.Uem.Validator.ValidateAndReturn(this, "organization_group_uuid", value, false);
+                this._OrganizationGroupUuidField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "organization_group_uuid", value, false);
             }
         }
 
-        [global::Avro.Alias("organization_group_uuid", IsNullable=false)]
+        [Alias("organization_group_uuid", IsNullable=false)]
         [global::ProtoBuf.ProtoMember(2, Name="organization_group_uuid")]
         [global::Newtonsoft.Json.JsonPropertyAttribute("organization_group_uuid")]
         [global::System.Text.Json.Serialization.JsonPropertyName("organization_group_uuid")]
@@ -86,16 +86,16 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         {
             get
             {
-                return global::LanvaRen.UEM.SchemaRegistry.V1.Uem.ConvertLogicalType.ToSerializedUuid(OrganizationGroupUuid) ?? global::LanvaRen.UEM.SchemaRegistry.V1.Uem.DefaultValue.For<string>();
+                return global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedUuid(OrganizationGroupUuid) ?? global::LanvaRen.UEM.SchemaRegistry.DefaultValue.For<string>();
             }
             set
             {
-                global::System.Nullable<System.Guid> converted = global::LanvaRen.UEM.SchemaRegistry.V1.Uem.ConvertLogicalType.FromSerializedUuid(value);
-                this.OrganizationGroupUuid = converted.HasValue ? converted.GetValueOrDefault() : global::LanvaRen.UEM.SchemaRegistry.V1.Uem.DefaultValue.For<System.Guid>();
+                global::System.Nullable<System.Guid> converted = global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedUuid(value);
+                this.OrganizationGroupUuid = converted.HasValue ? converted.GetValueOrDefault() : global::LanvaRen.UEM.SchemaRegistry.DefaultValue.For<System.Guid>();
             }
         }
 
-        [global::Avro.Alias("attributes", IsNullable=false)]
+        [Alias("attributes", IsNullable=false)]
         [global::ProtoBuf.ProtoMember(3, Name="attributes")]
         [global::Newtonsoft.Json.JsonPropertyAttribute("attributes")]
         [global::System.Text.Json.Serialization.JsonPropertyName("attributes")]
@@ -109,11 +109,11 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             {
                 // A null list goes to the validator with nullability false, and the result is
                 // stored exactly as returned, so no copy of the list is made here.
-                this._AttributesField = global::LanvaRen.UEM.SchemaRegistry.V1.Uem.Validator.ValidateAndReturn(this, "attributes", value, false);
+                this._AttributesField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "attributes", value, false);
             }
         }
 
-        [global::Avro.Alias("sequence_number", IsNullable=false)]
+        [Alias("sequence_number", IsNullable=false)]
         [global::ProtoBuf.ProtoMember(4, Name="sequence_number")]
         [global::Newtonsoft.Json.JsonPropertyAttribute("sequence_number")]
         [global::System.Text.Json.Serialization.JsonPropertyName("sequence_number")]
@@ -125,7 +125,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             }
             set
             {
-                this._SequenceNumberField = global::LanvaRen.UEM.SchemaRegistry.V1.Uem.Validator.ValidateAndReturn(this, "sequence_number", value, false);
+                this._SequenceNumberField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "sequence_number", value, false);
             }
         }
 
@@ -139,11 +139,11 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             }
             set
             {
-                this._CustomerUuidField = global::LanvaRen.UEM.SchemaRegistry.V1.Uem.Validator.ValidateAndReturn(this, "customer_uuid", value, true);
+                this._CustomerUuidField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "customer_uuid", value, true);
             }
         }
 
-        [global::Avro.Alias("customer_uuid", IsNullable=true)]
+        [Alias("customer_uuid", IsNullable=true)]
         [global::ProtoBuf.ProtoMember(5, Name="customer_uuid")]
         [global::ProtoBuf.NullWrappedValue()]
         [global::Newtonsoft.Json.JsonPropertyAttribute("customer_uuid")]
@@ -152,17 +152,17 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         {
             get
             {
-                return global::LanvaRen.UEM.SchemaRegistry.V1.Uem.ConvertLogicalType.ToSerializedUuid(this.CustomerUuid);
+                return global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedUuid(this.CustomerUuid);
             }
             set
             {
                 // Unlike the required identifiers, a null or unparsed string stays null here,
                 // because customer_uuid is nullable in Avro and is null-wrapped in protobuf.
-                this.CustomerUuid = global::LanvaRen.UEM.SchemaRegistry.V1.Uem.ConvertLogicalType.FromSerializedUuid(value);
+                this.CustomerUuid = global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedUuid(value);
             }
         }
 
-        System.Collections.Generic.IDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.V1.Uem.IValidatableInternal.ErrorMap { get; }
+        System.Collections.Generic.IDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         public static bool operator== (OrganizationGroupFullState left, OrganizationGroupFullState right)
         {
@@ -195,11 +195,11 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             return GetUniqueKeys().GetHashCode();
         }
 
-        System.Collections.Immutable.IImmutableDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.V1.Uem.IValidatable.Validate(string groupName)
+        System.Collections.Immutable.IImmutableDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.IValidatable.Validate(string groupName)
         {
             // No extra context is passed, so validation depends only on this instance and the
             // group name.
-            return global::LanvaRen.UEM.SchemaRegistry.V1.Uem.Validator.ConvertErrorMap(this, null, groupName);
+            return global::LanvaRen.UEM.SchemaRegistry.Validator.ConvertErrorMap(this, null, groupName);
         }
 
         private object GetUniqueKeys()

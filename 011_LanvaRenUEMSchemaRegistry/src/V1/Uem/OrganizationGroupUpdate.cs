@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using Newtonsoft.Json;
 using ProtoBuf;
-using LanvaRen.UEM.Messaging.AvroSerializer;
 using LanvaRen.UEM.SchemaRegistry.V1.EventNs;
 
 namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
@@ -99,7 +98,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         set => this.CustomerUuid = ConvertLogicalType.FromSerializedUuid(value);
        }
 
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         public static bool operator ==(OrganizationGroupUpdate? left, OrganizationGroupUpdate? right) => object.Equals(left, right);
 

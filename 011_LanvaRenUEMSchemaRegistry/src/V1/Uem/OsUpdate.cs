@@ -8,8 +8,6 @@ using Avro.Specific;
 using Newtonsoft.Json;
 using ProtoBuf;
 using LanvaRen.UEM.SchemaRegistry.Events;
-using JsonIgnore = Newtonsoft.Json.JsonIgnoreAttribute;
-using JsonProperty = Newtonsoft.Json.JsonPropertyAttribute;
 using STJsonIgnore = System.Text.Json.Serialization.JsonIgnoreAttribute;
 using STJsonProperty = System.Text.Json.Serialization.JsonPropertyNameAttribute;
 
@@ -398,7 +396,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
       }
     }
 
-    IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+    IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
     public static bool operator ==(OsUpdate left, OsUpdate right)
     {
       return Equals(left, right);

@@ -1,6 +1,5 @@
 namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 {
-    using LanvaRen.UEM.Analytics.Messaging;
     using LanvaRen.UEM.SchemaRegistry;
     using LanvaRen.UEM.SchemaRegistry.V1.Uem;
     using Newtonsoft.Json;
@@ -55,7 +54,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         IDictionary<string, object> IValidatableInternal.ErrorMap
         {
             get;
-        }
+        } = new global::System.Collections.Generic.Dictionary<string, object>();
         
         public static bool operator ==(OsUpdateCreate left, OsUpdateCreate right)
         {

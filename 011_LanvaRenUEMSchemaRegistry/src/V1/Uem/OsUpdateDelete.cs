@@ -5,7 +5,6 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 	using System.Collections.Generic;
 	using System.Collections.Immutable;
 	using System.Text.Json.Serialization;
-	using Alias = Avro.Specific.AvroAliasAttribute;
 	using JsonIgnoreAttribute = System.Text.Json.Serialization.JsonIgnoreAttribute;
 	using JsonPropertyAttribute = Newtonsoft.Json.JsonPropertyAttribute;
 
@@ -139,7 +138,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			return Validator.ConvertErrorMap(this, null, groupName);
 		}
 
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 		private object GetUniqueKeys()
 		{

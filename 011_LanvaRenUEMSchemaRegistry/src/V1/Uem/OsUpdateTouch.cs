@@ -5,15 +5,15 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
   using System.Collections.Generic;
   using System.Collections.Immutable;
   using System.Numerics;
-  using Avro;
-  using Avro.Specific;
+  using global::Avro;
+  using global::Avro.Specific;
   using ProtoBuf;
   using LanvaRen.UEM.Messaging;
 
 	[global::System.CodeDom.Compiler.GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
 	[Alias("uem.os_update_touch", SchemaUri = "avro://uem/os_update_touch")]
 	[ProtoContract(UseProtoMembersOnly = true, Name = "UemOsUpdateTouch", Origin = "uem.os_update_touch.proto")]
-	public sealed class OsUpdateTouch : IEquatable<OsUpdateTouch>, global::LanvaRen.UEM.Messaging.IEvent, global::LanvaRen.UEM.Messaging.IOsUpdateEvent, IValidatable, IValidatableInternal
+	public sealed class OsUpdateTouch : IEquatable<OsUpdateTouch>, global::LanvaRen.UEM.SchemaRegistry.IEvent, global::LanvaRen.UEM.SchemaRegistry.V1.Uem.IOsUpdateEvent, IValidatable, IValidatableInternal
 	{
 		private global::System.Guid _TenantUuidField;
 		private string _UpdateIdentifierField;
@@ -124,7 +124,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			}
 		}
 
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 		public static bool operator ==(OsUpdateTouch left, OsUpdateTouch right) {
 			// object.Equals returns true when both sides are null and false when only one is,

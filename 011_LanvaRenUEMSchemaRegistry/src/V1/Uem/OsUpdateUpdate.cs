@@ -5,14 +5,14 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 	using System.Collections.Immutable;
 	using System.Text.Json;
 	using System.Text.Json.Serialization;
-	using Avro;
-	using Avro.Specific;
+	using global::Avro;
+	using global::Avro.Specific;
 	using Newtonsoft.Json;
 	using ProtoBuf;
 	using LanvaRen.UEM.Messaging;
 
 	[GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199"), Alias("uem.os_update_update", SchemaUri = "avro://uem/os_update_update"), ProtoContract(Name = "UemOsUpdateUpdate", Origin = "uem.os_update_update.proto", UseProtoMembersOnly = true)]
-    public sealed class OsUpdateUpdate : LanvaRen.UEM.SchemaRegistry.V1.EventNs.IUpdateEvent, System.IEquatable<OsUpdateUpdate>, LanvaRen.UEM.SchemaRegistry.V1.EventNs.IEvent, LanvaRen.UEM.SchemaRegistry.V1.Uem.IOsUpdateEvent, LanvaRen.UEM.Messaging.IValidatable, LanvaRen.UEM.Messaging.IValidatableInternal
+    public sealed class OsUpdateUpdate : LanvaRen.UEM.SchemaRegistry.V1.EventNs.IUpdateEvent, System.IEquatable<OsUpdateUpdate>, LanvaRen.UEM.SchemaRegistry.IEvent, LanvaRen.UEM.SchemaRegistry.V1.Uem.IOsUpdateEvent, LanvaRen.UEM.SchemaRegistry.IValidatable, LanvaRen.UEM.SchemaRegistry.IValidatableInternal
 	{
 		private System.Guid _TenantUuidField;
 		private string _UpdateIdentifierField;
@@ -71,10 +71,10 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			set => CustomerUuid = ConvertLogicalType.FromSerializedUuid(value);
 		}
 
-		System.Collections.Generic.IDictionary<string, object> LanvaRen.UEM.Messaging.IValidatableInternal.ErrorMap
+		System.Collections.Generic.IDictionary<string, object> LanvaRen.UEM.SchemaRegistry.IValidatableInternal.ErrorMap
 		{
 			get;
-		}
+		} = new global::System.Collections.Generic.Dictionary<string, object>();
 
 		public static bool operator ==(OsUpdateUpdate left, OsUpdateUpdate right) => Equals(left, right);
 
@@ -86,7 +86,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 
 		public override System.Int32 GetHashCode() => GetUniqueKeys().GetHashCode();
 
-		System.Collections.Immutable.IImmutableDictionary<string, object> LanvaRen.UEM.Messaging.IValidatable.Validate(System.String groupName) => Validator.ConvertErrorMap(this, null, groupName);
+		System.Collections.Immutable.IImmutableDictionary<string, object> LanvaRen.UEM.SchemaRegistry.IValidatable.Validate(System.String groupName) => Validator.ConvertErrorMap(this, null, groupName);
 
 		private object GetUniqueKeys() => new { TenantUuid, UpdateIdentifier, Changes, SequenceNumber, CustomerUuid };
 

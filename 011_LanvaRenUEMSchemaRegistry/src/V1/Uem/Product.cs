@@ -652,7 +652,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         /// <summary>
         /// This is a get-only auto-property with no initializer in the shown code.
         /// </summary>
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
         /// <summary>
         /// The operators go through object.Equals(left, right), which handles null on either side
         /// before calling the virtual Equals. Two nulls are therefore equal, and null never equals

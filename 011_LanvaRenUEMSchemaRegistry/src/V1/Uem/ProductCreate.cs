@@ -5,8 +5,8 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
   using System.Collections.Generic;
   using System.Collections.Immutable;
   using System.Numerics;
-  using Avro;
-  using Avro.Specific;
+  using global::Avro;
+  using global::Avro.Specific;
   using ProtoBuf;
   using LanvaRen.UEM.Messaging;
 
@@ -15,7 +15,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 	[global::System.CodeDom.Compiler.GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
 	[Alias("uem.product_create", SchemaUri = "avro://uem/product_create")]
 	[ProtoContract(UseProtoMembersOnly = true, Name = "UemProductCreate", Origin = "uem.product_create.proto")]
-	public sealed class ProductCreate : IEquatable<ProductCreate>, global::LanvaRen.UEM.Messaging.IEvent, global::LanvaRen.UEM.Messaging.IProductEvent, IValidatable, IValidatableInternal
+	public sealed class ProductCreate : IEquatable<ProductCreate>, global::LanvaRen.UEM.SchemaRegistry.IEvent, global::LanvaRen.UEM.SchemaRegistry.V1.Uem.IProductEvent, IValidatable, IValidatableInternal
 	{
 		private Product _ProductField;
 		private long _SequenceNumberField;
@@ -57,7 +57,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		/// <summary>
 		/// Nothing in this class assigns this getter-only property.
 		/// </summary>
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 		public static bool operator ==(ProductCreate left, ProductCreate right) {
 			// object.Equals returns true when both sides are null and false when only one is,

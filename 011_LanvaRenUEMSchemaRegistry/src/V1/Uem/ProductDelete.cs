@@ -6,8 +6,8 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 	using System.Collections.Immutable;
 	using System.ComponentModel;
 	using System.Diagnostics.CodeAnalysis;
-	using Avro;
-	using Avro.Specific;
+	using global::Avro;
+	using global::Avro.Specific;
 	using global::Newtonsoft.Json;
 	using ProtoBuf;
 
@@ -127,7 +127,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 	            CustomerUuid = (global::System.Guid?)deserializedValue;
 	        }
 	    }
-	    IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+	    IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 	    public static bool operator ==(ProductDelete left, ProductDelete right)
 	    {
@@ -150,7 +150,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 	
 		IImmutableDictionary<string, object> IValidatable.Validate(string groupName) => Validator.ConvertErrorMap<ProductDelete>(this, null, groupName);
 		
-	    private object GetCompositeKey() => new UniqueKeys<global::System.Guid, global::System.Guid, global::System.Int64, global::System.Guid?>(TenantUuid, ProductUuid, SequenceNumber, CustomerUuid);
+	    private object GetCompositeKey() => new { TenantUuid, ProductUuid, SequenceNumber, CustomerUuid };
 	    
 	    private void SetCompositeKey(object value) 
 	    {

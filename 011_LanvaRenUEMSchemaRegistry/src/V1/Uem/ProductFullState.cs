@@ -4,8 +4,8 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
     using System.CodeDom.Compiler;
     using System.Collections.Generic;
     using System.Collections.Immutable;
-    using Avro;
-    using Avro.Specific;
+    using global::Avro;
+    using global::Avro.Specific;
     using ProtoBuf;
 
     [Alias("uem.product_full_state", SchemaUri = "avro://uem/product_full_state")]
@@ -102,7 +102,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             set { CustomerUuid = ConvertLogicalType.FromSerializedUuid(value); }
         }
 
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         public static bool operator ==(ProductFullState left, ProductFullState right)
         {

@@ -6,8 +6,8 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 	using System.Collections.Immutable;
 	using System.ComponentModel;
 	using System.Diagnostics.CodeAnalysis;
-	using Avro;
-	using Avro.Specific;
+	using global::Avro;
+	using global::Avro.Specific;
 	using global::Newtonsoft.Json;
 	using ProtoBuf;
 
@@ -97,7 +97,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 	            _CountField = value2;
 	        }
 	    }
-	    IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+	    IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 	    public static bool operator ==(ProductStatistics left, ProductStatistics right)
 	    {
@@ -120,7 +120,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 	
 		IImmutableDictionary<string, object> IValidatable.Validate(string groupName) => Validator.ConvertErrorMap<ProductStatistics>(this, null, groupName);
 		
-	    private object GetCompositeKey() => new UniqueKeys<global::System.Guid, global::System.Guid, global::System.Int32>(TenantUuid, CustomerUuid, Count);
+	    private object GetCompositeKey() => new { TenantUuid, CustomerUuid, Count };
 	    
 	    private void SetCompositeKey(object value) 
 	    {

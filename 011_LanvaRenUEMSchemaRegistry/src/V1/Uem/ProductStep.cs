@@ -102,7 +102,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		IDictionary<string, object> IValidatableInternal.ErrorMap
 		{
 			get;
-		}
+		} = new global::System.Collections.Generic.Dictionary<string, object>();
 		public static bool operator ==(ProductStep left, ProductStep right)
 		{
 			return object.Equals(left, right);

@@ -9,9 +9,7 @@ using System.Runtime.CompilerServices;
 using Newtonsoft.Json;
 using ProtoBuf;
 using LanvaRen.UEM.SchemaRegistry.V1;
-using LanvaRen.UEM.SchemaRegistry.V1.CommonNs;
 using LanvaRen.UEM.SchemaRegistry.V1.EventNs;
-using LanvaRen.UEM.SchemaRegistry.V1.UemCommonNs;
 #nullable enable
 
 namespace LanvaRen.UEM.SchemaRegistry.V1.Uem;
@@ -108,7 +106,7 @@ public sealed class ProductUpdate : IUpdateEvent, IEquatable<LanvaRen.UEM.Schema
 		set { CustomerUuid = ConvertLogicalType.FromSerializedUuid(value); }
 	}
 
-	IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+	IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 	#endregion Properties
 
 	#region Equals and Hashing

@@ -6,7 +6,6 @@ using System.Linq;
 using ProtoBuf;
 using LanvaRen.UEM.SchemaRegistry.V1.EntityNs;
 using LanvaRen.UEM.SchemaRegistry.Events;
-using LanvaRen.UEM.SchemaRegistry.Events.Converters;
 
 namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 {
@@ -106,7 +105,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
           }
           set
           {
-            this._TenantUuidField = (LanvaRen.UEM.SchemaRegistry.Events.Converters.Validator.ValidateAndReturn(this, "tenant_uuid", value, false));
+            this._TenantUuidField = (LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "tenant_uuid", value, false));
           }
         }
         
@@ -116,10 +115,10 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         [ProtoMember(1, Name = "tenant_uuid")]
         public string SerializedTenantUuid {
           get {
-            return LanvaRen.UEM.SchemaRegistry.Events.Converters.ConvertLogicalType.ToSerializedUuid(TenantUuid) ?? LanvaRen.UEM.SchemaRegistry.Events.Converters.DefaultValue.For<string>();
+            return LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedUuid(TenantUuid) ?? LanvaRen.UEM.SchemaRegistry.DefaultValue.For<string>();
           }
           set {
-              TenantUuid = LanvaRen.UEM.SchemaRegistry.Events.Converters.ConvertLogicalType.FromSerializedUuid(value) ?? LanvaRen.UEM.SchemaRegistry.Events.Converters.DefaultValue.For<System.Guid>();
+              TenantUuid = LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedUuid(value) ?? LanvaRen.UEM.SchemaRegistry.DefaultValue.For<System.Guid>();
           }
         }
         
@@ -133,7 +132,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
           }
           set
           {
-            this._UuidField = (LanvaRen.UEM.SchemaRegistry.Events.Converters.Validator.ValidateAndReturn(this, "uuid", value, false));
+            this._UuidField = (LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "uuid", value, false));
           }
         }
         
@@ -143,10 +142,10 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         [ProtoMember(2, Name = "uuid")]
         public string SerializedUuid {
           get {
-            return LanvaRen.UEM.SchemaRegistry.Events.Converters.ConvertLogicalType.ToSerializedUuid(Uuid) ?? LanvaRen.UEM.SchemaRegistry.Events.Converters.DefaultValue.For<string>();
+            return LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedUuid(Uuid) ?? LanvaRen.UEM.SchemaRegistry.DefaultValue.For<string>();
           }
           set {
-              Uuid = LanvaRen.UEM.SchemaRegistry.Events.Converters.ConvertLogicalType.FromSerializedUuid(value) ?? LanvaRen.UEM.SchemaRegistry.Events.Converters.DefaultValue.For<System.Guid>();
+              Uuid = LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedUuid(value) ?? LanvaRen.UEM.SchemaRegistry.DefaultValue.For<System.Guid>();
           }
         }
         
@@ -162,7 +161,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
           }
           set
           {
-            this._AssignmentTypeField = (LanvaRen.UEM.SchemaRegistry.Events.Converters.Validator.ValidateAndReturn(this, "assignment_type", value, false));
+            this._AssignmentTypeField = (LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "assignment_type", value, false));
           }
         }
         
@@ -178,7 +177,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
           }
           set
           {
-            this._AuditField = (LanvaRen.UEM.SchemaRegistry.Events.Converters.Validator.ValidateAndReturn(this, "audit", value, false));
+            this._AuditField = (LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "audit", value, false));
           }
         }
         
@@ -194,7 +193,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
           }
           set
           {
-            this._ConfigurationTypeField = (LanvaRen.UEM.SchemaRegistry.Events.Converters.Validator.ValidateAndReturn(this, "configuration_type", value, false));
+            this._ConfigurationTypeField = (LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "configuration_type", value, false));
           }
         }
         
@@ -210,7 +209,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
           }
           set
           {
-            this._DescriptionField = (LanvaRen.UEM.SchemaRegistry.Events.Converters.Validator.ValidateAndReturn(this, "description", value, false));
+            this._DescriptionField = (LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "description", value, false));
           }
         }
         
@@ -226,7 +225,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
           }
           set
           {
-            this._DeviceTypeField = (LanvaRen.UEM.SchemaRegistry.Events.Converters.Validator.ValidateAndReturn(this, "device_type", value, false));
+            this._DeviceTypeField = (LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "device_type", value, false));
           }
         }
         
@@ -242,7 +241,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
           }
           set
           {
-            this._IsActiveField = (LanvaRen.UEM.SchemaRegistry.Events.Converters.Validator.ValidateAndReturn(this, "is_active", value, false));
+            this._IsActiveField = (LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "is_active", value, false));
           }
         }
         
@@ -258,7 +257,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
           }
           set
           {
-            this._IsManagedField = (LanvaRen.UEM.SchemaRegistry.Events.Converters.Validator.ValidateAndReturn(this, "is_managed", value, false));
+            this._IsManagedField = (LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "is_managed", value, false));
           }
         }
         
@@ -274,7 +273,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
           }
           set
           {
-            this._IsProvisioningEnabledField = (LanvaRen.UEM.SchemaRegistry.Events.Converters.Validator.ValidateAndReturn(this, "is_provisioning_enabled", value, false));
+            this._IsProvisioningEnabledField = (LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "is_provisioning_enabled", value, false));
           }
         }
         
@@ -290,7 +289,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
           }
           set
           {
-            this._IsSystemProfileField = (LanvaRen.UEM.SchemaRegistry.Events.Converters.Validator.ValidateAndReturn(this, "is_system_profile", value, false));
+            this._IsSystemProfileField = (LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "is_system_profile", value, false));
           }
         }
         
@@ -306,7 +305,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
           }
           set
           {
-            this._NameField = (LanvaRen.UEM.SchemaRegistry.Events.Converters.Validator.ValidateAndReturn(this, "name", value, false));
+            this._NameField = (LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "name", value, false));
           }
         }
 
@@ -320,7 +319,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
           }
           set
           {
-            this._OrganizationGroupUuidField = (LanvaRen.UEM.SchemaRegistry.Events.Converters.Validator.ValidateAndReturn(this, "organization_group_uuid", value, false));
+            this._OrganizationGroupUuidField = (LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "organization_group_uuid", value, false));
           }
         }
         
@@ -330,10 +329,10 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         [ProtoMember(13, Name = "organization_group_uuid")]
         public string SerializedOrganizationGroupUuid {
           get {
-            return LanvaRen.UEM.SchemaRegistry.Events.Converters.ConvertLogicalType.ToSerializedUuid(OrganizationGroupUuid) ?? LanvaRen.UEM.SchemaRegistry.Events.Converters.DefaultValue.For<string>();
+            return LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedUuid(OrganizationGroupUuid) ?? LanvaRen.UEM.SchemaRegistry.DefaultValue.For<string>();
           }
           set {
-              OrganizationGroupUuid = LanvaRen.UEM.SchemaRegistry.Events.Converters.ConvertLogicalType.FromSerializedUuid(value) ?? LanvaRen.UEM.SchemaRegistry.Events.Converters.DefaultValue.For<System.Guid>();
+              OrganizationGroupUuid = LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedUuid(value) ?? LanvaRen.UEM.SchemaRegistry.DefaultValue.For<System.Guid>();
           }
         }
         
@@ -347,7 +346,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
           }
           set
           {
-            this._ParentOrganizationGroupUuidsField = (LanvaRen.UEM.SchemaRegistry.Events.Converters.Validator.ValidateAndReturn(this, "parent_organization_group_uuids", value, false));
+            this._ParentOrganizationGroupUuidsField = (LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "parent_organization_group_uuids", value, false));
           }
         }
         
@@ -358,11 +357,11 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         public System.Collections.Immutable.IImmutableList<string> SerializedParentOrganizationGroupUuids {
           get {
             return ParentOrganizationGroupUuids.Select(val => 
-            LanvaRen.UEM.SchemaRegistry.Events.Converters.ConvertLogicalType.ToSerializedUuid(val) ?? LanvaRen.UEM.SchemaRegistry.Events.Converters.DefaultValue.For<string>()).ToImmutableList();
+            LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedUuid(val) ?? LanvaRen.UEM.SchemaRegistry.DefaultValue.For<string>()).ToImmutableList();
           }
           set {
               ParentOrganizationGroupUuids = value.Select(val => 
-              LanvaRen.UEM.SchemaRegistry.Events.Converters.ConvertLogicalType.FromSerializedUuid(val) ?? LanvaRen.UEM.SchemaRegistry.Events.Converters.DefaultValue.For<System.Guid>()).ToList();
+              LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedUuid(val) ?? LanvaRen.UEM.SchemaRegistry.DefaultValue.For<System.Guid>()).ToList();
           }
         }
         
@@ -378,7 +377,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
           }
           set
           {
-            this._PayloadTypesField = (LanvaRen.UEM.SchemaRegistry.Events.Converters.Validator.ValidateAndReturn(this, "payload_types", value, false));
+            this._PayloadTypesField = (LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "payload_types", value, false));
           }
         }
         
@@ -394,7 +393,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
           }
           set
           {
-            this._CrossPlatformParentProfileUuidField = (LanvaRen.UEM.SchemaRegistry.Events.Converters.Validator.ValidateAndReturn(this, "cross_platform_parent_profile_uuid", value, true));
+            this._CrossPlatformParentProfileUuidField = (LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "cross_platform_parent_profile_uuid", value, true));
           }
         }
 
@@ -408,7 +407,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
           }
           set
           {
-            this._CustomerUuidField = (LanvaRen.UEM.SchemaRegistry.Events.Converters.Validator.ValidateAndReturn(this, "customer_uuid", value, true));
+            this._CustomerUuidField = (LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "customer_uuid", value, true));
           }
         }
         
@@ -418,10 +417,10 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         [Newtonsoft.Json.JsonProperty("customer_uuid")]
         public string SerializedCustomerUuid {
           get {
-            return LanvaRen.UEM.SchemaRegistry.Events.Converters.ConvertLogicalType.ToSerializedUuid(CustomerUuid);
+            return LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedUuid(CustomerUuid);
           }
           set {
-              CustomerUuid = LanvaRen.UEM.SchemaRegistry.Events.Converters.ConvertLogicalType.FromSerializedUuid(value);
+              CustomerUuid = LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedUuid(value);
           }
         }
 
@@ -437,11 +436,11 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
           }
           set
           {
-            this._IsOrphanField = (LanvaRen.UEM.SchemaRegistry.Events.Converters.Validator.ValidateAndReturn(this, "is_orphan", value, true));
+            this._IsOrphanField = (LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "is_orphan", value, true));
           }
         }
         
-        IDictionary<string, object> IValidatableInternal.ErrorMap {get;}
+        IDictionary<string, object> IValidatableInternal.ErrorMap {get;} = new global::System.Collections.Generic.Dictionary<string, object>();
 
         public static bool operator ==(Profile left, Profile right) => object.Equals(left, right);
         public static bool operator !=(Profile left, Profile right) => !object.Equals(left, right);
@@ -466,7 +465,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         System.Collections.Immutable.IImmutableDictionary<string, object> IValidatable.Validate(string groupName) => Validator.ConvertErrorMap<Profile>(this, null, groupName);
 
         private object GetUniqueKeys() =>
-          new UniqueKey<System.Guid>(Uuid);
+          new { Uuid };
         private void SetUniqueKeys(object value)
         {
           Uuid = ((dynamic)value).Uuid;

@@ -7,7 +7,6 @@ using Avro.Generic;
 using Avro.IO;
 using Avro.Specific;
 using Json = System.Text.Json;
-using Serialization = LanvaRen.UEM.Messaging.Protobuf.Serialization;
 using ProtoBuf;
 using V1_Uem_Avro = LanvaRen.UEM.SchemaRegistry.V1.Uem;
 
@@ -48,7 +47,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
 			}
 		}
 		
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 		
 		#region Operator Overloads
 		public static bool operator ==(V1_Uem_Avro.ProfileCreate left, V1_Uem_Avro.ProfileCreate right) {

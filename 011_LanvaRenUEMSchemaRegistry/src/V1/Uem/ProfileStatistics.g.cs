@@ -11,13 +11,6 @@ using System.Dynamic;
 using System.Text.Json.Serialization;
 using System.Runtime.CompilerServices;
 using LanvaRen.UEM.Messaging;
-using LanvaRen.UEM.Messaging.Validation;
-using LanvaRen.UEM.Messaging.Avro;
-using LanvaRen.UEM.Messaging.Avro.Attributes;
-using LanvaRen.UEM.Messaging.Avro.Common;
-using LanvaRen.UEM.Messaging.Protobuf;
-using LanvaRen.UEM.Messaging.Protobuf.Common;
-using LanvaRen.UEM.Messaging.Utility;
 using LanvaRen.UEM.SchemaRegistry.V1.Uem;
 
 namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
@@ -28,7 +21,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 	[GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
 	[Alias("uem.profile_statistics", SchemaUri = "avro://uem/profile_statistics")]
 	[ProtoContract(UseProtoMembersOnly = true, Name = "UemProfileStatistics", Origin = "uem.profile_statistics.proto")]
-	public sealed class ProfileStatistics : IEquatable<ProfileStatistics>, LanvaRen.UEM.Messaging.IEvent, LanvaRen.UEM.Messaging.IProfileEvent, LanvaRen.UEM.Messaging.Validation.IValidatable, LanvaRen.UEM.Messaging.Validation.IValidatableInternal
+	public sealed class ProfileStatistics : IEquatable<ProfileStatistics>, LanvaRen.UEM.SchemaRegistry.IEvent, LanvaRen.UEM.SchemaRegistry.V1.Uem.IProfileEvent, LanvaRen.UEM.SchemaRegistry.IValidatable, LanvaRen.UEM.SchemaRegistry.IValidatableInternal
 
 	{
 		private System.Guid _TenantUuidField;
@@ -111,7 +104,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			}
 		}
 
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 
 		#region Equality
@@ -143,9 +136,9 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		#endregion
 		#region Validation
 
-		IImmutableDictionary<string, object> LanvaRen.UEM.Messaging.Validation.IValidatable.Validate(string groupName)
+		IImmutableDictionary<string, object> LanvaRen.UEM.SchemaRegistry.IValidatable.Validate(string groupName)
 		{
-			return global::LanvaRen.UEM.Messaging.Validation.Validator.ConvertErrorMap(this, null, groupName);
+			return global::LanvaRen.UEM.SchemaRegistry.Validator.ConvertErrorMap(this, null, groupName);
 		}
 
 		#endregion

@@ -201,7 +201,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         }
 
         /// <inheritdoc cref="IValidatableInternal.ErrorMap" />
-        global::System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap => null;
+        global::System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         private object GetUniqueKeys()
         {

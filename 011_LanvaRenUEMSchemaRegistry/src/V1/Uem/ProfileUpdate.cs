@@ -130,7 +130,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             set => this.CustomerUuid = ConvertLogicalType.FromSerializedUuid(value);
         }
 
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         public static bool operator == (ProfileUpdate left, ProfileUpdate right) => Object.Equals(left, right);
 

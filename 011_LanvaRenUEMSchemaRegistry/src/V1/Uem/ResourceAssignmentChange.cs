@@ -332,7 +332,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             }
         }
 
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         /// <summary>
         /// Object.Equals returns true when both sides are null and false when only one is.

@@ -5,11 +5,11 @@
         using System.Collections.Generic;
         using System.Collections.Immutable;
         using System.Linq;
-        using Avro;
-        using Avro.Specific;
-        using Avro.Generic;
-        using Avro.IO;
-        using Avro.Reflect;
+        using global::Avro;
+        using global::Avro.Specific;
+        using global::Avro.Generic;
+        using global::Avro.IO;
+        using global::Avro.Reflect;
         using LanvaRen.UEM.Messaging;
         using ProtoBuf;
         using ProtoBuf.Meta;
@@ -25,10 +25,10 @@
         [GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
         public sealed class ResourceAssignmentChangeV2 :
             global::System.IEquatable<ResourceAssignmentChangeV2>,
-            global::LanvaRen.UEM.Messaging.IEvent,
-            LanvaRen.UEM.SchemaRegistry.V1.EntityNs.IResourceAssignmentEvent,
-            global::LanvaRen.UEM.Messaging.IValidatable,
-            global::LanvaRen.UEM.Messaging.IValidatableInternal
+            global::LanvaRen.UEM.SchemaRegistry.IEvent,
+            LanvaRen.UEM.SchemaRegistry.V1.Uem.IResourceAssignmentEvent,
+            global::LanvaRen.UEM.SchemaRegistry.IValidatable,
+            global::LanvaRen.UEM.SchemaRegistry.IValidatableInternal
         {
             #region Fields
 
@@ -194,7 +194,7 @@
             } 
             #endregion
             #region IValidatableInternal
-            IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+            IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
             #endregion
 
             #region Equality
@@ -220,7 +220,7 @@
 
             IImmutableDictionary<string, object> IValidatable.Validate(string groupName)
             {
-                return Validator.ConvertErrorMap<ResourceAssignmentChangeV2>(this, errorTarget: null, groupName);
+                return Validator.ConvertErrorMap<ResourceAssignmentChangeV2>(this, key: null, groupName);
             }
 
             #endregion

@@ -116,7 +116,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         }
         System.Collections.Generic.IDictionary<global::System.String, global::System.Object> IValidatableInternal.ErrorMap {
             get;
-        }
+        } = new global::System.Collections.Generic.Dictionary<string, object>();
         
         public static bool operator ==(EnrollmentUserDelete left, EnrollmentUserDelete right) {
             return object.Equals(left, right);
@@ -236,7 +236,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         }
         System.Collections.Generic.IDictionary<global::System.String, global::System.Object> IValidatableInternal.ErrorMap {
             get;
-        }
+        } = new global::System.Collections.Generic.Dictionary<string, object>();
         
         public static bool operator ==(EnrollmentUserStatistics left, EnrollmentUserStatistics right) {
             return object.Equals(left, right);

@@ -5,7 +5,6 @@ using Avro.Specific;
 using ProtoBuf;
 using Newtonsoft.Json;
 using System.Text.Json.Serialization;
-using LanvaRen.UEM.Messaging.Common.Validation;
 using Avro;
 using LanvaRen.UEM.SchemaRegistry.V1;
 using LanvaRen.UEM.SchemaRegistry.V1.EventNs;
@@ -15,7 +14,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 	[System.CodeDom.Compiler.GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
 	[Alias("uem.sensor_full_state", SchemaUri = "avro://uem/sensor_full_state")]
 	[ProtoContract(UseProtoMembersOnly = true, Name = "UemSensorFullState", Origin = "uem.sensor_full_state.proto")]
-	public sealed class SensorFullState : IFullStateEvent, IEquatable<SensorFullState>
+	public sealed class SensorFullState : IFullStateEvent, IEquatable<SensorFullState>, IValidatable, IValidatableInternal
 	{
 		private Guid _TenantUuidField;
 		[Newtonsoft.Json.JsonIgnore]
@@ -82,7 +81,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			get => ConvertLogicalType.ToSerializedUuid(CustomerUuid);
 			set => CustomerUuid = ConvertLogicalType.FromSerializedUuid(value);
 		}
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 		public static bool operator ==(SensorFullState left, SensorFullState right)
 		{
 			return System.Object.Equals(left, right);

@@ -95,7 +95,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			get => ConvertLogicalType.ToSerializedUuid(CustomerUuid);
 			set => CustomerUuid = ConvertLogicalType.FromSerializedUuid(value);
 		}
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 		public static bool operator == (SensorUpdate left, SensorUpdate right) =>
 			Equals(left, right);
 		public static bool operator != (SensorUpdate left, SensorUpdate right) =>

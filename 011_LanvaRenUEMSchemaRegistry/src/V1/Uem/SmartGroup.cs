@@ -17,7 +17,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
     [global::ProtoBuf.ProtoContract(UseProtoMembersOnly=true, Name=@"UemSmartGroup", Origin=@"uem.smart_group.proto")]
     [global::System.CodeDom.Compiler.GeneratedCode(@"LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", @"8.2.9692.199")]
     [Alias(@"uem.smart_group", SchemaUri=@"avro://uem/smart_group")]
-    public sealed class SmartGroup: global::LanvaRen.UEM.SchemaRegistry.Events.ICreatable<global::LanvaRen.UEM.SchemaRegistry.V1.Uem.SmartGroup, global::LanvaRen.UEM.SchemaRegistry.V1.Uem.SmartGroupCreate>,global::LanvaRen.UEM.SchemaRegistry.Events.IEntityRef<global::LanvaRen.UEM.SchemaRegistry.V1.Uem.SmartGroup>,global::LanvaRen.UEM.SchemaRegistry.Events.IDeletable<global::LanvaRen.UEM.SchemaRegistry.V1.Uem.SmartGroup, global::LanvaRen.UEM.SchemaRegistry.V1.Uem.SmartGroupDelete>,global::LanvaRen.UEM.SchemaRegistry.Events.IUpdatable<global::LanvaRen.UEM.SchemaRegistry.V1.Uem.SmartGroup, global::LanvaRen.UEM.SchemaRegistry.V1.Uem.SmartGroupUpdate>,global::LanvaRen.UEM.SchemaRegistry.Events.IFullStateCapturable<global::LanvaRen.UEM.SchemaRegistry.V1.Uem.SmartGroup, global::LanvaRen.UEM.SchemaRegistry.V1.Uem.SmartGroupFullState>,global::LanvaRen.UEM.SchemaRegistry.Events.IHasOrganizationGroupUuid,global::System.IComparable<global::LanvaRen.UEM.SchemaRegistry.V1.Uem.SmartGroup>,global::System.IEquatable<global::LanvaRen.UEM.SchemaRegistry.V1.Uem.SmartGroup>,global::LanvaRen.UEM.SchemaRegistry.Validation.IAuditable,global::LanvaRen.UEM.SchemaRegistry.Validation.IEntity,global::LanvaRen.UEM.SchemaRegistry.Validation.IHasDefinedUniqueKeys,global::LanvaRen.UEM.SchemaRegistry.Validation.ISmartGroupEntity,global::LanvaRen.UEM.SchemaRegistry.Validation.IValidatable,global::LanvaRen.UEM.SchemaRegistry.Validation.IValidatableInternal
+    public sealed class SmartGroup: global::LanvaRen.UEM.SchemaRegistry.Events.ICreatable<global::LanvaRen.UEM.SchemaRegistry.V1.Uem.SmartGroup, global::LanvaRen.UEM.SchemaRegistry.V1.Uem.SmartGroupCreate>,global::LanvaRen.UEM.SchemaRegistry.Events.IEntityRef<global::LanvaRen.UEM.SchemaRegistry.V1.Uem.SmartGroup>,global::LanvaRen.UEM.SchemaRegistry.Events.IDeletable<global::LanvaRen.UEM.SchemaRegistry.V1.Uem.SmartGroup, global::LanvaRen.UEM.SchemaRegistry.V1.Uem.SmartGroupDelete>,global::LanvaRen.UEM.SchemaRegistry.Events.IUpdatable<global::LanvaRen.UEM.SchemaRegistry.V1.Uem.SmartGroup, global::LanvaRen.UEM.SchemaRegistry.V1.Uem.SmartGroupUpdate>,global::LanvaRen.UEM.SchemaRegistry.Events.IFullStateCapturable<global::LanvaRen.UEM.SchemaRegistry.V1.Uem.SmartGroup, global::LanvaRen.UEM.SchemaRegistry.V1.Uem.SmartGroupFullState>,global::LanvaRen.UEM.SchemaRegistry.Events.IHasOrganizationGroupUuid,global::System.IComparable<global::LanvaRen.UEM.SchemaRegistry.V1.Uem.SmartGroup>,global::System.IEquatable<global::LanvaRen.UEM.SchemaRegistry.V1.Uem.SmartGroup>,global::LanvaRen.UEM.SchemaRegistry.IAuditable,global::LanvaRen.UEM.SchemaRegistry.IEntity,global::LanvaRen.UEM.SchemaRegistry.IHasDefinedUniqueKeys,ISmartGroupEntity,global::LanvaRen.UEM.SchemaRegistry.IValidatable,global::LanvaRen.UEM.SchemaRegistry.IValidatableInternal
     {
         object global::LanvaRen.UEM.SchemaRegistry.Events.IEntityRef<global::LanvaRen.UEM.SchemaRegistry.V1.Uem.SmartGroup>.UniqueKeys => GetUniqueKeys();
         // Through the update interface the keys are both readable and writable. Setting them
@@ -64,15 +64,15 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
         [global::ProtoBuf.ProtoMember( 1, Name="uuid")]
         [global::Newtonsoft.Json.JsonProperty("uuid")]
         [JsonPropertyName("uuid")]
-        [global::Alias("uuid", IsNullable = false)]
+        [Alias("uuid", IsNullable = false)]
         public string SerializedUuid
         {
             // The Guid is kept as the real value, and this string form is what protobuf, both JSON
             // libraries and Avro see under the name "uuid".
-            get => ConvertLogicalType.ToSerializedUuid(Uuid) ?? Avro.Reflect.DefaultValue.For<string>();
+            get => ConvertLogicalType.ToSerializedUuid(Uuid) ?? LanvaRen.UEM.SchemaRegistry.DefaultValue.For<string>();
             // When the text converts to nothing, the Guid default is stored instead of null,
             // because this field is not nullable.
-            set => Uuid = ConvertLogicalType.FromSerializedUuid(value) ?? Avro.Reflect.DefaultValue.For<global::System.Guid>();
+            set => Uuid = ConvertLogicalType.FromSerializedUuid(value) ?? LanvaRen.UEM.SchemaRegistry.DefaultValue.For<global::System.Guid>();
         }
         [global::Newtonsoft.Json.JsonIgnore]
         [global::System.Text.Json.Serialization.JsonIgnore]
@@ -90,16 +90,16 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
         [global::ProtoBuf.ProtoMember( 2, Name="tenant_uuid")]
         [global::Newtonsoft.Json.JsonProperty("tenant_uuid")]
         [JsonPropertyName("tenant_uuid")]
-        [global::Alias("tenant_uuid", IsNullable = false)]
+        [Alias("tenant_uuid", IsNullable = false)]
         public string SerializedTenantUuid
         {
-            get => ConvertLogicalType.ToSerializedUuid(TenantUuid) ?? Avro.Reflect.DefaultValue.For<string>();
-            set => TenantUuid = ConvertLogicalType.FromSerializedUuid(value) ?? Avro.Reflect.DefaultValue.For<global::System.Guid>();
+            get => ConvertLogicalType.ToSerializedUuid(TenantUuid) ?? LanvaRen.UEM.SchemaRegistry.DefaultValue.For<string>();
+            set => TenantUuid = ConvertLogicalType.FromSerializedUuid(value) ?? LanvaRen.UEM.SchemaRegistry.DefaultValue.For<global::System.Guid>();
         }
         [global::ProtoBuf.ProtoMember( 3, Name="name")]
         [global::Newtonsoft.Json.JsonProperty("name")]
         [JsonPropertyName("name")]
-        [global::Alias("name", IsNullable = false)]
+        [Alias("name", IsNullable = false)]
         public string Name
         {
             get
@@ -116,7 +116,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
         [global::ProtoBuf.ProtoMember( 4, Name="audit")]
         [global::Newtonsoft.Json.JsonProperty("audit")]
         [JsonPropertyName("audit")]
-        [global::Alias("audit", IsNullable = false)]
+        [Alias("audit", IsNullable = false)]
         public global::LanvaRen.UEM.SchemaRegistry.V1.EntityNs.Audit Audit
         {
             get
@@ -144,11 +144,11 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
         [global::ProtoBuf.ProtoMember( 5, Name="organization_group_uuid")]
         [global::Newtonsoft.Json.JsonProperty("organization_group_uuid")]
         [JsonPropertyName("organization_group_uuid")]
-        [global::Alias("organization_group_uuid", IsNullable = false)]
+        [Alias("organization_group_uuid", IsNullable = false)]
         public string SerializedOrganizationGroupUuid
         {
-            get => ConvertLogicalType.ToSerializedUuid(OrganizationGroupUuid) ?? Avro.Reflect.DefaultValue.For<string>();
-            set => OrganizationGroupUuid = ConvertLogicalType.FromSerializedUuid(value) ?? Avro.Reflect.DefaultValue.For<global::System.Guid>();
+            get => ConvertLogicalType.ToSerializedUuid(OrganizationGroupUuid) ?? LanvaRen.UEM.SchemaRegistry.DefaultValue.For<string>();
+            set => OrganizationGroupUuid = ConvertLogicalType.FromSerializedUuid(value) ?? LanvaRen.UEM.SchemaRegistry.DefaultValue.For<global::System.Guid>();
         }
         [global::Newtonsoft.Json.JsonIgnore]
         [global::System.Text.Json.Serialization.JsonIgnore]
@@ -168,21 +168,21 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
         [global::ProtoBuf.ProtoMember( 6, Name="parent_organization_group_uuids")]
         [global::Newtonsoft.Json.JsonProperty("parent_organization_group_uuids")]
         [JsonPropertyName("parent_organization_group_uuids")]
-        [global::Alias("parent_organization_group_uuids", IsNullable = false)]
+        [Alias("parent_organization_group_uuids", IsNullable = false)]
         public System.Collections.Immutable.IImmutableList<string> SerializedParentOrganizationGroupUuids
         {
             // Each Guid is converted to its string form, and the result is returned as a new
             // immutable list on every read. Changing the returned list does not change the stored
             // Guids.
-            get => ParentOrganizationGroupUuids.Select(val => ConvertLogicalType.ToSerializedUuid(val) ?? Avro.Reflect.DefaultValue.For<string>()).ToImmutableList();
+            get => ParentOrganizationGroupUuids.Select(val => ConvertLogicalType.ToSerializedUuid(val) ?? LanvaRen.UEM.SchemaRegistry.DefaultValue.For<string>()).ToImmutableList();
             // Incoming strings become a new mutable List of Guid. An entry that converts to
             // nothing becomes the Guid default rather than being dropped, so the count is kept.
-            set => ParentOrganizationGroupUuids = value.Select(val =>  ConvertLogicalType.FromSerializedUuid(val) ?? Avro.Reflect.DefaultValue.For<global::System.Guid>()).ToList();
+            set => ParentOrganizationGroupUuids = value.Select(val =>  ConvertLogicalType.FromSerializedUuid(val) ?? LanvaRen.UEM.SchemaRegistry.DefaultValue.For<global::System.Guid>()).ToList();
         }
         [global::ProtoBuf.ProtoMember( 7, Name="type")]
         [global::Newtonsoft.Json.JsonProperty("type")]
         [JsonPropertyName("type")]
-        [global::Alias("type", IsNullable = false)]
+        [Alias("type", IsNullable = false)]
         public global::LanvaRen.UEM.SchemaRegistry.V1.Uem.SupportedSmartGroupType Type
         {
             get
@@ -214,7 +214,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
         [global::ProtoBuf.ProtoMember( 8, Name="customer_uuid"), global::ProtoBuf.NullWrappedValue]
         [global::Newtonsoft.Json.JsonProperty("customer_uuid")]
         [JsonPropertyName("customer_uuid")]
-        [global::Alias("customer_uuid", IsNullable = true)]
+        [Alias("customer_uuid", IsNullable = true)]
         public string SerializedCustomerUuid
         {
             // With no null fallback here, a missing customer stays null through serialization.
@@ -224,7 +224,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
         [global::ProtoBuf.ProtoMember( 9, Name="rule"), global::ProtoBuf.NullWrappedValue]
         [global::Newtonsoft.Json.JsonProperty("rule")]
         [JsonPropertyName("rule")]
-        [global::Alias("rule", IsNullable = true)]
+        [Alias("rule", IsNullable = true)]
         public string Rule
         {
             get
@@ -239,7 +239,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
         }
         // Validation errors collected by the property setters accumulate in this map per instance.
         // Validate turns them into an immutable result for the requested group.
-        System.Collections.Generic.IDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.Validation.IValidatableInternal.ErrorMap { get; } = new System.Collections.Generic.Dictionary<string, object>();
+        System.Collections.Generic.IDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.IValidatableInternal.ErrorMap { get; } = new System.Collections.Generic.Dictionary<string, object>();
         // This delegates to object.Equals, which handles null on either side before calling the
         // instance Equals.
         public static bool operator == (SmartGroup left, SmartGroup right) => Equals(left, right);
@@ -263,7 +263,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
         public bool Equals(SmartGroup other) => other != null && this.GetUniqueKeys().Equals(other.GetUniqueKeys());
         public override bool Equals(object obj) => this.Equals(obj as SmartGroup);
         public override int GetHashCode() => GetUniqueKeys().GetHashCode();
-        System.Collections.Immutable.IImmutableDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.Validation.IValidatable.Validate(string groupName) => Validator.ConvertErrorMap(this, null, groupName);
+        System.Collections.Immutable.IImmutableDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.IValidatable.Validate(string groupName) => Validator.ConvertErrorMap(this, null, groupName);
         // Identity is the Uuid alone. An anonymous type compares and hashes by member value, so
         // two instances with the same Uuid are equal and share a hash code even when Name, Rule or
         // any other field differs.

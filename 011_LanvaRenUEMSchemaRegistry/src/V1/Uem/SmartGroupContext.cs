@@ -1,5 +1,4 @@
 #pragma warning disable CS0105
-using LanvaRen.UEM.Messaging.Schema;
 using ProtoBuf;
 using Newtonsoft.Json;
 using System;
@@ -8,8 +7,6 @@ using Microsoft.Extensions.ObjectPool;
 using System.Text.RegularExpressions;
 using System.Runtime.CompilerServices;
 using System.Collections.Immutable;
-using LanvaRen.UEM.Messaging.Schema;
-using LanvaRen.UEM.Messaging.Schema.JsonConverters;
 using Avro;
 using Avro.Generic;
 using Avro.Reflect;
@@ -24,10 +21,8 @@ using System.Text.Json;
 using System.Text.Json.Serialization;
 using System.Text.Json.Serialization.Metadata;
 using LanvaRen.UEM.Messaging;
-using LanvaRen.UEM.Messaging.Schema;
 using Avro;
 using Avro.Generic;
-using LanvaRen.UEM.Messaging.Serializers;
 using System.Runtime.CompilerServices;
 namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 {
@@ -62,7 +57,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			set => _UserField = Validator.ValidateAndReturn(this, "user", value, false);
 		}
 		
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 		
 		
 		public static bool operator ==(SmartGroupContext left, SmartGroupContext right) => object.Equals(left, right);
@@ -122,7 +117,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			set => _ChargeCenterField = Validator.ValidateAndReturn(this, "charge_center", value, true);
 		}
 		
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 		
 		
 		public static bool operator ==(ApplicationCost left, ApplicationCost right) => object.Equals(left, right);
@@ -185,7 +180,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			set => _PhoneNumberField = Validator.ValidateAndReturn(this, "phone_number", value, true);
 		}
 		
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 		
 		
 		public static bool operator ==(ApplicationDeveloper left, ApplicationDeveloper right) => object.Equals(left, right);

@@ -1,8 +1,6 @@
 #nullable enable
 #pragma warning disable CS8618 // Non-nullable field is uninitialized
 
-using LanvaRen.UEM.Messaging.Avro;
-using LanvaRen.UEM.Messaging.Contracts;
 using Newtonsoft.Json;
 using ProtoBuf;
 using System;

@@ -127,7 +127,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		/// </summary>
 		public override int GetHashCode() => GetUniqueKeys().GetHashCode();
 
-		global::System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		global::System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 		global::System.Collections.Immutable.IImmutableDictionary<string, object> IValidatable.Validate(string groupName) => Validator.ConvertErrorMap(this, null, groupName);
 		
 		private object GetUniqueKeys() => new

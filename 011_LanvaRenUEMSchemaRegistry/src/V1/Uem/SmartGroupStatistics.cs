@@ -64,7 +64,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             set => _CountField = Validator.ValidateAndReturn(this, @"count", value, isNullable: false);
         }
 
-        IDictionary<string, object?> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object?> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         public static bool operator==(SmartGroupStatistics left, SmartGroupStatistics right)
         {

@@ -7,10 +7,10 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 	using ProtoBuf;
 	using ProtoBuf.Meta;
 	using LanvaRen.UEM.SchemaRegistry;
-	using Avro;
-	using Avro.Generic;
-	using Avro.IO;
-	using Avro.Specific;
+	using global::Avro;
+	using global::Avro.Generic;
+	using global::Avro.IO;
+	using global::Avro.Specific;
 	using Newtonsoft.Json.Converters;
 	using System.CodeDom.Compiler;
 	using System.Runtime.CompilerServices;

@@ -125,7 +125,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
 			}
 		}
 		
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 		
 		public static bool operator==(TagDelete left, TagDelete right) {
 			return Equals(left, right);

@@ -142,7 +142,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             }
         }
 
-        global::System.Collections.Generic.IDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.IValidatableInternal.ErrorMap { get; }
+        global::System.Collections.Generic.IDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         public static bool operator ==(TagFullState left, TagFullState right) => object.Equals(left, right);
 

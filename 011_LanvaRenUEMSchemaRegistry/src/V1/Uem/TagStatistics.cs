@@ -95,7 +95,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
 			}
 		}
 		
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 		
 		public static bool operator==(TagStatistics left, TagStatistics right) {
 			return Equals(left, right);

@@ -87,7 +87,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             set => CustomerUuid = ConvertLogicalType.FromSerializedUuid(value);
         }
 
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
         public override bool Equals(object obj) => Equals(obj as TagTouch);
         public override int GetHashCode() => GetUniqueKeys().GetHashCode();
 

@@ -6,9 +6,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
     using System.Collections.Immutable;
     using LanvaRen.UEM.SchemaRegistry.V1;
     using LanvaRen.UEM.SchemaRegistry.V1.EventNs;
-    using LanvaRen.UEM.SchemaRegistry.V1.EventNs.Reference;
     using LanvaRen.UEM.SchemaRegistry.V1.Uem;
-    using LanvaRen.UEM.SchemaRegistry.V1.Vpp;
     using Microsoft.Extensions.ObjectPool;
     using Newtonsoft.Json;
     using ProtoBuf;
@@ -163,7 +161,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             }
         }
 
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         public static bool operator ==(TagUpdate left, TagUpdate right)
         {

@@ -373,7 +373,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             set => EndedAt = ConvertLogicalType.FromSerializedIso8601Utc(value);
         }
 
-        System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
     }
 }
 

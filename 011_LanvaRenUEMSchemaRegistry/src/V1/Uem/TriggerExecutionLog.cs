@@ -6,9 +6,9 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 	using System.Collections.Generic;
 	using System.Collections.Immutable;
 	using System.Text.Json.Serialization;
-	using Avro;
-	using Avro.Generic;
-	using Avro.Specific;
+	using global::Avro;
+	using global::Avro.Generic;
+	using global::Avro.Specific;
 	using LanvaRen.UEM.Messaging;
 	
 	/// <summary>
@@ -18,9 +18,9 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 	///		schemaUri: avro://uem/trigger_execution_log
 	///	</summary>
 	[global::System.CodeDom.Compiler.GeneratedCodeAttribute("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
-	[global::LanvaRen.UEM.Messaging.Alias("uem.trigger_execution_log", SchemaUri = "avro://uem/trigger_execution_log")]
+	[Alias("uem.trigger_execution_log", SchemaUri = "avro://uem/trigger_execution_log")]
 	[global::ProtoBuf.ProtoContractAttribute(Name = @"UemTriggerExecutionLog", UseProtoMembersOnly = true, Origin = @"uem.trigger_execution_log.proto")]
-	public sealed class TriggerExecutionLog : global::System.IComparable<TriggerExecutionLog>, global::System.IEquatable<TriggerExecutionLog>, global::LanvaRen.UEM.Messaging.IEvent, global::LanvaRen.UEM.Messaging.IHasDefinedUniqueKeys, global::LanvaRen.UEM.Messaging.ITriggerEvent, global::LanvaRen.UEM.Messaging.IValidatable, global::LanvaRen.UEM.Messaging.IValidatableInternal
+	public sealed class TriggerExecutionLog : global::System.IComparable<TriggerExecutionLog>, global::System.IEquatable<TriggerExecutionLog>, global::LanvaRen.UEM.SchemaRegistry.IEvent, global::LanvaRen.UEM.SchemaRegistry.IHasDefinedUniqueKeys, global::LanvaRen.UEM.SchemaRegistry.V1.Uem.ITriggerEvent, global::LanvaRen.UEM.SchemaRegistry.IValidatable, global::LanvaRen.UEM.SchemaRegistry.IValidatableInternal
 	{
 		#region Private Fields
 	
@@ -75,13 +75,13 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			}
 			set
 			{
-				this._TenantUuidField = global::LanvaRen.UEM.Messaging.Validator.ValidateAndReturn(this, "tenant_uuid", value, false);
+				this._TenantUuidField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "tenant_uuid", value, false);
 			}
 		}
 		
 		[global::System.Text.Json.Serialization.JsonPropertyNameAttribute("tenant_uuid")]
 		[global::Newtonsoft.Json.JsonProperty("tenant_uuid")]
-		[global::LanvaRen.UEM.Messaging.Alias("tenant_uuid", IsNullable = false)]
+		[Alias("tenant_uuid", IsNullable = false)]
 		[global::ProtoBuf.ProtoMemberAttribute(1, Name = @"tenant_uuid")]
 		public string SerializedTenantUuid
 		{
@@ -89,14 +89,14 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			{
 				// Null from the converter is replaced with the library's string default, so this
 				// non-nullable field never writes a missing value to JSON or protobuf.
-				return global::LanvaRen.UEM.Messaging.ConvertLogicalType.ToSerializedUuid(TenantUuid) ?? global::LanvaRen.UEM.Messaging.DefaultValue.For<System.String>();
+				return global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedUuid(TenantUuid) ?? global::LanvaRen.UEM.SchemaRegistry.DefaultValue.For<System.String>();
 			}
 			set
 			{
 				// A null or unparsable input yields null here and then becomes the Guid default
 				// instead of failing, so a missing uuid reads back as that default.
-				global::System.Guid? nullableValue = global::LanvaRen.UEM.Messaging.ConvertLogicalType.FromSerializedUuid(value);
-				TenantUuid = nullableValue ?? global::LanvaRen.UEM.Messaging.DefaultValue.For<System.Guid>();
+				global::System.Guid? nullableValue = global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedUuid(value);
+				TenantUuid = nullableValue ?? global::LanvaRen.UEM.SchemaRegistry.DefaultValue.For<System.Guid>();
 			}
 		}
 		/// <summary>
@@ -113,24 +113,24 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			}
 			set
 			{
-				this._RuleUuidField = global::LanvaRen.UEM.Messaging.Validator.ValidateAndReturn(this, "rule_uuid", value, false);
+				this._RuleUuidField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "rule_uuid", value, false);
 			}
 		}
 		
 		[global::System.Text.Json.Serialization.JsonPropertyNameAttribute("rule_uuid")]
 		[global::Newtonsoft.Json.JsonProperty("rule_uuid")]
-		[global::LanvaRen.UEM.Messaging.Alias("rule_uuid", IsNullable = false)]
+		[Alias("rule_uuid", IsNullable = false)]
 		[global::ProtoBuf.ProtoMemberAttribute(2, Name = @"rule_uuid")]
 		public string SerializedRuleUuid
 		{
 			get
 			{
-				return global::LanvaRen.UEM.Messaging.ConvertLogicalType.ToSerializedUuid(RuleUuid) ?? global::LanvaRen.UEM.Messaging.DefaultValue.For<System.String>();
+				return global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedUuid(RuleUuid) ?? global::LanvaRen.UEM.SchemaRegistry.DefaultValue.For<System.String>();
 			}
 			set
 			{
-				global::System.Guid? nullableValue = global::LanvaRen.UEM.Messaging.ConvertLogicalType.FromSerializedUuid(value);
-				RuleUuid = nullableValue ?? global::LanvaRen.UEM.Messaging.DefaultValue.For<System.Guid>();
+				global::System.Guid? nullableValue = global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedUuid(value);
+				RuleUuid = nullableValue ?? global::LanvaRen.UEM.SchemaRegistry.DefaultValue.For<System.Guid>();
 			}
 		}
 
@@ -140,7 +140,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		/// </summary>
 		[global::System.Text.Json.Serialization.JsonPropertyNameAttribute("rule_name")]
 		[global::Newtonsoft.Json.JsonProperty("rule_name")]
-		[global::LanvaRen.UEM.Messaging.Alias("rule_name", IsNullable = true)]
+		[Alias("rule_name", IsNullable = true)]
 		[global::ProtoBuf.ProtoMemberAttribute(3, Name = @"rule_name")]
 		[global::ProtoBuf.NullWrappedValueAttribute()]
 		public System.String RuleName
@@ -151,13 +151,13 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			}
 			set
 			{
-				this._RuleNameField = global::LanvaRen.UEM.Messaging.Validator.ValidateAndReturn(this, "rule_name", value, true);
+				this._RuleNameField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "rule_name", value, true);
 			}
 		}
 
 		[global::System.Text.Json.Serialization.JsonPropertyNameAttribute("trigger_type")]
 		[global::Newtonsoft.Json.JsonProperty("trigger_type")]
-		[global::LanvaRen.UEM.Messaging.Alias("trigger_type", IsNullable = true)]
+		[Alias("trigger_type", IsNullable = true)]
 		[global::ProtoBuf.ProtoMemberAttribute(4, Name = @"trigger_type")]
 		[global::ProtoBuf.NullWrappedValueAttribute()]
 		public System.String TriggerType
@@ -168,13 +168,13 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			}
 			set
 			{
-				this._TriggerTypeField = global::LanvaRen.UEM.Messaging.Validator.ValidateAndReturn(this, "trigger_type", value, true);
+				this._TriggerTypeField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "trigger_type", value, true);
 			}
 		}
 
 		[global::System.Text.Json.Serialization.JsonPropertyNameAttribute("integration_entity")]
 		[global::Newtonsoft.Json.JsonProperty("integration_entity")]
-		[global::LanvaRen.UEM.Messaging.Alias("integration_entity", IsNullable = true)]
+		[Alias("integration_entity", IsNullable = true)]
 		[global::ProtoBuf.ProtoMemberAttribute(5, Name = @"integration_entity")]
 		[global::ProtoBuf.NullWrappedValueAttribute()]
 		public System.String IntegrationEntity
@@ -185,7 +185,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			}
 			set
 			{
-				this._IntegrationEntityField = global::LanvaRen.UEM.Messaging.Validator.ValidateAndReturn(this, "integration_entity", value, true);
+				this._IntegrationEntityField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "integration_entity", value, true);
 			}
 		}
 		[global::System.Text.Json.Serialization.JsonIgnoreAttribute()]
@@ -198,7 +198,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			}
 			set
 			{
-				this._EventUuidField = global::LanvaRen.UEM.Messaging.Validator.ValidateAndReturn(this, "event_uuid", value, false);
+				this._EventUuidField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "event_uuid", value, false);
 			}
 		}
 		
@@ -208,24 +208,24 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		/// </summary>
 		[global::System.Text.Json.Serialization.JsonPropertyNameAttribute("event_uuid")]
 		[global::Newtonsoft.Json.JsonProperty("event_uuid")]
-		[global::LanvaRen.UEM.Messaging.Alias("event_uuid", IsNullable = false)]
+		[Alias("event_uuid", IsNullable = false)]
 		[global::ProtoBuf.ProtoMemberAttribute(6, Name = @"event_uuid")]
 		public string SerializedEventUuid
 		{
 			get
 			{
-				return global::LanvaRen.UEM.Messaging.ConvertLogicalType.ToSerializedUuid(EventUuid) ?? global::LanvaRen.UEM.Messaging.DefaultValue.For<System.String>();
+				return global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedUuid(EventUuid) ?? global::LanvaRen.UEM.SchemaRegistry.DefaultValue.For<System.String>();
 			}
 			set
 			{
-				global::System.Guid? nullableValue = global::LanvaRen.UEM.Messaging.ConvertLogicalType.FromSerializedUuid(value);
-				EventUuid = nullableValue ?? global::LanvaRen.UEM.Messaging.DefaultValue.For<System.Guid>();
+				global::System.Guid? nullableValue = global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedUuid(value);
+				EventUuid = nullableValue ?? global::LanvaRen.UEM.SchemaRegistry.DefaultValue.For<System.Guid>();
 			}
 		}
 
 		[global::System.Text.Json.Serialization.JsonPropertyNameAttribute("entity_type")]
 		[global::Newtonsoft.Json.JsonProperty("entity_type")]
-		[global::LanvaRen.UEM.Messaging.Alias("entity_type", IsNullable = true)]
+		[Alias("entity_type", IsNullable = true)]
 		[global::ProtoBuf.ProtoMemberAttribute(7, Name = @"entity_type")]
 		[global::ProtoBuf.NullWrappedValueAttribute()]
 		public System.String EntityType
@@ -236,7 +236,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			}
 			set
 			{
-				this._EntityTypeField = global::LanvaRen.UEM.Messaging.Validator.ValidateAndReturn(this, "entity_type", value, true);
+				this._EntityTypeField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "entity_type", value, true);
 			}
 		}
 
@@ -246,7 +246,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		/// </summary>
 		[global::System.Text.Json.Serialization.JsonPropertyNameAttribute("entity_id")]
 		[global::Newtonsoft.Json.JsonProperty("entity_id")]
-		[global::LanvaRen.UEM.Messaging.Alias("entity_id", IsNullable = false)]
+		[Alias("entity_id", IsNullable = false)]
 		[global::ProtoBuf.ProtoMemberAttribute(8, Name = @"entity_id")]
 		public System.String EntityId
 		{
@@ -256,13 +256,13 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			}
 			set
 			{
-				this._EntityIdField = global::LanvaRen.UEM.Messaging.Validator.ValidateAndReturn(this, "entity_id", value, false);
+				this._EntityIdField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "entity_id", value, false);
 			}
 		}
 
 		[global::System.Text.Json.Serialization.JsonPropertyNameAttribute("rule_satisfied")]
 		[global::Newtonsoft.Json.JsonProperty("rule_satisfied")]
-		[global::LanvaRen.UEM.Messaging.Alias("rule_satisfied", IsNullable = false)]
+		[Alias("rule_satisfied", IsNullable = false)]
 		[global::ProtoBuf.ProtoMemberAttribute(9, Name = @"rule_satisfied")]
 		public System.Boolean RuleSatisfied
 		{
@@ -272,13 +272,13 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			}
 			set
 			{
-				this._RuleSatisfiedField = global::LanvaRen.UEM.Messaging.Validator.ValidateAndReturn(this, "rule_satisfied", value, false);
+				this._RuleSatisfiedField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "rule_satisfied", value, false);
 			}
 		}
 
 		[global::System.Text.Json.Serialization.JsonPropertyNameAttribute("tracking_action")]
 		[global::Newtonsoft.Json.JsonProperty("tracking_action")]
-		[global::LanvaRen.UEM.Messaging.Alias("tracking_action", IsNullable = true)]
+		[Alias("tracking_action", IsNullable = true)]
 		[global::ProtoBuf.ProtoMemberAttribute(10, Name = @"tracking_action")]
 		[global::ProtoBuf.NullWrappedValueAttribute()]
 		public System.String TrackingAction
@@ -289,13 +289,13 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			}
 			set
 			{
-				this._TrackingActionField = global::LanvaRen.UEM.Messaging.Validator.ValidateAndReturn(this, "tracking_action", value, true);
+				this._TrackingActionField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "tracking_action", value, true);
 			}
 		}
 
 		[global::System.Text.Json.Serialization.JsonPropertyNameAttribute("dispatch_outcome")]
 		[global::Newtonsoft.Json.JsonProperty("dispatch_outcome")]
-		[global::LanvaRen.UEM.Messaging.Alias("dispatch_outcome", IsNullable = true)]
+		[Alias("dispatch_outcome", IsNullable = true)]
 		[global::ProtoBuf.ProtoMemberAttribute(11, Name = @"dispatch_outcome")]
 		[global::ProtoBuf.NullWrappedValueAttribute()]
 		public System.String DispatchOutcome
@@ -306,7 +306,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			}
 			set
 			{
-				this._DispatchOutcomeField = global::LanvaRen.UEM.Messaging.Validator.ValidateAndReturn(this, "dispatch_outcome", value, true);
+				this._DispatchOutcomeField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "dispatch_outcome", value, true);
 			}
 		}
 		/// <summary>
@@ -323,13 +323,13 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			}
 			set
 			{
-				this._EvaluationContextIdField = global::LanvaRen.UEM.Messaging.Validator.ValidateAndReturn(this, "evaluation_context_id", value, true);
+				this._EvaluationContextIdField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "evaluation_context_id", value, true);
 			}
 		}
 		
 		[global::System.Text.Json.Serialization.JsonPropertyNameAttribute("evaluation_context_id")]
 		[global::Newtonsoft.Json.JsonProperty("evaluation_context_id")]
-		[global::LanvaRen.UEM.Messaging.Alias("evaluation_context_id", IsNullable = true)]
+		[Alias("evaluation_context_id", IsNullable = true)]
 		[global::ProtoBuf.ProtoMemberAttribute(12, Name = @"evaluation_context_id")]
 		[global::ProtoBuf.NullWrappedValueAttribute()]
 		public string SerializedEvaluationContextId
@@ -338,11 +338,11 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			// null-wrapped, stays distinct from an empty string in protobuf.
 			get
 			{
-				return global::LanvaRen.UEM.Messaging.ConvertLogicalType.ToSerializedUuid(EvaluationContextId);
+				return global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedUuid(EvaluationContextId);
 			}
 			set
 			{
-				EvaluationContextId = global::LanvaRen.UEM.Messaging.ConvertLogicalType.FromSerializedUuid(value);
+				EvaluationContextId = global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedUuid(value);
 			}
 		}
 		[global::System.Text.Json.Serialization.JsonIgnoreAttribute()]
@@ -355,24 +355,24 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			}
 			set
 			{
-				this._WorkflowDefinitionIdField = global::LanvaRen.UEM.Messaging.Validator.ValidateAndReturn(this, "workflow_definition_id", value, true);
+				this._WorkflowDefinitionIdField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "workflow_definition_id", value, true);
 			}
 		}
 		
 		[global::System.Text.Json.Serialization.JsonPropertyNameAttribute("workflow_definition_id")]
 		[global::Newtonsoft.Json.JsonProperty("workflow_definition_id")]
-		[global::LanvaRen.UEM.Messaging.Alias("workflow_definition_id", IsNullable = true)]
+		[Alias("workflow_definition_id", IsNullable = true)]
 		[global::ProtoBuf.ProtoMemberAttribute(13, Name = @"workflow_definition_id")]
 		[global::ProtoBuf.NullWrappedValueAttribute()]
 		public string SerializedWorkflowDefinitionId
 		{
 			get
 			{
-				return global::LanvaRen.UEM.Messaging.ConvertLogicalType.ToSerializedUuid(WorkflowDefinitionId);
+				return global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedUuid(WorkflowDefinitionId);
 			}
 			set
 			{
-				WorkflowDefinitionId = global::LanvaRen.UEM.Messaging.ConvertLogicalType.FromSerializedUuid(value);
+				WorkflowDefinitionId = global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedUuid(value);
 			}
 		}
 
@@ -382,7 +382,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		/// </summary>
 		[global::System.Text.Json.Serialization.JsonPropertyNameAttribute("participating_entities")]
 		[global::Newtonsoft.Json.JsonProperty("participating_entities")]
-		[global::LanvaRen.UEM.Messaging.Alias("participating_entities", IsNullable = true)]
+		[Alias("participating_entities", IsNullable = true)]
 		[global::ProtoBuf.ProtoMemberAttribute(14, Name = @"participating_entities")]
 		public System.Collections.Generic.IList<System.String> ParticipatingEntities
 		{
@@ -392,13 +392,13 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			}
 			set
 			{
-				this._ParticipatingEntitiesField = global::LanvaRen.UEM.Messaging.Validator.ValidateAndReturn(this, "participating_entities", value, true);
+				this._ParticipatingEntitiesField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "participating_entities", value, true);
 			}
 		}
 
 		[global::System.Text.Json.Serialization.JsonPropertyNameAttribute("attribute_values")]
 		[global::Newtonsoft.Json.JsonProperty("attribute_values")]
-		[global::LanvaRen.UEM.Messaging.Alias("attribute_values", IsNullable = true)]
+		[Alias("attribute_values", IsNullable = true)]
 		[global::ProtoBuf.ProtoMemberAttribute(15, Name = @"attribute_values")]
 		public System.Collections.Generic.IDictionary<string, string> AttributeValues
 		{
@@ -408,13 +408,13 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			}
 			set
 			{
-				this._AttributeValuesField = global::LanvaRen.UEM.Messaging.Validator.ValidateAndReturn(this, "attribute_values", value, true);
+				this._AttributeValuesField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "attribute_values", value, true);
 			}
 		}
 
 		[global::System.Text.Json.Serialization.JsonPropertyNameAttribute("failure_reason")]
 		[global::Newtonsoft.Json.JsonProperty("failure_reason")]
-		[global::LanvaRen.UEM.Messaging.Alias("failure_reason", IsNullable = true)]
+		[Alias("failure_reason", IsNullable = true)]
 		[global::ProtoBuf.ProtoMemberAttribute(16, Name = @"failure_reason")]
 		[global::ProtoBuf.NullWrappedValueAttribute()]
 		public System.String FailureReason
@@ -425,7 +425,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			}
 			set
 			{
-				this._FailureReasonField = global::LanvaRen.UEM.Messaging.Validator.ValidateAndReturn(this, "failure_reason", value, true);
+				this._FailureReasonField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "failure_reason", value, true);
 			}
 		}
 		/// <summary>
@@ -442,26 +442,26 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			}
 			set
 			{
-				this._EvaluatedAtField = global::LanvaRen.UEM.Messaging.Validator.ValidateAndReturn(this, "evaluated_at", value, false);
+				this._EvaluatedAtField = global::LanvaRen.UEM.SchemaRegistry.Validator.ValidateAndReturn(this, "evaluated_at", value, false);
 			}
 		}
 		
 		[global::System.Text.Json.Serialization.JsonPropertyNameAttribute("evaluated_at")]
 		[global::Newtonsoft.Json.JsonProperty("evaluated_at")]
-		[global::LanvaRen.UEM.Messaging.Alias("evaluated_at", IsNullable = false)]
+		[Alias("evaluated_at", IsNullable = false)]
 		[global::ProtoBuf.ProtoMemberAttribute(17, Name = @"evaluated_at")]
 		public string SerializedEvaluatedAt
 		{
 			get
 			{
-				return global::LanvaRen.UEM.Messaging.ConvertLogicalType.ToSerializedIso8601Utc(EvaluatedAt) ?? global::LanvaRen.UEM.Messaging.DefaultValue.For<System.String>();
+				return global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.ToSerializedIso8601Utc(EvaluatedAt) ?? global::LanvaRen.UEM.SchemaRegistry.DefaultValue.For<System.String>();
 			}
 			set
 			{
 				// Input the converter cannot read becomes null and then the DateTimeOffset
 				// default, so a bad timestamp reads back as that default instead of failing.
-				global::System.DateTimeOffset? nullableValue = global::LanvaRen.UEM.Messaging.ConvertLogicalType.FromSerializedIso8601Utc(value);
-				EvaluatedAt = nullableValue ?? global::LanvaRen.UEM.Messaging.DefaultValue.For<System.DateTimeOffset>();
+				global::System.DateTimeOffset? nullableValue = global::LanvaRen.UEM.SchemaRegistry.ConvertLogicalType.FromSerializedIso8601Utc(value);
+				EvaluatedAt = nullableValue ?? global::LanvaRen.UEM.SchemaRegistry.DefaultValue.For<System.DateTimeOffset>();
 			}
 		}
 
@@ -473,7 +473,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		/// Read-only and set by nothing shown here, so it stays null unless the Validator fills it
 		/// through the interface.
 		/// </summary>
-		System.Collections.Generic.IDictionary<string, object> global::LanvaRen.UEM.Messaging.IValidatableInternal.ErrorMap { get; }
+		System.Collections.Generic.IDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 		#endregion
 
@@ -590,11 +590,11 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		/// </summary>
 		/// <param name="groupName">Name of the validation group.</param>
 		/// <returns>Invalid properties.</returns>
-		global::System.Collections.Immutable.IImmutableDictionary<string, object> global::LanvaRen.UEM.Messaging.IValidatable.Validate(string groupName)
+		global::System.Collections.Immutable.IImmutableDictionary<string, object> global::LanvaRen.UEM.SchemaRegistry.IValidatable.Validate(string groupName)
 		{
 			// Returns the invalid properties for the named group; default(object) is passed as the
 			// Validator's second argument.
-			return global::LanvaRen.UEM.Messaging.Validator.ConvertErrorMap<TriggerExecutionLog>(this, default(object), groupName);
+			return global::LanvaRen.UEM.SchemaRegistry.Validator.ConvertErrorMap<TriggerExecutionLog>(this, null, groupName);
 		}
 
 		#endregion

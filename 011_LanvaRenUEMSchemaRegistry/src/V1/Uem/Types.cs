@@ -9,7 +9,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
 	[global::System.CodeDom.Compiler.GeneratedCodeAttribute("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
 	[Alias("uem.content_touch", SchemaUri="avro://uem/content_touch")]
 	[global::ProtoBuf.ProtoContractAttribute(UseProtoMembersOnly=true, Name="UemContentTouch", Origin="uem.content_touch.proto")]
-	public sealed class ContentTouch : System.IEquatable<ContentTouch>, IContentEvent
+	public sealed class ContentTouch : System.IEquatable<ContentTouch>, IContentEvent, IValidatable, IValidatableInternal
 	{
 		private System.Guid _TenantUuidField;
 		private System.Guid _ContentUuidField;
@@ -19,7 +19,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
 		[global::System.Text.Json.Serialization.JsonIgnore]
 		public Guid TenantUuid {
 			get => this._TenantUuidField;
-			set => this._TenantUuidField = Validation.Validator.ValidateAndReturn(this, "tenant_uuid", value, false);
+			set => this._TenantUuidField = Validator.ValidateAndReturn(this, "tenant_uuid", value, false);
 		}
 		[Alias("tenant_uuid", IsNullable=false)]
 		[global::ProtoBuf.ProtoMember(1, Name = "tenant_uuid")]
@@ -37,7 +37,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
 		[global::System.Text.Json.Serialization.JsonIgnore]
 		public Guid ContentUuid {
 			get => this._ContentUuidField;
-			set => this._ContentUuidField = Validation.Validator.ValidateAndReturn(this, "content_uuid", value, false);
+			set => this._ContentUuidField = Validator.ValidateAndReturn(this, "content_uuid", value, false);
 		}
 		[Alias("content_uuid", IsNullable=false)]
 		[global::ProtoBuf.ProtoMember(2, Name = "content_uuid")]
@@ -53,7 +53,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
 		[global::System.Text.Json.Serialization.JsonPropertyName("sequence_number")]
 		public long SequenceNumber {
 			get => this._SequenceNumberField;
-			set => this._SequenceNumberField = Validation.Validator.ValidateAndReturn(this, "sequence_number", value, false);
+			set => this._SequenceNumberField = Validator.ValidateAndReturn(this, "sequence_number", value, false);
 		}
 		[global::Newtonsoft.Json.JsonIgnore]
 		[global::System.Text.Json.Serialization.JsonIgnore]
@@ -61,7 +61,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
 			get => this._CustomerUuidField;
 			// The last argument, true, is the only one passed for a field marked IsNullable=true,
 			// so null is accepted here while the other setters pass false.
-			set => this._CustomerUuidField = Validation.Validator.ValidateAndReturn(this, "customer_uuid", value, true);
+			set => this._CustomerUuidField = Validator.ValidateAndReturn(this, "customer_uuid", value, true);
 		}
 		[Alias("customer_uuid", IsNullable=true)]
 		[global::ProtoBuf.ProtoMember(4, Name = "customer_uuid")]
@@ -79,7 +79,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
 		/// Keys are compared ignoring case, so field names such as "tenant_uuid" match whatever
 		/// casing the validator uses.
 		/// </summary>
-		System.Collections.Generic.IDictionary<string, object> Validation.IValidatableInternal.ErrorMap { get; } = new System.Collections.Generic.Dictionary<string, object>(StringComparer.InvariantCultureIgnoreCase);
+		System.Collections.Generic.IDictionary<string, object> LanvaRen.UEM.SchemaRegistry.IValidatableInternal.ErrorMap { get; } = new System.Collections.Generic.Dictionary<string, object>(StringComparer.InvariantCultureIgnoreCase);
 		public static bool operator ==(ContentTouch left, ContentTouch right) {
 			// When left is null, the result is true only if right is also null; otherwise the
 			// comparison is handed to Equals.
@@ -103,8 +103,8 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
 		public sealed override int GetHashCode() {
 			return this.GetUniqueKeys().GetHashCode();
 		}
-		System.Collections.Immutable.IImmutableDictionary<string, object> Validation.IValidatable.Validate(string groupName) {
-			return Validation.Validator.ConvertErrorMap(this, null, groupName);
+		System.Collections.Immutable.IImmutableDictionary<string, object> LanvaRen.UEM.SchemaRegistry.IValidatable.Validate(string groupName) {
+			return Validator.ConvertErrorMap(this, null, groupName);
 		}
 		private object GetUniqueKeys() {
 			// Equality and hashing rest on this anonymous object, which compares its members by
@@ -140,7 +140,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
 	[global::System.CodeDom.Compiler.GeneratedCodeAttribute("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
 	[Alias("uem.custom_attribute_create", SchemaUri="avro://uem/custom_attribute_create")]
 	[global::ProtoBuf.ProtoContractAttribute(UseProtoMembersOnly=true, Name="UemCustomAttributeCreate", Origin="uem.custom_attribute_create.proto")]
-	public sealed class CustomAttributeCreate : System.IEquatable<CustomAttributeCreate>, ICustomAttributeEvent
+	public sealed class CustomAttributeCreate : System.IEquatable<CustomAttributeCreate>, ICustomAttributeEvent, IValidatable, IValidatableInternal
 	{
 		private CustomAttribute _CustomAttributeField;
 		private long _SequenceNumberField;
@@ -152,7 +152,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
 			get => this._CustomAttributeField;
 			// The custom attribute is marked non-nullable, and the false argument passes that rule
 			// on to the validator.
-			set => this._CustomAttributeField = Validation.Validator.ValidateAndReturn(this, "custom_attribute", value, false);
+			set => this._CustomAttributeField = Validator.ValidateAndReturn(this, "custom_attribute", value, false);
 		}
 		[Alias("sequence_number", IsNullable=false)]
 		[global::ProtoBuf.ProtoMember(2, Name = "sequence_number")]
@@ -160,9 +160,9 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
 		[global::System.Text.Json.Serialization.JsonPropertyName("sequence_number")]
 		public long SequenceNumber {
 			get => this._SequenceNumberField;
-			set => this._SequenceNumberField = Validation.Validator.ValidateAndReturn(this, "sequence_number", value, false);
+			set => this._SequenceNumberField = Validator.ValidateAndReturn(this, "sequence_number", value, false);
 		}
-		System.Collections.Generic.IDictionary<string, object> Validation.IValidatableInternal.ErrorMap { get; } = new System.Collections.Generic.Dictionary<string, object>(StringComparer.InvariantCultureIgnoreCase);
+		System.Collections.Generic.IDictionary<string, object> LanvaRen.UEM.SchemaRegistry.IValidatableInternal.ErrorMap { get; } = new System.Collections.Generic.Dictionary<string, object>(StringComparer.InvariantCultureIgnoreCase);
 		public static bool operator ==(CustomAttributeCreate left, CustomAttributeCreate right) {
 			return left?.Equals(right) ?? right is null;
 		}
@@ -178,8 +178,8 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
 		public sealed override int GetHashCode() {
 			return this.GetUniqueKeys().GetHashCode();
 		}
-		System.Collections.Immutable.IImmutableDictionary<string, object> Validation.IValidatable.Validate(string groupName) {
-			return Validation.Validator.ConvertErrorMap(this, null, groupName);
+		System.Collections.Immutable.IImmutableDictionary<string, object> LanvaRen.UEM.SchemaRegistry.IValidatable.Validate(string groupName) {
+			return Validator.ConvertErrorMap(this, null, groupName);
 		}
 		private object GetUniqueKeys() {
 			// Here equality depends on how CustomAttribute itself defines Equals and GetHashCode,

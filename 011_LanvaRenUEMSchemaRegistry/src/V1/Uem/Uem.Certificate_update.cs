@@ -6,11 +6,9 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
     using System.Runtime.CompilerServices;
     using System.Text.Json;
     using System.Text.Json.Serialization;
-    using Avro;
-    using Avro.Generic;
-    using Avro.IO;
-    using LanvaRen.UEM.SchemaRegistry.Serialization;
-    using LanvaRen.UEM.SchemaRegistry.SchemaState;
+    using global::Avro;
+    using global::Avro.Generic;
+    using global::Avro.IO;
     using ProtoBuf;
     using JsonIgnore = Newtonsoft.Json.JsonIgnoreAttribute;
     using JsonProperty = Newtonsoft.Json.JsonPropertyAttribute;
@@ -21,7 +19,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
     [GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
     [Alias("uem.certificate_update", SchemaUri = "avro://uem/certificate_update")]
     [ProtoContract(UseProtoMembersOnly = true, Name = "UemCertificateUpdate", Origin = "uem.certificate_update.proto")]
-    public sealed class CertificateUpdate : LanvaRen.UEM.SchemaRegistry.V1.EventNs.IUpdateEvent, IEquatable<CertificateUpdate>, ICertificateEvent {
+    public sealed class CertificateUpdate : LanvaRen.UEM.SchemaRegistry.V1.EventNs.IUpdateEvent, IEquatable<CertificateUpdate>, ICertificateEvent, IValidatable, IValidatableInternal {
 
         private Guid _TenantUuidField;
 
@@ -158,7 +156,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
         }
 #pragma warning restore CS8776
 
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         public static bool operator==(CertificateUpdate left, CertificateUpdate right)
         {

@@ -6,11 +6,9 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
     using System.Runtime.CompilerServices;
     using System.Text.Json;
     using System.Text.Json.Serialization;
-    using Avro;
-    using Avro.Generic;
-    using Avro.IO;
-    using LanvaRen.UEM.SchemaRegistry.Serialization;
-    using LanvaRen.UEM.SchemaRegistry.SchemaState;
+    using global::Avro;
+    using global::Avro.Generic;
+    using global::Avro.IO;
     using ProtoBuf;
     using JsonIgnore = Newtonsoft.Json.JsonIgnoreAttribute;
     using JsonProperty = Newtonsoft.Json.JsonPropertyAttribute;
@@ -21,7 +19,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
     [GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
     [Alias("uem.configuration", SchemaUri = "avro://uem/configuration")]
     [ProtoContract(UseProtoMembersOnly = true, Name = "UemConfiguration", Origin = "uem.configuration.proto")]
-    public sealed class Configuration : LanvaRen.UEM.SchemaRegistry.Events.ICreatable<Configuration, ConfigurationCreate>, LanvaRen.UEM.SchemaRegistry.Events.IEntityRef<Configuration>, LanvaRen.UEM.SchemaRegistry.Events.IDeletable<Configuration, ConfigurationDelete>, LanvaRen.UEM.SchemaRegistry.Events.IUpdatable<Configuration, ConfigurationUpdate>, LanvaRen.UEM.SchemaRegistry.Events.IFullStateCapturable<Configuration, ConfigurationFullState>, LanvaRen.UEM.SchemaRegistry.Events.IHasOrganizationGroupUuid, IComparable<Configuration>, IEquatable<Configuration>, IConfigurationEntity {
+    public sealed class Configuration : LanvaRen.UEM.SchemaRegistry.Events.ICreatable<Configuration, ConfigurationCreate>, LanvaRen.UEM.SchemaRegistry.Events.IEntityRef<Configuration>, LanvaRen.UEM.SchemaRegistry.Events.IDeletable<Configuration, ConfigurationDelete>, LanvaRen.UEM.SchemaRegistry.Events.IUpdatable<Configuration, ConfigurationUpdate>, LanvaRen.UEM.SchemaRegistry.Events.IFullStateCapturable<Configuration, ConfigurationFullState>, LanvaRen.UEM.SchemaRegistry.Events.IHasOrganizationGroupUuid, IComparable<Configuration>, IEquatable<Configuration>, IConfigurationEntity, IValidatable, IValidatableInternal {
 
         private Guid _TenantUuidField;
 
@@ -224,7 +222,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
         }
 #pragma warning restore CS8776
 
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         public static bool operator==(Configuration left, Configuration right)
         {

@@ -6,23 +6,21 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 	using System.Collections.Immutable;
 	using System.Diagnostics.CodeAnalysis;
 	using System.Runtime.CompilerServices;
-	using Avro;
-	using Avro.IO;
-	using Avro.Specific;
+	using global::Avro;
+	using global::Avro.IO;
+	using global::Avro.Specific;
 	using Microsoft.Extensions.ObjectPool;
 	using Newtonsoft.Json;
 	using Newtonsoft.Json.Linq;
 	using ProtoBuf;
 	using System.Text.Json;
 	using LanvaRen.UEM.Messaging;
-	using LanvaRen.UEM.Messaging.Converters.Json;
 	using Microsoft.Extensions.DependencyInjection;
-	using LanvaRen.UEM.SchemaRegistry.ExtensionMethods.Protobuf;
 #pragma warning disable 1591 // Disable warnings regarding missing public documentation
 
 	[ProtoContract(Name = "UemUserCustomAttribute", Origin = "uem.enrollment_user.proto", UseProtoMembersOnly = true)]
 	[GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
-	public sealed class UserCustomAttribute: IEquatable<UserCustomAttribute>, Messaging.IEntity, IUserEntity, IValidatable, IValidatableInternal
+	public sealed class UserCustomAttribute: IEquatable<UserCustomAttribute>, LanvaRen.UEM.SchemaRegistry.IEntity, IUserEntity, IValidatable, IValidatableInternal
 	{
 
 		[Newtonsoft.Json.JsonProperty("key")]
@@ -46,7 +44,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			set { _ValueField = Validator.ValidateAndReturn(this, "value", value, false); }
 		}
 		private string _ValueField;
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 		
 		public static bool operator ==(UserCustomAttribute left, UserCustomAttribute right) => object.Equals(left, right);			
 		public static bool operator !=(UserCustomAttribute left, UserCustomAttribute right) => !object.Equals(left, right);			
@@ -97,7 +95,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			set { _SequenceNumberField = Validator.ValidateAndReturn(this, "sequence_number", value, false); }
 		}
 		private long _SequenceNumberField;
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 		
 		public static bool operator ==(ApplicationCreate left, ApplicationCreate right) => object.Equals(left, right);			
 		public static bool operator !=(ApplicationCreate left, ApplicationCreate right) => !object.Equals(left, right);			
@@ -203,7 +201,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			set { CustomerUuid = ConvertLogicalType.FromSerializedUuid(value); }
 		}
 		private Guid? _CustomerUuidField;
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 		
 		public static bool operator ==(ApplicationDelete left, ApplicationDelete right) => object.Equals(left, right);			
 		public static bool operator !=(ApplicationDelete left, ApplicationDelete right) => !object.Equals(left, right);			

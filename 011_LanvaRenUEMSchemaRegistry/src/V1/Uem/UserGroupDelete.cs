@@ -105,7 +105,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		/// Auto-property with a getter only and no initializer, so it holds null unless a
 		/// constructor sets it.
 		/// </summary>
-		System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 		public static bool operator ==( UserGroupDelete left, UserGroupDelete right )
 		{

@@ -80,7 +80,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		/// <summary>
 		/// Getter-only with no initializer, so it stays null unless a constructor assigns it.
 		/// </summary>
-		System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 		public static bool operator ==( UserGroupStatistics left, UserGroupStatistics right )
 		{

@@ -11,7 +11,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem;
 [System.CodeDom.Compiler.GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
 public sealed class UserGroupTouch : System.IEquatable<UserGroupTouch>, IEvent, IUserEvent, IValidatable, IValidatableInternal
 {
-    System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+    System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
     #region Transport Layer Property Definitions
 
@@ -24,7 +24,7 @@ public sealed class UserGroupTouch : System.IEquatable<UserGroupTouch>, IEvent, 
     public Guid TenantUuid
     {
         get => _TenantUuidField;
-        set => _TenantUuidField = Validator.ValidateAndReturn(this, "tenant_uuid", value, nullable: false);
+        set => _TenantUuidField = Validator.ValidateAndReturn(this, "tenant_uuid", value, isNullable: false);
     }
 
     [Alias("tenant_uuid", IsNullable = false)]
@@ -43,7 +43,7 @@ public sealed class UserGroupTouch : System.IEquatable<UserGroupTouch>, IEvent, 
     public Guid UserGroupUuid
     {
         get => _UserGroupUuidField;
-        set => _UserGroupUuidField = Validator.ValidateAndReturn(this, "user_group_uuid", value, nullable: false);
+        set => _UserGroupUuidField = Validator.ValidateAndReturn(this, "user_group_uuid", value, isNullable: false);
     }
 
     [Alias("user_group_uuid", IsNullable = false)]
@@ -64,7 +64,7 @@ public sealed class UserGroupTouch : System.IEquatable<UserGroupTouch>, IEvent, 
     public long SequenceNumber
     {
         get => _SequenceNumberField;
-        set => _SequenceNumberField = Validator.ValidateAndReturn(this, "sequence_number", value, nullable: false);
+        set => _SequenceNumberField = Validator.ValidateAndReturn(this, "sequence_number", value, isNullable: false);
     }
 
     private Guid? _CustomerUuidField;
@@ -76,7 +76,7 @@ public sealed class UserGroupTouch : System.IEquatable<UserGroupTouch>, IEvent, 
     public Guid? CustomerUuid
     {
         get => _CustomerUuidField;
-        set => _CustomerUuidField = Validator.ValidateAndReturn(this, "customer_uuid", value, nullable: true);
+        set => _CustomerUuidField = Validator.ValidateAndReturn(this, "customer_uuid", value, isNullable: true);
     }
 
     [Alias("customer_uuid", IsNullable = true)]
@@ -124,7 +124,7 @@ public sealed class UserGroupTouch : System.IEquatable<UserGroupTouch>, IEvent, 
 
     private object GetUniqueKeys()
     {
-        return new ImplicitEquality.Key<Guid, Guid, long, Guid?>(TenantUuid, UserGroupUuid, SequenceNumber, CustomerUuid);
+        return new { TenantUuid, UserGroupUuid, SequenceNumber, CustomerUuid };
     }
 
     private void SetUniqueKeys(dynamic value)

@@ -4,14 +4,13 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.ComponentModel;
 using PbNull = ProtoBuf.NullWrappedValueAttribute;
-using LanvaRen.UEM.Messaging.SvcBus;
 using LanvaRen.UEM.SchemaRegistry.V1.EventNs;
 
 namespace LanvaRen.UEM.SchemaRegistry.V1.Uem{
 	[System.CodeDom.Compiler.GeneratedCodeAttribute("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
-	[LanvaRen.UEM.Messaging.SvcBus.Alias("uem.user_group_update",SchemaUri="avro://uem/user_group_update")]
+	[Alias("uem.user_group_update",SchemaUri="avro://uem/user_group_update")]
 	[global::ProtoBuf.ProtoContract(Name=@"UemUserGroupUpdate",UseProtoMembersOnly=true, Origin="uem.user_group_update.proto")]
-	public sealed class UserGroupUpdate : LanvaRen.UEM.SchemaRegistry.V1.EventNs.IUpdateEvent, System.IEquatable<UserGroupUpdate>, LanvaRen.UEM.Messaging.SvcBus.IValidatable, IValidatableInternal {
+	public sealed class UserGroupUpdate : LanvaRen.UEM.SchemaRegistry.V1.EventNs.IUpdateEvent, System.IEquatable<UserGroupUpdate>, LanvaRen.UEM.SchemaRegistry.IValidatable, IValidatableInternal {
 
         #region Private backing fields
         private System.Guid _TenantUuidField;
@@ -27,7 +26,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem{
         [System.Text.Json.Serialization.JsonIgnore]
         public System.Guid TenantUuid { get => _TenantUuidField; set => _TenantUuidField = Validator.ValidateAndReturn<UserGroupUpdate, System.Guid>(this, "tenant_uuid", value, false); }
 
-        [LanvaRen.UEM.Messaging.SvcBus.Alias("tenant_uuid",IsNullable=false)]
+        [Alias("tenant_uuid",IsNullable=false)]
         [global::ProtoBuf.ProtoMember(1, Name=@"tenant_uuid")]
         [Newtonsoft.Json.JsonProperty("tenant_uuid")]
         [System.Text.Json.Serialization.JsonPropertyName("tenant_uuid")]
@@ -37,19 +36,19 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem{
         [System.Text.Json.Serialization.JsonIgnore]
         public System.Guid UserGroupUuid { get => _UserGroupUuidField; set => _UserGroupUuidField = Validator.ValidateAndReturn<UserGroupUpdate, System.Guid>(this, "user_group_uuid", value, false); }
 
-        [LanvaRen.UEM.Messaging.SvcBus.Alias("user_group_uuid",IsNullable=false)]
+        [Alias("user_group_uuid",IsNullable=false)]
         [global::ProtoBuf.ProtoMember(2, Name=@"user_group_uuid")]
         [Newtonsoft.Json.JsonProperty("user_group_uuid")]
         [System.Text.Json.Serialization.JsonPropertyName("user_group_uuid")]
         public string SerializedUserGroupUuid { get => ConvertLogicalType.ToSerializedUuid(this.UserGroupUuid) ?? DefaultValue.For<string>(); set => this.UserGroupUuid = ConvertLogicalType.FromSerializedUuid(value) ?? DefaultValue.For<System.Guid>(); }
 
-        [LanvaRen.UEM.Messaging.SvcBus.Alias("changes",IsNullable=false)]
+        [Alias("changes",IsNullable=false)]
         [global::ProtoBuf.ProtoMember(3, Name=@"changes")]
         [Newtonsoft.Json.JsonProperty("changes")]
         [System.Text.Json.Serialization.JsonPropertyName("changes")]
         public System.Collections.Generic.IList<LanvaRen.UEM.SchemaRegistry.V1.EventNs.AttributeChange> Changes { get => _ChangesField; set => _ChangesField = Validator.ValidateAndReturn<UserGroupUpdate, System.Collections.Generic.IList<LanvaRen.UEM.SchemaRegistry.V1.EventNs.AttributeChange>>(this, "changes", value, false); }
 
-		[LanvaRen.UEM.Messaging.SvcBus.Alias("sequence_number",IsNullable=false)]
+		[Alias("sequence_number",IsNullable=false)]
         [global::ProtoBuf.ProtoMember(4, Name=@"sequence_number")]
         [Newtonsoft.Json.JsonProperty("sequence_number")]
         [System.Text.Json.Serialization.JsonPropertyName("sequence_number")]
@@ -59,7 +58,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem{
         [System.Text.Json.Serialization.JsonIgnore]
         public System.Guid? CustomerUuid { get => _CustomerUuidField; set => _CustomerUuidField = Validator.ValidateAndReturn<UserGroupUpdate, System.Guid?>(this, "customer_uuid", value, true); }
 
-        [LanvaRen.UEM.Messaging.SvcBus.Alias("customer_uuid",IsNullable=true)]
+        [Alias("customer_uuid",IsNullable=true)]
         [global::ProtoBuf.ProtoMember(5, Name=@"customer_uuid")]
 		[PbNull()]
         [Newtonsoft.Json.JsonProperty("customer_uuid")]

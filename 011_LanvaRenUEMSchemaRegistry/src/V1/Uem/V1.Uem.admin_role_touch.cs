@@ -43,7 +43,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			{
 				// Every write, including one from deserialization through SerializedTenantUuid,
 				// goes through the validator under the wire name "tenant_uuid".
-				this._TenantUuidField = Validator.ValidateAndReturn<AdminRoleTouch, global::System.Guid>(this, "tenant_uuid", value, is_nullable: false);
+				this._TenantUuidField = Validator.ValidateAndReturn<AdminRoleTouch, global::System.Guid>(this, "tenant_uuid", value, isNullable: false);
 			}
 		}
 
@@ -81,7 +81,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			}
 			set
 			{
-				this._AdminRoleUuidField = Validator.ValidateAndReturn<AdminRoleTouch, global::System.Guid>(this, "admin_role_uuid", value, is_nullable: false);
+				this._AdminRoleUuidField = Validator.ValidateAndReturn<AdminRoleTouch, global::System.Guid>(this, "admin_role_uuid", value, isNullable: false);
 			}
 		}
 
@@ -115,7 +115,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			{
 				// Zero and negative values reach the validator like any other; no range check
 				// happens here.
-				this._SequenceNumberField = Validator.ValidateAndReturn<AdminRoleTouch, long>(this, "sequence_number", value, is_nullable: false);
+				this._SequenceNumberField = Validator.ValidateAndReturn<AdminRoleTouch, long>(this, "sequence_number", value, isNullable: false);
 			}
 		}
 
@@ -129,7 +129,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			}
 			set
 			{
-				this._CustomerUuidField = Validator.ValidateAndReturn<AdminRoleTouch, global::System.Guid?>(this, "customer_uuid", value, is_nullable: true);
+				this._CustomerUuidField = Validator.ValidateAndReturn<AdminRoleTouch, global::System.Guid?>(this, "customer_uuid", value, isNullable: true);
 			}
 		}
 

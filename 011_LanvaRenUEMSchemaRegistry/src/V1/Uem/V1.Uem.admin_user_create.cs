@@ -42,7 +42,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			{
 				// Setting null is passed to the validator with is_nullable false, which flags it
 				// rather than the setter throwing.
-				this._AdminUserField = Validator.ValidateAndReturn<AdminUserCreate, AdminUser>(this, "admin_user", value, is_nullable: false);
+				this._AdminUserField = Validator.ValidateAndReturn<AdminUserCreate, AdminUser>(this, "admin_user", value, isNullable: false);
 			}
 		}
 
@@ -58,7 +58,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			}
 			set
 			{
-				this._SequenceNumberField = Validator.ValidateAndReturn<AdminUserCreate, long>(this, "sequence_number", value, is_nullable: false);
+				this._SequenceNumberField = Validator.ValidateAndReturn<AdminUserCreate, long>(this, "sequence_number", value, isNullable: false);
 			}
 		}
 

@@ -6,7 +6,6 @@ using Avro.Specific;
 using Newtonsoft.Json;
 using ProtoBuf;
 using LanvaRen.UEM.Messaging;
-using ConvertLogicalType = LanvaRen.UEM.Util.Conversion.Converter;
 namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
 	[System.CodeDom.Compiler.GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
 	[ProtoContract(Name = @"UemWorkflow", UseProtoMembersOnly=true, Origin="uem.workflow.proto")]
@@ -96,8 +95,8 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
 		[JsonProperty("tenant_uuid"), System.Text.Json.Serialization.JsonPropertyName("tenant_uuid")]
 		public string SerializedTenantUuid 
 		{ 
-			get { return (ConvertLogicalType.ToSerializedUuid(TenantUuid)) ?? LanvaRen.UEM.Util.DefaultValue.For<string>(); }
-			set { TenantUuid = ConvertLogicalType.FromSerializedUuid(value) ?? LanvaRen.UEM.Util.DefaultValue.For<System.Guid>(); }
+			get { return (ConvertLogicalType.ToSerializedUuid(TenantUuid)) ?? LanvaRen.UEM.SchemaRegistry.DefaultValue.For<string>(); }
+			set { TenantUuid = ConvertLogicalType.FromSerializedUuid(value) ?? LanvaRen.UEM.SchemaRegistry.DefaultValue.For<System.Guid>(); }
 		}
 
 		[JsonIgnore, System.Text.Json.Serialization.JsonIgnore] 
@@ -115,8 +114,8 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
 		[JsonProperty("uuid"), System.Text.Json.Serialization.JsonPropertyName("uuid")]
 		public string SerializedUuid 
 		{ 
-			get { return (ConvertLogicalType.ToSerializedUuid(Uuid)) ?? LanvaRen.UEM.Util.DefaultValue.For<string>(); }
-			set { Uuid = ConvertLogicalType.FromSerializedUuid(value) ?? LanvaRen.UEM.Util.DefaultValue.For<System.Guid>(); }
+			get { return (ConvertLogicalType.ToSerializedUuid(Uuid)) ?? LanvaRen.UEM.SchemaRegistry.DefaultValue.For<string>(); }
+			set { Uuid = ConvertLogicalType.FromSerializedUuid(value) ?? LanvaRen.UEM.SchemaRegistry.DefaultValue.For<System.Guid>(); }
 		}
 
 		[Alias("audit", IsNullable = false)] 
@@ -208,8 +207,8 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
 		[JsonProperty("version_uuid"), System.Text.Json.Serialization.JsonPropertyName("version_uuid")]
 		public string SerializedVersionUuid 
 		{ 
-			get { return (ConvertLogicalType.ToSerializedUuid(VersionUuid)) ?? LanvaRen.UEM.Util.DefaultValue.For<string>(); }
-			set { VersionUuid = ConvertLogicalType.FromSerializedUuid(value) ?? LanvaRen.UEM.Util.DefaultValue.For<System.Guid>(); }
+			get { return (ConvertLogicalType.ToSerializedUuid(VersionUuid)) ?? LanvaRen.UEM.SchemaRegistry.DefaultValue.For<string>(); }
+			set { VersionUuid = ConvertLogicalType.FromSerializedUuid(value) ?? LanvaRen.UEM.SchemaRegistry.DefaultValue.For<System.Guid>(); }
 		}
 
 		[Alias("structured_payload_version", IsNullable = false)] 
@@ -306,7 +305,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
 			}
 		}
 
-		System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 		public static bool operator ==(Workflow left, Workflow right)
 		{
@@ -354,7 +353,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
 
 		private object GetUniqueKeys()
 		{
-			return new UniqueKey<System.Guid>(Uuid);
+			return new { Uuid };
 		}
 
 		private void SetUniqueKeys(object value)

@@ -1,7 +1,7 @@
 namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 {
     using LanvaRen.UEM.Messaging;
-    using Avro;
+    using global::Avro;
     using LanvaRen.UEM.SchemaRegistry.V1.EventNs;
     using Newtonsoft.Json;
     using System;
@@ -24,7 +24,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
     [System.CodeDom.Compiler.GeneratedCodeAttribute("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
     [Alias("uem.workflow_full_state", SchemaUri="avro://uem/workflow_full_state")]
     [global::ProtoBuf.ProtoContractAttribute(UseProtoMembersOnly=true, Name="UemWorkflowFullState", Origin="uem.workflow_full_state.proto")]
-    public sealed class WorkflowFullState : IFullStateEvent, IEquatable<WorkflowFullState>, IWorkflowEvent
+    public sealed class WorkflowFullState : IFullStateEvent, IEquatable<WorkflowFullState>, IWorkflowEvent, IValidatable, IValidatableInternal
     {
         /// <summary>
         /// The UUID for the tenant. Required for Message Queue partitioning.
@@ -43,7 +43,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             }
             set
             {
-                this._TenantUuidField = Validator.ValidateAndReturn<WorkflowFullState, global::System.Guid>(this, "tenant_uuid", value, isNull: false);
+                this._TenantUuidField = Validator.ValidateAndReturn<WorkflowFullState, global::System.Guid>(this, "tenant_uuid", value, isNullable: false);
             }
         }
 
@@ -85,7 +85,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             }
             set
             {
-                this._WorkflowUuidField = Validator.ValidateAndReturn<WorkflowFullState, global::System.Guid>(this, "workflow_uuid", value, isNull: false);
+                this._WorkflowUuidField = Validator.ValidateAndReturn<WorkflowFullState, global::System.Guid>(this, "workflow_uuid", value, isNullable: false);
             }
         }
 
@@ -129,7 +129,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             }
             set
             {
-                this._AttributesField = Validator.ValidateAndReturn<WorkflowFullState, global::System.Collections.Generic.IList<AttributeChange>>(this, "attributes", value, isNull: false);
+                this._AttributesField = Validator.ValidateAndReturn<WorkflowFullState, global::System.Collections.Generic.IList<AttributeChange>>(this, "attributes", value, isNullable: false);
             }
         }
     
@@ -152,7 +152,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             }
             set
             {
-                this._SequenceNumberField = Validator.ValidateAndReturn<WorkflowFullState, long>(this, "sequence_number", value, isNull: false);
+                this._SequenceNumberField = Validator.ValidateAndReturn<WorkflowFullState, long>(this, "sequence_number", value, isNullable: false);
             }
         }
     
@@ -173,7 +173,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             }
             set
             {
-                this._CustomerUuidField = Validator.ValidateAndReturn<WorkflowFullState, global::System.Nullable<global::System.Guid>>(this, "customer_uuid", value, isNull: true);
+                this._CustomerUuidField = Validator.ValidateAndReturn<WorkflowFullState, global::System.Nullable<global::System.Guid>>(this, "customer_uuid", value, isNullable: true);
             }
         }
 
@@ -199,7 +199,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             }
         }
 
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         public static bool operator==(WorkflowFullState left, WorkflowFullState right)
         {

@@ -7,17 +7,14 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 	using System.IO;
 	using System.Linq.Expressions;
 	using LanvaRen.UEM.Messaging;
-	using Avro;
-	using Avro.Specific;
-	using Avro.Reflect;
-	using global::Protobuf;
+	using global::Avro;
+	using global::Avro.Specific;
+	using global::Avro.Reflect;
 	using ProtoBuf = global::ProtoBuf;
 	using pbc = global::ProtoBuf.Meta;
 	using Newtonsoft.Json;
 	using J = System.Text.Json.Serialization;
-	using LanvaRen.UEM.ServiceModel.Serialization.MessagePack;
 	using System.CodeDom.Compiler;
-	using static Foundation.Framework.CodeGeneration.SchemaGeneratorHelper;
 
 	[GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
 	[Alias(@"uem.workflow_statistics", SchemaUri="avro://uem/workflow_statistics")]
@@ -80,7 +77,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 
 		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new Dictionary<string,object>();
 
-		private object GetUniqueKeys() => TupleBoxer.Create(TenantUuid, CustomerUuid, Count);
+		private object GetUniqueKeys() => new { TenantUuid, CustomerUuid, Count };
 
 		private void SetUniqueKeys(object value)
 		{

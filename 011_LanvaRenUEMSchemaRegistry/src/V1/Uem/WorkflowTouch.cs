@@ -3,22 +3,14 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
     using System.Collections.Generic;
     using System.Collections.Immutable;
     using System.Runtime.CompilerServices;
-    using LanvaRen.UEM.Messaging.Validatable.Primitives;
-    using LanvaRen.UEM.Messaging.Validatable.Uem.Attributes.Primitives;
-    using LanvaRen.UEM.Messaging.Validatable.Uem.Constraints.Primitives;
-    using LanvaRen.UEM.Messaging.Validatable.Uem.Constraints;
     using Microsoft.Extensions.ObjectPool;
-    using LanvaRen.UEM.Messaging.Validatable.Uem.Constraints.String;
-    using LanvaRen.UEM.Messaging.Validatable.Uem.Constraints.Datetime;
-    using LanvaRen.UEM.Messaging.Validatable.Uem.Constraints.Bytes;
-    using LanvaRen.UEM.Messaging.Validatable.Primitives.Constraints;
 
 
     /// <summary>Describes controlled workflow only when there is no datatype association and workflow has priority. Also, describes the type of touch.</summary>
     [global::System.CodeDom.Compiler.GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
     [ProtoBuf.ProtoContract(UseProtoMembersOnly = true, Name = "UemWorkflowTouch", Origin = "uem.workflow_touch.proto")]
     [Alias("uem.workflow_touch", SchemaUri = "avro://uem/workflow_touch")]
-    public sealed class WorkflowTouch: IEquatable<WorkflowTouch>, Messaging.Common.IEvent, IValidatable, IValidatableInternal, IWorkflowEvent {
+    public sealed class WorkflowTouch: IEquatable<WorkflowTouch>, LanvaRen.UEM.SchemaRegistry.IEvent, IValidatable, IValidatableInternal, IWorkflowEvent {
 
         #region Backing fields
         private Guid _TenantUuidField = default!;
@@ -145,7 +137,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
             }
 
 
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }= Messaging.Validatable.Tenancy.IUnifiedEndpointManagementTenantKeyValidatable.ErrorMap;
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new Dictionary<string, object>();
 
 
         #endregion

@@ -143,7 +143,7 @@ public sealed class ProfileFullState : IFullStateEvent, IProfileEvent, IEvent, I
         }
     }
 
-    IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+    IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
     public static bool operator ==(ProfileFullState left, ProfileFullState right)
         => Object.Equals(left, right);

@@ -39,7 +39,7 @@ public sealed class SmartGroupUpdate : IUpdateEvent, IEquatable<SmartGroupUpdate
     {
         // Boxing to Guid? lets the UUID share the nullable conversion used by CustomerUuid. If the
         // conversion returns null, the wire value falls back to the string default.
-        get => ConvertLogicalType.ToSerializedUuid(TenantUuid.AsRefType<Guid?>()) ?? DefaultValue.For<string>();
+        get => ConvertLogicalType.ToSerializedUuid((Guid?)TenantUuid) ?? DefaultValue.For<string>();
         // A null or unconvertible input falls back to the Guid default rather than leaving the
         // previous value, so the required field is always assigned. It still goes through the
         // validating TenantUuid setter.
@@ -60,7 +60,7 @@ public sealed class SmartGroupUpdate : IUpdateEvent, IEquatable<SmartGroupUpdate
     [System.Text.Json.Serialization.JsonPropertyName("smart_group_uuid"), Newtonsoft.Json.JsonProperty("smart_group_uuid")]
     public string SerializedSmartGroupUuid
     {
-        get => ConvertLogicalType.ToSerializedUuid(SmartGroupUuid.AsRefType<Guid?>()) ?? DefaultValue.For<string>();
+        get => ConvertLogicalType.ToSerializedUuid((Guid?)SmartGroupUuid) ?? DefaultValue.For<string>();
         // Same fallback as the tenant UUID: a null conversion result becomes the Guid default, and
         // the validating setter still runs.
         set => SmartGroupUuid = ConvertLogicalType.FromSerializedUuid(value) ?? DefaultValue.For<Guid>();
@@ -156,7 +156,7 @@ public sealed class SmartGroupUpdate : IUpdateEvent, IEquatable<SmartGroupUpdate
 
 #region Validatable implementation
 
-    IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+    IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
     IImmutableDictionary<string, object> IValidatable.Validate(string groupName)
     {

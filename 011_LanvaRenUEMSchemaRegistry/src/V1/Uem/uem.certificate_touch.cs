@@ -89,7 +89,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             set => CustomerUuid = ConvertLogicalType.FromSerializedUuid(value);
         }
 
-        System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         public static bool operator ==(CertificateTouch left, CertificateTouch right) => object.Equals(left, right);
 

@@ -42,7 +42,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             set => _SequenceNumberField = Validator.ValidateAndReturn(this, "sequence_number", value, false);
         }
 
-        System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         public static bool operator ==(ConfigurationCreate left, ConfigurationCreate right) => object.Equals(left, right);
 

@@ -5,8 +5,8 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
     using System.Collections.Generic;
     using System.Text.Json;
     using System.Text.Json.Serialization;
-    using Avro;
-    using Avro.Specific;
+    using global::Avro;
+    using global::Avro.Specific;
     using LanvaRen.UEM.Messaging;
 
     #pragma warning disable CS8618
@@ -145,7 +145,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
                  CustomerUuid = ConvertLogicalType.FromSerializedUuid(value);
             }
         }
-        IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+        IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         public static bool operator ==(FileActionUpdate left, FileActionUpdate right)
         {

@@ -6,10 +6,9 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
     using System.Runtime.CompilerServices;
     using Microsoft.Extensions.ObjectPool;
     using Microsoft.Extensions.DependencyInjection;
-    using Avro;
-    using Avro.Specific;
-    using LanvaRen.UEM.Messaging.Avro;
-    using Avro.Generic;
+    using global::Avro;
+    using global::Avro.Specific;
+    using global::Avro.Generic;
     using Newtonsoft.Json;
     using System.Text.Json.Serialization;
     using ProtoBuf;
@@ -316,7 +315,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
         /// </summary>
         IDictionary<string, object> IValidatableInternal.ErrorMap {
             get;
-        }
+        } = new global::System.Collections.Generic.Dictionary<string, object>();
 
         /// <summary>
         /// object.Equals covers both references being null (true) and exactly one being null

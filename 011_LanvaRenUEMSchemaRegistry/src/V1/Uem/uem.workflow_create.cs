@@ -42,7 +42,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			get => _SequenceNumberField;
 			set => _SequenceNumberField = Validator.ValidateAndReturn(this, "sequence_number", value, false);
 		}
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 		public static bool operator ==(WorkflowCreate left, WorkflowCreate right)
 		{
 			return object.Equals(left, right);

@@ -55,7 +55,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		/// <summary>
 		/// Gets the error map of the current object, if validation was called and there were errors.
 		/// </summary>
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 		/// <summary>
 		/// Compares a left and right and returns the equality.
@@ -222,7 +222,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		/// <summary>
 		/// Gets the error map of the current object, if validation was called and there were errors.
 		/// </summary>
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 		/// <summary>
 		/// Compares a left and right and returns the equality.
@@ -375,7 +375,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		/// <summary>
 		/// Gets the error map of the current object, if validation was called and there were errors.
 		/// </summary>
-		IDictionary<string, object> IValidatableInternal.ErrorMap { get; }
+		IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 		/// <summary>
 		/// Compares a left and right and returns the equality.

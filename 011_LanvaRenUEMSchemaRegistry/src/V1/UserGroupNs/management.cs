@@ -18,7 +18,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.UserGroupNs
 	[System.CodeDom.Compiler.GeneratedCodeAttribute("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
 	[AliasAttribute("user_group_ns.management", SchemaUri="avro://user_group_ns/management")]
 	[ProtoBuf.ProtoContractAttribute(UseProtoMembersOnly=true, Name=@"UserGroupManagement", Origin=@"user_group_ns.management.proto")]
-	public sealed class Management : System.IEquatable<global::LanvaRen.UEM.SchemaRegistry.V1.UserGroupNs.Management>, LanvaRen.UEM.SchemaRegistry.IEntity, LanvaRen.UEM.SchemaRegistry.IUserEntity, LanvaRen.UEM.SchemaRegistry.IValidatable , LanvaRen.UEM.SchemaRegistry.IValidatableInternal
+	public sealed class Management : System.IEquatable<global::LanvaRen.UEM.SchemaRegistry.V1.UserGroupNs.Management>, LanvaRen.UEM.SchemaRegistry.IEntity, LanvaRen.UEM.SchemaRegistry.V1.Uem.IUserEntity, LanvaRen.UEM.SchemaRegistry.IValidatable , LanvaRen.UEM.SchemaRegistry.IValidatableInternal
 	{
 		private global::System.Guid _ManagedByOrganizationGroupUuidField;
 		private LanvaRen.UEM.SchemaRegistry.V1.UserGroupNs.SupportedManagementPermission _PermissionField;
@@ -60,7 +60,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.UserGroupNs
 				this._PermissionField = Validator.ValidateAndReturn(this, "permission", value, false);
 			}
 		}
-		System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap => null;
+		System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
 		public static bool operator ==(global::LanvaRen.UEM.SchemaRegistry.V1.UserGroupNs.Management left, global::LanvaRen.UEM.SchemaRegistry.V1.UserGroupNs.Management right) => Object.Equals(left, right);
 		public static bool operator !=(global::LanvaRen.UEM.SchemaRegistry.V1.UserGroupNs.Management left, global::LanvaRen.UEM.SchemaRegistry.V1.UserGroupNs.Management right) => !Object.Equals(left, right);
@@ -70,7 +70,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.UserGroupNs
 		/// <inheritdoc/>
 		public override int GetHashCode() => GetUniqueKeys().GetHashCode();
 		System.Collections.Immutable.IImmutableDictionary<string, object> IValidatable.Validate(string groupName) => Validator.ConvertErrorMap<global::LanvaRen.UEM.SchemaRegistry.V1.UserGroupNs.Management>(this, null, groupName);
-		private object GetUniqueKeys() => new LanvaRen.UEM.SchemaRegistry.CompositeKey<System.Guid, LanvaRen.UEM.SchemaRegistry.V1.UserGroupNs.SupportedManagementPermission>((System.Guid)this.ManagedByOrganizationGroupUuid, (LanvaRen.UEM.SchemaRegistry.V1.UserGroupNs.SupportedManagementPermission)this.Permission);
+		private object GetUniqueKeys() => new { ManagedByOrganizationGroupUuid = (System.Guid)this.ManagedByOrganizationGroupUuid, Permission = (LanvaRen.UEM.SchemaRegistry.V1.UserGroupNs.SupportedManagementPermission)this.Permission };
 		private void SetUniqueKeys(object value)
 		{
 			this.ManagedByOrganizationGroupUuid = (System.Guid)((dynamic)value).ManagedByOrganizationGroupUuid;

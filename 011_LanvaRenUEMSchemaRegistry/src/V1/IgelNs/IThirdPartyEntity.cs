@@ -1,0 +1,9 @@
+using System.CodeDom.Compiler;
+
+namespace LanvaRen.UEM.SchemaRegistry.V1.IgelNs
+{
+    [GeneratedCode("LanvaRen.UEM.CodeGen.AvroToCSharp.SourceGenerator", "8.2.9692.199")]
+    public interface IThirdPartyEntity : IEntity
+    {
+    }
+}
