@@ -460,7 +460,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.Migration
                         seed: Environment.TickCount,
                         fastFirst: false
                     ),
-                    onRetry: (result, timeSpan, retryCount, context) =>
+                    onRetryAsync: (result, timeSpan, retryCount, context) =>
                     {
                         // result.Result is null when the attempt ended in an exception, so the
                         // status placeholder logs empty in that case. timeSpan.Seconds is the
@@ -485,7 +485,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.Migration
                 var completePolicy = Policy
                     .HandleResult<HttpResponseMessage>(response => response == null || response.StatusCode == (HttpStatusCode)429)
                     .WaitAndRetryAsync(3, sleepDurationProvider: (retryCount, response, context) => TimeSpan.FromSeconds(GetRetryAfterDuration(response).TotalSeconds),
-                    onRetry: (result, timeSpan, retryCount, context) =>
+                    onRetryAsync: (result, timeSpan, retryCount, context) =>
                     {
                         logger?.LogInformation(
                             "Request failed with {0}. Waiting {1} before retry. Retry count {2}",

@@ -11,6 +11,7 @@ using Newtonsoft.Json;
 using Microsoft.Extensions.Logging;
 using LanvaRen.UEM.DesiredStateManagement.APIClient.Client;
 using LanvaRen.UEM.DesiredStateManagement.APIClient.Model.V1;
+using SourceType = LanvaRen.UEM.DesiredStateManagement.APIClient.Model.V2.SourceType;
 
 namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1
 {

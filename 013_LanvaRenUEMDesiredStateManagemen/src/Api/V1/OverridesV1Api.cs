@@ -10,7 +10,6 @@ using Microsoft.Extensions.Logging;
 using System.Threading;
 using System.Threading.Tasks;
 using LanvaRen.UEM.DesiredStateManagement.APIClient.Client;
-using LanvaRen.UEM.DesiredStateManagement.APIClient.Model.Common;
 using LanvaRen.UEM.DesiredStateManagement.APIClient.Model.V1;
 
 namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1

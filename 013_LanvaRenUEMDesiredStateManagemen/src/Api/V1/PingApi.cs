@@ -325,7 +325,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1
                 .Or<Polly.Timeout.TimeoutRejectedException>()
                 .WaitAndRetryAsync(
                     Backoff.DecorrelatedJitterBackoffV2(TimeSpan.FromSeconds(1), 3, seed: Environment.TickCount, fastFirst: false), // Exponential back-off plus some jitter
-                    onRetry: (result, timeSpan, retryCount, context) =>
+                    onRetryAsync: (result, timeSpan, retryCount, context) =>
                     {
                         logger?.LogInformation("Request failed with {0}. Waiting {1} before retry. Retry count {2}", result.Result?.StatusCode, timeSpan.Seconds, retryCount);
                         return Task.CompletedTask;
@@ -339,7 +339,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1
                     .WaitAndRetryAsync(
                         retryCount: 3,
                         sleepDurationProvider: (retryCount, response, context) => TimeSpan.FromSeconds(PingApi.GetRetryAfterDuration(response).TotalSeconds), // NOTE: no jitter is used here as this has been specifically set
-                        onRetry: (result, timeSpan, retryCount, context) =>
+                        onRetryAsync: (result, timeSpan, retryCount, context) =>
                         {
                             logger?.LogInformation("Request failed with {0}. Waiting {1} before retry. Retry count {2}", result.Result?.StatusCode, timeSpan.Seconds, retryCount);
                             return Task.CompletedTask;

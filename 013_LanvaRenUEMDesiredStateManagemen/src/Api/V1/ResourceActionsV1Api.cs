@@ -37,14 +37,14 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1
         /// <returns></returns>
         public ResourceActionsV1Api(String basePath, ILogger<ResourceActionsV1Api> logger = null, bool supportRetryAfterStatus = false)
         {
-            this.Configuration = Client.Configuration.MergeConfigurations(
-                Client.GlobalConfiguration.Instance,
+            this.Configuration = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.Configuration.MergeConfigurations(
+                LanvaRen.UEM.DesiredStateManagement.APIClient.Client.GlobalConfiguration.Instance,
                 new Client.Configuration { BasePath = basePath }
             );
             this.ApiClient = new Client.ApiClient(this.Configuration.BasePath, logger);
             this.Client = this.ApiClient;
             this.AsynchronousClient = this.ApiClient;
-            this.ExceptionFactory = Client.Configuration.DefaultExceptionFactory;
+            this.ExceptionFactory = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.Configuration.DefaultExceptionFactory;
             this.ApiClient.AsyncRetryPolicy = GetDefaultPolicy(logger, supportRetryAfterStatus);
         }
 
@@ -58,15 +58,15 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1
             if (configuration == null)
                 throw new ArgumentNullException("configuration");
 
-            this.Configuration = Client.Configuration.MergeConfigurations(
-                Client.GlobalConfiguration.Instance,
+            this.Configuration = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.Configuration.MergeConfigurations(
+                LanvaRen.UEM.DesiredStateManagement.APIClient.Client.GlobalConfiguration.Instance,
                 configuration
             );
 
             this.ApiClient = new Client.ApiClient(this.Configuration.BasePath, logger);
             this.Client = this.ApiClient;
             this.AsynchronousClient = this.ApiClient;
-            this.ExceptionFactory = Client.Configuration.DefaultExceptionFactory;
+            this.ExceptionFactory = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.Configuration.DefaultExceptionFactory;
             this.ApiClient.AsyncRetryPolicy = GetDefaultPolicy(logger, supportRetryAfterStatus);
         }
 
@@ -94,15 +94,15 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1
             if (client == null)
                 throw new ArgumentNullException("client");
 
-            this.Configuration = Client.Configuration.MergeConfigurations(
-                Client.GlobalConfiguration.Instance,
+            this.Configuration = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.Configuration.MergeConfigurations(
+                LanvaRen.UEM.DesiredStateManagement.APIClient.Client.GlobalConfiguration.Instance,
                 new Client.Configuration { BasePath = basePath }
             );
 
             this.ApiClient = new Client.ApiClient(client, this.Configuration.BasePath, handler, logger);
             this.Client = this.ApiClient;
             this.AsynchronousClient = this.ApiClient;
-            this.ExceptionFactory = Client.Configuration.DefaultExceptionFactory;
+            this.ExceptionFactory = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.Configuration.DefaultExceptionFactory;
             this.ApiClient.AsyncRetryPolicy = GetDefaultPolicy(logger, supportRetryAfterStatus);
         }
 
@@ -121,15 +121,15 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1
             if (client == null)
                 throw new ArgumentNullException("client");
 
-            this.Configuration = Client.Configuration.MergeConfigurations(
-                Client.GlobalConfiguration.Instance,
+            this.Configuration = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.Configuration.MergeConfigurations(
+                LanvaRen.UEM.DesiredStateManagement.APIClient.Client.GlobalConfiguration.Instance,
                 configuration
             );
 
             this.ApiClient = new Client.ApiClient(client, this.Configuration.BasePath, handler, logger);
             this.Client = this.ApiClient;
             this.AsynchronousClient = this.ApiClient;
-            this.ExceptionFactory = Client.Configuration.DefaultExceptionFactory;
+            this.ExceptionFactory = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.Configuration.DefaultExceptionFactory;
             this.ApiClient.AsyncRetryPolicy = GetDefaultPolicy(logger, supportRetryAfterStatus);
         }
 
@@ -154,7 +154,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1
             this.Client = client;
             this.AsynchronousClient = asyncClient;
             this.Configuration = configuration;
-            this.ExceptionFactory = Client.Configuration.DefaultExceptionFactory;
+            this.ExceptionFactory = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.Configuration.DefaultExceptionFactory;
             if (this.ApiClient != null)
                 this.ApiClient.AsyncRetryPolicy = GetDefaultPolicy(logger, supportRetryAfterStatus);
         }

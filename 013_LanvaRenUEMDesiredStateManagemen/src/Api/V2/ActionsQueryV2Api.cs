@@ -14,6 +14,7 @@ using Microsoft.Extensions.Logging;
 using LanvaRen.UEM.DesiredStateManagement.APIClient.Client;
 using LanvaRen.UEM.DesiredStateManagement.APIClient.Model.V2;
 using System.Net.Http;
+using Polly;
 using System.Net.Http.Headers;
 
 namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V2

@@ -12,6 +12,7 @@
 using System;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
+using Polly;
 
 namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V2
 {
@@ -506,12 +507,13 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V2
                 .WaitAndRetryAsync(
                     retryCount: 3,
                     sleepDurationProvider: (retryCount, response, context) => { return TimeSpan.FromSeconds(GetRetryAfterDuration(response).TotalSeconds); },
-                    onRetry: (result, timeSpan, retryCount, context) =>
+                    onRetryAsync: (result, timeSpan, retryCount, context) =>
                     {
                         // Same log format as the outer policy. timeSpan.Seconds again drops whole
                         // minutes, so a 90 s Retry-After wait logs as 30.
                         logger?.LogInformation("Request failed with {0}. Waiting {1} before retry. Retry count {2}",
                                                result.Result?.StatusCode, timeSpan.Seconds, retryCount);
+                        return Task.CompletedTask;
                     });
 
             // WrapAsync makes the backoff policy the outer one and the 429 policy the inner one,

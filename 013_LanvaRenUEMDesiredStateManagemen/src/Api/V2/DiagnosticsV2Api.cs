@@ -55,7 +55,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V2
             // The global configuration is merged with one that carries only the given base path;
             // the merged result supplies the base path for ApiClient here and is passed along with
             // every request later.
-            this.Configuration = Client.Configuration.MergeConfigurations(
+            this.Configuration = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.Configuration.MergeConfigurations(
                 GlobalConfiguration.Instance,
                 new Client.Configuration { BasePath = basePath }
             );
@@ -86,7 +86,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V2
 
             // Same merge as in the base-path constructor, but all of the caller's settings take
             // part, not only the base path.
-            this.Configuration = Client.Configuration.MergeConfigurations(
+            this.Configuration = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.Configuration.MergeConfigurations(
                 GlobalConfiguration.Instance,
                 configuration
             );
@@ -121,7 +121,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V2
             // The caller's HttpClient is required, while the handler may stay null.
             if (client == null) throw new ArgumentNullException("client");
 
-            this.Configuration = Client.Configuration.MergeConfigurations(
+            this.Configuration = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.Configuration.MergeConfigurations(
                 GlobalConfiguration.Instance,
                 new Client.Configuration { BasePath = basePath }
             );
@@ -150,7 +150,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V2
             if (configuration == null) throw new ArgumentNullException("configuration");
             if (client == null) throw new ArgumentNullException("client");
 
-            this.Configuration = Client.Configuration.MergeConfigurations(
+            this.Configuration = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.Configuration.MergeConfigurations(
                 GlobalConfiguration.Instance,
                 configuration
             );
@@ -288,7 +288,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V2
             };
             // SelectHeaderContentType chooses from the listed types; when it returns null, no
             // Content-Type header is added.
-            String localVarHttpContentType = Client.ClientUtils.SelectHeaderContentType(localVarHttpContentTypes);
+            String localVarHttpContentType = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.ClientUtils.SelectHeaderContentType(localVarHttpContentTypes);
             if (localVarHttpContentType != null) localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarHttpContentType);
 
             String[] localVarHttpHeaderAccepts = new String[] {
@@ -297,16 +297,16 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V2
             };
             // The Accept list includes application/problem+json, so error replies in that format
             // are accepted too. A null choice again means no header is added.
-            String localVarHttpHeaderAccept = Client.ClientUtils.SelectHeaderAccept(localVarHttpHeaderAccepts);
+            String localVarHttpHeaderAccept = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.ClientUtils.SelectHeaderAccept(localVarHttpHeaderAccepts);
             if (localVarHttpHeaderAccept != null) localVarRequestOptions.HeaderParameters.Add("Accept", localVarHttpHeaderAccept);
 
             // The keys match the {user-uuid} and {device-uuid} placeholders in the path passed to
             // Post, where the client substitutes the string forms of the GUIDs.
-            localVarRequestOptions.PathParameters.Add("user-uuid", Client.ClientUtils.ParameterToString(userUuid)); // path parameter
-            localVarRequestOptions.PathParameters.Add("device-uuid", Client.ClientUtils.ParameterToString(deviceUuid)); // path parameter
+            localVarRequestOptions.PathParameters.Add("user-uuid", LanvaRen.UEM.DesiredStateManagement.APIClient.Client.ClientUtils.ParameterToString(userUuid)); // path parameter
+            localVarRequestOptions.PathParameters.Add("device-uuid", LanvaRen.UEM.DesiredStateManagement.APIClient.Client.ClientUtils.ParameterToString(deviceUuid)); // path parameter
             // The tenant identifier travels as a header, not in the path, so it never appears in
             // the URL.
-            localVarRequestOptions.HeaderParameters.Add("uem-tenant-uuid", Client.ClientUtils.ParameterToString(uemTenantUuid)); // header parameter
+            localVarRequestOptions.HeaderParameters.Add("uem-tenant-uuid", LanvaRen.UEM.DesiredStateManagement.APIClient.Client.ClientUtils.ParameterToString(uemTenantUuid)); // header parameter
             // The body is optional; a null model is passed on as it is, and the client decides how
             // such a request is sent.
             localVarRequestOptions.Data = diagnosticsRequestV2Model;
@@ -370,19 +370,19 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V2
             String[] localVarHttpContentTypes = new String[] {
                 "application/json"
             };
-            String localVarHttpContentType = Client.ClientUtils.SelectHeaderContentType(localVarHttpContentTypes);
+            String localVarHttpContentType = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.ClientUtils.SelectHeaderContentType(localVarHttpContentTypes);
             if (localVarHttpContentType != null) localVarRequestOptions.HeaderParameters.Add("Content-Type", localVarHttpContentType);
 
             String[] localVarHttpHeaderAccepts = new String[] {
                 "application/json",
                 "application/problem+json"
             };
-            String localVarHttpHeaderAccept = Client.ClientUtils.SelectHeaderAccept(localVarHttpHeaderAccepts);
+            String localVarHttpHeaderAccept = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.ClientUtils.SelectHeaderAccept(localVarHttpHeaderAccepts);
             if (localVarHttpHeaderAccept != null) localVarRequestOptions.HeaderParameters.Add("Accept", localVarHttpHeaderAccept);
 
-            localVarRequestOptions.PathParameters.Add("user-uuid", Client.ClientUtils.ParameterToString(userUuid)); // path parameter
-            localVarRequestOptions.PathParameters.Add("device-uuid", Client.ClientUtils.ParameterToString(deviceUuid)); // path parameter
-            localVarRequestOptions.HeaderParameters.Add("uem-tenant-uuid", Client.ClientUtils.ParameterToString(uemTenantUuid)); // header parameter
+            localVarRequestOptions.PathParameters.Add("user-uuid", LanvaRen.UEM.DesiredStateManagement.APIClient.Client.ClientUtils.ParameterToString(userUuid)); // path parameter
+            localVarRequestOptions.PathParameters.Add("device-uuid", LanvaRen.UEM.DesiredStateManagement.APIClient.Client.ClientUtils.ParameterToString(deviceUuid)); // path parameter
+            localVarRequestOptions.HeaderParameters.Add("uem-tenant-uuid", LanvaRen.UEM.DesiredStateManagement.APIClient.Client.ClientUtils.ParameterToString(uemTenantUuid)); // header parameter
             localVarRequestOptions.Data = diagnosticsRequestV2Model;
             // Same conditional API-key header as in the blocking form, with the same double
             // lookup.

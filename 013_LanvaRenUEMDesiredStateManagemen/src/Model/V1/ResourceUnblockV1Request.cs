@@ -20,6 +20,7 @@ using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Linq;
 using System.ComponentModel.DataAnnotations;
 using OpenAPIDateConverter = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.OpenAPIDateConverter;
+using AuditContext = LanvaRen.UEM.DesiredStateManagement.APIClient.Model.V2.AuditContext;
 
 namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Model.V1
 {

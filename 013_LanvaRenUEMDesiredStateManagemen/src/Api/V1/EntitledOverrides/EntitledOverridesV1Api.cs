@@ -593,7 +593,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1.EntitledOverrides
                         response.StatusCode == HttpStatusCode.RequestTimeout) // Request timeout
                     .Or<Polly.Timeout.TimeoutRejectedException>() // Server timeout
                     .WaitAndRetryAsync(Backoff.DecorrelatedJitterBackoffV2(TimeSpan.FromSeconds(1), 3, Environment.TickCount),
-                        onRetry: (result, timeSpan, retryCount, context) =>
+                        onRetryAsync: (result, timeSpan, retryCount, context) =>
                         {
                             // result.Result is null when the failure was an exception, so the
                             // status logs as empty in that case; retryCount is 1 on the first
@@ -618,7 +618,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1.EntitledOverrides
                             var retryAfter = GetRetryAfterDuration(response);
                             return TimeSpan.FromSeconds(retryAfter.TotalSeconds);
                         },
-                        onRetry: (result, timeSpan, retryCount, context) =>
+                        onRetryAsync: (result, timeSpan, retryCount, context) =>
                         {
                             // Uses the same message format as the outer policy, so the two retry
                             // loops differ in the log only by the status and wait shown.

@@ -22,7 +22,6 @@ using System.Runtime.CompilerServices;
 using LanvaRen.UEM.DesiredStateManagement.APIClient.Client;
 using LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1.Events;
 using LanvaRen.UEM.DesiredStateManagement.APIClient.Model.V1.Events;
-using LanvaRen.UEM.DesiredStateManagement.APIClient.Model.V1.Common;
 using Polly;
 using Microsoft.Extensions.Logging;
 

@@ -76,7 +76,7 @@ public class DrlEventV1Api : IDisposable, IDrlEventV1Api, IDrlEventV1ApiAsync, C
     /// <summary>
     /// Forwards with a null base path to the overload that takes an HttpClient and a base path.
     /// </summary>
-    public DrlEventV1Api(HttpClient client, HttpClientHandler? handler = null, ILogger<DrlEventV1Api>? logger = null, bool supportRetryAfterStatus = false) : this(client, null, handler, logger, supportRetryAfterStatus)
+    public DrlEventV1Api(HttpClient client, HttpClientHandler? handler = null, ILogger<DrlEventV1Api>? logger = null, bool supportRetryAfterStatus = false) : this(client, (string?)null, handler, logger, supportRetryAfterStatus)
     {
     }
 

@@ -54,7 +54,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1.Events
         {
             // Merges the global configuration with one that sets only the base path. The merged
             // result is what GetBasePath and the API-key lookups read later.
-            this.Configuration = Configuration.MergeConfigurations(
+            this.Configuration = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.Configuration.MergeConfigurations(
                 GlobalConfiguration.Instance,
                 new Configuration { BasePath = basePath }
             );
@@ -63,7 +63,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1.Events
             this.ApiClient = new ApiClient(this.Configuration.BasePath, logger);
             this.Client = this.ApiClient;
             this.AsynchronousClient = this.ApiClient;
-            this.ExceptionFactory = Configuration.DefaultExceptionFactory;
+            this.ExceptionFactory = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.Configuration.DefaultExceptionFactory;
             // Installs the retry policy built by GetDefaultPolicy. Whether 429 responses are
             // retried is fixed here by supportRetryAfterStatus.
             this.ApiClient.AsyncRetryPolicy = GetDefaultPolicy(logger, supportRetryAfterStatus);
@@ -84,14 +84,14 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1.Events
             if (configuration == null)
                 throw new ArgumentNullException("configuration");
 
-            this.Configuration = Configuration.MergeConfigurations(
+            this.Configuration = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.Configuration.MergeConfigurations(
                 GlobalConfiguration.Instance,
                 configuration
             );
             this.ApiClient = new ApiClient(this.Configuration.BasePath, logger);
             this.Client = this.ApiClient;
             this.AsynchronousClient = this.ApiClient;
-            ExceptionFactory = Configuration.DefaultExceptionFactory;
+            ExceptionFactory = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.Configuration.DefaultExceptionFactory;
             this.ApiClient.AsyncRetryPolicy = GetDefaultPolicy(logger, supportRetryAfterStatus);
         }
         /// <summary>
@@ -122,7 +122,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1.Events
             if (client == null)
                 throw new ArgumentNullException("client");
 
-            this.Configuration = Configuration.MergeConfigurations(
+            this.Configuration = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.Configuration.MergeConfigurations(
                 GlobalConfiguration.Instance,
                 new Configuration { BasePath = basePath }
             );
@@ -131,7 +131,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1.Events
             this.ApiClient = new ApiClient(client, this.Configuration.BasePath, handler, logger);
             this.Client = this.ApiClient;
             this.AsynchronousClient = this.ApiClient;
-            this.ExceptionFactory = Configuration.DefaultExceptionFactory;
+            this.ExceptionFactory = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.Configuration.DefaultExceptionFactory;
             this.ApiClient.AsyncRetryPolicy = GetDefaultPolicy(logger, supportRetryAfterStatus);
         }
 
@@ -155,14 +155,14 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1.Events
             if (client == null)
                 throw new ArgumentNullException("client");
 
-            this.Configuration = Configuration.MergeConfigurations(
+            this.Configuration = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.Configuration.MergeConfigurations(
                 GlobalConfiguration.Instance,
                 configuration
             );
             this.ApiClient = new ApiClient(client, this.Configuration.BasePath, handler, logger);
             this.Client = this.ApiClient;
             this.AsynchronousClient = this.ApiClient;
-            ExceptionFactory = Configuration.DefaultExceptionFactory;
+            ExceptionFactory = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.Configuration.DefaultExceptionFactory;
             this.ApiClient.AsyncRetryPolicy = GetDefaultPolicy(logger, supportRetryAfterStatus);
         }
 
@@ -181,7 +181,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1.Events
             this.Client = client;
             this.AsynchronousClient = asyncClient;
             this.Configuration = configuration;
-            this.ExceptionFactory = Configuration.DefaultExceptionFactory;
+            this.ExceptionFactory = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.Configuration.DefaultExceptionFactory;
             // The policy is assigned only when ApiClient is already non-null.
             if (ApiClient != null)
                 ApiClient.AsyncRetryPolicy = GetDefaultPolicy(logger, supportRetryAfterStatus);

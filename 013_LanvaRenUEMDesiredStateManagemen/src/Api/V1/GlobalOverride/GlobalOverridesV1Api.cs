@@ -54,7 +54,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1.GlobalOverride
             // The shared global configuration is merged with one that carries only the given base
             // path, and later requests and GetBasePath read the merged result. The parameterless
             // constructor reaches this point with a null base path.
-            this.Configuration = Client.Configuration.MergeConfigurations(
+            this.Configuration = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.Configuration.MergeConfigurations(
                 GlobalConfiguration.Instance,
                 new Client.Configuration { BasePath = basePath }
             );
@@ -63,7 +63,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1.GlobalOverride
             this.ApiClient = new ApiClient(this.Configuration.BasePath, logger);
             this.Client = this.ApiClient;
             this.AsynchronousClient = this.ApiClient;
-            this.ExceptionFactory = Client.Configuration.DefaultExceptionFactory;
+            this.ExceptionFactory = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.Configuration.DefaultExceptionFactory;
             // The policy is built per instance from this constructor's logger and flag, so two
             // instances created with different supportRetryAfterStatus values keep separate retry
             // behaviour.
@@ -85,14 +85,14 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1.GlobalOverride
 
             // The caller's full configuration is merged with the global instance here, including
             // the API keys that GetApiKeyWithPrefix reads later, not just a base path.
-            this.Configuration = Client.Configuration.MergeConfigurations(
+            this.Configuration = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.Configuration.MergeConfigurations(
                 GlobalConfiguration.Instance,
                 configuration
             );
             this.ApiClient = new ApiClient(this.Configuration.BasePath, logger);
             this.Client = this.ApiClient;
             this.AsynchronousClient = this.ApiClient;
-            this.ExceptionFactory = Client.Configuration.DefaultExceptionFactory;
+            this.ExceptionFactory = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.Configuration.DefaultExceptionFactory;
             ApiClient.AsyncRetryPolicy = GetDefaultPolicy(logger, supportRetryAfterStatus);
         }
 
@@ -119,7 +119,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1.GlobalOverride
             // the ApiClient constructor below.
             if (client == null) throw new ArgumentNullException("client");
 
-            this.Configuration = Client.Configuration.MergeConfigurations(
+            this.Configuration = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.Configuration.MergeConfigurations(
                 GlobalConfiguration.Instance,
                 new Client.Configuration { BasePath = basePath }
             );
@@ -127,7 +127,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1.GlobalOverride
             this.ApiClient = new ApiClient(client, this.Configuration.BasePath, handler, logger);
             this.Client = this.ApiClient;
             this.AsynchronousClient = this.ApiClient;
-            this.ExceptionFactory = Client.Configuration.DefaultExceptionFactory;
+            this.ExceptionFactory = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.Configuration.DefaultExceptionFactory;
             ApiClient.AsyncRetryPolicy = GetDefaultPolicy(logger, supportRetryAfterStatus);
         }
 
@@ -148,7 +148,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1.GlobalOverride
             if (configuration == null) throw new ArgumentNullException("configuration");
             if (client == null) throw new ArgumentNullException("client");
 
-            this.Configuration = Client.Configuration.MergeConfigurations(
+            this.Configuration = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.Configuration.MergeConfigurations(
                 GlobalConfiguration.Instance,
                 configuration
             );
@@ -156,7 +156,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1.GlobalOverride
             this.ApiClient = new ApiClient(client, this.Configuration.BasePath, handler, logger);
             this.Client = this.ApiClient;
             this.AsynchronousClient = this.ApiClient;
-            this.ExceptionFactory = Client.Configuration.DefaultExceptionFactory;
+            this.ExceptionFactory = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.Configuration.DefaultExceptionFactory;
             ApiClient.AsyncRetryPolicy = GetDefaultPolicy(logger, supportRetryAfterStatus);
         }
 
@@ -182,7 +182,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1.GlobalOverride
             this.Client = client;
             this.AsynchronousClient = asyncClient;
             this.Configuration = configuration;
-            this.ExceptionFactory = Client.Configuration.DefaultExceptionFactory;
+            this.ExceptionFactory = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.Configuration.DefaultExceptionFactory;
             // This constructor does not assign ApiClient, so the retry policy is attached only if
             // the property already holds one. Otherwise the injected clients keep whatever retry
             // behaviour they carry.
@@ -297,16 +297,16 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1.GlobalOverride
 
             // The selector picks from the declared list, and the Content-Type header is added only
             // when it returns a non-null value.
-            var localVarContentType = Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null) requestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
             // Only application/problem+json is declared for Accept; as with Content-Type, a null
             // selection leaves the header out.
-            var localVarAccept = Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null) requestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // header parameters
-            requestOptions.HeaderParameters.Add("uem-tenant-uuid", Client.ClientUtils.ParameterToString(uemTenantUuid));
+            requestOptions.HeaderParameters.Add("uem-tenant-uuid", LanvaRen.UEM.DesiredStateManagement.APIClient.Client.ClientUtils.ParameterToString(uemTenantUuid));
 
             // body parameters
             requestOptions.Data = globalOverrideRequestModel;
@@ -375,14 +375,14 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1.GlobalOverride
                 "application/problem+json"
             };
 
-            var localVarContentType = Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null) requestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null) requestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // header parameters
-            requestOptions.HeaderParameters.Add("uem-tenant-uuid", Client.ClientUtils.ParameterToString(uemTenantUuid));
+            requestOptions.HeaderParameters.Add("uem-tenant-uuid", LanvaRen.UEM.DesiredStateManagement.APIClient.Client.ClientUtils.ParameterToString(uemTenantUuid));
 
             // body parameters
             requestOptions.Data = globalOverrideRequestModel;
@@ -441,17 +441,17 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1.GlobalOverride
                 "application/problem+json"
             };
 
-            var localVarContentType = Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null) requestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null) requestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // path (resource-uuid)
-            requestOptions.PathParameters.Add("resource-uuid", Client.ClientUtils.ParameterToString(resourceUuid));
+            requestOptions.PathParameters.Add("resource-uuid", LanvaRen.UEM.DesiredStateManagement.APIClient.Client.ClientUtils.ParameterToString(resourceUuid));
 
             // header parameters
-            requestOptions.HeaderParameters.Add("uem-tenant-uuid", Client.ClientUtils.ParameterToString(uemTenantUuid));
+            requestOptions.HeaderParameters.Add("uem-tenant-uuid", LanvaRen.UEM.DesiredStateManagement.APIClient.Client.ClientUtils.ParameterToString(uemTenantUuid));
 
             // authentication (ApiKeyHeader) required
             if (!String.IsNullOrEmpty(this.Configuration.GetApiKeyWithPrefix("DsmWrite")))
@@ -511,17 +511,17 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1.GlobalOverride
                 "application/problem+json"
             };
 
-            var localVarContentType = Client.ClientUtils.SelectHeaderContentType(_contentTypes);
+            var localVarContentType = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.ClientUtils.SelectHeaderContentType(_contentTypes);
             if (localVarContentType != null) requestOptions.HeaderParameters.Add("Content-Type", localVarContentType);
 
-            var localVarAccept = Client.ClientUtils.SelectHeaderAccept(_accepts);
+            var localVarAccept = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.ClientUtils.SelectHeaderAccept(_accepts);
             if (localVarAccept != null) requestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
             // path (resource-uuid)
-            requestOptions.PathParameters.Add("resource-uuid", Client.ClientUtils.ParameterToString(resourceUuid));
+            requestOptions.PathParameters.Add("resource-uuid", LanvaRen.UEM.DesiredStateManagement.APIClient.Client.ClientUtils.ParameterToString(resourceUuid));
 
             // header parameters
-            requestOptions.HeaderParameters.Add("uem-tenant-uuid", Client.ClientUtils.ParameterToString(uemTenantUuid));
+            requestOptions.HeaderParameters.Add("uem-tenant-uuid", LanvaRen.UEM.DesiredStateManagement.APIClient.Client.ClientUtils.ParameterToString(uemTenantUuid));
 
             // authentication (ApiKeyHeader) required
             if (!String.IsNullOrEmpty(this.Configuration.GetApiKeyWithPrefix("DsmWrite")))

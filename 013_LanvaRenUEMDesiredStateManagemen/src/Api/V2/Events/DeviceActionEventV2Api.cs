@@ -463,7 +463,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V2.Events
 
             // The inner policy retries a null response or a 429 Too Many Requests up to three
             // times, each time waiting whatever GetRetryAfterDuration derives from that response.
-            AsyncRetryPolicy<System.Net.Http.HttpResponseMessage> transientStatusPolicy = Policy.HandleResult<System.Net.Http.HttpResponseMessage>(response => response == null || response.StatusCode == System.Net.HttpStatusCode.TooManyRequests)
+            AsyncRetryPolicy<System.Net.Http.HttpResponseMessage> transientStatusPolicy = Policy.HandleResult<System.Net.Http.HttpResponseMessage>(response => response == null || response.StatusCode == (System.Net.HttpStatusCode)429)
           .WaitAndRetryAsync
           (
               3,

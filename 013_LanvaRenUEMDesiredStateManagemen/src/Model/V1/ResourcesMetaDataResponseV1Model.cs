@@ -1,0 +1,17 @@
+using System.Runtime.Serialization;
+
+namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Model.V1
+{
+    /// <summary>
+    /// Response of ResourcesV1Api.
+    /// </summary>
+    [DataContract(Name = "ResourcesMetaDataResponseV1Model")]
+    public class ResourcesMetaDataResponseV1Model
+    {
+        [DataMember(Name = "token", EmitDefaultValue = false)]
+        public string Token { get; set; }
+
+        [DataMember(Name = "seeded_resources", EmitDefaultValue = false)]
+        public ResourcesMetaDataResponseV1ModelSeededResources SeededResources { get; set; }
+    }
+}
