@@ -13,6 +13,8 @@ namespace VELVEREN.Win32.Agent.Entity
         WinPc = 9,
         [XmlEnum("12")]
         WinRT = 12,
+        // Names the callers use for the members above.
+        Win32 = WinPc,
     }
     
     public enum PlatformType
@@ -23,6 +25,8 @@ namespace VELVEREN.Win32.Agent.Entity
         WinPc = 9,
         [XmlEnum("12")]
         WinRT = 12,
+        // Names the callers use for the members above.
+        WindowsDesktop = WinRT,
     }
         
 
@@ -30,14 +34,22 @@ namespace VELVEREN.Win32.Agent.Entity
     {
         FreshInstall,
         Upgrade,
-        Unknown
+        Unknown,
+        // Names the callers use for the members above.
+        Installation = FreshInstall,
     }
 
     public enum AgentHostType
     {
         Unknown,
         Desktop,
-        Server
+        Server,
+        Compliance,
+        EvviNo,
+        Undefined,
+        Windows10WithServerOperatingSystem,
+        // Names the callers use for the members above.
+        WindowsServer = Server,
     }
 
     /// <summary>
@@ -47,13 +59,52 @@ namespace VELVEREN.Win32.Agent.Entity
     {
         UnKnown = 0,
         Windows10WithOMADM = 4,
-        Windows10WithoutOMADM = 5
+        Windows10WithoutOMADM = 5,
+        Undefined = 6,
+        AADSasTokenBased = 7,
+        AADSharedMode = 8,
+        CheckoutStepUpEnrolled = 9,
+        Device = 10,
+        EasDmClientVirtual = 11,
+        EnrolledApp = 12,
+        HubOnly = 13,
+        ManagementPlane = 14,
+        NativeAgent = 15,
+        NativeClient = 16,
+        NotSignedOut = 17,
+        Oma = 18,
+        Registered = 19,
+        SINGLE_MODE_MDM_ONLY = 20,
+        Sbank = 21,
+        Service = 22,
+        StagingClient = 23,
+        StorageSave = 24,
+        Win32Protection = 25,
+        Windows10 = 26,
+        Windows10HeadLink = 27,
+        WindowsLaptopDevice = 28,
+        Windows_Common = 29,
+        WpStandalone = 30,
+        ZdmMdm = 31,
+        ZwtMdm = 32,
+        // Names the callers use for the members above.
+        Unknown = UnKnown,
+        Windows10WithOmaDmClient = Windows10WithOMADM,
+        Windows10WithoutOmaDm = Windows10WithoutOMADM,
+        Win10AgentWithoutOMADM = Windows10WithoutOMADM,
+        OnlyHub = HubOnly,
     }
 
     public enum BitlockerAuthenticationModeType
     {
         Password = 1,
-        Tpm = 2
+        Tpm = 2,
+        TpmAndPin = 3,
+        // Names the callers use for the members above.
+        PasswordOnly = Password,
+        TpmOnly = Tpm,
+        TPMOnly = Tpm,
+        TPMPin = TpmAndPin,
     }
 
     /// <summary>
@@ -71,7 +122,18 @@ namespace VELVEREN.Win32.Agent.Entity
     {
         FileContainer = 0,
         AllDrives = 1,
-        SystemDrive=2
+        SystemDrive=2,
+        FixedVolumeDrivesExcludingSystemDrive = 3,
+        NotConfigured = 4,
+        Standard = 5,
+        Enhanced = 6,
+        TPM = 7,
+        TPM_EXT = 8,
+        // Names the callers use for the members above.
+        OSVOLUME = SystemDrive,
+        OSEncryption = SystemDrive,
+        SystemVolume = SystemDrive,
+        FixedVolumeDrives = AllDrives,
     }
 
     public enum CertificateLocation

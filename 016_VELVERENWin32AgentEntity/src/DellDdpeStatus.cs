@@ -5,7 +5,8 @@ namespace VELVEREN.Win32.Agent.Entity
         Unknown = 0,
         Enabled = 1,
         Disabled = 2,
-        Invalid = 3
+        Invalid = 3,
+        Na = 4,
     }
 
     public enum AwEnrollmentStatus
@@ -24,7 +25,17 @@ namespace VELVEREN.Win32.Agent.Entity
         PendingAgent = 11,
         PendingEnrollment = 12,
         UnenrolledByFeedbackService = 13,
-        DeviceNotFound = 14
+        DeviceNotFound = 14,
+        EnrollmentCompleted = 15,
+        InstallSuccess = 16,
+        EnrollmentTimedOutAtLanguagePage = 17,
+        RegistrationRESTEndpointStatusPending = 18,
+        UnEnrolling = 19,
+        Unenrollment = 20,
+        // Names the callers use for the members above.
+        ENROLLED = Enrolled,
+        UNKNOWN = Unknown,
+        UnEnrolled = Unenrolled,
     }
 
     public enum EvaluateReassignmentStatus
@@ -32,6 +43,13 @@ namespace VELVEREN.Win32.Agent.Entity
         ReassignmentCompleted = 0,
         ContinueWithReassignment = 1,
         NetworkFailure = 2,
-        SharedDeviceSettingsNotFound = 3
+        SharedDeviceSettingsNotFound = 3,
+        APINotAvailable = 4,
+        ReassignmentFailed = 5,
+        ReassignmentInProgress = 6,
+        ReassignmentStopped = 7,
+        // Names the callers use for the members above.
+        CanExecute = ContinueWithReassignment,
+        NoSharedDeviceSettingsFound = SharedDeviceSettingsNotFound,
     }
 }

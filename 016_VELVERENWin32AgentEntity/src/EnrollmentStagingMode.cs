@@ -8,6 +8,16 @@ namespace VELVEREN.Win32.Agent.Entity
         EndUser = 3,
         MultipleUserStaging = 4,
         KnownUserMultipleUser = 5,
-        UnknownUserMultipleUser = 6
+        UnknownUserMultipleUser = 6,
+        Unknown = 7,
+        Staged = 8,
+        StagingUser = 9,
+        Device = 10,
+        PreProvisioning = 11,
+        ReturnToOobeAndReEnroll = 12,
+        ShellWithCache = 13,
+        // Names the callers use for the members above.
+        None = StagingDisabled,
+        NotStaged = StagingDisabled,
     }
 }

@@ -7,6 +7,7 @@ namespace VELVEREN.Win32.Agent.Entity
         Powershell = 2,
         Msi = 3,
         Reg=4,
-        Exe=5
+        Exe=5,
+        Invalid = 6,
     }
 }

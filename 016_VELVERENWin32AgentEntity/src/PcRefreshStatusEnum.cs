@@ -6,6 +6,9 @@ namespace VELVEREN.Win32.Agent.Entity
         Success = 1,
         NetworkFailure = 2,
         ReInitializeAgent = 3,
-        UnEnrollAgent = 4
+        UnEnrollAgent = 4,
+        // Names the callers use for the members above.
+        Reinitialize = ReInitializeAgent,
+        Unenroll = UnEnrollAgent,
     }
 }

@@ -8,6 +8,9 @@ namespace VELVEREN.Win32.Agent.Entity
         PendingRemoval = 4,
         UnconfirmedRemoval = 5,
         ConfirmedRemoval = 6,
-        PendingInformation = 7
+        PendingInformation = 7,
+        COMPLIANCE_FAILURE = 8,
+        NOT_APPLICABLE = 9,
+        NOT_INSTALLED_YET = 10,
     }
 }

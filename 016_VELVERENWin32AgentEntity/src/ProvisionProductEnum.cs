@@ -8,6 +8,15 @@ namespace VELVEREN.Win32.Agent.Entity
         UninstallProfile = 4,
         InstallProduct = 5,
         UninstallProduct = 6,
-        Reboot = 7
+        Reboot = 7,
+        InstallUserProfile = 8,
+        AppManager = 9,
+        FileDownload = 10,
+        FilesAndActions = 11,
+        InstallFileDirectory = 12,
+        InstallJobFile = 13,
+        UninstallFileDirectory = 14,
+        // Names the callers use for the members above.
+        InstallDeviceProfile = InstallProfile,
     }
 }

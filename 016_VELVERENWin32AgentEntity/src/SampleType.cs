@@ -6,7 +6,8 @@ namespace VELVEREN.Win32.Agent.Entity
         User = 1,
         Device = 2,
         Mixed = 3,
-        Internal = 4
+        Internal = 4,
+        Instant = 5,
     }
 
     public enum SampleType
@@ -79,6 +80,136 @@ namespace VELVEREN.Win32.Agent.Entity
         [SampleCategory(SampleBucket.Mixed)]
         BaselineV2Sample = 33,
         [SampleCategory(SampleBucket.Device)]
-        TargetedSystemUpdateSample = 34 
+        TargetedSystemUpdateSample = 34,
+        WindowsLegacyDolSample = 35,
+        OemUpdate = 36,
+        OemCommand = 37,
+        trusted_platform_poll = 38,
+        NormalSample = 39,
+        ForceSample = 40,
+        UnmanagedDevice = 41,
+        PrinterInventoryWatson = 42,
+        AppwizCplDirectoryUpdate = 43,
+        UnmanagedAppList = 44,
+        Usage = 45,
+        WindowsCertificates = 46,
+        WindowsFeatures = 47,
+        WindowsUpdatePolicyInterval = 48,
+        InventoriedApplicationsUpdatePolicyInterval = 49,
+        // Names the callers use for the members above.
+        [SampleCategory(SampleBucket.Device)]
+        PolicyList = ProvisionJob,
+        [SampleCategory(SampleBucket.Device)]
+        JobStatuses = ProvisionJob,
+        [SampleCategory(SampleBucket.Mixed)]
+        PolicyProduct = ProvisionProducts,
+        [SampleCategory(SampleBucket.Device)]
+        Policy = Profiles,
+        [SampleCategory(SampleBucket.Device)]
+        DiskEncryption = BitLockerRecoveryKey,
+        [SampleCategory(SampleBucket.Device)]
+        BitLocker = BitLockerRecoveryKey,
+        [SampleCategory(SampleBucket.Device)]
+        BitlockerRecoverySample = BitLockerRecoveryKey,
+        [SampleCategory(SampleBucket.Mixed)]
+        Agent = ProtectionAgent,
+        [SampleCategory(SampleBucket.Mixed)]
+        ApplicationList = AppList,
+        [SampleCategory(SampleBucket.Mixed)]
+        AppInventory = AppList,
+        [SampleCategory(SampleBucket.Mixed)]
+        UnifiedAppSample = AppList,
+        [SampleCategory(SampleBucket.Mixed)]
+        UnifiedAppList = AppList,
+        [SampleCategory(SampleBucket.Device)]
+        BIOSA = Bios,
+        [SampleCategory(SampleBucket.Device)]
+        UpdateDriverList = OemUpate,
+        [SampleCategory(SampleBucket.Device)]
+        DeviceCapability = DeviceCapabilitySample,
+        [SampleCategory(SampleBucket.Device)]
+        DeviceCapabilities = DeviceCapabilitySample,
+        [SampleCategory(SampleBucket.Device)]
+        CustomAttributes = CustomAttributeSample,
+        [SampleCategory(SampleBucket.User)]
+        UserSpecificSample = UserData,
+        [SampleCategory(SampleBucket.Device)]
+        CustomQuery = CustomQuerySample,
+        [SampleCategory(SampleBucket.Device)]
+        WindowsSecurityInfo = WindowsSecurityInformationSample,
+        [SampleCategory(SampleBucket.Device)]
+        device_security_info = WindowsSecurityInformationSample,
+        [SampleCategory(SampleBucket.Mixed)]
+        BaselineStatus = BaselineReportSample,
+        [SampleCategory(SampleBucket.Mixed)]
+        BaselineSample = BaselineReportSample,
+        [SampleCategory(SampleBucket.Mixed)]
+        BASELINE = BaselineReportSample,
+        [SampleCategory(SampleBucket.Device)]
+        WindowsDeviceStatus = WindowsDeviceStatusSample,
+        [SampleCategory(SampleBucket.Device)]
+        PartialBIOSVerification = BiosVerificationPartialSample,
+        [SampleCategory(SampleBucket.Device)]
+        WorkFlowSample = Workflow,
+        [SampleCategory(SampleBucket.Device)]
+        DeviceInformation = DeviceInformationSample,
+        [SampleCategory(SampleBucket.Mixed)]
+        CertificateList = CertificateListSample,
+        [SampleCategory(SampleBucket.Mixed)]
+        Certificate = CertificateListSample,
+        [SampleCategory(SampleBucket.Device)]
+        SelectiveProfileListSample = SelectiveProfile,
+        [SampleCategory(SampleBucket.Device)]
+        TimeWindow = TimeWindowSample,
+        [SampleCategory(SampleBucket.Device)]
+        outofservice = TimeWindowSample,
+        [SampleCategory(SampleBucket.Device)]
+        BitlockerToGoRemovableDriveInfo = BitlockerToGoSample,
+        [SampleCategory(SampleBucket.Mixed)]
+        ProfileListSample = ProfilesList,
+        [SampleCategory(SampleBucket.Mixed)]
+        FullProfileListSample = ProfilesList,
+        [SampleCategory(SampleBucket.Device)]
+        WindowsUpdates = WindowsUpdate,
+        [SampleCategory(SampleBucket.Device)]
+        OperatingSystemUpdate = WindowsUpdate,
+        [SampleCategory(SampleBucket.Device)]
+        WindowsInformation = WindowsInformationSample,
+        [SampleCategory(SampleBucket.Device)]
+        WindowsServerFeatures = WindowsServerFeaturesSample,
+        [SampleCategory(SampleBucket.Device)]
+        WindowsServices = WindowsServicesSample,
+        [SampleCategory(SampleBucket.Mixed)]
+        BaselineV2 = BaselineV2Sample,
+        [SampleCategory(SampleBucket.Device)]
+        TargetedSystemUpdate = TargetedSystemUpdateSample,
+        [SampleCategory(SampleBucket.Device)]
+        TargetedSystemUpdates = TargetedSystemUpdateSample,
+        [SampleCategory(SampleBucket.Unknown)]
+        Comprehensive = All,
+        [SampleCategory(SampleBucket.Device)]
+        Oem = OemUpate,
+        [SampleCategory(SampleBucket.Mixed)]
+        CertificatesSample = CertificateListSample,
+        [SampleCategory(SampleBucket.Mixed)]
+        BaselineReport = BaselineReportSample,
+        [SampleCategory(SampleBucket.Internal)]
+        LookupValue = LookUpValueFetch,
+        [SampleCategory(SampleBucket.Device)]
+        Script = ScriptSample,
+        [SampleCategory(SampleBucket.Device)]
+        WindowsServerFeatureInterval = WindowsServerFeaturesSample,
+        [SampleCategory(SampleBucket.Device)]
+        WindowsServicesInterval = WindowsServicesSample,
+        AiSensor = SensorSync,
+        [SampleCategory(SampleBucket.Device)]
+        DeviceSensor = CustomQuerySample,
+        DeviceSensorSync = SensorSync,
+        [SampleCategory(SampleBucket.Device)]
+        DesiredState = Workflow,
+        [SampleCategory(SampleBucket.Internal)]
+        CustomSamples = CustomSampleForEnrollmentModeFetch,
+        [SampleCategory(SampleBucket.Device)]
+        Memory = CustomAttributeSample,
     }
 }

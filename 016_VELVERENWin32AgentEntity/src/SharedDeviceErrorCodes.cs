@@ -13,6 +13,15 @@ namespace VELVEREN.Win32.Agent.Entity
         InvalidCheckOutReq = 7,
         ServerError = 8,
         SharedDeviceModeDisabled = 9,
-        AuthenticationError = 10
+        AuthenticationError = 10,
+        AccountNotAuthorizedToCheckout = 11,
+        AccountNotFound = 12,
+        AdLoginFailed = 13,
+        Conflicted = 14,
+        // Names the callers use for the members above.
+        Success = OK,
+        DeviceAlreadyCheckedOut = AlreadyCheckedOut,
+        DeviceCheckedOut = AlreadyCheckedOut,
+        Invalid = InvalidCheckOutReq,
     }
 }

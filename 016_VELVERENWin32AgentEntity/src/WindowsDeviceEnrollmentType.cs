@@ -8,5 +8,9 @@ namespace VELVEREN.Win32.Agent.Entity
         Byod,
         Auto,
         AgentSilent,
+        WebSite,
+        LocalPersistentProvisioning,
+        // Names the callers use for the members above.
+        SilentEnrollment = AgentSilent,
     }
 }

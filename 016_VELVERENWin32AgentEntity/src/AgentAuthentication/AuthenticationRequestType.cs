@@ -3,6 +3,9 @@ namespace VELVEREN.Win32.Agent.Entity.AgentAuthentication
     public enum AuthenticationRequestType
     {
         HmacRequest,
-        DeviceCheckout  
+        DeviceCheckout,
+        // Names the callers use for the members above.
+        CheckoutRequest = DeviceCheckout,
+        SharedDevice_Checkout = DeviceCheckout,
     }
 }

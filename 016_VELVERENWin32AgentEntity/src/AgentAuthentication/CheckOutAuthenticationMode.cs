@@ -4,6 +4,13 @@ namespace VELVEREN.Win32.Agent.Entity.AgentAuthentication
     {
         Credentials,
         UserObjectGuid,
-        VidmTokens
+        VidmTokens,
+        AccessTokenAndExternalID,
+        Manual,
+        Pin,
+        Uem,
+        // Names the callers use for the members above.
+        UsernameAndPassword = Credentials,
+        Vidm = VidmTokens,
     }
 }

@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using static VELVEREN.Win32.Agent.Entity.DeviceQueryManager;
 
 // ReSharper disable once CheckNamespace
 namespace VELVEREN.Win32.Agent.Entity.AgentAuthentication

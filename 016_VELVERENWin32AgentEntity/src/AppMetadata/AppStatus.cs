@@ -8,6 +8,13 @@ namespace VELVEREN.Win32.Agent.Entity.AppMetadata
         AppBlocked,
         AppNotAssigned,
         AppNotResolvedFromAccessToken,
-        VersionNotPresentWithBundleId
+        VersionNotPresentWithBundleId,
+        Complete,
+        DeploymentInProgress,
+        Null,
+        Pending,
+        Starting,
+        // Names the callers use for the members above.
+        Fail = Failed,
     }
 }

@@ -13,5 +13,10 @@ namespace VELVEREN.Win32.Agent.Entity.ApplicationDetails
         Win32,
         [EnumMember(Value = "WINDOWS_MODERN")]
         WindowsModern,
+        Appx,
+        Exe,
+        MsiOrExe,
+        MarketPlaceApp,
+        ReportedByOsDerivative,
     }
 }

@@ -29,5 +29,6 @@ namespace VELVEREN.Win32.Agent.Entity.Dem
         /// Action failed with an error.
         /// </summary>
         Failed,
+        NotApplicable,
     }
 }

@@ -6,6 +6,13 @@ namespace VELVEREN.Win32.Agent.Entity.DeviceSensors
         LOGIN = 1,
         LOGOUT = 2,
         STARTUP = 3,
-        USERSWITCH = 4
+        USERSWITCH = 4,
+        Locked = 5,
+        Unlocked = 6,
+        // Names the callers use for the members above.
+        NotSpecified = UNKNOWN,
+        AfterLogin = LOGIN,
+        BeforeLogoff = LOGOUT,
+        UserSwitchEvviNo = USERSWITCH,
     }
 }

@@ -5,6 +5,16 @@ namespace VELVEREN.Win32.Agent.Entity.DeviceSensors
         UNKNOWN = 0,
         ADMIN = 1,
         SYSTEM = 2,
-        USER = 3
+        USER = 3,
+        Device = 4,
+        PerUserAnyLoginStatus = 5,
+        PerUserLoggedInOnly = 6,
+        SystemWithoutUi = 7,
+        UserLoggedIn = 8,
+        UserLoggedInAndSystem = 9,
+        // Names the callers use for the members above.
+        System = SYSTEM,
+        User = USER,
+        LocalSystem = SYSTEM,
     }
 }

@@ -6,6 +6,7 @@ namespace VELVEREN.Win32.Agent.Entity.FileWatcher
     public enum FileWatcherEnum
     {
         GoogleEvIntegration = 1,
-        Local
+        Local,
+        GoogleEvIntegrationLocal = 3,
     }
 }

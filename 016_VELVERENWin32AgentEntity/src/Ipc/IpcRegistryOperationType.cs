@@ -15,6 +15,10 @@ namespace VELVEREN.Win32.Agent.Entity.Ipc
         Delete,
 
         /// <summary>Represents operation to fetch all the registry..</summary>
-        GetAll
+        GetAll,
+        // Names the callers use for the members above.
+        Read = Get,
+        GetRegistryValue = Get,
+        WriteCreateKey = Update,
     }
 }

@@ -23,6 +23,18 @@ namespace VELVEREN.Win32.Agent.Entity.Ipc
         /// <summary>
         /// Represents to check newest hub version installed in the machine.
         /// </summary>
-        HubUiVersion
+        HubUiVersion,
+        InstallAgentUiStatus,
+        LaunchProcessAndMonitorOutput,
+        // Names the callers use for the members above.
+        Default = PowershellProductExecution,
+        Install = HubUiInstallRequest,
+        InstallAgentUi = HubUiInstallRequest,
+        LaunchHubUiApp = HubUiLaunch,
+        LaunchEvtetoIntelligentHub = HubUiLaunch,
+        InstallHubUiWithAdminPrivileges = HubUiInstallWithAdminPrivileges,
+        IsHubUiInstalledWithLatestVersion = IsHubUiInstalledWithLatest,
+        GetHubUiVersion = HubUiVersion,
+        GetHubUiInstalledVersion = HubUiVersion,
     }
 }

@@ -6,6 +6,11 @@ namespace VELVEREN.Win32.Agent.Entity.Ipc
 
         Admin,
 
-        System
+        System,
+        Secure,
+        SERVICE_SYSTEM_AND_CURRENT_PROCESS,
+        // Names the callers use for the members above.
+        Core = System,
+        UI = User,
     }
 }

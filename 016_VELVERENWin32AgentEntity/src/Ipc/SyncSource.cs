@@ -14,5 +14,18 @@ namespace VELVEREN.Win32.Agent.Entity.Ipc
         DRANERIO,
 
         Scheduler,
+        Bulletin,
+        Cloud,
+        NetworkConnectionChange,
+        PostEnrollmentOnboarding,
+        PostUserReassignment,
+        ShellStart,
+        SkuBasedNotification,
+        WNSChannel,
+        WinRt,
+        uem,
+        // Names the callers use for the members above.
+        ManualSync = SyncNow,
+        DranerioSyncRequest = DRANERIO,
     }
 }

@@ -7,6 +7,15 @@ namespace VELVEREN.Win32.Agent.Entity.Profiles
     {
         INSTALL_SUCCESSFUL = 0,
         INSTALL_FAILED = 1,
-        REMOVED = 2
+        REMOVED = 2,
+        UnmanagedNotAssigned = 3,
+        // Names the callers use for the members above.
+        INSTALL_SUCCESS = INSTALL_SUCCESSFUL,
+        Success = INSTALL_SUCCESSFUL,
+        Installed = INSTALL_SUCCESSFUL,
+        Failed = INSTALL_FAILED,
+        Failure = INSTALL_FAILED,
+        Uninstalled = REMOVED,
+        UnInstalled = REMOVED,
     }
 }

@@ -4,6 +4,12 @@ namespace VELVEREN.Win32.Agent.Entity.Profiles
     {
         NATIVE_CLIENT,
         AGENT,
-        BOTH
+        BOTH,
+        AgentLegacy,
+        NativeLegacy,
+        HubOnly,
+        // Names the callers use for the members above.
+        Native = NATIVE_CLIENT,
+        Default = AGENT,
     }
 }

@@ -5,7 +5,10 @@ namespace VELVEREN.Win32.Agent.Entity.ProvisionJob
         HTTP,
         HTTPS,
         UNC,
-        None
+        None,
+        Smb,
+        RelayServer,
+        internetcdn,
     }
 
     public class FileDownloadSource

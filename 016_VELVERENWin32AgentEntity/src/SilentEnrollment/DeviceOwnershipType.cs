@@ -18,6 +18,7 @@ namespace VELVEREN.Win32.Agent.Entity.SilentEnrollment
 
         // Not available
         [Description("none")]
-        na = 4
+        na = 4,
+        Device = 5,
     }
 }

@@ -12,6 +12,7 @@ namespace VELVEREN.Win32.Agent.Entity.SilentEnrollment
 
         D,
 
-        B
+        B,
+        Select,
     }
 }

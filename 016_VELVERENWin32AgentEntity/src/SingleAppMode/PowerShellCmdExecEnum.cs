@@ -18,6 +18,10 @@ namespace VELVEREN.Win32.Agent.Entity.SingleAppMode
         /// <summary>
         /// Execution blocked due to an attempt to change the assigned access app to a different app.
         /// </summary>
-        ExecutionDuplicate
+        ExecutionDuplicate,
+        ProcessNotStarted = 5,
+        // Names the callers use for the members above.
+        Success = ExecutionPass,
+        Failed = ExecutionFail,
     }
 }

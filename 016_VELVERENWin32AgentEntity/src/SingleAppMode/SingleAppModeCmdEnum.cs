@@ -18,6 +18,9 @@ namespace VELVEREN.Win32.Agent.Entity.SingleAppMode
         /// <summary>
         /// Clearing the Assigned app command.
         /// </summary>
-        ClearAssignedAccess
+        ClearAssignedAccess,
+        // Names the callers use for the members above.
+        Set = SetAssignedAccess,
+        Clear = ClearAssignedAccess,
     }
 }

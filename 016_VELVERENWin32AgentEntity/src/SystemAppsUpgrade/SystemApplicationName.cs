@@ -12,6 +12,11 @@ namespace VELVEREN.Win32.Agent.Entity.SystemAppsUpgrade
         HUB,
 
         /// <summary>Represents app deployment agent(sfd agent).</summary>
-        APP_DEPLOYMENT_AGENT
+        APP_DEPLOYMENT_AGENT,
+        ValneRia,
+        // Names the callers use for the members above.
+        EvviNoAgent = HUB,
+        SFD = APP_DEPLOYMENT_AGENT,
+        EvviNoSfdAgent = APP_DEPLOYMENT_AGENT,
     }
 }

@@ -23,6 +23,11 @@ namespace VELVEREN.Win32.Agent.Entity.SystemReboot
         /// <summary>
         /// Reboot Now.
         /// </summary>
-        RebootNow
+        RebootNow,
+        ResetReboot,
+        StopReboot,
+        // Names the callers use for the members above.
+        InitiateReboot = RebootNow,
+        UpdateApps = AppsToReboot,
     }
 }

@@ -53,6 +53,37 @@ namespace VELVEREN.Win32.Agent.Entity.TimerThread
         /// <summary>
         /// Ad-hoc call based on system design.
         /// </summary>
-        None
+        None,
+        EveryTimeSpan,
+        FrequencyInterval,
+        NumberOfRepeats,
+        OnceInSeconds,
+        CustomSchduleFromTime,
+        // Names the callers use for the members above.
+        Milliseconds = MilliSeconds,
+        Minute = Minutes,
+        Minutely = Minutes,
+        EveryMin = Minutes,
+        EveryMinute = Minutes,
+        Hours = Hour,
+        Hourly = Hour,
+        EveryHour = Hour,
+        OnceInHour = Hour,
+        Days = Day,
+        Daily = Day,
+        DAILY = Day,
+        EveryDay = Day,
+        RECURRENCETYPE_DAILY = Day,
+        Weekly = Week,
+        WeeklySelectedDays = Week,
+        Months = Month,
+        Once = None,
+        ONCE = None,
+        OneTime = None,
+        Infinity = Seconds,
+        Indefinite = Seconds,
+        Periodic = Seconds,
+        Interval = Seconds,
+        RecurrenceRelativeInSeconds = Seconds,
     }
 }

@@ -23,6 +23,9 @@ namespace VELVEREN.Win32.Agent.Entity.BitsAdminProxy.Enum
         /// <summary>
         /// Use a script to automatically select proxy.
         /// </summary>
-        AUTOSCRIPT = 4
+        AUTOSCRIPT = 4,
+        // Names the callers use for the members above.
+        NOPROXY = NO_PROXY,
+        MANUAL = MANUAL_PROXY,
     }
 }

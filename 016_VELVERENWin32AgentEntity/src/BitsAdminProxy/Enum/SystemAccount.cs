@@ -8,6 +8,8 @@ namespace VELVEREN.Win32.Agent.Entity.BitsAdminProxy.Enum
         /// <summary>
         /// Use the local system account.
         /// </summary>
-        LocalSystem = 1
+        LocalSystem = 1,
+        // Names the callers use for the members above.
+        System = LocalSystem,
     }
 }

@@ -25,5 +25,9 @@ namespace VELVEREN.Win32.Agent.Entity.Diagnostic.Enums
         [Description("Assist")] ASSIST = 42,
 
         [Description("EvviNo Tunnel")] TUNNEL = 43,
+        None = 44,
+        // Names the callers use for the members above.
+        [Description("EvviNo Intelligent Hub")]
+        Hub = INTELLIGENT_HUB,
     }
 }

@@ -24,5 +24,8 @@ namespace VELVEREN.Win32.Agent.Entity.Diagnostic.Enums
         /// This field represent the disk space information section of environment details.
         /// </summary>
         DiskSpace,
+        // Names the callers use for the members above.
+        Process = Processes,
+        Service = Services,
     }
 }

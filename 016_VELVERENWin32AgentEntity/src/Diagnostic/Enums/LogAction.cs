@@ -18,6 +18,10 @@ namespace VELVEREN.Win32.Agent.Entity.Diagnostic.Enums
         /// <summary>
         /// Apply a timed log level to the Hub.
         /// </summary>
-        TimedLogs = 2
+        TimedLogs = 2,
+        // Names the callers use for the members above.
+        None = StopPendingLogs,
+        GenerateAndZip = SnapshotLogs,
+        Start = TimedLogs,
     }
 }

@@ -13,6 +13,10 @@ namespace VELVEREN.Win32.Agent.Entity.Diagnostic.Enums
         [Description("warning")]
         Warning = 3,
         [Description("error")]
-        Error = 4
+        Error = 4,
+        BASIC = 5,
+        // Names the callers use for the members above.
+        [Description("information")]
+        Info = Information,
     }
 }

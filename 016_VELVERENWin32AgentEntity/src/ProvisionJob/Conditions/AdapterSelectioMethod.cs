@@ -4,6 +4,9 @@ namespace VELVEREN.Win32.Agent.Entity.ProvisionJob.Conditions
     {
         DoNotSelect = 0,
         SelectFromDropDown = 1,
-        TypeName = 2
+        TypeName = 2,
+        // Names the callers use for the members above.
+        NetworkAdapterName = TypeName,
+        NetworkAdapterSelection = SelectFromDropDown,
     }
 }

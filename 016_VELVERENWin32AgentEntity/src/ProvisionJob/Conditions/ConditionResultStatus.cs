@@ -9,5 +9,12 @@ namespace VELVEREN.Win32.Agent.Entity.ProvisionJob.Conditions
         Satisfied = 0,
         NotSatisfied,
         JobCancelled,
+        // Names the callers use for the members above.
+        CONDITIONS_SATISFIED = Satisfied,
+        Success = Satisfied,
+        CONDITIONS_FAILED = NotSatisfied,
+        Failed = NotSatisfied,
+        SatisfyNot = NotSatisfied,
+        CANCEL_EXECUTION = JobCancelled,
     }
 }

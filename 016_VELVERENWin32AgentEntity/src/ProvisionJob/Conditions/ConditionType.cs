@@ -7,6 +7,9 @@ namespace VELVEREN.Win32.Agent.Entity.ProvisionJob.Conditions
         Install = 0,
 
         //// represents Download conditions ..
-        Download = 1
+        Download = 1,
+        BePreCondition = 2,
+        DetachCondition = 3,
+        IntermediatePostCondition = 4,
     }
 }

@@ -5,6 +5,10 @@ namespace VELVEREN.Win32.Agent.Entity.ProvisionJob.Conditions
         AdapterTime,
         Power,
         Schedule,
-        CardEncrypt
+        CardEncrypt,
+        // Names the callers use for the members above.
+        Time = AdapterTime,
+        Recurrence = Schedule,
+        Encryption = CardEncrypt,
     }
 }

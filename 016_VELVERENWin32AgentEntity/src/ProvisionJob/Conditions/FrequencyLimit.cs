@@ -30,6 +30,15 @@ namespace VELVEREN.Win32.Agent.Entity.ProvisionJob.Conditions
         Weekly,
 
         /// <summary>Limited frequency is not applicable.</summary>
-        NoLimit
+        NoLimit,
+        Monthly,
+        SixMonthly,
+        // Names the callers use for the members above.
+        Every15Mins = Minutes15,
+        Every30Mins = Minutes30,
+        Every2Hours = TwoHourly,
+        Every4Hours = FourHourly,
+        Every8Hours = EightHourly,
+        Every12Hours = TwelveHourly,
     }
 }

@@ -18,6 +18,12 @@ namespace VELVEREN.Win32.Agent.Entity.ProvisionJob.Conditions
         ACTIVESYNC_CLASS,
 
         /// <summary>VPN Network Adapter.</summary>
-        VPN_CLASS
+        VPN_CLASS,
+        Any,
+        EitherVPNorWiFi,
+        // Names the callers use for the members above.
+        WiFi = WLAN_CLASS,
+        Ethernet = ETHERNET_CRADLE_CLASS,
+        VPN = VPN_CLASS,
     }
 }

@@ -7,6 +7,9 @@ namespace VELVEREN.Win32.Agent.Entity.Script.Enums
         WIN_RT = 0,
 
         // PC platform.
-        WINDOWS_PC
+        WINDOWS_PC,
+        All,
+        // Names the callers use for the members above.
+        Win32 = WINDOWS_PC,
     }
 }

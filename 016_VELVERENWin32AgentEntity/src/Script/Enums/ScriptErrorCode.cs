@@ -28,6 +28,22 @@ namespace VELVEREN.Win32.Agent.Entity.Script.Enums
         ScriptNonSuccessReturnCode,
 
         // Unknown error occor in script execution.
-        UnknownScriptError
+        UnknownScriptError,
+        BlockedScriptUuid,
+        ExecutionContextFailed,
+        FailedToFetchScript,
+        FailedToStartProcess,
+        InvalidOutputFileHeader,
+        InvalidOutputFilePath,
+        InvalidPayloadTypeData,
+        InvalidScripData,
+        NotApplicable,
+        NotApplicableOsType,
+        ParameterUpdating_InTemplateFailed,
+        ScriptBlockExecutionFailed,
+        ScriptMapSave_Failed,
+        SignatureMismatch,
+        // Names the callers use for the members above.
+        None = NoError,
     }
 }

@@ -16,6 +16,11 @@ namespace VELVEREN.Win32.Agent.Entity.Script.Enums
         Blocked,
 
         // Not started yet.
-        NotStarted
+        NotStarted,
+        NotCompleted,
+        TimedOut,
+        // Names the callers use for the members above.
+        Success = Executed,
+        NoRun = NotStarted,
     }
 }

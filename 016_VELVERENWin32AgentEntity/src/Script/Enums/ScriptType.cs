@@ -4,6 +4,8 @@ namespace VELVEREN.Win32.Agent.Entity.Script.Enums
     public enum ScriptType
     {
         // Powershell command support.
-        POWERSHELL = 1
+        POWERSHELL = 1,
+        // Names the callers use for the members above.
+        Powershell = POWERSHELL,
     }
 }

@@ -18,6 +18,9 @@ namespace VELVEREN.Win32.Agent.Entity.WindowsUpdates.Enum
 		Staged = 10, // (2^1 | 2^3)
 		Removed = 11, // (2^0 | 2^1 | 2^3)
 		NotPresent = 12, // 2^2 | 2^3
-		PartiallyInstalled = 13 // (2^0 | 2^2 | 2^3)
+		PartiallyInstalled = 13, // (2^0 | 2^2 | 2^3)
+		Downloaded = 14,
+		NotApplicable = 15,
+		Pending = 16,
     }
 }

@@ -7,6 +7,12 @@ namespace VELVEREN.Win32.Agent.Entity.WindowsUpdates.Enum
     {
         Wua,
         Dism,
-        Wmi
+        Wmi,
+        API,
+        WSUS,
+        HistoryInformation,
+        // Names the callers use for the members above.
+        WindowsUpdate = Wua,
+        DISM = Dism,
     }
 }

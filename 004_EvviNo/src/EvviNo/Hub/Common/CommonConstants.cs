@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using EvviNo.Hub.Shared;
 
 namespace EvviNo.Hub.Common
 {

@@ -409,6 +409,10 @@ namespace EvviNo.Hub.Common
             OnPcRefreshSuccessEvent = 9,
             PrerequisiteFailure = 10,
             BackupFailedOrLgpoMissing = 11,
+            ClearSync = 12,
+            CruiseControl = 13,
+            SignInMissingPoll = 14,
+            SyncFlow = 15,
         }
 
         /// <summary>

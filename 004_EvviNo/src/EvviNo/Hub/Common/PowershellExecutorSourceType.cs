@@ -18,6 +18,9 @@ namespace EvviNo.Hub.Common
         /// <summary>
         /// The Source is other than Script or Sensor
         /// </summary>
-        Others = 2
+        Others = 2,
+        SensorGroup = 3,
+        // Names the callers use for the members above.
+        DeviceSensor = Sensor,
     }
 }

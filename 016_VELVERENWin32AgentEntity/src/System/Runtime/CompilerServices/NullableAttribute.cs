@@ -12,6 +12,8 @@ namespace System.Runtime.CompilerServices
         Inherited = false)]
     internal sealed partial class NullableAttribute : Attribute
     {
+        public readonly byte[] NullableFlags;
+
         public NullableAttribute(byte n)
         {
             NullableFlags = new byte[] { n };

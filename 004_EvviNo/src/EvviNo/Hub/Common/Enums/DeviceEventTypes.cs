@@ -58,6 +58,17 @@ namespace EvviNo.Hub.Common.Enums
         /// <summary>
         /// The Step Up Enrollment Status type
         /// </summary>
-        StepUpEnrollmentStatus = 1902
+        StepUpEnrollmentStatus = 1902,
+        DeviceActivityStatus = 1903,
+        PrivilegeManagement = 1904,
+        IntelEnrollment = 1905,
+        POST_CHECKIN_ACTION_FAILED = 1906,
+        Workspace1UemDeviceReassignmentAttempt = 1907,
+        // Names the callers use for the members above.
+        NoEvent = UnknownEventType,
+        ApplicationState = ApplicationStatus,
+        UpdateServiceState = TargetedSystemUpdateStatus,
+        Workspace1UemDeviceReassignmentError = DeviceReassignmentFailure,
+        Workspace1UemDeviceReassignmentInformational = DeviceReassignmentSuccess,
     }
 }

@@ -29,6 +29,14 @@ namespace EvviNo.Hub.Common.Enums
         /// <summary>
         /// Status is cached state.
         /// </summary>
-        Cached = 4
+        Cached = 4,
+        DeferredEnrollmentStarted = 5,
+        // Names the callers use for the members above.
+        failed = Failed,
+        Failure = Failed,
+        Error = Failed,
+        Success = Completed,
+        Enrolled = Completed,
+        NotEnrolled = NotStarted,
     }
 }

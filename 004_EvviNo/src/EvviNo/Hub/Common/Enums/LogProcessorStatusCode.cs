@@ -53,6 +53,20 @@ namespace EvviNo.Hub.Common.Enums
         /// <summary>
         /// The server is unable to store the representation needed to complete the request.
         /// </summary>
-        InsufficientStorage = 507
+        InsufficientStorage = 507,
+        FailedCode = 508,
+        // Names the callers use for the members above.
+        None = Unknown,
+        NONE = Unknown,
+        SuccessCode = Success,
+        LOG_PUSH_SUCCESS = Success,
+        LogUploadStarted = InitiatingLogPush,
+        PREPARING_LOGS = InitiatingLogPush,
+        LogUploadMaxSize = SizeGreaterThanThreshold,
+        ZipFileTooBig = SizeGreaterThanThreshold,
+        CLIENT_ERROR = SizeGreaterThanThreshold,
+        LogFileMaxSize = InsufficientStorage,
+        PreconditionFailed = PreConditionFailed,
+        UNDEFINED = FailedCode,
     }
 }
