@@ -103,7 +103,7 @@ namespace LanvaRen.UEM.SyncML.Generator.Implementations
                 installMode = ((WindowsExtendedProperties)dependencyApplication.DeploymentConfiguration.ExtendedProperties).DeploymentMethod.InstallMode;
 
                 // Dependencies never carry policy data in this payload.
-                dependencyPayload.Append(appPayloadGenerator.CreateAppPayload(deploymentXml, contentXml, transactionIdentifier, policyData: null, installContext: installContext, installMode: installMode, isDependencyApp: true));
+                dependencyPayload.Append(appPayloadGenerator.CreateAppPayload(deploymentXml, contentXml, transactionIdentifier, policyJsonData: null, context: installContext, installMode: installMode, isDependencyApp: true));
             });
 
             // Generating command sequence

@@ -8,6 +8,6 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles
     public interface IProfilePayloadGenerator
     {
         string GeneratePayload(ProfileContext profileContext, DeviceContext deviceContext);
-        (string payload, bool hasDeletedAlli) GenerateRemovePayload(ProfileContext profileContext, DeviceContext deviceContext);
+        (string Body, bool Iscacheable) GenerateRemovePayload(ProfileContext profileContext, DeviceContext deviceContext);
     }
 }

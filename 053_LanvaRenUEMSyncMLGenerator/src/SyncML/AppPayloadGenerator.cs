@@ -90,7 +90,7 @@ namespace LanvaRen.UEM.SyncML.Generator.SyncML
         /// Variant for prebuilt XML. The contents node reuses the deployment GUID, so content
         /// manifest IDs must match it.
         /// </summary>
-        public string CreateAppPayload(string deploymentManifestXml, string contentManifestXml, string deploymentManifestGuid, string policyJsonData, string context, int installMode, bool isDependencyApp)
+        public string CreateAppPayload(string deploymentManifestXml, string contentManifestXml, string deploymentManifestGuid, string policyJsonData, string context, int installMode, bool isDependencyApp = false)
         {
             deploymentManifestGuid = deploymentManifestGuid.RemoveBraces();
             // A null context defaults to the Device tree.

@@ -171,7 +171,7 @@ namespace LanvaRen.UEM.SyncML.Generator.SyncML
         public string GetInstallContext(int? installContext)
         {
             // Only the system context maps to DEVICE. Null and every other value map to USER.
-            return installContext == (int)PackageInstallContext.INSTALL_CONTEXT_SYSTEM ?
+            return installContext == (int)InstallationScope.Device ?
                                      InstallContext.DEVICE : InstallContext.USER;
         }
 
@@ -189,8 +189,8 @@ namespace LanvaRen.UEM.SyncML.Generator.SyncML
                     Id = DeploymentManifestMethodID.detect
                 };
 
-            if (deploymentOptions.IdentifyApplicationBy == (int)IdentifyApplication.Criteria ||
-                deploymentOptions.IdentifyApplicationBy == (int)IdentifyApplication.NotConfigured)
+            if (deploymentOptions.IdentifyApplicationBy == (int)IdentifyAppBy.DefiningCriteria ||
+                deploymentOptions.IdentifyApplicationBy == (int)IdentifyAppBy.Unknown)
             {
                 deploymentMethodUninstall.Type = CONDITIONTYPE;
                 // Empty when ProcessCriteria added nothing to detectCriteria during this build.
@@ -205,7 +205,7 @@ namespace LanvaRen.UEM.SyncML.Generator.SyncML
                 }
             }
 
-            if (deploymentOptions.IdentifyApplicationBy == (int)IdentifyApplication.ScriptBased)
+            if (deploymentOptions.IdentifyApplicationBy == (int)IdentifyAppBy.UsingCustomScript)
             {
                 var deploymentMethodUninstallKeys = new List<DeploymentManifestMethodKey>
                     {
@@ -410,7 +410,7 @@ namespace LanvaRen.UEM.SyncML.Generator.SyncML
 
             // AppIdentificationCriteria feed detection only, and only when identification is
             // criteria based.
-            if (msiOptions.UseAdditionalCriteria && msiOptions.IdentifyApplicationBy == (int)IdentifyApplication.Criteria)
+            if (msiOptions.UseAdditionalCriteria && msiOptions.IdentifyApplicationBy == (int)IdentifyAppBy.DefiningCriteria)
             {
                 properties.AddRange(ProcessCriteria(extendedProperties.ProcessorArchitecture, msiOptions.AppIdentificationCriteria));
             }
@@ -765,16 +765,16 @@ namespace LanvaRen.UEM.SyncML.Generator.SyncML
         {
             int? diskSpace = msiOptions.DiskSpaceRequired;
 
-            if (msiOptions.DiskSpaceUnit == (int)DiskSpaceUnits.MB)
+            if (msiOptions.DiskSpaceUnit == (int)DiskSpaceUnit.MB)
             {
                 diskSpace = msiOptions.DiskSpaceRequired / 1024;
             }
-            else if (msiOptions.DiskSpaceUnit == (int)DiskSpaceUnits.GB)
+            else if (msiOptions.DiskSpaceUnit == (int)DiskSpaceUnit.GB)
             {
                 diskSpace = msiOptions.DiskSpaceRequired * 1024;
             }
 
-            var ramMemory = msiOptions.RamUnit == (int)RamUnits.GB ? msiOptions.RamRequired * 1024 : msiOptions.RamRequired;
+            var ramMemory = msiOptions.RamUnit == (int)DiskSpaceUnit.GB ? msiOptions.RamRequired * 1024 : msiOptions.RamRequired;
 
             var requirementParameters = new List<string>()
                 {

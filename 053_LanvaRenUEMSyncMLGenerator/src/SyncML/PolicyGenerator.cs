@@ -131,11 +131,11 @@ namespace LanvaRen.UEM.SyncML.Generator.SyncML
 
             KeepAppOptions keepAppOptions = null;
 
-            // KeepAppOptions is sent only if at least one setting is configured; a NOT_CONFIGURED
+            // KeepAppOptions is sent only if at least one setting is configured; a DEFAULT (not configured)
             // setting leaves its property unset, so the tri-state survives as true, false or
             // absent.
-            if (extendedProperties.KeepAppOnUnassignment != KeepAppOnUnassignment.NOT_CONFIGURED
-             || extendedProperties.KeepAppOnEnterpriseWipe != KeepAppOnEnterpriseWipe.NOT_CONFIGURED)
+            if (extendedProperties.KeepAppOnUnassignment != KeepAppOnUnassignment.DEFAULT
+             || extendedProperties.KeepAppOnEnterpriseWipe != KeepAppOnEnterpriseWipe.DEFAULT)
             {
                 keepAppOptions = new KeepAppOptions
                 {

@@ -92,7 +92,7 @@ namespace LanvaRen.UEM.SyncML.Generator.Xsd
             };
         }
 
-        public static string ReplaceNodeSerializer(object data, string locUri, MetaDataTypeEnum type, bool isEncodingRequired = false, string identifier = "", string metaDataType = null, bool includeXmlCloseTag = false)
+        public static string ReplaceNodeSerializer(object data, string locUri, MetaDataTypeEnum type = MetaDataTypeEnum.String, bool isEncodingRequired = false, string identifier = "", string metaDataType = null, bool includeXmlCloseTag = false)
         {
             InitializeReplaceNode();
             // Only an empty string gets a fresh GUID. A null identifier stays null, and the CmdID

@@ -10,6 +10,7 @@ using LanvaRen.UEM.SyncML.Generator.Implementations;
 using LanvaRen.UEM.SyncML.Generator.Interfaces;
 using LanvaRen.UEM.SyncML.Generator.Profiles.Helper;
 using LanvaRen.UEM.SyncML.Generator.Profiles.Interface;
+using IPayloadGenerator = LanvaRen.UEM.SyncML.Generator.Profiles.Interface.IPayloadGenerator;
 using LanvaRen.UEM.SyncML.Generator.Profiles.Model;
 using LanvaRen.UEM.SyncML.Generator.Xsd;
 

@@ -7,6 +7,7 @@ using LanvaRen.UEM.SyncML.Generator.Interfaces;
 using LanvaRen.UEM.SyncML.Generator.Profiles.Enum;
 using LanvaRen.UEM.SyncML.Generator.Profiles.Helper;
 using LanvaRen.UEM.SyncML.Generator.Profiles.Interface;
+using IPayloadGenerator = LanvaRen.UEM.SyncML.Generator.Profiles.Interface.IPayloadGenerator;
 using LanvaRen.UEM.SyncML.Generator.Profiles.Model;
 using LanvaRen.UEM.SyncML.Generator.Xsd;
 using static LanvaRen.UEM.SyncML.Generator.Xsd.ProfileBaseCommandProcessor;

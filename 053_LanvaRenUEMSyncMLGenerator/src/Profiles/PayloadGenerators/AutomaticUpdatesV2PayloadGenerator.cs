@@ -6,6 +6,7 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
     using System.Text;
     using Implementations;
     using Interface;
+    using IPayloadGenerator = LanvaRen.UEM.SyncML.Generator.Profiles.Interface.IPayloadGenerator;
     using Model;
     using LanvaRen.UEM.SyncML.Generator.Xsd;
     using static LanvaRen.UEM.SyncML.Generator.Xsd.ProfileBaseCommandProcessor;

@@ -6,7 +6,9 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
     using System.Text;
     using LanvaRen.UEM.SyncML.Generator.Implementations;
     using LanvaRen.UEM.SyncML.Generator.Interfaces;
+    using LanvaRen.UEM.SyncML.Generator.Profiles.Enum;
     using LanvaRen.UEM.SyncML.Generator.Profiles.Interface;
+    using IPayloadGenerator = LanvaRen.UEM.SyncML.Generator.Profiles.Interface.IPayloadGenerator;
     using LanvaRen.UEM.SyncML.Generator.Profiles.Model;
     using LanvaRen.UEM.SyncML.Generator.Xsd;
     using Newtonsoft.Json;
@@ -44,7 +46,7 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
             // whitelist and rule commands all carry the prefix.
             this.commandPattern = profileContextData.CommandPrefix;
             // Devices older than Windows 10 get an empty payload instead of commands.
-            if (deviceContext.ModelFamily < Package.Windows10)
+            if (deviceContext.ModelFamily < ModelFamily.WindowsDesktop10)
             {
                 ////firewall v2 profile is applicable only for windows 10
                 return string.Empty;

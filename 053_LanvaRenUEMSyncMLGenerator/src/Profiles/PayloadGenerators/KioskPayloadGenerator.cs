@@ -12,6 +12,7 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
     using LanvaRen.UEM.SyncML.Generator.Interfaces;
     using LanvaRen.UEM.SyncML.Generator.Profiles.Enum;
     using Interface;
+    using IPayloadGenerator = LanvaRen.UEM.SyncML.Generator.Profiles.Interface.IPayloadGenerator;
     using Model;
     using Newtonsoft.Json;
 

@@ -4,6 +4,7 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
     using LanvaRen.UEM.SyncML.Generator.Interfaces;
     using LanvaRen.UEM.SyncML.Generator.Profiles.Enum;
     using LanvaRen.UEM.SyncML.Generator.Profiles.Interface;
+    using IPayloadGenerator = LanvaRen.UEM.SyncML.Generator.Profiles.Interface.IPayloadGenerator;
     using LanvaRen.UEM.SyncML.Generator.Profiles.Model;
     using LanvaRen.UEM.SyncML.Generator.Profiles.Model.PayloadModel;
     using LanvaRen.UEM.SyncML.Generator.Xsd;

@@ -6,6 +6,7 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
     using LanvaRen.UEM.SyncML.Generator.Profiles.Model;
     using Implementations;
     using Interface;
+    using IPayloadGenerator = LanvaRen.UEM.SyncML.Generator.Profiles.Interface.IPayloadGenerator;
 
     /// <summary>
     /// The Node cache payload generator

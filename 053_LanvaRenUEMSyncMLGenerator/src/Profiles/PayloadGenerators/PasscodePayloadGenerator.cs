@@ -9,6 +9,7 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
     using LanvaRen.UEM.SyncML.Generator.Xsd;
     using Implementations;
     using Interface;
+    using IPayloadGenerator = LanvaRen.UEM.SyncML.Generator.Profiles.Interface.IPayloadGenerator;
 
     /// <summary>
     /// The passcode payload generator

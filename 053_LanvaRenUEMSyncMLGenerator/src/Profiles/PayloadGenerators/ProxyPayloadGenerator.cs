@@ -4,8 +4,10 @@ using System.Text;
 using System.Linq;
 using LanvaRen.UEM.SyncML.Generator.Profiles.Helper;
 using LanvaRen.UEM.SyncML.Generator.Profiles.Interface;
+using IPayloadGenerator = LanvaRen.UEM.SyncML.Generator.Profiles.Interface.IPayloadGenerator;
 using LanvaRen.UEM.SyncML.Generator.Xsd;
 using LanvaRen.UEM.SyncML.Generator.Profiles.Model;
+using LanvaRen.UEM.SyncML.Generator.Profiles.Validators;
 using LanvaRen.UEM.SyncML.Generator.Interfaces;
 using LanvaRen.UEM.SyncML.Generator.Implementations;
 
@@ -43,8 +45,8 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
             // payload is returned.
             commandPattern = profileContextData.CommandPrefix;
 
-            // Models below WindowsPC_8_1 get an empty payload instead of proxy commands.
-            if (deviceContext.ModelFamily < DeviceModelEnum.WindowsPC_8_1)
+            // Models below Windows81 get an empty payload instead of proxy commands.
+            if (deviceContext.ModelFamily < DeviceFamily.Windows81)
             {
                 return string.Empty;
             }
@@ -70,7 +72,7 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
 
         public string GenerateRemovePayload(ProfileContext profileContextData, DeviceContext deviceContext)
         {
-            if (deviceContext.ModelFamily < DeviceModelEnum.WindowsPC_8_1)
+            if (deviceContext.ModelFamily < DeviceFamily.Windows81)
             {
                 return string.Empty;
             }

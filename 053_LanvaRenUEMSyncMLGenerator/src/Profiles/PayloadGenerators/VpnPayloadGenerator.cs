@@ -2,6 +2,7 @@ using LanvaRen.UEM.SyncML.Generator.Implementations;
 using LanvaRen.UEM.SyncML.Generator.Interfaces;
 using LanvaRen.UEM.SyncML.Generator.Profiles.Enum;
 using LanvaRen.UEM.SyncML.Generator.Profiles.Interface;
+using IPayloadGenerator = LanvaRen.UEM.SyncML.Generator.Profiles.Interface.IPayloadGenerator;
 using LanvaRen.UEM.SyncML.Generator.Profiles.Model;
 using LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators.ProfileBaseXSD;
 using LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators.VpnXSD;
@@ -1775,7 +1776,7 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
 		{
 			// Enum.Parse throws on a value that is not a WinRTVpnConnectionType name or number.
 			// Types not listed leave every flag false.
-			switch ((WinRTVpnConnectionType)Enum.Parse(typeof(WinRTVpnConnectionType), settingValue))
+			switch ((WinRTVpnConnectionType)System.Enum.Parse(typeof(WinRTVpnConnectionType), settingValue))
 			{
 			case WinRTVpnConnectionType.CheckPointMobile:
 				isCheckPoint = true;

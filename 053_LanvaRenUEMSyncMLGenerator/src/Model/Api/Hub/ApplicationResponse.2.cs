@@ -3,7 +3,7 @@ namespace LanvaRen.UEM.SyncML.Generator.Model.Api.Hub
     /// <summary>
     /// Carries the generated SyncML payload back from IHubPayloadGenerator.
     /// </summary>
-    public class ApplicationResponse
+    public partial class ApplicationResponse
     {
         /// <summary>
         /// Gets or sets SyncML payload

@@ -6,7 +6,7 @@ namespace LanvaRen.UEM.SyncML.Generator.Model.Api.Hub
     /// <summary>
     /// Application data as returned by the hub. The manifest lists start empty rather than null.
     /// </summary>
-    public class ApplicationResponse
+    public partial class ApplicationResponse
     {         
         public string ApplicationIdentifier { get; set; }
         public string InstallContext { get; set; }

@@ -1,6 +1,8 @@
 using LanvaRen.UEM.SyncML.Generator.Model.Api.Windows;
 using LanvaRen.UEM.SyncML.Generator.Util;
 using LanvaRen.UEM.SyncML.Generator.Xsd;
+using DirectoryQuery = LanvaRen.UEM.SyncML.Generator.Xsd.DirectoryQuery;
+using FileQuery = LanvaRen.UEM.SyncML.Generator.Xsd.FileQuery;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,6 +3,8 @@ namespace LanvaRen.UEM.SyncML.Generator.Model.Api.Mapper
     using LanvaRen.UEM.SyncML.Generator.Enum;
     using LanvaRen.UEM.SyncML.Generator.Model.Api.Windows;
     using LanvaRen.UEM.SyncML.Generator.Xsd;
+    using DirectoryQuery = LanvaRen.UEM.SyncML.Generator.Xsd.DirectoryQuery;
+    using FileQuery = LanvaRen.UEM.SyncML.Generator.Model.Api.Windows.FileQuery;
     using Microsoft.Extensions.Logging;
     using System;
     using System.Collections.Generic;
