@@ -1,4 +1,5 @@
 using Newtonsoft.Json;
+using EvviNo.Hub.Sdk.GreenBox.DataContract;
 
 namespace EvviNo.IntelligentHub.Modules.Infra.Contract.DataContract
 {

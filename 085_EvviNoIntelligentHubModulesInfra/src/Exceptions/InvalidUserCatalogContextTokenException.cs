@@ -1,4 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
+using System.Runtime.CompilerServices;
+using EvviNo.IntelligentHub.Modules.Infra.Contract.Models;
 
 namespace EvviNo.IntelligentHub.Modules.Infra.Contract.Exceptions
 {
@@ -16,6 +18,15 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Contract.Exceptions
 
         public InvalidUserCatalogContextTokenException(string message, Exception innerException)
             : base(message, innerException)
+        {
+        }
+
+        /// <summary>
+        /// The message has the form "{method} ~ {code}:{message}", where method defaults to the
+        /// calling member's name.
+        /// </summary>
+        public InvalidUserCatalogContextTokenException(HttpError error, [CallerMemberName] string method = "")
+            : base($"{method} ~ {error.Code}:{error.Message}")
         {
         }
 

@@ -9,7 +9,7 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Contract.Extensions
         /// <summary>
         /// Delegates to IsEntitlementCompleted, so this stays consistent with that rule.
         /// </summary>
-        public static bool Completed(ApplicationInstallStatus status)
+        public static bool Completed(this ApplicationInstallStatus status)
         {
             return status.IsEntitlementCompleted();
         }
@@ -49,7 +49,7 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Contract.Extensions
         /// hashes the lowercased input and the second hashes the uppercased input. ToUpper and
         /// ToLower use the current culture.
         /// </summary>
-        public static (string, string) ConvertVersionHash(string version, string appId)
+        public static (string, string) ConvertVersionHash(this string version, string appId)
         {
             var hashAlgorithm = SHA1.Create();
             var inputToHash = version + appId;

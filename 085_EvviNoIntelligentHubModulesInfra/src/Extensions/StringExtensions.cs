@@ -118,7 +118,7 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Contract.Extensions
             return compareString.Equals(input, StringComparison.InvariantCultureIgnoreCase);
         }
 
-        public static (string, string) SplitUrl(this string input)
+        public static (string ConfigPath, string ConsolidatedUrl) SplitUrl(this string input)
         {
             var splitter = input.Split('?');
             // The query comes back prefixed with "&" so it can be appended to an existing query.

@@ -40,10 +40,10 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Contract.Models
             }
 
             int queryLength = query.Length;
-            int startIndex = 0;
             int equalIndex = -1;
             // A leading '?' is skipped so "?a=1&b=2" and "a=1&b=2" parse to the same two entries.
-            int i = (query.Length > 0 && query[0] == '?') ? 1 : 0;
+            int startIndex = (query.Length > 0 && query[0] == '?') ? 1 : 0;
+            int i = startIndex;
 
             for (; i < queryLength; ++i)
             {

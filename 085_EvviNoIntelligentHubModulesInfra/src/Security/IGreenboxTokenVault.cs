@@ -32,21 +32,21 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Contract.Security
         /// </summary>
         /// <param name="authenticationHeaderValue"></param>
         /// <returns></returns>
-        Task SetAuthenticationHeaderValueAsync(string authenticationHeaderValue);
+        Task SetAuthenticationHeaderValueAsync(string authenticationHeaderValue = null);
 
         /// <summary>
         /// sets vidmToken
         /// </summary>
         /// <param name="vidmToken"></param>
         /// <returns></returns>
-        Task SetIdmTokenAsync(IdmToken vidmToken);
+        Task SetIdmTokenAsync(IdmToken vidmToken = null);
 
         /// <summary>
         /// Sets UserCatalogContext
         /// </summary>
         /// <param name="userCatalogContextToken"></param>
         /// <returns></returns>
-        Task SetUserCatalogContextAsync(string userCatalogContextToken);
+        Task SetUserCatalogContextAsync(string userCatalogContextToken = null);
 
         /// <summary>
         /// Sets external Id for storage in the TokenVault 

@@ -9,9 +9,9 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Contract.Services
     {
         /// <summary>
         /// Get all the uknown device entitlement and try applying them.
-        /// Returns true if all the entitment where succesfully registered
-        /// Returns success count and total entitlement count in the result
+        /// Returns whether desired state management is enabled and the app and profile
+        /// entitlement counts of the device
         /// </summary>
-        Task<(bool success, int registered, int total)> GetAndReconcileAllEntitlements();
+        Task<(bool dsmEnabled, int appCount, int profileCount)> GetAndReconcileAllEntitlements();
     }
 }

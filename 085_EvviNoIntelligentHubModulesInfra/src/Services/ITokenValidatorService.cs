@@ -20,7 +20,7 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Contract.Services
         /// Gets the vidmToken from TokenVault if it exists,and its validity is checked.
         /// </summary>
         /// <returns></returns>
-        Task<(IdmToken IdmToken, string UserCatalogContext)> ValidateTokensAsync(bool forceUccRefresh = false);
+        Task<(IdmToken token, string userCatalogContext)> ValidateTokensAsync(bool forceUccRefresh = false);
 
         /// <summary>
         /// Gets the vidmToken from TokenVault if it exists,and its validity is checked.
