@@ -30,15 +30,15 @@ namespace LanvaRen.UEM.WorkflowEngine
         public static IServiceCollection AddWorkflowEngine(this IServiceCollection serviceCollection)
         {
             // add individual step processors as IStepProcessor
-            serviceCollection.AddTransient<IStepProcessor, TaskProcessor>(StateType.Task.ToString(), overwriteIfExists: true);
-            serviceCollection.AddTransient<IStepProcessor, ParallelProcessor>(StateType.Parallel.ToString(), overwriteIfExists: true);
-            serviceCollection.AddTransient<IStepProcessor, ChoiceProcessor>(StateType.Choice.ToString(), overwriteIfExists: true);
-            serviceCollection.AddTransient<IStepProcessor, WaitProcessor>(StateType.Wait.ToString(), overwriteIfExists: true);
+            serviceCollection.AddTransient<IStepProcessor, TaskProcessor>(StateType.Task.ToString(), overwriteExistingMapping: true);
+            serviceCollection.AddTransient<IStepProcessor, ParallelProcessor>(StateType.Parallel.ToString(), overwriteExistingMapping: true);
+            serviceCollection.AddTransient<IStepProcessor, ChoiceProcessor>(StateType.Choice.ToString(), overwriteExistingMapping: true);
+            serviceCollection.AddTransient<IStepProcessor, WaitProcessor>(StateType.Wait.ToString(), overwriteExistingMapping: true);
 
             // add parallel processor as a IParallelProcessor as well
             serviceCollection.AddTransient<IParallelProcessor, ParallelProcessor>();
             serviceCollection.AddTransient<IBranchProcessor, BranchProcessor>();
-            serviceCollection.AddTransient<IStepProcessor, SucceedProcessor>(StateType.Succeed.ToString(), overwriteIfExists: true);
+            serviceCollection.AddTransient<IStepProcessor, SucceedProcessor>(StateType.Succeed.ToString(), overwriteExistingMapping: true);
             serviceCollection.AddTransient<IExecutionResultProcessor, ExecutionResultProcessor>();
             serviceCollection.AddTransient<IStepRetryer, StepExecutionRetryer>();
             serviceCollection.AddTransient<IStepCatcher, StepCatcher>();

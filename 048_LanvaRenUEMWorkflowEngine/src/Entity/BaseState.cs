@@ -1,4 +1,3 @@
-using LanvaRen.UEM.WorkflowEngine.Entity.State;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using System;

@@ -1,4 +1,3 @@
-using LanvaRen.UEM.WorkflowEngine.Entity.State;
 using LanvaRen.UEM.WorkflowEngine.Enums;
 using Newtonsoft.Json;
 

@@ -1,6 +1,7 @@
 using System.Threading;
 using System.Threading.Tasks;
 using LanvaRen.UEM.WorkflowEngine.Entity;
+using Task = System.Threading.Tasks.Task;
 using LanvaRen.UEM.WorkflowEngine.Interfaces;
 
 namespace LanvaRen.UEM.WorkflowEngine.ExecutionChecks;

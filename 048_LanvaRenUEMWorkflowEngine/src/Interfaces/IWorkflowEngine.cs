@@ -1,4 +1,5 @@
 using LanvaRen.UEM.WorkflowEngine.Entity;
+using Task = System.Threading.Tasks.Task;
 using System;
 using System.Threading.Tasks;
 
@@ -15,8 +16,6 @@ namespace LanvaRen.UEM.WorkflowEngine.Interfaces
         Task TriggerAllWorkflowsForEventAsync(TriggerEvent triggerEvent, Guid deviceUuid);
 
         Task<bool> RestartWorkflowAsync(Guid workflowUuid, Guid deviceUuid);
-
-        Task<bool> StopWorkflowAsync(Guid workflowUuid, Guid deviceUuid);
 
         Task<bool> DeleteWorkflowAsync(Guid workflowUuid, Guid deviceUuid);
 

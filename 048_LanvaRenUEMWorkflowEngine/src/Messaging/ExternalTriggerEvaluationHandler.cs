@@ -2,6 +2,7 @@ using System;
 using Microsoft.Extensions.Logging;
 using System.Collections.Generic;
 using LanvaRen.UEM.WorkflowEngine.Entity;
+using Task = System.Threading.Tasks.Task;
 using LanvaRen.UEM.WorkflowEngine.Extensions;
 using LanvaRen.UEM.WorkflowEngine.Interfaces;
 using System.Threading;

@@ -1,6 +1,12 @@
 namespace LanvaRen.UEM.WorkflowEngine.Repositories
 {
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
+    using System.Threading;
+    using System.Threading.Tasks;
     using LanvaRen.UEM.WorkflowEngine.Entity;
+    using Task = System.Threading.Tasks.Task;
     using LanvaRen.UEM.WorkflowEngine.ExecutionChecks;
     using LanvaRen.UEM.WorkflowEngine.Interfaces;
 
@@ -97,7 +103,7 @@ namespace LanvaRen.UEM.WorkflowEngine.Repositories
             lock (this.sync)
             {
                 var rows = this.rows.Values
-                    .Where(m => m.Status == TriggerMessageStatus.Pending &&
+                    .Where(m => m.Status == TriggerMessageStatus.Active &&
                         WorkflowExecutionBackoff.IsPendingTriggerDispatchAttemptDue(m.AttemptCount, m.LastAttemptAtUtc, utcNow))
                     .OrderBy(m => m.PublishedAtUtc)
                     .Take(maxItems)

@@ -1,5 +1,8 @@
 namespace LanvaRen.UEM.WorkflowEngine.Repositories
 {
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
     using System.Diagnostics.CodeAnalysis;
     using LanvaRen.UEM.WorkflowEngine.Entity;
     using LanvaRen.UEM.WorkflowEngine.Interfaces;

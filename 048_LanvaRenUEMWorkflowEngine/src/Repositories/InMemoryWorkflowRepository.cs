@@ -1,5 +1,9 @@
 namespace LanvaRen.UEM.WorkflowEngine.Repositories
 {
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
+    using System.Threading.Tasks;
     using System.Diagnostics.CodeAnalysis;
     using LanvaRen.UEM.WorkflowEngine.Interfaces;
 

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using LanvaRen.UEM.WorkflowEngine.Factories;
 using LanvaRen.UEM.WorkflowEngine.Entity;
+using Task = System.Threading.Tasks.Task;
 using LanvaRen.UEM.WorkflowEngine.Interfaces;
 using Newtonsoft.Json.Linq;
 using LanvaRen.UEM.WorkflowEngine.Extensions;

@@ -1,5 +1,6 @@
 using LanvaRen.UEM.WorkflowEngine.EventHandler.Messages.Steps;
 using LanvaRen.UEM.WorkflowEngine.Entity;
+using Task = System.Threading.Tasks.Task;
 using LanvaRen.UEM.WorkflowEngine.Interfaces;
 using LanvaRen.UEM.WorkflowEngine.Models;
 using Microsoft.Extensions.Logging;
@@ -332,47 +333,47 @@ namespace LanvaRen.UEM.WorkflowEngine.Services
             switch (workflowStepStatus)
             {
                 case WorkflowStepStatus.InProgress:
-                    _ = await eventPublisher.PublishWorkflowStepEventAsync(new WorkflowStepInProgressEvent(stepName, stepExecutionContext.WorkflowUuid, stepExecutionContext.ContextIdentifier,
+                    await eventPublisher.PublishWorkflowStepEventAsync(new WorkflowStepInProgressEvent(stepName, stepExecutionContext.WorkflowUuid, stepExecutionContext.ContextIdentifier,
                         stepExecutionContext.CorrelationId)).ConfigureAwait(false);
                     break;
 
                 case WorkflowStepStatus.Completed:
-                    _ = await eventPublisher.PublishWorkflowStepEventAsync(new WorkflowStepCompletedEvent(stepName, stepExecutionContext.WorkflowUuid, stepExecutionContext.ContextIdentifier,
+                    await eventPublisher.PublishWorkflowStepEventAsync(new WorkflowStepCompletedEvent(stepName, stepExecutionContext.WorkflowUuid, stepExecutionContext.ContextIdentifier,
                         stepExecutionContext.CorrelationId)).ConfigureAwait(false);
                     break;
 
                 case WorkflowStepStatus.VersionConflictResolved:
-                    _ = await eventPublisher.PublishWorkflowStepEventAsync(new WorkflowStepCompletedWithConflictsEvent(stepName, stepExecutionContext.WorkflowUuid, stepExecutionContext.ContextIdentifier,
+                    await eventPublisher.PublishWorkflowStepEventAsync(new WorkflowStepCompletedWithConflictsEvent(stepName, stepExecutionContext.WorkflowUuid, stepExecutionContext.ContextIdentifier,
                         stepExecutionContext.CorrelationId)).ConfigureAwait(false);
                     break;
 
                 case WorkflowStepStatus.CompletedWithException:
-                    _ = await eventPublisher.PublishWorkflowStepEventAsync(new WorkflowStepCompletedWithExceptionEvent(stepName, stepExecutionContext.WorkflowUuid, stepExecutionContext.ContextIdentifier,
+                    await eventPublisher.PublishWorkflowStepEventAsync(new WorkflowStepCompletedWithExceptionEvent(stepName, stepExecutionContext.WorkflowUuid, stepExecutionContext.ContextIdentifier,
                         stepExecutionContext.CorrelationId)).ConfigureAwait(false);
                     break;
 
                 case WorkflowStepStatus.Failed:
-                    _ = await eventPublisher.PublishWorkflowStepEventAsync(new WorkflowStepFailedEvent(stepName, stepExecutionContext.WorkflowUuid, stepExecutionContext.ContextIdentifier,
+                    await eventPublisher.PublishWorkflowStepEventAsync(new WorkflowStepFailedEvent(stepName, stepExecutionContext.WorkflowUuid, stepExecutionContext.ContextIdentifier,
                         stepExecutionContext.CorrelationId)).ConfigureAwait(false);
                     break;
 
                 case WorkflowStepStatus.Blocked:
-                    _ = await eventPublisher.PublishWorkflowStepEventAsync(new WorkflowStepBlockedEvent(stepName, stepExecutionContext.WorkflowUuid, stepExecutionContext.ContextIdentifier,
+                    await eventPublisher.PublishWorkflowStepEventAsync(new WorkflowStepBlockedEvent(stepName, stepExecutionContext.WorkflowUuid, stepExecutionContext.ContextIdentifier,
                         stepExecutionContext.CorrelationId)).ConfigureAwait(false);
                     break;
 
                 case WorkflowStepStatus.WaitingForEvent:
-                    _ = await eventPublisher.PublishWorkflowStepEventAsync(new WorkflowStepWaitingForEvent(stepName, stepExecutionContext.WorkflowUuid, stepExecutionContext.ContextIdentifier,
+                    await eventPublisher.PublishWorkflowStepEventAsync(new WorkflowStepWaitingForEvent(stepName, stepExecutionContext.WorkflowUuid, stepExecutionContext.ContextIdentifier,
                         stepExecutionContext.CorrelationId)).ConfigureAwait(false);
                     break;
 
                 case WorkflowStepStatus.WaitingForSchedule:
-                    _ = await eventPublisher.PublishWorkflowStepEventAsync(new WorkflowStepWaitingForSchedule(stepName, stepExecutionContext.WorkflowUuid, stepExecutionContext.ContextIdentifier,
+                    await eventPublisher.PublishWorkflowStepEventAsync(new WorkflowStepWaitingForSchedule(stepName, stepExecutionContext.WorkflowUuid, stepExecutionContext.ContextIdentifier,
                         stepExecutionContext.CorrelationId)).ConfigureAwait(false);
                     break;
 
                 case WorkflowStepStatus.WaitingToBeRetried:
-                    _ = await eventPublisher.PublishWorkflowStepEventAsync(new WorkflowStepWaitingToBeRetried(stepName, stepExecutionContext.WorkflowUuid, stepExecutionContext.ContextIdentifier,
+                    await eventPublisher.PublishWorkflowStepEventAsync(new WorkflowStepWaitingToBeRetried(stepName, stepExecutionContext.WorkflowUuid, stepExecutionContext.ContextIdentifier,
                         stepExecutionContext.CorrelationId)).ConfigureAwait(false);
                     break;
             }

@@ -1,4 +1,5 @@
 using LanvaRen.UEM.WorkflowEngine.Entity;
+using Task = System.Threading.Tasks.Task;
 using System;
 using System.Threading.Tasks;
 

@@ -7,7 +7,7 @@ using LanvaRen.UEM.RulesEngine.ExpressionTrees;
 using LanvaRen.UEM.WorkflowEngine.Entity;
 using LanvaRen.UEM.WorkflowEngine.Enums;
 using LanvaRen.UEM.WorkflowEngine.Interfaces;
-using Ensure.That;
+using EnsureThat;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

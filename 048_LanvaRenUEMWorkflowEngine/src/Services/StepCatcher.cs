@@ -85,7 +85,7 @@ namespace LanvaRen.UEM.WorkflowEngine.Services
         /// <inheritdoc />
         public async Task<WorkflowStepExecutionResult> GetParallelCatchExecutionResultAsync(
             IReadOnlyList<System.Guid> brancheUuids,
-            IReadOnlyList<(Task<WorkflowStepExecutionResult> Task, WorkflowStep Step)> branchStepResults,
+            IReadOnlyList<(Task<WorkflowStepExecutionResult> ExecutionResult, WorkflowStep Step)> branchStepResults,
             System.Guid contextIdentifier,
             WorkflowStep parallelStep,
             JToken stepOutput)

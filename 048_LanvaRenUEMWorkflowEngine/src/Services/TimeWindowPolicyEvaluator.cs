@@ -8,8 +8,8 @@ using System.Threading.Tasks;
 namespace LanvaRen.UEM.WorkflowEngine.Services
 {
     using System;
-    using WorkflowEngine.Entity;
-    using WorkflowEngine.Enums;
+    using LanvaRen.UEM.WorkflowEngine.Entity;
+    using LanvaRen.UEM.WorkflowEngine.Enums;
     using Newtonsoft.Json.Linq;
     using LanvaRen.UEM.WorkflowEngine.EventHandler.Messages;
 

@@ -7,11 +7,13 @@ namespace LanvaRen.UEM.WorkflowEngine.Services
     using System.Threading.Tasks;
     using LanvaRen.UEM.CorrelationManager.Correlator;
     using LanvaRen.UEM.WorkflowEngine.Entity;
+    using Task = System.Threading.Tasks.Task;
     using LanvaRen.UEM.WorkflowEngine.EventHandler.Messages.Steps;
     using LanvaRen.UEM.WorkflowEngine.EventHandler.Messages.Steps.Schedule;
+    using WorkflowStepBlockedEvent = LanvaRen.UEM.WorkflowEngine.EventHandler.Messages.Steps.Schedule.WorkflowStepBlockedEvent;
     using LanvaRen.UEM.WorkflowEngine.EventHandler.Messages.Workflow;
     using LanvaRen.UEM.WorkflowEngine.Interfaces;
-    using Microsoft.Extensions.Logging;
+    using global::Microsoft.Extensions.Logging;
     using EnsureThat;
 
     /// <inheritdoc cref="IWorkflowActionsProcessor"/>

@@ -1,6 +1,6 @@
 using LanvaRen.UEM.WorkflowEngine.Entity;
+using Task = System.Threading.Tasks.Task;
 using LanvaRen.UEM.WorkflowEngine.Interfaces;
-using LanvaRen.UEM.WorkflowEngine.Providers;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
 using System;
@@ -80,7 +80,7 @@ public class WorkflowEngine : IWorkflowEngine
     /// <inheritdoc/>
     public async Task<bool> RestartWorkflowAsync(Guid workflowUuid, Guid deviceUuid)
     {
-        return await workflowActionsProcessor.StartAsync(workflowUuid, deviceUuid, TriggerSource.DEFAULT, restart: true);
+        return await workflowActionsProcessor.StartAsync(workflowUuid, deviceUuid, TriggerSource.DEFAULT, forceRestart: true);
     }
 
     /// <inheritdoc/>
@@ -235,7 +235,7 @@ public class WorkflowEngine : IWorkflowEngine
                 {
                     StepUuid = stepUuid,
                     StepName = $"{branch.Comment} BanchId:{stepUuid}",
-                    Type = Entity.StateType.Branch,
+                    Type = StateType.Branch,
                     Next = branch.StartAt,
                     WorkflowUuid = workflowUuid,
                     Scope = step.StepUuid.ToString(),

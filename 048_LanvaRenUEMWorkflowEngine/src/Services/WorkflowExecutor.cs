@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using LanvaRen.UEM.CorrelationManager.Correlator;
-using LanvaRen.UEM.DesiredStateManagement.Messaging.Contracts.Devices.Consumers;
 using LanvaRen.UEM.WorkflowEngine.Entity;
 using LanvaRen.UEM.WorkflowEngine.Enums;
 using LanvaRen.UEM.WorkflowEngine.Extensions;

@@ -5,7 +5,6 @@ namespace LanvaRen.UEM.WorkflowEngine.Services
     using System.Linq;
     using System.Threading.Tasks;
 
-    using LanvaRen.UEM.WorkflowEngine.Base;
     using LanvaRen.UEM.WorkflowEngine.Interfaces;
     using LanvaRen.UEM.WorkflowEngine.Models;
 

@@ -11,9 +11,9 @@ namespace LanvaRen.UEM.WorkflowEngine.Services
     using LanvaRen.UEM.WorkflowEngine.Models;
     using LanvaRen.UEM.WorkflowEngine.Repositories;
 
-    using Microsoft.Extensions.Logging;
-    using WorkflowEngine.Base;
-    using WorkflowEngine.Entity;
+    using global::Microsoft.Extensions.Logging;
+    using LanvaRen.UEM.WorkflowEngine.Entity;
+    using Task = System.Threading.Tasks.Task;
 
     internal class WorkflowStepStatusReportingScheduler : IWorkflowStepStatusReportingScheduler
     {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using LanvaRen.UEM.WorkflowEngine.Entity;
+using Task = System.Threading.Tasks.Task;
 using LanvaRen.UEM.WorkflowEngine.Interfaces;
 using Microsoft.Extensions.Logging;
 using LanvaRen.UEM.CorrelationManager.Correlator;
@@ -34,7 +35,7 @@ namespace LanvaRen.UEM.WorkflowEngine.Services
         {
             try
             {
-                if (triggerEvent == TriggerEvent.None )
+                if (triggerEvent == TriggerEvent.Unknown )
                 {
                     logger.LogWarning("Unable to trigger workflows for the event source {TriggerEvent} for {DeviceUuid}", triggerEvent, deviceUuid);
                     return;

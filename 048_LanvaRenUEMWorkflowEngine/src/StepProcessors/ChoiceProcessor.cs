@@ -7,7 +7,7 @@ namespace LanvaRen.UEM.WorkflowEngine.StepProcessors
     using LanvaRen.UEM.WorkflowEngine.Enums;
     using LanvaRen.UEM.WorkflowEngine.Factories;
     using LanvaRen.UEM.WorkflowEngine.Interfaces;
-    using Microsoft.Extensions.Logging;
+    using global::Microsoft.Extensions.Logging;
     using Models;
     using Newtonsoft.Json;
     using Newtonsoft.Json.Linq;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using LanvaRen.UEM.WorkflowEngine.Entity;
+using Task = System.Threading.Tasks.Task;
 using LanvaRen.UEM.WorkflowEngine.Enums;
 using LanvaRen.UEM.WorkflowEngine.EventHandler.Messages;
 using LanvaRen.UEM.WorkflowEngine.EventHandler.Messages.Steps;
@@ -67,7 +68,7 @@ namespace LanvaRen.UEM.WorkflowEngine.StepProcessors
             }
             else
             {
-                var catchResult = this.stepCatcher.GetParallelCatchExecutionResult(branchStepsStatuses, workflowStep);
+                var catchResult = this.stepCatcher.GetParallelCatchExecutionResult(branchStepsStatuses, workflowStep, context.Data);
                 if (catchResult != null)
                 {
                     return catchResult;
@@ -463,7 +464,7 @@ namespace LanvaRen.UEM.WorkflowEngine.StepProcessors
         /// </summary>
         private async Task<WorkflowStepExecutionResult> ProcessBranchResultsAsync(IReadOnlyList<(Task<WorkflowStepExecutionResult> task, WorkflowStep step)> branchTasks, WorkflowStep parallelStep, IReadOnlyList<Guid> branches, StepExecutionContext context)
         {
-            var catchResult = await stepCatcher.GetParallelCatchExecutionResultAsync(branches, branchTasks, context.ContextIdentifier, parallelStep);
+            var catchResult = await stepCatcher.GetParallelCatchExecutionResultAsync(branches, branchTasks, context.ContextIdentifier, parallelStep, context.Data);
             if (catchResult != null)
             {
                 return catchResult;

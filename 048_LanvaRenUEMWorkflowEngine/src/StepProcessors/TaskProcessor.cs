@@ -52,7 +52,7 @@ namespace LanvaRen.UEM.WorkflowEngine.StepProcessors
             if (await this.stepOverrideCreator.IsWorkflowOverrideSupportedForStepAsync(workflowStep.Resource, context.WorkflowUuid).ConfigureAwait(false))
             {
                 var overrideStatus = await this.stepOverrideCreator.CreateOverrideFromStepAsync(workflowStep, context).ConfigureAwait(false);
-                if (overrideStatus == OverrideStatus.Queued)
+                if (overrideStatus == Enums.OverrideBehavior.Feedback)
                 {
                     return WorkflowStepExecutionResult.WaitForEvent("Override request queued for DSM.");
                 }

@@ -3,7 +3,7 @@ namespace LanvaRen.UEM.WorkflowEngine.Timer
     using LanvaRen.UEM.WorkflowEngine.Enums;
     using LanvaRen.UEM.WorkflowEngine.Interfaces;
     using LanvaRen.UEM.WorkflowEngine.Models;
-    using Microsoft.Extensions.Logging;
+    using global::Microsoft.Extensions.Logging;
     using System;
     using System.Threading.Tasks;
     using System.Timers;

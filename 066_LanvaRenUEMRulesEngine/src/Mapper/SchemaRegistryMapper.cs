@@ -46,7 +46,7 @@ namespace LanvaRen.UEM.RulesEngine.Mapper
             return maps;
         }
 
-        public OperatorTypeMap GetTypeMap(string type, UemLogicalType logicalType = UemLogicalType.None)
+        public OperatorTypeMap GetTypeMap(string type, UemLogicalType logicalType = UemLogicalType.NONE)
         {
             string operatorRawMap = LoadOperatorTypeMap();
             var schemaRegistryMaps = GetSchemaRegistryMaps(operatorRawMap);
@@ -54,7 +54,7 @@ namespace LanvaRen.UEM.RulesEngine.Mapper
             SchemaRegistryMap typeMap = null;
             try
             {
-                if (logicalType != UemLogicalType.None)
+                if (logicalType != UemLogicalType.NONE)
                 {
                     // Single throws when zero or more than one entry matches, so duplicate rows
                     // for one type and logical type fail just like a missing one.
@@ -101,7 +101,7 @@ namespace LanvaRen.UEM.RulesEngine.Mapper
             typeMap.ArrayOperators = mapping.ArrayOperators?.Select(op => (Operator)Enum.Parse(typeof(Operator), op)).ToArray();
             // Null means no logical type; an empty string is not mapped to None and makes
             // Enum.Parse throw.
-            typeMap.UemLogicalType = mapping.LogicalType == null ? UemLogicalType.None : (UemLogicalType)Enum.Parse(typeof(UemLogicalType), mapping.LogicalType);
+            typeMap.UemLogicalType = mapping.LogicalType == null ? UemLogicalType.NONE : (UemLogicalType)Enum.Parse(typeof(UemLogicalType), mapping.LogicalType);
             return typeMap;
         }
 

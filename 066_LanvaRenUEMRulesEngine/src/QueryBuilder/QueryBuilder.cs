@@ -338,20 +338,14 @@ namespace LanvaRen.UEM.RulesEngine.QueryBuilder
             
             switch (logicalType)
             {
-                case UemLogicalType.Datetime:
-                    // The cast throws InvalidCastException if a Datetime attribute receives
+                case UemLogicalType.ISO_8601_UTC:
+                    // The cast throws InvalidCastException if a date-time attribute receives
                     // anything other than a DateTimeOffset.
                     return ((DateTimeOffset)value).ToString(Iso8601Format, CultureInfo.InvariantCulture);
-                case UemLogicalType.Duration:
+                case UemLogicalType.UUID:
                     return value.ToString();
-                case UemLogicalType.Duid:
-                    // Duid values are wrapped in backticks.
-                    return $"`{value}`";
-                case UemLogicalType.Uuid:
-                    return value.ToString();
-                case UemLogicalType.Ipv4:
-                case UemLogicalType.MAC:
-                case UemLogicalType.Version:
+                case UemLogicalType.IP_ADDRESS_V4:
+                case UemLogicalType.VERSION:
                     return Serialize(value);
                 default:
                     return Serialize(value);

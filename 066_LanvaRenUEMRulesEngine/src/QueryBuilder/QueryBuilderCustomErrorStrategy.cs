@@ -13,14 +13,14 @@ namespace LanvaRen.UEM.RulesEngine.QueryBuilder
     {
         public static readonly QueryBuilderCustomErrorStrategy Instance = new QueryBuilderCustomErrorStrategy();
 
-        protected override void ReportInputMismatch(Parser recognizer, InputMismatchException e)
+        protected override void ReportInputMismatch(Antlr4.Runtime.Parser recognizer, InputMismatchException e)
         {
             // Throwing here aborts the parse at the first mismatch instead of letting ANTLR
             // recover and continue.
             throw new Exception(e.Message, e);
         }
 
-        protected override void ReportNoViableAlternative(Parser recognizer, NoViableAltException e)
+        protected override void ReportNoViableAlternative(Antlr4.Runtime.Parser recognizer, NoViableAltException e)
         {
             throw new Exception(e.Message, e);
         }

@@ -2,7 +2,7 @@ namespace LanvaRen.UEM.WorkflowEngine.EventHandler.Handlers
 {
     using LanvaRen.UEM.WorkflowEngine.EventHandler.Messages.Steps.Schedule;
     using LanvaRen.UEM.WorkflowEngine.Interfaces;
-    using Microsoft.Extensions.Logging;
+    using global::Microsoft.Extensions.Logging;
     using System.Threading.Tasks;
 
     public class HandleWorkflowStepSuccess : IWorkflowStepEventHandler<WorkflowStepSuccessEvent>

@@ -1,5 +1,9 @@
 namespace LanvaRen.UEM.WorkflowEngine.Services.Overrides
 {
+    using System;
+    using System.Threading.Tasks;
+    using System.Collections.Generic;
+    using System.Linq;
     using LanvaRen.UEM.DesiredStateManagement.Messaging.Contracts.Enums;
     using LanvaRen.UEM.DesiredStateManagement.Messaging.Contracts.Overrides;
     using LanvaRen.UEM.DesiredStateManagement.Messaging.Contracts.Policy;
@@ -11,7 +15,7 @@ namespace LanvaRen.UEM.WorkflowEngine.Services.Overrides
     using LanvaRen.UEM.WorkflowEngine.Interfaces.Host;
     using LanvaRen.UEM.WorkflowEngine.Interfaces.Overrides;
     using EnsureThat;
-    using Microsoft.Extensions.Logging;
+    using global::Microsoft.Extensions.Logging;
     using OverrideBehavior = LanvaRen.UEM.WorkflowEngine.Enums.OverrideBehavior;
 
     /// <summary>
@@ -141,7 +145,7 @@ namespace LanvaRen.UEM.WorkflowEngine.Services.Overrides
                         Target = requestModel.Target,
                         ResourceUuid = requestModel.ResourceUuid,
                         ResourceType = requestModel.ResourceType,
-                        Status = OverrideStatus.Active,
+                        Status = OverrideStatus.PENDING,
                         MetaData = requestModel.Metadata,
                         TenantUuid = requestModel.TenantUuid,
                     },

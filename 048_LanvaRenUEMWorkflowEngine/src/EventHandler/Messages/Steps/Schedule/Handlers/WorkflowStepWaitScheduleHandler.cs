@@ -2,7 +2,7 @@ namespace LanvaRen.UEM.WorkflowEngine.EventHandler.Messages.Steps.Schedule.Handl
 {
     using LanvaRen.UEM.WorkflowEngine.EventHandler.Messages.Steps;
     using LanvaRen.UEM.WorkflowEngine.Interfaces;
-    using Microsoft.Extensions.Logging;
+    using global::Microsoft.Extensions.Logging;
     using System.Threading.Tasks;
 
     public class WorkflowStepWaitScheduleHandler : IWorkflowStepScheduleHandler<WorkflowStepWaitSchedule>

@@ -3,7 +3,7 @@ namespace LanvaRen.UEM.WorkflowEngine.EventHandler.Messages.Steps.Schedule.Handl
     using LanvaRen.UEM.WorkflowEngine.Enums;
     using LanvaRen.UEM.WorkflowEngine.EventHandler.Messages.Steps;
     using LanvaRen.UEM.WorkflowEngine.Interfaces;
-    using Microsoft.Extensions.Logging;
+    using global::Microsoft.Extensions.Logging;
     using System.Linq;
     using System.Threading.Tasks;
 

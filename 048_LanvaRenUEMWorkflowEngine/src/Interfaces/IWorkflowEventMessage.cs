@@ -1,0 +1,6 @@
+namespace LanvaRen.UEM.WorkflowEngine.Interfaces
+{
+    public interface IWorkflowEventMessage : IMessage
+    {
+    }
+}

@@ -1,0 +1,113 @@
+using System;
+using System.Collections.Generic;
+using LanvaRen.UEM.RulesEngine;
+using LanvaRen.UEM.RulesEngine.Enums;
+using LanvaRen.UEM.RulesEngine.ExpressionTrees;
+using LanvaRen.UEM.RulesEngine.QueryBuilder;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Agent.Tests.RulesEngine
+{
+    public class RulesEngineTests
+    {
+        private sealed class Key : IRuleIdentifier
+        {
+            public override string ToString() => "rule";
+        }
+
+        private const string Failed = "event_ns.snapshot_failed.";
+
+        private static readonly JToken Device = JToken.Parse(@"{ ""device"": {
+            ""name"": ""LAPTOP-42"", ""ram"": 16, ""cpu_load"": 0.75, ""encrypted"": true,
+            ""uuid"": ""5b3c1f0e-2a4d-4c8e-9f10-1234567890ab"", ""os_version"": ""10.0.19045"",
+            ""enrolled_on"": ""2024-01-05T10:30:00+00:00"", ""ip"": ""10.0.0.7"", ""tags"": [""finance"", ""emea""] } }");
+
+        private static Result<CompiledRule<Key, Func<JToken, IDictionary<string, object>, IEvaluationDebugLogger, bool>>> Compile(
+            IRulesEngine<Func<JToken, IDictionary<string, object>, IEvaluationDebugLogger, bool>, JToken, bool> engine, string expression)
+            => engine.Compile(new Rule<Key> { Key = new Key(), Expression = expression });
+
+        [Theory]
+        [InlineData(RulesEngineFactory.EngineType.Linq)]
+        [InlineData(RulesEngineFactory.EngineType.ExpressionTree)]
+        public void Rule_expressions_evaluate_against_an_entity(RulesEngineFactory.EngineType engineType)
+        {
+            var engine = RulesEngineFactory.GetRulesEngine<JToken>(engineType);
+            var expected = new Dictionary<string, bool>
+            {
+                ["device.ram >= 8"] = true,
+                ["device.ram < 8"] = false,
+                ["device.cpu_load > 0.8"] = false,
+                ["device.name == \"LAPTOP-42\""] = true,
+                ["device.encrypted == false"] = false,
+                ["device.uuid == 5b3c1f0e-2a4d-4c8e-9f10-1234567890ab"] = true,
+                ["device.os_version > 10.0.19041"] = true,
+                ["device.os_version >= 10.0.19046"] = false,
+                ["device.enrolled_on < 2024-01-05T09:00:00+00:00"] = false,
+                ["device.ip == `10.0.0.7`"] = true,
+                ["device.name LIKE \"lap%-4_\""] = false,
+                ["device.name LIKE \"LAP%-4_\""] = true,
+                ["device.name NOT LIKE \"DESK%\""] = true,
+                ["device.name IN [\"DESK-1\", \"laptop-42\"]"] = true,
+                ["device.ram NOT IN [4, 8, 16]"] = false,
+                ["device.tags CONTAINS [\"finance\", \"apac\"]"] = false,
+                ["device.tags INTERSECTS [\"apac\", \"emea\"]"] = true,
+                ["NOT NULL (device.name)"] = true,
+                ["device.ram < 8 or device.encrypted == true"] = true,
+                ["device.ram == 16 OR device.ram == 8 AND device.encrypted == false"] = true,
+                ["(device.ram == 16 OR device.ram == 8) AND device.encrypted == false"] = false,
+                ["device.ram >= 8 AND !(device.name == \"DESK-1\")"] = true,
+            };
+
+            foreach (var rule in expected)
+            {
+                var compiled = Compile(engine, rule.Key);
+                Assert.True(compiled.Success, rule.Key + ": " + compiled.Error);
+                Assert.True(rule.Value == engine.Evaluate(Device, compiled.Value).Value, rule.Key);
+            }
+        }
+
+        [Fact]
+        public void Expression_outside_the_grammar_fails_to_compile()
+        {
+            Assert.True(Compile(RulesEngineFactory.GetRulesEngine<JToken>(), "device.ram ==").Failure);
+
+            // The expression-tree engine collects the parser's errors and reports them.
+            var compiled = Compile(RulesEngineFactory.GetRulesEngine<JToken>(RulesEngineFactory.EngineType.ExpressionTree), "device.name LIKE 5");
+            Assert.True(compiled.Failure);
+            Assert.StartsWith("1:17 ", compiled.Error);
+        }
+
+        [Fact]
+        public void Query_builder_writes_a_rule_the_engine_compiles()
+        {
+            var query = QueryBuilderFactory.GetRuleEngineQueryBuilder<JToken>()
+                .Scoped(q => q.By(Failed + "error_code", Operator.Greater_Than, 5L, LogicOperator.OR)
+                              .By(Failed + "error_code", Operator.In, new[] { 1L, 2L }), LogicOperator.AND)
+                .Negate(q => q.By(Failed + "failure_message", Operator.Like, "disk%"), LogicOperator.AND)
+                .By(Failed + "schema_names", Operator.Contains, "device")
+                .Build();
+
+            Assert.Equal(
+                "(event_ns.snapshot_failed.error_code > 5 OR event_ns.snapshot_failed.error_code IN [1,2]) AND " +
+                "!(event_ns.snapshot_failed.failure_message LIKE \"disk%\") AND event_ns.snapshot_failed.schema_names CONTAINS [\"device\"]",
+                query);
+            Assert.True(Compile(RulesEngineFactory.GetRulesEngine<JToken>(), query).Success);
+        }
+
+        [Fact]
+        public void Query_builder_rejects_what_the_schema_or_grammar_forbids()
+        {
+            var builder = QueryBuilderFactory.GetRuleEngineQueryBuilder<JToken>();
+
+            Assert.Equal(QueryBuilderErrorCode.ATTRIBUTE_NOT_FOUND_IN_SCHEMA_REGISTRY,
+                Assert.Throws<QueryBuilderException>(() => builder.By(Failed + "missing", Operator.Equals, 5L)).ErrorCode);
+            Assert.Equal(QueryBuilderErrorCode.VALUE_TYPE_NOT_FOUND_IN_SCHEMA_REGISTRY,
+                Assert.Throws<QueryBuilderException>(() => builder.By(Failed + "error_code", Operator.Equals, "five")).ErrorCode);
+            Assert.Equal(QueryBuilderErrorCode.OPERATOR_CANNOT_BE_USED,
+                Assert.Throws<QueryBuilderException>(() => builder.By(Failed + "error_code", Operator.Like, 5L)).ErrorCode);
+            Assert.Equal(QueryBuilderErrorCode.QUERY_ENDS_WITH_LOGICAL_OPERATOR,
+                Assert.Throws<QueryBuilderException>(() => builder.By(Failed + "error_code", Operator.Equals, 5L, LogicOperator.AND).Build()).ErrorCode);
+        }
+    }
+}
