@@ -1,6 +1,7 @@
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
 using Microsoft.UI.Xaml.Hosting;
+using EvviNo.IntelligentHub.App.WinUI.Services;
 
 namespace EvviNo.IntelligentHub.App.WinUI
 {

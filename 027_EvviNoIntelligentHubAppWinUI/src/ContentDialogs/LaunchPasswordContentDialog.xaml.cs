@@ -13,7 +13,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.ContentDialogs
             this.InitializeComponent();
             // The view model must exist before the close handler is attached and the data is set
             // below.
-            ViewModel = ViewModelResolver.AutowireViewModel<App.Logic.ViewModels.Native.ILaunchPasswordContentDialogViewModel>(this);
+            ViewModel = ViewModelResolver.AutowireViewModel<Logic.ViewModels.Native.ILaunchPasswordContentDialogViewModel>(this);
 
             ViewModel.OnCloseDialog += OnCloseDialog;
             // The handler is attached before SetData so a close raised while data is being set is
@@ -22,7 +22,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.ContentDialogs
         }
 
 
-        public App.Logic.ViewModels.Native.ILaunchPasswordContentDialogViewModel ViewModel { get; private set; }
+        public Logic.ViewModels.Native.ILaunchPasswordContentDialogViewModel ViewModel { get; private set; }
 
         private void OnCloseDialog(object sender, EventArgs e)
         {

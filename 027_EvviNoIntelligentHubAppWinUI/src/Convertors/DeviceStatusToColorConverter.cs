@@ -72,7 +72,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.Convertors
         {
             // Read on every call, so a brush reflects the theme at the moment of conversion; a
             // theme change only shows once the binding re-evaluates.
-            bool isDarkMode = Helper.IsCurrentThemeDark();
+            bool isDarkMode = global::EvviNo.IntelligentHub.App.Logic.Utils.Helper.IsCurrentThemeDark();
 
             // A bool is checked before the map lookup and is not theme-adjusted: true gives the
             // same green and false the same red as the mapped good and bad states.

@@ -13,7 +13,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.UserControls
         public ActivityMonitor()
         {       
             this.InitializeComponent();
-            var isThemeDark = Helper.IsCurrentThemeDark();
+            var isThemeDark = global::EvviNo.IntelligentHub.App.Logic.Utils.Helper.IsCurrentThemeDark();
             // Exactly one animation container is visible, chosen by the theme active at
             // construction; a later theme change does not update it.
             AnimatedVisualPlayerContainerLight.Visibility = isThemeDark ? Visibility.Collapsed : Visibility.Visible;

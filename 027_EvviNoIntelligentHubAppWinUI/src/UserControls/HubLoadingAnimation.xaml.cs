@@ -13,7 +13,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.UserControls
             InitializeComponent();
 
             // Read once at construction; a later theme switch leaves the shown player unchanged.
-            bool currentTheme = Helper.IsCurrentThemeDark();
+            bool currentTheme = global::EvviNo.IntelligentHub.App.Logic.Utils.Helper.IsCurrentThemeDark();
             hubLoadingAnimationLight.Visibility = currentTheme ? Visibility.Collapsed : Visibility.Visible;
             hubLoadingAnimationDark.Visibility = currentTheme ? Visibility.Visible : Visibility.Collapsed;
         }
