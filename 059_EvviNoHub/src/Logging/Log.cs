@@ -12,6 +12,7 @@ using Serilog;
 using Serilog.Events;
 using Serilog.Extensions.Logging;
 using EvviNo.Hub.Shared;
+using ILogger = Microsoft.Extensions.Logging.ILogger;
 
 namespace EvviNo.Hub.Logging
 {
@@ -21,6 +22,8 @@ namespace EvviNo.Hub.Logging
         public const string ConsoleOutputTemplate = "{UtcTimestamp:yyyy-MM-ddTHH:mm:ss.ffff}Z [{ProcessId}:{ThreadId}] [{Level:u3}] {Message:l} {NewLine}{Exception}";
         public const LogLevel DefaultLogLevel = LogLevel.Debug;
         public const string DefaultSettingsFileName = "Logging.Default.json";
+        public const int DefaultRetentionDays = 14;
+        public const long DefaultFileSizeLimitBytes = 52428800; // 50 MiB
         public static bool StaticLogger { get; set; } = false; // Default is false to create a non-static logger isn't a singleton per class or parent class.
         public const string LogNameScopePropertyName = "EvviNo.Hub.Logging.Log.Name";
         private static ILogger logger;

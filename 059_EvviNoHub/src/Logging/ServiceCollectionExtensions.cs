@@ -17,7 +17,7 @@ using System.Linq;
 using System.Net.Http;
 using EvviNo.Hub.Shared;
 using System.Diagnostics.CodeAnalysis;
-using EvviNo.Hub.Sdk.ClientPlatform.CommonUtilities.Utils;
+using static EvviNo.Hub.Sdk.ClientPlatform.CommonUtilities.Utils;
 using Microsoft.Win32;
 
 namespace EvviNo.Hub.Logging
@@ -81,7 +81,7 @@ namespace EvviNo.Hub.Logging
         {
             var minLevel = MinimumLevel(new LoggerConfiguration(), Microsoft.Extensions.Logging.LogLevel.Debug);
             var mapSourcePrefixes = map?.SelectMany((m) => m.Item1 ?? Array.Empty<string>()).ToArray() ?? Array.Empty<string>();
-            var appName = Log.GetEntryOrExecutingAssemblyName(throwExceptionIfNull: false);
+            var appName = Log.GetEntryOrExecutingAssemblyName();
             logFileName = logFileName ?? $"{appName}-.log";
             logFileBasePath = logFileBasePath ?? Log.GetLogFolder(userApp);
             var logFile = Path.Combine(logFileBasePath, logFileName);
@@ -252,7 +252,7 @@ namespace EvviNo.Hub.Logging
                     {
                         foreach (var debugContext in debugContextCollection)
                         {
-                            DebugContextHelper.DebugContextValue |= (uint)debugContext;
+                            DebugContextValue |= (uint)debugContext;
                         }
                     }
                 }

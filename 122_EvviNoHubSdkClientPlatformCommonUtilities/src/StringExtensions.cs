@@ -9,5 +9,10 @@ namespace EvviNo.Hub.Sdk.ClientPlatform.CommonUtilities
         /// True for a null or empty string.
         /// </summary>
         public static bool IsNullOrEmpty(this string value) => string.IsNullOrEmpty(value);
+
+        /// <summary>
+        /// True for null or no bytes.
+        /// </summary>
+        public static bool IsNullOrEmpty(this byte[] value) => value == null || value.Length == 0;
     }
 }
