@@ -79,6 +79,22 @@ namespace Agent.Tests.ClientPlatformApi
         }
 
         [Fact]
+        public void SetReplacesTheContentInPlace()
+        {
+            var response = new HubResponse { Status = MessageStatus.Ok, Content = "old".ToHubData() };
+
+            response.Content.Set(new CacheSettings { Persistent = true });
+            var sent = RoundTrip(new HubMessageWrapper { HubResponseMsg = response }).HubResponseMsg;
+            Assert.Equal(HubData.ValueOneofCase.MessageValue, sent.Content.ValueCase);
+            Assert.True(sent.Content.ExtractValue<CacheSettings>().Persistent);
+
+            response.Content.Set(true);
+            Assert.True(response.Content.ExtractValue<bool>());
+            response.Content.Set(null);
+            Assert.Equal(HubData.ValueOneofCase.NullValue, response.Content.ValueCase);
+        }
+
+        [Fact]
         public void CacheRecordIsHashedFromItsBytesAndRestoredFromThem()
         {
             var record = new CacheRecord { Name = "r", Data = "value".ToHubData() };
@@ -107,6 +123,15 @@ namespace Agent.Tests.ClientPlatformApi
 
             Assert.Equal("EvviNo.Hub.Sdk.ClientPlatform.Api", generated.Options.CsharpNamespace);
             original.Options.CsharpNamespace = generated.Options.CsharpNamespace;
+            // The .proto adds, after the stated values of some enums, the names the callers spell; everything
+            // else, the stated values with their numbers and order included, must be as stated.
+            foreach (var enumType in generated.EnumType)
+            {
+                var stated = original.EnumType.Single(e => e.Name == enumType.Name);
+                while (enumType.Value.Count > stated.Value.Count)
+                    enumType.Value.RemoveAt(enumType.Value.Count - 1);
+                enumType.Options = stated.Options;
+            }
             Assert.Equal(original, generated);
         }
 

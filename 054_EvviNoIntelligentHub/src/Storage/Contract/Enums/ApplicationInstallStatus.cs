@@ -34,6 +34,31 @@ namespace EvviNo.IntelligentHub.Storage.Contract.Enums
 		DownloadScheduled,
 		InstallScheduled,
 		PendingReboot,
-		Deferred
+		Deferred,
+		AbortPending,
+		Cancelled,
+		Cancelling,
+		Completed,
+		Decoded,
+		Decoding,
+		DeployFailed,
+		DownloadedWaiting,
+		InstallingDependent,
+		NotApplicable,
+		NotInstalled,
+		Paused,
+		PreparedToDecode,
+		ReadyToInstall,
+		Removed,
+		Retrying,
+		RetryingUnInstall,
+		StagingFailed,
+		UninstallPending,
+		UninstallProcessing,
+		WaitingForNetwork,
+		// Other spellings of the statuses above, used by the callers.
+		FailedToInstall = InstallFailed,
+		FailedToUnInstall = UninstallFailed,
+		PendingReBoot = PendingReboot
 	}
 }
