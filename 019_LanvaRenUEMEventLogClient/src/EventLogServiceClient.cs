@@ -24,6 +24,9 @@ using Polly;
 
 namespace LanvaRen.UEM.EventLog.Client
 {
+    using EventLog = LanvaRen.UEM.SchemaRegistry.V1.Uem.EventLog;
+    using ErrorResponse = LanvaRen.UEM.EventLog.Client.Response.ErrorResponse;
+
     public class EventLogServiceClient : IEventLogServiceClient, IEventLogServiceReadClient,
         IEventLogServiceReadClientPointInTime, IEventLogServiceWriteClient, ISysLogCacheClient
     {

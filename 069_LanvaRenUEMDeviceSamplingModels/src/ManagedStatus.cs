@@ -213,5 +213,9 @@ namespace LanvaRen.UEM.DeviceSampling.Models
         /// Install Scheduled
         /// </summary>
         InstallScheduled = 51,
+        /// <summary>
+        /// Installed (as reported back by a scheduled app installation)
+        /// </summary>
+        INSTALLED = 52,
     }
 }

@@ -130,7 +130,7 @@ namespace LanvaRen.UEM.EventLog.Client.Builder
                 throw new ArgumentException("invalid admin user adminUserId or adminUserName");
             }
 
-            this.eventLog.ActorType = ActorTypes.User;
+            this.eventLog.ActorType = ActorTypes.USER;
             // The user id is set even when it is null or empty, as long as a name was given.
             this.eventLog.SetActorUserId(adminUserId);
             this.eventLog.SetActorIdentifier(adminUuid);
@@ -158,7 +158,7 @@ namespace LanvaRen.UEM.EventLog.Client.Builder
         /// </summary>
         public IDeviceBuilder WithSystemActor()
         {
-            this.eventLog.ActorType = ActorTypes.System;
+            this.eventLog.ActorType = ActorTypes.SYSTEM;
             this.eventLog.SetImpersonatingActor(Admin);
             return this;
         }

@@ -14,5 +14,11 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         SYSTEM_ADMIN = 1,
         [global::ProtoBuf.ProtoEnum(Name = "UEM_ACTOR_TYPES_ADMIN")]
         ADMIN = 2,
+        [global::ProtoBuf.ProtoEnum(Name = "UEM_ACTOR_TYPES_USER")]
+        USER = 3,
+        [global::ProtoBuf.ProtoEnum(Name = "UEM_ACTOR_TYPES_SYSTEM")]
+        SYSTEM = 4,
+        [global::ProtoBuf.ProtoEnum(Name = "UEM_ACTOR_TYPES_DSM_SYSTEM")]
+        DSM_SYSTEM = 5,
     }
 }
