@@ -1,3 +1,4 @@
+using EvviNo.Hub.DeviceState;
 using System;
 using System.Collections.Generic;
 using LanvaRen.UEM.DesiredStateManagement.Entity.DeviceState;

@@ -1,5 +1,5 @@
 using System;
-using Ensure.That;
+using EnsureThat;
 
 namespace LanvaRen.UEM.DesiredStateManagement.Entity
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using LanvaRen.UEM.DesiredStateManagement.Entity.DeviceState;
 using LanvaRen.UEM.DesiredStateManagement.Extensions;
-using Ensure.That;
+using EnsureThat;
 
 namespace LanvaRen.UEM.DesiredStateManagement.Entity
 {

@@ -1,6 +1,6 @@
 using System;
 using LanvaRen.UEM.DesiredStateManagement.Entity.DeviceState;
-using Ensure.That;
+using EnsureThat;
 
 namespace LanvaRen.UEM.DesiredStateManagement.Entity
 {

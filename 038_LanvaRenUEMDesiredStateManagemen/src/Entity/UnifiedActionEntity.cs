@@ -1,5 +1,4 @@
 using System;
-using LanvaRen.UEM.DesiredStateManagement.Entity.ActionsEngine;
 
 namespace LanvaRen.UEM.DesiredStateManagement.Entity
 {

@@ -1,4 +1,3 @@
-using LanvaRen.UEM.DesiredStateManagement.Entity.AssignmentEngine;
 using System;
 using System.ComponentModel.DataAnnotations.Schema;
 

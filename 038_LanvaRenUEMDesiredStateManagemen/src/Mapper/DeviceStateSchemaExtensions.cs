@@ -1,9 +1,10 @@
+using EvviNo.Hub.DeviceState;
+using ManagedStatus = LanvaRen.UEM.DeviceSampling.Models.ManagedStatus;
 using LanvaRen.UEM.DesiredStateManagement.Entity;
 using LanvaRen.UEM.DesiredStateManagement.Entity.DeviceState;
 using LanvaRen.UEM.DesiredStateManagement.Extensions;
 using LanvaRen.UEM.DesiredStateManagement.Messaging.Contracts;
 using LanvaRen.UEM.DesiredStateManagement.Messaging.Contracts.Onboarding;
-using LanvaRen.UEM.DesiredStateManagement.Messaging.Contracts.SoftwareUpdate;
 using LanvaRen.UEM.DesiredStateManagement.Utilities;
 using EnsureThat;
 using Newtonsoft.Json;
@@ -20,6 +21,10 @@ using LanvaRen.UEM.SchemaRegistry.V1.DeviceNs;
 using SupportedDeviceOwnership = LanvaRen.UEM.SchemaRegistry.V1.Uem.SupportedDeviceOwnership;
 using SupportedEnrollmentManagedBy = LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SupportedEnrollmentManagedBy;
 using SupportedEnrollmentMode = LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SupportedEnrollmentMode;
+using TargetedSystemUpdate = LanvaRen.UEM.DesiredStateManagement.Entity.DeviceState.TargetedSystemUpdate;
+using SnakeCaseNamingStrategy = Newtonsoft.Json.Serialization.SnakeCaseNamingStrategy;
+using Application = LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.Application;
+using OsUpdate = LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.OsUpdate;
 using SupportedEnrollmentTarget = LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SupportedEnrollmentTarget;
 
 namespace LanvaRen.UEM.DesiredStateManagement.Mapper
@@ -29,7 +34,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Mapper
     /// </summary>
     public static class DeviceStateSchemaExtensions
     {
-        private static readonly JsonSerializer DefaultJsonSerializer = JsonSerializer.Create(new JsonSerializerSettings
+        internal static readonly JsonSerializer DefaultJsonSerializer = JsonSerializer.Create(new JsonSerializerSettings
         {
             NullValueHandling = NullValueHandling.Ignore,
             ContractResolver = new DefaultContractResolver()
@@ -341,7 +346,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Mapper
             LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.Application application, bool isApplicationInstalled)
         {
             var managementStatus = application.Management.Status.ToString()
-                .ToEnum<ManagedApplicationListSample.ManagedStatus>();
+                .ToEnum<ManagedStatus>();
 
             if (!isApplicationInstalled && ManagedStatusHelper.IsInstallationFailed(managementStatus))
             {
@@ -374,7 +379,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Mapper
             {
                 BundleIdentifier = application.BundleIdentifier,
                 Status = application.Management.Status.ToString()
-                    .ToEnum<ManagedApplicationListSample.ManagedStatus>(),
+                    .ToEnum<ManagedStatus>(),
                 AppDeploymentVersionUUID = application.Management.DeploymentVersionUuid.GetValueOrDefault().ToString(),
                 BuildVersion = application.VersionIdentifier?.ToString(),
                 Version = application.Version?.ToString(),

@@ -42,7 +42,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Messaging
         /// </summary>
         /// <param name="error"></param>
         /// <returns></returns>
-        public Task OnErrorAsync(Exception error, CancellationToken token = default)
+        public Task OnErrorAsync(System.Exception error, CancellationToken token = default)
         {
             logger.LogError(error, "{tag} : Exception occured while processing message for workflow step status", tag);
 

@@ -13,6 +13,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using OverrideModel = LanvaRen.UEM.DesiredStateManagement.Entity.Overrides.OverrideModel;
 using ActionStatus = LanvaRen.UEM.DesiredStateManagement.Messaging.Contracts.Enums.ActionStatus;
 using Policy = LanvaRen.UEM.DesiredStateManagement.Messaging.Contracts.Policy;
 using ResourceType = LanvaRen.UEM.DesiredStateManagement.Messaging.Contracts.Enums.ResourceType;

@@ -11,10 +11,10 @@ namespace LanvaRen.UEM.DesiredStateManagement.Messaging
         Task ProcessActionResultsForFeedbackAsync(IEnumerable<ResourceActionResult> resourceActionResults, IEnumerable<DesiredResource> desiredResources,
             System.Guid deviceUuid, System.Guid userUuid, System.Guid tenantUuid, CancellationToken cancellationToken);
 
-        Task ProcessResourcesAndOverridesForFeedbackAsync(IEnumerable<(DesiredResource, IEnumerable<OverrideModel>)> resourcesAndOverrides, 
+        Task ProcessResourcesAndOverridesForFeedbackAsync(IEnumerable<(DesiredResource resource, IEnumerable<OverrideModel> overrides)> resourcesAndOverrides, 
             System.Guid deviceUuid, System.Guid userUuid, System.Guid tenantUuid, CancellationToken cancellationToken);
         
-        void ProcessBlockedOverridesForFeedback(IEnumerable<(OverrideModel, OverrideModel)> overrideModels, System.Guid deviceUuid,
+        void ProcessBlockedOverridesForFeedback(IEnumerable<(OverrideModel resourceOverride, OverrideModel complianceOverride)> overrideModels, System.Guid deviceUuid,
             System.Guid userUuid, CancellationToken cancellationToken);
     }
 }

@@ -11,7 +11,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Result
 
         public string Reason { get; }
 
-        public Exception Exception { get; }
+        public System.Exception Exception { get; }
 
         public static readonly ErrorInformation None =
             new ErrorInformation(ResultErrorCode.NoError, "");
@@ -22,7 +22,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Result
             this.Reason = reason;
         }
 
-        public ErrorInformation(Exception exception)
+        public ErrorInformation(System.Exception exception)
         {
             this.ErrorCode = ResultErrorCode.ExceptionOccurred;
             this.Reason = exception.Message;

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using static LanvaRen.UEM.DesiredStateManagement.Entity.DeviceState.ManagedApplicationListSample;
+using ManagedStatus = LanvaRen.UEM.DeviceSampling.Models.ManagedStatus;
 
 namespace LanvaRen.UEM.DesiredStateManagement.Utilities
 {

@@ -1,4 +1,4 @@
-using LanvaRen.UEM.DesiredStateManagement.Entity.DeviceState.ManagedApplicationListSample;
+using ManagedStatus = LanvaRen.UEM.DeviceSampling.Models.ManagedStatus;
 using LanvaRen.UEM.DesiredStateManagement.Entity.Scheduler;
 using LanvaRen.UEM.DesiredStateManagement.Utilities;
 
@@ -31,7 +31,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Entity.ConflictResolution
 
         public override bool IsResourceInstalled()
         {
-            return ManagedStatus == (int)DeviceState.ManagedApplicationListSample.ManagedStatus.INSTALLED;
+            return ManagedStatus == (int)global::LanvaRen.UEM.DeviceSampling.Models.ManagedStatus.INSTALLED;
         }
     }
 }

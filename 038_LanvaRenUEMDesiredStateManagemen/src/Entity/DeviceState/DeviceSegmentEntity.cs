@@ -1,3 +1,4 @@
+using EvviNo.Hub.DeviceState;
 using LanvaRen.UEM.DesiredStateManagement.Entity.Entitlements;
 using System.Diagnostics.CodeAnalysis;
 

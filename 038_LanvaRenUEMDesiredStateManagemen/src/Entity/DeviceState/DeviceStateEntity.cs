@@ -1,3 +1,4 @@
+using EvviNo.Hub.DeviceState;
 using LanvaRen.UEM.SchemaRegistry.V1.Uem;
 using System;
 using System.Diagnostics.CodeAnalysis;

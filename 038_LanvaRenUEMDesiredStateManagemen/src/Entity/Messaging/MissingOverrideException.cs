@@ -4,7 +4,7 @@ using System.Runtime.Serialization;
 namespace LanvaRen.UEM.DesiredStateManagement.Entity.Messaging;
 
 [Serializable]
-public class MissingOverrideException : Exception
+public class MissingOverrideException : System.Exception
 {
     public MissingOverrideException(Guid deviceUuid, Guid userUuid, string message)
         : base(message)

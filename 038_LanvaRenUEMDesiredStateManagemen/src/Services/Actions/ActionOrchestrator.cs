@@ -71,7 +71,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Actions
                     logger.LogInformation("Actions executed for the resource type {ResourceType}, for a total number of resources {Count}. Details - {@Result}", resourceAction.Key, resourceActionCount, resultPerResourceType);
                 }
                 // Catch block will catch all exceptions
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     logger.LogError(ex, "Actions execution failed for resource type {ResourceType}, for a total number of resources {Count}.", resourceAction.Key, resourceActionCount);
                 }

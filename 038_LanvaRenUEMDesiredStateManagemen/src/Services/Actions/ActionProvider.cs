@@ -169,7 +169,7 @@ public class ActionProvider(IActionRepository actionRepository) : IActionProvide
         return await actionRepository.UpdateActionAndActionStatusAsync(actionEntities, actionStatusesToBeUpdated, cancellationToken).ConfigureAwait(false);
     }
 
-    public async Task<(IEnumerable<ActionStatusUpdateResult> updateResults, IEnumerable<AdminActionUpdateStatusResult> adminActionUpdateResults)> UpdateActionsStatusV2Async(Guid tenantUuid, ActionStatusUpdateRequest request, CancellationToken cancellationToken)
+    public async Task<(IEnumerable<ActionStatusUpdateResult>, IEnumerable<AdminActionUpdateStatusResult>)> UpdateActionsStatusV2Async(Guid tenantUuid, ActionStatusUpdateRequest request, CancellationToken cancellationToken)
     {
       Ensure.That(request).IsNotNull();
       CollectionEnsureHelper.EnsureThatHasItems(request.ActionStatuses, nameof(request.ActionStatuses), options => options.WithMessage("UpdateActionsStatusV2Async : Received empty Actions statuses to be updated"));

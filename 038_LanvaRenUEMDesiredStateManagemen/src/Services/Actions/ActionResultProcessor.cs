@@ -39,7 +39,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Actions
                 await dsmFeedbackProcessor.ProcessActionResultsForFeedbackAsync(filteredResourceActionResults, desiredResources, deviceUuid, userUuid, tenantUuid, cancellationToken).ConfigureAwait(false);
                 await crFeedbackProcessor.ProcessActionAckForConflictResolutionAsync(filteredResourceActionResults, deviceUuid, userUuid, tenantUuid, cancellationToken).ConfigureAwait(false);
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 logger.LogError(ex, "Error occurred while processing action results {@ResoureActionResults} for {DeviceUuid} and {UserUuid}", resourceActionResult, deviceUuid, userUuid);
             }

@@ -198,7 +198,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Actions
             }
         }
 
-        private async Task ProcessActionResultsAsync(
+        private async Task ProcessActionResultsCoreAsync(
             IEnumerable<ResourceActionResult> actionResults,
             IEnumerable<DesiredResource> desiredResources,
             Guid deviceUuid,
@@ -219,7 +219,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Actions
                     cancellationToken)
                     .ConfigureAwait(false);
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 logger.LogError(ex, "Processing {@ActionResults} failed.", actionResults);
             }
@@ -285,7 +285,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Actions
                 await PublishActionEvents(actionStoreEntities, new List<DeviceStateEntity> { deviceStateEntity }, cancellationToken)
                     .ConfigureAwait(false);
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 logger.LogError(ex, "Failed to update the IN_PROGRESS status for actions - {@Actions}", actionResults);
             }
@@ -300,7 +300,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Actions
 
             return existingAction.Status != requestAction.Status && (
                     string.IsNullOrWhiteSpace(existingVersion) ||
-                    VersionHelper.Equals(existingVersion, requestActionVersion, includeBuildRevision: false));
+                    VersionHelper.Equals(existingVersion, requestActionVersion, ignoreCase: false));
         }
     }
 }

@@ -1,21 +1,11 @@
 using LanvaRen.UEM.DesiredStateManagement.Entity;
 using LanvaRen.UEM.DesiredStateManagement.Entity.Action;
-using LanvaRen.UEM.DesiredStateManagement.Entity.Base;
-using LanvaRen.UEM.DesiredStateManagement.Entity.DesiredState;
 using LanvaRen.UEM.DesiredStateManagement.Entity.DeviceState;
-using LanvaRen.UEM.DesiredStateManagement.Entity.ResourceMetadata;
 using LanvaRen.UEM.DesiredStateManagement.Extensions;
-using LanvaRen.UEM.DesiredStateManagement.Repository.Action;
-using LanvaRen.UEM.DesiredStateManagement.Repository.ResourceMetadata;
 using LanvaRen.UEM.DesiredStateManagement.Result;
-using LanvaRen.UEM.DesiredStateManagement.Services.Condition;
 using LanvaRen.UEM.DesiredStateManagement.Services.DesiredState;
 using LanvaRen.UEM.DesiredStateManagement.Services.EventLog;
-using LanvaRen.UEM.DesiredStateManagement.Services.Target;
 using LanvaRen.UEM.DesiredStateManagement.Utilities;
-using LanvaRen.UEM.DesiredStateManagement.Validators;
-using LanvaRen.UEM.DesiredStateManagement.Validators.Action;
-using LanvaRen.UEM.DesiredStateManagement.Validators.DesiredState;
 using FluentResults;
 using Newtonsoft.Json;
 using System;
@@ -25,9 +15,6 @@ using System.Linq;
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
-using LanvaRen.UEM.DesiredStateManagement.Telemetry;
-using LanvaRen.UEM.EventLog.Client.Enum;
-using LanvaRen.UEM.EventLog.Client.Model;
 using Action = LanvaRen.UEM.DesiredStateManagement.Entity.Action.ActionModel;
 
 namespace LanvaRen.UEM.DesiredStateManagement.Services.Actions
@@ -63,7 +50,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Actions
                 {
                     var actionToBeProcessed = ActionStatusQualifyForUpdate(matchedAction, reprocessActionTimeInterval);
                     var (isActionUpdateRequired, updateSources) = IsActionUpdateRequired(matchedAction.currentAction, matchedAction.updatedAction);
-                    return (matchedAction.updatedAction, matchedAction.currentAction, actionToBeProcessed, isActionUpdateRequired, updateSources);
+                    return (matchedAction.updatedAction, existingAction: matchedAction.currentAction, checkCommandExecution: actionToBeProcessed, isActionUpdateRequired, updateSources);
                 }).ToList();
 
             // 1) Determine actions which have to be updated
@@ -214,7 +201,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Actions
             var isUpdateRequired =
                 matchingSources.Any() ||
                 !existingAction.ActionType.EqualsIgnoreCase(action.ActionType) ||
-                VersionHelper.Equals(existingAction.Version, action.Version, ignoreUnknown: false, resourceType: existingAction.ResourceType) == false ||
+                VersionHelper.Equals(existingAction.Version, action.Version, ignoreCase: false, resourceType: existingAction.ResourceType) == false ||
                 isSourceNotComplete ||
                 !MetaDataUtility.DoesMetadataMatchWithExcludedKeyCriteria(existingAction.MetaData, action.MetaData);
 
@@ -240,7 +227,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Actions
                     actionsToBeUpdated.Add(action);
                 }
                 else if (!string.IsNullOrWhiteSpace(action.Version) && !string.IsNullOrWhiteSpace(resAction.Version)
-                && VersionHelper.Equals(action.Version, resAction.Version, ignoreUnknown: false, resourceType: action.ResourceType) == false)
+                && VersionHelper.Equals(action.Version, resAction.Version, ignoreCase: false, resourceType: action.ResourceType) == false)
                 {
                     faults.Add(new BulkResponseFault<ResourceActionStatusRequest>(resAction,
                         $"Version provided for the resource {resAction.ResourceUuid} does not match the version (Version : {action.Version}) in the action store."));

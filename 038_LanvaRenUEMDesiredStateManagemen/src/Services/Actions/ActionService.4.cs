@@ -157,7 +157,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Actions
                             .LoadAllActionsAsync(new List<Guid> { deviceUuid }, cancellationToken)
                             .ConfigureAwait(false);
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 logger.LogError(
                 "Exception encountered while fetching records from DB for event log publish {@exp}", ex);

@@ -15,27 +15,11 @@ using System.Threading;
 using System.Threading.Tasks;
 using LanvaRen.UEM.DesiredStateManagement.Entity;
 using LanvaRen.UEM.DesiredStateManagement.Entity.Action;
-using LanvaRen.UEM.DesiredStateManagement.Entity.ActionRequestOnHold;
 using LanvaRen.UEM.DesiredStateManagement.Entity.AdminActions;
-using LanvaRen.UEM.DesiredStateManagement.Entity.Appointments;
 using LanvaRen.UEM.DesiredStateManagement.Entity.DeviceState;
 using LanvaRen.UEM.DesiredStateManagement.Extensions;
-using LanvaRen.UEM.DesiredStateManagement.FireAndForgetMessages.ActionProcessor.Messages;
-using LanvaRen.UEM.DesiredStateManagement.FireAndForgetMessages.DeviceModel.Messages;
-using LanvaRen.UEM.DesiredStateManagement.FireAndForgetMessages.DeviceModelBulk.Messages;
-using LanvaRen.UEM.DesiredStateManagement.Queries.Actions.ActionStatus;
-using LanvaRen.UEM.DesiredStateManagement.Queries.Actions.ActionStatus.QueryHandlers;
-using LanvaRen.UEM.DesiredStateManagement.Queries.Versions;
 using LanvaRen.UEM.DesiredStateManagement.Result;
 using LanvaRen.UEM.DesiredStateManagement.Services;
-using LanvaRen.UEM.DesiredStateManagement.Services.Ensurers;
-using LanvaRen.UEM.DesiredStateManagement.Shared;
-using LanvaRen.UEM.DesiredStateManagement.Shared.Extensions;
-using LanvaRen.UEM.DesiredStateManagement.Shared.Logging;
-using LanvaRen.UEM.DesiredStateManagement.Shared.Models.Schema;
-using LanvaRen.UEM.EntitlementService.Model;
-using LanvaRen.UEM.MultiTenancy;
-using LanvaRen.UEM.SchemaRegistry.Model.ResourceState;
 using EnsureThat;
 using FluentResults;
 using Microsoft.Extensions.DependencyInjection;
@@ -53,7 +37,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Actions
         /// <summary>
         /// Processes a single action request
         /// </summary>
-        public async Task<List<ActionModel>> ProcessActionAsync(ActionRequest actionRequest, double reprocessActionTimeInterval, CancellationToken cancellationToken)
+        public async Task<List<ActionModel>> ProcessActionsAsync(ActionRequest actionRequest, double reprocessActionTimeInterval, CancellationToken cancellationToken)
         {
             // These checks run before the request is wrapped, so a null request, a null device
             // state or a default tenant uuid fails here rather than inside the bulk path.
@@ -68,7 +52,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Actions
         /// <summary>
         /// Deletes Actions and Overrides Bulk
         /// </summary>
-        public async Task<BulkResponse<ResourceActionOrOverrideDelete>> DeleteActionsAndOverridesBulkAsync(ResourceActionOrOverrideDeleteRequest deleteRequest, bool deleteOnetimeOverrides, DeviceStateEntity deviceStateEntity, CancellationToken cancellationToken)
+        public async Task<BulkResponse<ResourceActionOrOverrideDelete>> DeleteActionsAsync(ResourceActionOrOverrideDeleteRequest deleteRequest, bool deleteOnetimeOverrides, DeviceStateEntity deviceStateEntity, CancellationToken cancellationToken)
         {
             Ensure.That(deleteRequest, nameof(deleteRequest)).IsNotNull();
 
@@ -133,7 +117,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Actions
         /// <summary>
         /// GetActionStatusByTarget
         /// </summary>
-        public async Task<List<ActionModel>> GetActionStatusByTarget(string target, IEnumerable<ActionStatus> statuses, Guid deviceUuid, Guid tenantUuid, Guid userUuid, CancellationToken cancellationToken)
+        public async Task<List<ActionModel>> GetActionsAsync(Guid userUuid, Guid deviceUuid, Guid tenantUuid, IEnumerable<ActionStatus> statuses, CancellationToken cancellationToken, string target = null)
         {
             Ensure.That(deviceUuid, nameof(deviceUuid)).IsNotDefault();
             Ensure.That(tenantUuid, nameof(tenantUuid)).IsNotDefault();

@@ -1,4 +1,3 @@
-using LanvaRen.UEM.DesiredStateManagement.Constants;
 using LanvaRen.UEM.DesiredStateManagement.Entity;
 using LanvaRen.UEM.DesiredStateManagement.Entity.Action;
 using LanvaRen.UEM.DesiredStateManagement.Entity.DeviceState;
@@ -33,13 +32,13 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Actions
                     .ConfigureAwait(false);
                 logger.LogDebug("Purged {PurgedActionsCount} stale actions with {queryFilterAttributes}.", deletedCount, queryFilterAttributes);
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 logger.LogError(ex, "An error occurred while purging stale actions with {queryFilterAttributes}.", queryFilterAttributes);
             }
         }
 
-        public async Task<List<UnifiedActionModel>> GetActionsAsync(IEnumerable<ActionsQueryRequest> actionQueries,
+        public async Task<List<UnifiedActionModel>> QueryActionsByFilterCriteriaAsync(IEnumerable<ActionsQueryRequest> actionQueries,
                                                                     Guid tenantUuid,
                                                                     CancellationToken cancellationToken)
         {
@@ -52,7 +51,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Actions
             return await actionProvider.QueryActionsByFilterCriteriaAsync(actionQueries, tenantUuid, cancellationToken).ConfigureAwait(false);
         }
 
-        public async Task<List<ActionModel>> AddOrUpdateActionsAsync(IEnumerable<ActionRequest> actionRequests,
+        public async Task<List<ActionModel>> ProcessActionsBulkAsync(IEnumerable<ActionRequest> actionRequests,
                                                                      double reprocessActionTimeInterval,
                                                                      CancellationToken cancellationToken)
         {
@@ -98,8 +97,8 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Actions
                 actionsUpdated.AddRange(updateActionModels);
 
             }
-            var notMatchedExistingActions = existingActions.Where(ignoredAction => !markedAsMatched.Contains(ignoredAction.Uuid));
-            existingActions.RemoveAll(action => !markedAsMatched.Contains(action.Uuid));
+            var notMatchedExistingActions = existingActions.Where(ignoredAction => !markedAsMatched.Contains(ignoredAction.ActionUuid));
+            existingActions.RemoveAll(action => !markedAsMatched.Contains(action.ActionUuid));
 
             logger.LogDebug("Filtered out existing actions that didn't match with incoming actions. {@ignoredActions} and {@existingActionsAfterFiltering}",
                             notMatchedExistingActions, existingActions);

@@ -9,8 +9,6 @@ using LanvaRen.UEM.DesiredStateManagement.Entity.Action;
 using LanvaRen.UEM.DesiredStateManagement.Entity.ActionsStatus;
 using LanvaRen.UEM.DesiredStateManagement.Entity.AdminActions;
 using LanvaRen.UEM.DesiredStateManagement.Entity.DeviceState;
-using LanvaRen.UEM.DesiredStateManagement.EventLogging;
-using LanvaRen.UEM.DesiredStateManagement.Providers.Actions;
 using LanvaRen.UEM.DesiredStateManagement.Result;
 using LanvaRen.UEM.Logging;
 using EnsureThat;
@@ -29,10 +27,10 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Actions
         /// <param name="resourceActionStatusRequests"></param>
         /// <param name="cancellationToken"></param>
         /// <returns></returns>
-        public async Task<BulkResponse<ResourceActionStatusRequest>> ProcessActionResultsAsync(
+        public async Task<BulkResponse<ResourceActionStatusRequest>> UpdateActionStatusesAsync(
                                                                         DeviceStateEntity deviceState,
                                                                         IEnumerable<ResourceActionStatusRequest> resourceActionStatusRequests,
-                                                                        CancellationToken cancellationToken = default)
+                                                                        CancellationToken cancellationToken)
         {
             Ensure.That(deviceState, nameof(deviceState)).IsNotNull();
             Ensure.That(resourceActionStatusRequests, nameof(resourceActionStatusRequests)).IsNotNull();
@@ -49,8 +47,8 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Actions
 
             // Step 1: Validate result and create updated action list
             var actionsToBeUpdated = resourceActionStatusRequests.Select(resourceActionStatusRequest =>
-                                                (resourceActionStatusRequest, actions: existingActions?.Where(ea => Equals(resourceActionStatusRequest.Uuid, ea.ResourceUuid) &&
-                                                                                                                    Equals(resourceActionStatusRequest.ActionUuid, ea.Uuid))));
+                                                (resourceActionStatusRequest, actions: existingActions?.Where(ea => Equals(resourceActionStatusRequest.ResourceUuid, ea.ResourceUuid) &&
+                                                                                                                    Equals(resourceActionStatusRequest.Action, ea.ActionType))));
             var bulkResponseFault = new List<BulkResponseFault<ResourceActionStatusRequest>>();
             var updatedActions = new List<ActionModel>();
             var existingActionMap = new Dictionary<Guid, ActionModel>();
@@ -94,11 +92,11 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Actions
         /// <param name="metaData">action meta data</param>
         /// <param name="cancellationToken">cancellation token</param>
         /// <returns></returns>
-        public async Task ProcessActionResultsAsync(IEnumerable<ResourceActionResult> actionResults,
+        public async Task UpdateActionsAsync(IEnumerable<ResourceActionResult> actionResults,
                                                     IEnumerable<DesiredResource> desiredResources,
                                                     Guid deviceUuid, Guid userUuid, Guid tenantUuid,
                                                     IDictionary<string, string> metaData,
-                                                    CancellationToken cancellationToken = default)
+                                                    CancellationToken cancellationToken)
         {
             Ensure.That(userUuid, nameof(userUuid)).IsNotDefault();
             Ensure.That(deviceUuid, nameof(deviceUuid)).IsNotDefault();
@@ -108,7 +106,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Actions
 
             await UpdateActionStoreAsync(actionResults, deviceUuid, userUuid, tenantUuid, cancellationToken).ConfigureAwait(false);
 
-            await ProcessActionResultsAsync(actionResults, desiredResources, deviceUuid, userUuid, tenantUuid, metaData, cancellationToken).ConfigureAwait(false);
+            await ProcessActionResultsCoreAsync(actionResults, desiredResources, deviceUuid, userUuid, tenantUuid, metaData, cancellationToken).ConfigureAwait(false);
         }
 
         /// <summary>
@@ -121,11 +119,11 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Actions
         /// <param name="request">action status update request</param>
         /// <param name="cancellationToken"></param>
         /// <returns></returns>
-        public async Task<BulkResponse<ActionStatusModel>> ProcessActionResultsAsync(
-                                                                                    DeviceStateEntity deviceState,
+        public async Task<BulkResponse<ActionStatusModel>> UpdateActionsStatusV2Async(
                                                                                     Guid tenantUuid,
                                                                                     ActionStatusUpdateRequest request,
-                                                                                    CancellationToken cancellationToken = default)
+                                                                                    DeviceStateEntity deviceState,
+                                                                                    CancellationToken cancellationToken)
         {
             Ensure.That(deviceState).IsNotNull();
 

@@ -1,7 +1,5 @@
-using LanvaRen.UEM.DesiredStateManagement.APIClient.Utility;
 using LanvaRen.UEM.DesiredStateManagement.Entity.ActionsStatus;
 using LanvaRen.UEM.DesiredStateManagement.Entity.DeviceState;
-using LanvaRen.UEM.DesiredStateManagement.Features;
 using LanvaRen.UEM.DesiredStateManagement.Mapper;
 using LanvaRen.UEM.DesiredStateManagement.Result;
 using LanvaRen.UEM.DesiredStateManagement.Utilities;
@@ -17,7 +15,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Actions
 {
     public partial class ActionService : IActionService
     {
-        private async Task<BulkResponse<ActionStatusModel>> UpdateActionsStatusV2ByCriteriaAsync(Guid tenantUuid, DeviceStateEntity deviceState, BulkActionStatusUpdateRequest request, CancellationToken cancellationToken)
+        public async Task<BulkResponse<ActionStatusModel>> UpdateActionsStatusV2ByCriteriaAsync(Guid tenantUuid, BulkActionStatusUpdateRequest request, DeviceStateEntity deviceState, CancellationToken cancellationToken)
         {
             Ensure.That(deviceState).IsNotNull();
             var actionStatusUpdateResults = (await actionProvider.UpdateActionsStatusV2ByCriteriaAsync(tenantUuid, request, cancellationToken).ConfigureAwait(false)).ToList();

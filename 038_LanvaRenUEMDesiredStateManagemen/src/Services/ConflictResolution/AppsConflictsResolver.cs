@@ -4,7 +4,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.ConflictResolution
     using LanvaRen.UEM.DesiredStateManagement.Entity.ConflictResolution;
     using LanvaRen.UEM.DesiredStateManagement.Entity.Overrides;
     using LanvaRen.UEM.DesiredStateManagement.Extensions;
-    using Microsoft.Extensions.Logging;
+    using global::Microsoft.Extensions.Logging;
     using System;
     using System.Collections.Generic;
     using System.Linq;
@@ -35,7 +35,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.ConflictResolution
             return desiredResources.Select(item => new ResourceExecutionHierarchy(item.Key, ResourceType.APPS, item.Value.Hierarchy.ToArray()));
         }
 
-        public (IEnumerable<MutableDesiredResource> desiredResources, IEnumerable<ConflictResolutionStateModel> executionTrail)
+        public (IEnumerable<MutableDesiredResource> DesiredResources, IEnumerable<ConflictResolutionStateModel> UpdatedConflictState)
             ResolveDesiredResource(IEnumerable<ResourceExecutionHierarchy> hierarchy, IEnumerable<ConflictResolutionStateModel> executionTrail)
         {
             executionTrail = executionTrail ?? Enumerable.Empty<ConflictResolutionStateModel>();
@@ -49,7 +49,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.ConflictResolution
             return (matchedResources, trailsToBeDeleted);
         }
 
-        public (IEnumerable<Resource> resources, IEnumerable<OverrideModel> overrides) GetExcludedResourcesAndOverrides(IEnumerable<Resource> resources, IEnumerable<OverrideModel> overrides)
+        public (IEnumerable<Resource> ExcludedResources, IEnumerable<OverrideModel> ExcludedOverrides) GetExcludedResourcesAndOverrides(IEnumerable<Resource> resources, IEnumerable<OverrideModel> overrides)
         {
             var conflictResolutionExcludedResources = resources.Where(r => r.Type == ResourceType.APPS && ShouldApplicationBeExcludedFromConflictResolution(r.Properties));
             var conflictResolutionExcludedOverrides = overrides.Where(o => o.ResourceType == ResourceType.APPS && ShouldApplicationBeExcludedFromConflictResolution(o.MetaData)).ToList();
@@ -206,7 +206,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.ConflictResolution
                     if (node is not null)
                     {
                         //// the node already exists with install action type, that means it is part of either DA or associated to the workflow
-                        node.ResolvedSources.Add(new ActionSource(isSelected: true)
+                        node.ResolvedSources.Add(new ActionSource(isWinningSource: true)
                         {
                             ActionType = "INSTALL",
                             Source = new Source()
@@ -245,7 +245,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.ConflictResolution
                 Version = appSubResource.Properties.TryGetValue("version", out var v) ? v : string.Empty,
                 ResolvedSources = new List<ActionSource>()
                 {
-                    new ActionSource(isSelected: true)
+                    new ActionSource(isWinningSource: true)
                     {
                         ActionType = "INSTALL",
                         Source = new Source()
@@ -277,7 +277,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.ConflictResolution
                 ExecutionPolicyReason = ActionExecutionPolicyReason.PRODUCT_PROVISIONING_SUB_RESOURCE,
                 ResolvedSources = new List<ActionSource>()
                 {
-                    new ActionSource(isSelected: true)
+                    new ActionSource(isWinningSource: true)
                     {
                         ActionType = "INSTALL",
                         Source = new Source()
@@ -307,7 +307,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.ConflictResolution
                 AssignmentStatus = resource.AssignmentStatus,
                 ResolvedSources = new List<ActionSource>()
                 {
-                    new ActionSource(isSelected: true)
+                    new ActionSource(isWinningSource: true)
                     {
                         ActionType = "INSTALL",
                         Source = new Source()

@@ -38,7 +38,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.ConflictResolution
                     await this.conflictStateRepository.DeleteStateAsync(crStateForDeviceAndUser, cancellationToken).ConfigureAwait(false);
                 }
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 this.logger.LogError(ex, "Error occurred while clearing CR state for {UserUuid} {DeviceUuid} and {ResourceType}", userUuid, deviceUuid, resourceTypes);
             }

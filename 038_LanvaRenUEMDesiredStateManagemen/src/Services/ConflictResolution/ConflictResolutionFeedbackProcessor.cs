@@ -11,6 +11,7 @@ using LanvaRen.UEM.DesiredStateManagement.Repository;
 using LanvaRen.UEM.DesiredStateManagement.Scheduler;
 using LanvaRen.UEM.DesiredStateManagement.Services.Overrides;
 using Microsoft.Extensions.Logging;
+using ActionType = LanvaRen.UEM.DesiredStateManagement.Utilities.Constants.ActionType;
 
 namespace LanvaRen.UEM.DesiredStateManagement.Services.ConflictResolution
 {
@@ -53,7 +54,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.ConflictResolution
             {
                 currentHierarchy = await conflictStateRepository.GetHierarchyAsync(new QueryFilterAttributeModel() { DeviceUuid = deviceUuid, TenantUuid = tenantUuid, UserUuid = userUuid }, cancellationToken).ConfigureAwait(false);
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 logger.LogError(ex, "Cannot process action acknowledgements because unable to retrieve current hierarchy.");
                 return;
@@ -73,7 +74,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.ConflictResolution
                     await conflictStateRepository.CreateOrUpdateStateAsync(trailEntriesToBeCreatedOrUpdated, cancellationToken).ConfigureAwait(false);
                 }
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 logger.LogError(ex, "Error occurred while deleting and updating {@EntriesToBeDeleted}, {@EntriesToBeUpdated}", trailEntriesToBeDeleted, trailEntriesToBeCreatedOrUpdated);
             }
@@ -149,7 +150,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.ConflictResolution
 
                 return (definedEntriesToBeDeleted, failOrUndefinedEntriesToBeCreatedOrUpdated);
             }
-            catch (Exception exception)
+            catch (System.Exception exception)
             {
                 logger.LogError(exception, "Error occurred while trying to populate trail for apps for {@ResourceActions}, {@Resourcehierarchies} for device {DeiceUuid} and user {UserUuid}", resultItems, currentHierarchy, deviceUuid, userUuid);
                 return (new List<ConflictResolutionStateModel>(), new List<ConflictResolutionStateModel>());

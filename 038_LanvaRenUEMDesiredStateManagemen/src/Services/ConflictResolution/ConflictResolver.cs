@@ -10,6 +10,7 @@ using LanvaRen.UEM.DesiredStateManagement.Extensions;
 using LanvaRen.UEM.DesiredStateManagement.Repository;
 using EnsureThat;
 using Microsoft.Extensions.Logging;
+using ActionType = LanvaRen.UEM.DesiredStateManagement.Utilities.Constants.ActionType;
 
 namespace LanvaRen.UEM.DesiredStateManagement.Services.ConflictResolution
 {
@@ -83,7 +84,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.ConflictResolution
                         executionHierarchyStatesToRemove.AddRange(executionHierarchyToRemove);
                     }
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     logger.LogError(e, "Error occurred while computing desired state for {ResourceType} for {DeviceUuid} and {UserUuid}.", resourceType, deviceUuid, userUuid);
                     mutableDesiredResources.AddRange(MapToDesiredResource(resourceEntitlements.Where(r => r.Type == resourceType), resourceTypeOverrides));
@@ -105,7 +106,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.ConflictResolution
                     await this.conflictStateRepository.DeleteStateAsync(executionHierarchyStatesToRemove, cancellationToken).ConfigureAwait(false);
                 }
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 logger.LogError(e, "Error occurred while saving conflict resolution information for {@ResourcesDesired} for {DeviceUuid} and {UserUuid}", mutableDesiredResources, deviceUuid, userUuid);
             }
@@ -209,7 +210,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.ConflictResolution
                     VersionHelper.Equals(
                         hierarchy.ResourceHierarchyNodes.Last().Version,
                         executionTrailLatestState.Version,
-                        wellFormedOnly: false,
+                        ignoreCase: false,
                         executionTrailLatestState.ResourceType) &&
                     executionTrailLatestState.ActionStatus == ActionStatus.FAILED)
                 {
@@ -306,14 +307,14 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.ConflictResolution
                 {
                     var resourceType = resource.First().ResourceType;
                     overrideToReference = resource
-                        .OrderByDescending(o => o.Version, Comparer<string>.Create((v1, v2) => VersionHelper.Compare(v1, v2, wellFormedOnly: false, resourceType)))
+                        .OrderByDescending(o => o.Version, Comparer<string>.Create((v1, v2) => VersionHelper.Compare(v1, v2, ignoreCase: false, resourceType)))
                         .First();
                     var winningVersion = overrideToReference.Version;
                     actionSources.AddRange(resource.Select(ovrride =>
                     {
                         var source = ovrride.Source ?? new Source();
                         source.Origin = SourceOrigin.Overrides;
-                        return new ActionSource(isWinningSource: VersionHelper.Equals(ovrride.Version, winningVersion, wellFormedOnly: false, resourceType))
+                        return new ActionSource(isWinningSource: VersionHelper.Equals(ovrride.Version, winningVersion, ignoreCase: false, resourceType))
                         {
                             Source = source,
                             ActionType = ovrride.ActionType

@@ -42,14 +42,14 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.ConflictResolution
             };
         }
 
-        public (IEnumerable<Resource> excludedResources, IEnumerable<OverrideModel> excludedOverrides)
+        public (IEnumerable<Resource> ExcludedResources, IEnumerable<OverrideModel> ExcludedOverrides)
             GetExcludedResourcesAndOverrides(IEnumerable<Resource> resources, IEnumerable<OverrideModel> overrides)
         {
             return (new List<Resource>(), new List<OverrideModel>());
         }
 
-        public (IEnumerable<MutableDesiredResource> resolvedResources,
-            IEnumerable<ConflictResolutionStateModel> executionTrail)
+        public (IEnumerable<MutableDesiredResource> DesiredResources,
+            IEnumerable<ConflictResolutionStateModel> UpdatedConflictState)
             ResolveDesiredResource(IEnumerable<ResourceExecutionHierarchy> hierarchy,
                 IEnumerable<ConflictResolutionStateModel> executionTrail)
         {

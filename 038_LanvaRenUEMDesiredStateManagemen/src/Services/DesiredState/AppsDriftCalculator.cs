@@ -1,3 +1,4 @@
+using ManagedStatus = LanvaRen.UEM.DeviceSampling.Models.ManagedStatus;
 using LanvaRen.UEM.DesiredStateManagement.Entity;
 using LanvaRen.UEM.DesiredStateManagement.Entity.DeviceState;
 using LanvaRen.UEM.DesiredStateManagement.Extensions;
@@ -88,7 +89,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
                 driftOutput.ResourcesInDesiredState.Select(r => new { r.ResourceUuid }));
             }
 
-            return Result.Ok(driftOutput);
+            return FluentResults.Result.Ok(driftOutput);
         }
 
         private static ActionStatusReason ResolveInstallStatusReason(bool versionChanged, bool deploymentChanged, bool requiresRetry)
@@ -141,7 +142,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
             bool isAppDeploymentVersionUUIDEmpty)
         {
             return managedApp != null
-                && managedApp.Status == ManagedApplicationListSample.ManagedStatus.Managed
+                && managedApp.Status == ManagedStatus.Managed
                 && !isAppDeploymentVersionUUIDEmpty
                 && !deploymentVersionUUID.EqualsIgnoreCase(managedApp.AppDeploymentVersionUUID);
         }
@@ -398,7 +399,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
             if (resource.ActionType.EqualsIgnoreCase("REMOVE") || resource.ActionType.EqualsIgnoreCase("BLOCK_OR_REMOVE"))
             {
                 var app = managedApplication;
-                if (app?.Status != ManagedApplicationListSample.ManagedStatus.MDMRemoved)
+                if (app?.Status != ManagedStatus.MDMRemoved)
                 {
                     var actionSources = resource.ActionSources?.Where(s => s.IsWinningSource && s.Source != null)?.Select(s => s.Source)?.ToList();
                     return (new ResourceAction("Application removal required due to a system or admin change.")
@@ -439,7 +440,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
             bool isAppDeploymentVersionUUIDEmpty = string.IsNullOrWhiteSpace(adpProperties);
 
             bool shouldUpdateNotInstalledApp = generateActionForNotInstalled &&
-                managedApp?.Status is ManagedApplicationListSample.ManagedStatus.Managed;
+                managedApp?.Status is ManagedStatus.Managed;
             bool hasActionConditionOnInstalledApp = HasRetryableAppCondition(
                 resource,
                 managedApp,

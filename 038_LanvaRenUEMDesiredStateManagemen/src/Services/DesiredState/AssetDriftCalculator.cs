@@ -12,7 +12,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
             DeviceStateEntity deviceState,
             IDictionary<string,string> driftProperties)
         {
-            return Result.Ok(new DriftOutput
+            return FluentResults.Result.Ok(new DriftOutput
             {
                 ResourceActions = new List<ResourceAction>(),
                 ResourcesInDesiredState = new List<ResourceInDesiredState>()

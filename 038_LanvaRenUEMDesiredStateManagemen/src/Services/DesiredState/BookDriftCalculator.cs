@@ -21,7 +21,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
             driftOutput.ResourceActions = new List<ResourceAction>();
             driftOutput.ResourcesInDesiredState = new List<ResourceInDesiredState>();
             logger.LogDebug("CalculateDrift Book empty drift output. ");
-            return Result.Ok(driftOutput);
+            return FluentResults.Result.Ok(driftOutput);
         }
     }
 }

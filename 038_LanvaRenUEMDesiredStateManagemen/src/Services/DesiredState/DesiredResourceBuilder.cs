@@ -6,8 +6,6 @@ using System.Threading.Tasks;
 using LanvaRen.UEM.DesiredStateManagement.Entity;
 using LanvaRen.UEM.DesiredStateManagement.Entity.ConflictResolution;
 using LanvaRen.UEM.DesiredStateManagement.Entity.DeviceState;
-using LanvaRen.UEM.DesiredStateManagement.Entity.Options;
-using LanvaRen.UEM.DesiredStateManagement.Entity.DesiredState;
 using static LanvaRen.UEM.DesiredStateManagement.Extensions.DesiredResourcesListExtensions;
 using static LanvaRen.UEM.DesiredStateManagement.Extensions.ComplianceExtensions;
 using LanvaRen.UEM.DesiredStateManagement.Extensions;
@@ -20,6 +18,7 @@ using LanvaRen.UEM.DesiredStateManagement.Utilities;
 using LanvaRen.UEM.DesiredStateManagement.Entity.Overrides;
 using LanvaRen.UEM.DesiredStateManagement.Messaging.Contracts.Onboarding;
 using EnsureThat;
+using ActionType = LanvaRen.UEM.DesiredStateManagement.Utilities.Constants.ActionType;
 
 namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
 {
@@ -447,7 +446,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
                     HydrateResourceOverrideWithName(resourceOverride, resourcePropertiesLookup, subResourcePropertiesLookup, deviceState);
                 }
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 logger.LogWarning(ex, "Error in Hydrating Overrides metadata with ResourceName from entitled resource properties.");
             }
@@ -495,7 +494,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
                 // Sets/Updates ReourceName into metadata of resource override
                 UpdateResourceMetaData(resourceOverride, resourceName);
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 logger.LogWarning(ex, "Error in fetching resource name for overrides from entitlements and device state having resourceUuid : {@resourceUuid}", resourceUuid);
             }

@@ -12,6 +12,7 @@ using LanvaRen.UEM.DesiredStateManagement.Services.Entitlements;
 using LanvaRen.UEM.DesiredStateManagement.Repository;
 using LanvaRen.UEM.DesiredStateManagement.Entity;
 using Resource = LanvaRen.UEM.DesiredStateManagement.Entity.Resource;
+using ResourceType = LanvaRen.UEM.DesiredStateManagement.Entity.ResourceType;
 using LanvaRen.UEM.DesiredStateManagement.Entity.Entitlements;
 using LanvaRen.UEM.DesiredStateManagement.Services.Overrides;
 using LanvaRen.UEM.DesiredStateManagement.Entity.Overrides;
@@ -59,7 +60,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
             return result.resourceResponse;
         }
 
-        public async Task<(ResourcesResponse resourceResponse, object diagnosticResponse)> CalculateDesiredStateWithDiagnosticAsync(
+        public async Task<(ResourcesResponse, object)> CalculateDesiredStateWithDiagnosticAsync(
             DiagnosticResourceRequest diagnosticResourceRequest, CancellationToken cancellationToken)
         {
             var result = await CalculateDesiredStateInformationAsync(diagnosticResourceRequest.ResourcesRequest.DeviceState,

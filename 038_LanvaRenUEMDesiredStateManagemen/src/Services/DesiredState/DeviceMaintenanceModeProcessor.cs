@@ -76,7 +76,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
 
                 return allowedResourceActions;
             }
-            catch (Exception exception)
+            catch (System.Exception exception)
             {
                 logger.LogError(exception, "Maintenance action filtering failed for device: {DeviceUuid}.", deviceState?.Uuid);
                 return [.. resourceActions];

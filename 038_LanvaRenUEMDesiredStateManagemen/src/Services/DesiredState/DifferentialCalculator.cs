@@ -253,7 +253,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
                             supportedType, result.Errors);
                     }
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     logger.LogError(ex, "Drift calculation failed for {ResourceType}", supportedType);
                 }

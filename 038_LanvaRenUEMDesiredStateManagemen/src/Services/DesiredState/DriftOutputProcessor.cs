@@ -231,7 +231,7 @@ public class DriftOutputProcessor : IDriftOutputProcessor
                 }
             }
         }
-        catch (Exception ex)
+        catch (System.Exception ex)
         {
             logger.LogError(ex, "Error hydrating context values {@resourceActions}, {@onDemandResources}.", resourceActions.Select(r => r.ResourceUuid), onDemandResources.Select(r => r.Uuid));
         }
@@ -787,7 +787,7 @@ public class DriftOutputProcessor : IDriftOutputProcessor
                 tenantUuid,
                 cancellationToken).ConfigureAwait(false);
         }
-        catch (Exception ex)
+        catch (System.Exception ex)
         {
             logger.LogError(ex, "Exception occured while processing overrides {@Overrides} for resources in desried state {@ResourcesInDesiredState} and desired resources {@DesiredResources} for device {DeviceUuid} and user {UserUuid}", overrides, resourcesInDesiredState, desiredResources, deviceUuid, userUuid);
         }
@@ -851,7 +851,7 @@ public class DriftOutputProcessor : IDriftOutputProcessor
             cancellationToken).ConfigureAwait(false);
             }            
         }
-        catch (Exception ex)
+        catch (System.Exception ex)
         {
             logger.LogError(ex, "Error saving {@ConflictResolutionStateModels}",
                                         conflictResolutionStateModels);
@@ -953,7 +953,7 @@ public class DriftOutputProcessor : IDriftOutputProcessor
                 action.StatusReason = ActionStatusReason.BulkActionProtection;
             }
         }
-        catch (Exception exception)
+        catch (System.Exception exception)
         {
             logger.LogError(exception, "Resource validation logic failed for device: {DeviceUuid}", deviceState.Uuid);
         }

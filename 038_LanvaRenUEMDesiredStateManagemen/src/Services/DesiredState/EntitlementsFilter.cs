@@ -2,7 +2,6 @@ using LanvaRen.UEM.DesiredStateManagement.Entity;
 using LanvaRen.UEM.DesiredStateManagement.Entity.Overrides;
 using LanvaRen.UEM.DesiredStateManagement.Extensions;
 using LanvaRen.UEM.DesiredStateManagement.Messaging;
-using LanvaRen.UEM.DesiredStateManagement.Messaging.Utility;
 using EnsureThat;
 using Microsoft.Extensions.Logging;
 using System;
@@ -33,7 +32,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
         /// <param name="cancellationToken"></param>
         /// <returns>Filtered resources and filtered overrides</returns>
         /// <exception cref="ArgumentNullException">If <paramref name="input"/> is null</exception>
-        public (ResourcesResponse ResourcesResponse, List<MutableDesiredResource> BlockedDesiredResources) FilterResourcesResponseForRuleAndPermanentOverrides(ResourcesResponse input, Guid deviceUuid, Guid userUuid, CancellationToken cancellationToken)
+        public (ResourcesResponse, List<MutableDesiredResource>) FilterResourcesResponseForRuleAndPermanentOverrides(ResourcesResponse input, Guid deviceUuid, Guid userUuid, CancellationToken cancellationToken)
         {
             _ = EnsureArg.IsNotNull(input, nameof(input));
 
@@ -147,7 +146,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
             {
                 this.dsmFeedbackProcessor.ProcessBlockedOverridesForFeedback(overrideModels, deviceUuid, userUuid, cancellationToken);
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 this.logger.LogError(ex, "Error occured while sending feedback for {@Overrides}", new object[] { overrideModels });
             }

@@ -89,7 +89,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
                     }));
             }
 
-            return Result.Ok(result);
+            return FluentResults.Result.Ok(result);
         }
 
         private static bool IsOrphanProfileResource(

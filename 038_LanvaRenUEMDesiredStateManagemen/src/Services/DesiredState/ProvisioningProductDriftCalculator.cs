@@ -112,7 +112,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
                   output.ResourcesInDesiredState.Select(r => new { r.ResourceUuid }));
             }
 
-            return Result.Ok(output);
+            return FluentResults.Result.Ok(output);
         }
 
         private void GenerateRemoveActionsForDrift(List<ProductResource> productResources, IReadOnlyCollection<ProductComplianceEntity> compliance, string target, List<ResourceAction> actions)

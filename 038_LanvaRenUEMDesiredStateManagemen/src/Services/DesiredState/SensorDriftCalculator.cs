@@ -71,7 +71,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
                     driftOutput.ResourcesInDesiredState.Select(r => new { r.ResourceUuid }));
             }
 
-            return Result.Ok(driftOutput);
+            return FluentResults.Result.Ok(driftOutput);
         }
     }
 }

@@ -9,6 +9,7 @@ using LanvaRen.UEM.DesiredStateManagement.Entity;
 using LanvaRen.UEM.DesiredStateManagement.Entity.ConflictResolution;
 using LanvaRen.UEM.DesiredStateManagement.Entity.DeviceState;
 using Ensure = EnsureThat.Ensure;
+using TargetedSystemUpdate = LanvaRen.UEM.DesiredStateManagement.Entity.DeviceState.TargetedSystemUpdate;
 
 namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
 {
@@ -103,7 +104,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
                  }));
             }
 
-            return Result.Ok(driftResult);
+            return FluentResults.Result.Ok(driftResult);
         }
 
         private static bool IsRetriableStatus(TargetedSystemUpdate existingUpdate)

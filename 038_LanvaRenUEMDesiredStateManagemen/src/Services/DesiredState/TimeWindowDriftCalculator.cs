@@ -61,7 +61,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
                     output.ResourceActions.Select(a => new { a.Action, a.ResourceUuid, a.ActionUuid }),
                     output.ResourcesInDesiredState.Select(r => new { r.ResourceUuid }));
             }
-            return Result.Ok(output);
+            return FluentResults.Result.Ok(output);
         }
 
         private (string reason, ActionStatusReason actionStatus) GetActionGenerationReason(

@@ -93,7 +93,7 @@ public class UpdatePolicyDriftCalculator : IDriftCalculator
                 driftOutput.ResourcesInDesiredState.Select(r => new { r.ResourceUuid }));
         }
 
-        return Result.Ok(driftOutput);
+        return FluentResults.Result.Ok(driftOutput);
     }
 
     private static bool IsResourceAlreadyInstalled(

@@ -7,6 +7,7 @@ using LanvaRen.UEM.DesiredStateManagement.Entity.ConflictResolution;
 using LanvaRen.UEM.DesiredStateManagement.Entity.DeviceState;
 using Microsoft.Extensions.Logging;
 using System.Collections.Immutable;
+using EnsureThat;
 using static EnsureThat.Ensure;
 
 namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
@@ -74,7 +75,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
                     output.ResourcesInDesiredState.Select(r=> new {r.ResourceUuid}));
             }
 
-            return Result.Ok(output);
+            return FluentResults.Result.Ok(output);
         }
 
         private (string Reason, ActionStatusReason Code) GetActionGenerationReason(
@@ -228,7 +229,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
         private DesiredResource[] CalculateOnDemandScriptAssignmentDrift(List<WorkflowStatus> workflows, DesiredResources desiredResource)
         {
             var workflowUuidsWithConfigBundleId = ImmutableHashSet.ToImmutableHashSet(from wfs in workflows
-                                                  where !String.IsNullOrEmpty(wfs?.ConfigBundleId) && wfs.Uuid != Guid.Empty
+                                                  where !String.IsNullOrEmpty(wfs?.ConfigBundleId) && wfs.Uuid != System.Guid.Empty
                                                   select wfs.Uuid.ToString().Trim());
             DesiredResource[] onDemandResources = (desiredResource.OnDemandResources ?? Enumerable.Empty<DesiredResource>())
                 .Where(r =>

@@ -86,7 +86,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DeviceSampling
                 var responseContent = await responseMessage.Content.ReadAsStringAsync().ConfigureAwait(false);
                 return Result<SamplingFaultResponse>.Ok(JsonConvert.DeserializeObject<SamplingFaultResponse>(responseContent));
             }
-            catch (Exception exception)
+            catch (System.Exception exception)
             {
                 metricsPublisher.IncrementCounter("device-sampling-api-provider.failure-count", 1, 1.0);
                 // this is to identify failures due to unhandled exceptions
@@ -108,7 +108,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DeviceSampling
                 {
                     faultResponse = JsonConvert.DeserializeObject<SamplingFaultResponse>(content);
                 }
-                catch (Exception e)
+                catch (System.Exception e)
                 {
                     logger.LogError("Unable to parse error response {@ExceptionMessage}", e.Message);
                 }

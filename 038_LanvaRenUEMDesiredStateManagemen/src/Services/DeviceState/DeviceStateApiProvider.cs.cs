@@ -9,10 +9,9 @@ using System.Text.Json;
 using System.Threading;
 using System.Threading.Tasks;
 using LanvaRen.UEM.DesiredStateManagement.Client;
-using LanvaRen.UEM.DesiredStateManagement.Client.Resources;
 using LanvaRen.UEM.DesiredStateManagement.Entity.DeviceState;
 using LanvaRen.UEM.DesiredStateManagement.Entity.DeviceState.Request;
-using LanvaRen.UEM.DesiredStateManagement.Entity.DeviceState.Request.PatchV1;
+using static LanvaRen.UEM.DesiredStateManagement.Entity.DeviceState.Request.PatchV1;
 using LanvaRen.UEM.DesiredStateManagement.Entity.DeviceState.Response;
 using LanvaRen.UEM.DesiredStateManagement.Mapper;
 using LanvaRen.UEM.DesiredStateManagement.Result;
@@ -201,7 +200,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DeviceState
                 this.logger.LogDebug("Device State Patch API call succeeded for device: {DeviceUuid}", deviceUuid);
                 return Result<bool>.Ok(true);         
             }
-            catch (Exception exception)
+            catch (System.Exception exception)
             {
                 metricsPublisher.IncrementCounter("device-state-patch-api-provider.failure-count");
                 metricsPublisher.IncrementCounter("device-state-patch-api-provider.unhandled-exception-count");
@@ -346,7 +345,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DeviceState
 
                 return Result<Dictionary<Guid, Device>>.Ok(responseMessage.Items.ToDictionary(x => x.Uuid));                
             }
-            catch (Exception exception)
+            catch (System.Exception exception)
             {
                 metricsPublisher.IncrementCounter("device-state-api-provider.failure-count");
                 metricsPublisher.IncrementCounter("device-state-api-provider.unhandled-exception-count");

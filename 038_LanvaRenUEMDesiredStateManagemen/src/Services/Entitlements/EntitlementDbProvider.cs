@@ -8,7 +8,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Entitlements
     using LanvaRen.UEM.DesiredStateManagement.Entity;
     using LanvaRen.UEM.DesiredStateManagement.Entity.Entitlements;
     using LanvaRen.UEM.DesiredStateManagement.Repository;
-    using Microsoft.Extensions.Logging;
+    using global::Microsoft.Extensions.Logging;
 
     public sealed class EntitlementDbProvider : EntitlementServiceBase
     {

@@ -7,7 +7,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Entitlements
     using System.Threading.Tasks;
     using LanvaRen.UEM.DesiredStateManagement.Entity;
     using LanvaRen.UEM.DesiredStateManagement.Entity.Entitlements;
-    using Microsoft.Extensions.Logging;
+    using global::Microsoft.Extensions.Logging;
 
     /// <inheritdoc />
     public sealed class EntitlementService : EntitlementServiceBase

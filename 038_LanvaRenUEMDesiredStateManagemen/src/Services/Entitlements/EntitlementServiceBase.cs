@@ -7,8 +7,8 @@ using System.Threading.Tasks;
 using LanvaRen.UEM.DesiredStateManagement.Entity;
 using LanvaRen.UEM.DesiredStateManagement.Entity.DeviceState;
 using LanvaRen.UEM.DesiredStateManagement.Entity.Entitlements;
-using LanvaRen.UEM.DesiredStateManagement.Entity.StandardSchema.DesiredStateInformation;
 
+using LanvaRen.UEM.DesiredStateManagement.Entity.StandardSchema.DesiredStateInformation;
 using EnsureThat;
 
 using Microsoft.Extensions.Logging;
@@ -149,7 +149,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Entitlements
 
                     targetEntitlements.EntitlementResources.Add(entitlementResource);
                 }
-                catch (Exception ex) when (ex is NotImplementedException || ex is NotSupportedException)
+                catch (System.Exception ex) when (ex is NotImplementedException || ex is NotSupportedException)
                 {
                     targetEntitlements.Errors.Add(
                         $"{RESOURCETYPENOTSUPPORTED}, target - {entitlement.Target}, ResourceUuid - {entitlement.ResourceUuid}, Exception - {ex}");
@@ -192,7 +192,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Entitlements
 
                     targetEntitlements.EntitlementResources.Add(entitlementResource);
                 }
-                catch (Exception ex) when (ex is NotImplementedException || ex is NotSupportedException)
+                catch (System.Exception ex) when (ex is NotImplementedException || ex is NotSupportedException)
                 {
                     targetEntitlements.Errors.Add(
                         $"{RESOURCETYPENOTSUPPORTED}, target - {entitlement.Target}, ResourceUuid - {entitlement.ResourceUuid}, Exception - {ex}");
@@ -222,7 +222,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Entitlements
 
                     targetEntitlements.EntitlementResources.Add(entitlementResource);
                 }
-                catch (Exception ex) when (ex is NotImplementedException || ex is NotSupportedException)
+                catch (System.Exception ex) when (ex is NotImplementedException || ex is NotSupportedException)
                 {
                     targetEntitlements.Errors.Add(
                         $"{RESOURCETYPENOTSUPPORTED}, target - {entitlement.Target}, ResourceUuid - {entitlement.ResourceUuid}, Exception - {ex}");
@@ -259,7 +259,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Entitlements
 
                     targetEntitlements.EntitlementResources.Add(entitlementResource);
                 }
-                catch (Exception ex) when (ex is NotImplementedException || ex is NotSupportedException)
+                catch (System.Exception ex) when (ex is NotImplementedException || ex is NotSupportedException)
                 {
                     targetEntitlements.Errors.Add(
                         $"{RESOURCETYPENOTSUPPORTED}, target - {entitlement.Target}, ResourceUuid - {entitlement.ResourceUuid}, Exception - {ex}");
@@ -306,7 +306,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Entitlements
 
                     targetEntitlements.EntitlementResources.Add(entitlementResource);
                 }
-                catch (Exception ex) when (ex is NotImplementedException || ex is NotSupportedException)
+                catch (System.Exception ex) when (ex is NotImplementedException || ex is NotSupportedException)
                 {
                     targetEntitlements.Errors.Add(
                         $"target - {entitlement.Target}, ResourceName - {entitlement.ResourceName} WorkflowUuid - {entitlement.ResourceUuid}, Exception - {ex}");
@@ -373,7 +373,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Entitlements
 
                     targetEntitlements.EntitlementResources.Add(entitlementResource);
                 }
-                catch (Exception ex) when (ex is NotImplementedException || ex is NotSupportedException)
+                catch (System.Exception ex) when (ex is NotImplementedException || ex is NotSupportedException)
                 {
                     targetEntitlements.Errors.Add(
                         $"{RESOURCETYPENOTSUPPORTED}, target - {entitlement.Target}, WorkflowUuid - {entitlement.ResourceUuid}, Exception - {ex}");
@@ -413,7 +413,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Entitlements
 
                     targetEntitlements.EntitlementResources.Add(entitlementResource);
                 }
-                catch (Exception ex) when (ex is NotImplementedException || ex is NotSupportedException)
+                catch (System.Exception ex) when (ex is NotImplementedException || ex is NotSupportedException)
                 {
                     targetEntitlements.Errors.Add(
                         $"{RESOURCETYPENOTSUPPORTED}, {entitlement.ResourceUuid}, Exception - {ex}");
@@ -470,7 +470,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Entitlements
 
                     targetEntitlements.EntitlementResources.Add(entitlementResource);
                 }
-                catch (Exception ex) when (ex is NotImplementedException || ex is NotSupportedException)
+                catch (System.Exception ex) when (ex is NotImplementedException || ex is NotSupportedException)
                 {
                     targetEntitlements.Errors.Add($"{RESOURCETYPENOTSUPPORTED}, {entitlement.ResourceUuid}, Exception - {ex}");
                 }
@@ -510,7 +510,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Entitlements
                     };
                     targetEntitlements.EntitlementResources.Add(entitlementResource);
                 }
-                catch (Exception ex) when (ex is NotImplementedException || ex is NotSupportedException)
+                catch (System.Exception ex) when (ex is NotImplementedException || ex is NotSupportedException)
                 {
                     targetEntitlements.Errors.Add($"{RESOURCETYPENOTSUPPORTED}, {entitlement.ResourceUuid}, Exception - {ex}");
                 }
@@ -549,7 +549,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Entitlements
                     };
                     targetEntitlements.EntitlementResources.Add(entitlementResource);
                 }
-                catch (Exception ex) when (ex is NotImplementedException || ex is NotSupportedException)
+                catch (System.Exception ex) when (ex is NotImplementedException || ex is NotSupportedException)
                 {
                     targetEntitlements.Errors.Add($"{RESOURCETYPENOTSUPPORTED}, {entitlement.ResourceUuid}, Exception - {ex}");
                 }
@@ -612,7 +612,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Entitlements
                     };
                     targetEntitlements.EntitlementResources.Add(entitlementResource);
                 }
-                catch (Exception ex) when (ex is NotImplementedException || ex is NotSupportedException)
+                catch (System.Exception ex) when (ex is NotImplementedException || ex is NotSupportedException)
                 {
                     targetEntitlements.Errors.Add($"{RESOURCETYPENOTSUPPORTED}, {entitlement.ResourceUuid}, Exception - {ex}");
                 }
@@ -648,7 +648,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Entitlements
                     };
                     targetEntitlements.EntitlementResources.Add(entitlementResource);
                 }
-                catch (Exception ex) when (ex is NotImplementedException || ex is NotSupportedException)
+                catch (System.Exception ex) when (ex is NotImplementedException || ex is NotSupportedException)
                 {
                     targetEntitlements.Errors.Add($"{RESOURCETYPENOTSUPPORTED}, target - {entitlement.Target}, ResourceUuid - {entitlement.ResourceUuid}, Exception - {ex}");
                 }

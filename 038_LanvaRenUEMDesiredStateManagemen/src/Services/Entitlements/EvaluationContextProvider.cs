@@ -7,6 +7,17 @@ using LanvaRen.UEM.SchemaRegistry.V1.DeviceNs;
 using LanvaRen.UEM.SchemaRegistry.V1.EntityNs;
 using LanvaRen.UEM.SchemaRegistry.V1.Uem;
 using EnsureThat;
+using Application = LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.Application;
+using Certificate = LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.Certificate;
+using CustomAttribute = LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.CustomAttribute;
+using OsUpdate = LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.OsUpdate;
+using Profile = LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.Profile;
+using Sensor = LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.Sensor;
+using Workflow = LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.Workflow;
+using FileAction = LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.FileAction;
+using Asset = LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.Asset;
+using Product = LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.Product;
+using EventAction = LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.EventAction;
 
 namespace LanvaRen.UEM.DesiredStateManagement.Services.Entitlements
 {

@@ -8,7 +8,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.EventLog
     using LanvaRen.UEM.SchemaRegistry.V1.EventLogNs;
     using LanvaRen.UEM.SchemaRegistry.V1.Uem;
     using EnsureThat;
-    using Microsoft.Extensions.Logging;
+    using global::Microsoft.Extensions.Logging;
     using System;
     using System.Collections.Generic;
     using System.Linq;

@@ -77,7 +77,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.EventLog
                     logger.LogDebug(InProgressActionsReceivedMessage);
                 }
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 var deviceInfo = this.BuildDeviceLogInformation(deviceStates);
                 logger.LogError(ex, "Error while building event log for action creation operation with {deviceInfo}", deviceInfo);
@@ -117,7 +117,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.EventLog
                     logger.LogDebug(InProgressActionsReceivedMessage);
                 }
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 var deviceInfo = this.BuildDeviceLogInformation(deviceStates);
                 logger.LogError(ex, "Error while building event log for action creation operation with {deviceInfo}", deviceInfo);
@@ -152,7 +152,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.EventLog
 
                 await PublishEventLogsPerOrganizationGroupAsync(deviceStates, eventLogsToPublish, cancellationToken).ConfigureAwait(false);
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 var deviceInfo = this.BuildDeviceLogInformation(deviceStates);
                 logger.LogError(ex, "Error while building event log for action update operation with {deviceInfo}", deviceInfo);
@@ -193,7 +193,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.EventLog
                     logger.LogDebug(InProgressActionsReceivedMessage);
                 }
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 var deviceInfo = this.BuildDeviceLogInformation(deviceStates);
                 logger.LogError(ex, "Error while building event log for action update operation with {deviceInfo}", deviceInfo);
@@ -243,7 +243,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.EventLog
                     logger.LogDebug(InProgressAndTerminalActionsReceivedMessage);
                 }
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 var deviceInfo = this.BuildDeviceLogInformation(deviceStates);
                 logger.LogError(ex, "Error while building event log for action deletion operation with {deviceInfo}", deviceInfo);
@@ -290,7 +290,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.EventLog
                     logger.LogDebug(InProgressActionsReceivedMessage);
                 }
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 var deviceInfo = this.BuildDeviceLogInformation(deviceStates);
                 logger.LogError(ex, "Error while building event log for action status update operation with {deviceInfo}", deviceInfo);

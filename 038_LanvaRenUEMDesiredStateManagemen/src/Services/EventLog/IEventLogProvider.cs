@@ -14,7 +14,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.EventLog
         /// <param name="deviceStates">List of the devices of which the action is
         /// targeted on</param>
         Task BuildAndPublishActionUpdatedEventAsync(
-            IReadOnlyList<(ActionModel, ActionModel)> actionsToBeUpdated,
+            IReadOnlyList<(ActionModel newActionModel, ActionModel oldActionModel)> actionsToBeUpdated,
             IReadOnlyList<DeviceStateEntity> deviceStates,
             CancellationToken cancellationToken
         );

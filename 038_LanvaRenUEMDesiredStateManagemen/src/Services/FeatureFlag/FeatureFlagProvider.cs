@@ -15,7 +15,6 @@ using LanvaRen.UEM.DesiredStateManagement.Result;
 using LanvaRen.UEM.DesiredStateManagement.Result.Generic;
 using LanvaRen.UEM.DesiredStateManagement.Utilities;
 using LanvaRen.UEM.Logging;
-using LanvaRen.UEM.MultiTenancy;
 using LanvaRen.UEM.Telemetry;
 using AsyncKeyedLock;
 using EnsureThat;

@@ -79,7 +79,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.GlobalOverrides
                 }
 
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 logger.LogError(ex, "Failed to delete overrides, associated with resource: {@resourceUuids} with Count of Global Overrides : {globalOverrides}. " +
                     "Count of Input Overrides : {overrides} with tenantUuid: {tenantUuid} and deviceUuid: {deviceUuid} and userUuid: {userUuid}",

@@ -35,7 +35,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Migration
                 await dsmCpMigrationRepository.MigrateActionsAsync(actions, cancellationToken).ConfigureAwait(false);
                 return await Task.FromResult(true).ConfigureAwait(false);
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 logger.LogError(ex, "Error Migrating the actions {actions}", Serialize(actions));
                 return await Task.FromResult(false).ConfigureAwait(false);
@@ -51,7 +51,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Migration
                 await dsmCpMigrationRepository.MigrateOverridesAsync(overrides, cancellationToken).ConfigureAwait(false);
                 return await Task.FromResult(true).ConfigureAwait(false);
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 logger.LogError(ex, "Error Migrating the overrides {overrides}", Serialize(overrides));
                 return await Task.FromResult(false).ConfigureAwait(false);

@@ -9,7 +9,7 @@ using Microsoft.Extensions.Logging;
 using LanvaRen.UEM.DesiredStateManagement.Entity;
 using LanvaRen.UEM.DesiredStateManagement.Entity.DeviceState;
 using LanvaRen.UEM.DesiredStateManagement.Entity.OverrideSync;
-using LanvaRen.UEM.DesiredStateManagement.Utilities.Constants;
+using static LanvaRen.UEM.DesiredStateManagement.Utilities.Constants;
 
 namespace LanvaRen.UEM.DesiredStateManagement.Services.OverrideSync
 {
@@ -42,7 +42,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.OverrideSync
                 {
                     this.logger.LogError(operationCanceledException, "Fire-and-forget override sync timed out for device {DeviceUuid}.", deviceState.Uuid);
                 }
-                catch (Exception exception)
+                catch (System.Exception exception)
                 {
                     this.logger.LogError(exception, "Fire-and-forget override sync failed for device {DeviceUuid}.", deviceState.Uuid);
                 }
@@ -120,7 +120,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.OverrideSync
             {
                 return JsonSerializer.Deserialize<Dictionary<long, string>>(checkpoint) ?? new Dictionary<long, string>();
             }
-            catch (Exception exception)
+            catch (System.Exception exception)
             {
                 this.logger.LogError(exception, "Failed to deserialize override sync checkpoint. Returning an empty checkpoint.");
                 return new Dictionary<long, string>();

@@ -336,7 +336,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Overrides
 
                 await this.actionService.PurgeDuplicateStaleActionsAsync(queryFilterAttributeModel, cancellationToken).ConfigureAwait(false);
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 this.logger.LogError(ex, "Error occurred while purging stale actions for overrides {@Overrides}", overrides);
             }

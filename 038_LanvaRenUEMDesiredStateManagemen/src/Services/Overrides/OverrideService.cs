@@ -160,7 +160,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Overrides
                     await overrideRepository.DeleteAsync(overridesToBeDeleted, cancellationToken).ConfigureAwait(false);
                 }
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 ex.Data["ActionsToBeDeleted"] = actionsToBeDeleted;
                 ex.Data["OverridesToBeDeleted"] = overridesToBeDeleted;
@@ -616,7 +616,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Overrides
 
                 await overrideRepository.DeleteAsync(overridesToDelete, cancellationToken).ConfigureAwait(false);
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 logger.LogError(ex, "An error occurred while purging stale ONE_TIME overrides for terminal action status updates.");
                 // Intentionally non-blocking: don't fail the status update flow if cleanup encounters issues
@@ -676,7 +676,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Overrides
                                                     x.ResourceIdentifierType != null && x.ResourceIdentifierType == overrideModel.ResourceIdentifier?.Type && string.Equals(x.ResourceIdentifierValue, overrideModel.ResourceIdentifier?.Value, StringComparison.OrdinalIgnoreCase))) &&
                     string.Equals(x.Source, overrideModel.Source?.Type, StringComparison.OrdinalIgnoreCase) &&
                     string.Equals(x.SourceInfo?.Identifier, overrideModel.Source?.SourceInfo?.Identifier, StringComparison.OrdinalIgnoreCase) &&
-                    ((string.IsNullOrWhiteSpace(overrideModel.Version) && string.IsNullOrWhiteSpace(x.Version)) || VersionHelper.Equals(x.Version, overrideModel.Version, isStrictMatch: true, resourceType: x.ResourceType)) &&
+                    ((string.IsNullOrWhiteSpace(overrideModel.Version) && string.IsNullOrWhiteSpace(x.Version)) || VersionHelper.Equals(x.Version, overrideModel.Version, ignoreCase: true, resourceType: x.ResourceType)) &&
                     (string.IsNullOrWhiteSpace(overrideModel.Target) || x.Target.Equals(overrideModel.Target, StringComparison.OrdinalIgnoreCase)));
 
                 if (matchingOverride == null)
@@ -747,7 +747,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Overrides
                     : (existingOverride.ResourceIdentifierType != null && existingOverride.ResourceIdentifierType == overrideDetail.ResourceIdentifier.Type && string.Equals(existingOverride.ResourceIdentifierValue, overrideDetail.ResourceIdentifier.Value, StringComparison.OrdinalIgnoreCase));
 
                 // If the client also sent a version, it must match too.
-                if (!resourceMatchesIdentifier || (!string.IsNullOrWhiteSpace(overrideDetail.Version) && !VersionHelper.Equals(existingOverride.Version, overrideDetail.Version, isStrictMatch: true, resourceType: existingOverride.ResourceType)))
+                if (!resourceMatchesIdentifier || (!string.IsNullOrWhiteSpace(overrideDetail.Version) && !VersionHelper.Equals(existingOverride.Version, overrideDetail.Version, ignoreCase: true, resourceType: existingOverride.ResourceType)))
                 {
                     return false;
                 }
@@ -919,7 +919,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Overrides
                     await overrideRepository.UpdateCompliantRuleOverridesAsync(blockedOverridesToBeUpdated, cancellationToken).ConfigureAwait(false);
                 }
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 logger.LogError(ex, "Failed to update block override type to compliant rule for device");
             }

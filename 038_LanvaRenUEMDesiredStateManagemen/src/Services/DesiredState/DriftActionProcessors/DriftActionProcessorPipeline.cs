@@ -58,7 +58,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState.DriftActionP
                     }
                 }
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 logger.LogError(ex, "Error executing drift action processor pipeline");
             }

@@ -62,7 +62,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState.DriftActionP
 
                 BlockResourceAction(blocks, resourceActionsHash, desiredResourcesHash, device);
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 logger.LogError(ex, "Permanent blocks evaluation failed for all resource actions {@resourceActions} on device {@context}", resourceActionsForDevice, logContext);
             }
@@ -183,7 +183,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState.DriftActionP
 
                     resourceActionsHash.Add((resourceAction, hash));
                 }
-                catch (Exception ex)
+                catch (System.Exception ex)
                 {
                     logger.LogError(ex, "Permanent blocks evaluation failed for resource action {@resourceAction} on device {@context}", resourceAction, logContext);
                 }

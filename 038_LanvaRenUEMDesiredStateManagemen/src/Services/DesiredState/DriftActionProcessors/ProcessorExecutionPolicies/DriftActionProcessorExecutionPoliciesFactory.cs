@@ -29,7 +29,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState.DriftActionP
                 ProcessorExecutionPoliciesMap.TryGetValue(processorName, out IDriftActionProcessorExecutionPolicy executionPolicy);
                 return executionPolicy;
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 logger.LogError(ex, "No execution policy found for processor {ProcessorName}", processorName);
 

@@ -68,7 +68,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState.DriftActionP
 
                 return true;
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 this.logger.LogError(ex, "Error while evaluating ShouldExecuteAsync for PermanentBlockActionProcessor. {@Context}", logContext);
                 return false;
