@@ -6,7 +6,7 @@ namespace Core.Model
     /// <summary>
     /// Use these model for localdb data manipulation.
     /// </summary>
-    public class AppDependencyModel : AgentBaseModel, IUnique
+    public partial class AppDependencyModel : AgentBaseModel, IUnique
     {
         /// <summary>
         /// source application uuid

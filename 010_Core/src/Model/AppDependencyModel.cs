@@ -5,7 +5,7 @@ namespace Core.Model
     /// <summary>
     /// Links one application to one application it depends on, by identifier.
     /// </summary>
-    public class AppDependencyModel
+    public partial class AppDependencyModel
     {
         /// <summary>
         /// LiteDB uses a property named Id as the document key.

@@ -3,7 +3,7 @@ namespace Core.Model
     /// <summary>
     /// Model that represents local database table for App Meta data
     /// </summary>
-    public class AppMetadataModel
+    public partial class AppMetadataModel
     {
         public int Id { get; set; }
 

@@ -6,7 +6,7 @@ namespace Core.Model
     /// <summary>
     /// The JSON names contain dots, so they must stay exactly as written for data already stored.
     /// </summary>
-    public class BaselineConcurrencyStatusModel
+    public partial class BaselineConcurrencyStatusModel
     {
         [JsonProperty("ConfigurationUuid")]
         public Guid ConfigurationUuid { get; set; }

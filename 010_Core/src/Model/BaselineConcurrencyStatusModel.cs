@@ -6,7 +6,7 @@ namespace Core.Model
     /// <summary>
     /// Tracks one process's concurrency state for baselines.
     /// </summary>
-    public class BaselineConcurrencyStatusModel
+    public partial class BaselineConcurrencyStatusModel
     {
         /// <summary>
         /// A long Id is the LiteDB document key by convention.
@@ -14,11 +14,6 @@ namespace Core.Model
         public long Id { get; set; }
 
         public string ProcessName
-        {
-            get; set;
-        }
-
-        public ConcurrencyStatus Status
         {
             get; set;
         }

@@ -5,7 +5,7 @@ namespace Core.Model
     /// <summary>
     /// Equality compares only BaselineUniqueKey; a null key on this object throws.
     /// </summary>
-    public class BaselineStatusModel : IEquatable<BaselineStatusModel>
+    public partial class BaselineStatusModel : IEquatable<BaselineStatusModel>
     {
         public string BaselineUniqueKey { get; set; }
 

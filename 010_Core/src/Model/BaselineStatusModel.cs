@@ -7,7 +7,7 @@ namespace Core.Model
     /// Local state of one baseline for one user context, compared against ServerStatus before
     /// reporting.
     /// </summary>
-    public class BaselineStatusModel
+    public partial class BaselineStatusModel
     {
         public Guid BaselineId { get; set; }
 

@@ -8,7 +8,7 @@ namespace Core.Model
     /// <summary>
     /// Model to keep track of BitLocker protectors
     /// </summary>
-    public class BitLockerProtectorModel : AgentBaseModel, IUnique
+    public partial class BitLockerProtectorModel : AgentBaseModel, IUnique
     {
         /// <summary>
         /// Identifier of the protector

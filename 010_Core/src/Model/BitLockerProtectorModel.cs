@@ -7,7 +7,7 @@ namespace Core.Model
     /// <summary>
     /// One BitLocker key protector, keyed by ProtectorId, with its rotation and grace periods.
     /// </summary>
-    public class BitLockerProtectorModel
+    public partial class BitLockerProtectorModel
     {
         [BsonId]
         public string ProtectorId { get; set; }

@@ -6,7 +6,7 @@ namespace Core.Model
     /// <summary>
     /// Model to keep track of BitLocker protectors
     /// </summary>
-    public class BitlockerRemovableDriveModel : AgentBaseModel,IUnique
+    public partial class BitlockerRemovableDriveModel : AgentBaseModel,IUnique
     {
         /// <summary>
         /// Identifier of the protector

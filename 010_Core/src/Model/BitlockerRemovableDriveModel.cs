@@ -7,7 +7,7 @@ namespace Core.Model
     /// <summary>
     /// Snapshot of one removable drive's BitLocker state.
     /// </summary>
-    public class BitlockerRemovableDriveModel
+    public partial class BitlockerRemovableDriveModel
     {
         /// <summary>
         /// The bool holds the numeric flag: false is locked and true is unlocked.

@@ -6,17 +6,12 @@ namespace Core.Model
     /// <summary>
     /// Model that holds custom query details
     /// </summary>
-    public class CustomQueryDetailModel : AgentIdentifierModel, IUnique
+    public partial class CustomQueryDetailModel : AgentIdentifierModel, IUnique
     {
         /// <summary>
         /// Customer query identifier
         /// </summary>
         public string Identifier { get; set; }
-
-        /// <summary>
-        /// Name of the custom query that user provides as input
-        /// </summary>
-        public string Name { get; set; }
 
         /// <summary>
         /// Custom Query definition contents

@@ -6,7 +6,7 @@ namespace Core.Model
     /// <summary>
     /// Definition of one custom query sensor for one user.
     /// </summary>
-    public class CustomQueryDetailModel
+    public partial class CustomQueryDetailModel
     {
         /// <summary>
         /// Applied when a definition does not supply a timeout.

@@ -6,12 +6,11 @@ namespace Core.Model
     /// <summary>
     /// Model that hols information about the command in queue
     /// </summary>
-    public class DeviceActionQueueModel : AgentBaseModel, IUnique
+    public partial class DeviceActionQueueModel : AgentBaseModel, IUnique
     {
         /// <summary>
         /// Command Identifier
         /// </summary>
-        [BsonId]
         public string CommandIdentifier { get; set; }
 
         /// <summary>

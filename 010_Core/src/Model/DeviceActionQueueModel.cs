@@ -7,7 +7,7 @@ namespace Core.Model
     /// <summary>
     /// Pending device action, retried until AttemptCount reaches MaxRetry.
     /// </summary>
-    public class DeviceActionQueueModel
+    public partial class DeviceActionQueueModel
     {
         [BsonId]
         public string ActionId { get; set; }

@@ -41,7 +41,7 @@ namespace Core.Model
     /// <summary>
     /// Latest value per device and user, as reported back.
     /// </summary>
-    public class SensorLatestValuesModel
+    public partial class SensorLatestValuesModel
     {
         public Guid Udid { get; set; }
 

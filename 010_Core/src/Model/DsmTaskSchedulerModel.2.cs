@@ -5,14 +5,12 @@ using System.ComponentModel;
 namespace Core.Model
 {
     /// <summary>
-    /// SchedulerId is the key, so one scheduler id holds a single record whatever its message type.
+    /// Scheduler fields besides the ScheduleId key.
     /// </summary>
-    public class DsmTaskSchedulerModel : AgentBaseModel, IUnique
+    public partial class DsmTaskSchedulerModel : AgentBaseModel, IUnique
     {
-        [BsonId]
         [TypeConverter(typeof(IDCoverter))]
         public string SchedulerId { get; set; }
-        public string ScheduleMessageTypeName { get; set; }
         public string TopicName { get; set; }
         /// <summary>
         /// Holds one of the persisted DsmTaskSchedulerState values.

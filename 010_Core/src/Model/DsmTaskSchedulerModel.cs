@@ -6,7 +6,7 @@ namespace Core.Model
     /// <summary>
     /// Recurring task keyed by ScheduleId.
     /// </summary>
-    public class DsmTaskSchedulerModel
+    public partial class DsmTaskSchedulerModel
     {
         [BsonId]
         public string ScheduleId { get; set; }

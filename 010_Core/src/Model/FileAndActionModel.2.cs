@@ -5,20 +5,16 @@ using Newtonsoft.Json;
 namespace Core.Model
 {
     /// <summary>
-    /// The integer key is FilesAndActionId; the udid and the product id are ordinary fields.
+    /// Files-and-action fields besides the ProductId key; the udid is an ordinary field.
     /// </summary>
-    public class FileAndActionModel : AgentBaseModel, IUnique
+    public partial class FileAndActionModel : AgentBaseModel, IUnique
     {
-        [BsonId]
         public int FilesAndActionId { get; set; }
         public string FilesAndActionUdid { get; set; }
-        public string Name { get; set; }
         public string Value { get; set; }
-        public int ProvisionJobId { get; set; }
         public string TargetPath { get; set; }
-        public string ProductId { get; set; }
         /// <summary>
-        /// Differs from FilesAndActionId, which is this record's own key.
+        /// Differs from FilesAndActionId and from the ProductId key.
         /// </summary>
         public int ProductFilesAndActionId { get; set; }
     }

@@ -5,7 +5,7 @@ namespace Core.Model
     /// <summary>
     /// Provisioning item keyed by ProductId, so there is one row per product.
     /// </summary>
-    public class FileAndActionModel
+    public partial class FileAndActionModel
     {
         [BsonId]
         public int ProductId { get; set; }

@@ -5,7 +5,7 @@ namespace Core.Model
     /// <summary>
     /// One product inside a provisioning job.
     /// </summary>
-    public class ProductProvisionModel
+    public partial class ProductProvisionModel
     {
         public string Id { get; set; }
 

@@ -6,11 +6,10 @@ using System.ComponentModel;
 namespace Core.Model
 {
     /// <summary>
-    /// The group id is the key. ProfileId links the group to its profile.
+    /// Group fields besides the Id key. ProfileId links the group to its profile.
     /// </summary>
-    public class ProfileGroupModel : AgentBaseModel, IUnique
+    public partial class ProfileGroupModel : AgentBaseModel, IUnique
     {
-        [BsonId]
         [TypeConverter(typeof(IDCoverter))]
         public string ProfileGroupID { get; set; }
 

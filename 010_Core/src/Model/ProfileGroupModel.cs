@@ -5,15 +5,13 @@ namespace Core.Model
     /// <summary>
     /// Profile group for one user, with the context it runs in.
     /// </summary>
-    public class ProfileGroupModel
+    public partial class ProfileGroupModel
     {
         public string Id { get; set;}
 
         public string Name { get; set; }
 
         public string Type { get; set; }
-
-        public string ProfileId { get; set; }
 
         public string UserId { get; set; }
 

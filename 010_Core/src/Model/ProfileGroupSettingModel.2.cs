@@ -5,11 +5,10 @@ using System.ComponentModel;
 namespace Core.Model
 {
     /// <summary>
-    /// Integer key; ProfileGroupId links the setting to its group.
+    /// Setting fields besides the Id key; ProfileGroupId links the setting to its group.
     /// </summary>
-    public class ProfileGroupSettingModel : AgentBaseModel, IUnique
+    public partial class ProfileGroupSettingModel : AgentBaseModel, IUnique
     {
-        [BsonId]
         public int ProfileGroupSettingsID { get; set; }
 
         [TypeConverter(typeof(IDCoverter))]
@@ -19,7 +18,5 @@ namespace Core.Model
         /// Nullable, so a setting may have no id.
         /// </summary>
         public int? SettingId { get; set; }
-
-        public string Value { get; set; }
     }
 }

@@ -3,7 +3,7 @@ namespace Core.Model
     /// <summary>
     /// One name and value setting that belongs to a profile group.
     /// </summary>
-    public class  ProfileGroupSettingModel 
+    public partial class  ProfileGroupSettingModel 
     {
         public string Id { get; set; }
 
@@ -11,6 +11,5 @@ namespace Core.Model
 
         public string Value { get; set; }
 
-        public string ProfileGroupId { get; set; }
     }
 }

@@ -6,17 +6,13 @@ using System.ComponentModel;
 namespace Core.Model
 {
     /// <summary>
-    /// The key is the integer EntityId, not the profile key or the uuid.
+    /// EntityId is an ordinary field; the storage keys profiles by CompositeKey.
     /// </summary>
-    public class ProfilexModel : AgentBaseModel, IUnique
+    public partial class ProfilexModel : AgentBaseModel, IUnique
     {
-        [BsonId]
         public int EntityId { get; set; }
 
         public string ProfileUniqueKey { get; set; }
-
-        [TypeConverter(typeof(IDCoverter))]
-        public string ProfileUUId { get; set; }
 
         [TypeConverter(typeof(IDCoverter))]
         public string ProfileID { get; set; }

@@ -6,7 +6,7 @@ namespace Core.Model
     /// <summary>
     /// Installed profile per user context.
     /// </summary>
-    public class ProfilexModel
+    public partial class ProfilexModel
     {
         /// <summary>
         /// Shaped as UniqueId_UserSid. Both must be non-blank, so call

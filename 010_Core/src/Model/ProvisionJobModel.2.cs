@@ -6,11 +6,10 @@ using System;
 namespace Core.Model
 {
     /// <summary>
-    /// Integer key; the udid is a separate lookup field.
+    /// Job fields besides the PolicyJobId key; the udid is a separate lookup field.
     /// </summary>
-    public class ProvisionJobModel : AgentBaseModel, IUnique
+    public partial class ProvisionJobModel : AgentBaseModel, IUnique
     {
-        [BsonId]
         public int ProvisionJobId { get; set; }
         public string ProvisionJobUdid { get; set; }
         /// <summary>

@@ -8,7 +8,7 @@ namespace Core.Model
     /// <summary>
     /// Provisioning job and the products it holds.
     /// </summary>
-    public class ProvisionJobModel
+    public partial class ProvisionJobModel
     {
         public ProvisionJobModel()
         {

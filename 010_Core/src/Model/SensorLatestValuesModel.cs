@@ -7,7 +7,7 @@ namespace Core.Model
     /// Empty Guid and null strings are left out when serialized.
     /// </summary>
     [DataContract]
-    public class SensorLatestValuesModel : AgentBaseModel
+    public partial class SensorLatestValuesModel : AgentBaseModel
     {
         [DataMember(Name = "SensorUuid", EmitDefaultValue = false)]
         public Guid SensorUuid { get; set; }

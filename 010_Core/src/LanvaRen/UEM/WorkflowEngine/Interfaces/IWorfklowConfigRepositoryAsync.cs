@@ -12,10 +12,10 @@ namespace LanvaRen.UEM.WorkflowEngine.Interfaces
     public interface IWorfklowConfigRepositoryAsync : IWorfklowConfigRepository
     {
         /// <summary>
-        /// The Unknown trigger type is the default filter value; what it selects is up to the
+        /// The None trigger type is the default filter value; what it selects is up to the
         /// implementation.
         /// </summary>
-        Task<IEnumerable<WorkflowConfig>> LoadAllConfigAsync(TriggerType triggerType = TriggerType.Unknown);
+        Task<IEnumerable<WorkflowConfig>> LoadAllConfigAsync(TriggerType triggerType = TriggerType.None);
         Task<WorkflowConfig> LoadWorkflowConfigAsync(Guid workflowUuid);
         Task<bool> DeleteWorkflowConfigAsync(Guid workflowUuid);
         Task<bool> SaveWorkflowConfigAsync(WorkflowConfig workflowConfig);
