@@ -56,16 +56,16 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Logic.DI
             try
             {
 
-                // Only HubServices and Vidm are mapped; any other value is logged as a warning and
+                // Only UemAccess and Ws1Access are mapped; any other value is logged as a warning and
                 // gives null, so callers must handle a null service.
                 switch (AppSettings.AuthenticationSource)
                 {
-                    case AuthenticationSource.HubServices:
+                    case AuthenticationSource.UemAccess:
                         // GetService returns null when the type is unregistered instead of
                         // throwing, so a missing registration also shows up as null here.
                         return this.ServiceProvider.GetService<IHubServicesAuthService>();
 
-                    case AuthenticationSource.Vidm:
+                    case AuthenticationSource.Ws1Access:
                         return this.ServiceProvider.GetService<IVidmAuthenticationService>();
 
                     default:

@@ -71,8 +71,8 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Logic.DI
             container.AddSingleton<IGreenboxEnablementService, GreenboxEnablementService>();
             // Keyed by the AuthenticationSource name that DeviceProfileFactory uses for lookup;
             // each source needs exactly one registration under its own name.
-            container.AddSingleton<IDeviceAccessService, UemAccessService>(AuthenticationSource.HubServices.ToString(), true);
-            container.AddSingleton<IDeviceAccessService, Ws1AccessService>(AuthenticationSource.Vidm.ToString(), true);
+            container.AddSingleton<IDeviceAccessService, UemAccessService>(AuthenticationSource.UemAccess.ToString(), true);
+            container.AddSingleton<IDeviceAccessService, Ws1AccessService>(AuthenticationSource.Ws1Access.ToString(), true);
 
             container.AddSingleton<IDeviceStatusService, DeviceStatusService>();
 

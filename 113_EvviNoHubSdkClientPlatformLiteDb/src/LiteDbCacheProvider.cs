@@ -324,7 +324,7 @@ namespace EvviNo.Hub.Sdk.ClientPlatform.LiteDbCache
         // Get log level using DebugContext
         private LogLevel GetLogLevel()
         {
-            return Utils.DebugContextToLogLevel((uint)DebugContext.LiteDbCacheProvider);
+            return Utils.DebugContextToLogLevel((uint)Utils.DebugContextModes.LiteDbCacheProvider);
         }
     }
 }

@@ -431,7 +431,7 @@ namespace EvviNo.Hub.Sdk.ClientPlatform.LiteDbCache
             catch (Exception e)
             {
                 var exception = e as LiteException;
-                if (exception == null || exception.ErrorCode != LiteException.DUPLICATE_KEY)
+                if (exception == null || exception.ErrorCode != LiteException.INDEX_DUPLICATE_KEY)
                 {
                     Utils.Logger.LogError(e, "Host | LiteDbCacheTable | {currentMethod} | Table: {name} | Record: {recordName}",
                                           Utils.GetCurrentMethod("InsertRecord"), Name, record.Name);
@@ -453,7 +453,7 @@ namespace EvviNo.Hub.Sdk.ClientPlatform.LiteDbCache
             catch (Exception e)
             {
                 var exception = e as LiteException;
-                if (exception == null || exception.ErrorCode != LiteException.DUPLICATE_KEY)
+                if (exception == null || exception.ErrorCode != LiteException.INDEX_DUPLICATE_KEY)
                 {
                     Utils.Logger.LogError(e, "Host | LiteDbCacheTable | {currentMethod} | Table: {name} | Record: {recordName}",
                                           Utils.GetCurrentMethod("UpsertRecord"), Name, record.Name);

@@ -456,7 +456,7 @@ namespace EvviNo.Hub.Sdk.ClientPlatform.Host
             // record has neither a secret nor a cert; it is still refused unless some other
             // authentication has already run.
             if ((requestClientCert.IsNullOrEmpty() && requestClientKey.IsNullOrEmpty() && connectRequest.ClientSecret.IsNullOrEmpty()) //new client with no client id yet
-                && authenticationStatus == AuthenticationStatus.None)
+                && authenticationStatus == AuthenticationStatus.NotAuthenticated)
             {
                 Utils.Logger.LogDebug("Host | CertUtils | {clientLocation} | {currentMethod} | Could not verify certs.",
                                       connectRequest.Location, Utils.GetCurrentMethod());
@@ -493,7 +493,7 @@ namespace EvviNo.Hub.Sdk.ClientPlatform.Host
 
             // Without a stored or default match, null is returned only if other authentication
             // succeeded; otherwise the request is rejected.
-            if (authenticationStatus != AuthenticationStatus.Succeeded)
+            if (authenticationStatus != AuthenticationStatus.AuthenticatedClient)
             {
                 throw new UnauthorizedAccessException($"Client certificate verification failed. No stored cert. Default cert length: {DefaultCert?.ClientCert?.Length}, Client cert length: {clientCert?.Length}");
             }

@@ -33,9 +33,16 @@ namespace EvviNo.Hub.Sdk.ClientPlatform.Host
         /// </summary>
         public bool Connected => DisconnectedTimestamp == DateTime.MaxValue;
 
+        /// <summary>
+        /// Set once the record is disposed.
+        /// </summary>
+        public bool Disposed { get; private set; }
+
 
         protected override void OnDispose()
         {
+            Disposed = true;
+
             // Cancel first so work still running on this client's token stops before the semaphore
             // and handler below are disposed.
             Cancellation?.Cancel();

@@ -751,7 +751,7 @@ public class HubHost : IHost, IHostSecurity
             HubCertificate hubCert, AuthenticationStatus authenticationStatus)
     {
         if (!Started || Cancellation.IsCancellationRequested) throw new InvalidOperationException("Host shutting down");
-        if (authenticationStatus == AuthenticationStatus.Failed)
+        if (authenticationStatus == AuthenticationStatus.AccessDenied)
         {
             throw new UnauthorizedAccessException("Connect rejected by protocol.");
         }
@@ -766,7 +766,7 @@ public class HubHost : IHost, IHostSecurity
             ? await
                 Certs.VerifyClientCertAsync(connectRequest, hubCert, authenticationStatus).ConfigureAwait(false)
             : null;
-        if (clientHubCert == null && authenticationStatus != AuthenticationStatus.Authenticated)
+        if (clientHubCert == null && authenticationStatus != AuthenticationStatus.AuthenticatedClient)
         {
             SetPendingSettingsResponse(GetCurrentMethod(), connectRequest, protocol,
                 connectResponse);
@@ -1573,11 +1573,11 @@ public class HubHost : IHost, IHostSecurity
     {
         try
         {
-            string[] sp = clientSecret.Split("_");
+            string[] sp = clientSecret.Split('_');
 
             if (sp.Length < 2)
                 return validate;
-            var ts = DateTimeOffset.FromUnixTimeSeconds(Convert.ToInt64(sp[^1]));
+            var ts = DateTimeOffset.FromUnixTimeSeconds(Convert.ToInt64(sp[sp.Length - 1]));
             return DateTimeOffset.Now > ts;
         }
         catch (Exception e)
@@ -1639,7 +1639,7 @@ public class HubHost : IHost, IHostSecurity
             connectRequest.ClientSecret.IsNullOrEmpty() ||
             clientSecurity.ClientSecret.IsNullOrEmpty() && clientSecurity.NewClientSecret.IsNullOrEmpty())
         {
-            return AuthenticationStatus.NotApplicable;
+            return AuthenticationStatus.NotAuthenticated;
         }
 
         if (!clientSecurity.ClientSecret.IsNullOrEmpty() && ClientSecretExpired(clientSecurity.ClientSecret))
@@ -1647,23 +1647,23 @@ public class HubHost : IHost, IHostSecurity
             Logger.LogWarning(
                 "Host | {pipeConnectionId} | {protocol}Host | {clientLocation} | {currentMethod} | One time token expired or setup not valid",
                 connectionId, protocol, connectRequest.Location, GetCurrentMethod());
-            return AuthenticationStatus.Failed;
+            return AuthenticationStatus.AccessDenied;
         }
 
-        var rv = AuthenticationStatus.NotApplicable;
+        var rv = AuthenticationStatus.NotAuthenticated;
         if (!cancellation.IsCancellationRequested && !clientSecurity.ClientSecret.IsNullOrEmpty())
         {
             if (!connectRequest.ClientSecret.IsNullOrEmpty() &&
                 connectRequest.ClientSecret.Equals(clientSecurity.ClientSecret))
             {
-                rv = AuthenticationStatus.Authenticated;
+                rv = AuthenticationStatus.AuthenticatedClient;
                 clientSecurity.ClientSecret = string.Empty;
                 clientSecurity.NewClientSecret = connectRequest.NewClientSecret;
                 Settings.Clients[connectRequest.Location] = clientSecurity;
             }
             else
             {
-                rv = AuthenticationStatus.Failed;
+                rv = AuthenticationStatus.AccessDenied;
             }
         }
 

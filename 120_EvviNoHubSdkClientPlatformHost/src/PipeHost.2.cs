@@ -807,7 +807,7 @@ public class PipeHost : IHostProtocolHandler, IDisposable
             {
                 // The failure response is written in the background and write errors are only
                 // logged.
-                WaitHandleExtensions.Forget(Task.Run(async () =>
+                CommonUtilities.WaitHandleExtensions.Forget(Task.Run(async () =>
                 {
                     try
                     {

@@ -27,5 +27,11 @@ namespace EvviNo.Hub.Sdk.ClientPlatform.CommonUtilities
         /// The service collection of the named plugin, a new one when it has none yet.
         /// </summary>
         object GetOrAddServiceCollection(string name);
+
+        /// <summary>
+        /// The service provider of the named plugin: the one kept for it, else one built from its service
+        /// collection; null when it has neither.
+        /// </summary>
+        IServiceProvider GetServiceProvider(string name);
     }
 }

@@ -10,6 +10,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Messaging.Contracts.Enums
         FAILED,
         BLOCKED,
         DEVICE_STATE_CONFIRMED,
-        IN_PROGRESS
+        IN_PROGRESS,
+        NOT_APPLICABLE
     }
 }

@@ -9,6 +9,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Messaging.Contracts.Onboarding
         NOT_APPLICABLE,
         IN_PROGRESS,
         COMPLETED,
-        FAILED
+        FAILED,
+        NOT_STARTED
     }
 }

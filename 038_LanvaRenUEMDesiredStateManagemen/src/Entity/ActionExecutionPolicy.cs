@@ -20,5 +20,15 @@ namespace LanvaRen.UEM.DesiredStateManagement.Entity
         /// Action will not be acted upon anymore
         /// </summary>
         NO_OP = 2,
+
+        /// <summary>
+        /// Action held back by onboarding is given back for execution.
+        /// </summary>
+        RESTORED = 3,
+
+        /// <summary>
+        /// Action held back by onboarding waits until onboarding ends.
+        /// </summary>
+        PAUSE = 4,
     }
 }

@@ -34,5 +34,15 @@ namespace LanvaRen.UEM.DesiredStateManagement.Entity
         /// Resource is sub resource of some product provisioning, such as AE resource
         /// </summary>
         PRODUCT_PROVISIONING_SUB_RESOURCE,
+
+        /// <summary>
+        /// Resource held back during onboarding is restored since onboarding is complete
+        /// </summary>
+        RESTORED_ON_ONBOARDING_COMPLETE,
+
+        /// <summary>
+        /// Resource is held back since the onboarding signal is not good
+        /// </summary>
+        BAD_SIGNAL_RECEIVED,
     }
 }

@@ -8,7 +8,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Extensions
 {
     public static class ComputeUtility
     {
-        public static string Hash(HashContext hashContext)
+        public static string Hash(this HashContext hashContext)
         {
             return Hash(
                 hashContext.CustomerUuid,

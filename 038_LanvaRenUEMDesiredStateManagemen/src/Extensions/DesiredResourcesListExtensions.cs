@@ -100,7 +100,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Extensions
             return desiredResources;
         }
 
-        public static IDictionary<string, string> GetMergedProperties(IDictionary<string, string> highDictionary, IDictionary<string, string> lowDictionary)
+        public static IDictionary<string, string> GetMergedProperties(this IDictionary<string, string> highDictionary, IDictionary<string, string> lowDictionary)
         {
             var mergedDictionary = new Dictionary<string, string>();
             highDictionary = highDictionary ?? new Dictionary<string, string>();

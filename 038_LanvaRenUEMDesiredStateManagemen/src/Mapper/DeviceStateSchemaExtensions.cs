@@ -69,7 +69,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Mapper
                 Device = device,
                 CustomerUuid = device.CustomerUuid,
                 IsCompliant = device.ComplianceStatus ==
-                              SupportedDeviceComplianceStatus.DEVICE_COMPLIANCE_STATUS_COMPLIANT
+                              SupportedDeviceComplianceStatus.COMPLIANT
             };
 
             // Populate Segments
@@ -191,7 +191,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Mapper
                         "onboarding", new SafeNameValueMap<object>
                         {
                             {
-                                "status",  device.System != null && device.System.OnboardingStatus.HasValue ? device.System.OnboardingStatus.ToString() : OnboardingStatus.Unknown.ToString()
+                                "status",  device.System != null && device.System.OnboardingStatus.HasValue ? device.System.OnboardingStatus.ToString() : OnboardingStatus.UNKNOWN.ToString()
                             }
                         }
                     }
@@ -219,7 +219,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Mapper
                 {
                     ProductUuid = productCompliance.Uuid,
                     ProductVersion = productCompliance.Version,
-                    Status = productCompliance.ComplianceStatus == SupportedProductComplianceStatus.PRODUCT_COMPLIANCE_STATUS_COMPLIANT ? "COMPLIANT" : "FAILED"
+                    Status = productCompliance.ComplianceStatus == SupportedProductComplianceStatus.COMPLIANT ? "COMPLIANT" : "FAILED"
                 };
                 productCompliances.Add(prodCompl);
 

@@ -410,11 +410,11 @@ namespace LanvaRen.UEM.DesiredStateManagement.Mapper
 
             return status.ToUpperInvariant() switch
             {
-                "ASSIGNED" => SupportedDeviceDesiredResourceEntitlementStatus.Assigned,
-                "ASSIGNED_WITH_CONFLICT" => SupportedDeviceDesiredResourceEntitlementStatus.Assigned,
-                "CONFLICTED" => SupportedDeviceDesiredResourceEntitlementStatus.Conflicted,
-                "DEFERRED" => SupportedDeviceDesiredResourceEntitlementStatus.Assigned,
-                _ => SupportedDeviceDesiredResourceEntitlementStatus.Unknown
+                "ASSIGNED" => SupportedDeviceDesiredResourceEntitlementStatus.ASSIGNED,
+                "ASSIGNED_WITH_CONFLICT" => SupportedDeviceDesiredResourceEntitlementStatus.ASSIGNED,
+                "CONFLICTED" => SupportedDeviceDesiredResourceEntitlementStatus.CONFLICTED,
+                "DEFERRED" => SupportedDeviceDesiredResourceEntitlementStatus.ASSIGNED,
+                _ => SupportedDeviceDesiredResourceEntitlementStatus.UNKNOWN
             };
         }
 
@@ -495,9 +495,9 @@ namespace LanvaRen.UEM.DesiredStateManagement.Mapper
 
             return value.ToUpperInvariant() switch
             {
-                "AGENT" => EntityNs.SupportedDesiredProfileParametersResourceTarget.Agent,
-                "NATIVECLIENT" or "NATIVE_CLIENT" => EntityNs.SupportedDesiredProfileParametersResourceTarget.NativeClient,
-                "BOTH" => EntityNs.SupportedDesiredProfileParametersResourceTarget.Both,
+                "AGENT" => EntityNs.SupportedDesiredProfileParametersResourceTarget.AGENT,
+                "NATIVECLIENT" or "NATIVE_CLIENT" => EntityNs.SupportedDesiredProfileParametersResourceTarget.NATIVE_CLIENT,
+                "BOTH" => EntityNs.SupportedDesiredProfileParametersResourceTarget.BOTH,
                 _ => null
             };
         }

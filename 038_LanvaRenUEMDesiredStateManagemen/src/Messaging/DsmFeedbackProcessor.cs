@@ -125,7 +125,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Messaging
                         }
                     },
                     Timestamp = DateTimeOffset.UtcNow,
-                    ActionStatus = ActionStatus.NotApplicable
+                    ActionStatus = ActionStatus.NOT_APPLICABLE
                 };
                 return resourceMessage; ;
             });
@@ -273,8 +273,8 @@ namespace LanvaRen.UEM.DesiredStateManagement.Messaging
         // Mapper for OverrideStatus to ActionStatus
         private static readonly Dictionary<OverrideStatus, ActionStatus> OverrideStatusMapper = new Dictionary<OverrideStatus, ActionStatus>
         {
-            { OverrideStatus.COMPLETED, ActionStatus.Completed },
-            { OverrideStatus.FAILED, ActionStatus.Failed },
+            { OverrideStatus.COMPLETED, ActionStatus.SUCCESS },
+            { OverrideStatus.FAILED, ActionStatus.FAILED },
         };
     }
 }

@@ -21,5 +21,9 @@ namespace LanvaRen.UEM.DesiredStateManagement.Result
         public const string AdminActionValidationFailedForDeviceType = @"Admin Action {0} is not valid for Device {1} with Type {2}.";
         public const string DeviceStateDetailsNotFound = @"Device State details not found for Device {0} and User {1}.";
         public const string DuplicateActionFoundForDeviceAndUser = @"Duplicate action {0} found for Device {1} and User {2}.";
+        public const string BadRequest = @"The request was not valid.";
+        public const string BadGateway = @"The upstream service did not answer properly.";
+        public const string NotFound = @"The device or channel was not found.";
+        public const string Unknown = @"An unknown error occurred.";
     }
 }

@@ -8,12 +8,12 @@ namespace LanvaRen.UEM.DesiredStateManagement.Utilities
     {
         public static SupportedDeviceActionStatus ToSupportedDeviceActionStatusStatus(this ActionStatus actionStatus) => actionStatus switch
         {
-            ActionStatus.INITIALIZED => SupportedDeviceActionStatus.Received,
-            ActionStatus.FAILED => SupportedDeviceActionStatus.Failed,
-            ActionStatus.BLOCKED => SupportedDeviceActionStatus.Blocked,
-            ActionStatus.PROCESSED => SupportedDeviceActionStatus.StateObserved,
-            ActionStatus.IN_PROGRESS => SupportedDeviceActionStatus.AssignmentProgress,
-            ActionStatus.DEVICE_STATE_CONFIRMED => SupportedDeviceActionStatus.AssignmentApplied,
+            ActionStatus.INITIALIZED => SupportedDeviceActionStatus.INITIALIZED,
+            ActionStatus.FAILED => SupportedDeviceActionStatus.FAILED,
+            ActionStatus.BLOCKED => SupportedDeviceActionStatus.BLOCKED,
+            ActionStatus.PROCESSED => SupportedDeviceActionStatus.SUCCESS,
+            ActionStatus.IN_PROGRESS => SupportedDeviceActionStatus.IN_PROGRESS,
+            ActionStatus.DEVICE_STATE_CONFIRMED => SupportedDeviceActionStatus.DEVICE_STATE_CONFIRMED,
             _ => throw new ArgumentException("Unsupported assignment status: " + actionStatus.ToString()),
         };
     }

@@ -670,9 +670,5 @@ namespace LanvaRen.UEM.DesiredStateManagement.Utilities
             public const string WORKFLOW_TARGET = "workflow_target";
             public const string IS_PART_OF_CHOICE_STEP = "is_part_of_choice_step";
         }
-
-        public static class CommandQuery
-        {
-        }
     }
 }

@@ -1,6 +1,6 @@
 using System.Diagnostics;
 using Microsoft.Extensions.Logging;
-using EvviNo.Hub.HubApi.Common;
+using EvviNo.Hub.Common;
 
 namespace EvviNo.Hub.SfdAgent.Common
 {

@@ -27,7 +27,7 @@ namespace EvviNo.Hub.SfdAgent.Common
             return guid.ToString("B").ToUpper();
         }
 
-        public static Guid FromString(string value)
+        public static Guid FromString(this string value)
         {
             // Unparseable input gives Guid.Empty, which cannot be told apart from an actual empty
             // GUID.
@@ -35,7 +35,7 @@ namespace EvviNo.Hub.SfdAgent.Common
             return guid;
         }
 
-        public static bool FromString(string value, out Guid guid)
+        public static bool FromString(this string value, out Guid guid)
         {
             guid = Guid.Empty;
             if (string.IsNullOrEmpty(value)) return false;

@@ -1,8 +1,6 @@
 namespace EvviNo.Hub.SfdAgent.Common
 {
-    using global::EvviNo.Hub.ClientPlatform.CommonUtilities;
     using global::EvviNo.Hub.Sdk.ClientPlatform.CommonUtilities;
-    using global::EvviNo.Hub.SfdAgent.AgentUpdate;
     using global::EvviNo.Hub.SfdAgent.Configuration;
     using global::EvviNo.Hub.SfdAgent.Diagnostics;
     using System;

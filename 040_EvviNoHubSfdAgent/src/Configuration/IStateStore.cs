@@ -82,10 +82,10 @@ namespace EvviNo.Hub.SfdAgent.Configuration
         /// <param name="name">Name of the store record to retrieve.</param>
         /// <param name="childRecordName">Name of the store child record to retrieve.</param>
         /// <param name="readOnly">Indicates whether the record should be retrieved (opened) in read-only mode. If <c>true</c>.</param>
-        /// <param name="create">Indicates whether the record should be created if it does not exist.</param>
+        /// <param name="createIfNotExists">Indicates whether the record should be created if it does not exist.</param>
         /// <param name="record">The output store record object.</param>
         /// <returns><c>true</c> if the store child record was successfully retrieved (opened), otherwise <c>false</c>.</returns>
-        bool OpenRecord(string name, string childRecordName, bool readOnly, bool create, out IStateRecord record);
+        bool OpenRecord(string name, string childRecordName, bool readOnly, bool createIfNotExists, out IStateRecord record);
 
         /// <summary>
         /// Retrieves or creates a store record with the given name.

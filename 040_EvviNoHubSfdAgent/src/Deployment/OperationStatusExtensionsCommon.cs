@@ -25,13 +25,13 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             (DeploymentStateValue) ((uint) statusCode & StateValueMask);
 
         public static bool IsStarted(this OperationStatus status) =>
-            ((uint) status & StateValueMask) == (uint) DeploymentStateValue.Start;
+            ((uint) status & StateValueMask) == (uint) DeploymentStateValue.Started;
 
         public static bool IsFailed(this OperationStatus status) =>
             ((uint) status & StateValueMask) == (uint) DeploymentStateValue.Failed;
 
         public static bool IsSucceeded(this OperationStatus status) =>
-            ((uint) status & StateValueMask) == (uint) DeploymentStateValue.Successful;
+            ((uint) status & StateValueMask) == (uint) DeploymentStateValue.Succeeded;
 
         public static ExecutionPlanState ToExecutionState(this OperationStatus status)
         {
@@ -80,19 +80,19 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             switch (status.GetOperation())
             {
                 case OperationStatus.DeploymentOperationQueued:
-                    result.DeploymentState = DeploymentStateType.DeploymentOperationQueued;
+                    result.DeploymentState = DeploymentStateType.Queued;
                     break;
 
                 case OperationStatus.DeploymentOperationFailed:
-                    result.DeploymentState = DeploymentStateType.DeploymentOperationFailed;
+                    result.DeploymentState = DeploymentStateType.Failed;
                     break;
 
                 case OperationStatus.DeploymentOperationSucceeded:
-                    result.DeploymentState = DeploymentStateType.DeploymentOperationSucceeded;
+                    result.DeploymentState = DeploymentStateType.Succeeded;
                     break;
 
                 case OperationStatus.DeploymentOperationSuspended:
-                    result.DeploymentState = DeploymentStateType.DeploymentOperationSuspended;
+                    result.DeploymentState = DeploymentStateType.Suspended;
                     break;
 
                 default:
@@ -100,8 +100,8 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             }
 
             // For dependencies every non-queued state reads "Dependency - ". Otherwise the prefix
-            // is the enum name, e.g. "DeploymentOperationFailed - ".
-            statusString = (isDependency && result.DeploymentState != DeploymentStateType.DeploymentOperationQueued
+            // is the DeploymentStateType name and " - ".
+            statusString = (isDependency && result.DeploymentState != DeploymentStateType.Queued
                 ? "Dependency - "
                 : result.DeploymentState + " - ");
             // The cases match the stage bits, not whole states. Each stage's first state constant
@@ -114,13 +114,13 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     // "Deployment Aborted" or "Unstarted".
                     if (status.GetState() == OperationStatus.ParentDeploymentFailed)
                     {
-                        result.OperationQueued = OperationQueuedState.AbortedParentDeploymentFailed;
+                        result.OperationQueued = OperationQueuedState.DeploymentAborted;
                         stateString = "Deployment Aborted";
                         result1 = string.Empty;
                     }
                     else
                     {
-                        result.OperationQueued = OperationQueuedState.Unknown;
+                        result.OperationQueued = OperationQueuedState.NotStarted;
                         stateString = "Unstarted";
                         result1 = string.Empty;
                     }
@@ -128,15 +128,15 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     break;
 
                 case OperationStatus.FirstDetectionInProgress:
-                    result.FirstDetection = status.GetStateValue();
+                    result.FirstDetection = (FirstDetectionState)status.GetStateValue();
                     stateString = "First Detection ";
                     break; 
                 case OperationStatus.CheckReferenceCountInProgress:
-                    result.ReferenceCounting = status.GetStateValue();
+                    result.ReferenceCounting = (ReferenceCountingState)status.GetStateValue();
                     stateString = "Reference Count ";
                     break; 
                 case OperationStatus.RequirementsEvaluationInProgress:
-                    result.RequirementsEvaluation = status.GetStateValue();
+                    result.RequirementsEvaluation = (RequirementsEvaluationState)status.GetStateValue();
                     stateString = "Requirements Evaluation ";
                     break;
                 case OperationStatus.DependenciesInProgress:
@@ -145,11 +145,11 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     // nibble.
                     if (status.GetState() == OperationStatus.DependenciesRetry)
                     {
-                        result.Dependencies = DependenciesState.Retrying;
+                        result.Dependencies = DependenciesState.PendingRetry;
                         result1 = "Retry";
                     }
                     else
-                        result.Dependencies = status.GetStateValue();
+                        result.Dependencies = (DependenciesState)status.GetStateValue();
                     break;
                 case OperationStatus.PendingNetworkConnectivity:
                     stateString = "Download ";
@@ -158,31 +158,31 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     switch (status.GetState())
                     {
                         case OperationStatus.PendingNetworkConnectivity:
-                            result.Download = DownloadState.PendingNetworkConnectivity;
+                            result.Download = DownloadState.PendingNetwork;
                             result1 = "Network Down";
                             break;
 
                         case OperationStatus.DownloadContentInProgress:
-                            result.Download = DownloadState.DownloadContentInProgress;
+                            result.Download = DownloadState.Downloading;
                             result1 = "In Progress";
                             break;
 
                         case OperationStatus.PendingDownloadRetry:
-                            result.Download = DownloadState.PendingDownloadRetry;
+                            result.Download = DownloadState.PendingRetry;
                             result1 = "Retry";
                             break;
 
                         case OperationStatus.DownloadContentFailed:
-                            result.Download = DownloadState.DownloadContentFailed;
+                            result.Download = DownloadState.Failed;
                             result1 = "Failed";
                             break;
 
                         case OperationStatus.DownloadContentSuccessful:
-                            result.Download = DownloadState.DownloadContentSuccessful;
+                            result.Download = DownloadState.Succeeded;
                             result1 = "Succeeded";
                             break;
                         case OperationStatus.DownloadScheduled: 
-                            result.Download = DownloadState.DownloadScheduled;
+                            result.Download = DownloadState.Scheduled;
                             result1 = "Scheduled";
                             break;
                         default:
@@ -193,7 +193,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     break;
 
                 case OperationStatus.SanitizeCacheInProgress:
-                    result.SanitizeCache = status.GetStateValue();
+                    result.SanitizeCache = (SanitizeCacheState)status.GetStateValue();
                     stateString = "Sanitize Cache ";
                     break;
 
@@ -207,22 +207,22 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                             break;
 
                         case OperationStatus.ExecDeploymentInProgress:
-                            result.Execution = DeploymentExecutionState.ExecDeploymentInProgress;
+                            result.Execution = DeploymentExecutionState.Started;
                             result1 = "In Progress";
                             break;
 
                         case OperationStatus.PendingExecDeploymentRetry:
-                            result.Execution = DeploymentExecutionState.PendingExecDeploymentRetry;
+                            result.Execution = DeploymentExecutionState.PendingRetry;
                             result1 = "Retry";
                             break;
 
                         case OperationStatus.ExecDeploymentFailed:
-                            result.Execution = DeploymentExecutionState.ExecDeploymentFailed;
+                            result.Execution = DeploymentExecutionState.Failed;
                             result1 = "Failed";
                             break;
 
                         case OperationStatus.ExecDeploymentSuccessful:
-                            result.Execution = DeploymentExecutionState.ExecDeploymentSuccessful;
+                            result.Execution = DeploymentExecutionState.Succeeded;
                             result1 = "Succeeded";
                             break;
 
@@ -232,16 +232,16 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                             break;
 
                         case OperationStatus.ExecDeploymentDeferred:
-                            result.Execution = DeploymentExecutionState.ExecDeploymentDeferred;
+                            result.Execution = DeploymentExecutionState.DeploymentDeferred;
                             result1 = "Deferred";
                             break;
 
                         case OperationStatus.PendingQueryExecDeferral:
-                            result.Execution = DeploymentExecutionState.PendingQueryExecDeferral;
+                            result.Execution = DeploymentExecutionState.QueryExecDeferral;
                             result1 = "Pending Query App Execution Deferral";
                             break;
                         case OperationStatus.ExecInstallScheduled:
-                            result.Execution = DeploymentExecutionState.ExecInstallScheduled;
+                            result.Execution = DeploymentExecutionState.InstallScheduled;
                             result1 = "Install Scheduled";
                             break;
                         default:
@@ -252,18 +252,18 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     break;
 
                 case OperationStatus.TransformCacheInProgress:
-                    result.TransformCache = status.GetStateValue();
+                    result.TransformCache = (TransformCacheState)status.GetStateValue();
                     stateString = "Cache Transform ";
                     break;
 
                 case OperationStatus.FinalDetectionInProgress:
-                    result.FinalDetection = status.GetStateValue();
+                    result.FinalDetection = (FinalDetectionState)status.GetStateValue();
                     stateString = "Final Detection ";
                     break;
             }
 
-            // Example: a successful final detection of a non-dependency gives
-            // "DeploymentOperationSucceeded - Final Detection Succeeded".
+            // Example: a successful final detection of a non-dependency ends with
+            // " - Final Detection Succeeded".
             statusString = $"{statusString}{stateString}{result1}";
             return result;
         }

@@ -5,7 +5,7 @@ namespace EvviNo.Hub.SfdAgent.Hub
     public static class HubOperationTypeExtensions
     {
         /// <summary>
-        /// Any operation type without a matching HubApi action maps to Unknown instead of throwing.
+        /// Any operation type without a matching HubApi action maps to None instead of throwing.
         /// </summary>
         public static OperationType ToHubApiAction(this Deployment.OperationType operationType)
         {
@@ -21,7 +21,7 @@ namespace EvviNo.Hub.SfdAgent.Hub
                     return OperationType.Detect;
 
                 default:
-                    return OperationType.Unknown;
+                    return OperationType.None;
             }
         }
     }

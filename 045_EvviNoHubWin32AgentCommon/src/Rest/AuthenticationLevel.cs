@@ -15,5 +15,40 @@ namespace EvviNo.Hub.Win32Agent.Common.Rest
         /// The agent's own internal calls, such as file downloads.
         /// </summary>
         Internal,
+
+        /// <summary>
+        /// Signed for the enrolled user.
+        /// </summary>
+        User,
+
+        /// <summary>
+        /// Authenticated by a one-time token (used while the device's HMAC is fetched).
+        /// </summary>
+        OTA,
+
+        /// <summary>
+        /// The agent's system context.
+        /// </summary>
+        System,
+
+        /// <summary>
+        /// Signed as the device over the secure channel.
+        /// </summary>
+        DeviceSecure,
+
+        /// <summary>
+        /// No authentication.
+        /// </summary>
+        Anonymous,
+
+        /// <summary>
+        /// Whatever authentication the client holds.
+        /// </summary>
+        Any,
+
+        /// <summary>
+        /// The client's default authentication.
+        /// </summary>
+        Default,
     }
 }

@@ -11,7 +11,6 @@ namespace EvviNo.IntelligentHub.App.Logic.Apis
     using System.Threading.Tasks;
     using System.Web;
     using EvviNo.Hub.Sdk.Validation;
-    using EvviNo.Hub.Sdk.Windows.Security;
     using EvviNo.IntelligentHub.App.Logic.Models.Catalog;
     using EvviNo.IntelligentHub.Modules.Infra.Contract;
     using EvviNo.IntelligentHub.Modules.Infra.Contract.DataContract;

@@ -352,7 +352,7 @@ namespace EvviNo.IntelligentHub.App.Logic.Apis
             {
                 // The clear-all URL form is used even for one notification; the body's JSON array
                 // picks which one, for example ["abc"].
-                var url = GreenBoxEndpoints.GenerateMarkReadNotificationUrlV3(isClearAllNotifications: true);
+                var url = GreenBoxEndpoints.GenerateMarkReadNotificationUrlV3(status: true);
 
                 // Creating request payload
                 string strResult = JsonConvert.SerializeObject(new string[] { notificationId });

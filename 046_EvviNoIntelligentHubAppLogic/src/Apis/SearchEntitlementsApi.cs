@@ -31,13 +31,13 @@ using System.Web;
         /// <param name="greenBoxEndpoints">GreenBoxEndpoints</param>
         public SearchEntitlementsApi(ILogger<SearchEntitlementsApi> logger, IHttpClientFactory httpClientFactory, IGreenBoxEndpoints greenBoxEndpoints)
         {
-            logger.ValidateObject("logger");
+            Validator.ValidateObject(logger, "logger");
             Logger = logger;
 
-            httpClientFactory.ValidateObject("httpClientFactory");
+            Validator.ValidateObject(httpClientFactory, "httpClientFactory");
             HttpClientFactory = httpClientFactory;
 
-            greenBoxEndpoints.ValidateObject("greenBoxEndpoints");
+            Validator.ValidateObject(greenBoxEndpoints, "greenBoxEndpoints");
             GreenBoxEndpoints = greenBoxEndpoints;
         }
 

@@ -27,13 +27,13 @@ public class TenantCustomizationApi : ITenantCustomizationApi
     /// <param name="greenBoxEndpoints">GreenBoxEndpoints</param>
     public TenantCustomizationApi(ILogger<TenantCustomizationApi> logger, IHttpClientFactory httpClientFactory, IGreenBoxEndpoints greenBoxEndpoints)
     {
-        logger.ValidateObject(nameof(logger));
+        Validator.ValidateObject(logger, nameof(logger));
         Logger = logger;
 
-        httpClientFactory.ValidateObject(nameof(httpClientFactory));
+        Validator.ValidateObject(httpClientFactory, nameof(httpClientFactory));
         HttpClientFactory = httpClientFactory;
 
-        greenBoxEndpoints.ValidateObject(nameof(greenBoxEndpoints));
+        Validator.ValidateObject(greenBoxEndpoints, nameof(greenBoxEndpoints));
         GreenBoxEndpoints = greenBoxEndpoints;
     }
 

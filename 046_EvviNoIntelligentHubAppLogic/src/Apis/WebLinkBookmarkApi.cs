@@ -38,13 +38,13 @@ public class WebLinkBookmarkApi : IWebLinkBookmarkApi
     /// <param name="httpClientFactory">HttpClientFactory</param>
     public WebLinkBookmarkApi(ILogger<WebLinkBookmarkApi> logger, IGreenBoxEndpoints greenBoxEndpoints, IHttpClientFactory httpClientFactory)
     {
-        logger.ValidateObject(nameof(logger));
+        Validator.ValidateObject(logger, nameof(logger));
         Logger = logger;
 
-        greenBoxEndpoints.ValidateObject(nameof(greenBoxEndpoints));
+        Validator.ValidateObject(greenBoxEndpoints, nameof(greenBoxEndpoints));
         GreenBoxEndpoints = greenBoxEndpoints;
 
-        httpClientFactory.ValidateObject(nameof(httpClientFactory));
+        Validator.ValidateObject(httpClientFactory, nameof(httpClientFactory));
         HttpClientFactory = httpClientFactory;
     }
 

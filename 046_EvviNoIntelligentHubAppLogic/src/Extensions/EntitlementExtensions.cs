@@ -32,13 +32,13 @@ namespace EvviNo.IntelligentHub.App.Logic.Extensions
                         return false;
                     }
                     var launchCommand = nativeLaunchCommand as string;
-                    // An unparseable or missing launch type falls back to File.
+                    // An unparseable or missing launch type falls back to LaunchPath.
                     var nativeAppLaunchType = Enum.TryParse<NativeAppLaunchType>(launchType?.ToString(), out var parsedLaunchType)
                         ? parsedLaunchType
-                        : NativeAppLaunchType.File;
+                        : NativeAppLaunchType.LaunchPath;
                     switch (nativeAppLaunchType)
                     {
-                        case NativeAppLaunchType.File:
+                        case NativeAppLaunchType.LaunchPath:
                             var (targetFile, _) = Environment.ExpandEnvironmentVariables(launchCommand!)
                                 .ExtractFileNameAndArgumentsFromCommand();
                             return System.IO.File.Exists(targetFile);

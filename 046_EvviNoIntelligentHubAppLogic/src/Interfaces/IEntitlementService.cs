@@ -2,7 +2,8 @@ using System;
 using System.Collections.Generic;
 using EvviNo.IntelligentHub.Storage.Contract.Models;
 using System.Threading.Tasks;
-using EvviNo.IntelligentHub.Modules.Infra.Contract.DataContract.HubLandingV4;
+using Category = EvviNo.IntelligentHub.Modules.Infra.Contract.DataContract.HubLandingV4.Category;
+using Customization = EvviNo.IntelligentHub.Modules.Infra.Contract.DataContract.HubLandingV4.Customization;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Enums;
 
 namespace EvviNo.IntelligentHub.App.Logic.Interfaces

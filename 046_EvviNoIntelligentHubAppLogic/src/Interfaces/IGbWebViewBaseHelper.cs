@@ -21,6 +21,6 @@ namespace EvviNo.IntelligentHub.App.Logic.Interfaces
         /// <summary>
         /// Shows the General error when no code is given.
         /// </summary>
-        Task ShowError(AuthenticationRegistrationErrorCodes errorCode = AuthenticationRegistrationErrorCodes.General);
+        Task ShowError(AuthenticationRegistrationErrorCodes errorCode = AuthenticationRegistrationErrorCodes.UnknownError);
     }
 }

@@ -12,7 +12,7 @@ namespace EvviNo.IntelligentHub.App.Logic.Models
         /// </summary>
         public AccountMenu()
         {
-            this.Tag = ExperienceView.Account.ToString();
+            this.Tag = ExperienceView.AccountsPage.ToString();
             this.IsVisible = true;
             // Position 800 places Account after Catalog (300), App Catalog (200) and Favorites
             // (175), assuming menus sort by Position ascending.

@@ -15,10 +15,10 @@ namespace EvviNo.IntelligentHub.App.Logic.Models
             // Shares its localization key and icons with GbAppCatalogMenu, but uses a different
             // tag, menu name and position.
             this.LocalizationKey = "NavAppCatalog/Content";
-            this.Tag = ExperienceView.Catalog.ToString();
+            this.Tag = ExperienceView.AppCatalogPage.ToString();
             this.IsVisible = false;
             this.Position = 300;
-            this.MenuName = MenuItems.Catalog;
+            this.MenuName = MenuItems.AppCatalog;
             this.InActiveIconPath = "ms-appx:///Assets/Navigation/apps.svg";
             // The active icon is a relative path with backslashes, while the inactive one uses an
             // ms-appx URI.

@@ -13,7 +13,7 @@ namespace EvviNo.IntelligentHub.App.Logic.Models
         public FavoritesMenu()
         {
             this.LocalizationKey = "NavFavorites/Content";
-            this.Tag = ExperienceView.Favorites.ToString();
+            this.Tag = ExperienceView.FavoritesPage.ToString();
             this.IsVisible = false;
             // Favorites sits first of these menus at 175; it starts hidden and must be made
             // visible elsewhere.

@@ -13,13 +13,13 @@ namespace EvviNo.IntelligentHub.App.Logic.Models
         public GbAppCatalogMenu()
         {
             this.LocalizationKey = "NavAppCatalog/Content";
-            // Uses the AppCatalog tag rather than Catalog, so it maps to a different view than
+            // Uses the GbAppCatalogPage tag rather than AppCatalogPage, so it maps to a different view than
             // AppCatalogMenu.
-            this.Tag = ExperienceView.AppCatalog.ToString();
+            this.Tag = ExperienceView.GbAppCatalogPage.ToString();
             this.IsVisible = false;
             // Sits at 200, ahead of AppCatalogMenu's 300, and starts hidden.
             this.Position = 200;
-            this.MenuName = MenuItems.AppCatalog;
+            this.MenuName = MenuItems.GbAppCatalog;
             this.InActiveIconPath = "ms-appx:///Assets/Navigation/apps.svg";
             this.ActiveIconPath = "Assets\\Navigation\\apps_Active.svg";
         }

@@ -15,10 +15,10 @@ namespace EvviNo.IntelligentHub.App.Logic.Models
             // Favorites entry starts hidden. Position 150 places it after Home (100) and before
             // People (400) when entries are ordered by this value.
             this.LocalizationKey = "NavFavorites/Content";
-            this.Tag = ExperienceView.Favorites.ToString();
+            this.Tag = ExperienceView.GbFavoritesPage.ToString();
             this.IsVisible = false;
             this.Position = 150;
-            this.MenuName = MenuItems.Favorites;
+            this.MenuName = MenuItems.GbFavorites;
             this.InActiveIconPath = "ms-appx:///Assets/Navigation/favorites.svg";
             // The inactive icon uses an ms-appx URI while the active icon is a relative path, so
             // whatever loads these must accept both forms.

@@ -12,14 +12,14 @@ namespace EvviNo.IntelligentHub.App.Logic.Models
         /// </summary>
         public GbPeopleMenu()
         {
-            // People entry starts hidden. Its tag is the People view, not EditPeople, which
+            // People entry starts hidden. Its tag is the GbPeoplePage view, not PeoplePage, which
             // PeopleMenu uses.
             this.LocalizationKey = "NavPeople/Content";
-            this.Tag = ExperienceView.People.ToString();
+            this.Tag = ExperienceView.GbPeoplePage.ToString();
             this.IsVisible = false;
             // Position 400 puts People after Favorites (150) and before PeopleMenu (500).
             this.Position = 400;
-            this.MenuName = MenuItems.People;
+            this.MenuName = MenuItems.GbPeople;
             this.InActiveIconPath = "ms-appx:///Assets/Navigation/people.svg";
             this.ActiveIconPath = @"Assets\Navigation\people_Active.svg";
         }

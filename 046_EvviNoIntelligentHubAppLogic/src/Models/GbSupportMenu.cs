@@ -12,14 +12,14 @@ namespace EvviNo.IntelligentHub.App.Logic.Models
         /// </summary>
         public GbSupportMenu()
         {
-            // Shares its localization key and icons with SupportMenu but targets the Support view
-            // with the Support menu item.
+            // Shares its localization key and icons with SupportMenu but targets the GbSupportPage
+            // view with the GbSupport menu item.
             this.LocalizationKey = "NavSupport/Content";
-            this.Tag = ExperienceView.Support.ToString();
+            this.Tag = ExperienceView.GbSupportPage.ToString();
             this.IsVisible = false;
             // Position 800 keeps this just ahead of SupportMenu (900).
             this.Position = 800;
-            this.MenuName = MenuItems.Support;
+            this.MenuName = MenuItems.GbSupport;
             this.InActiveIconPath = "ms-appx:///Assets/Navigation/support.svg";
             this.ActiveIconPath = @"Assets\Navigation\support_Active.svg";
         }

@@ -12,10 +12,9 @@ namespace EvviNo.IntelligentHub.App.Logic.Models
         /// </summary>
         public HomeMenu()
         {
-            // The Home entry navigates to the Catalog view, so its tag is the Catalog name rather
-            // than a Home view.
+            // The Home entry navigates to the HomePage view.
             this.LocalizationKey = "NavHome/Content";
-            this.Tag = $"{ExperienceView.Catalog}";
+            this.Tag = $"{ExperienceView.HomePage}";
             this.IsVisible = false;
             // Position 100 is the lowest of all entries, so Home comes first when entries are
             // ordered by position.

@@ -14,11 +14,11 @@ namespace EvviNo.IntelligentHub.App.Logic.Models
         {
             // No icon paths are set, so both icon properties stay null for this entry.
             this.LocalizationKey = "NavNotifications/Content";
-            this.Tag = ExperienceView.SettingsAppNotifications.ToString();
+            this.Tag = ExperienceView.NotificationsPage.ToString();
             this.IsVisible = false;
             // Position 700 sits after GbNotificationsMenu (600) and before GbSupportMenu (800).
             this.Position = 700;
-            this.MenuName = MenuItems.Settings;
+            this.MenuName = MenuItems.Notifications;
         }
     }
 }

@@ -12,13 +12,13 @@ namespace EvviNo.IntelligentHub.App.Logic.Models
         /// </summary>
         public PeopleMenu()
         {
-            // Shares the People label but opens the EditPeople view and sets no icons, so both
+            // Shares the People label but opens the PeoplePage view and sets no icons, so both
             // icon paths stay null.
             this.LocalizationKey = "NavPeople/Content";
-            this.Tag = ExperienceView.EditPeople.ToString();
+            this.Tag = ExperienceView.PeoplePage.ToString();
             this.IsVisible = false;
             this.Position = 500;
-            this.MenuName = MenuItems.EditPeople;
+            this.MenuName = MenuItems.People;
         }
     }
 }

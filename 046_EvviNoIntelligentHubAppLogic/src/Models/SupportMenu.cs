@@ -12,14 +12,14 @@ namespace EvviNo.IntelligentHub.App.Logic.Models
         /// </summary>
         public SupportMenu()
         {
-            // Uses the Diagnostics menu item and the SupportAppDetails view while reusing the
+            // Uses the Support menu item and the SupportPage view while reusing the
             // Support label and icons.
             this.LocalizationKey = "NavSupport/Content";
-            this.Tag = ExperienceView.SupportAppDetails.ToString();
+            this.Tag = ExperienceView.SupportPage.ToString();
             this.IsVisible = false;
             // Position 900 is the highest value, so this entry comes last.
             this.Position = 900;
-            this.MenuName = MenuItems.Diagnostics;
+            this.MenuName = MenuItems.Support;
             this.InActiveIconPath = "ms-appx:///Assets/Navigation/support.svg";
             this.ActiveIconPath = @"Assets\Navigation\support_Active.svg";
         }

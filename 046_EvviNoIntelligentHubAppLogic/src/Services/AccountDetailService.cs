@@ -9,7 +9,6 @@ using EvviNo.Hub.Sdk.Validation;
 using EvviNo.IntelligentHub.App.Logic.Events;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.HubClientPlatformCommunication;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Models;
-using EvviNo.IntelligentHub.Modules.Infra.Contract.Servers;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Services;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Settings;
 
@@ -162,7 +161,7 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
         {
             // User info is fetched only for password-authenticated users who are not staging
             // users; in every other case the method returns null without a call.
-            if (AppSettings.IsStagingUser || AppSettings.AuthenticationSource != AuthenticationSource.Password)
+            if (AppSettings.IsStagingUser || AppSettings.AuthenticationSource != AuthenticationSource.UemAccess)
             {
                 return null;
             }

@@ -77,7 +77,7 @@ public class AppActionService : IAppActionService
     public async Task<bool> InstallActionAsync(EntitlementTile entitlement)
     {
         // MDM apps need the user's confirmation before installing.
-        if (entitlement.IsMdmApp && await appActionDialogService.ShowAsync(entitlement, isInstall: true).ConfigureAwait(false) != ContentMessageDialogResult.Primary)
+        if (entitlement.IsMdmApp && await appActionDialogService.ShowAsync(entitlement, isInstallDialog: true).ConfigureAwait(false) != ContentMessageDialogResult.Primary)
             return false;
 
         // The first install call may answer with PROCESSING or ACCEPT_EULA. InstallAppAsync
@@ -92,7 +92,7 @@ public class AppActionService : IAppActionService
     public async Task<bool> UninstallActionAsync(EntitlementTile entitlement)
     {
         // Get user confirmation
-        var confirmationResult = await appActionDialogService.ShowAsync(entitlement, isInstall: false).ConfigureAwait(false);
+        var confirmationResult = await appActionDialogService.ShowAsync(entitlement, isInstallDialog: false).ConfigureAwait(false);
         if (confirmationResult != ContentMessageDialogResult.Primary)
             return false;
 
@@ -113,12 +113,12 @@ public class AppActionService : IAppActionService
                 .PublishEventAsync("LORDADEX.Hub.DSM.Sync", entitlement.IsMdmApp ? "APPS" : "WORKFLOWS")
                 .ConfigureAwait(false);
 
-            // The status moves to PendingUninstallation only after the sync event is published. If
+            // The status moves to UninstallPending only after the sync event is published. If
             // publishing fails, the status stays unchanged but the method still returns true.
             if (eventPublished)
             {
                 // Update application status to pending uninstallation
-                entitlementDb.Status = ApplicationInstallStatus.PendingUninstallation;
+                entitlementDb.Status = ApplicationInstallStatus.UninstallPending;
                 await entitlementStatusService.UpdateApplicationStatus(entitlementDb).ConfigureAwait(false);
             }
         }
@@ -128,7 +128,7 @@ public class AppActionService : IAppActionService
 
     /// <summary>
     /// Requesting makes no server call here. The method only confirms with the user and marks the
-    /// local entitlement as Requesting.
+    /// local entitlement as PendingApproval.
     /// </summary>
     public async Task<bool> RequestAppAsync(EntitlementTile entitlement)
     {
@@ -142,7 +142,7 @@ public class AppActionService : IAppActionService
         if (entitlementDb != null)
         {
             // Update application status to pending approval
-            entitlementDb.Status = ApplicationInstallStatus.Requesting;
+            entitlementDb.Status = ApplicationInstallStatus.PendingApproval;
             await entitlementStatusService.UpdateApplicationStatus(entitlementDb).ConfigureAwait(false);
         }
 
@@ -257,8 +257,8 @@ public class AppActionService : IAppActionService
                 return false;
             }
             var launchUrl = launchCommand as string;
-            // A missing or unparseable LaunchType falls back to Path.
-            var launchType = Enum.TryParse<NativeAppLaunchType>(launchTypeObj?.ToString(), out var lt) ? lt : NativeAppLaunchType.Path;
+            // A missing or unparseable LaunchType falls back to LaunchPath.
+            var launchType = Enum.TryParse<NativeAppLaunchType>(launchTypeObj?.ToString(), out var lt) ? lt : NativeAppLaunchType.LaunchPath;
 
             logger.LogInformation("Launching MDM Native app: {LaunchUrl} with LaunchType: {LaunchType}", launchUrl, launchType);
            
@@ -277,7 +277,7 @@ public class AppActionService : IAppActionService
                     return false;
                 }
             }
-            else if (launchType == NativeAppLaunchType.Path)
+            else if (launchType == NativeAppLaunchType.LaunchPath)
             {
                 // If it's an exe type, get the path from launchuri and check that the file exists.
                 var (path, arguments) = StringExtensions.ExtractFileNameAndArgumentsFromCommand(Environment.ExpandEnvironmentVariables(launchUrl));
@@ -357,7 +357,7 @@ public class AppActionService : IAppActionService
                 case "PROCESSING":
                     var ent = await entitlementService.GetEntitlementAsync(entitlement.AppId).ConfigureAwait(false);
                     if (ent != null && await hubClientPlatformCommunication
-                        .PublishEventAsync("LORDADEX.Hub.DSM.Sync", entitlement.IsMdmApp ? CommandType.APPS.ToString() : CommandType.WORKFLOWS.ToString())
+                        .PublishEventAsync("LORDADEX.Hub.DSM.Sync", entitlement.IsMdmApp ? "APPS" : "WORKFLOWS")
                         .ConfigureAwait(false))
                     {
                         // MDM apps show Processing, while other apps show PendingNotification

@@ -278,9 +278,9 @@ public class AppInstallMonitorService : EvviNo.IntelligentHub.App.Logic.Interfac
                 IconPath = e.IconPath,
                 InstallCompleted = e.Completed(),
                 InstallDate = e.InstallDate,
-                Status = e.MdmManagedAutoDeployed && e.Status == ApplicationInstallStatus.None ? ApplicationInstallStatus.Scheduled : e.Status,
+                Status = e.MdmManagedAutoDeployed && e.Status == ApplicationInstallStatus.Unknown ? ApplicationInstallStatus.InstallScheduled : e.Status,
                 Version = e.Version,
-                ActiveInstall = e.MdmManagedAutoDeployed && e.Status == ApplicationInstallStatus.None ? true : e.ActiveInstall,
+                ActiveInstall = e.MdmManagedAutoDeployed && e.Status == ApplicationInstallStatus.Unknown ? true : e.ActiveInstall,
                 MdmManagedAutoDeployed = e.MdmManagedAutoDeployed,
                 Source = EvviNo.IntelligentHub.Modules.Infra.Contract.Enums.InstallStatusSource.Dsm,
                 ShowInHistory = e.ShowInHistory,
@@ -538,8 +538,8 @@ public class AppInstallMonitorService : EvviNo.IntelligentHub.App.Logic.Interfac
 
     private async System.Threading.Tasks.Task<bool> UpdateEntitlementsWithHubCache(ApplicationInstallationStatus applicationStatus, Entitlement ent)
     {
-        // A None status never overwrites a stored entitlement here.
-        if (applicationStatus.Status != ApplicationInstallStatus.None &&
+        // An Unknown status never overwrites a stored entitlement here.
+        if (applicationStatus.Status != ApplicationInstallStatus.Unknown &&
             (applicationStatus.Status != ent.Status ||
             applicationStatus.Version != ent.Version))
         {
@@ -606,7 +606,7 @@ public class AppInstallMonitorService : EvviNo.IntelligentHub.App.Logic.Interfac
     {
         this.logger.LogInformation("~!~ ApplicationStatusChanged : {status}", applicationInstallationStatus?.ToString());
         if (applicationInstallationStatus == null ||
-            applicationInstallationStatus.Status == ApplicationInstallStatus.None ||
+            applicationInstallationStatus.Status == ApplicationInstallStatus.Unknown ||
             !this.IsValidApplicationStatus(applicationInstallationStatus))
         {
             return;
@@ -1017,7 +1017,7 @@ public class AppInstallMonitorService : EvviNo.IntelligentHub.App.Logic.Interfac
     private bool IsValidStatus(ApplicationInstallationStatus status, Entitlement entitlement)
     {
         // If the DSM status is worse than the system status, then ignore it.
-        var validStatus = status.Source != EvviNo.IntelligentHub.Modules.Infra.Contract.Enums.InstallStatusSource.System ||
+        var validStatus = status.Source != EvviNo.IntelligentHub.Modules.Infra.Contract.Enums.InstallStatusSource.Dsm ||
                           !((int)status.Status < (int)entitlement.Status);
         this.logger.LogInformation("Dsm and Entitlement Status {Result} {Source} {Status} {EntitlementStatus}", validStatus.ToString(), status.Source, status.Status, entitlement.Status);
         return validStatus;

@@ -5,7 +5,6 @@ using EvviNo.IntelligentHub.Modules.Infra.Contract.Models;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Services;
 using EvviNo.Hub.Sdk.Validation;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Settings;
-using EvviNo.Hub.Sdk.Extensions;
 using EvviNo.IntelligentHub.Modules.Notifications.Contract.Enums;
 
 namespace EvviNo.IntelligentHub.App.Logic.Services

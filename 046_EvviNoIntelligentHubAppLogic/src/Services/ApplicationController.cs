@@ -8,7 +8,6 @@ using EvviNo.IntelligentHub.App.Logic.Migration;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Events;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Services;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Settings;
-using EvviNo.IntelligentHub.Modules.Infra.Services;
 using EvviNo.Hub.Sdk.Diagnostics;
 
 using Trigger = EvviNo.IntelligentHub.App.Logic.Enums.Trigger;

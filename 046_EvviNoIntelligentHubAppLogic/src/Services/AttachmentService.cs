@@ -4,8 +4,6 @@ using EvviNo.IntelligentHub.App.Logic.Events;
 using EvviNo.IntelligentHub.App.Logic.Interfaces;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Services;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Settings;
-using EvviNo.IntelligentHub.Modules.Infra.Models.Telemetry;
-using EvviNo.IntelligentHub.Modules.Infra.Services;
 using EvviNo.IntelligentHub.Modules.Notifications.Contract.Services;
 using EvviNo.Hub.Sdk.Validation;
 using System.Threading;

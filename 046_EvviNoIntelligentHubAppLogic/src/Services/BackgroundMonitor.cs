@@ -69,11 +69,11 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
             // Any command other than start or stop is ignored.
             switch (backgroundProcessCommand)
             {
-                case BackgroundProcessCommand.StartMonitor:
+                case BackgroundProcessCommand.Start:
                     Start();
                     break;
 
-                case BackgroundProcessCommand.StopMonitor:
+                case BackgroundProcessCommand.Stop:
                     Stop();
                     break;
 

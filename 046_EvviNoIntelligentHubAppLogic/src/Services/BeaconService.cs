@@ -1,13 +1,10 @@
 using Microsoft.Extensions.Logging;
 using System.Net.Http;
-using EvviNo.Hub.Sdk.DataContracts;
 using EvviNo.Hub.Sdk.Console.Apis;
 using EvviNo.Hub.Sdk.Console.DataContracts;
-using EvviNo.Hub.Sdk.Extensions;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.FeatureFlag;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.HubClientPlatformCommunication;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Settings;
-using EvviNo.IntelligentHub.Modules.Infra.Models.Command.Data;
 using EvviNo.IntelligentHub.Modules.Notifications.Contract.Services;
 
 namespace EvviNo.IntelligentHub.App.Logic.Services

@@ -6,7 +6,6 @@ using System.Drawing;
 using System.IO;
 using System.Net.Http;
 using System.Threading.Tasks;
-using EvviNo.Hub.Sdk.Messaging;
 using EvviNo.Hub.Sdk.Settings;
 using EvviNo.Hub.Sdk.Validation;
 using EvviNo.IntelligentHub.App.Logic.Apis;

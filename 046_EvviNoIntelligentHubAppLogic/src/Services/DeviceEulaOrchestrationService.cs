@@ -161,10 +161,10 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
 
             switch (dialogResult)
             {
-                case ContentMessageDialogResult.primaryButton:
+                case ContentMessageDialogResult.Primary:
                     return await HandleEulaAcceptAsync(device.DeviceUdid, selectedEula.EulaUUID).ConfigureAwait(false);
 
-                case ContentMessageDialogResult.secondaryButton:
+                case ContentMessageDialogResult.Secondary:
                     return await HandleEulaDeclineAsync(device.DeviceUdid, selectedEula.EulaUUID).ConfigureAwait(false);
 
                 default:
@@ -224,7 +224,7 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
                 SecondaryButtonText = resourceLoader.GetString("DeclineAndUnenroll/Content"),
             }).ConfigureAwait(false);
 
-            if (confirmResult == ContentMessageDialogResult.secondaryButton)
+            if (confirmResult == ContentMessageDialogResult.Secondary)
             {
                 var success = await enrollmentEulaService.DeclineEnrollmentEulaAsync(deviceUdid, eulaUuid).ConfigureAwait(false);
                 if (success)

@@ -85,10 +85,10 @@ public class EntitlementMonitor : BackgroundMonitor, IEntitlementMonitor
                 // therefore always passes this check, and only calls closer together are skipped.
                 if (DateTimeOffset.Now.Subtract(appSettings.EntitlementsLastUpdated).TotalSeconds > 25 || force)
                 {
-                    // A wiping or unmanaged device has its store and icons cleared instead of
-                    // refreshed. The finally block still releases the semaphore and sends the
-                    // refreshed event.
-                    if (appSettings.DeviceState == DeviceState.Wiping || appSettings.DeviceState == DeviceState.Unmanaged)
+                    // A device being unenrolled (wiped) or not enrolled (unmanaged) has its store
+                    // and icons cleared instead of refreshed. The finally block still releases the
+                    // semaphore and sends the refreshed event.
+                    if (appSettings.DeviceState == DeviceState.NeedsToBeUnenrolled || appSettings.DeviceState == DeviceState.NeedsToBeEnrolled)
                     {
                         logger.LogInformation("Device State is {State}, Clearing entitlements and canceling refresh.", appSettings.DeviceState);
                         await ClearEntitlementsAsync().ConfigureAwait(false);
@@ -377,10 +377,8 @@ public class EntitlementMonitor : BackgroundMonitor, IEntitlementMonitor
         {
             var storeAppInstallStatusUpdated = SetInstallStatusForNativeEntitlement(original.Entitlement, entitlement.InstallStatus);
 
-            // UpdateDbAsync writes only Delete, Update and Add actions. An UpdateInstallState
-            // result changes the in-memory entitlement and the returned action, but is not written
-            // there.
-            original.Action = storeAppInstallStatusUpdated ? DbAction.UpdateInstallState : DbAction.None;
+            // A changed install status is written by UpdateDbAsync like any other update.
+            original.Action = storeAppInstallStatusUpdated ? DbAction.Update : DbAction.NoAction;
         }
 
         return original;
@@ -419,14 +417,14 @@ public class EntitlementMonitor : BackgroundMonitor, IEntitlementMonitor
                     // ACTIVATED finishes an in-progress install. Otherwise it moves to
                     // INSTALL_PENDING, unless the app is already pending, installed or held on a
                     // EULA.
-                    if (entitlement.Status is ApplicationInstallStatus.INSTALLING)
+                    if (entitlement.Status is ApplicationInstallStatus.Installing)
                     {
                         entitlement.ActiveInstall = false;
                         entitlement.ShowInHistory = true;
-                        entitlement.Status = ApplicationInstallStatus.INSTALLED;
+                        entitlement.Status = ApplicationInstallStatus.Installed;
                     }
                     else if (entitlement.Status != ApplicationInstallStatus.INSTALL_PENDING
-                        && entitlement.Status != ApplicationInstallStatus.INSTALLED
+                        && entitlement.Status != ApplicationInstallStatus.Installed
                         && entitlement.Status != ApplicationInstallStatus.PENDING_EULA
                         && entitlement.Status != ApplicationInstallStatus.EULA_DECLINED)
                     {
@@ -447,13 +445,13 @@ public class EntitlementMonitor : BackgroundMonitor, IEntitlementMonitor
                         {
                             entitlement.ActiveInstall = false;
                             entitlement.ShowInHistory = true;
-                            entitlement.Status = ApplicationInstallStatus.INSTALL_FAILED;
+                            entitlement.Status = ApplicationInstallStatus.InstallFailed;
                         }
                         //App Unapproved
                         else if (entitlement.Status != ApplicationInstallStatus.NOT_ACTIVATED
-                            && entitlement.Status != ApplicationInstallStatus.INSTALLING
+                            && entitlement.Status != ApplicationInstallStatus.Installing
                             && entitlement.Status != ApplicationInstallStatus.APPROVAL_DENIED
-                            && entitlement.Status != ApplicationInstallStatus.INSTALL_FAILED
+                            && entitlement.Status != ApplicationInstallStatus.InstallFailed
                             && entitlement.Status != ApplicationInstallStatus.PENDING_EULA
                             && entitlement.Status != ApplicationInstallStatus.EULA_DECLINED)
                         {

@@ -8,10 +8,10 @@ using System.Threading;
 using System.Threading.Tasks;
 using EvviNo.IntelligentHub.App.Logic.Events.Catalog;
 using EvviNo.IntelligentHub.App.Logic.Interfaces;
-using EvviNo.IntelligentHub.Modules.Infra.Contract.DataContract.HubLandingV4;
+using Category = EvviNo.IntelligentHub.Modules.Infra.Contract.DataContract.HubLandingV4.Category;
+using Customization = EvviNo.IntelligentHub.Modules.Infra.Contract.DataContract.HubLandingV4.Customization;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Enums;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Extensions;
-using EvviNo.IntelligentHub.Modules.Infra.Contract.HubLandingV4;
 using EvviNo.IntelligentHub.Modules.Infra.Logic.Extensions;
 using EvviNo.IntelligentHub.Storage.Contract.Models;
 using EvviNo.Hub.Sdk.Validation;
@@ -67,16 +67,16 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
         {
             switch (sortOrder)
             {
-                case SortOrder.NameAsc:
+                case SortOrder.Ascending:
                     return entitlements?.OrderBy(x => x.Name);
 
-                case SortOrder.NameDesc:
+                case SortOrder.Descending:
                     return entitlements?.OrderByDescending(x => x.Name);
 
-                case SortOrder.SizeDesc:
+                case SortOrder.Size:
                     return entitlements?.OrderByDescending(x => x.Size);
 
-                case SortOrder.InstallDateDesc:
+                case SortOrder.RecentlyAdded:
                     return entitlements?.OrderByDescending(x => x.InstallDate);
 
                 default:
@@ -647,7 +647,7 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
             if (promotionItem.customizationValues?.FirstOrDefault(cv => cv.customizationEntityType == "APPLICATION") != null)
             {
                 //Promotion type = app
-                PromotionType = PromotionType.App;
+                PromotionType = PromotionType.Apps;
                 var appIds = promotionItem.customizationValues.Select(cv => cv.identifier).ToList();
                 // Keeps the backend's promotion order and drops unknown apps. Example: identifiers
                 // C, A, Z with only A and C present give C, A.
@@ -659,7 +659,7 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
             else
             {
                 //Promotion type = category
-                PromotionType = PromotionType.Category;
+                PromotionType = PromotionType.Categories;
                 // Only names of categories already loaded into HubCategories are kept, so
                 // categories must be loaded before promotions.
                 var categoryIds = (promotionItem.customizationValues?.Select(cv => cv.identifier) ?? Enumerable.Empty<string>())

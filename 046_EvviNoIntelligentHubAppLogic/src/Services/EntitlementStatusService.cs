@@ -75,9 +75,9 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
                 // Map step status to your install status
                 "INPROGRESS" => ApplicationInstallStatus.Installing,
                 "COMPLETED" or "SUCCESS" => ApplicationInstallStatus.Installed,
-                "FAILED" or "ERROR" => ApplicationInstallStatus.Failed,
-                "PENDING" => ApplicationInstallStatus.WaitingToInstall,
-                "CANCELLED" => ApplicationInstallStatus.CancelRequested,
+                "FAILED" or "ERROR" => ApplicationInstallStatus.InstallFailed,
+                "PENDING" => ApplicationInstallStatus.Waiting,
+                "CANCELLED" => ApplicationInstallStatus.Cancelled,
                 _ => ApplicationInstallStatus.NotInstalled,
             };
         }

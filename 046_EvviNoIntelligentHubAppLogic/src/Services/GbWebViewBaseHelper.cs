@@ -21,10 +21,10 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
                                     IErrorMessageDialogService errorMessageDialogService,
                                     IWsEndpoints wsEndpoints)
         {
-            logger.ValidateObject(nameof(logger));
-            entitlementsService.ValidateObject(nameof(entitlementsService));
-            errorMessageDialogService.ValidateObject(nameof(errorMessageDialogService));
-            wsEndpoints.ValidateObject(nameof(wsEndpoints));
+            Validator.ValidateObject(logger, nameof(logger));
+            Validator.ValidateObject(entitlementsService, nameof(entitlementsService));
+            Validator.ValidateObject(errorMessageDialogService, nameof(errorMessageDialogService));
+            Validator.ValidateObject(wsEndpoints, nameof(wsEndpoints));
 
             Logger = logger;
             EntitlementsService = entitlementsService;
@@ -62,7 +62,7 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
             return appInstallStatuses;
         }
 
-        public async Task ShowError(AuthenticationRegistrationErrorCodes errorCode = AuthenticationRegistrationErrorCodes.Success)
+        public async Task ShowError(AuthenticationRegistrationErrorCodes errorCode = AuthenticationRegistrationErrorCodes.None)
         {
             try
             {

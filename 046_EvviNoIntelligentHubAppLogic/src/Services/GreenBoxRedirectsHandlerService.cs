@@ -9,7 +9,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using EvviNo.Hub.Sdk.Validation;
 using EvviNo.IntelligentHub.App.Logic.Events;
-using EvviNo.IntelligentHub.Modules.Infra.Contract.EventArgs;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Extensions;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Models;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Navigation;
@@ -30,12 +29,12 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
                                                IAttachmentService attachmentService,
                                                IMessenger messenger)
         {
-            logger.ValidateObject(nameof(logger));
-            launcherService.ValidateObject(nameof(launcherService));
-            experienceManager.ValidateObject(nameof(experienceManager));
-            backgroundDownloaderService.ValidateObject(nameof(backgroundDownloaderService));
-            attachmentService.ValidateObject(nameof(attachmentService));
-            messenger.ValidateObject(nameof(messenger));
+            Validator.ValidateObject(logger, nameof(logger));
+            Validator.ValidateObject(launcherService, nameof(launcherService));
+            Validator.ValidateObject(experienceManager, nameof(experienceManager));
+            Validator.ValidateObject(backgroundDownloaderService, nameof(backgroundDownloaderService));
+            Validator.ValidateObject(attachmentService, nameof(attachmentService));
+            Validator.ValidateObject(messenger, nameof(messenger));
 
             this.logger = logger;
             LauncherService = launcherService;
@@ -257,7 +256,7 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
             {
                 string attachmentName = string.Empty;
                 string attachmentLink = string.Empty;
-                var parameters = new Uri(attachmentQuery).DecodeQueryParameters(decode: false);
+                var parameters = new Uri(attachmentQuery).DecodeQueryParameters(withoutFragment: false);
                 parameters.TryGetValue("name", out attachmentName);
                 parameters.TryGetValue("url", out attachmentLink);
 
@@ -299,7 +298,7 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
             try
             {
                 var decodedUrl = url.Substring(url.IndexOf("awjade://notify"));
-                var keyValues = new Uri(decodedUrl).DecodeQueryParameters(decode: false);
+                var keyValues = new Uri(decodedUrl).DecodeQueryParameters(withoutFragment: false);
 
                 if (keyValues.TryGetValue("action", out var actionKey))
                 {
@@ -385,7 +384,7 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
         private void NavigateToAppDetailPage(string url)
         {
             var decodedUrl = url.Substring(url.IndexOf("awjade://notify"));
-            var keyValues = new Uri(decodedUrl).DecodeQueryParameters(decode: false);
+            var keyValues = new Uri(decodedUrl).DecodeQueryParameters(withoutFragment: false);
 
             if (keyValues.TryGetValue("appId", out var appId))
             {
@@ -402,7 +401,7 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
             {
                 if (Uri.TryCreate(callback, UriKind.Absolute, out var appUri))
                 {
-                    var queryValues = appUri.DecodeQueryParameters(decode: false);
+                    var queryValues = appUri.DecodeQueryParameters(withoutFragment: false);
                     if (queryValues.TryGetValue("nativeClientUri", out var mailToUrl))
                     {
                       var emailUri = new Uri(mailToUrl);

@@ -17,9 +17,9 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
         private const int ProtocolVersion = 3;
         public GroupIdValidationService(ILogger<GroupIdValidationService> logger,  IGroupIdValidationApi groupIdValidationApi)
         {
-            logger.ValidateObject(nameof(logger));
+            Validator.ValidateObject(logger, nameof(logger));
             this.logger = logger;
-            groupIdValidationApi.ValidateObject(nameof(groupIdValidationApi));
+            Validator.ValidateObject(groupIdValidationApi, nameof(groupIdValidationApi));
             GroupIdValidationApi = groupIdValidationApi;
         }
 

@@ -49,7 +49,7 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
                 try
                 {
                     bool isAppVolumesEnabled = appSettings.IsAppVolumesEnabled;
-                    hubLandingData = await hubLandingApi.GetHubLandingAsync(CancellationToken.None, force, detailed: false, isAppVersionIncluded: true, supportsManual: true, supportsAutoExpandCategory: true, isAppVolumesEnabled: isAppVolumesEnabled).ConfigureAwait(false);
+                    hubLandingData = await hubLandingApi.GetHubLandingAsync(CancellationToken.None, force, includeEntitlements: false, includeCatalogCustomizationConfigs: true, webClipInstallationSupported: true, includeTitanEntitlements: true, includeAVEntitlements: isAppVolumesEnabled).ConfigureAwait(false);
                 }
                 catch (Exception ex)
                 {

@@ -67,7 +67,7 @@ public class NotificationActionHandler : INotificationActionHandler
     {
         if (!await GetConfirmationAsync().ConfigureAwait(false))
         {
-            return UserActionResult.UserCanceled;
+            return UserActionResult.Cancelled;
         }
 
         if (buttonAction == null || buttonAction.HttpType == null || buttonAction.Url == null)

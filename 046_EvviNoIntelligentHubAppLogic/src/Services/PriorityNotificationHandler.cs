@@ -70,7 +70,7 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
                 // failing.
                 if (DateTime.TryParse(priorityNotification.CreatedOn, out var createdOnDate))
                 {
-                    relativeTime = createdOnDate.GetRelativeTime(ResourceLoader);
+                    relativeTime = Helper.GetRelativeTime(createdOnDate, ResourceLoader);
                 }
 
                 var priorityNotificationModel = new PriorityNotificationModel

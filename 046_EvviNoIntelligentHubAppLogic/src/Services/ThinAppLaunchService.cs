@@ -2,7 +2,6 @@ using Microsoft.Extensions.Logging;
 using EvviNo.IntelligentHub.App.Logic.Apis;
 using EvviNo.IntelligentHub.App.Logic.Interfaces;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Extensions;
-using EvviNo.IntelligentHub.Modules.Infra.Contract.RealService;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Services;
 using EvviNo.Hub.Sdk.Validation;
 
@@ -86,7 +85,7 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
             {
                 // The one-time token is requested for the config path only, not for the full
                 // launch address.
-                var otaToken = await this.appActionApi.GetOtaTokenAsync(splitUrls.ConfigPath).ConfigureAwait(false);
+                var otaToken = await this.appActionApi.GetOtaTokenAsync(splitUrls.ConfigPath, CancellationToken.None).ConfigureAwait(false);
                 var finalLaunchUrl = splitUrls.ConfigPath + "?ota=" + otaToken + splitUrls.ConsolidatedUrl;
                 // Logs the address as given, not the final one, so the one-time token never
                 // reaches the log.

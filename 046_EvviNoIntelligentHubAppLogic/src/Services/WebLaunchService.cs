@@ -75,7 +75,7 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
                 {
                     // The token is fetched after activation because activation may replace
                     // LaunchUrl.
-                    var otaToken = await this.appActionApi.GetOtaTokenAsync(entitlement.LaunchUrl).ConfigureAwait(false);
+                    var otaToken = await this.appActionApi.GetOtaTokenAsync(entitlement.LaunchUrl, CancellationToken.None).ConfigureAwait(false);
                     // Assumes LaunchUrl has no query string of its own, since the token is added
                     // with "?".
                     var finalLaunchUrl = entitlement.LaunchUrl + "?ota=" + otaToken;

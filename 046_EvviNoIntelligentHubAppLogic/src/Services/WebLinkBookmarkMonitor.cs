@@ -7,7 +7,6 @@ using Microsoft.Toolkit.Mvvm.Messaging;
 
 using EvviNo.IntelligentHub.App.Logic.Apis;
 using EvviNo.IntelligentHub.App.Logic.Interfaces;
-using EvviNo.IntelligentHub.App.Logic.Utilities;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.DataContract.WebLinkBookmark;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Events;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Resources;

@@ -59,14 +59,14 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
             var items = this.GetBookmarks();
             switch (sortOrder)
             {
-                case SortOrder.AtoZ:
+                case SortOrder.Ascending:
                     // The null-conditional operator keeps a null source as null instead of
                     // throwing.
                     return items?.OrderBy(x => x.Name);
-                case SortOrder.ZtoA:
+                case SortOrder.Descending:
                     return items?.OrderByDescending(x => x.Name);
                 default:
-                    // Orders other than AtoZ and ZtoA return the list in its server order.
+                    // Orders other than Ascending and Descending return the list in its server order.
                     return items;
             }
         }

@@ -5,7 +5,6 @@ using System.Globalization;
 using Microsoft.Extensions.Logging;
 using Microsoft.Toolkit.Mvvm.Input;
 using EvviNo.Hub.HubApi;
-using EvviNo.IntelligentHub.App.Logic.Models.Native;
 using EvviNo.IntelligentHub.App.Logic.Utils;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.HubClientPlatformCommunication;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Resources;
@@ -61,7 +60,7 @@ public class BitLockerEncryptionPageViewModel : HubViewModelBase
 
         set
         {
-            _ = this.UiDispatcher.SafeAction(
+            this.UiDispatcher.SafeAction(
                 () =>
                 {
                     this.SetProperty(ref this.ConfirmPasswordValue, value);
@@ -78,7 +77,7 @@ public class BitLockerEncryptionPageViewModel : HubViewModelBase
 
         set
         {
-            _ = this.UiDispatcher.SafeAction(() => this.SetProperty(ref this.confirmPasswordPinText, value));
+            this.UiDispatcher.SafeAction(() => this.SetProperty(ref this.confirmPasswordPinText, value));
         }
     }
 
@@ -98,7 +97,7 @@ public class BitLockerEncryptionPageViewModel : HubViewModelBase
 
         set
         {
-            _ = this.UiDispatcher.SafeAction(() => this.SetProperty(ref this.hideDialog, value));
+            this.UiDispatcher.SafeAction(() => this.SetProperty(ref this.hideDialog, value));
         }
     }
 
@@ -108,7 +107,7 @@ public class BitLockerEncryptionPageViewModel : HubViewModelBase
 
         set
         {
-            _ = this.UiDispatcher.SafeAction(
+            this.UiDispatcher.SafeAction(
                 () =>
                 {
                     this.SetProperty(ref this.PasswordValue, value);
@@ -123,7 +122,7 @@ public class BitLockerEncryptionPageViewModel : HubViewModelBase
 
         set
         {
-            _ = this.UiDispatcher.SafeAction(() => this.SetProperty(ref this.PasswordMinimumLengthValue, value));
+            this.UiDispatcher.SafeAction(() => this.SetProperty(ref this.PasswordMinimumLengthValue, value));
         }
     }
 
@@ -133,7 +132,7 @@ public class BitLockerEncryptionPageViewModel : HubViewModelBase
 
         set
         {
-            _ = this.UiDispatcher.SafeAction(() => this.SetProperty(ref this.PasswordPinTextValue, value));
+            this.UiDispatcher.SafeAction(() => this.SetProperty(ref this.PasswordPinTextValue, value));
         }
     }
 
@@ -143,7 +142,7 @@ public class BitLockerEncryptionPageViewModel : HubViewModelBase
 
         set
         {
-            _ = this.UiDispatcher.SafeAction(() => this.SetProperty(ref this.PasswordTypeValue, value));
+            this.UiDispatcher.SafeAction(() => this.SetProperty(ref this.PasswordTypeValue, value));
         }
     }
 
@@ -153,7 +152,7 @@ public class BitLockerEncryptionPageViewModel : HubViewModelBase
 
         set
         {
-            _ = this.UiDispatcher.SafeAction(() => this.SetProperty(ref this.PasswordTypeDescriptionValue, value));
+            this.UiDispatcher.SafeAction(() => this.SetProperty(ref this.PasswordTypeDescriptionValue, value));
         }
     }
 

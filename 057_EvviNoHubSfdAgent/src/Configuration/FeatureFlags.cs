@@ -3,7 +3,6 @@ using System.Linq;
 using System.Net.Sockets;
 using Microsoft.Win32;
 using EvviNo.Hub.SfdAgent.Common;
-using EvviNo.Hub.SfdAgent.Configuration.Interfaces;
 using EvviNo.Hub.SfdAgent.Diagnostics;
 using EvviNo.Hub.SfdAgent.Security;
 

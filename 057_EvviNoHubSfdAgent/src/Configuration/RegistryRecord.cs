@@ -107,7 +107,10 @@ namespace EvviNo.Hub.SfdAgent.Configuration
                     return false;
                 }
 
-                return Key.GetValueKind(name) != RegistryValueKind.None;
+                // Mono reads a missing value as Unknown instead of throwing, so its name is looked
+                // up first.
+                return Key.GetValueNames().Contains(name, StringComparer.OrdinalIgnoreCase)
+                       && Key.GetValueKind(name) != RegistryValueKind.None;
             }
             catch (IOException)
             {

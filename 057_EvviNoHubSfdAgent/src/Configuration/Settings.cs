@@ -1,6 +1,5 @@
 using EvviNo.Hub.SfdAgent.Common;
 using static System.Environment;
-using static EvviNo.Hub.SfdAgent.Common.SfdConstants.StatePaths;
 
 namespace EvviNo.Hub.SfdAgent.Configuration
 {

@@ -3,7 +3,6 @@ using EvviNo.Hub.SfdAgent.Common;
 using EvviNo.Hub.SfdAgent.Diagnostics;
 using EvviNo.Hub.SfdAgent.Security;
 using static EvviNo.Hub.SfdAgent.Common.SfdConstants.PolicyNames;
-using static EvviNo.Hub.SfdAgent.Common.SfdConstants.StatePaths;
 
 namespace EvviNo.Hub.SfdAgent.Configuration
 {

@@ -258,7 +258,7 @@ namespace EvviNo.Hub.SfdAgent.Configuration
 
                 using (RegistryRecord appStore = new RegistryRecord(this.accessControl, this.advApi32Wrapper,"Software\\LanvaRenMDM\\", "AppDeploymentAgent", false, true, localMachineSecurity, false))
                 {
-                    IStateRecord[] subRecords = appStore.GetRecords(false);
+                    IEnumerable<IStateRecord> subRecords = appStore.GetRecords(false);
                     foreach (IStateRecord record in subRecords)
                     {
                         using (record)

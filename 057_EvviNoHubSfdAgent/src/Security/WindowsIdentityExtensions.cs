@@ -175,7 +175,7 @@ namespace EvviNo.Hub.SfdAgent.Security
             var sourceProcessHandle = sourceProcess.Handle;
 
             if (Kernel32.DuplicateHandle(sourceProcessHandle, handle, sourceProcessHandle, out IntPtr duplicateHandleHandle, 0 /* the access requirements are the same as handle */,
-                false, (uint)DUPLICATE_HANDLE_OPTIONS.DUPLICATE_SAME_ACCESS))
+                false, (uint)DuplicateOptions.DUPLICATE_SAME_ACCESS))
             {
                 duplicateHandle = new Microsoft.Win32.SafeHandles.SafeAccessTokenHandle(duplicateHandleHandle);
                 return true;

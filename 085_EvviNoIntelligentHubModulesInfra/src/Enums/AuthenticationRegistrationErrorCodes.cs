@@ -89,5 +89,15 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Contract.Enums
         /// Failed to validate registration url response.
         /// </summary>
         UEMConsoleLoginValidationFailed,
+
+        /// <summary>
+        /// The token answer of the authentication server could not be read.
+        /// </summary>
+        AuthServerTokenizationError,
+
+        /// <summary>
+        /// No token could be had with the activation code the user was given.
+        /// </summary>
+        InvalidActivationCode,
     }
 }

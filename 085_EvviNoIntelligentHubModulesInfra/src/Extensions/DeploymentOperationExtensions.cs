@@ -45,10 +45,10 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Contract.Extensions
         private static ApplicationInstallStatus GetDetectStatus(DeploymentOperation deploymentOperation, bool isInstalled)
         {
             // All three conditions must hold. A completed operation whose last state is not
-            // Detection gives NotInstalled, even when it succeeded.
+            // FirstDetection gives NotInstalled, even when it succeeded.
             if (deploymentOperation.State == OperationStateType.OperationCompleted &&
                 deploymentOperation.Status.DeploymentState == DeploymentStateType.DeploymentSucceeded &&
-                deploymentOperation.Status.LastStateCase == DeploymentStatus.LastStateOneofCase.Detection)
+                deploymentOperation.Status.LastStateCase == DeploymentStatus.LastStateOneofCase.FirstDetection)
             {
                 // A detection of "installed" counts only when the caller also confirms the app is
                 // installed locally.
@@ -132,10 +132,10 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Contract.Extensions
             if (deploymentStatus.DeploymentState != DeploymentStateType.DeploymentSucceeded)
                 throw new InvalidOperationException();
 
-            // Success before the InstallSucceeded stage still reads as Installing, unless the last
+            // Success before the Execution stage still reads as Installing, unless the last
             // state is a detection that found the app installed.
-            if (deploymentStatus.LastStateCase < DeploymentStatus.LastStateOneofCase.InstallSucceeded &&
-                (deploymentStatus.LastStateCase != DeploymentStatus.LastStateOneofCase.Detection ||
+            if (deploymentStatus.LastStateCase < DeploymentStatus.LastStateOneofCase.Execution &&
+                (deploymentStatus.LastStateCase != DeploymentStatus.LastStateOneofCase.FirstDetection ||
                  deploymentStatus.FirstDetection != FirstDetectionState.FirstDetectionInstalled))
             {
                 return ApplicationInstallStatus.Installing;
@@ -154,7 +154,7 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Contract.Extensions
 
             switch (deploymentStatus.LastStateCase)
             {
-                case DeploymentStatus.LastStateOneofCase.Detection:
+                case DeploymentStatus.LastStateOneofCase.FirstDetection:
                     return deploymentStatus.FirstDetection == FirstDetectionState.FirstDetectionNotInstalled ? ApplicationInstallStatus.Queued : ApplicationInstallStatus.NotInstalled;
                 case DeploymentStatus.LastStateOneofCase.Download:
                     return deploymentStatus.Download == DownloadState.DownloadSucceeded

@@ -22,8 +22,8 @@ public class
         IDeviceSettings deviceSettings,
         IServiceProvider serviceProvider)
     {
-        deviceSettings.ValidateObject(nameof(deviceSettings));
-        serviceProvider.ValidateObject(nameof(serviceProvider));
+        Validator.ValidateObject(deviceSettings, nameof(deviceSettings));
+        Validator.ValidateObject(serviceProvider, nameof(serviceProvider));
 
         DeviceSettings = deviceSettings;
         ServiceProvider = serviceProvider;
@@ -45,10 +45,10 @@ public class
         {
             switch (authenticationSource)
             {
-                case AuthenticationSource.HubServices:
+                case AuthenticationSource.UemAccess:
                     return ServiceProvider.GetService(typeof(IHubServicesAuthenticationApi)) as
                         IHubServicesAuthenticationApi;
-                case AuthenticationSource.OAuth2:
+                case AuthenticationSource.Ws1Access:
                     return ServiceProvider.GetService(typeof(IVidmAuthenticationApi)) as IVidmAuthenticationApi;
             }
         }

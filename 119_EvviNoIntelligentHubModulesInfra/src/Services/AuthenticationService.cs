@@ -156,7 +156,7 @@ public abstract class AuthenticationService : IAuthenticationService
         try
         {
             var validTokenResult = await TokenValidatorService
-                .ValidateTokensAsync(checkExpiration: true)
+                .ValidateTokensAsync(forceUccRefresh: true)
                 .ConfigureAwait(false);
 
             IdmToken? idmToken = validTokenResult.Item1;

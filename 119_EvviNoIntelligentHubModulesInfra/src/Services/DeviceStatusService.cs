@@ -7,7 +7,6 @@ using System.Reactive.Threading.Tasks;
 using System.Security.Principal;
 using EvviNo.Hub.HubApi.Enrollment;
 using EvviNo.Hub.Sdk.Enums;
-using EvviNo.Hub.Sdk.Extensions;
 using EvviNo.Hub.Sdk.Validation;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Events;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Extensions;
@@ -171,7 +170,7 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Logic.Services
                 if (!deviceStatus.UseHubServicesFeature)
                 {
                     logger.LogInformation("Disable Hub Services- Reset tenant url.");
-                    // With hub services off the tenant URL is blanked, which later forces the Mdm
+                    // With hub services off the tenant URL is blanked, which later forces the UemAccess
                     // source and, through the URL comparison, clears the tokens.
                     deviceStatus.TenantUrl = string.Empty;
                 }
@@ -219,10 +218,10 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Logic.Services
                 WsEndpoints.GreenBoxUrl = deviceStatus.TenantUrl;
 
                 // Unlike HasAuthModeChanged this does not test UseHubServicesFeature, but a
-                // disabled feature already emptied TenantUrl, so both yield Mdm in that case.
+                // disabled feature already emptied TenantUrl, so both yield UemAccess in that case.
                 var source = !string.IsNullOrEmpty(deviceStatus.TenantUrl) && deviceStatus.IsVidmConfigured
-                    ? AuthenticationSource.Workspace
-                    : AuthenticationSource.Mdm;
+                    ? AuthenticationSource.Ws1Access
+                    : AuthenticationSource.UemAccess;
 
                 // Not awaited: runs on the default scheduler, so configuration below can start
                 // before the MDM host is set.
@@ -416,11 +415,11 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Logic.Services
 
         private bool HasAuthModeChanged(DeviceStatus deviceStatus)
         {
-            // Workspace needs hub services on, a non-empty tenant URL and vIDM configured; any
-            // other mix gives Mdm.
+            // Ws1Access needs hub services on, a non-empty tenant URL and vIDM configured; any
+            // other mix gives UemAccess.
             var newAuthenticationMode = deviceStatus.UseHubServicesFeature && !string.IsNullOrEmpty(deviceStatus.TenantUrl) && deviceStatus.IsVidmConfigured
-                ? AuthenticationSource.Workspace
-                : AuthenticationSource.Mdm;
+                ? AuthenticationSource.Ws1Access
+                : AuthenticationSource.UemAccess;
             return newAuthenticationMode != AppSettings.AuthenticationSource;
         }
 

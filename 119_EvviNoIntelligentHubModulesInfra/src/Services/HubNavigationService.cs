@@ -1,5 +1,4 @@
 using Microsoft.Toolkit.Mvvm.Messaging;
-using EvviNo.Hub.Sdk.Events;
 using EvviNo.Hub.Sdk.Navigation;
 using EvviNo.Hub.Sdk.Validation;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Events;

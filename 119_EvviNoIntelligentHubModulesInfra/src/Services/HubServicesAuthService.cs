@@ -1,9 +1,6 @@
 using Microsoft.Extensions.Logging;
-using EvviNo.Hub.Sdk.App;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Apis;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.DataContract;
-using EvviNo.IntelligentHub.Modules.Infra.Contract.DataContract.Enrollment.Entlist;
-using EvviNo.IntelligentHub.Modules.Infra.Contract.DataContract.Vidm.UserDeviceApprovalStatus;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Enums;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Exceptions;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Extensions;
@@ -58,7 +55,7 @@ public class HubServicesAuthService : AuthenticationService, IHubServicesAuthSer
         catch (UserMismatchException mismatchException)
         { 
             logger.LogError(mismatchException, nameof(GetAccessTokenWithOneTimeToken));
-            errorCode = AuthenticationRegistrationErrorCodes.UserMismatchError;
+            errorCode = AuthenticationRegistrationErrorCodes.UserMismatch;
         }
         catch (Newtonsoft.Json.JsonReaderException parsingException)
         {
@@ -68,7 +65,7 @@ public class HubServicesAuthService : AuthenticationService, IHubServicesAuthSer
         catch (InvalidUserCatalogContextTokenException invalidUserCatalogContextTokenException)
         {
             logger.LogError(invalidUserCatalogContextTokenException, nameof(GetAccessTokenWithOneTimeToken));
-            errorCode = AuthenticationRegistrationErrorCodes.AppSystemTokenizationError;
+            errorCode = AuthenticationRegistrationErrorCodes.InvalidUserCatalogContextToken;
         }
         catch (Exception ex)
         {

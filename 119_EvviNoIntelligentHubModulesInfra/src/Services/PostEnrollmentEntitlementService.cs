@@ -44,7 +44,7 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Logic.Services
         }
 
         /// <inheritdoc/>
-        public async Task<(bool DsmEntitlementEnabled, int AppEntitlementCount, int ProfileEntitlementCount)> GetAndReconcileAllEntitlements()
+        public async Task<(bool dsmEnabled, int appCount, int profileCount)> GetAndReconcileAllEntitlements()
         {
             // Any failure, including a null reply from the platform, yields (false, 0, 0), so
             // callers cannot tell "no entitlements" apart from "lookup failed".

@@ -101,9 +101,9 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Logic.Services
                 // Writing the object back through the setter is needed even when it was mutated in
                 // place, so the settings store sees the change.
                 Settings.GreenBoxAdapter = adapterDetails;
-                // Uag is the default; only an exact, case-sensitive "mdm" adapter name switches to
+                // Vidm is the default; only an exact, case-sensitive "mdm" adapter name switches to
                 // Mdm.
-                Settings.AuthenticationProvider = AuthenticationProvider.Uag;
+                Settings.AuthenticationProvider = AuthenticationProvider.Vidm;
                 if (deserialized.IdentityProvider.AuthenticationProviderAdapter.Equals("mdm", StringComparison.Ordinal))
                 {
                     Settings.AuthenticationProvider = AuthenticationProvider.Mdm;

@@ -55,10 +55,10 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Logic.Services
         {
             logger.LogDebug("In ConfigureDevice.");
 
-            // Must run before the source is set to Uem, because InvalidateTokens reads the
-            // previous source to decide whether Eucs tokens must be cleared.
+            // Must run before the source is set to UemAccess, because InvalidateTokens reads the
+            // previous source to decide whether Ws1Access tokens must be cleared.
             await InvalidateTokens().ConfigureAwait(false);
-            AppSettings.AuthenticationSource = AuthenticationSource.Uem;
+            AppSettings.AuthenticationSource = AuthenticationSource.UemAccess;
 
             logger.LogDebug("IsStagingUser: {IsStagingUser}, PostEnrollmentOnboardingFlow: {PostEnrollmentOnboardingFlow}, UserSid: {UserSid}.", deviceStatus.IsStagingUser, AppSettings.PostEnrollmentOnboardingFlow, AppSettings.UserSid);
 
@@ -204,9 +204,9 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Logic.Services
         {
             AuthenticationSource authSource = AppSettings.AuthenticationSource;
 
-            // Only tokens issued under Eucs are cleared; tokens from an earlier Uem session are
+            // Only tokens issued under Ws1Access are cleared; tokens from an earlier UemAccess session are
             // kept for renewal.
-            if (authSource == AuthenticationSource.Eucs)
+            if (authSource == AuthenticationSource.Ws1Access)
             {
                 logger.LogInformation("Access source change detected {old} to UemAccess - Invalidating Tokens", authSource.ToString());
                 await TokenService.SetIdmTokenAsync(null).ConfigureAwait(false);
@@ -274,7 +274,7 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Logic.Services
 
             if (showError)
             {
-                _ = await ErrorMessageDialogService.ShowError(result).ConfigureAwait(false);
+                await ErrorMessageDialogService.ShowError(result).ConfigureAwait(false);
             }
 
             return false;

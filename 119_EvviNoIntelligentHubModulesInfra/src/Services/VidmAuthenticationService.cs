@@ -156,7 +156,7 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Logic.Services
                 var activationResponse = await this.VidmAuthenticationApi.Activation(code, activationCode);
 
                 // A null activation response or a blank token falls through to
-                // IncorrectActivationCode, the same code as an unmapped exception.
+                // InvalidActivationCode, the same code as an unmapped exception.
                 if (activationResponse != null)
                 {
                     var idmToken = await this.VidmAuthenticationApi.GetAccessToken(code, activationCode, activationResponse);
@@ -167,7 +167,7 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Logic.Services
 
                         var userInfo = await this.UserInfoService.GetUserInfoAsync();
                         // UserInfo is stored before its email is read. A null profile throws on
-                        // the next check and ends as IncorrectActivationCode.
+                        // the next check and ends as InvalidActivationCode.
                         this.AppSettings.UserInfo = userInfo;
 
                         var tokenValidated = new JsonWebToken();
@@ -187,24 +187,24 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Logic.Services
             catch (UserMismatchException userMisMatchException)
             {
                 this.logger.LogError(userMisMatchException, nameof(this.GetAccessTokenAndUcc));
-                return AuthenticationRegistrationErrorCodes.UsernameMismatch;
+                return AuthenticationRegistrationErrorCodes.UserMismatch;
             }
             catch (JsonReaderException jsonReaderException)
             {
                 this.logger.LogError(jsonReaderException, nameof(this.GetAccessTokenAndUcc));
-                return AuthenticationRegistrationErrorCodes.Timeout;
+                return AuthenticationRegistrationErrorCodes.AuthServerTokenizationError;
             }
             catch (InvalidUserCatalogContextTokenException invalidUserCatalogContextTokenException)
             {
                 this.logger.LogError(invalidUserCatalogContextTokenException, nameof(this.GetAccessTokenAndUcc));
-                return AuthenticationRegistrationErrorCodes.IncorrectUserNameInitiallyEnteredByUser;
+                return AuthenticationRegistrationErrorCodes.InvalidUserCatalogContextToken;
             }
             catch (Exception exception)
             {
                 this.logger.LogError(exception, nameof(this.GetAccessTokenAndUcc));
             }
 
-            return AuthenticationRegistrationErrorCodes.IncorrectActivationCode;
+            return AuthenticationRegistrationErrorCodes.InvalidActivationCode;
         }
 
         /// <inheritdoc/>
@@ -229,24 +229,24 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Logic.Services
             catch (UserMismatchException userMisMatchException)
             {
                 this.logger.LogError(userMisMatchException, nameof(this.GetAccessToken));
-                return AuthenticationRegistrationErrorCodes.UsernameMismatch;
+                return AuthenticationRegistrationErrorCodes.UserMismatch;
             }
             catch (JsonReaderException jsonReaderException)
             {
                 this.logger.LogError(jsonReaderException, nameof(this.GetAccessToken));
-                return AuthenticationRegistrationErrorCodes.Timeout;
+                return AuthenticationRegistrationErrorCodes.AuthServerTokenizationError;
             }
             catch (InvalidUserCatalogContextTokenException invalidUserCatalogContextTokenException)
             {
                 this.logger.LogError(invalidUserCatalogContextTokenException, nameof(this.GetAccessToken));
-                return AuthenticationRegistrationErrorCodes.IncorrectUserNameInitiallyEnteredByUser;
+                return AuthenticationRegistrationErrorCodes.InvalidUserCatalogContextToken;
             }
             catch (Exception exception)
             {
                 this.logger.LogError(exception, nameof(this.GetAccessToken));
             }
 
-            return AuthenticationRegistrationErrorCodes.IncorrectActivationCode;
+            return AuthenticationRegistrationErrorCodes.InvalidActivationCode;
         }
 
         /// <inheritdoc/>
@@ -279,24 +279,24 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Logic.Services
             catch (UserMismatchException userMisMatchException)
             {
                 this.logger.LogError(userMisMatchException, nameof(this.GetUserContextCookie));
-                return AuthenticationRegistrationErrorCodes.UsernameMismatch;
+                return AuthenticationRegistrationErrorCodes.UserMismatch;
             }
             catch (JsonReaderException jsonReaderException)
             {
                 this.logger.LogError(jsonReaderException, nameof(this.GetUserContextCookie));
-                return AuthenticationRegistrationErrorCodes.Timeout;
+                return AuthenticationRegistrationErrorCodes.AuthServerTokenizationError;
             }
             catch (InvalidUserCatalogContextTokenException invalidUserCatalogContextTokenException)
             {
                 this.logger.LogError(invalidUserCatalogContextTokenException, nameof(this.GetUserContextCookie));
-                return AuthenticationRegistrationErrorCodes.IncorrectUserNameInitiallyEnteredByUser;
+                return AuthenticationRegistrationErrorCodes.InvalidUserCatalogContextToken;
             }
             catch (Exception exception)
             {
                 this.logger.LogError(exception, nameof(this.GetUserContextCookie));
             }
 
-            return AuthenticationRegistrationErrorCodes.IncorrectActivationCode;
+            return AuthenticationRegistrationErrorCodes.InvalidActivationCode;
         }
 
         /// <inheritdoc/>
@@ -304,17 +304,17 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Logic.Services
         {
             try
             {
-                // A blank exchange result stops here with EmailBasedGroupIdNotFound, before any
+                // A blank exchange result stops here with InvalidOneTimeToken, before any
                 // activation call.
                 var code = await this.VidmAuthenticationApi.OneTimeTokenExchange(oneTimeToken);
 
                 if (string.IsNullOrWhiteSpace(code))
                 {
-                    return AuthenticationRegistrationErrorCodes.EmailBasedGroupIdNotFound;
+                    return AuthenticationRegistrationErrorCodes.InvalidOneTimeToken;
                 }
 
                 // A null activation response throws on the next line and ends as
-                // IncorrectActivationCode.
+                // InvalidActivationCode.
                 var oauthActivationResponse = await this.VidmAuthenticationApi.ActivateWithSuiteToken(code);
 
                 // GetAccessToken catches everything itself, so its mapped codes pass through
@@ -331,7 +331,7 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Logic.Services
                 this.logger.LogError(exception, nameof(this.GetAccessTokenWithOneTimeToken));
             }
 
-            return AuthenticationRegistrationErrorCodes.IncorrectActivationCode;
+            return AuthenticationRegistrationErrorCodes.InvalidActivationCode;
         }
 
         /// <inheritdoc/>

@@ -176,7 +176,7 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Logic.Services
         {
             var authenticationSource = this.AppSettings.AuthenticationSource;
             /*Handle tokens when there is an authentication source change*/
-            if (authenticationSource == AuthenticationSource.Wsa)
+            if (authenticationSource == AuthenticationSource.UemAccess)
             {
                 this.logger.LogInformation("Authentication Source change detected {old} to Ws1Access - Invalidating Tokens", authenticationSource);
                 await this.TokenService.SetIdmTokenAsync(null).ConfigureAwait(false);
@@ -235,7 +235,7 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Logic.Services
             {
                 case AuthenticationRegistrationErrorCodes.None:
                     return true;
-                case AuthenticationRegistrationErrorCodes.UsernameMismatch:
+                case AuthenticationRegistrationErrorCodes.UserMismatch:
                     await this.ErrorMessageDialogService.ShowError(uccResult).ConfigureAwait(false);
                     await this.TokenService.SetIdmTokenAsync(null).ConfigureAwait(false);
                     await this.TokenService.SetUserCatalogContextAsync(null).ConfigureAwait(false);

@@ -250,7 +250,7 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Logic.Settings
         /// <summary>
         /// Gets a value indicating whether device is connected to Internet or not
         /// </summary>
-        public bool IsConnectedToInternet => NetworkAccessStatus == NetworkAccessStatus.Connected;
+        public bool IsConnectedToInternet => NetworkAccessStatus == NetworkAccessStatus.InternetAccess;
 
         /// <summary>
         /// Gets or sets a value indicating whether it is a relaunch or not

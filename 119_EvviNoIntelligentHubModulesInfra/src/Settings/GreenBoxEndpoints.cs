@@ -4,7 +4,6 @@ using EvviNo.Hub.Sdk.Validation;
 using Newtonsoft.Json;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Settings;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.DataContract;
-using EvviNo.IntelligentHub.Modules.Infra.Contract.Logic;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Models;
 
 namespace EvviNo.IntelligentHub.Modules.Infra.Logic.Settings

@@ -15,9 +15,9 @@ public class WsEndpoints : IWsEndpoints
     /// </summary>
     public WsEndpoints(IGreenBoxEndpoints gbEndpoints, IAwEndpoints awEndpoints, IAppSettings appSettings)
     {
-        gbEndpoints.ValidateObject(nameof(gbEndpoints));
-        awEndpoints.ValidateObject(nameof(awEndpoints));
-        appSettings.ValidateObject(nameof(appSettings));
+        Validator.ValidateObject(gbEndpoints, nameof(gbEndpoints));
+        Validator.ValidateObject(awEndpoints, nameof(awEndpoints));
+        Validator.ValidateObject(appSettings, nameof(appSettings));
 
         GreenBoxEndpoints = gbEndpoints;
         AwEndpoints = awEndpoints;

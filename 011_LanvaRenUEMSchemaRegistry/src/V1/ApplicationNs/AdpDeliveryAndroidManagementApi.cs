@@ -17,6 +17,39 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.ApplicationNs {
 	[Alias("application_ns.adp_delivery_android_management_api", SchemaUri = "avro://application_ns/adp_delivery_android_management_api")]
 	[ProtoContract(UseProtoMembersOnly = true, Name = @"ApplicationAdpDeliveryAndroidManagementApi", Origin = @"application_ns.adp_delivery_android_management_api.proto")]
 	public sealed class AdpDeliveryAndroidManagementApi: IAdpDeliveryGroup, IEquatable<AdpDeliveryAndroidManagementApi>, IApplicationEntity, IEntity, IValidatable, IValidatableInternal {
+		/// <summary>
+		/// An empty group, for deserializers.
+		/// </summary>
+		public AdpDeliveryAndroidManagementApi()
+		{
+		}
+
+		/// <summary>
+		/// The Android Management API group of the given deployment parameters; a settings block only where one of its values is set.
+		/// </summary>
+		public AdpDeliveryAndroidManagementApi(global::LanvaRen.UEM.SchemaRegistry.V1.EntityNs.ApplicationDeploymentParameters parameters)
+		{
+			if (parameters == null)
+			{
+				return;
+			}
+
+			if (parameters.PreReleaseVersion != null || parameters.AutoUpdatePriority != null || parameters.ConfigurationBlobUuid != null || parameters.PolicyBlobUuid != null)
+			{
+				AmapiSettings = new AmapiSettings
+				{
+					PreReleaseVersion = parameters.PreReleaseVersion,
+					AutoUpdatePriority = parameters.AutoUpdatePriority.GetValueOrDefault(),
+					ConfigurationBlobUuid = parameters.ConfigurationBlobUuid,
+					PolicyBlobUuid = parameters.PolicyBlobUuid,
+				};
+			}
+
+			SdkSettingsConfigUuid = parameters.SdkSettingsConfigUuid;
+			SettingsConfigUuid = parameters.SettingsConfigUuid;
+			AmapiVpnConfigUuid = parameters.AmapiVpnConfigUuid;
+		}
+
 		private AmapiSettings _AmapiSettingsField;
 		private global::System.Nullable<System.Guid> _SdkSettingsConfigUuidField;
 		private global::System.Nullable<System.Guid> _SettingsConfigUuidField;

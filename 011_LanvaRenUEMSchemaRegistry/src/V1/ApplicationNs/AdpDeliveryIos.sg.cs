@@ -16,6 +16,53 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.ApplicationNs{
     [Alias("application_ns.adp_delivery_ios", SchemaUri = "avro://application_ns/adp_delivery_ios")]
     public sealed class AdpDeliveryIos : IAdpDeliveryGroup, IEquatable<AdpDeliveryIos>, IApplicationEntity, IEntity, IValidatable, IValidatableInternal
     {
+        /// <summary>
+        /// An empty group, for deserializers.
+        /// </summary>
+        public AdpDeliveryIos()
+        {
+        }
+
+        /// <summary>
+        /// The iOS group of the given deployment parameters; an assets block only where one of its values is set.
+        /// </summary>
+        public AdpDeliveryIos(global::LanvaRen.UEM.SchemaRegistry.V1.EntityNs.ApplicationDeploymentParameters parameters)
+        {
+            if (parameters == null)
+            {
+                return;
+            }
+
+            SdkSettingsConfigUuid = parameters.SdkSettingsConfigUuid;
+            SettingsConfigUuid = parameters.SettingsConfigUuid;
+            ProvisioningProfileUuid = parameters.ProvisioningProfileUuid;
+
+            if (parameters.IsRemovalPrevented != null || parameters.AttributesBlobUuid != null || parameters.ConfigurationBlobUuid != null || parameters.VpnConfigUuid != null
+                || parameters.DnsProxyProfileUuid != null || parameters.ContentFilterProfileUuid != null || parameters.RelayProfileUuid != null)
+            {
+                SettingsAssets = new ApplicationSettingsAssets
+                {
+                    IsRemovalPrevented = parameters.IsRemovalPrevented,
+                    AttributesBlobUuid = parameters.AttributesBlobUuid,
+                    ConfigurationBlobUuid = parameters.ConfigurationBlobUuid,
+                    VpnConfigUuid = parameters.VpnConfigUuid,
+                    DnsProxyProfileUuid = parameters.DnsProxyProfileUuid,
+                    ContentFilterProfileUuid = parameters.ContentFilterProfileUuid,
+                    RelayProfileUuid = parameters.RelayProfileUuid,
+                };
+            }
+
+            if (parameters.IsRemovedOnUnenroll != null || parameters.IsBackupPrevented != null || parameters.IsManagementAllowed != null)
+            {
+                InstallationAssets = new ApplicationInstallationAssets
+                {
+                    IsRemovedOnUnenroll = parameters.IsRemovedOnUnenroll,
+                    IsBackupPrevented = parameters.IsBackupPrevented,
+                    IsManagementAllowed = parameters.IsManagementAllowed,
+                };
+            }
+        }
+
         #region "Backing Fields"
 
         private Guid? _SdkSettingsConfigUuidField;

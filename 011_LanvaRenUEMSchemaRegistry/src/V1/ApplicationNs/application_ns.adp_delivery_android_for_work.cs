@@ -27,6 +27,38 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.ApplicationNs
 	[ProtoBuf.ProtoContract(Name = @"ApplicationAdpDeliveryAndroidForWork", UseProtoMembersOnly = true, Origin = @"application_ns.adp_delivery_android_for_work.proto")]
 	public sealed class AdpDeliveryAndroidForWork : IAdpDeliveryGroup, IEquatable<AdpDeliveryAndroidForWork>, IApplicationEntity, IEntity, IValidatable, IValidatableInternal
 	{
+		/// <summary>
+		/// An empty group, for deserializers.
+		/// </summary>
+		public AdpDeliveryAndroidForWork()
+		{
+		}
+
+		/// <summary>
+		/// The Android for Work group of the given deployment parameters; an assets block only where one of its values is set.
+		/// </summary>
+		public AdpDeliveryAndroidForWork(global::LanvaRen.UEM.SchemaRegistry.V1.EntityNs.ApplicationDeploymentParameters parameters)
+		{
+			if (parameters == null)
+			{
+				return;
+			}
+
+			if (parameters.PreReleaseVersion != null || parameters.AutoUpdatePriority != null || parameters.ConfigurationBlobUuid != null)
+			{
+				ThirdPartyAssets = new ApplicationThirdPartyAssets
+				{
+					PreReleaseVersion = parameters.PreReleaseVersion,
+					AutoUpdatePriority = parameters.AutoUpdatePriority.GetValueOrDefault(),
+					ConfigurationBlobUuid = parameters.ConfigurationBlobUuid,
+				};
+			}
+
+			SdkSettingsConfigUuid = parameters.SdkSettingsConfigUuid;
+			SettingsConfigUuid = parameters.SettingsConfigUuid;
+			AfwVpnConfigUuid = parameters.AfwVpnConfigUuid;
+		}
+
 		[Alias("third_party_assets", IsNullable = true)]
 		[ProtoMember(1, Name = "third_party_assets")]
 		[Newtonsoft.Json.JsonProperty("third_party_assets")]

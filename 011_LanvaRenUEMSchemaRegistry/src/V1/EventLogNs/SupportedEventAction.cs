@@ -168,4 +168,6 @@ public enum SupportedEventAction
     SIGNING = 77,
     [global::ProtoBuf.ProtoEnum(Name = "EVENT_LOG_NS_SUPPORTED_EVENT_ACTION_APPROVAL")]
     APPROVAL = 78,
+    [global::ProtoBuf.ProtoEnum(Name = "EVENT_LOG_NS_SUPPORTED_EVENT_ACTION_UPDATE")]
+    UPDATE = 79,
 }

@@ -32,4 +32,6 @@ public enum SupportedEventCategoryGroup
     ENROLLMENT = 9,
     [global::ProtoBuf.ProtoEnum(Name = "EVENT_LOG_NS_SUPPORTED_EVENT_CATEGORY_GROUP_SECURITY")]
     SECURITY = 10,
+    [global::ProtoBuf.ProtoEnum(Name = "EVENT_LOG_NS_SUPPORTED_EVENT_CATEGORY_GROUP_BULK")]
+    BULK = 11,
 }

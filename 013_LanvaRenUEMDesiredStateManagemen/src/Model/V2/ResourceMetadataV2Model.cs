@@ -18,5 +18,8 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Model.V2
 
         [DataMember(Name = "properties", EmitDefaultValue = false)]
         public Dictionary<string, string> Properties { get; set; }
+
+        [DataMember(Name = "sub_resources", EmitDefaultValue = false)]
+        public List<SubResourceV2> SubResources { get; set; }
     }
 }

@@ -4,6 +4,13 @@ namespace LanvaRen.UEM.DesiredStateManagement.Entity.AdminActions
 {
     public class AdminActionUpdateStatusModel
     {
+        public AdminActionUpdateStatusModel(ActionStatusRequest actionStatusRequest)
+        {
+            Uuid = actionStatusRequest.ActionUuid;
+            Status = actionStatusRequest.ActionStatus.ToString();
+            StatusReason = actionStatusRequest.ActionStatusReason.ToString();
+        }
+
         public Guid Uuid { get; set; }
         public string Status { get; set; }
         public string StatusReason { get; set; }

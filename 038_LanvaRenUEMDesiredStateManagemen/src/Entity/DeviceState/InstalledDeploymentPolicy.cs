@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
+using LanvaRen.UEM.SchemaRegistry.V1.ApplicationNs;
 using LanvaRen.UEM.SchemaRegistry.V1.EntityNs;
 
 namespace LanvaRen.UEM.DesiredStateManagement.Entity.DeviceState;
@@ -11,4 +12,6 @@ public sealed class InstalledDeploymentPolicy
     public Guid ParentResourceUuid { get; set; }
 
     public ApplicationDeploymentParameters DeploymentParameters { get; set; }
+
+    public IAdpDeliveryGroup AdpDeliveryGroup { get; set; }
 }

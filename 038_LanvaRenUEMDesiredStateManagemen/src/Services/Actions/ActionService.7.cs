@@ -84,7 +84,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Actions
 
                 var adminActionsStatus = actionsStatus.Where(x => !persistedActionsMap.Contains(x.ActionUuid))
                                                       .Select(x => new AdminActionUpdateStatusModel(x))
-                                                      .Where(x => x.ActionId > 0)
+                                                      .Where(x => x.Uuid != Guid.Empty)
                                                       .ToList();
 
                 adminActionsUpdated = await this.adminActionProvider.UpdateAdminActionStatusAsync(adminActionsStatus, cancellationToken).ConfigureAwait(false);

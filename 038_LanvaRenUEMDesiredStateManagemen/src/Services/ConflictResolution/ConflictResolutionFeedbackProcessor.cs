@@ -142,7 +142,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.ConflictResolution
                         }
                         else
                         {
-                            state.ActionStatus = appResourceItem.IsSuccessful ? ActionStatus.COMPLETED : ActionStatus.FAILED;
+                            state.ActionStatus = appResourceItem.IsSuccessful ? ActionStatus.PROCESSED : ActionStatus.FAILED;
                             definedEntriesToBeDeleted.Add(state);
                         }
                     }

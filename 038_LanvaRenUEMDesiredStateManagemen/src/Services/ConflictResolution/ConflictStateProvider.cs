@@ -112,7 +112,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.ConflictResolution
                 ResourceType = action.ResourceType,
                 ResourceIdentifier = bundleIdentifier,
                 ActionType = action.ActionType,
-                ActionStatus = action.Status == ActionStatus.PROCESSED ? ActionStatus.SUCCESS : ActionStatus.FAILED, // CR do not need to handle non terminal states as they should be checked in query for actions
+                ActionStatus = action.Status == ActionStatus.PROCESSED ? ActionStatus.PROCESSED : ActionStatus.FAILED, // CR do not need to handle non terminal states as they should be checked in query for actions
                 Version = action.Version,
                 Policy = policy,
                 Sources = sources,

@@ -304,14 +304,14 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
                 case "ANDROID":
                     if (deviceStateEntity.GetSegmentAs<DefaultProperties>("default_attribute").AndroidEnrollmentTarget.GetValueOrDefault() == AndroidDeviceEnrollmentType.ANDROID_MANAGEMENT_API)
                     {
-                        return driftProperties.TryGetValue(FeatureFlag.AmapiAdpModernStackSupportFeatureFlag.ToString(), out var amapiResult) &&
+                        return driftProperties.TryGetValue(Utilities.FeatureFlag.AmapiAdpModernStackSupportFeatureFlag.ToString(), out var amapiResult) &&
                                bool.TryParse(amapiResult, out var amapiIsEnabled) && amapiIsEnabled;
                     }
 
-                    return driftProperties.TryGetValue(FeatureFlag.AfwAdpModernStackSupportFeatureFlag.ToString(), out var afwResult) &&
+                    return driftProperties.TryGetValue(Utilities.FeatureFlag.AfwAdpModernStackSupportFeatureFlag.ToString(), out var afwResult) &&
                            bool.TryParse(afwResult, out var afwIsEnabled) && afwIsEnabled;
                 case "APPLE":
-                    return driftProperties.TryGetValue(FeatureFlag.IosAdpModernStackSupportFeatureFlag.ToString(), out var result) &&
+                    return driftProperties.TryGetValue(Utilities.FeatureFlag.IosAdpModernStackSupportFeatureFlag.ToString(), out var result) &&
                            bool.TryParse(result, out var isEnabled) && isEnabled;
                 default:
                     return false;

@@ -239,9 +239,9 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
             OnboardingDetail onboardingDetail = deviceState.GetSegmentAs<SystemInformationSegmentEntity>("system_information")?.Onboarding
                 ?? new OnboardingDetail();
 
-            // If onboarding is in ONBOARDING or NONONBOARDING state, do not fetch onboarding resources
-            if (onboardingDetail.Status == OnboardingStatus.ONBOARDING ||
-                onboardingDetail.Status == OnboardingStatus.NONONBOARDING)
+            // If onboarding is in COMPLETED or NOT_APPLICABLE state, do not fetch onboarding resources
+            if (onboardingDetail.Status == OnboardingStatus.COMPLETED ||
+                onboardingDetail.Status == OnboardingStatus.NOT_APPLICABLE)
             {
                 // filtered unfilteredEntitlementResponse
                 (ResourcesResponse filteredEntitlements, List<MutableDesiredResource> blockedDesiredResources) = resourceResponseFilter.FilterResourcesResponseForRuleAndPermanentOverrides(

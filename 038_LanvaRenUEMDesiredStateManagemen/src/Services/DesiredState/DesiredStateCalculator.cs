@@ -109,7 +109,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
             Ensure.That(typeofResources, nameof(typeofResources)).IsNotNull();
             Ensure.That(typeofResources.Count, nameof(typeofResources.Count)).IsGt(0);
 
-            Dictionary<ResourceType, List<SeededResource>> seededResources = await seededResourcesRepository.FetchSeededResourcesForTheDeviceAsync(deviceState, cancellationToken).ConfigureAwait(false);
+            Dictionary<ResourceType, List<Entity.SeededResource>> seededResources = await seededResourcesRepository.FetchSeededResourcesForTheDeviceAsync(deviceState, cancellationToken).ConfigureAwait(false);
 
             List<GlobalOverrideEntity> globalOverride = await globalOverrideProvider.GetGlobalOverridesAsync(deviceState.Type, deviceState.TenantUuid, cancellationToken).ConfigureAwait(false);
 
@@ -126,7 +126,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
                 GlobalOverrides = globalOverride,
                 SupportedTypes = entitlementsModel.SupportedTypes,
                 CustomerUuid = deviceState.CustomerUuid,
-                ActionDefinition = ActionMetadata.ActionDefinition.Instance
+                ActionDefinition = Entity.ActionMetadata.ActionDefinition.Instance
             };
 
 
@@ -182,7 +182,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
             }
 
             var enrollmentDate = deviceState.GetAttributeValue("default_attribute", DateTime.MinValue, "enrollment_date");
-            var resourceOverrides = await overrideService.GetOverridesAsync(deviceState.EnrollmentUserUuid, deviceState.Uuid, tenantUuid, supportedTypes, cancellationToken, enrollmentDate, isCompliant: deviceState.IsCompliant).ConfigureAwait(false);
+            var resourceOverrides = await overrideService.GetOverridesAsync(deviceState.EnrollmentUserUuid, deviceState.Uuid, tenantUuid, supportedTypes, cancellationToken, enrollmentDate, isDeviceCompliant: deviceState.IsCompliant).ConfigureAwait(false);
             resourceOverrides = FilterOverridesForEntitlements(entitlementsResponse, resourceOverrides);
             logger.LogDebug("Entitlements and resource overrides: {@EntitlementsResponse}, {@ResourceOverrides}", entitlementsResponse, resourceOverrides);
             var resourcesToBeRemoved = includeRemoveActionInResponse ? new List<Guid>() : resourceOverrides.Where(p => p.ActionType.EqualsIgnoreCase("REMOVE"))
@@ -211,7 +211,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
             var workflowEntitlements = entitlementsResponse.Entitlements.ContainsKey(ResourceType.WORKFLOWS) ? entitlementsResponse.Entitlements[ResourceType.WORKFLOWS] : new List<EntitlementResource>();
             foreach (var overrideModel in allOverrides)
             {
-                if (overrideModel.ResourceType == ResourceType.NONE)
+                if (overrideModel.ResourceType == ResourceType.UNKNOWN)
                 {
                     overridesNotSent.Add(overrideModel);
                 }

@@ -10,7 +10,6 @@ using LanvaRen.UEM.DesiredStateManagement.Utilities;
 using LanvaRen.UEM.SchemaRegistry.V1.DeviceNs;
 using EnsureThat;
 using Microsoft.Extensions.Logging;
-using static LanvaRen.UEM.DesiredStateManagement.Utilities.Constants.CommandQuery;
 
 namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
 {
@@ -77,8 +76,8 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
             if (!driftProperties.IsDiagnosticOrPendingActionsCheckin())
             {
                 Result.Result publishResult = await desiredStateEventPublisher
-                    .PublishAsync(desiredResourceDetails.DesiredResourceListForDRLEvent, deviceState, [.. entitlementResponse.SupportedTypes], cancellationToken,
-                        isOfflineCheckIn: isOfflineCheckIn).ConfigureAwait(false);
+                    .PublishAsync(desiredResourceDetails.DesiredResourceListForDRLEvent, deviceState, entitlementResponse.SupportedTypes.ToImmutableHashSet(), cancellationToken,
+                        isOfflineCheckin: isOfflineCheckIn).ConfigureAwait(false);
 
                 if (publishResult.IsFailure)
                 {
@@ -149,7 +148,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
             }
 
             if (profile.Properties.TryGetValue("management_type", out var managementType)
-                && string.Equals(managementType, SupportedProfileManagementType.MDM.ToString(), StringComparison.OrdinalIgnoreCase)
+                && string.Equals(managementType, SupportedProfileManagementType.IMPERATIVE.ToString(), StringComparison.OrdinalIgnoreCase)
                 && profile.Properties.TryGetValue("delivery_method", out var deliveryMethod))
             {
                 return string.Equals(deliveryMethod, ResourceDeliveryMethod.DDM.ToString(), StringComparison.OrdinalIgnoreCase);

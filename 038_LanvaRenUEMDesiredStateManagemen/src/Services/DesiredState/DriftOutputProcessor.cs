@@ -250,12 +250,12 @@ public class DriftOutputProcessor : IDriftOutputProcessor
         var currentOnboardingDetails = deviceStateSegments?.Onboarding ?? new OnboardingDetail();
         logger.LogDebug("Current onboarding details {@CurrentOnboardingDetails}", currentOnboardingDetails);
 
-        if (currentOnboardingDetails.Status == OnboardingStatus.NotApplicable)
+        if (currentOnboardingDetails.Status == OnboardingStatus.NOT_APPLICABLE)
         {
             logger.LogDebug("Onboarding status is NOT_APPLICABLE. No further onboarding processing required.");
             return (resourceActionsFromDrift, true);
         }
-        if (currentOnboardingDetails.Status == OnboardingStatus.Completed)
+        if (currentOnboardingDetails.Status == OnboardingStatus.COMPLETED)
         {
             resourceActionsFromDrift = FilterRemoveActionsForOnboardingResources(resourceActionsFromDrift, entitlementResponse, onboardingResourceTypes);
 
@@ -306,7 +306,7 @@ public class DriftOutputProcessor : IDriftOutputProcessor
     private bool ShouldPublishNotApplicableEvent(List<DesiredResource> onboardingResources, OnboardingDetail currentOnboardingDetails)
     {
         // Check if the previous status was not applicable and there are no onboarding resources, then publish the NotApplicable event
-        if (onboardingResources.Count == 0 && (currentOnboardingDetails.Status == OnboardingStatus.NotStarted || currentOnboardingDetails.Status == OnboardingStatus.InProgress || currentOnboardingDetails.Status == OnboardingStatus.Failed))
+        if (onboardingResources.Count == 0 && (currentOnboardingDetails.Status == OnboardingStatus.NOT_STARTED || currentOnboardingDetails.Status == OnboardingStatus.IN_PROGRESS || currentOnboardingDetails.Status == OnboardingStatus.FAILED))
         {
             return true;
         }
@@ -318,7 +318,7 @@ public class DriftOutputProcessor : IDriftOutputProcessor
     {
         var newOnboardingDetails = new OnboardingDetail
         {
-            Status = OnboardingStatus.NotApplicable,
+            Status = OnboardingStatus.NOT_APPLICABLE,
             StartedAt = currentOnboardingDetails.StartedAt == DateTimeOffset.MinValue ? DateTimeOffset.UtcNow : currentOnboardingDetails.StartedAt,
             UpdatedAt = DateTimeOffset.UtcNow,
             Resources = currentOnboardingDetails.Resources
@@ -334,7 +334,7 @@ public class DriftOutputProcessor : IDriftOutputProcessor
     {
         var newOnboardingDetails = new OnboardingDetail
         {
-            Status = OnboardingStatus.InProgress,
+            Status = OnboardingStatus.IN_PROGRESS,
             StartedAt = currentOnboardingDetails.StartedAt == DateTimeOffset.MinValue ? DateTimeOffset.UtcNow : currentOnboardingDetails.StartedAt,
             UpdatedAt = DateTimeOffset.UtcNow,
             Resources = onboardingResources?.Select(resource => new OnboardingResourceDetail
@@ -354,7 +354,7 @@ public class DriftOutputProcessor : IDriftOutputProcessor
     {
         var newOnboardingDetails = new OnboardingDetail
         {
-            Status = OnboardingStatus.Completed,
+            Status = OnboardingStatus.COMPLETED,
             StartedAt = currentOnboardingDetails.StartedAt == DateTimeOffset.MinValue ? DateTimeOffset.UtcNow : currentOnboardingDetails.StartedAt,
             UpdatedAt = DateTimeOffset.UtcNow,
             Resources = onboardingResources?.Select(resource => new OnboardingResourceDetail
@@ -372,14 +372,14 @@ public class DriftOutputProcessor : IDriftOutputProcessor
 
     private string GetOnboardingResourceCurrentStatus(WorkflowSegmentEntity workflowSegment, DesiredResource resource)
     {
-        return workflowSegment.Workflows.FirstOrDefault(w => resource.Uuid == w.Uuid && resource.Properties.TryGetValue("version", out var version) && version.EqualsIgnoreCase(w.Version))?.Status.ToString() ?? OnboardingStatus.NotStarted.ToString();
+        return workflowSegment.Workflows.FirstOrDefault(w => resource.Uuid == w.Uuid && resource.Properties.TryGetValue("version", out var version) && version.EqualsIgnoreCase(w.Version))?.Status.ToString() ?? OnboardingStatus.NOT_STARTED.ToString();
     }
 
     private async Task PublishFailedEventAsync(DeviceStateEntity deviceState, OnboardingDetail currentOnboardingDetails, List<DesiredResource> onboardingResources, WorkflowSegmentEntity workflowSegment)
     {
         var newOnboardingDetails = new OnboardingDetail
         {
-            Status = OnboardingStatus.Failed,
+            Status = OnboardingStatus.FAILED,
             StartedAt = currentOnboardingDetails.StartedAt,
             UpdatedAt = DateTimeOffset.UtcNow,
             Resources = onboardingResources?.Select(resource => new OnboardingResourceDetail
@@ -1147,7 +1147,7 @@ public class DriftOutputProcessor : IDriftOutputProcessor
                 Target = resourceAction.Properties.TryGetValue("target", out var target) ? target : string.Empty,
                 Version = resourceAction.Properties.TryGetValue("version", out var version) ? version : null,
                 Policy = resourceAction.Policy is not null ? JsonConvert.SerializeObject(resourceAction.Policy) : string.Empty,
-                ActionCategory = resourceAction is ResourceDeploymentPolicyAction ? ActionCategory.ResourceDeploymentPolicy : ActionCategory.Action,
+                ActionCategory = resourceAction is ResourceDeploymentPolicyAction ? ActionCategory.RESOURCE_DEPLOYMENT_POLICY_ACTION : ActionCategory.RESOURCE_ACTION,
                 MetaData = JsonConvert.SerializeObject(resourceAction.Properties),
                 IsGeneratedByOnetimeOverride = resourceAction.Properties.TryGetValue(
                                                         "IsGeneratedByOnetimeOverride",
@@ -1182,10 +1182,10 @@ public class DriftOutputProcessor : IDriftOutputProcessor
     private bool AllowPurchasedAppResourceActions(Dictionary<string, string> driftProperties, DeviceStateEntity deviceState)
     {
         if (deviceState.Type.Equals("APPLE_VISION", StringComparison.OrdinalIgnoreCase)) {
-            return driftProperties != null && driftProperties.ContainsKey(FeatureFlag.AppleVisionVPPApplicationDeliveryFeatureFlag.ToString()) &&
-                bool.TryParse(driftProperties[FeatureFlag.AppleVisionVPPApplicationDeliveryFeatureFlag.ToString()], out var isAppleVisionVPPEnabled) && isAppleVisionVPPEnabled;
+            return driftProperties != null && driftProperties.ContainsKey(Utilities.FeatureFlag.AppleVisionVPPApplicationDeliveryFeatureFlag.ToString()) &&
+                bool.TryParse(driftProperties[Utilities.FeatureFlag.AppleVisionVPPApplicationDeliveryFeatureFlag.ToString()], out var isAppleVisionVPPEnabled) && isAppleVisionVPPEnabled;
         }
-        return driftProperties != null && driftProperties.ContainsKey(FeatureFlag.AppleDsmVppIntegrationFeatureFlag.ToString()) &&
-               bool.TryParse(driftProperties[FeatureFlag.AppleDsmVppIntegrationFeatureFlag.ToString()], out var isVppEnabled) && isVppEnabled;
+        return driftProperties != null && driftProperties.ContainsKey(Utilities.FeatureFlag.AppleDsmVppIntegrationFeatureFlag.ToString()) &&
+               bool.TryParse(driftProperties[Utilities.FeatureFlag.AppleDsmVppIntegrationFeatureFlag.ToString()], out var isVppEnabled) && isVppEnabled;
     }
 }

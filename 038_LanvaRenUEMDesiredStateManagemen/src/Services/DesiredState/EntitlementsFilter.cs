@@ -79,7 +79,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
             foreach (var complianceOverrides in complianceOverridesGroupedByResourceType)
             {
                 var resources = input.Resources.Where(r => r.Type == complianceOverrides.Key);
-                var overrides = input.Overrides.Where(o => o.ResourceType == complianceOverrides.Key && !o.IsOverrideOfRuleOrPermanentType() && o.OverrideType != OverrideType.Unknown);
+                var overrides = input.Overrides.Where(o => o.ResourceType == complianceOverrides.Key && !o.IsOverrideOfRuleOrPermanentType() && o.OverrideType != OverrideType.UNKNOWN);
 
                 var resourceTypeBlockingOverrides = complianceOverrides.Where(o => o.ResourceIdentifier == null || string.IsNullOrEmpty(o.ResourceIdentifier?.Value));
 

@@ -113,7 +113,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
 
         private static bool IsOrphanProfileDetectionFeatureFlagEnabled(IDictionary<string, string> driftProperties)
         {
-            return driftProperties != null && driftProperties.TryGetValue(FeatureFlag.OrphanProfileDetectionFeatureFlag.ToString(), out var isOrphanProfileDetectionEnabled) &&
+            return driftProperties != null && driftProperties.TryGetValue(Utilities.FeatureFlag.OrphanProfileDetectionFeatureFlag.ToString(), out var isOrphanProfileDetectionEnabled) &&
                    bool.TryParse(isOrphanProfileDetectionEnabled, out var isEnabled) &&
                    isEnabled;
         }
@@ -163,7 +163,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
 
         private static bool IsImperativeProfile(InstalledProfile profile)
         {
-            return profile?.ManagementType == nameof(SupportedProfileManagementType.IpProfile);
+            return profile?.ManagementType == nameof(SupportedProfileManagementType.IMPERATIVE);
         }
 
         private static bool IsDeliveryMethodDdm(InstalledProfile profile)
@@ -297,7 +297,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
             DesiredResource desiredResource)
         {
             return desiredResource.Properties.TryGetValue("management_type", out var managementType)
-                   && managementType == nameof(SupportedProfileManagementType.DpProfile);
+                   && managementType == nameof(SupportedProfileManagementType.DECLARATIVE);
         }
 
         private List<ResourceAction> GenerateUnEntitledResourcesActions(
@@ -384,7 +384,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
         private bool IsDeclarativeProfile(
             InstalledProfile profile)
         {
-            return profile.ManagementType == nameof(SupportedProfileManagementType.DpProfile);
+            return profile.ManagementType == nameof(SupportedProfileManagementType.DECLARATIVE);
         }
 
         private bool SkipRemoveActionForImperativeDdmProfile(

@@ -110,7 +110,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
         private static bool IsRetriableStatus(TargetedSystemUpdate existingUpdate)
         {
             // Only FAILED status should trigger retry - in-flight statuses (Downloading, Installing, etc.) should not be retried as they may succeed
-            return existingUpdate.Status.HasValue && existingUpdate.Status.Value == SupportedTargetedSystemUpdateStatus.FAILED;
+            return existingUpdate.Status.HasValue && existingUpdate.Status.Value is SupportedTargetedSystemUpdateStatus.DOWNLOAD_FAILED or SupportedTargetedSystemUpdateStatus.INSTALL_FAILED;
         }
 
         private static TargetedSystemUpdate? FindExistingUpdate(List<TargetedSystemUpdate>? targetedUpdates,
@@ -337,8 +337,8 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
             // Check if update already successfully installed or in progress
             if (existingUpdate.Status.HasValue)
             {
-                if (existingUpdate.Status.Value == SupportedTargetedSystemUpdateStatus.INSTALLED_PENDING_REBOOT ||
-                    existingUpdate.Status.Value == SupportedTargetedSystemUpdateStatus.VERIFYINGINSTALLATION)
+                if (existingUpdate.Status.Value == SupportedTargetedSystemUpdateStatus.REBOOT_PENDING ||
+                    existingUpdate.Status.Value == SupportedTargetedSystemUpdateStatus.INSTALLED)
                 {
                     logger.LogDebug("Update already installed, not triggering install for deployment changes: ResourceUuid={ResourceUuid}, Status={Status}", desiredResource.Uuid, existingUpdate.Status.Value);
                     return false; // Already installed, no need to change

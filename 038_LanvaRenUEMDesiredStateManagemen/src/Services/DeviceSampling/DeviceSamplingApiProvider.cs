@@ -93,7 +93,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DeviceSampling
                 metricsPublisher.IncrementCounter("device-sampling-api-provider.unhandled-exception-count", 1, 1.0);
                 logger.LogError(exception, "Device Sampling API call failed. Device: {DeviceUuid}, Type: {DeviceType}", deviceActivityParameters.DeviceUuid, deviceActivityParameters.DeviceType);
 
-                return Result<SamplingFaultResponse>.Fail(new SamplingFaultResponse(), new ErrorInformation(ResultErrorCode.Unknown, ErrorMessages.Unknown));
+                return Result<SamplingFaultResponse>.Fail(new SamplingFaultResponse(), new ErrorInformation(ResultErrorCode.Unknown, ErrorMessage.Unknown));
             }
         }
 
@@ -117,13 +117,13 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DeviceSampling
             switch (responseMessage.StatusCode)
             {
                 case HttpStatusCode.BadRequest:
-                    return Result<SamplingFaultResponse>.Fail(faultResponse, new ErrorInformation(ResultErrorCode.BadRequest, ErrorMessages.BadRequest));
+                    return Result<SamplingFaultResponse>.Fail(faultResponse, new ErrorInformation(ResultErrorCode.BadRequest, ErrorMessage.BadRequest));
                 case HttpStatusCode.BadGateway:
-                    return Result<SamplingFaultResponse>.Fail(faultResponse, new ErrorInformation(ResultErrorCode.BadGateway, ErrorMessages.BadGateway));
+                    return Result<SamplingFaultResponse>.Fail(faultResponse, new ErrorInformation(ResultErrorCode.BadGateway, ErrorMessage.BadGateway));
                 case HttpStatusCode.NotFound:
-                    return Result<SamplingFaultResponse>.Fail(faultResponse, new ErrorInformation(ResultErrorCode.DeviceOrChannelNotFound, ErrorMessages.NotFound));
+                    return Result<SamplingFaultResponse>.Fail(faultResponse, new ErrorInformation(ResultErrorCode.DeviceOrChannelNotFound, ErrorMessage.NotFound));
                 default:
-                    return Result<SamplingFaultResponse>.Fail(faultResponse, new ErrorInformation(ResultErrorCode.Unknown, ErrorMessages.Unknown));
+                    return Result<SamplingFaultResponse>.Fail(faultResponse, new ErrorInformation(ResultErrorCode.Unknown, ErrorMessage.Unknown));
             }
         }
     }

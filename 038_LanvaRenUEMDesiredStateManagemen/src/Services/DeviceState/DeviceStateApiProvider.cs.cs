@@ -335,7 +335,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DeviceState
                     return await GetErrorResultForStatusCodeAsync(httpResponse).ConfigureAwait(false);
                 }
 
-                var responseMessage = await jsonDeserializer.DeserializeAsync<DeviceStateResponse>(httpResponse.Content, options: null, defaultValue: null, token: canellationToken).ConfigureAwait(false);
+                var responseMessage = await jsonDeserializer.DeserializeAsync<DeviceStateResponse>(httpResponse.Content, cancellationToken: canellationToken).ConfigureAwait(false);
 
                 if (!responseMessage.IsEntityKnown || responseMessage.ItemsCount == 0)
                 {

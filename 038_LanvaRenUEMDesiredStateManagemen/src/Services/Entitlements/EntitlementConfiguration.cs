@@ -102,7 +102,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Entitlements
                     continue;
                 }
                 var featureFlag = FeatureFlagResolver.GetEntitlementFeatureFlagName(resourceType, deviceType);
-                if (FeatureFlagConstants.None != featureFlag)
+                if (FeatureFlagConstants.Unknown != featureFlag)
                 {
                     resourceToFeatureFlagMap.Add(resourceType, featureFlag);
                 }

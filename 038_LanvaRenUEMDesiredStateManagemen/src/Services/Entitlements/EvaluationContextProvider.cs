@@ -110,7 +110,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Entitlements
 
         private IList<Application> BuildMinimumApplicationsWithAttribute(IList<Application> applications, SupportedDeviceType deviceType)
         {
-            if (deviceType != SupportedDeviceType.WINDOWS_DESKTOP ||
+            if (deviceType != SupportedDeviceType.WINDOWS_PC ||
                 applications == null ||
                 applications.Count == 0)
             {

@@ -281,14 +281,14 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.EventLog
 
         private static LanvaRen.UEM.SchemaRegistry.V1.EventLogNs.SupportedEventSeverity GetEventSeverity(ActionStatus actionStatus)
         {
-            var eventSeverity = SupportedEventSeverity.INFO;
+            var eventSeverity = SupportedEventSeverity.INFORMATION;
             switch (actionStatus)
             {
                 case ActionStatus.FAILED:
                     eventSeverity = SupportedEventSeverity.ERROR;
                     break;
                 case ActionStatus.BLOCKED:
-                    eventSeverity = SupportedEventSeverity.WARN;
+                    eventSeverity = SupportedEventSeverity.WARNING;
                     break;
             }
 
@@ -297,7 +297,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.EventLog
 
         private static LanvaRen.UEM.SchemaRegistry.V1.EventLogNs.SupportedEventSeverity GetEventSeverity(string actionStatus)
         {
-            var eventSeverity = SupportedEventSeverity.INFO;
+            var eventSeverity = SupportedEventSeverity.INFORMATION;
 
             if (string.IsNullOrWhiteSpace(actionStatus))
             {
@@ -314,7 +314,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.EventLog
             }
             else if (normalizedStatus == blockedStatus)
             {
-                eventSeverity = SupportedEventSeverity.WARN;
+                eventSeverity = SupportedEventSeverity.WARNING;
             }
 
             return eventSeverity;
@@ -342,12 +342,12 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.EventLog
             var eventDetails = new Event
             {
                 Severity = GetEventSeverity(actionModel.Status),
-                Module = SupportedModuleType.DEVICE,
+                Module = SupportedModuleType.DEVICES,
                 Direction = SupportedDeviceEventSourceType.NCD,
                 Action = SupportedEventAction.UPDATE,
                 CategoryGroup = SupportedEventCategoryGroup.BULK,
                 EventNotes = actionModel.StatusReason.ToString(),
-                GroupType = SupportedEventGroupType.DEVICE,
+                GroupType = SupportedEventGroupType.DEVICE_EVENT,
                 SubAction = GetEventSubAction(actionModel),
             };
 
@@ -400,12 +400,12 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.EventLog
             var eventDetails = new Event
             {
                 Severity = GetEventSeverity(newStatus),
-                Module = SupportedModuleType.DEVICE,
+                Module = SupportedModuleType.DEVICES,
                 Direction = SupportedDeviceEventSourceType.NCD,
                 Action = SupportedEventAction.UPDATE,
                 CategoryGroup = SupportedEventCategoryGroup.BULK,
                 EventNotes = newStatusReason,
-                GroupType = SupportedEventGroupType.DEVICE,
+                GroupType = SupportedEventGroupType.DEVICE_EVENT,
                 SubAction = eventSubAction
             };
 
@@ -461,11 +461,11 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.EventLog
             var eventDetails = new Event
             {
                 Severity = GetEventSeverity(actionModel.Status),
-                Module = SupportedModuleType.DEVICE,
+                Module = SupportedModuleType.DEVICES,
                 Direction = SupportedDeviceEventSourceType.NCD,
                 Action = SupportedEventAction.UPDATE,
                 CategoryGroup = SupportedEventCategoryGroup.BULK,
-                GroupType = SupportedEventGroupType.DEVICE,
+                GroupType = SupportedEventGroupType.DEVICE_EVENT,
                 SubAction = GetEventSubAction(actionModel),
             };
 
@@ -695,7 +695,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.EventLog
                 attributesChanged.Add(CreateChangeAttribute("ActionUuid", actionModel.ActionUuid.ToString(), eventLogType));
             }
 
-            if (actionModel.StatusReason != Entity.Action.ActionStatusReason.NONE)
+            if (actionModel.StatusReason != ActionStatusReason.Unknown)
             {
                 attributesChanged.Add(CreateChangeAttribute(StatusReason, actionModel.StatusReason.ToString(), eventLogType));
             }

@@ -424,7 +424,7 @@ namespace EvviNo.IntelligentHub.App.Logic.Models.Catalog
                 return !DesiredStateManagement &&
                     (Status == ApplicationInstallStatus.Installed ||
                     Status == ApplicationInstallStatus.Updated ||
-                    Status == ApplicationInstallStatus.UpdateInProgress);
+                    Status == ApplicationInstallStatus.Updating);
             }
         }
 
@@ -436,7 +436,7 @@ namespace EvviNo.IntelligentHub.App.Logic.Models.Catalog
                        SubType == "INTERNAL" &&
                        (Status == ApplicationInstallStatus.Installed ||
                        Status == ApplicationInstallStatus.Updated ||
-                       Status == ApplicationInstallStatus.UpdateInProgress);
+                       Status == ApplicationInstallStatus.Updating);
             }
         }
 
@@ -453,10 +453,10 @@ namespace EvviNo.IntelligentHub.App.Logic.Models.Catalog
             get
             {
                 return !IsMdmApprovalRequired &&
-                    (Status == ApplicationInstallStatus.Deleted ||
+                    (Status == ApplicationInstallStatus.Removed ||
                     Status == ApplicationInstallStatus.Unknown ||
                     Status == ApplicationInstallStatus.NotInstalled ||
-                    Status == ApplicationInstallStatus.Failed ||
+                    Status == ApplicationInstallStatus.InstallFailed ||
                     Status == ApplicationInstallStatus.DownloadScheduled ||
                     Status == ApplicationInstallStatus.InstallScheduled ||
                     Status == ApplicationInstallStatus.UpdateFailed);
@@ -527,8 +527,8 @@ namespace EvviNo.IntelligentHub.App.Logic.Models.Catalog
             return Status == ApplicationInstallStatus.PendingApproval ||
                     Status == ApplicationInstallStatus.Installing ||
                     Status == ApplicationInstallStatus.AwaitingPlanInstall ||
-                    Status == ApplicationInstallStatus.DownloadPaused ||
-                    Status == ApplicationInstallStatus.Download ||
+                    Status == ApplicationInstallStatus.Paused ||
+                    Status == ApplicationInstallStatus.Downloading ||
                     Status == ApplicationInstallStatus.AwaitingPlanUpdate ||
                     Status == ApplicationInstallStatus.Updating ||
                     Status == ApplicationInstallStatus.UpdateFailed;

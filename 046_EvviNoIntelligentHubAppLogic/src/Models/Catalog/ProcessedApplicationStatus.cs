@@ -150,8 +150,8 @@ namespace EvviNo.IntelligentHub.App.Logic.Models.Catalog
         public bool IsInstallationCompleted() => Status == ApplicationInstallStatus.PartiallyInstalled ||
                 Status == ApplicationInstallStatus.Installed ||
                  Status == ApplicationInstallStatus.NotInstalled ||
-                 Status == ApplicationInstallStatus.UpdateInProgress ||
-                 Status == ApplicationInstallStatus.Deleted ||
+                 Status == ApplicationInstallStatus.Updating ||
+                 Status == ApplicationInstallStatus.Removed ||
                  Status == ApplicationInstallStatus.Updated ||
                 Status == ApplicationInstallStatus.DownloadScheduled ||
                 Status == ApplicationInstallStatus.InstallScheduled ||

@@ -197,9 +197,9 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Catalog
         /// </summary>
         private static bool IsSuccessfulTerminalStatus(ApplicationInstallStatus status)
         {
-            return status == ApplicationInstallStatus.Success ||
-                status == ApplicationInstallStatus.ReadyForInstall ||
-                status == ApplicationInstallStatus.ActiveOnDevice ||
+            return status == ApplicationInstallStatus.Completed ||
+                status == ApplicationInstallStatus.ReadyToInstall ||
+                status == ApplicationInstallStatus.Installed ||
                 status == ApplicationInstallStatus.DependentApplicationPending ||
                 status == ApplicationInstallStatus.DependentApplicationsDownloading ||
                 status == ApplicationInstallStatus.DependentApplicationsDownloadCompleted;

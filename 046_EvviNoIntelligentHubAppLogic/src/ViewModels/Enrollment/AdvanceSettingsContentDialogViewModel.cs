@@ -10,7 +10,6 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Toolkit.Mvvm.Input;
 using EvviNo.Hub.HubApi.Enrollment;
 using EvviNo.Hub.Sdk.Validation;
-using EvviNo.IntelligentHub.Modules.Infra.Contract.Helpers;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.HubClientPlatformCommunication;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Models;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Resources;
@@ -77,8 +76,8 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Enrollment
         public AdvanceSettingsContentDialogViewModel(ILogger<AdvanceSettingsContentDialogViewModel> logger, IUIDispatcher dispatcher, IHubMessageQueue hubMessageQueue, IAppSettings appSettings, IResourceLoader resourceLoader)
             : base(logger, dispatcher, hubMessageQueue, resourceLoader)
         {
-            appSettings.ValidateObject(nameof(appSettings));
-            resourceLoader.ValidateObject(nameof(resourceLoader));
+            Validator.ValidateObject(appSettings, nameof(appSettings));
+            Validator.ValidateObject(resourceLoader, nameof(resourceLoader));
 
             this.AppSettings = appSettings;
             this.ResourceLoader = resourceLoader;

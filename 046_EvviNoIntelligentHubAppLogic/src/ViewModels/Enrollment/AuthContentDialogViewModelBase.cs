@@ -44,8 +44,8 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Enrollment
             IResourceLoader resourceLoader)
             : base(logger, uiDispatcher, hubMessageQueue, resourceLoader)
         {
-            messenger.ValidateObject(nameof(messenger));
-            deviceStatusService.ValidateObject(nameof(deviceStatusService));
+            Validator.ValidateObject(messenger, nameof(messenger));
+            Validator.ValidateObject(deviceStatusService, nameof(deviceStatusService));
 
             this.Messenger = messenger;
             this.DeviceStatusService = deviceStatusService;

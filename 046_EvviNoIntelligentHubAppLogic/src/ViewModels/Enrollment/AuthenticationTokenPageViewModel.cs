@@ -3,7 +3,6 @@ using Microsoft.Toolkit.Mvvm.Input;
 using System.Threading.Tasks;
 using EvviNo.Hub.HubApi.Enrollment;
 using EvviNo.Hub.Sdk.Validation;
-using EvviNo.IntelligentHub.Modules.Infra.Contract.Helpers;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.HubClientPlatformCommunication;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Resources;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Services;
@@ -40,8 +39,8 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Enrollment
             IBrandingService brandingService)
             : base(logger, uiDispatcher, hubMessageQueue, resourceLoader)
         {
-            wsEndpoints.ValidateObject(nameof(wsEndpoints));
-            brandingService.ValidateObject(nameof(brandingService));
+            Validator.ValidateObject(wsEndpoints, nameof(wsEndpoints));
+            Validator.ValidateObject(brandingService, nameof(brandingService));
 
             this.WsEndpoints = wsEndpoints;
             this.BrandingService = brandingService;

@@ -8,7 +8,6 @@ using EvviNo.IntelligentHub.App.Logic.Utils;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.HubClientPlatformCommunication;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Resources;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Services;
-using EvviNo.IntelligentHub.Modules.Infra.Logic.Extensions;
 
 namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Enrollment
 {

@@ -2,7 +2,6 @@ using System;
 using Microsoft.Extensions.Logging;
 using Microsoft.Toolkit.Mvvm.Messaging;
 using EvviNo.Hub.HubApi.Enrollment;
-using EvviNo.Hub.Sdk.Utilities;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.HubClientPlatformCommunication;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Navigation;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Resources;

@@ -10,8 +10,6 @@ using EvviNo.IntelligentHub.Modules.Infra.Contract.Resources;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Services;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Settings;
 using EvviNo.Hub.HubApi.Enrollment;
-using EvviNo.IntelligentHub.Modules.Infra.Logic.Extensions;
-using EvviNo.IntelligentHub.Modules.Infra.Logic.Services;
 
 namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Enrollment
 {

@@ -9,6 +9,7 @@ using EvviNo.IntelligentHub.App.Logic.Enums;
 using EvviNo.IntelligentHub.App.Logic.Utils;
 using System.Threading.Tasks;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Settings;
+using EvviNo.IntelligentHub.Modules.Infra.Contract.Constants;
 using Helper = EvviNo.IntelligentHub.App.Logic.Utils.Helper;
 using EvviNo.Hub.Sdk.Validation;
 
@@ -279,7 +280,7 @@ public class NativeLoginPageViewModel : EnrollmentViewModelBase
         // format check, or the request is not sent and the progress ring stays hidden.
         if (!string.IsNullOrEmpty(EmailAddress) && !Helper.IsValidEmailAddress(EmailAddress))
         {
-            ErrorText = ResourceLoader.GetLocalizedString(Enum.GetName(typeof(StringConstants), StringConstants.InvalidEmail));
+            ErrorText = ResourceLoader.GetLocalizedString(LocalizedResourceKeys.InvalidEmail);
             ErrorTextVisible = true;
             return;
         }

@@ -5,8 +5,6 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Toolkit.Mvvm.Input;
 using EvviNo.Hub.HubApi.Enrollment;
 using EvviNo.Hub.Sdk.Console.Settings;
-using EvviNo.Hub.Sdk.Console.Utils;
-using EvviNo.Hub.Sdk.Logger;
 using EvviNo.Hub.Sdk.Navigation;
 using EvviNo.Hub.Sdk.Validation;
 using EvviNo.IntelligentHub.App.Logic.Utils;
@@ -18,8 +16,8 @@ using EvviNo.IntelligentHub.Modules.Infra.Contract.Navigation.Extensions;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Resources;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Services;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Settings;
-using EvviNo.IntelligentHub.Modules.Infra.Logic.IoC;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Models;
+using EvviNo.IntelligentHub.Modules.Infra.Contract.Constants;
 using EvviNo.IntelligentHub.Modules.Notifications.Contract.Services;
 using EnrollmentField = EvviNo.Hub.HubApi.Enrollment.EnrollmentField;
 using EnrollmentStep = EvviNo.Hub.HubApi.Enrollment.EnrollmentStep;
@@ -297,7 +295,7 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Enrollment
 
                 if (!IsValidServerUrl(serverUrl))
                 {
-                    ShowError($"{nameof(EnrollmentResource.InvalidGBUrl)}/{nameof(EnrollmentResource.Text)}");
+                    ShowError(LocalizedResourceKeys.InvalidGBUrl);
                     return;
                 }
                 
@@ -317,14 +315,14 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Enrollment
                     ShowGroupId();
                     return;
                 }
-                ShowError($"{nameof(EnrollmentResource.InvalidGBUrl)}/{nameof(EnrollmentResource.Text)}");
+                ShowError(LocalizedResourceKeys.InvalidGBUrl);
             }
             catch (Exception ex)
             {
                 // Any failure, including from either lookup, ends with the same invalid-URL
                 // message so the spinner never stays on.
                 Logger.LogError(ex, nameof(PerformServerUrlFlow));
-                ShowError($"{nameof(EnrollmentResource.InvalidGBUrl)}/{nameof(EnrollmentResource.Text)}");
+                ShowError(LocalizedResourceKeys.InvalidGBUrl);
             }
         }
         internal async Task ValidateInputAndPerformNextAction()

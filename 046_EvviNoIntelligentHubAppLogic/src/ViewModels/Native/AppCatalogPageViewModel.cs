@@ -10,7 +10,8 @@ using EvviNo.IntelligentHub.Modules.Infra.Contract.DataContract;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Enums;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Events;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Extensions;
-using EvviNo.IntelligentHub.Modules.Infra.Contract.DataContract.HubLandingV4;
+using Category = EvviNo.IntelligentHub.Modules.Infra.Contract.DataContract.HubLandingV4.Category;
+using Customization = EvviNo.IntelligentHub.Modules.Infra.Contract.DataContract.HubLandingV4.Customization;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Navigation;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Resources;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Services;
@@ -106,7 +107,7 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
 
             // The sections do not exist yet here, so this only sets the base display order. Loaded
             // sections copy it later.
-            SetAppDisplayOrder(AppDisplayOrder.Ascending);
+            SetAppDisplayOrder(AppDisplayOrder.None);
             // This must run after appSettings is assigned, because it reads the saved sort item.
             SetSortOrder();
         }
@@ -382,7 +383,7 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
                         PromotionTiles = new ObservableCollection<object>(tiles);
                         break;
 
-                    case PromotionType.Category:
+                    case PromotionType.Categories:
                         // Categories are matched by name and keep the order of hubCategories, not
                         // the promotion order. Names with no matching category are dropped.
                         PromotionTiles =
@@ -418,7 +419,7 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
         {
             switch (SortOrder)
             {
-                case SortOrder.AlphabeticalDescending:
+                case SortOrder.Descending:
                     // A descending name sort puts Z before A.
                     return swe.Value
                         .OrderByDescending(e => e.Name)
@@ -428,15 +429,15 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
                     return swe.Value
                         .OrderByDescending(e => e.Size)
                         .Select(e => EntitlementTileMapper.MapFromAsync(e));
-                case SortOrder.InstallDate:
+                case SortOrder.RecentlyAdded:
                     // The newest installs come first.
                     return swe.Value
                         .OrderByDescending(e => e.InstallDate)
                         .Select(e => EntitlementTileMapper.MapFromAsync(e));
-                case SortOrder.Alphabetical:
-                case SortOrder.Default:
-                case SortOrder.Category:
-                // Alphabetical, Default, Category and any unknown value all sort by name
+                case SortOrder.Ascending:
+                case SortOrder.None:
+                case SortOrder.Custom:
+                // Ascending, None, Custom and any unknown value all sort by name
                 // ascending.
                 default:
                     return swe.Value
@@ -447,11 +448,11 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
 
         private void SetSortOrder()
         {
-            // Default and Category have no ordering of their own here, so a saved value of either
+            // None and Custom have no ordering of their own here, so a saved value of either
             // starts the page in alphabetical order.
-            if (appSettings.FavoritesSortItem == SortOrder.Default || appSettings.FavoritesSortItem == SortOrder.Category)
+            if (appSettings.FavoritesSortItem == SortOrder.None || appSettings.FavoritesSortItem == SortOrder.Custom)
             {
-                SortOrder = SortOrder.Alphabetical;
+                SortOrder = SortOrder.Ascending;
 
                 return;
             }

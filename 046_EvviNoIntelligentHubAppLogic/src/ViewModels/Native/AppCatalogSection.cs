@@ -21,9 +21,9 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
         }
 
         /// <summary>
-        /// Starts at Favorite until a caller sets another order.
+        /// Starts at None until a caller sets another order.
         /// </summary>
-        private AppDisplayOrder _appDisplayOrder = AppDisplayOrder.Favorite;
+        private AppDisplayOrder _appDisplayOrder = AppDisplayOrder.None;
         public AppDisplayOrder AppDisplayOrder
         {
             get { return _appDisplayOrder; }

@@ -13,7 +13,7 @@ using EvviNo.IntelligentHub.App.Logic.Extensions;
 using EvviNo.IntelligentHub.App.Logic.Interfaces;
 using EvviNo.IntelligentHub.App.Logic.Mappers;
 using EvviNo.IntelligentHub.App.Logic.Models.Catalog;
-using EvviNo.IntelligentHub.Modules.Infra.Contract.DataContract.HubLandingV4;
+using Category = EvviNo.IntelligentHub.Modules.Infra.Contract.DataContract.HubLandingV4.Category;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Enums;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Models;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Navigation;
@@ -104,7 +104,7 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
             RegisterForEvents();
             AppCategoryGoBackCommand = new RelayCommand(() => { AppCategoryGoBackCommandClick(); });
             // SetSortOrder must follow, since it reads appSettings stored in the field above.
-            SetAppDisplayOrder(AppDisplayOrder.AllItems);
+            SetAppDisplayOrder(AppDisplayOrder.None);
             SetSortOrder();
         }
 
@@ -289,9 +289,9 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
         {
             // The favourites sort and None are not used here; both fall back to the default order,
             // and any other saved order is kept.
-            if (appSettings.FavoritesSortItem == SortOrder.FavoriteApps || appSettings.FavoritesSortItem == SortOrder.None)
+            if (appSettings.FavoritesSortItem == SortOrder.Custom || appSettings.FavoritesSortItem == SortOrder.None)
             {
-                SortOrder = SortOrder.DefaultApps;
+                SortOrder = SortOrder.Ascending;
             }
             else
             {

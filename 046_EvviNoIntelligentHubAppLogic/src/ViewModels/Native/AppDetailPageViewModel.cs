@@ -11,18 +11,14 @@ using EvviNo.Hub.Sdk.Validation;
 using EvviNo.IntelligentHub.App.Logic.Interfaces;
 using EvviNo.IntelligentHub.App.Logic.Models.Catalog;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.DataContract;
-using EvviNo.IntelligentHub.Modules.Infra.Contract.DataContract.Appliances;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Enums;
-using EvviNo.IntelligentHub.Modules.Infra.Contract.McmClientSdk;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Models;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Resources;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Services;
-using EvviNo.IntelligentHub.Modules.Infra.Contract.AssetsManger;
 using EvviNo.IntelligentHub.App.Logic.Extensions;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Navigation;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Settings;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.FeatureFlag;
-using EvviNo.IntelligentHub.Modules.Infra.Contract.TunnelPlugin;
 using EvviNo.IntelligentHub.Storage.Contract.Enums;
 
 namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
@@ -299,7 +295,7 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
                     Entitlement = parameters.GetValue<EntitlementTile>("DetailApp");
                     // HomePage is optional; when absent, the go-back command falls back to the
                     // experience's normal back navigation.
-                    parameters.TryGetValue<string>("HomePage", ref homePage);
+                    parameters.TryGetValue<string>("HomePage", out homePage);
                 }
             }
             await GetShowLaunchButtonAsync().ConfigureAwait(false);
@@ -576,14 +572,14 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
                         Entitlement.DownloadProgress = entitlementObj.DownloadProgress;
                         Entitlement.IsFavorite = entitlementObj.Favorite;
                         Entitlement.IsNativeLaunchable = await entitlementObj.GetNativeAppLaunchStatusAsync();
-                        // Any of these five statuses, including UNINSTALLED and
-                        // UNINSTALLATION_PENDING, re-runs the full launch-button rule; other
+                        // Any of these five statuses, including Uninstalled and
+                        // UninstallPending, re-runs the full launch-button rule; other
                         // statuses leave the button as it was.
-                        bool showLaunchButton = Entitlement.Status == ApplicationInstallStatus.INSTALLED ||
-                                                Entitlement.Status == ApplicationInstallStatus.INSTALL_SUCCESS ||
-                                                Entitlement.Status == ApplicationInstallStatus.INSTALLATION_COMPLETED ||
-                                                Entitlement.Status == ApplicationInstallStatus.UNINSTALLED ||
-                                                Entitlement.Status == ApplicationInstallStatus.UNINSTALLATION_PENDING;
+                        bool showLaunchButton = Entitlement.Status == ApplicationInstallStatus.Installed ||
+                                                Entitlement.Status == ApplicationInstallStatus.Installed ||
+                                                Entitlement.Status == ApplicationInstallStatus.Completed ||
+                                                Entitlement.Status == ApplicationInstallStatus.Uninstalled ||
+                                                Entitlement.Status == ApplicationInstallStatus.UninstallPending;
                         if (showLaunchButton)
                         {
                             await GetShowLaunchButtonAsync();

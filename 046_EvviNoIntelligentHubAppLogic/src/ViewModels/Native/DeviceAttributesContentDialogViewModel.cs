@@ -8,7 +8,6 @@ using Windows.ApplicationModel.DataTransfer;
 using System.Reflection;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Services;
 using EvviNo.IntelligentHub.App.Logic.Models.Support;
-using EvviNo.Hub.Sdk.Extensions;
 
 namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
 {

@@ -9,6 +9,7 @@ using EvviNo.Hub.Sdk.Navigation;
 using EvviNo.IntelligentHub.App.Logic.Interfaces;
 using EvviNo.IntelligentHub.App.Logic.Models.Support;
 using EvviNo.IntelligentHub.App.Logic.ViewModels.Support;
+using EvviNo.IntelligentHub.Modules.Infra.Contract.Constants;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.DataContract;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Models;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Navigation;
@@ -450,10 +451,10 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
             // current version is reported as out of date instead. For example,
             // InstalledVersionValue 2 with CurrentVersionValue 3 gives OutOfDate, while 3 and 3
             // stays CONFIRMED_INSTALL.
-            if (profile.InstallStatus == ProfileInstallStatus.CONFIRMED_INSTALL
+            if (profile.InstallStatus == DeviceProfileStatus.ConfirmedInstall
                 && profile.InstalledVersionValue < profile.CurrentVersionValue)
             {
-                status = ProfileInstallStatus.OutOfDate;
+                status = DeviceProfileStatus.OutOfDate;
             }
             else
             {
@@ -463,28 +464,28 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
             string statusLabel;
             switch (status)
             {
-                case ProfileInstallStatus.CONFIRMED_INSTALL:
+                case DeviceProfileStatus.ConfirmedInstall:
                     statusLabel = this.ResourceLoader.GetString("ProfileStatus_CONFIRMED_INSTALL");
                     break;
-                case ProfileInstallStatus.UNCONFIRMED_INSTALL:
+                case DeviceProfileStatus.UnConfirmedInstall:
                     statusLabel = this.ResourceLoader.GetString("ProfileStatus_UNCONFIRMED_INSTALL");
                     break;
-                case ProfileInstallStatus.PENDING_REMOVAL:
+                case DeviceProfileStatus.PendingRemoval:
                     statusLabel = this.ResourceLoader.GetString("ProfileStatus_PENDING_REMOVAL");
                     break;
-                case ProfileInstallStatus.PENDING_INSTALL:
+                case DeviceProfileStatus.PendingInstall:
                     statusLabel = this.ResourceLoader.GetString("ProfileStatus_PENDING_INSTALL");
                     break;
-                case ProfileInstallStatus.UNCONFIRMED_REMOVAL:
+                case DeviceProfileStatus.UnConfirmedRemoval:
                     statusLabel = this.ResourceLoader.GetString("ProfileStatus_UNCONFIRMED_REMOVAL");
                     break;
-                case ProfileInstallStatus.CONFIRMED_REMOVAL:
+                case DeviceProfileStatus.ConfirmedRemoval:
                     statusLabel = this.ResourceLoader.GetString("ProfileStatus_CONFIRMED_REMOVAL");
                     break;
-                case ProfileInstallStatus.OutOfDate:
+                case DeviceProfileStatus.OutOfDate:
                     statusLabel = this.ResourceLoader.GetString("ProfileStatus_OUT_OF_DATE");
                     break;
-                case ProfileInstallStatus.UNKNOWN:
+                case DeviceProfileStatus.Unknown:
                     statusLabel = this.ResourceLoader.GetString("ProfileStatus_UNKNOWN");
                     break;
                 // Any status not listed, including null, falls back to the unknown label, so the

@@ -18,7 +18,6 @@ using EvviNo.IntelligentHub.Modules.Infra.Contract.Navigation;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Resources;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Services;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Settings;
-using Catalog = EvviNo.IntelligentHub.App.Logic.Events.Catalog;
 using Entitlements = EvviNo.IntelligentHub.Storage.Contract.Models;
 using InfraContracts = EvviNo.IntelligentHub.Modules.Infra.Contract;
 
@@ -346,7 +345,7 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
 
             // With no saved sort choice, the default is bookmark order if the user has ever set
             // one, and otherwise ascending by name.
-            FavoritesSortOrder = appSettings.BookmarkOrderSet ? InfraContracts.Enums.SortOrder.BookmarkOrderAscending : InfraContracts.Enums.SortOrder.NameAscending;
+            FavoritesSortOrder = appSettings.BookmarkOrderSet ? InfraContracts.Enums.SortOrder.Custom : InfraContracts.Enums.SortOrder.Ascending;
         }
 
         /// <summary>
@@ -354,7 +353,7 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
         /// </summary>
         public void OnGoToAppCatalog()
         {
-            UiDispatcher.SafeAction(() => Messenger.Send<Catalog.NavigateToPageEvent>(new Catalog.NavigateToPageEvent(InfraContracts.Enums.ExperienceView.AppCatalog.ToString())));
+            UiDispatcher.SafeAction(() => Messenger.Send<Events.Catalog.NavigateToPageEvent>(new Events.Catalog.NavigateToPageEvent(InfraContracts.Enums.ExperienceView.AppCatalogPage.ToString())));
         }
 
         /// <summary>
@@ -427,7 +426,7 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
 
                             // In any order other than bookmark order, the list is kept sorted by
                             // the comparer. In bookmark order, new favorites go to the end.
-                            if (FavoritesSortOrder != InfraContracts.Enums.SortOrder.BookmarkOrderAscending)
+                            if (FavoritesSortOrder != InfraContracts.Enums.SortOrder.Custom)
                             {
                                 // The new tile is added to a copy, and the search runs on that
                                 // copy. The live collection is changed by a single Insert, which

@@ -16,7 +16,7 @@ using EvviNo.IntelligentHub.App.Logic.Mappers;
 using EvviNo.IntelligentHub.App.Logic.Models;
 using EvviNo.IntelligentHub.App.Logic.Models.Catalog;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.DataContract;
-using EvviNo.IntelligentHub.Modules.Infra.Contract.DataContract.HubLandingV4;
+using Category = EvviNo.IntelligentHub.Modules.Infra.Contract.DataContract.HubLandingV4.Category;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Enums;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Extensions;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Models;
@@ -111,7 +111,7 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
         protected readonly SemaphoreSlim searchSemaphoreSlim = new SemaphoreSlim(1, 1);
 
         protected readonly SemaphoreSlim updateEntitlementsSemaphore = new SemaphoreSlim(1, 1);
-        protected readonly ILogger<PageViewModelBase> aou;
+        protected readonly ILogger<PageViewModelBase> logger;
         private readonly IAppSettings appSettings;
 
         protected PageViewModelBase(
@@ -136,7 +136,7 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
             ExperienceManager = experienceManager;
             AppEulaService = appEulaService;
             EnrollmentEulaService = enrollmentEulaService;
-            aou = logger;
+            this.logger = logger;
             this.appSettings = appSettings;
             SearchItemSource = new ObservableCollection<object>();
         }
@@ -171,11 +171,11 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
         /// </summary>
         public virtual Task TriggerSearchAsync(object sender, SearchParameters args)
         {
-            aou.LogDebug("Search is triggered");
+            logger.LogDebug("Search is triggered");
             var navigationParameters = new NavigationParameters();
             navigationParameters.Add("Search", args);
             ExperienceManager.Navigate(HubExperiences.AppSearchPage.Name, navigationParameters, false);
-            aou.LogDebug("Navigation to app search page completed");
+            logger.LogDebug("Navigation to app search page completed");
 
             return Task.CompletedTask;
         }
@@ -244,7 +244,7 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
             var result = await AppActionService.RequestAppAsync(entitlement).ConfigureAwait(false);
             if (result)
             {
-                aou.LogDebug("Request action completed for entitlement: {AppName}",
+                logger.LogDebug("Request action completed for entitlement: {AppName}",
                     entitlement.Name);
             }
         }
@@ -344,11 +344,11 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
             // order, since OrderBy is stable.
             switch (SortOrder)
             {
-                case SortOrder.ZA:
+                case SortOrder.Descending:
                     return entitlementTiles.OrderByDescending(e => e.Name);
-                case SortOrder.AppSize:
+                case SortOrder.Size:
                     return entitlementTiles.OrderByDescending(e => e.Size);
-                case SortOrder.AZ:
+                case SortOrder.Ascending:
                 default:
                     return entitlementTiles.OrderBy(e => e.Name);
             }
@@ -358,11 +358,11 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
         {
             switch (SortOrder)
             {
-                case SortOrder.ZA:
+                case SortOrder.Descending:
                     return entitlements.OrderByDescending(e => e.Name);
-                case SortOrder.AppSize:
+                case SortOrder.Size:
                     return entitlements.OrderByDescending(e => e.Size);
-                case SortOrder.AZ:
+                case SortOrder.Ascending:
                 default:
                     return entitlements.OrderBy(e => e.Name);
             }
@@ -386,7 +386,7 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
             var result = await AppActionService.InstallActionAsync(entitlement).ConfigureAwait(false);
             if (result)
             {
-                aou.LogDebug("Install action completed for entitlement: {AppName}",
+                logger.LogDebug("Install action completed for entitlement: {AppName}",
                     entitlement.Name);
             }
         }
@@ -396,7 +396,7 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
             var result = await AppActionService.UninstallActionAsync(entitlement).ConfigureAwait(false);
             if (result)
             {
-                aou.LogDebug("Uninstall action completed for entitlement: {AppName}",
+                logger.LogDebug("Uninstall action completed for entitlement: {AppName}",
                     entitlement.Name);
             }
         }
@@ -559,7 +559,7 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
                 }
                 catch (Exception ex)
                 {
-                    aou.LogWarning(ex, "Error updating entitlement {AppId}.", entitlement?.AppId);
+                    logger.LogWarning(ex, "Error updating entitlement {AppId}.", entitlement?.AppId);
                 }
             }
         }
@@ -590,7 +590,7 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
             }
             catch (Exception ex)
             {
-                aou.LogError(ex, "Error in showing pending Eula");
+                logger.LogError(ex, "Error in showing pending Eula");
             }
         }
 
@@ -599,13 +599,13 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
         /// </summary>
         private async Task HandleEulaDialogResponseAsync(ContentMessageDialogResult dialogResult)
         {
-            // None (dismissed) leaves the user with the banner. Done starts the accept or decline
+            // None (dismissed) leaves the user with the banner. Primary starts the accept or decline
             // walk. Any other result does nothing.
             if (dialogResult == ContentMessageDialogResult.None)
             {
                 ShowEulaBanner();
             }
-            else if (dialogResult == ContentMessageDialogResult.Done)
+            else if (dialogResult == ContentMessageDialogResult.Primary)
             {
                 await HandlePendingEulasAsync().ConfigureAwait(false);
             }
@@ -629,11 +629,11 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
         {
             try
             {
-                Messenger.Send(new NavigateToPageEvent(ExperienceView.Support.ToString()));
+                Messenger.Send(new NavigateToPageEvent(ExperienceView.SupportPage.ToString()));
             }
             catch (Exception ex)
             {
-                aou.LogError(ex, "Error navigating to Support page from enrollment EULA banner");
+                logger.LogError(ex, "Error navigating to Support page from enrollment EULA banner");
             }
         }
 
@@ -650,7 +650,7 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
             }
             catch (Exception ex)
             {
-                aou.LogError(ex, "Error checking for pending enrollment EULAs");
+                logger.LogError(ex, "Error checking for pending enrollment EULAs");
                 IsEnrollmentEulaBannerVisible = false;
             }
         }
@@ -695,7 +695,7 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
             while (pendingEulas.Any(e => e.EulaDetail == null))
             {
                 var userChoice = await AppEulaService.ShowErroMessageWhileFetchingPendingEulas().ConfigureAwait(false);
-                if (userChoice == ContentMessageDialogResult.Done)
+                if (userChoice == ContentMessageDialogResult.Primary)
                 {
                     pendingEulas = await GetPendingEulasAsync().ConfigureAwait(false);
                     continue;
@@ -750,17 +750,17 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
 
             switch (dialogResult)
             {
-                case ContentMessageDialogResult.Done:
+                case ContentMessageDialogResult.Primary:
                     if (await AppEulaService.AcceptEulaAsync(eula.EulaUUID).ConfigureAwait(false))
                         return true;
                     await AppEulaService.ShowEulaActionErrorDialogAsync(true).ConfigureAwait(false);
                     return false;
 
                 case ContentMessageDialogResult.Secondary:
-                    // Declining takes a second confirmation. Only Done on that dialog records the
+                    // Declining takes a second confirmation. Only Primary on that dialog records the
                     // decline; any other answer returns null and does not end the process.
                     var declineResult = await AppEulaService.ShowDeclineTermsOfUseDialogAsync(eula);
-                    if (declineResult == ContentMessageDialogResult.Done)
+                    if (declineResult == ContentMessageDialogResult.Primary)
                     {
                         if (await AppEulaService.DeclineEulaAsync(eula.EulaUUID).ConfigureAwait(false))
                         {
@@ -788,7 +788,7 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
             }
             catch (Exception ex)
             {
-                aou.LogError(ex, "Error occurred while showing pending EULAs.");
+                logger.LogError(ex, "Error occurred while showing pending EULAs.");
                 return null;
             }
         }

@@ -85,10 +85,10 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
             IExperienceManager experienceManager,
             IAppActionService appActionService)
         {
-            uiDispatcher.ValidateObject(nameof(uiDispatcher));
-            thinAppPackageService.ValidateObject(nameof(thinAppPackageService));
-            experienceManager.ValidateObject(nameof(experienceManager));
-            appActionService.ValidateObject(nameof(appActionService));
+            Validator.ValidateObject(uiDispatcher, nameof(uiDispatcher));
+            Validator.ValidateObject(thinAppPackageService, nameof(thinAppPackageService));
+            Validator.ValidateObject(experienceManager, nameof(experienceManager));
+            Validator.ValidateObject(appActionService, nameof(appActionService));
             UiDispatcher = uiDispatcher;
             this.thinAppPackageService = thinAppPackageService;
             this.experienceManager = experienceManager;

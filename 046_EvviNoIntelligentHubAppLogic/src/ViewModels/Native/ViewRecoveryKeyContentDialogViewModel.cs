@@ -8,7 +8,6 @@ using EvviNo.IntelligentHub.App.Logic.Interfaces;
 using EvviNo.IntelligentHub.App.Logic.Models.Support;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.DataContract;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Services;
-using EvviNo.IntelligentHub.Modules.Infra.Logic.Helpers;
 
 namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
 {

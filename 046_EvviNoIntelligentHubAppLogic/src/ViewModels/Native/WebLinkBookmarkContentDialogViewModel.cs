@@ -9,7 +9,6 @@ using EvviNo.IntelligentHub.App.Logic.Models.Catalog;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Events;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Resources;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Services;
-using EvviNo.Hub.Sdk.Extensions;
 using EvviNo.Hub.Sdk.Validation;
 
 namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native

@@ -942,16 +942,16 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Notification
                 // success bar nor an error dialog.
                 switch (buttonAction.ActionKey)
                 {
-                    case UserActionKey.OpenInAction:
+                    case UserActionKey.OPEN_IN:
                         isSuccess = await this.notificationActionHandler.HandleOpenInActionAsync(this.NotificationId, buttonAction).ConfigureAwait(false);
                         break;
-                    case UserActionKey.DirectUserAction:
+                    case UserActionKey.DIRECT:
                         var isAnyError = await this.notificationActionHandler.HandleDirectUserActionAsync(this.NotificationId, buttonAction).ConfigureAwait(false);
                         // Only UserActionResult.Success counts; every other result shows the error
                         // modal.
                         isSuccess = isAnyError == UserActionResult.Success;
                         break;
-                    case UserActionKey.UserInputNoActionRequired:
+                    case UserActionKey.USER_INPUT:
                         isSuccess = await this.priorityNotificationDialogService.ShowUserInputOnlyAsync(this.NotificationId, buttonAction).ConfigureAwait(false);
                         break;
                     default:

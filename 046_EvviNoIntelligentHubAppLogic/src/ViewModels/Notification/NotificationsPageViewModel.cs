@@ -474,7 +474,7 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Notification
             try
             {
                 // Navigate to Support page using the navigation event
-                messenger.Send(new NavigateToPageEvent(ExperienceView.Support.ToString()));
+                messenger.Send(new NavigateToPageEvent(ExperienceView.SupportPage.ToString()));
             }
             catch (Exception ex)
             {

@@ -23,6 +23,7 @@ using EvviNo.IntelligentHub.Modules.Infra.Contract.Settings;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Extensions;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Models;
 using EvviNo.IntelligentHub.Modules.Notifications.Contract.Enums;
+using EvviNo.Hub.Sdk.Validation;
 using EvviNo.IntelligentHub.Modules.Notifications.Contract.Models;
 using EvviNo.IntelligentHub.Modules.Notifications.Contract.Services;
 
@@ -374,7 +375,7 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Notification
         private void OnCloseClicked()
         {
             DoNotClose = false;
-            if (priority == Priority.Required && !isHistoryNotification)
+            if (priority == Priority.Blocking && !isHistoryNotification)
             {
                 // Only live required notifications are marked read on close. The "read" prefix
                 // plus the Id is the form that GetButtonText later recognises as already acted on.
@@ -569,12 +570,12 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Notification
         /// <param name="experienceManager">Instance of <see cref="IExperienceManager"/> </param>
         public PriorityNotificationContentDialogViewModel(ILogger<PriorityNotificationContentDialogViewModel> logger, IUIDispatcher uiDispatcher, ILauncherService launcherService, INotificationService notificationService, IDownloadService downloadService, IAppSettings appSettings, IResourceLoader resourceLoader, IAttachmentService attachmentService, INotificationActionHandler notificationActionHandler, IEntitlementService entitlementService, IExperienceManager experienceManager)
         {
-            logger.ValidateObject("logger");
-            uiDispatcher.ValidateObject("uiDispatcher");
-            launcherService.ValidateObject("launcherService");
-            notificationService.ValidateObject("notificationService");
-            downloadService.ValidateObject("downloadService");
-            appSettings.ValidateObject("appSettings");
+            Validator.ValidateObject(logger, "logger");
+            Validator.ValidateObject(uiDispatcher, "uiDispatcher");
+            Validator.ValidateObject(launcherService, "launcherService");
+            Validator.ValidateObject(notificationService, "notificationService");
+            Validator.ValidateObject(downloadService, "downloadService");
+            Validator.ValidateObject(appSettings, "appSettings");
             this.logger = logger;
             UiDispatcher = uiDispatcher;
             LauncherService = launcherService;
@@ -684,7 +685,7 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Notification
             priority = priorityNotificationModel.Priority;
             // Non-required and history notifications can always be closed. A live required
             // notification stays open (DoNotClose remains true).
-            if (priority != Priority.Required || isHistoryNotification)
+            if (priority != Priority.Blocking || isHistoryNotification)
             {
                 IsCloseIconVisible = true;
                 DoNotClose = false;
@@ -776,7 +777,7 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Notification
                 await SendEngagementAnalyticsAsync("actioned", buttonAction?.Label).ConfigureAwait(false);
                 Close();
             }
-            else if (result == UserActionResult.EmptyResponse)
+            else if (result == UserActionResult.Cancelled)
             {
                 ShowNotification = true;
                 ShowError = false;
@@ -985,15 +986,15 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Notification
             // click handler stays visible.
             switch (buttonAction.ActionKey)
             {
-                case UserActionKey.OpenInWebBrowser:
+                case UserActionKey.OPEN_IN:
                     await HandleOpenInActionAsync(buttonAction).ConfigureAwait(false);
                     break;
-                case UserActionKey.Ignore:
+                case UserActionKey.DIRECT:
                     // This runs on a thread-pool thread. Property setters marshal through
                     // UiDispatcher, so UI state can still be updated from there.
                     await Task.Run(() => HandleUserActionAsync(buttonAction));
                     break;
-                case UserActionKey.UserInput:
+                case UserActionKey.USER_INPUT:
                     HandleUserInputAction(buttonAction);
                     break;
             }
@@ -1410,10 +1411,10 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Notification
         public bool ShowTwoButtons => GetButtonCount() == 2;
         public bool ShowThreeButtons => GetButtonCount() == 3;
         /// <summary>
-        /// Only notifications with Required priority block closing. A null priority counts as
+        /// Only notifications with Blocking priority block closing. A null priority counts as
         /// non-blocking.
         /// </summary>
-        public bool IsBlockingNotification => priority == Priority.Required;
+        public bool IsBlockingNotification => priority == Priority.Blocking;
         private async Task ExtractNewEntitlementsAsync(List<DescriptionField> descriptionFields)
         {
             var newEntitlements = descriptionFields?.FirstOrDefault(f =>

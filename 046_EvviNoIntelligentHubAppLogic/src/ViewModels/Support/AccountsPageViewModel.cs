@@ -20,9 +20,7 @@ using EvviNo.IntelligentHub.App.Logic.Interfaces;
 using EvviNo.IntelligentHub.App.Logic.Events;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Navigation;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Navigation.Extensions;
-using EvviNo.IntelligentHub.Modules.Infra.Contract.Storage;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Enums;
-using LogLevel = EvviNo.Hub.Sdk.Diagnostics.LogLevel;
 
 namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Support
 {
@@ -645,7 +643,7 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Support
         {
             try
             {
-                if (AppSettings.LaunchSource != LaunchSource.Notification)
+                if (AppSettings.LaunchSource != LaunchSource.Toast)
                     return;
 
                 await RetrySyncGoogleEVData().ConfigureAwait(false);
@@ -699,7 +697,7 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Support
         {
             // Resetting the launch source stops SyncGoogleEVData from reopening the banner on
             // later refreshes. Clearing the cached status makes the next retry fetch a fresh one.
-            this.AppSettings.LaunchSource = LaunchSource.System;
+            this.AppSettings.LaunchSource = LaunchSource.None;
             this.AppSettings.ConditionalAccessStatus = null;
             this.ShowConditionalAccess = false;
         }

@@ -46,7 +46,7 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Support
         {
             // Only IsInLightMode is read here, so whatever sets it decides the theme. Any state
             // other than light is treated as dark.
-            var themeType = IsInLightMode ? ApplicationTheme.MDMMHubLightTheme : ApplicationTheme.MDMMHubDarkTheme;
+            var themeType = IsInLightMode ? ApplicationTheme.Light : ApplicationTheme.Dark;
             logger.LogInformation("Theme changed to {theme}", themeType);
             LocalSettingsService.SetValue("currentTheme", themeType.ToString());
             // The event has no payload. Receivers are expected to read the value that was just
@@ -57,12 +57,12 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Support
         private void SetApplicationTheme()
         {
             // When nothing is stored, the light theme is used.
-            var theme = LocalSettingsService.GetValue("currentTheme") ?? ApplicationTheme.MDMMHubLightTheme.ToString();
+            var theme = LocalSettingsService.GetValue("currentTheme") ?? ApplicationTheme.Light.ToString();
             // If the stored text is not a valid name, both flags keep their defaults and both
             // toggles stay off.
             if (Enum.TryParse(theme, out ApplicationTheme currentTheme))
             {
-                IsInLightMode = currentTheme == ApplicationTheme.MDMMHubLightTheme;
+                IsInLightMode = currentTheme == ApplicationTheme.Light;
                 // The two flags are always set together, so exactly one is true after a successful
                 // parse.
                 IsInDarkMode = !IsInLightMode;

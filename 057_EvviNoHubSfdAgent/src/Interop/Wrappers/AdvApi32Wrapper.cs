@@ -38,7 +38,7 @@ namespace EvviNo.Hub.SfdAgent.Interop.Wrappers
             if (samDesired < 0)
             {
                 hkCurUserHandle = null;
-                return (int)SystemErrorCodes.ERROR_INVALID_PARAMETER;
+                return (int)ErrorCodes.InvalidParameter;
             }
             return AdvApi32.RegOpenCurrentUser(samDesired, out hkCurUserHandle);
         }
@@ -177,7 +177,7 @@ namespace EvviNo.Hub.SfdAgent.Interop.Wrappers
         {
             if (pObjectName.IsNullOrEmpty())
             {
-                return AdvApi32.ERROR_INVALID_PARAMETER;
+                return ErrorCodes.InvalidParameter;
             }
 
             return AdvApi32.TreeSetNamedSecurityInfo(pObjectName, objectType, securityInfo, pOwner, pGroup, pDacl, pSacl, dwAction, fnProgress, progressInvokeSetting, args);

@@ -7,6 +7,7 @@ using VELVEREN.Win32.Utilities.UDID;
 using VELVEREN.Win32.Utilities.Wrapper.Abstract;
 using Core.Business;
 using Core.Model;
+using SampleType = VELVEREN.Win32.Agent.Entity.SampleType;
 using Microsoft.Extensions.Logging;
 using System;
 using System.Diagnostics;

@@ -25,6 +25,6 @@ namespace VELVEREN.Win32.Utilities.AppDeferralManagement
             string operationId,
             uint remainingDeferrals,
             DateTime deadline,
-            (string CustomHeaderTxt, string CustomBodyTxt) customTxt);
+            (string header, string message) customTxt);
     }
 }

@@ -1,6 +1,5 @@
 namespace VELVEREN.Win32.Utilities.Bitsadmin
 {
-    using VELVEREN.Win32.Agent.Entity.ProxyConfiguration;
     using System.Collections.Generic;
 
     public interface IGetInetProxyConfig

@@ -1,5 +1,4 @@
 using VELVEREN.Win32.Agent.Entity;
-using VELVEREN.Win32.Agent.Entity.AgentEntity;
 using VELVEREN.Win32.Agent.Entity.Process;
 using System;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using Microsoft.Win32;
 using System.Collections.Generic;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading.Tasks;
-using SWInfo = VELVEREN.Win32.Agent.Entity.DeviceDetails.SoftwareInformation;
 using PowerStatus = VELVEREN.Win32.Agent.Entity.DeviceDetails.SystemPowerStatus;
 using VELVEREN.Win32.Agent.Entity;
 

@@ -4,8 +4,6 @@ namespace VELVEREN.Win32.Utilities.HashValidator
     using System.Security.Cryptography;
     using System.Text;
 
-    using VELVEREN.Win32.Core;
-    using VELVEREN.Win32.Core.Model;
     using VELVEREN.Win32.Utilities.Wrapper.Abstract;
 
     using Microsoft.Extensions.Logging;

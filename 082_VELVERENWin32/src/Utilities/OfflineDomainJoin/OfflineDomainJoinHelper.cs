@@ -14,39 +14,6 @@ using EvviNo.Hub.Win32Agent.Common.Util;
 namespace VELVEREN.Win32.Utilities.OfflineDomainJoin
 {
     /// <summary>
-    /// Represents the overall status of the device domain join.
-    /// </summary>
-    public enum DomainJoinStatus
-    {
-        /// <summary>
-        /// Domain join started on device.
-        /// </summary>
-        Started,
-
-        /// <summary>
-        /// Domain join is completed on device but pending reboot,
-        /// There is no way to confirm state of domain join policy apply on device
-        /// after reboot.
-        /// </summary>
-        CompletedPendingReboot,
-
-        /// <summary>
-        /// Domain join is completed after reboot.
-        /// </summary>
-        Completed,
-
-        /// <summary>
-        /// Domain join is timed out.
-        /// </summary>
-        TimeOut,
-
-        /// <summary>
-        /// Exception occurred.
-        /// </summary>
-        Error
-    }
-
-    /// <summary>
     /// Helper class for Offline domain join.
     /// </summary>
     public class OfflineDomainJoinHelper : IOfflineDomainJoinHelper

@@ -8,6 +8,6 @@ namespace VELVEREN.Win32.Utilities.UserInfo
     {
         Task<string> GetUserUuidAsync();
 
-        Task<Result<(string entitlement, string ownership)>> IsCurrentUserEntitledAsync(Guid userUuid);
+        Task<Result<(string EnrollmentUserSid, string CurrentLoggedInUserSid)>> IsCurrentUserEntitledAsync(Guid userUuid);
     }
 }

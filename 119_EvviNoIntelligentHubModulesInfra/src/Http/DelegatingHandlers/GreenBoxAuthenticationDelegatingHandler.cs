@@ -50,7 +50,7 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Logic.Http.DelegatingHandlers
             // unchanged.
             try
             {
-                (var validatedVidmToken, var validatedUserCatalogContext) = await this.TokenValidatorService.ValidateTokensAsync(validateIdle: false).ConfigureAwait(false);
+                (var validatedVidmToken, var validatedUserCatalogContext) = await this.TokenValidatorService.ValidateTokensAsync(forceUccRefresh: false).ConfigureAwait(false);
 
                 // A missing token is only logged. The request still goes out, with a null cookie
                 // value.

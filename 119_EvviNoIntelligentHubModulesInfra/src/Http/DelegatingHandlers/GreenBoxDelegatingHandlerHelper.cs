@@ -9,9 +9,7 @@ using System.Net.Http.Headers;
 using System.Threading.Tasks;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Events;
 using EvviNo.IntelligentHub.Modules.Infra.Logic.Extensions;
-using EvviNo.IntelligentHub.Modules.Infra.Logic.Utils;
 using EvviNo.IntelligentHub.Modules.Infra.Contract;
-using EvviNo.IntelligentHub.Modules.Infra.Contract.Http.DelagatingHandlers;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Services;
 using EvviNo.IntelligentHub.App.WinUI.Extensions;
 
@@ -75,7 +73,7 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Logic.Http.DelegatingHandlers
             // the header entry as it was.
             for (var i = 0; i < cookieStrings.Count; i++)
             {
-                var (cookieName, _) = cookieStrings[i].GetCookieNameValue();
+                var (cookieName, _, _) = cookieStrings[i].GetCookieNameValue();
                 if (cookies.ContainsKey(cookieName) && !string.IsNullOrWhiteSpace(cookies[cookieName]))
                 {
                     cookieStrings[i] = cookieName + "=" + cookies[cookieName];

@@ -3,14 +3,15 @@ using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
+using EvviNo.Hub.Win32Agent.Common.Rest;
 
-namespace EvviNo.Hub.Win32Agent.Common.Rest
+namespace VELVEREN.Win32.Unified.Rest
 {
     /// <summary>
     /// REST client whose requests to the management server are signed (HMAC); it can retry a request
     /// rejected for a clock difference with the server's time, and follow a server upgrade.
     /// </summary>
-    public interface IUemSecureRestClient : IRestClient
+    public interface IUemSecureRestClient : IRestClient, IDisposable
     {
         /// <summary>
         /// Retry a rejected request once with the server's date and time.

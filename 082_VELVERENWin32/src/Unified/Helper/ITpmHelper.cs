@@ -1,0 +1,8 @@
+
+namespace VELVEREN.Win32.Unified.Helper
+{
+    public interface ITpmHelper
+    {
+        string GetPCR1ValueFromTPM();
+    }
+}

@@ -1,0 +1,10 @@
+namespace VELVEREN.Win32.Unified.Helper
+{
+    /// <summary>
+    /// An app of the server's managed app catalog (deserialized from its JSON).
+    /// </summary>
+    public class ManagedAppDetails
+    {
+        public string BuildPackageVersion { get; set; }
+    }
+}

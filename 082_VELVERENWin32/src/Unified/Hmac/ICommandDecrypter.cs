@@ -1,0 +1,8 @@
+
+namespace VELVEREN.Win32.Unified.Hmac
+{
+    public interface ICommandDecrypter
+    {
+        string GetDecryptedCommand(string encryptedCommand, string hmacKey);
+    }
+}

@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace VELVEREN.Win32.Unified.Hub.EnrollmentMode
+{
+    public interface IHandleEnrollmentMode
+    {
+        Task RefreshVidmConfigurationAsync();
+    }
+}

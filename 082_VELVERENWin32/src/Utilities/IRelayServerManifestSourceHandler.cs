@@ -1,0 +1,11 @@
+using System.Threading.Tasks;
+
+namespace VELVEREN.Win32.Utilities
+{
+    public interface IRelayServerManifestSourceHandler
+    {
+        Task<string> DecryptRelayServerSourcesAsync(string contentManifestXml);
+
+        string RemoveRelayServerSourceElementsIfPresent(string contentManifestXml);
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace VELVEREN.Win32.Utilities
+{
+    public interface ISuspendResumeNotificationWrapper : IDisposable
+    {
+        event SuspendResumeNotificationWrapper.DeviceNotifyCallbackRoutine SuspendResumeNotificationUpdated;
+    }
+}

@@ -1,0 +1,106 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using EvviNo.Hub.DeviceState;
+using LanvaRen.UEM.DesiredStateManagement.Entity;
+using LanvaRen.UEM.DesiredStateManagement.Entity.DeviceState;
+using GlobalOverrideEntity = LanvaRen.UEM.DesiredStateManagement.Entity.GlobalOverride.GlobalOverrideEntity;
+using LanvaRen.UEM.DesiredStateManagement.Entity.Overrides;
+using LanvaRen.UEM.DesiredStateManagement.Services.DesiredState;
+using Microsoft.Extensions.DependencyInjection;
+using Xunit;
+
+namespace Agent.Tests.DesiredStateManagement
+{
+    public class DesiredStateDriftTests
+    {
+        private static readonly Guid AppUuid = Guid.NewGuid();
+
+        [Fact]
+        public async Task EntitledAppMissingFromTheDeviceGetsAnInstallActionThatIsStored()
+        {
+            var host = new DsmTestHost();
+
+            var actions = await CalculateDriftAsync(host, installedVersion: null);
+
+            var install = Assert.Single(actions);
+            Assert.Equal("INSTALL", install.Action);
+            Assert.Equal(AppUuid, install.ResourceUuid);
+            var stored = Assert.Single((IEnumerable<ActionEntity>)host.Actions.Calls.Single(c => c.Method == "SaveAsync").Args[0]);
+            Assert.Equal(install.ActionUuid, stored.ActionUuid);
+            Assert.Equal(ActionStatusReason.ResourceAssigned, stored.StatusReason);
+            Assert.Contains(host.DesiredStatePublisher.Calls, c => c.Method == "PublishAsync");
+        }
+
+        [Fact]
+        public async Task AppInstalledAtTheEntitledVersionNeedsNoAction()
+        {
+            var actions = await CalculateDriftAsync(new DsmTestHost(), installedVersion: "2.0.0.0");
+
+            Assert.Empty(actions);
+        }
+
+        [Fact]
+        public async Task AppInstalledAtAnOlderVersionIsUpgraded()
+        {
+            var actions = await CalculateDriftAsync(new DsmTestHost(), installedVersion: "1.5.0.0");
+
+            var install = Assert.Single(actions);
+            Assert.Equal("INSTALL", install.Action);
+        }
+
+        private static async Task<List<ResourceAction>> CalculateDriftAsync(DsmTestHost host, string installedVersion)
+        {
+            var calculator = host.Build().GetRequiredService<IDifferentialCalculator>();
+            var (actions, _) = await calculator.CalculateDriftAsync(Entitlements(), Device(installedVersion), 4 * 60 * 60, new List<ResourceType>(), CancellationToken.None);
+            return actions.ToList();
+        }
+
+        private static ResourcesResponse Entitlements() => new ResourcesResponse
+        {
+            Resources = new List<Resource>
+            {
+                new Resource
+                {
+                    Uuid = AppUuid,
+                    Type = ResourceType.APPS,
+                    AssignmentStatus = AssignmentStatus.Published,
+                    Properties = new Dictionary<string, string>
+                    {
+                        ["package_identifier"] = "Contoso.Notes",
+                        ["version"] = "2.0.0.0",
+                        ["display_name"] = "Notes",
+                    },
+                },
+            },
+            ResourceActions = new List<ResourceAction>(),
+            SupportedTypes = new List<ResourceType> { ResourceType.APPS },
+            Overrides = new List<OverrideModel>(),
+            GlobalOverrides = new List<GlobalOverrideEntity>(),
+            MetaData = new Dictionary<string, string>(),
+        };
+
+        internal static DeviceStateEntity Device(string installedVersion)
+        {
+            var installed = installedVersion == null
+                ? new object[0]
+                : new object[] { new { BundleIdentifier = "Contoso.Notes", Version = installedVersion, IsInstalled = true, ApplicationUuid = AppUuid } };
+            return new DeviceStateEntity
+            {
+                Uuid = Guid.NewGuid(),
+                TenantUuid = Guid.NewGuid(),
+                EnrollmentUserUuid = Guid.NewGuid(),
+                OrganizationGroupUuid = Guid.NewGuid(),
+                Type = "WIN_RT",
+                Segments = new SafeNameValueMap<DeviceSegmentEntity>
+                {
+                    ["application"] = new DeviceSegmentEntity { Attributes = new SafeNameValueMap<object> { ["apps"] = installed } },
+                    ["default_attribute"] = new DeviceSegmentEntity { Attributes = new SafeNameValueMap<object> { ["is_managed"] = true } },
+                    ["system_information"] = new DeviceSegmentEntity { Attributes = new SafeNameValueMap<object>() },
+                },
+            };
+        }
+    }
+}

@@ -1,0 +1,101 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using EvviNo.IntelligentHub.App.Logic.Apis;
+using EvviNo.IntelligentHub.App.Logic.Interfaces;
+using EvviNo.IntelligentHub.App.Logic.Models.Catalog;
+using EvviNo.IntelligentHub.App.Logic.ViewModels.Native;
+using EvviNo.IntelligentHub.Modules.Infra.Contract.DataContract.WebLinkBookmark;
+using EvviNo.IntelligentHub.Modules.Infra.Contract.Enums;
+using EvviNo.IntelligentHub.Modules.Infra.Contract.HubClientPlatformCommunication;
+using EvviNo.IntelligentHub.Modules.Infra.Contract.Services;
+using EvviNo.IntelligentHub.Storage.Contract.Models;
+using Xunit;
+
+namespace Hub.Tests.AppLogic
+{
+    public class CatalogScreenTests
+    {
+        /// <summary>
+        /// The catalog with the given apps in its store; the monitors that would fetch them from
+        /// the tenant are quiet.
+        /// </summary>
+        private static IEntitlementService Catalog(params Entitlement[] stored)
+        {
+            var db = Fake<IEntitlementDbService>.Create().On(nameof(IEntitlementDbService.GetAllEntitlements), _ => stored.ToList());
+            return new AppLogicHost(db, Fake<IEntitlementMonitor>.Create(), Fake<IHubLandingMonitor>.Create()).Get<IEntitlementService>();
+        }
+
+        [Fact]
+        public async Task Favorites_AreListedInTheOrderTheUserPicks()
+        {
+            var catalog = Catalog(
+                new Entitlement { AppId = "1", Name = "Beta", Favorite = true, FavoriteOrder = 2, Size = 10 },
+                new Entitlement { AppId = "2", Name = "Alpha", Favorite = true, FavoriteOrder = 3, Size = 30 },
+                new Entitlement { AppId = "3", Name = "Gamma", Favorite = true, FavoriteOrder = 1, Size = 20 },
+                new Entitlement { AppId = "4", Name = "Delta", Favorite = false });
+
+            async Task<string[]> Names(SortOrder order) => (await catalog.GetSortedFavoriteEntitlementsAsync(order)).Select(e => e.Name).ToArray();
+
+            Assert.Equal(new[] { "Alpha", "Beta", "Gamma" }, await Names(SortOrder.Ascending));
+            Assert.Equal(new[] { "Gamma", "Beta", "Alpha" }, await Names(SortOrder.Descending));
+            Assert.Equal(new[] { "Alpha", "Gamma", "Beta" }, await Names(SortOrder.Size));
+            Assert.Equal(new[] { "Gamma", "Beta", "Alpha" }, await Names(SortOrder.Custom));
+        }
+
+        [Fact]
+        public void WebLinkBookmarks_SortByNameEitherWay_AndKeepServerOrderOtherwise()
+        {
+            var bookmarks = new[] { new Bookmark { Name = "b" }, new Bookmark { Name = "c" }, new Bookmark { Name = "a" } };
+            var monitor = Fake<IWebLinkBookmarkMonitor>.Create().On(nameof(IWebLinkBookmarkMonitor.FetchWebLinkBookmarkData), _ => bookmarks);
+            var service = new AppLogicHost(monitor).Get<IWebLinkBookmarkService>();
+
+            Assert.Equal("abc", string.Concat(service.GetSortedBookmarks(SortOrder.Ascending).Select(b => b.Name)));
+            Assert.Equal("cba", string.Concat(service.GetSortedBookmarks(SortOrder.Descending).Select(b => b.Name)));
+            Assert.Equal("bca", string.Concat(service.GetSortedBookmarks(SortOrder.Custom).Select(b => b.Name)));
+        }
+
+        [Fact]
+        public async Task InstallingAnMdmApp_AsksFirst_ThenAsksTheAgentToSyncApps()
+        {
+            var answer = ContentMessageDialogResult.Secondary;
+            var dialogs = Fake<IAppActionDialogService>.Create().On(nameof(IAppActionDialogService.ShowAsync), _ => answer);
+            var api = Fake<IAppActionApi>.Create().On(nameof(IAppActionApi.InstallAppAsync), _ => new ActivateEntitlementResponse { status = "PROCESSING" });
+            var stored = new Entitlement { AppId = "app-1", Name = "Tool" };
+            var entitlements = Fake<IEntitlementService>.Create().On(nameof(IEntitlementService.GetEntitlementAsync), _ => stored);
+            var status = Fake<IEntitlementStatusService>.Create();
+            var agent = Fake<IHubClientPlatformCommunicationOperations>.Create().On(nameof(IHubClientPlatformCommunicationOperations.PublishEventAsync), _ => true);
+            var service = new AppLogicHost(dialogs, api, entitlements, status, agent).Get<IAppActionService>();
+            var tile = new EntitlementTile { AppId = "app-1", Type = "NATIVE", SubType = "INTERNAL", InstallUrl = "https://tenant.test/apps/app-1/install" };
+
+            Assert.False(await service.InstallActionAsync(tile));
+            Assert.Empty(api.Calls);
+
+            answer = ContentMessageDialogResult.Primary;
+            Assert.True(await service.InstallActionAsync(tile));
+            Assert.Equal(new object[] { "https://tenant.test/apps/app-1/install" }, Assert.Single(api.CallsTo(nameof(IAppActionApi.InstallAppAsync))));
+            Assert.Equal(new object[] { "LORDADEX.Hub.DSM.Sync", "APPS" }, Assert.Single(agent.CallsTo(nameof(IHubClientPlatformCommunicationOperations.PublishEventAsync))));
+            Assert.Same(stored, Assert.Single(status.CallsTo(nameof(IEntitlementStatusService.UpdateApplicationStatus)))[0]);
+        }
+
+        [Fact]
+        public async Task CatalogRedirect_OpensTheAppLinkItCarries_AndLeavesOtherLinksToTheCaller()
+        {
+            var launcher = Fake<ILauncherService>.Create();
+            var redirects = new AppLogicHost(launcher).Get<IGreenBoxRedirectsHandlerService>();
+
+            Assert.False(redirects.HandleGbRedirects("https://tenant.test/catalog"));
+            Assert.True(redirects.HandleGbRedirects("awjade://notify?action=REDIRECT&appType=0&uri=https%3A%2F%2Fapps.test%2Fopen%3Fid%3D7"));
+
+            // The notify handler runs on its own; wait for its launch.
+            for (var i = 0; i < 100 && !launcher.CallsTo(nameof(ILauncherService.LaunchUriAsync)).Any(); i++)
+            {
+                await Task.Delay(20);
+            }
+
+            var launched = Assert.Single(launcher.CallsTo(nameof(ILauncherService.LaunchUriAsync)));
+            Assert.Equal(new Uri("https://apps.test/open?id=7"), launched[0]);
+        }
+    }
+}
