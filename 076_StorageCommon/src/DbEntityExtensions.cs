@@ -9,6 +9,8 @@ using LanvaRen.UEM.WorkflowEngine.Models;
 using VELVEREN.Win32.Agent.Entity.Script;
 using Core.Model;
 using Core.Model.Workflow;
+using OverrideModel = Core.Model.OverrideModel;
+using ResourceType = LanvaRen.UEM.DesiredStateManagement.Entity.ResourceType;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -417,7 +419,7 @@ namespace Storage.Common
                 WorkflowTrigger model = new WorkflowTrigger();
                 model.TriggerId = entity.WorkflowTriggerId;
                 model.TriggerType = (TriggerType)((Enum.TryParse(entity.TriggerType, out TriggerType triggerType)) ? triggerType : TriggerType.None);
-                model.TriggerEventValue = (Enum.TryParse(entity.EventTriggerValue, out TriggerEvent triggerEventValue)) ? triggerEventValue : TriggerEvent.None;
+                model.TriggerEventValue = (Enum.TryParse(entity.EventTriggerValue, out TriggerEvent triggerEventValue)) ? triggerEventValue : TriggerEvent.Unknown;
                 model.ScheduleTriggerValueInMins = (int.TryParse(entity.SchedulerTriggerValue, out int schedulerTriggerValue)) ? schedulerTriggerValue : 0;
                 model.DeviceStateEvents = entity.DeviceStateEvents;
                 model.IsPaused = entity.IsPaused;
@@ -437,7 +439,7 @@ namespace Storage.Common
                 entity.SchedulerTriggerValue = obj.ScheduleTriggerValueInMins.ToString();
                 entity.TriggerType = obj.TriggerType.ToString();
                 entity.IsPaused = obj.IsPaused;
-                if (obj.TriggerEventValue == TriggerEvent.DEVICESTATE && obj.DeviceStateEvents != null)
+                if (obj.TriggerEventValue == TriggerEvent.DeviceStateChange && obj.DeviceStateEvents != null)
                 {
                     entity.DeviceStateEvents = obj.DeviceStateEvents.ToList();
                 }
@@ -499,7 +501,7 @@ namespace Storage.Common
             var deviceStepModel = new LanvaRen.UEM.WorkflowEngine.DeviceWorkflowStep()
             {
                 StepUuid = new System.Guid(entity.StepUuid),
-                Status = (string.IsNullOrEmpty(entity.Status)) ? LanvaRen.UEM.WorkflowEngine.WorkflowStepStatus.Pending : (LanvaRen.UEM.WorkflowEngine.WorkflowStepStatus)Enum.Parse(typeof(LanvaRen.UEM.WorkflowEngine.WorkflowStepStatus), entity.Status, true),
+                Status = (string.IsNullOrEmpty(entity.Status)) ? LanvaRen.UEM.WorkflowEngine.WorkflowStepStatus.NotEvaluated : (LanvaRen.UEM.WorkflowEngine.WorkflowStepStatus)Enum.Parse(typeof(LanvaRen.UEM.WorkflowEngine.WorkflowStepStatus), entity.Status, true),
                 DeviceUuid = new System.Guid(entity.ContextIdentifier),
                 WorkflowUuid = workflowUuid,
                 LastModifiedOn = entity.LastModifiedOn,
@@ -551,7 +553,7 @@ namespace Storage.Common
             var deviceWorkflowModel = new LanvaRen.UEM.WorkflowEngine.DeviceWorkflow()
             {
                 WorkflowUuid = new System.Guid(entity.WorkflowUuid),
-                Status = (string.IsNullOrEmpty(entity.Status)) ? LanvaRen.UEM.WorkflowEngine.WorkflowStatus.Pending : (LanvaRen.UEM.WorkflowEngine.WorkflowStatus)Enum.Parse(typeof(LanvaRen.UEM.WorkflowEngine.WorkflowStatus), entity.Status, true),
+                Status = (string.IsNullOrEmpty(entity.Status)) ? LanvaRen.UEM.WorkflowEngine.WorkflowStatus.NotEvaluated : (LanvaRen.UEM.WorkflowEngine.WorkflowStatus)Enum.Parse(typeof(LanvaRen.UEM.WorkflowEngine.WorkflowStatus), entity.Status, true),
                 DeviceUuid = new System.Guid(entity.ContextIdentifier),
                 LastModifiedOn = entity.LastModifiedOn,
                 ReportedAt = entity.ReportedAt
