@@ -13,20 +13,20 @@ namespace EvviNo.IntelligentHub.Modules.HubClientCommunicationPlatform.Logic.DI
         public void Log(LogLevel logLevel, string logMessage)
         {
             // Only Debug, Information, Warning and Error are forwarded; Trace, Critical and None
-            // are dropped silently, and nothing is logged while HubLogger.Logger is null.
+            // are dropped silently, and nothing is logged while Utils.Logger is null.
             switch (logLevel)
             {
                 case LogLevel.Debug:
-                    HubLogger.Logger?.LogDebug("{logMessage}", logMessage);
+                    Utils.Logger?.LogDebug("{logMessage}", logMessage);
                     break;
                 case LogLevel.Information:
-                    HubLogger.Logger?.LogInformation("{logMessage}", logMessage);
+                    Utils.Logger?.LogInformation("{logMessage}", logMessage);
                     break;
                 case LogLevel.Warning:
-                    HubLogger.Logger?.LogWarning("{logMessage}", logMessage);
+                    Utils.Logger?.LogWarning("{logMessage}", logMessage);
                     break;
                 case LogLevel.Error:
-                    HubLogger.Logger?.LogError("{logMessage}", logMessage);
+                    Utils.Logger?.LogError("{logMessage}", logMessage);
                     break;
             }
 

@@ -66,6 +66,7 @@ namespace EvviNo.IntelligentHub.Modules.HubClientCommunicationPlatform.Logic.DI
             serviceCollection.AddTransient<IPostEnrollmentSettingsService, PostEnrollmentSettingsService>();
             serviceCollection.AddTransient<IFocusedEnrollmentLockdownService, FocusedEnrollmentLockdownService>();
             serviceCollection.AddSingleton<IClientCommunicationPreRequisite, ClientCommunicationPreRequisite>();
+            serviceCollection.AddSingleton<IHubWinUi, HubWinUi>();
 
             // The resolver is created eagerly and holds this same service collection under the
             // IHubWinUi name, so registrations added after this point are also visible through it.

@@ -1,4 +1,3 @@
-using VELVEREN.Win32.Agent.Entity.Device;
 using VELVEREN.Win32.Agent.Entity.Ipc;
 using VELVEREN.Win32.Utilities.DI;
 using VELVEREN.Win32.Utilities.GenericHelper;

@@ -9,7 +9,6 @@ namespace VELVEREN.Win32.Utilities
     using System.Runtime.InteropServices;
     using System.Threading;
     using System.Threading.Tasks;
-    using Advapi;
     using VELVEREN.Win32.Agent.Entity.Process;
     using VELVEREN.Win32.Utilities.FeatureHelper;
     using VELVEREN.Win32.Utilities.GenericHelper;

@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
-using VELVEREN.Win32.Utilities.CustomException;
 using Microsoft.Extensions.Logging;
 
 namespace VELVEREN.Win32.Utilities

@@ -6,7 +6,6 @@ using EvviNo.Hub.Sdk.ClientPlatform.Api;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Events;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Extensions;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.HubClientPlatformCommunication.Extensions;
-using EvviNo.IntelligentHub.Modules.Infra.Contract.HubeExceptions;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Models;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Services;
 using EvviNo.IntelligentHub.Storage.Contract.Enums;

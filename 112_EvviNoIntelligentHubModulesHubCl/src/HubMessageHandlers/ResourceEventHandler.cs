@@ -5,7 +5,6 @@ using EvviNo.Hub.HubApi.Apps;
 using EvviNo.Hub.Sdk.ClientPlatform.Api;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Events;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.HubClientPlatformCommunication.Extensions;
-using EvviNo.IntelligentHub.Modules.Infra.Contract.HubeExceptions;
 
 namespace EvviNo.IntelligentHub.Modules.HubClientCommunicationPlatform.Logic.HubMessageHandlers
 {

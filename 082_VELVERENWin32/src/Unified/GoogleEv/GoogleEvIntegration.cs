@@ -179,7 +179,7 @@ namespace VELVEREN.Win32.Unified.GoogleEv
 
             try
             {
-                var googleCacheSubKey = registryManager.OpenSubKey("SOFTWARE\\LANVAREN\\GoogleEv", writeAccess: false);
+                var googleCacheSubKey = registryManager.OpenSubKey("SOFTWARE\\LANVAREN\\GoogleEv", writable: false);
                 logger.LogDebug("googleCacheSubKey {googleCacheSubKey}", googleCacheSubKey);
                 if (googleCacheSubKey == null)
                 {

@@ -210,8 +210,8 @@ namespace VELVEREN.Win32.Unified.GoogleEv
         {
             try
             {
-                var googleCacheSubKey = registryManager.OpenSubKey("SOFTWARE\\LANVAREN\\GoogleEv", writeAccess: true)
-                    ?? registryManager.CreateSubKey("SOFTWARE\\LANVAREN\\GoogleEv", writeAccess: true);
+                var googleCacheSubKey = registryManager.OpenSubKey("SOFTWARE\\LANVAREN\\GoogleEv", writable: true)
+                    ?? registryManager.CreateSubKey("SOFTWARE\\LANVAREN\\GoogleEv", writable: true);
 
                 var existingValue = (string)registryManager.GetValue(googleCacheSubKey, "ResourceIds");
                 if (!string.IsNullOrEmpty(existingValue))

@@ -16,7 +16,6 @@ namespace VELVEREN.Win32.Unified.Hmac
     using Microsoft.Extensions.Logging;
     using EvviNo.Hub.Common.Enums;
     using EvviNo.Hub.Win32Agent.Common;
-    using EvviNo.Hub.Win32Agent.Common.Constants;
     using EvviNo.Hub.Win32Agent.Common.Error;
     using EvviNo.Hub.Win32Agent.Common.Rest;
     using EvviNo.Hub.Win32Agent.ClientCommunication.Client;

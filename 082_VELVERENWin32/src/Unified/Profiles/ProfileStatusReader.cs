@@ -93,7 +93,7 @@ namespace VELVEREN.Win32.Unified.Profiles
 
                 // HubOnly profiles are skipped here and handled in the node-cache merge below,
                 // where they also need a matching version.
-                if (profile.ProfileTarget.HasValue && profile.ProfileTarget.Value == ProfileTarget.HubOnly)
+                if (profile.ProfileTarget.HasValue && profile.ProfileTarget.Value == (int)ProfileTarget.HubOnly)
                 {
                     continue;
                 }
@@ -117,7 +117,7 @@ namespace VELVEREN.Win32.Unified.Profiles
                 // time it is enumerated below.
                 IEnumerable<DeviceStateProfileEntity> hybridProfiles = profileList
                     .Where(x => x.ProfileTarget.HasValue &&
-                                x.ProfileTarget.Value == ProfileTarget.HubOnly && x.ProfileUuid != null)
+                                x.ProfileTarget.Value == (int)ProfileTarget.HubOnly && x.ProfileUuid != null)
                     .Select(x => new DeviceStateProfileEntity
                              {
                                  ProfileUuid = x.ProfileUuid,

@@ -68,7 +68,7 @@ namespace VELVEREN.Win32.Utilities.Dem
 
                             try
                             {
-                                registryManager.DeleteValue(subKey, RebootRequestTime, throwOnMissingValue: true);
+                                registryManager.DeleteValue(subKey, RebootRequestTime, throwOnMissingSubKey: true);
                             }
                             catch (Exception ex)
                             {
@@ -88,7 +88,7 @@ namespace VELVEREN.Win32.Utilities.Dem
 
                         try
                         {
-                            registryManager.DeleteValue(subKey, RebootRequestTime, throwOnMissingValue: true);
+                            registryManager.DeleteValue(subKey, RebootRequestTime, throwOnMissingSubKey: true);
                         }
                         catch (Exception ex)
                         {
@@ -110,7 +110,7 @@ namespace VELVEREN.Win32.Utilities.Dem
             {
                 if (subKey != null)
                 {
-                    registryManager.DeleteValue(subKey, RebootRequestTime, throwOnMissingValue: true);
+                    registryManager.DeleteValue(subKey, RebootRequestTime, throwOnMissingSubKey: true);
                 }
             }
         }

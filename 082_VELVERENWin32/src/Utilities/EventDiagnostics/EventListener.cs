@@ -4,7 +4,6 @@ namespace VELVEREN.Win32.Utilities.EventDiagnostics
     using System.Collections.Concurrent;
     using System.Diagnostics.Eventing.Reader;
     using System.Linq;
-    using System.Management.Automation;
     using System.Reactive.Subjects;
     using System.Security.Principal;
     using VELVEREN.Win32.Utilities.Bitlocker;

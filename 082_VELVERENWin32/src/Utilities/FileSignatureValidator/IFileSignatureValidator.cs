@@ -1,4 +1,3 @@
-using EvviNo.Hub.Device.Management.X509;
 
 namespace VELVEREN.Win32.Utilities.FileSignatureValidator
 {

@@ -5,7 +5,6 @@ namespace VELVEREN.Win32.Utilities.FocusedEnrollment
     using System.Threading;
     using System.Threading.Tasks;
 
-    using VELVEREN.Win32.Core.Component.Registry;
     using VELVEREN.Win32.Utilities.GenericHelper;
     using VELVEREN.Win32.Utilities.RegistryManager;
     using Microsoft.Extensions.Logging;

@@ -1,4 +1,3 @@
-using System.Management.Automation;
 
 namespace VELVEREN.Win32.Utilities.Notification
 {

@@ -168,8 +168,8 @@ namespace VELVEREN.Win32.Utilities.RebootManagement
                     return response;
                 }
 
-                var oldDeadlineString = await agentSettingsBusiness.GetSettingAsync("RebootManagement.Deadline").ConfigureAwait(false);
-                var isRebootFired = await agentSettingsBusiness.GetSettingAsync("RebootManagement.IsRebootFired").ConfigureAwait(false);
+                var oldDeadlineString = await agentSettingsBusiness.GetSettingAsync("RebootManagement.Deadline", null).ConfigureAwait(false);
+                var isRebootFired = await agentSettingsBusiness.GetSettingAsync("RebootManagement.IsRebootFired", null).ConfigureAwait(false);
 
                 switch (systemRebootInput.RebootRequestType)
                 {

@@ -48,7 +48,7 @@ namespace VELVEREN.Win32.Utilities.RegistryManager
                 // are skipped quietly.
                 if (this.registryManager.GetValue(profileRegistry, profileUuid.ToString()) != null)
                 {
-                    this.registryManager.DeleteValue(profileRegistry, profileUuid.ToString(), expectExistsResult: true);
+                    this.registryManager.DeleteValue(profileRegistry, profileUuid.ToString(), throwOnMissingSubKey: true);
                 }
             }
         }

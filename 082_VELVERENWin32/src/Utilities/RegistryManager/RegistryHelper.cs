@@ -12,7 +12,6 @@ using System.Linq;
 using Microsoft.Extensions.Logging;
 using Microsoft.Win32;
 using VELVEREN.Win32.Utilities.Extensions;
-using VELVEREN.Win32.Utilities.Utilities;
  
 namespace VELVEREN.Win32.Utilities.RegistryManager
 {

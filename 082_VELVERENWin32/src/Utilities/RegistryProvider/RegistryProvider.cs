@@ -7,7 +7,6 @@
  */
 using VELVEREN.Win32.Agent.Entity.RegistryOperation;
 using VELVEREN.Win32.Utilities.RegistryManager;
-using VELVEREN.Win32.Utilities.Utilities;
 using Microsoft.Extensions.Logging;
 using Microsoft.Win32;
 using System;

@@ -6,7 +6,6 @@ namespace VELVEREN.Win32.Unified.Hub.EnrollmentMode
     using System.Threading.Tasks;
     using VELVEREN.Win32.Agent.Entity.Hub;
     using VELVEREN.Win32.Unified.Rest;
-    using VELVEREN.Win32.Utilities.Constants;
     using VELVEREN.Win32.Utilities.GenericHelper;
     using VELVEREN.Win32.Utilities.MDMRegistration;
     using Core.Business;
@@ -16,7 +15,6 @@ namespace VELVEREN.Win32.Unified.Hub.EnrollmentMode
     using EvviNo.Hub.Win32Agent.Common.Error;
     using EvviNo.Hub.Win32Agent.Common.Rest;
     using EvviNo.Hub.Win32Agent.Common.Util;
-    using EvviNo.Hub.Win32Agent.Common.Util.Extensions;
 
     public class EnrollmentModeHandler : IHandleEnrollmentMode
     {

@@ -18,7 +18,6 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using Microsoft.Win32;
 using EvviNo.Hub.Logging;
-using EvviNo.Interfaces.Logging;
 
 namespace VELVEREN.Win32.Utilities.Platforms.Windows.CommandExecutionHelper
 {
