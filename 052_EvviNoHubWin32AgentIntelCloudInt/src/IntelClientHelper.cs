@@ -8,8 +8,8 @@ namespace EvviNo.Hub.Win32Agent.IntelCloudIntegration
     using Microsoft.Extensions.Logging;
     using Polly;
     using EvviNo.Hub.Win32Agent.Common.Util;
-    using EvviNo.Hub.Win32Agent.Core.Business;
-    using EvviNo.Hub.Win32Agent.Core.Model;
+    using Core.Business;
+    using Core.Model;
     using VELVEREN.Win32.Utilities.DeviceEventPublisherContract;
     using VELVEREN.Win32.Utilities.GenericHelper;
     using VELVEREN.Win32.Utilities.ProcessStartHelper;

@@ -1,5 +1,3 @@
-using VELVEREN.Win32.Agent.Entity.Utilities;
-using VELVEREN.Win32.BaselineGPO.Exceptions;
 using VELVEREN.Win32.BaselineGPO.Interface;
 using VELVEREN.Win32.BaselineGPO.Model;
 using VELVEREN.Win32.BaselineGPO.Model.Compliance;

@@ -10,6 +10,7 @@ using EvviNo.WUA.DeviceSensor.Business.DeviceSensorSampleEvaluator;
 using EvviNo.WUA.DeviceSensor.Business.DeviceSensorSampleSender;
 using EvviNo.WUA.DeviceSensor.Business.Interfaces;
 using EvviNo.Hub.Sdk.ClientPlatform.CommonUtilities;
+using ExecutionContext = VELVEREN.Win32.Agent.Entity.DeviceSensors.ExecutionContext;
 
 namespace EvviNo.WUA.DeviceSensor.Business
 {

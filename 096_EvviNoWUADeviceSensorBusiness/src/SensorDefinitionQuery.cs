@@ -62,7 +62,7 @@ namespace EvviNo.WUA.DeviceSensor.Business
             // The key is passed both as a string and as its UTF-8 bytes; the signature is computed
             // over the current URI and the given server time, so each retry re-signs before
             // sending.
-            this.httpClient.SignPayload(new Uri(endpoint), "GET", await this.unifiedHandler.FetchDeviceUdidAsync(), key, /* UserUuid */ string.Empty, /* Body */ null, this.unifiedHandler.GetBundleId(),  hmacKeyBytes: Encoding.UTF8.GetBytes(key), optionalServerDateTime: serverDateTime);
+            this.httpClient.SignPayload(new Uri(endpoint), "GET", await this.unifiedHandler.FetchDeviceUdidAsync(), key, /* UserUuid */ string.Empty, /* Body */ null, this.unifiedHandler.GetBundleId(),  hmacTokenBytes: Encoding.UTF8.GetBytes(key), serverDateTime: serverDateTime);
 
             using var response = await this.httpClient.Request.GetAsync(endpoint).ConfigureAwait(false);
 

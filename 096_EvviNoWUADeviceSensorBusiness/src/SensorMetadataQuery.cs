@@ -56,7 +56,7 @@ namespace EvviNo.WUA.DeviceSensor.Business
 
             var key = await this.handler.FetchHMacKeyAsync();
 
-            this.client.SignPayload(new Uri(endpoint), "GET", deviceUuid, key, /* UserUuid */ string.Empty, /* Body */ null, this.handler.GetBundleId(), hmacKeyBytes: Encoding.UTF8.GetBytes(key), optionalServerDateTime: serverDateTime);
+            this.client.SignPayload(new Uri(endpoint), "GET", deviceUuid, key, /* UserUuid */ string.Empty, /* Body */ null, this.handler.GetBundleId(), hmacTokenBytes: Encoding.UTF8.GetBytes(key), serverDateTime: serverDateTime);
             // Each attempt re-signs the shared client before sending, so a retry replaces the
             // earlier signature.
             using var response = await this.client.Request.GetAsync(endpoint);

@@ -26,5 +26,9 @@ namespace EvviNo.Hub.SfdAgent.Schemas
         
         /// <remarks/>
         All = 29,
+
+        // The script contents the SFD agent's deployment plan downloads first; kept out of the XML schema.
+        [XmlIgnore]
+        ScriptsContent = DetectionScript | UninstallScript,
     }
 }

@@ -25,11 +25,17 @@ namespace System.Management.Automation
             this.baseObject = baseObject;
         }
 
-        /// <summary>The named public property of the wrapped object, or null when it has none.</summary>
+        /// <summary>The named public property (or dictionary entry) of the wrapped object, or null when it has none.</summary>
         public PSPropertyInfo this[string name]
         {
             get
             {
+                if (baseObject is System.Collections.Generic.IDictionary<string, object> values)
+                {
+                    var key = values.Keys.FirstOrDefault(k => string.Equals(k, name, StringComparison.OrdinalIgnoreCase));
+                    return key == null ? null : new PSPropertyInfo(key, values[key]);
+                }
+
                 var property = baseObject?.GetType().GetProperties().FirstOrDefault(p => string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase));
                 return property == null ? null : new PSPropertyInfo(property.Name, property.GetValue(baseObject));
             }

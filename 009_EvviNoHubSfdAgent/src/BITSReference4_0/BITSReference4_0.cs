@@ -26,6 +26,14 @@ namespace BITSReference4_0 {
     
     [ComImport()]
     [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    [Guid("659CDEAA-489E-11D9-A9CD-000D56965251")]
+    [TypeIdentifier()]
+    public interface IBackgroundCopyFile3 : IBackgroundCopyFile2
+    {
+    }
+
+    [ComImport()]
+    [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     [Guid("EF7E0655-7888-4960-B0E5-730846E03492")]
     [TypeIdentifier()]
     public interface IBackgroundCopyFile4 : IBackgroundCopyFile3

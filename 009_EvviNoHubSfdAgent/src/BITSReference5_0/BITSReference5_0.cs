@@ -82,6 +82,14 @@ namespace BITSReference5_0 {
     
     [ComImport()]
     [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    [Guid("659CDEAE-489E-11D9-A9CD-000D56965251")]
+    [TypeIdentifier()]
+    public interface IBackgroundCopyJob4 : BITSReference1_5.IBackgroundCopyJob
+    {
+    }
+
+    [ComImport()]
+    [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     [Guid("E847030C-BBBA-4657-AF6D-484AA42BF1FE")]
     [TypeIdentifier()]
     public interface IBackgroundCopyJob5 : IBackgroundCopyJob4

@@ -4,7 +4,6 @@ namespace EvviNo.Hub.SfdAgent.Deployment
   using System.Threading;
   using System.Threading.Tasks;
 
-  using EvviNo.Hub.Interop;
   using EvviNo.Hub.SfdAgent.Common;
   using EvviNo.Hub.SfdAgent.Diagnostics;
   using EvviNo.Hub.SfdAgent.LORDADEX;

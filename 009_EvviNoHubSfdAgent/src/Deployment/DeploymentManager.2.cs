@@ -7,19 +7,11 @@ namespace EvviNo.Hub.SfdAgent.Deployment
     using System.Linq;
     using Diagnostics;
     using EvviNo.Hub.SfdAgent.Configuration;
-    using EvviNo.Hub.SfdAgent.Deployment.Operations;
-    using EvviNo.Hub.SfdAgent.Deployment.ValueTypes;
     using EvviNo.Hub.SfdAgent.Common;
-    using EvviNo.Hub.SfdAgent.Dal.DeploymentRecord;
-    using EvviNo.Hub.SfdAgent.DeploymentRecord;
-    using EvviNo.Hub.SfdAgent.Device;
     using EvviNo.Hub.SfdAgent.Schemas;
     using EvviNo.Hub.HubApi.Apps;
     using EvviNo.Hub.Sdk.ClientPlatform.Api;
-    using EvviNo.Hub.SfdAgent.Http;
-    using EvviNo.Hub.SfdAgent.Device.InstalledApps;
     using EvviNo.Hub.SfdAgent.Deployment.Runtime;
-    using EvviNo.Hub.SfdAgent.Common.WindowsNative;
     using EvviNo.Hub.SfdAgent.LORDADEX;
     
     /// <summary>

@@ -8,16 +8,10 @@ using System.Collections.Generic;
 using System.Collections.Concurrent;
 
 using EvviNo.Hub.SfdAgent.Configuration;
-using EvviNo.Hub.SfdAgent.Configuration.Windows;
 
 using EvviNo.Hub.SfdAgent.Common;
-using EvviNo.Hub.SfdAgent.Helpers;
 using EvviNo.Hub.SfdAgent.Extensions;
 using EvviNo.Hub.SfdAgent.Diagnostics;
-using EvviNo.Hub.SfdAgent.Management;
-using EvviNo.Hub.SfdAgent.Security.Cryptography;
-using EvviNo.Hub.SfdAgent.Deployment.EventLocations;
-using EvviNo.Hub.SfdAgent.Deployment.Specification.Application;
 
 namespace EvviNo.Hub.SfdAgent.Deployment
 {

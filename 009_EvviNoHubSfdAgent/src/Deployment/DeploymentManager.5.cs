@@ -13,11 +13,9 @@ using EvviNo.Hub.SfdAgent.Diagnostics;
 using EvviNo.Hub.SfdAgent.Security;
 using DeploymentManifest = EvviNo.Hub.SfdAgent.Schemas.DeploymentManifest;
 using DeploymentManifestDependency = EvviNo.Hub.SfdAgent.Schemas.DeploymentManifestDependency;
-using DeploymentManifestDependencyExtensions = EvviNo.Hub.SfdAgent.Schemas.DeploymentManifestDependencyExtensions;
 using DeploymentManifestExtensions = EvviNo.Hub.SfdAgent.Schemas.DeploymentManifestExtensions;
 using Logger = EvviNo.Hub.SfdAgent.Diagnostics.Logger;
 using Model = EvviNo.Hub.SfdAgent.Schemas;
-using HubDeploymentStatusCode = EvviNo.Hub.SfdAgent.Deployment.DeploymentStatusCode;
 
 #endregion
 

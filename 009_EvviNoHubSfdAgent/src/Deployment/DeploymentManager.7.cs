@@ -5,24 +5,15 @@ using System.Management;
 using System.Runtime.InteropServices;
 using Process = System.Diagnostics.Process;
 using EvviNo.Hub.HubApi;
-using EvviNo.Hub.HubApi.Models;
-using EvviNo.Hub.HubApi.Responses;
 using EvviNo.Hub.SfdAgent;
 using EvviNo.Hub.SfdAgent.Configuration;
 using EvviNo.Hub.SfdAgent.Diagnostics;
 using EvviNo.Hub.SfdAgent.Mdm;
-using EvviNo.Hub.SfdAgent.Windows;
 using Newtonsoft.Json.Linq;
 using EvviNo.Hub.SfdAgent.Common;
-using EvviNo.Platform.Macros;
-using EvviNo.Hub.SfdAgent.EntInt;
 using System.Security.AccessControl;
-using EvviNo.Hub.Sdk.ClientPlatform.Client.Core;
-using ClientPlatformApi.Api;
-using HubConstants;
 using Newtonsoft.Json;
 using System.Security.Cryptography;
-using EvviNo.Hub.SfdAgent.Common.Networking.Metrics;
 
 namespace EvviNo.Hub.SfdAgent.Deployment
 {

@@ -9,17 +9,11 @@ using System.Threading.Tasks;
 using Renci.SshNet;
 using EvviNo.Hub.SfdAgent.Common;
 using EvviNo.Hub.SfdAgent.Configuration;
-using EvviNo.Hub.SfdAgent.Configuration.Contracts.Serialization;
 using EvviNo.Hub.SfdAgent.Deployment.Cache;
-using EvviNo.Hub.SfdAgent.Deployment.Content;
 using EvviNo.Hub.SfdAgent.Diagnostics;
 using EvviNo.Hub.SfdAgent.Extensions;
-using EvviNo.Hub.SfdAgent.Licensing;
 using EvviNo.Hub.SfdAgent.Security;
 using EvviNo.Hub.SfdAgent.Utils;
-using EvviNo.Hub.SfdAgent.Windows;
-using EvviNo.Hub.SfdAgent.Windows.PowerManagement;
-using EvviNo.Hub.SfdAgent.Windows.User;
 using EvviNo.Hub.HubApi.Apps;
 using EvviNo.Hub.Sdk.ClientPlatform.Api;
 

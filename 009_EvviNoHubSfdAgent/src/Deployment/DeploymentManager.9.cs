@@ -9,7 +9,6 @@ namespace EvviNo.Hub.SfdAgent.Deployment
     using EvviNo.Hub.SfdAgent.Common;
     using EvviNo.Hub.SfdAgent.Diagnostics;
 
-    using Utility = EvviNo.Hub.Sdk.ClientPlatform.CommonUtilities.Utility;
     using WaitHandleExtensions = EvviNo.Hub.Sdk.ClientPlatform.CommonUtilities.WaitHandleExtensions;
 
     public partial class DeploymentManager : OperationQueue, IDeploymentManager
@@ -18,7 +17,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
         ///     The Main runner which processes Next Action from Queue and executes it.
         /// </summary>
         /// <returns>boolean indicating if the operation was successfully executed.</returns>
-        public async Task<bool> RunAsync(CancellationToken cancellationToken)
+        public override async Task<bool> RunAsync(CancellationToken cancellationToken)
         {
             if (!await this.runnerSync.WaitAsync(0).ConfigureAwait(false))
             {

@@ -5,10 +5,7 @@ using System.Threading.Tasks;
 using EvviNo.Hub.SfdAgent;
 using EvviNo.Hub.SfdAgent.Common;
 using EvviNo.Hub.SfdAgent.Diagnostics;
-using EvviNo.Hub.SfdAgent.Model;
-using EvviNo.Hub.SfdAgent.Resource;
 using EvviNo.Hub.SfdAgent.Schemas;
-using EvviNo.Hub.SfdAgent.Service;
 
 namespace EvviNo.Hub.SfdAgent.Deployment
 {

@@ -1,5 +1,4 @@
 using Microsoft.Win32.SafeHandles;
-using Nomad;
 using System;
 using System.Security.AccessControl;
 using System.Security.Principal;

@@ -2,10 +2,7 @@ using System;
 using System.Threading.Tasks;
 using EvviNo.Hub.SfdAgent.Common;
 using EvviNo.Hub.SfdAgent.Configuration;
-using EvviNo.Hub.SfdAgent.Context;
-using EvviNo.Hub.SfdAgent.Deployment.Queues;
 using EvviNo.Hub.SfdAgent.Diagnostics;
-using EvviNo.Hub.SfdAgent.ExecutionRecord;
 using EvviNo.Hub.SfdAgent.Logging;
 using EvviNo.Hub.SfdAgent.Schemas;
 

@@ -1,11 +1,9 @@
 using System;
 using EvviNo.Hub.SfdAgent.Common;
-using EvviNo.Hub.SfdAgent.Deployment.Lib;
 using EvviNo.Hub.SfdAgent.Logging;
 using EvviNo.Hub.SfdAgent.Schemas;
 using System.Security.Cryptography;
 using System.Text.Json;
-using EvviNo.Hub.SfdAgent.Common.DataObjects;
 
 namespace EvviNo.Hub.SfdAgent.Deployment
 {

@@ -18,7 +18,6 @@ using EvviNo.Hub.SfdAgent.Schemas;
 using EvviNo.Hub.SfdAgent.Security;
 using EvviNo.Hub.SfdAgent.Utils;
 using Process = System.Diagnostics.Process;
-using SafeHandle = EvviNo.Hub.SfdAgent.Interop.Windows.SafeHandle;
 
 namespace EvviNo.Hub.SfdAgent.Deployment
 {
@@ -67,7 +66,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
         /// <param name="serviceProvider"></param>
         /// <param name="cancellationToken"></param>
         /// <returns></returns>
-        public async Task<(uint operationResult, uint operationStatus)> RunAsync(PluginFlags flags,
+        public async Task<(uint, uint)> RunAsync(PluginFlags flags,
             IDictionary<string, object> properties,
             IServiceProvider serviceProvider,
             CancellationToken cancellationToken)

@@ -14,7 +14,6 @@ using EvviNo.Hub.SfdAgent.Diagnostics;
 using EvviNo.Hub.SfdAgent.Security;
 using EvviNo.Hub.SfdAgent.Tasks;
 using EvviNo.Hub.SfdAgent.Utils;
-using EvviNo.Hub.SfdAgent.Windows;
 using Environment = System.Environment;
 using Task = System.Threading.Tasks.Task;
 

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Security.Principal;
 using System.Threading.Tasks;
 using EvviNo.Hub.SfdAgent.Common;
-using EvviNo.Hub.SfdAgent.Common.Extensions;
 using EvviNo.Hub.SfdAgent.Configuration;
 using EvviNo.Hub.SfdAgent.Deployment.AppArchive;
 using EvviNo.Hub.SfdAgent.Deployment.Utils;

@@ -6,7 +6,11 @@ namespace Core.Model
     public enum ProcessType
     {
         Reapply = 1,
-        NotReapply = 2
+        NotReapply = 2,
+
+        // The names the baseline client uses for the same two values.
+        ApplyAlways = Reapply,
+        ApplyOnce = NotReapply
     }
 
     public enum SchedulerState

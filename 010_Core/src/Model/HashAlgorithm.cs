@@ -7,6 +7,10 @@ namespace Core.Model
     {
         None,
         SHA1,
-        SHA256
+        SHA256,
+        MD5,
+        // Names the callers use for the members above.
+        Sha1 = SHA1,
+        Sha256 = SHA256,
     }
 }

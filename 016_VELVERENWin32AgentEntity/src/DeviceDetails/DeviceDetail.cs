@@ -3,7 +3,7 @@ using System;
 
 namespace VELVEREN.Win32.Agent.Entity.DeviceDetails
 {
-    public class DeviceDetail
+    public class DeviceDetail : IDeviceDetail
     {
 
         public string Platform { get; set; }

@@ -9,5 +9,9 @@ namespace EvviNo.Hub.Win32Agent.Common.Error
         /// The server answered with an error.
         /// </summary>
         ERR_Server_Error,
+
+        HmacAuthenticationFailed,
+
+        AW_THD_CERTIFICATE_INSTALL_FAILED,
     }
 }

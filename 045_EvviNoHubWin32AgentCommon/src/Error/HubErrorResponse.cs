@@ -23,6 +23,11 @@ namespace EvviNo.Hub.Win32Agent.Common.Error
             return new HubErrorResponse { ErrorCode = errorCode, ErrorMessage = errorMessage, Location = location, Details = details, AdditionalInfo = additionalInfo };
         }
 
+        public static HubErrorResponse Wrap(System.Exception exception, string location)
+        {
+            return Create(exception.HResult, exception.Message, location, exception.ToString());
+        }
+
         public override string ToString()
         {
             return $"Error {ErrorCode}: {ErrorMessage} | Location: {Location} | Details: {Details} | {AdditionalInfo}";

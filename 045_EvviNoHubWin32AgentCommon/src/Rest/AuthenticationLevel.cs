@@ -50,5 +50,20 @@ namespace EvviNo.Hub.Win32Agent.Common.Rest
         /// The client's default authentication.
         /// </summary>
         Default,
+
+        /// <summary>
+        /// Signed as the device, for calls made before the user is known.
+        /// </summary>
+        Partial,
+
+        /// <summary>
+        /// Signed as the device, with the server's authentication answer accepted as is.
+        /// </summary>
+        AcceptAuth,
+
+        /// <summary>
+        /// Signed as the device, the server's certificate checked less strictly (device logs).
+        /// </summary>
+        ModerateSsl,
     }
 }

@@ -103,7 +103,7 @@ public class DeviceLogsSender : ISendDeviceLogs
                     logBytes,
                     null,
                     headers,
-                    EvviNo.Hub.Win32Agent.Common.AuthenticationLevel.ModerateSsl))
+                    EvviNo.Hub.Win32Agent.Common.Rest.AuthenticationLevel.ModerateSsl))
                     .ConfigureAwait(false);
 
         // After retries run out, the last 500/503/504 response arrives here and is reported as

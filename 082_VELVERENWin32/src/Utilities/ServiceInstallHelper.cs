@@ -8,6 +8,7 @@ using System.Threading;
 using VELVEREN.Win32.Utilities.Extensions;
 using Microsoft.Extensions.Logging;
 using EvviNo.Hub.Logging;
+using Inheritance = VELVEREN.Win32.Utilities.InteropDefinitions.ACCESS_INHERITANCE;
 
 namespace VELVEREN.Win32.Utilities
 {

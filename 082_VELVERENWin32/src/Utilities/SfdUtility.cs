@@ -20,6 +20,7 @@ namespace VELVEREN.Win32.Utilities
     using VELVEREN.Win32.Utilities.RegistryManager;
     using VELVEREN.Win32.Utilities.Wrapper.Abstract;
     using Core.Business;
+    using EvviNo.Hub.Shared;
     using Core.Model;
     using Core.Provider;
     using Microsoft.Extensions.Logging;

@@ -311,6 +311,7 @@ namespace VELVEREN.Win32.Utilities
     {
         TokenPrimary = 1,
         TokenImpersonation = 2,
+        Primary = TokenPrimary,
     }
 
     [System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverageAttribute]
@@ -341,6 +342,14 @@ namespace VELVEREN.Win32.Utilities
         SessionChange_RemoteDisconnect,
         NetworkChange_InternetAvailable,
         NetworkChange_InternetUnavailable,
-        Service_Stopping
+        Service_Stopping,
+        SessionChange_Lock,
+
+        // The names the device sensor startup uses for the session events above; unlock is raised
+        // on its own.
+        LoggedOn = SessionChange_Logon,
+        LoggingOff = SessionChange_Logoff,
+        MachineSessionLocked = SessionChange_Lock,
+        MachineSessionUnlocked = SessionChange_Lock + 1
     }
 }

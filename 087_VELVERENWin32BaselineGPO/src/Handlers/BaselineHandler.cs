@@ -14,7 +14,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using EvviNo.Hub.Common.Constants;
+using static EvviNo.Hub.Common.Constants;
 
 namespace VELVEREN.Win32.BaselineGPO.Handlers
 {

@@ -1,7 +1,5 @@
-using Core.Constants;
 using Core.Model;
 using VELVEREN.Win32.BaselineGPO.Model;
-using Core.UEM.Constants;
 
 namespace VELVEREN.Win32.BaselineGPO.Interface
 {

@@ -5,6 +5,6 @@ namespace VELVEREN.Win32.BaselineGPO.Interface
     /// </summary>
     public interface IBaselineSampleV2Reporter
     {
-        Task SendBaselineSamples(string source, bool checkForHash);
+        Task SendBaselineSamples(string source, bool checkForHash = false);
     }
 }

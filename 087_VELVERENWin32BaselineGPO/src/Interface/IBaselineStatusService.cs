@@ -1,4 +1,3 @@
-using Core.Constants;
 using Core.Model;
 using Core.Model.Baseline;
 using VELVEREN.Win32.BaselineGPO.Model;

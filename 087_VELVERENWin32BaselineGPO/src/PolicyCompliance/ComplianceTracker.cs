@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 
 namespace VELVEREN.Win32.BaselineGPO.PolicyCompliance
 {
-    public interface IComplianceTracker
+    public partial interface IComplianceTracker
     {
         /// <summary>
         /// Reads the policies from the baseline file and constructs a <see cref="BaselineReport"/> containing Group Policy Object (GPO)

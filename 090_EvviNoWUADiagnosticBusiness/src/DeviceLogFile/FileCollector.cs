@@ -251,7 +251,7 @@ namespace EvviNo.WUA.Diagnostic.Business.DeviceLogFile
                     GetUserFolderPath(folder);
                     // Segment 2 is taken as the profile name in an expanded path such as
                     // C:\Users\name\...; a shorter path throws and goes to the catch below.
-                    var pathSegments = folder.Path.Split(@"\");
+                    var pathSegments = folder.Path.Split('\\');
 
                     foreach (var profile in userProfiles)
                     {
@@ -292,12 +292,12 @@ namespace EvviNo.WUA.Diagnostic.Business.DeviceLogFile
             {
                 // A path with fewer than three segments has no user name, so the shared output
                 // folder is used.
-                if (userFolderPath.Split(@"\").Length <= 2)
+                if (userFolderPath.Split('\\').Length <= 2)
                 {
                     return tempOutputPath;
                 }
 
-                var userName = userFolderPath.Split(@"\")[2];
+                var userName = userFolderPath.Split('\\')[2];
                 var userTempOutputPath = Path.Combine(tempOutputPath, "userlogs_" + userName);
 
                 if (!string.IsNullOrEmpty(userTempOutputPath)

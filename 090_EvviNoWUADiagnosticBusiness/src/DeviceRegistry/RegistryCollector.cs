@@ -90,7 +90,7 @@ namespace EvviNo.WUA.Diagnostic.Business.DeviceRegistry
                 // Win64 selects the 64-bit view; otherwise the 32-bit view is used, which on
                 // 64-bit Windows reads the redirected WOW6432Node keys.
                 RegistryView registryView = registryKey.Win64 ? RegistryView.Registry64 : RegistryView.Registry32;
-                using (var key = this.registryManager.OpenBaseKey(registryKey.Hive, registryView))
+                using (var key = this.registryManager.OpenBaseKey((RegistryHive)registryKey.Hive, registryView))
                 {
                     var temp = this.registryCollectionHelper.ReadRegistry(result, key, registryView, registryKey.Recurse);
                     // Prefixes the hive name, for example HKEY_LOCAL_MACHINE plus "\" plus the

@@ -117,7 +117,7 @@ namespace EvviNo.WUA.Diagnostic.Business.LogProcessor
                 // Initiates the transaction with the total byte size; the server answers with the
                 // transaction id used by every chunk and the merge call.
                 HttpResponseMessage? httpResponseMessage = await this.restClient.PostAsJsonAsync(
-                    initiateTransactionEndpointUrl, model, customHeaders: customHeaders).ConfigureAwait(false);
+                    initiateTransactionEndpointUrl, model, headers: customHeaders).ConfigureAwait(false);
                 this.logger.LogInformation("Response status code for {initiateTransactionEndpointUrl} is {StatusCode}", initiateTransactionEndpointUrl, httpResponseMessage?.StatusCode);
 
                 if (httpResponseMessage?.IsSuccessStatusCode == true)
@@ -162,7 +162,7 @@ namespace EvviNo.WUA.Diagnostic.Business.LogProcessor
                     string mergeTransactionMethodName = $"/devicesgateway/devices/{deviceUdid}/logs";
                     string mergeTransactionEndpointUrl = $"https://{this.helper.GetServerName()}{mergeTransactionMethodName}";
                     this.logger.LogInformation("mergeTransactionEndpointUrl = {mergeTransactionEndpointUrl}", mergeTransactionEndpointUrl);
-                    httpResponseMessage = await this.restClient.PostAsJsonAsync(mergeTransactionEndpointUrl, mergeRequestModel, customHeaders: customHeaders).ConfigureAwait(false);
+                    httpResponseMessage = await this.restClient.PostAsJsonAsync(mergeTransactionEndpointUrl, mergeRequestModel, headers: customHeaders).ConfigureAwait(false);
                     this.logger.LogInformation("Response status code for mergeTransaction is {statuscode}", httpResponseMessage?.StatusCode);
 
                     if (httpResponseMessage?.IsSuccessStatusCode == true)
@@ -244,7 +244,7 @@ namespace EvviNo.WUA.Diagnostic.Business.LogProcessor
                                     HttpResponseMessage? httpUploadResponseMessage = await this.restClient.PutAsync(
                                         uploadChunkEndpointUrl,
                                         new ByteArrayContent(chunks[currentChunkIndex]),
-                                        customHeaders: customHeaders)
+                                        headers: customHeaders)
                                         .ConfigureAwait(false);
 
                                     if (httpUploadResponseMessage?.IsSuccessStatusCode == true)

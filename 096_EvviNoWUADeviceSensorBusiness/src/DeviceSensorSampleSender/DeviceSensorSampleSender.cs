@@ -33,7 +33,7 @@ namespace EvviNo.WUA.DeviceSensor.Business.DeviceSensorSampleSender
             if (sensorRegistryManager.GetSensorUnassignedRegistryKeyForUser(userSid))
             {
                 // Fetch all current sensors from the Provider
-                var customQueriesList = await queryProvider.GetAllCurrentSensorsAsync(userSid, isFiltered: false).ConfigureAwait(false);
+                var customQueriesList = await queryProvider.GetAllCurrentSensorsAsync(userSid, loadDeviceContextSensors: false).ConfigureAwait(false);
 
                 // The flag alone is not enough, because sensors may have been assigned again after
                 // it was set. In that case this method falls through to the full sample.
@@ -50,9 +50,9 @@ namespace EvviNo.WUA.DeviceSensor.Business.DeviceSensorSampleSender
             logger.LogInformation(message: "Sending full sample for {UserSid}", userSid);
 
             // Get all queries for full sample
-            var result = await queryProvider.GetAllForFullSampleAsync(userSid, isFiltered: false).ConfigureAwait(false);
-            var customQueries = result.customQueries;
-            var changeDetected = result.detectedChanges;
+            var result = await queryProvider.GetAllForFullSampleAsync(userSid, loadDeviceContextSensors: false).ConfigureAwait(false);
+            var customQueries = result.Item1;
+            var changeDetected = result.Item2;
 
             // A sample is sent when there are sensors or when a change was recorded, so a detected
             // change still goes out even with an empty list.

@@ -64,10 +64,10 @@ namespace EvviNo.WUA.DeviceSensor.Business.DeviceSensorSampleSender
                                                              serializedSample,
                                                              await unifiedHandler.FetchHMacKeyAsync().ConfigureAwait(false),
                                                              unifiedHandler.GetBundleId(),
-                                                             isDeviceServicesApi: true)
+                                                             DateTime.MinValue)
                                                                  .ConfigureAwait(false);
 
-                if (response != null && response.HttpStatusCode == HttpStatusCode.UnprocessableEntity)
+                if (response != null && response.HttpStatusCode == (HttpStatusCode)422)
                 {
                     logger.LogWarning("DeviceSensorPost returned UnprocessableEntity for sample: {sampleJson}", serializedSample);
                 }
@@ -112,7 +112,7 @@ namespace EvviNo.WUA.DeviceSensor.Business.DeviceSensorSampleSender
                                                                serializedSample,
                                                                await unifiedHandler.FetchHMacKeyAsync().ConfigureAwait(false),
                                                                unifiedHandler.GetBundleId(),
-                                                               isDeviceServicesApi: true)
+                                                               DateTime.MinValue)
                                                                .ConfigureAwait(false);
 
             // The unassigned registry key is deleted only on 200 OK, so a failed send is attempted
@@ -185,8 +185,7 @@ namespace EvviNo.WUA.DeviceSensor.Business.DeviceSensorSampleSender
                                                                                     serializedSample,
                                                                                     await unifiedHandler.FetchHMacKeyAsync().ConfigureAwait(false),
                                                                                     unifiedHandler.GetBundleId(),
-                                                                                    response.DateTime.ToUniversalTime(),
-                                                                                    isDeviceServicesApi: true)
+                                                                                    response.DateTime.ToUniversalTime())
                                                                                         .ConfigureAwait(false);
 
                         await HandleDeviceSensorResponseAsync(serverTimeApplied, serverUrl, serializedSample, sample, false).ConfigureAwait(false);

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using EvviNo.WUA.DeviceSensor.Business.Interfaces;
-using EvviNo.Hub.Logging.Logger;
 using Core.Provider;
 using EvviNo.WUA.DeviceSensor.Business.Interfaces.SensorDataSync;
 

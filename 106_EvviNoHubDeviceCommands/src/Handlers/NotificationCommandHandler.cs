@@ -6,7 +6,7 @@ using EvviNo.Hub.DeviceCommands.Commands;
 using EvviNo.Hub.DeviceCommands.Interfaces;
 using EvviNo.Hub.DeviceCommands.Utils;
 using EvviNo.Hub.DeviceCommands.Validations;
-using EvviNo.Hub.Win32Agent.Common;
+using FuncResult = EvviNo.Hub.Win32Agent.Common.FuncResult;
 using EvviNo.Hub.DeviceCommands.Utils.StatusCodesUtils;
 
 namespace EvviNo.Hub.DeviceCommands.Handlers

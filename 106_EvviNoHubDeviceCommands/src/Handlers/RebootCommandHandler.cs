@@ -9,7 +9,8 @@ using EvviNo.Hub.DeviceCommands.CommandMappers;
 using EvviNo.Hub.DeviceCommands.Commands;
 using EvviNo.Hub.DeviceCommands.Interfaces;
 using EvviNo.Hub.DeviceCommands.Utils;
-using EvviNo.Hub.DeviceCommands.Utils.StatusCodes;
+using StatusCodesUtils = EvviNo.Hub.DeviceCommands.Utils.StatusCodesUtils;
+using static EvviNo.Hub.DeviceCommands.Utils.StatusCodes;
 using EvviNo.Hub.DeviceCommands.Validations;
 
 namespace EvviNo.Hub.DeviceCommands.Handlers

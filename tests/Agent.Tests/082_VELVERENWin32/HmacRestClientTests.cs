@@ -27,7 +27,7 @@ namespace Agent.Tests.Win32Utilities
 
         private readonly HttpListener listener = new HttpListener();
         private readonly string baseUrl;
-        private readonly List<(string Method, string Path, WebHeaderCollection Headers, byte[] Body)> requests = new List<(string, string, WebHeaderCollection, byte[])>();
+        private readonly List<(string Method, string Path, System.Collections.Specialized.NameValueCollection Headers, byte[] Body)> requests = new List<(string, string, System.Collections.Specialized.NameValueCollection, byte[])>();
 
         public HmacRestClientTests()
         {

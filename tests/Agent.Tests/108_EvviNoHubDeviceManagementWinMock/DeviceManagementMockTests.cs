@@ -1,8 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.Linq;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
 using EvviNo.Hub.Device.Management.Providers;
 using EvviNo.Hub.Device.Management.WinMock.Extensions;
 using EvviNo.Hub.Device.Management.WinMock.Providers;
@@ -34,6 +30,10 @@ namespace Agent.Tests.DeviceManagementWinMock
         {
             mocks.Dispose();
             baseKey.DeleteSubKeyTree(MocksPath, false);
+            using (var feature = baseKey.OpenSubKey(FeatureHelperInternal.FeatureBaseRegKey, true))
+            {
+                feature?.DeleteValue("Feature.MockDeviceManagement", false);
+            }
         }
 
         [Fact]
@@ -152,13 +152,20 @@ namespace Agent.Tests.DeviceManagementWinMock
             Assert.Null(provider.GetService("absent"));
         }
 
+        /// <summary>
+        /// The provider as the agent resolves it: its registry manager and its registry-backed
+        /// feature helper, with Feature.MockDeviceManagement set under HKLM\SOFTWARE\LANVAREN\Feature.
+        /// </summary>
         private static IDeviceManagementProvider Provider(bool mockFeature)
         {
-            var services = new ServiceCollection();
-            services.AddSingleton<IFeatureHelperInternal>(new FeatureFlags(new Dictionary<string, object> { ["Feature.MockDeviceManagement"] = mockFeature }));
-            services.AddSingleton(RegistryManagerProxy.Create());
+            var services = new ServiceCollection()
+                .AddLogging()
+                .AddSingleton<IRegistryManager, RegistryManager>()
+                .AddSingleton<IFeatureHelperInternal, FeatureHelperInternal>();
             services.AddDeviceManagement();
-            return services.BuildServiceProvider().GetService<IDeviceManagementProvider>();
+            var provider = services.BuildServiceProvider();
+            provider.GetService<IFeatureHelperInternal>().SetFeatureKeyValue("Feature.MockDeviceManagement", mockFeature);
+            return provider.GetService<IDeviceManagementProvider>();
         }
 
         private void Write(string path, params (string name, object value)[] values)
@@ -169,78 +176,6 @@ namespace Agent.Tests.DeviceManagementWinMock
                 {
                     key.SetValue(name, value);
                 }
-            }
-        }
-
-        /// <summary>
-        /// Feature values as the agent's feature helper hands them out.
-        /// </summary>
-        private sealed class FeatureFlags : IFeatureHelperInternal
-        {
-            private readonly IDictionary<string, object> values;
-
-            public FeatureFlags(IDictionary<string, object> values) => this.values = values;
-
-            public bool TryGetFeatureKeyValue<T>(string featureKey, out T value)
-            {
-                var found = values.TryGetValue(featureKey, out var stored);
-                value = found ? (T)stored : default;
-                return found;
-            }
-
-            public T GetFeatureKeyValue<T>(string featureKey, T defaultValue = default) => TryGetFeatureKeyValue<T>(featureKey, out var value) ? value : defaultValue;
-
-            public T GetFeatureKeyValue<T>(string baseKeyPath, string featureKey, T defaultValue = default) => GetFeatureKeyValue(featureKey, defaultValue);
-
-            public bool SetFeatureKeyValue(string featureKey, object value) => (values[featureKey] = value) != null;
-
-            public bool SetFeatureKeyValue(string baseKeyPath, string featureKey, object value) => SetFeatureKeyValue(featureKey, value);
-        }
-
-        /// <summary>
-        /// The registry manager members the mock calls, passed straight to the registry (HKLM).
-        /// </summary>
-        private sealed class RegistryManagerProxy : RealProxy
-        {
-            private RegistryManagerProxy() : base(typeof(IRegistryManager))
-            {
-            }
-
-            public static IRegistryManager Create() => (IRegistryManager)new RegistryManagerProxy().GetTransparentProxy();
-
-            public override IMessage Invoke(IMessage msg)
-            {
-                var call = (IMethodCallMessage)msg;
-                var args = call.Args;
-                var key = args.FirstOrDefault() as RegistryKey;
-                object result = null;
-                switch (call.MethodName)
-                {
-                    case "OpenBaseKey":
-                        result = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
-                        break;
-                    case "OpenSubKey":
-                        result = key.OpenSubKey((string)args[1], args.Length > 2 && (bool)args[2]);
-                        break;
-                    case "GetSubKeyNames":
-                        result = key.GetSubKeyNames();
-                        break;
-                    case "GetValue":
-                        result = key.GetValue((string)args[1], args.Length > 2 ? args[2] : null);
-                        var type = ((System.Reflection.MethodInfo)call.MethodBase).ReturnType;
-                        result = result == null || type == typeof(object) ? result : Convert.ChangeType(result, type);
-                        break;
-                    case "SetValue":
-                        key.SetValue((string)args[1], args[2]);
-                        break;
-                    case "DeleteValue":
-                        key.DeleteValue((string)args[1], (bool)args[2]);
-                        break;
-                    default:
-                        throw new NotSupportedException(call.MethodName);
-                }
-
-                return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
             }
         }
     }

@@ -18,7 +18,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment.WindowsUpdates
         /// Executes a DISM query with proper error handling and timeout protection.
         /// </summary>
         /// <returns>A tuple containing the exit code and output from the DISM command.</returns>
-        public (int ExitCode, string Output) ExecuteDismQuery()
+        public (int, string) ExecuteDismQuery()
         {
             try
             {

@@ -58,7 +58,7 @@ namespace EvviNo.Hub.SfdAgent.Downloader.Adaptiva
         /// <summary>
         /// Download content via Adaptiva P2P
         /// </summary>
-        public async Task<(uint, uint)> DownloadAsync(ContentManifest contentManifest, IServiceProvider services, CancellationToken cancellationToken, ContentManifestContentTypes contentTypes = ContentManifestContentTypes.ExceptPds)
+        public async Task<(uint, uint)> DownloadAsync(ContentManifest contentManifest, IServiceProvider services, CancellationToken cancellationToken, ContentManifestContentTypes contentTypes = ContentManifestContentTypes.All)
         {
             this.ExStatus.ReasonCode = ExReasonCode.Downloader;
 

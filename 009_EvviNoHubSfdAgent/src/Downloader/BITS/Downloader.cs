@@ -43,7 +43,7 @@ namespace EvviNo.Hub.SfdAgent.Downloader.BITS
         public int DefaultRetryCount { get; private set; } = 3;
         public bool AreAllContentsDownloaded { get; set; }
 
-        public async Task<(UInt32 returnCode, UInt32 retryStatus)> DownloadAsync(ContentManifest contentManifest, SfdAgent.Deployment.IServiceProvider services,
+        public async Task<(UInt32, UInt32)> DownloadAsync(ContentManifest contentManifest, SfdAgent.Deployment.IServiceProvider services,
             CancellationToken cancellationToken, ContentManifestContentTypes contentTypes = ContentManifestContentTypes.All)
         {
             ExStatus.ReasonCode = EvviNo.Hub.HubApi.Apps.ExReasonCode.BitsNoLongerDownload;

@@ -12,7 +12,6 @@ using EvviNo.Hub.SfdAgent.Deployment.Cache;
 using EvviNo.Hub.SfdAgent.Diagnostics;
 using EvviNo.Hub.SfdAgent.Schemas;
 using EvviNo.Hub.HubApi.Apps;
-using EvviNo.Hub.Sdk.ClientPlatform.Api.Apps.v2_0;
 
 namespace EvviNo.Hub.SfdAgent.Downloader.Nomad
 {
@@ -49,7 +48,7 @@ namespace EvviNo.Hub.SfdAgent.Downloader.Nomad
 
         public bool AreAllContentsDownloaded { get; set; }
 
-        public async Task<(uint Code, uint RetryStatus)> DownloadAsync(ContentManifest contentManifest, Deployment.IServiceProvider services, CancellationToken cancellationToken, ContentManifestContentTypes contentTypes = ContentManifestContentTypes.All)
+        public async Task<(uint, uint)> DownloadAsync(ContentManifest contentManifest, Deployment.IServiceProvider services, CancellationToken cancellationToken, ContentManifestContentTypes contentTypes = ContentManifestContentTypes.All)
         {
             ExStatus.ReasonCode = ExReasonCode.Downloader;
 

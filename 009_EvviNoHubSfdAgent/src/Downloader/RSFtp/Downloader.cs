@@ -68,9 +68,7 @@ namespace EvviNo.Hub.SfdAgent.Downloader.RSFtp
             CM contentManifest,
             DL.IServiceProvider services,
             CancellationToken cancellationToken,
-            ContentManifestContentTypes contentTypes = (ContentManifestContentTypes)(ContentManifestContentTypes.Payload |
-                                                             ContentManifestContentTypes.Provision |
-                                                             ContentManifestContentTypes.Context))
+            ContentManifestContentTypes contentTypes = ContentManifestContentTypes.All)
         {
             // Pre: Check for errors
             ExStatus.ReasonCode = ExReasonCode.Undefined;

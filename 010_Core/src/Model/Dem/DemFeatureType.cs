@@ -1,10 +1,8 @@
 namespace Core.Model.Dem
 {
-    /// <summary>
-    /// Only one feature is defined so far.
-    /// </summary>
     public enum DemFeatureType
     {
-        PrivilegeElevation
+        PrivilegeElevation,
+        PrivilegeManagement
     }
 }

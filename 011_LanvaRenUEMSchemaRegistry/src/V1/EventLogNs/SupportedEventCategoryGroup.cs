@@ -34,4 +34,6 @@ public enum SupportedEventCategoryGroup
     SECURITY = 10,
     [global::ProtoBuf.ProtoEnum(Name = "EVENT_LOG_NS_SUPPORTED_EVENT_CATEGORY_GROUP_BULK")]
     BULK = 11,
+    [global::ProtoBuf.ProtoEnum(Name = "EVENT_LOG_NS_SUPPORTED_EVENT_CATEGORY_GROUP_CATEGORY_CONFIG_DEVICE_OR_APP_OS")]
+    CATEGORY_CONFIG_DEVICE_OR_APP_OS = 12,
 }

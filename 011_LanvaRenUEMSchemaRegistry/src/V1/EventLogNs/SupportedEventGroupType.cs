@@ -22,4 +22,6 @@ public enum SupportedEventGroupType
     CUSTOM_EVENT = 4,
     [global::ProtoBuf.ProtoEnum(Name = "EVENT_LOG_NS_SUPPORTED_EVENT_GROUP_TYPE_SYSTEM_EVENT")]
     SYSTEM_EVENT = 5,
+    [global::ProtoBuf.ProtoEnum(Name = "EVENT_LOG_NS_SUPPORTED_EVENT_GROUP_TYPE_PACKAGE")]
+    PACKAGE = 6,
 }

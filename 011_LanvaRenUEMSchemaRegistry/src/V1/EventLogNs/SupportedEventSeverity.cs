@@ -28,4 +28,7 @@ public enum SupportedEventSeverity
     INFORMATION = 7,
     [global::ProtoBuf.ProtoEnum(Name = "EVENT_LOG_NS_SUPPORTED_EVENT_SEVERITY_DEBUG")]
     DEBUG = 8,
+    INFO = INFORMATION,
+    WARN = WARNING,
+    ERROR_SEVERITY = ERROR,
 }

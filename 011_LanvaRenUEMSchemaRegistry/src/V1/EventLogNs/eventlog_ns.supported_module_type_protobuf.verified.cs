@@ -216,5 +216,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EventLogNs
         TARGETED_SYSTEM_UPDATES = 74,
         [global::ProtoBuf.ProtoEnum(Name = "EVENT_LOG_NS_SUPPORTED_MODULE_TYPE_GOVERNANCE")]
         GOVERNANCE = 75,
+        [global::ProtoBuf.ProtoEnum(Name = "EVENT_LOG_NS_SUPPORTED_MODULE_TYPE_MODULE_DEVICE_EVENT_LOG")]
+        MODULE_DEVICE_EVENT_LOG = 76,
     }
 }

@@ -20,5 +20,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         SYSTEM = 4,
         [global::ProtoBuf.ProtoEnum(Name = "UEM_ACTOR_TYPES_DSM_SYSTEM")]
         DSM_SYSTEM = 5,
+        [global::ProtoBuf.ProtoEnum(Name = "UEM_ACTOR_TYPES_DEVICE")]
+        DEVICE = 6,
     }
 }

@@ -60,7 +60,7 @@ namespace VELVEREN.Win32.Unified.GoogleEv
                 var httpResponse = await restClient.PostAsJsonAsync(
                         uri,
                         reportingEntity,
-                        authLevel: AuthenticationLevel.AcceptAuth)
+                        authenticationLevel: AuthenticationLevel.AcceptAuth)
                         .ConfigureAwait(false);
 
                 if (httpResponse.IsSuccessStatusCode
@@ -148,7 +148,7 @@ namespace VELVEREN.Win32.Unified.GoogleEv
                     { "Accept", "application/json" }
                 };
                 var httpResponse = await restClient
-                    .GetAsync(uri, null, headers, authLevel: AuthenticationLevel.AcceptAuth)
+                    .GetAsync(uri, null, headers, authenticationLevel: AuthenticationLevel.AcceptAuth)
                     .ConfigureAwait(false);
 
                 if (!httpResponse.IsSuccessStatusCode)
@@ -216,7 +216,7 @@ namespace VELVEREN.Win32.Unified.GoogleEv
                 var existingValue = (string)registryManager.GetValue(googleCacheSubKey, "ResourceIds");
                 if (!string.IsNullOrEmpty(existingValue))
                 {
-                    registryManager.DeleteValue(googleCacheSubKey, "ResourceIds", isCompliance: false);
+                    registryManager.DeleteValue(googleCacheSubKey, "ResourceIds", false);
                 }
 
                 var resourceIds = string.Join(",", deviceResourceIds);

@@ -10,6 +10,7 @@ namespace VELVEREN.Win32.Utilities.RefreshToken
     using System.Net.Http;
     using System.Threading.Tasks;
     using EvviNo.Hub.Win32Agent.Common;
+    using EvviNo.Hub.Win32Agent.Common.Rest;
 
     /// <summary>
     /// Class to connect to VMDM Web and request refresh token

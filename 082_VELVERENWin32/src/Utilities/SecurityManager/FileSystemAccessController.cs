@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Security.AccessControl;
 using System.Security.Principal;
 using VELVEREN.Win32.Utilities.Wrapper.Abstract;
@@ -74,7 +75,7 @@ namespace VELVEREN.Win32.Utilities.SecurityManager
 
         private void RemoveExplicitSecurity(DirectorySecurity directorySecurity, List<string> allowedIdentity)
         {
-            FileSystemAccessRule[] fileSystemAccessRuleList = fileSystemWrapper.GetAccessRules(directorySecurity, true, true, typeof(NTAccount));
+            FileSystemAccessRule[] fileSystemAccessRuleList = fileSystemWrapper.GetAccessRules(directorySecurity, true, true, typeof(NTAccount)).Cast<FileSystemAccessRule>().ToArray();
 
             foreach (FileSystemAccessRule rule in fileSystemAccessRuleList)
             {

@@ -61,10 +61,10 @@ namespace VELVEREN.Win32.Utilities.UnifiedAppSample
 
             return runtimeInfoWrapper.ProcessArchitecture switch
             {
-                Architecture.Arm or Architecture.Arm64 when useX86 => ArmApp,
-                Architecture.Arm or Architecture.Arm64 => Arm64App,
-                _ when useX86 => X86App,
-                _ => X64App,
+                Architecture.Arm or Architecture.Arm64 when useX86 => Arm32Bit,
+                Architecture.Arm or Architecture.Arm64 => Arm64Bit,
+                _ when useX86 => X8632Bit,
+                _ => X8664Bit,
             };
         }
     }

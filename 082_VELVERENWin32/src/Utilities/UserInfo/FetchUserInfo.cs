@@ -222,7 +222,7 @@ namespace VELVEREN.Win32.Utilities.UserInfo
                 $"https://{uemHostName}/deviceservices/awmdmsdk/v2/platform/12/uid/{deviceUdid}/user";
 
             var response =
-                await restClient.GetAsync(requestUrl, authentication: AuthenticationLevel.Partial)
+                await restClient.GetAsync(requestUrl, authenticationLevel: AuthenticationLevel.Partial)
                     .ConfigureAwait(false);
 
             if (response is not null && response.IsSuccessStatusCode)

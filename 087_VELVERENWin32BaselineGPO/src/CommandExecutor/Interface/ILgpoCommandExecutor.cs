@@ -26,7 +26,7 @@ namespace VELVEREN.Win32.BaselineGPO.CommandExecutor.Interface
         /// <summary>
         /// Validates whether LGPO (Local Group Policy Object) is available and can be used.
         /// </summary>
-        (bool IsValid, ErrorCodes? ErrorCode) ValidateLgpo(string lgpoPath);
+        (bool Status, ErrorCodes? ErrorCode) ValidateLgpo(string lgpoPath);
 
         /// <summary>
         /// Backups existing LGPO settings to a destination folder.

@@ -9,10 +9,10 @@ namespace Provider.LiteDB
     using System.Linq;
     using System.Threading;
     using System.Threading.Tasks;
-    using EvviNo.Hub.Core.Model;
+    using Core.Model;
     using EvviNo.Hub.Storage;
-    using EvviNo.Hub.Storage.Common;
-    using EvviNo.Hub.Storage.Contexts;
+    using Storage.Common;
+    using Storage.Contexts;
     using global::LiteDB;
 
     public class DsmConflictStateProvider : IConflictStateRepository

@@ -4,11 +4,11 @@ namespace Provider.LiteDB
     using System.Collections.Generic;
     using System.Linq;
     using System.Threading.Tasks;
-    using EvviNo.Hub.Core.Model;
-    using EvviNo.Hub.Core.Provider;
+    using Core.Model;
+    using Core.Provider;
     using EvviNo.Hub.Logging;
     using EvviNo.Hub.Storage;
-    using EvviNo.Hub.Storage.Contexts;
+    using Storage.Contexts;
     using Microsoft.Extensions.Logging;
 
     public class DsmTaskSchedulerProvider : IDsmTaskScheduleProvider

@@ -11,7 +11,6 @@ namespace Provider.LiteDB
     using LanvaRen.UEM.DesiredStateManagement.Entity.Overrides;
     using LanvaRen.UEM.DesiredStateManagement.Repository;
 
-    using Provider.LiteDB.Util;
 
     using Storage.Common;
     using Storage.Contexts;

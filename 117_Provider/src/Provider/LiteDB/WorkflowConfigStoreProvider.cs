@@ -29,7 +29,7 @@ namespace Provider.LiteDB
         /// </summary>
         /// <param name="triggerType">Type of the trigger.</param>
         /// <returns>List of WorkflowConfig.</returns>
-        public IEnumerable<WorkflowConfig> LoadAllConfig(TriggerType triggerType = TriggerType.NONE)
+        public IEnumerable<WorkflowConfig> LoadAllConfig(TriggerType triggerType = TriggerType.None)
         {
             return LoadAllConfigAsync(triggerType).ConfigureAwait(false).GetAwaiter().GetResult();
         }
@@ -39,7 +39,7 @@ namespace Provider.LiteDB
         /// </summary>
         /// <param name="triggerType">Type of the trigger.</param>
         /// <returns>List of WorkflowConfig.</returns>
-        public async Task<IEnumerable<WorkflowConfig>> LoadAllConfigAsync(TriggerType triggerType = TriggerType.NONE)
+        public async Task<IEnumerable<WorkflowConfig>> LoadAllConfigAsync(TriggerType triggerType = TriggerType.None)
         {
             using (var storageContext = dbContext.GetAsyncStorageContext())
             {
@@ -51,7 +51,7 @@ namespace Provider.LiteDB
                 {
                     var workflowConfig = new WorkflowConfig();
                     var triggerList = triggers.Where(x => x.ConfigBundleId == config.ConfigBundleUuid &&
-                        (x.TriggerType == triggerType.ToString() || triggerType == TriggerType.NONE)).ToList();
+                        (x.TriggerType == triggerType.ToString() || triggerType == TriggerType.None)).ToList();
                     workflowConfig.Triggers = triggerList.ToWorkflowTrigger();
                     workflowConfig.ConfigBundleId = Guid.Parse(config.ConfigBundleUuid);
                     workflowConfig.WorkflowUuid = Guid.Parse(config.WorkflowUuid);

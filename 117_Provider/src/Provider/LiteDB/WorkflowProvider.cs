@@ -80,7 +80,7 @@ namespace Provider.LiteDB {
 			return true;
 		}
 
-		public async Task<IReadOnlyCollection<WorkflowStepStatusesForResourceModel>> GetWorkflowStepsForResourcesAsync(IReadOnlyCollection<(Guid deviceUuid, string resource)> resources) {
+		public async Task<IReadOnlyCollection<WorkflowStepStatusesForResourceModel>> GetWorkflowStepsForResourcesAsync(IReadOnlyCollection<(Guid ResourceUuid, string Type)> resources) {
 			using var storageContext = this.dbContext.GetAsyncStorageContext();
 
 			var workflowStepTable = await storageContext.WorkflowStepRepository.GetAllAsync().ConfigureAwait(false);
@@ -93,7 +93,7 @@ namespace Provider.LiteDB {
 			if (resources?.Count > 0 && workflowSteps.Count > 0) {
 				workflowStepsForResource.AddRange(resources.Select(resource => (resource, steps: (from wfs in workflowSteps
 																								   from wfss in workflowStepsStatuses.Where(status => status.StepUuid == wfs.Uuid).DefaultIfEmpty(new WorkflowStepStatusModel())
-																								   where !string.IsNullOrEmpty(wfs.Resource) && wfs.Resource.Contains(resource.resource) && !string.IsNullOrEmpty(wfs.Parameters) && wfs.Parameters.Contains(resource.deviceUuid.ToString())
+																								   where !string.IsNullOrEmpty(wfs.Resource) && wfs.Resource.Contains(resource.Type) && !string.IsNullOrEmpty(wfs.Parameters) && wfs.Parameters.Contains(resource.ResourceUuid.ToString())
 																								   select new WorkflowStepStatusForResourceModel {
 																									   WorkflowUuid = wfs.WorkflowUuid,
 																									   StepName = wfs.StepName,
@@ -101,7 +101,7 @@ namespace Provider.LiteDB {
 																								   }).ToList()))
 				   .Where(a => a.steps.Count > 0)
 				   .Select(a => new WorkflowStepStatusesForResourceModel {
-					   ResourceUuid = a.resource.deviceUuid,
+					   ResourceUuid = a.resource.ResourceUuid,
 					   StepStatuses = a.steps
 				   }));
 			}

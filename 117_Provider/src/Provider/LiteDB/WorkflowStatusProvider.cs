@@ -9,7 +9,6 @@ namespace Provider.LiteDB
     using LanvaRen.UEM.WorkflowEngine.Extensions;
     using Core.Model;
     using Core.Provider;
-    using Extensions;
     using Microsoft.Extensions.Logging;
     using Newtonsoft.Json;
     using Newtonsoft.Json.Linq;

@@ -9,6 +9,8 @@ using LanvaRen.UEM.WorkflowEngine.Enums;
 using LanvaRen.UEM.WorkflowEngine.Models;
 using Core.Model;
 using Storage.Common;
+using WorkflowStatusReportingModel = LanvaRen.UEM.WorkflowEngine.Models.WorkflowStatusReportingModel;
+using WorkflowStepStatusReportingModel = LanvaRen.UEM.WorkflowEngine.Models.WorkflowStepStatusReportingModel;
 
 namespace Provider.LiteDB
 {

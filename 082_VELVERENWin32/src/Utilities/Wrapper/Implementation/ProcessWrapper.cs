@@ -242,20 +242,9 @@ namespace VELVEREN.Win32.Utilities.Wrapper.Implementation
                 // # /IM Filtering option to get process with image name matching
                 var arguments = $"/F /T /IM \"{executableName.Replace("\"", string.Empty)}\"";
 
-                // The object initializer replaces the waitforExitTimeOut: null passed to the
-                // constructor with TimeOut, so StartProcessAsync waits up to 30000 ms for taskkill
-                // and captures both redirected streams.
-                ProcessResult processResult = await StartProcessAsync(new ProcessStartInformation(processName: string.Empty,
-                                                                                                  progFolder: string.Empty,
-                                                                                                  downloadFolder: string.Empty,
-                                                                                                  isParallelProcess: false,
-                                                                                                  hideWindow: true,
-                                                                                                  performCleanup: true,
-                                                                                                  addFilesToCleanUpList: true,
-                                                                                                  isScriptLaunched: false,
-                                                                                                  windowProcessStyle: System.Diagnostics.ProcessWindowStyle.Hidden,
-                                                                                                  waitforExitTimeOut: null,
-                                                                                                  staFolder: string.Empty)
+                // The object initializer sets TimeOut, so StartProcessAsync waits up to 30000 ms
+                // for taskkill and captures both redirected streams.
+                ProcessResult processResult = await StartProcessAsync(new ProcessStartInformation()
                 {
                     ProcessStartInfo = new System.Diagnostics.ProcessStartInfo
                     {

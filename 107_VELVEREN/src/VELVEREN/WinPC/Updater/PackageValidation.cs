@@ -45,7 +45,7 @@ namespace VELVEREN.WinPC.Updater
                     return null;
                 }
 
-                Dictionary<string, ManifestFileProps> manifest = this.fileSystemWrapper.ReadAllText(agentManifestFile).DeserializeObject<Dictionary<string, ManifestFileProps>>();
+                Dictionary<string, ManifestFileProps> manifest = JsonConvert.DeserializeObject<Dictionary<string, ManifestFileProps>>(this.fileSystemWrapper.ReadAllText(agentManifestFile));
 
                 foreach (var file in manifest)
                 {

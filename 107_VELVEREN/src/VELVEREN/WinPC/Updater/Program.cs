@@ -54,10 +54,10 @@ namespace VELVEREN.WinPC.Updater
             // include "consolelogging" argument for console output
             bool consoleLogging = args.Contains("/consolelogging") || isVerify;
 
-            serviceCollection.ConfigureLogger(consoleLogging: consoleLogging);
+            serviceCollection.ConfigureLogger(writeToConsole: consoleLogging);
 
             logger = Log.CreateLogger<Program>();
-            logger.LogAssemblyInfo(args);
+            Log.LogAssemblyInfo(logger, args);
 
             serviceCollection.TryAddTransient<IIpcHelperLite, IpcHelperLite>();
             serviceCollection.TryAddSingleton<IFileSystemWrapper, FileSystemWrapper>();
@@ -140,7 +140,7 @@ namespace VELVEREN.WinPC.Updater
                     }
 
                 case "stopprocesses":
-                    _ = await serviceProvider.GetService<IStopAgentHelper>().StopAgentNonServicesAsync().ConfigureAwait(false);
+                    await serviceProvider.GetService<IStopAgentHelper>().StopAgentNonServicesAsync().ConfigureAwait(false);
                     return (Exit: true, Restart: false, 0);
 
                 case "stopuseripc":

@@ -95,6 +95,7 @@ using EvviNo.Hub.Win32Agent.Common.Rest;
 using EvviNo.Hub.Win32Agent.Common.Serializer;
 using EvviNo.WUA.Diagnostic.Business.DeviceStatus.State;
 using VELVEREN.Win32.Utilities.Platforms.Windows.FileLockUtils;
+using VELVEREN.Win32.Agent.Entity.DeviceDetails;
 
 namespace EvviNo.Hub.Win32Agent.DI
 {

@@ -161,7 +161,7 @@ namespace EvviNo.Hub.Win32Agent.HealthMonitoring.Common.FileAction
         /// Hashes one file the same way as CalculateFileHash; on any failure the error is logged
         /// and (false, empty string) is returned.
         /// </summary>
-        public (bool Success, string FileHash) TryCalculateFileHash(string file)
+        public (bool IsValid, string Hash) TryCalculateFileHash(string file)
         {
             try
             {

@@ -15,6 +15,6 @@ namespace EvviNo.Hub.Win32Agent.HealthMonitoring.Common.FileAction
 
         bool CopyDirectory(string sourceDir, string targetDir);
 
-        (bool success, string version) TryCalculateFileHash(string file);
+        (bool IsValid, string Hash) TryCalculateFileHash(string file);
     }
 }

@@ -14,7 +14,13 @@ namespace VELVEREN.Windows.SystemAndSecurity.Firewall
             IPMax = 3
         }
         public enum FirewallProfileType
-        { Domain = 0, Standard, Current, Max }
+        {
+            Domain = 0, Standard, Current, Max,
+
+            // The callers' names for the non-domain networks: this firewall API has one profile (Standard) for both.
+            Private = Standard,
+            Public = Standard,
+        }
         public enum ServiceType
         {
             FileAndPrint,

@@ -6,7 +6,6 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
 using Provider.LiteDB;
 using Storage.LiteDB.DatabaseHelper;
-using Workflow.Repositories;
 using EvviNo.Hub.Storage.LiteDB.Providers.Providers.DeviceEvent;
 using EvviNo.Hub.Storage.LiteDB.Providers.Providers.DSM;
 using EvviNo.Hub.Storage.LiteDB.Providers.Providers.Scripts;

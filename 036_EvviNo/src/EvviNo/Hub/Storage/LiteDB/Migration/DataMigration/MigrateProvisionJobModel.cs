@@ -5,7 +5,7 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using EvviNo.Hub.Win32Agent.Common.Util;
-using EvviNo.Hub.Provider.LiteDB;
+using Provider.LiteDB;
 using EntityModel = EvviNo.Hub.Storage.LiteDB.Migration.DataMigration.Entities;
 
 namespace EvviNo.Hub.Storage.LiteDB.Migration.DataMigration

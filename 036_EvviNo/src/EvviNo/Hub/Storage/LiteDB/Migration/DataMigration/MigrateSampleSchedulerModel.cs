@@ -4,7 +4,7 @@ using Microsoft.Extensions.Logging;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using EvviNo.Hub.Provider.LiteDB;
+using Provider.LiteDB;
 
 namespace EvviNo.Hub.Storage.LiteDB.Migration.DataMigration
 {

@@ -7,7 +7,7 @@ using Core.Model.Script;
 using LiteDB;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json.Linq;
-using EvviNo.Hub.Provider.LiteDB;
+using Provider.LiteDB;
 
 namespace EvviNo.Hub.Storage.LiteDB.Migration.DataMigration
 {

@@ -8,7 +8,6 @@ namespace EvviNo.Hub.Storage.LiteDB.Migration.DataMigration
     using System.Threading.Tasks;
     using Core.Model;
     using Provider.LiteDB;
-    using Provider.LiteDB.Core;
 
     /// <summary>
     /// A migration handler to migrate Sensor Latest Values data that doesn't have User Sids.

@@ -7,7 +7,6 @@ namespace EvviNo.Hub.Storage.LiteDB.Migration.DataMigration
     using Core.Model;
     using Microsoft.Extensions.Logging;
     using Provider.LiteDB;
-    using Provider.LiteDB.Core;
     using global::LiteDB;
     using EvviNo.Hub.Storage.LiteDB.Migration;
 

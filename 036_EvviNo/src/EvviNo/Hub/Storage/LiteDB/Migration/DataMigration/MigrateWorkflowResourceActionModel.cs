@@ -8,7 +8,6 @@ namespace EvviNo.Hub.Storage.LiteDB.Migration.DataMigration
     using global::LiteDB;
     using Microsoft.Extensions.Logging;
     using Provider.LiteDB;
-    using Provider.LiteDB.Core;
     using EvviNo.Hub.Storage.LiteDB.Migration.DataMigration.Entities;
     using EvviNo.Hub.Win32Agent.Common.Util;
     using WorkflowResourceActionModel = Core.Model.WorkflowResourceActionModel;

@@ -8,7 +8,6 @@ namespace EvviNo.Hub.Storage.LiteDB.Migration.DataMigration
     using global::LiteDB;
     using Microsoft.Extensions.Logging;
     using Provider.LiteDB;
-    using Provider.LiteDB.Core;
 
     /// <summary>
     /// A migration handler that migrates the WorkflowTriggerModel data.

@@ -1,0 +1,9 @@
+using Core.Model;
+using Storage.Repositories;
+
+namespace Storage.LiteDB.Repositories
+{
+    public interface IDsmConflictStateRepository : IGenericRepositoryAsync<DsmConflictStateModel>
+    {
+    }
+}

@@ -1,0 +1,127 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Management.Automation;
+using System.Text;
+using System.Threading.Tasks;
+using VELVEREN.Win32.Agent.Entity;
+using VELVEREN.Win32.Agent.Entity.DeviceSensors;
+using VELVEREN.Win32.Agent.Entity.ProvisionJob.Conditions;
+using VELVEREN.Win32.Utilities.GenericHelper;
+using EvviNo.Hub.Common;
+using Microsoft.Extensions.Logging;
+using Newtonsoft.Json.Linq;
+
+namespace VELVEREN.Win32.Utilities.Powershell
+{
+    /// <summary>
+    /// Runs PowerShell for the agent: scripts through the Windows PowerShell executor, and short
+    /// queries whose output objects the callers read property by property.
+    /// </summary>
+    public class PowershellExecutionHelper : IPowershellExecutionHelper
+    {
+        private readonly IWindowsPowershellExecutor windowsPowershellExecutor;
+        private readonly IHelper helper;
+        private readonly ILogger<PowershellExecutionHelper> logger;
+
+        public PowershellExecutionHelper(IWindowsPowershellExecutor windowsPowershellExecutor, IHelper helper, ILogger<PowershellExecutionHelper> logger)
+        {
+            this.windowsPowershellExecutor = windowsPowershellExecutor;
+            this.helper = helper;
+            this.logger = logger;
+        }
+
+        public Task<PowershellExecutionResponse> ExecutePowershellCommandAsync(
+            string command,
+            int timeout = 300,
+            ExecutionArchitecture executionArchitecture = ExecutionArchitecture.AnyArchitecture,
+            ExecutionContext executionContext = ExecutionContext.User,
+            bool isUserInteractive = false,
+            bool isCommandEncoded = false,
+            PowershellCommandData commandData = null)
+        {
+            var script = isCommandEncoded ? Encoding.Unicode.GetString(Convert.FromBase64String(command)) : command;
+            return windowsPowershellExecutor.ExecutePowershellCommandWithUiAsync(script, timeout, executionArchitecture, executionContext, commandData);
+        }
+
+        public Task<PowershellExecutionResponse> LaunchPowershellProcessAsync(
+            string encodedPowershellCommand,
+            int timeout,
+            ExecutionArchitecture executionArchitecture,
+            bool isUserInteractive = false,
+            bool runAsAdmin = false,
+            PowershellCommandData commandData = null)
+        {
+            return LaunchPowershellProcessAsync(
+                new PowershellExecutionInput
+                {
+                    PowershellCommand = encodedPowershellCommand,
+                    TimeOut = timeout,
+                    ExecutionArchitecture = executionArchitecture,
+                    IsUserInteractive = isUserInteractive,
+                    RunAsAdmin = runAsAdmin
+                },
+                commandData);
+        }
+
+        public Task<PowershellExecutionResponse> LaunchPowershellProcessAsync(
+            PowershellExecutionInput powershellExecutionInput,
+            PowershellCommandData commandData = null)
+        {
+            if (string.IsNullOrEmpty(powershellExecutionInput.ScriptFilePath))
+            {
+                // No script file yet: the executor writes the decoded command to one and runs it in the system context.
+                return ExecutePowershellCommandAsync(powershellExecutionInput.PowershellCommand, powershellExecutionInput.TimeOut,
+                    powershellExecutionInput.ExecutionArchitecture, ExecutionContext.SYSTEM, powershellExecutionInput.IsUserInteractive, true, commandData);
+            }
+
+            return windowsPowershellExecutor.LaunchWindowsPowershellExecutorAsync(powershellExecutionInput);
+        }
+
+        public async Task<PowershellExecutionResult> ExecutePowershellAsync(string powershellCommand, int timeout)
+        {
+            var result = new PowershellExecutionResult { ExecutionStatus = ExecutionStatus.Failure };
+            try
+            {
+                var script = "& { " + powershellCommand + " } | ConvertTo-Json -Depth 2 -Compress";
+                var startInfo = new ProcessStartInfo
+                {
+                    FileName = helper.WindowsPowershellExecutorDefaultPath,
+                    Arguments = "-NoProfile -NonInteractive -ExecutionPolicy Bypass -EncodedCommand " + Convert.ToBase64String(Encoding.Unicode.GetBytes(script)),
+                    UseShellExecute = false,
+                    CreateNoWindow = true,
+                    RedirectStandardOutput = true,
+                    RedirectStandardError = true
+                };
+                using (var process = Process.Start(startInfo))
+                {
+                    var output = process.StandardOutput.ReadToEndAsync();
+                    if (await Task.WhenAny(output, Task.Delay(TimeSpan.FromSeconds(timeout))).ConfigureAwait(false) != output)
+                    {
+                        process.Kill();
+                        logger.LogError("PowerShell command did not finish within {Timeout} seconds", timeout);
+                        return result;
+                    }
+
+                    var json = (await output.ConfigureAwait(false)).Trim();
+                    if (json.Length > 0)
+                    {
+                        var token = JToken.Parse(json);
+                        foreach (var item in token is JArray array ? (IEnumerable<JToken>)array : new[] { token })
+                        {
+                            result.PsObjects.Add(new PSObject(item is JObject obj ? (object)obj.ToObject<Dictionary<string, object>>() : ((JValue)item).Value));
+                        }
+                    }
+
+                    result.ExecutionStatus = process.ExitCode == 0 ? ExecutionStatus.Success : ExecutionStatus.Failure;
+                }
+            }
+            catch (Exception ex)
+            {
+                logger.LogError(ex, "Failed to run PowerShell command");
+            }
+
+            return result;
+        }
+    }
+}

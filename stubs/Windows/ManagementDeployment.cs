@@ -1,0 +1,201 @@
+// Stand-in for the AppX deployment host (Windows.Management.Deployment.PackageManager): the package
+// (.appx/.msix, a zip) is read for its AppxManifest.xml identity and kept in this process's list
+// of installed packages; nothing is installed on the machine.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using System.Xml.Linq;
+using Windows.ApplicationModel;
+using Windows.Foundation;
+
+namespace Windows.Management.Deployment
+{
+    [Flags]
+    public enum DeploymentOptions : uint
+    {
+        None = 0x0,
+        ForceApplicationShutdown = 0x1,
+        DevelopmentMode = 0x2,
+        InstallAllResources = 0x20,
+        ForceTargetApplicationShutdown = 0x40,
+        RequiredContentGroupOnly = 0x100,
+        ForceUpdateFromAnyVersion = 0x40000,
+        RetainFilesOnFailure = 0x200000,
+        StageInPlace = 0x400000,
+    }
+
+    [Flags]
+    public enum RemovalOptions : uint
+    {
+        None = 0x0,
+        PreserveRoamableApplicationData = 0x80,
+        PreserveApplicationData = 0x1000,
+        DeferRemovalWhenPackagesAreInUse = 0x2000,
+        RemoveForAllUsers = 0x80000,
+    }
+
+    public enum DeploymentProgressState
+    {
+        Queued = 0,
+        Processing = 1,
+    }
+
+    public struct DeploymentProgress
+    {
+        public DeploymentProgressState state;
+        public uint percentage;
+    }
+
+    public sealed class DeploymentResult
+    {
+        public Guid ActivityId { get; } = Guid.NewGuid();
+
+        public string ErrorText { get; internal set; } = string.Empty;
+
+        public Exception ExtendedErrorCode { get; internal set; }
+    }
+
+    public class PackageManager
+    {
+        private static readonly List<Package> Installed = new List<Package>();
+
+        public IAsyncOperationWithProgress<DeploymentResult, DeploymentProgress> AddPackageAsync(Uri packageUri, IEnumerable<Uri> dependencyPackageUris, DeploymentOptions deploymentOptions)
+        {
+            return Deploy(() =>
+            {
+                foreach (var uri in (dependencyPackageUris ?? Enumerable.Empty<Uri>()).Append(packageUri))
+                {
+                    Install(ReadPackage(uri));
+                }
+            });
+        }
+
+        public IAsyncOperationWithProgress<DeploymentResult, DeploymentProgress> UpdatePackageAsync(Uri packageUri, IEnumerable<Uri> dependencyPackageUris, DeploymentOptions deploymentOptions)
+            => AddPackageAsync(packageUri, dependencyPackageUris, deploymentOptions);
+
+        public IAsyncOperationWithProgress<DeploymentResult, DeploymentProgress> RemovePackageAsync(string packageFullName, RemovalOptions removalOptions)
+        {
+            return Deploy(() =>
+            {
+                lock (Installed)
+                {
+                    if (Installed.RemoveAll(p => p.Id.FullName == packageFullName) == 0)
+                    {
+                        throw new InvalidOperationException($"Package {packageFullName} is not installed.");
+                    }
+                }
+            });
+        }
+
+        public IAsyncOperationWithProgress<DeploymentResult, DeploymentProgress> RegisterPackageByFullNameAsync(string mainPackageFullName, IEnumerable<string> dependencyPackageFullNames, DeploymentOptions deploymentOptions)
+        {
+            return Deploy(() =>
+            {
+                var missing = (dependencyPackageFullNames ?? Enumerable.Empty<string>()).Append(mainPackageFullName)
+                    .FirstOrDefault(name => FindPackages().All(p => p.Id.FullName != name));
+                if (missing != null)
+                {
+                    throw new InvalidOperationException($"Package {missing} is not staged.");
+                }
+            });
+        }
+
+        public IEnumerable<Package> FindPackages()
+        {
+            lock (Installed)
+            {
+                return Installed.ToList();
+            }
+        }
+
+        public IEnumerable<Package> FindPackages(string packageFamilyName) => FindPackages().Where(p => p.Id.FamilyName == packageFamilyName);
+
+        /// <summary>
+        /// Packages are not kept per user here: every user sees every package.
+        /// </summary>
+        public IEnumerable<Package> FindPackagesForUser(string userSecurityId) => FindPackages();
+
+        public IEnumerable<Package> FindPackagesForUser(string userSecurityId, string packageFamilyName) => FindPackages(packageFamilyName);
+
+        private static IAsyncOperationWithProgress<DeploymentResult, DeploymentProgress> Deploy(Action deployment)
+        {
+            try
+            {
+                deployment();
+                return new CompletedOperation<DeploymentResult, DeploymentProgress>(new DeploymentResult());
+            }
+            catch (Exception ex)
+            {
+                return new CompletedOperation<DeploymentResult, DeploymentProgress>(new DeploymentResult { ErrorText = ex.Message, ExtendedErrorCode = ex }, ex);
+            }
+        }
+
+        private static void Install(Package package)
+        {
+            lock (Installed)
+            {
+                Installed.RemoveAll(p => p.Id.FamilyName == package.Id.FamilyName);
+                Installed.Add(package);
+            }
+        }
+
+        private static Package ReadPackage(Uri packageUri)
+        {
+            using (var archive = ZipFile.OpenRead(packageUri.LocalPath))
+            {
+                var manifestEntry = archive.GetEntry("AppxManifest.xml") ?? throw new InvalidDataException("The package has no AppxManifest.xml.");
+                XDocument manifest;
+                using (var stream = manifestEntry.Open())
+                {
+                    manifest = XDocument.Load(stream);
+                }
+
+                var identity = manifest.Descendants().First(e => e.Name.LocalName == "Identity");
+                var version = System.Version.Parse((string)identity.Attribute("Version"));
+                var publisher = (string)identity.Attribute("Publisher");
+                var properties = manifest.Descendants().FirstOrDefault(e => e.Name.LocalName == "Properties");
+                return new Package
+                {
+                    Id = new PackageId
+                    {
+                        Name = (string)identity.Attribute("Name"),
+                        Publisher = publisher,
+                        PublisherId = PublisherId(publisher),
+                        Version = new PackageVersion { Major = (ushort)version.Major, Minor = (ushort)version.Minor, Build = (ushort)Math.Max(version.Build, 0), Revision = (ushort)Math.Max(version.Revision, 0) },
+                    },
+                    DisplayName = properties?.Elements().FirstOrDefault(e => e.Name.LocalName == "DisplayName")?.Value,
+                    IsFramework = string.Equals(properties?.Elements().FirstOrDefault(e => e.Name.LocalName == "Framework")?.Value, "true", StringComparison.OrdinalIgnoreCase),
+                    InstalledDate = DateTimeOffset.Now,
+                    InstalledPath = Path.GetDirectoryName(packageUri.LocalPath),
+                };
+            }
+        }
+
+        /// <summary>
+        /// The publisher id as Windows computes it: the first 8 bytes of the SHA-256 of the
+        /// publisher (UTF-16), in Crockford's base 32, 13 characters.
+        /// </summary>
+        private static string PublisherId(string publisher)
+        {
+            const string Alphabet = "0123456789abcdefghjkmnpqrstvwxyz";
+            byte[] hash;
+            using (var sha = SHA256.Create())
+            {
+                hash = sha.ComputeHash(Encoding.Unicode.GetBytes(publisher ?? string.Empty));
+            }
+
+            var bits = string.Concat(hash.Take(8).Select(b => Convert.ToString(b, 2).PadLeft(8, '0'))) + "0";
+            var id = new StringBuilder();
+            for (var i = 0; i < 65; i += 5)
+            {
+                id.Append(Alphabet[Convert.ToInt32(bits.Substring(i, 5), 2)]);
+            }
+
+            return id.ToString();
+        }
+    }
+}

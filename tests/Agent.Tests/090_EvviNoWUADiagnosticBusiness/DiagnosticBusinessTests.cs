@@ -1,0 +1,116 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using EvviNo.Hub.Device.Management.WinMock.Extensions;
+using EvviNo.Hub.Win32Agent.AppXBusiness.DI;
+using EvviNo.Hub.Win32Agent.DI;
+using EvviNo.WUA.Diagnostic.Business;
+using EvviNo.WUA.Diagnostic.Business.DeviceStatus.State;
+using EvviNo.WUA.Diagnostic.Business.LogAggregator;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Win32;
+using VELVEREN.Win32.Agent.Entity.Diagnostic.Enums;
+using VELVEREN.Win32.Agent.Entity.Diagnostic.Request;
+using VELVEREN.Win32.Agent.Entity.Diagnostic.Response;
+using VELVEREN.Win32.Unified.Diagnostic;
+using VELVEREN.Win32.Utilities.DI;
+using Xunit;
+
+namespace Agent.Tests.WuaDiagnosticBusiness
+{
+    /// <summary>
+    /// The diagnostic business as the agent registers it (AddDiagnosticBusiness on top of the
+    /// utilities); the device is Mono's registry.
+    /// </summary>
+    public class DiagnosticBusinessTests : IDisposable
+    {
+        private const string TestKey = @"SOFTWARE\LANVAREN\AgentTests\Diagnostics";
+        private readonly RegistryKey baseKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "diag-tests-" + Guid.NewGuid().ToString("N"));
+
+        public void Dispose()
+        {
+            baseKey.DeleteSubKeyTree(TestKey, false);
+            if (Directory.Exists(folder))
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        private class AgentState : IState
+        {
+            public Status Get() => new Status
+            {
+                Name = "Agent",
+                Messages = { ["Service"] = new List<StatusMessage> { new StatusMessage { Text = "Running <ok>" }, new StatusMessage { Text = "https://help.test/agent", MessageType = MessageType.Link } } }
+            };
+        }
+
+        private static IServiceProvider Services()
+        {
+            var services = new ServiceCollection()
+                .AddLogging()
+                .AddWin32UtilitiesCore()
+                .AddDeviceManagement()
+                .AddDiagnosticBusiness()
+                .AddTransient<IState, AgentState>()
+                .BuildServiceProvider();
+            ServiceProviderHandle.ServiceProvider = services;
+            return services;
+        }
+
+        [Fact]
+        public void CreateDeviceStatusReport_WritesTheStatusOfEveryStateAsHtml()
+        {
+            var handler = Services().GetRequiredService<IDiagnosticHandler>();
+
+            var path = handler.CreateDeviceStatusReport("HubStatus.html", folder);
+
+            Assert.Equal(Path.Combine(folder, "HubStatus.html"), path);
+            var html = File.ReadAllText(path);
+            Assert.Contains("<h2>Agent</h2>", html);
+            Assert.Contains("<th>Service</th><td>Running &lt;ok&gt;<br/><a href=\"https://help.test/agent\">", html);
+        }
+
+        [Fact]
+        public void AggregateLogs_ZipsTheRequestedRegistryKeys()
+        {
+            using (var key = baseKey.CreateSubKey(TestKey))
+            {
+                key.SetValue("Mode", "Diagnose");
+            }
+
+            var aggregator = Services().GetRequiredService<IAggregator>();
+            var option = new DiagnosticsOption
+            {
+                LogRequest = new LogRequest { PackageType = PackageType.Hub },
+                Packages =
+                {
+                    new Package
+                    {
+                        Name = "Hub",
+                        PackageItems = { new PackageItem { Name = "Settings", Id = "1", RegistryKeys = { new VELVEREN.Win32.Agent.Entity.Diagnostic.Request.RegistryKey { Hive = HiveType.HKLM, SubKey = TestKey, Win64 = true } } } }
+                    }
+                }
+            };
+
+            var zip = aggregator.AggregateLogs(option, false);
+
+            Assert.EndsWith(".zip", zip);
+            using (var archive = ZipFile.OpenRead(zip))
+            {
+                var entry = archive.Entries.Single(e => e.FullName.Replace('\\', '/').StartsWith("Hub/Settings/"));
+                using (var reader = new StreamReader(entry.Open()))
+                {
+                    var content = reader.ReadToEnd();
+                    Assert.Contains("Diagnostics", content);
+                    Assert.Contains("Diagnose", content);
+                }
+            }
+
+            File.Delete(zip);
+        }
+    }
+}
