@@ -1,6 +1,8 @@
 using System;
 using System.Windows.Forms;
 using EvviNo.Hub.Logging;
+using EvviNo.Hub.Device.Management.WinMock.Extensions;
+using EvviNo.Hub.Win32Agent.DI;
 using Microsoft.Extensions.DependencyInjection;
 using VELVEREN.Win32.Utilities;
 using VELVEREN.Win32.Utilities.DI;
@@ -24,6 +26,7 @@ namespace CertificateWinForm
             serviceCollection.AddSingleton<IFileSystemWrapper, FileSystemWrapper>();
             serviceCollection.AddSingleton<IHelperInternal, HelperInternal>();
             serviceCollection.AddSingleton<IHelper, Helper>();
+            serviceCollection.AddWin32UtilitiesCore().AddDeviceManagement();
             serviceCollection.ConfigureLogger();
             using (var serviceProvider = serviceCollection.BuildServiceProvider())
             {

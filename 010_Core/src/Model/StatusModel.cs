@@ -55,5 +55,10 @@ namespace Core.Model
 
         // App prompt extras
         PENDING_LOGOUT = 11,
+
+        // Baseline results
+        Applied = 12,
+
+        Failed = 13,
     }
 }

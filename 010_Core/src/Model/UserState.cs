@@ -7,6 +7,8 @@ namespace Core.Model
     {
         Unknown,
         Active,
-        Inactive
+        Inactive,
+        LoggedIn,
+        Enrolled
     }
 }

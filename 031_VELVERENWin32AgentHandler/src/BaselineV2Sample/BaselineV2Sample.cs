@@ -2,7 +2,7 @@ using VELVEREN.Win32.BaselineGPO.Interface;
 using VELVEREN.Win32.Utilities.Samples;
 using Microsoft.Extensions.Logging;
 using System.Threading.Tasks;
-using EvviNo.Hub.Common.Constants;
+using static EvviNo.Hub.Common.Constants;
 
 namespace VELVEREN.Win32.AgentHandler.BaselineV2Sample
 {

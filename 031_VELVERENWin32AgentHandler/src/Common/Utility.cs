@@ -1,9 +1,6 @@
 using VELVEREN.Win32.Agent.Entity;
-using VELVEREN.Win32.Agent.Entity.Application;
-using VELVEREN.Win32.Agent.Entity.Hardware.DiskEncryption;
 using VELVEREN.Win32.Agent.Entity.Sample;
 using VELVEREN.Win32.AgentHandler.Interrogator;
-using VELVEREN.Win32.AgentHandler.Interrogator.Security;
 using Microsoft.Extensions.Logging;
 using Microsoft.Win32;
 using System.Collections.Generic;

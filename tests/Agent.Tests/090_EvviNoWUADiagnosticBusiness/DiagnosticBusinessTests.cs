@@ -11,11 +11,14 @@ using EvviNo.WUA.Diagnostic.Business.DeviceStatus.State;
 using EvviNo.WUA.Diagnostic.Business.LogAggregator;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Win32;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using VELVEREN.Win32.Agent.Entity.Diagnostic.Enums;
 using VELVEREN.Win32.Agent.Entity.Diagnostic.Request;
 using VELVEREN.Win32.Agent.Entity.Diagnostic.Response;
 using VELVEREN.Win32.Unified.Diagnostic;
 using VELVEREN.Win32.Utilities.DI;
+using VELVEREN.Win32.Utilities.GenericHelper;
 using Xunit;
 
 namespace Agent.Tests.WuaDiagnosticBusiness
@@ -27,7 +30,7 @@ namespace Agent.Tests.WuaDiagnosticBusiness
     public class DiagnosticBusinessTests : IDisposable
     {
         private const string TestKey = @"SOFTWARE\LANVAREN\AgentTests\Diagnostics";
-        private readonly RegistryKey baseKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
+        private readonly Microsoft.Win32.RegistryKey baseKey = Microsoft.Win32.RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
         private readonly string folder = Path.Combine(Path.GetTempPath(), "diag-tests-" + Guid.NewGuid().ToString("N"));
 
         public void Dispose()
@@ -48,12 +51,30 @@ namespace Agent.Tests.WuaDiagnosticBusiness
             };
         }
 
+        /// <summary>
+        /// The agent helper as far as these paths read it (running as the user, not as system);
+        /// any other member throws.
+        /// </summary>
+        private class HelperStandIn : RealProxy
+        {
+            public HelperStandIn() : base(typeof(IHelper)) { }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                return call.MethodName == "get_" + nameof(IHelper.IsSystemContext)
+                    ? new ReturnMessage(false, null, 0, call.LogicalCallContext, call)
+                    : new ReturnMessage(new NotSupportedException(call.MethodName), call);
+            }
+        }
+
         private static IServiceProvider Services()
         {
             var services = new ServiceCollection()
                 .AddLogging()
                 .AddWin32UtilitiesCore()
                 .AddDeviceManagement()
+                .AddSingleton((IHelper)new HelperStandIn().GetTransparentProxy())
                 .AddDiagnosticBusiness()
                 .AddTransient<IState, AgentState>()
                 .BuildServiceProvider();
@@ -101,7 +122,7 @@ namespace Agent.Tests.WuaDiagnosticBusiness
             Assert.EndsWith(".zip", zip);
             using (var archive = ZipFile.OpenRead(zip))
             {
-                var entry = archive.Entries.Single(e => e.FullName.Replace('\\', '/').StartsWith("Hub/Settings/"));
+                var entry = archive.Entries.Single(e => e.FullName.Replace('\\', '/').EndsWith("/Settings/RegistryExport.txt"));
                 using (var reader = new StreamReader(entry.Open()))
                 {
                     var content = reader.ReadToEnd();

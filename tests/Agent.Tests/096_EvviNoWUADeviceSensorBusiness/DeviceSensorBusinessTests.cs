@@ -5,6 +5,7 @@ using System.Net;
 using System.Reactive.Subjects;
 using System.Threading;
 using System.Threading.Tasks;
+using CustomQueryDetailModel = Core.Model.CustomQueryDetailModel;
 using Core.Provider;
 using EvviNo.Hub.Win32Agent.DI;
 using EvviNo.WUA.DeviceSensor.Business;
@@ -13,7 +14,8 @@ using EvviNo.WUA.DeviceSensor.Business.DI;
 using EvviNo.WUA.DeviceSensor.Business.Interfaces;
 using EvviNo.Hub.Device.Management.WinMock.Extensions;
 using Microsoft.Extensions.DependencyInjection;
-using Microsoft.Win32;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using Newtonsoft.Json.Linq;
 using VELVEREN.Win32.Agent.Entity;
 using VELVEREN.Win32.Agent.Entity.DeviceSensors;
@@ -21,42 +23,33 @@ using VELVEREN.Win32.Agent.Entity.Interrogator.CustomQuery;
 using VELVEREN.Win32.Unified.API;
 using VELVEREN.Win32.Unified.Handlers;
 using VELVEREN.Win32.Utilities;
+using VELVEREN.Win32.Utilities.GenericHelper;
 using Xunit;
 
 namespace Agent.Tests.WuaDeviceSensorBusiness
 {
     /// <summary>
-    /// The device sensor business as the agent registers it; the server name and the sensor
-    /// registry keys live in Mono's registry, the server is a recording API wrapper.
+    /// The device sensor business as the agent registers it; the sensor registry keys live in
+    /// Mono's registry, the server is a recording API wrapper.
     /// </summary>
-    public class DeviceSensorBusinessTests : IDisposable
+    public class DeviceSensorBusinessTests
     {
-        private const string ConsoleSettings = @"SOFTWARE\LANVAREN\BEACON\CONSOLE SETTINGS";
         private const string UserSid = "S-1-5-21-1000";
-        private readonly RegistryKey baseKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
-        private readonly object previousServer;
 
-        public DeviceSensorBusinessTests()
+        /// <summary>
+        /// The agent helper as far as the sample gateway reads it (the server name); any other
+        /// member throws.
+        /// </summary>
+        private class HelperStandIn : RealProxy
         {
-            using (var key = baseKey.CreateSubKey(ConsoleSettings))
-            {
-                previousServer = key.GetValue("Server");
-                key.SetValue("Server", "uem.test");
-            }
-        }
+            public HelperStandIn() : base(typeof(IHelper)) { }
 
-        public void Dispose()
-        {
-            using (var key = baseKey.CreateSubKey(ConsoleSettings))
+            public override IMessage Invoke(IMessage msg)
             {
-                if (previousServer == null)
-                {
-                    key.DeleteValue("Server", false);
-                }
-                else
-                {
-                    key.SetValue("Server", previousServer);
-                }
+                var call = (IMethodCallMessage)msg;
+                return call.MethodName == nameof(IHelper.GetServerName)
+                    ? new ReturnMessage("uem.test", null, 0, call.LogicalCallContext, call)
+                    : new ReturnMessage(new NotSupportedException(call.MethodName), call);
             }
         }
 
@@ -134,6 +127,7 @@ namespace Agent.Tests.WuaDeviceSensorBusiness
                 .AddLogging()
                 .AddWin32UtilitiesCore()
                 .AddDeviceManagement()
+                .AddSingleton((IHelper)new HelperStandIn().GetTransparentProxy())
                 .AddSingleton<IUnifiedHandler>(new Device())
                 .AddSingleton<ISensorUserContextProvider>(new UserContext())
                 .AddSingleton<ICustomQueryProvider>(sp => null);

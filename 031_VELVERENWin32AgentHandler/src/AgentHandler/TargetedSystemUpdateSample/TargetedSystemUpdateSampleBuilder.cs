@@ -11,7 +11,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 using EvviNo.Hub.HubApi.TargetedUpdates;
 using EvviNo.Hub.Win32Agent.ClientCommunication.Client;
-using EvviNo.Hub.Win32Agent.ClientCommunication.Constants;
 
 namespace AgentHandler.TargetedSystemUpdateSample
 {

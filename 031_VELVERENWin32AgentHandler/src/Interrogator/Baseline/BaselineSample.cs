@@ -1,6 +1,5 @@
 using VELVEREN.Win32.Agent.Entity.Sample;
 using VELVEREN.Win32.AgentHandler.Common;
-using VELVEREN.Win32.AgentHandler.Common.Interfaces;
 using VELVEREN.Win32.AgentHandler.Interrogator;
 using VELVEREN.Win32.AgentHandler.Interrogator.Baseline;
 using VELVEREN.Win32.BaselineGPO.Interface;

@@ -13,6 +13,6 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator.Bios
         string AttributeName { get; set; }
         string CurrentValue { get; set; }
         string CurrentValueDescription { get; set; }
-        IList<(string display, string real)> PossibleValues { get; set; }
+        IList<(string Description, string Value)> PossibleValues { get; set; }
     }
 }

@@ -1,10 +1,7 @@
 using System;
 using System.Threading.Tasks;
 
-using VELVEREN.Win32.AgentHandler.Interrogator.Bios.WarrantyExpiration;
-using VELVEREN.Win32.Interrogator.Common.InteropWrapper.Bios;
 
-using EvviNo.Hub.Win32Agent.Common.Collections.Concurrent;
 
 namespace VELVEREN.Win32.AgentHandler.Interrogator.Bios
 {

@@ -40,7 +40,7 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator.Bios
         /// Each entry pairs an enumeration name with a value; a null value means that limit is left
         /// unset.
         /// </summary>
-        Task<bool> SetCustomChargeLimitsAsync((string EnumType, int? Value)[] chargeLimits, string password);
+        Task<bool> SetCustomChargeLimitsAsync((string primaryStart, int? startLimit)[] chargeLimits, string password);
 
         /// <summary>
         /// Keys name the schedule entries; each array holds that entry's numeric fields.

@@ -7,7 +7,6 @@ using System.Globalization;
 using System.Linq;
 using System.Management;
 using System.Threading.Tasks;
-using EvviNo.Hub.Device.Management.Core;
 using EvviNo.Hub.Device.Management.Models;
 using EvviNo.Hub.Logging;
 

@@ -1,6 +1,5 @@
 using LanvaRen.UEM.SamplesDataModel.BitLocker;
 using Core.Business;
-using Core.MasterData;
 using Core.Model;
 using Google.Protobuf.WellKnownTypes;
 using Microsoft.Extensions.Logging;
@@ -75,7 +74,7 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator.Bitlocker
         /// Precision factor 0 asks for whole-number percentages, which GetEncryptionPercentage
         /// below then multiplies by 100.
         /// </summary>
-        public (ConversionStatusType conversionStatus, int encryptionPercentage) GetConversionStatus(IEncryptableVolume encryptableVolume)
+        public (ConversionStatusType Type, int Status) GetConversionStatus(IEncryptableVolume encryptableVolume)
         {
             (uint returnValue, uint conversionStatus, uint encryptionFlag, uint encryptionPercentage, uint wipingStatus, uint wipingPercentage) = encryptableVolume.GetConversionStatus(0u);
             logger.LogInformation("MMI call Result. MethodName:GetConversionStatus; ReturnValue:{ReturnValue}; PrecisionFactor:{PrecisionFactor}; ConversionStatus:{ConversionStatus}; EncryptionFlags:{EncryptionFlags}; EncryptionPercentage:{EncryptionPercentage};", returnValue, 0, conversionStatus, encryptionFlag, encryptionPercentage);

@@ -1,4 +1,3 @@
-using Core.MasterData;
 using Microsoft.Extensions.Logging;
 using System;
 using System.Collections.Generic;

@@ -6,8 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Threading.Tasks;
-using EvviNo.Hub.Device.Management.Core;
-using EvviNo.Hub.Device.Management.Sample.Interrogator;
 
 #nullable enable
 namespace VELVEREN.Win32.AgentHandler.Interrogator.Oem

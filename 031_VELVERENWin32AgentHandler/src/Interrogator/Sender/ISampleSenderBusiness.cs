@@ -1,6 +1,5 @@
 using VELVEREN.Win32.Agent.Entity;
 using VELVEREN.Win32.Agent.Entity.Sample;
-using VELVEREN.Win32.Agent.Entity.Sender;
 
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -17,6 +17,7 @@ using EvviNo.Hub.Win32Agent.Common.Rest;
 using VELVEREN.Win32.Unified.Rest;
 using Microsoft.Extensions.DependencyInjection;
 using VELVEREN.Win32.Unified.Handlers;
+using SampleType = VELVEREN.Win32.Agent.Entity.SampleType;
 
 namespace VELVEREN.Win32.AgentHandler.Interrogator.Sender
 {

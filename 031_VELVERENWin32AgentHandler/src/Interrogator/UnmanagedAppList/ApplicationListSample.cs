@@ -3,7 +3,6 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator.UnmanagedAppList
     using Agent.Entity;
     using Agent.Entity.Sample;
     using AgentHandler.Common;
-    using VELVEREN.Win32.AgentHandler.Interrogator.HardwareInformation;
     using VELVEREN.Win32.Unified.Helper;
     using VELVEREN.Win32.Utilities.ApplicationDetailsProvider;
     using VELVEREN.Win32.Utilities.Extensions;

@@ -1,5 +1,4 @@
 using VELVEREN.Win32.AgentHandler.Common;
-using VELVEREN.Win32.AgentHandler.Interrogator.DeviceComplianceStatus;
 using VELVEREN.Win32.Utilities.FeatureHelper;
 using Microsoft.Extensions.Logging;
 using System;

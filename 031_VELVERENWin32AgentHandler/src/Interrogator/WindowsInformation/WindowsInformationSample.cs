@@ -22,9 +22,7 @@ using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
-using EvviNo.Hub.Device.Management.Extensions.Models;
 using EvviNo.Hub.Device.Management.Models;
-using EvviNo.Hub.Device.Management.Windows.Models;
 
 namespace VELVEREN.Win32.AgentHandler.Interrogator.WindowsInformation
 {

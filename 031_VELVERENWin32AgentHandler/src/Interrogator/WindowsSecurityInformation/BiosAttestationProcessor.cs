@@ -12,7 +12,6 @@ using VELVEREN.Win32.Utilities.NetworkHelper;
 using VELVEREN.Win32.Utilities.Powershell;
 using System.Linq;
 using System.Threading.Tasks;
-using EvviNo.Hub.Common.Utilities;
 using AgentHandler;
 using LanvaRen.UEM.Microsoft.DependencyInjection.Extensions;
 using VELVEREN.Win32.Agent.Entity.DeviceSensors;

@@ -3,7 +3,6 @@ using LanvaRen.UEM.DeviceSampling.Models;
 using LanvaRen.UEM.DeviceSampling.Models.V2;
 using LanvaRen.UEM.DeviceSampling.Models.V2.TargetedSystemUpdates;
 using LanvaRen.UEM.Microsoft.DependencyInjection.Extensions;
-using LanvaRen.UEM.Microsoft.DependencyInjection.Extensions.Models;
 using LanvaRen.UEM.TimeWindow.Services;
 using VELVEREN.Win32.Agent.Entity;
 using VELVEREN.Win32.AgentHandler;
@@ -22,7 +21,6 @@ using VELVEREN.Win32.AgentHandler.Interrogator.WindowsSecurityInformation;
 using VELVEREN.Win32.AgentHandler.WindowsUpdates;
 using VELVEREN.Win32.AgentHandler.WindowsUpdates.DataSources;
 using VELVEREN.Win32.BaselineGPO.PolicyCompliance;
-using VELVEREN.Win32.ClientCommunication;
 using VELVEREN.Win32.Utilities;
 using VELVEREN.Win32.Utilities.GenericHelper;
 using VELVEREN.Win32.Utilities.Samples;
@@ -32,7 +30,6 @@ using VELVEREN.Win32.Unified.Rest;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
 using EvviNo.Hub.Win32Agent.ClientCommunication.Client;
-using EvviNo.Hub.Win32Agent.ClientCommunication.Constants;
 
 namespace EvviNo.Hub.Win32Agent.DI
 {

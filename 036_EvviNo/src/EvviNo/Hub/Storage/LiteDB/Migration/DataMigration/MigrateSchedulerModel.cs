@@ -27,7 +27,7 @@ namespace EvviNo.Hub.Storage.LiteDB.Migration.DataMigration
 			{
 				var liteCollection = Get();
 
-				return liteCollection.Count() > 0 && liteCollection.FindAll().First().ContainsKey(nameof(EntityModel.SchedulerModel.ActionAndContext)) && !liteCollection.FindAll().First().ContainsKey(nameof(EntityModel.SchedulerModel.Uuid));
+				return liteCollection.Count() > 0 && liteCollection.FindAll().First().ContainsKey(nameof(EntityModel.SchedulerModel.ActionAndContext)) && !liteCollection.FindAll().First().ContainsKey(nameof(SchedulerModel.Uuid));
 			}
 			catch (Exception e)
 			{
