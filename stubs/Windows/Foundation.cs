@@ -24,6 +24,8 @@ namespace Windows.Foundation
 
     public interface IAsyncOperation<TResult>
     {
+        uint Id { get; }
+
         AsyncOperationCompletedHandler<TResult> Completed { get; set; }
 
         AsyncStatus Status { get; }
@@ -35,6 +37,8 @@ namespace Windows.Foundation
 
     public interface IAsyncOperationWithProgress<TResult, TProgress>
     {
+        uint Id { get; }
+
         AsyncOperationWithProgressCompletedHandler<TResult, TProgress> Completed { get; set; }
 
         AsyncOperationProgressHandler<TResult, TProgress> Progress { get; set; }
@@ -52,6 +56,7 @@ namespace Windows.Foundation
     /// </summary>
     internal sealed class CompletedOperation<TResult, TProgress> : IAsyncOperation<TResult>, IAsyncOperationWithProgress<TResult, TProgress>
     {
+        private static int lastId;
         private readonly TResult result;
 
         public CompletedOperation(TResult result, Exception error = null)
@@ -60,6 +65,8 @@ namespace Windows.Foundation
             ErrorCode = error;
             Status = error == null ? AsyncStatus.Completed : AsyncStatus.Error;
         }
+
+        public uint Id { get; } = (uint)Interlocked.Increment(ref lastId);
 
         public AsyncStatus Status { get; }
 

@@ -155,7 +155,7 @@ namespace Windows.Management.Deployment
                 }
 
                 var identity = manifest.Descendants().First(e => e.Name.LocalName == "Identity");
-                var version = System.Version.Parse((string)identity.Attribute("Version"));
+                var version = global::System.Version.Parse((string)identity.Attribute("Version"));
                 var publisher = (string)identity.Attribute("Publisher");
                 var properties = manifest.Descendants().FirstOrDefault(e => e.Name.LocalName == "Properties");
                 return new Package

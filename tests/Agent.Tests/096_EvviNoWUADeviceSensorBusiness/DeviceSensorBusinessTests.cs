@@ -167,7 +167,7 @@ namespace Agent.Tests.WuaDeviceSensorBusiness
 
             Assert.Equal(
                 new[] { CustomQueryEvent.AfterLogin, CustomQueryEvent.Locked, CustomQueryEvent.Unlocked, CustomQueryEvent.BeforeLogoff },
-                facade.Evaluated.Select(e => e.Event));
+                facade.Evaluated.Select(e => e.Event).ToArray());
             Assert.All(facade.Evaluated, e => Assert.Equal((UserSid, false), (e.UserSid, e.DeviceContextOnly)));
         }
 

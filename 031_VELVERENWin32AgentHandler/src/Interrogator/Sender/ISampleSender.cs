@@ -12,7 +12,7 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator.Sender
         /// <summary>
         /// Sends a sample result as requested through the Hub's URL.
         /// </summary>
-        Task<(bool isSuccessful, string exceptionString)> SendSampleAsync(SampleType sampleType, object sampleJobObject);
+        Task<(bool isSuccessful, string sampleHash)> SendSampleAsync(SampleType sampleType, object sampleJobObject);
 
         /// <summary>
         /// Sends a sample result as requested through the Hub's URL.

@@ -3,6 +3,7 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator.UnmanagedAppList
     using Agent.Entity;
     using Agent.Entity.Sample;
     using AgentHandler.Common;
+    using Agent.Entity.ApplicationDetails;
     using VELVEREN.Win32.Unified.Helper;
     using VELVEREN.Win32.Utilities.ApplicationDetailsProvider;
     using VELVEREN.Win32.Utilities.Extensions;
