@@ -5,7 +5,6 @@ using VELVEREN.Win32.Agent.Entity.SingleAppMode;
 using VELVEREN.Win32.Utilities;
 using EvviNo.Hub.Common;
 using EvviNo.Hub.Device.Management.Providers;
-using EvviNo.Hub.Device.Management.Win;
 using EvviNo.Hub.Logging;
 using EvviNo.Hub.Win32Agent.DI;
 using Microsoft.Extensions.Logging;

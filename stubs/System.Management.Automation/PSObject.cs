@@ -14,6 +14,9 @@ namespace System.Management.Automation
         public object BaseObject { get; }
 
         public PSMemberInfoCollection Properties { get; }
+
+        /// <summary>The wrapped object's members; its properties are the members the callers read.</summary>
+        public PSMemberInfoCollection Members => Properties;
     }
 
     public class PSMemberInfoCollection

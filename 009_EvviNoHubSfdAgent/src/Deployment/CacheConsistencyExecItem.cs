@@ -20,7 +20,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
         public IDeploymentObjectCache DeploymentObjectCache { get; set; }
 
-        public override async Task<(uint Code, uint Result, bool Success)> ExecuteAsync(
+        public override async Task<(uint, uint, bool)> ExecuteAsync(
           CancellationToken cancellationToken)
         {
             await Task.Yield();

@@ -42,7 +42,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
         public IRuleEvaluator RuleEvaluator { get; set; }
 
-        public override async Task<(uint Code, uint Result, bool Success)> ExecuteAsync(
+        public override async Task<(uint, uint, bool)> ExecuteAsync(
           CancellationToken cancellationToken)
         {
             try

@@ -69,7 +69,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 await this.ExecuteAsync(true, CancellationToken.None).SuppressContextFlow();
             }
         }
-        public override async Task<(uint exitCode, uint executionStatus, bool rebootRequired)> ExecuteAsync(CancellationToken cancellationToken)
+        public override async Task<(uint, uint, bool)> ExecuteAsync(CancellationToken cancellationToken)
         {
             try
             {

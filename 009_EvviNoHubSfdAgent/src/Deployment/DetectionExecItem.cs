@@ -44,7 +44,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
         private bool IsDependency => !ExecutionRecord.RootManifestId.IsEmpty() &&
             ExecutionRecord.ManifestId != ExecutionRecord.RootManifestId;
 
-        public override async Task<(uint result, uint status, bool success)> ExecuteAsync(
+        public override async Task<(uint, uint, bool)> ExecuteAsync(
             CancellationToken cancellationToken)
         {
             try

@@ -22,7 +22,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
         public IDeploymentObjectCache DeploymentObjectCache { get; set; }
 
-        public override async Task<(uint Result, uint RetryControl, bool ExecSuccessful)> ExecuteAsync(CancellationToken cancellationToken)
+        public override async Task<(uint, uint, bool)> ExecuteAsync(CancellationToken cancellationToken)
         {
             DeploymentState deploymentState = ExecutionRecord.GetState();
             ExStatus.ReasonCode = ExReasonCode.Downloading;

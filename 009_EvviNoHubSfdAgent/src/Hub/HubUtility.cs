@@ -16,6 +16,7 @@ using EvviNo.Hub.SfdAgent.Security;
 
 using EvviNo.Hub.HubApi;
 using EvviNo.Hub.HubApi.Apps;
+using EvviNo.Hub.HubApi.TargetedUpdates;
 
 using EvviNo.Hub.Sdk.ClientPlatform.Api;
 using EvviNo.Hub.Sdk.ClientPlatform.Client;

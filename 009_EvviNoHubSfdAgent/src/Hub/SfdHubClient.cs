@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using Google.Protobuf;
 using EvviNo.Hub.Sdk.ClientPlatform.Api;
 using EvviNo.Hub.Sdk.ClientPlatform.Client;
+using EvviNo.Hub.Sdk.ClientPlatform.Client.Core;
 using EvviNo.Hub.Sdk.ClientPlatform.CommonUtilities;
 using EvviNo.Hub.SfdAgent.Common;
 using EvviNo.Hub.SfdAgent.Configuration;

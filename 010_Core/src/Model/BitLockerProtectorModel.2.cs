@@ -53,6 +53,8 @@ namespace Core.Model
     {
         User,
         Active,
-        PendingRemoval
+        PendingRemoval,
+        Added,
+        NotYetUploaded
     }
 }

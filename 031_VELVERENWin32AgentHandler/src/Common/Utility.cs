@@ -89,7 +89,7 @@ namespace VELVEREN.Win32.AgentHandler.Common
             return buffer;
         }
 
-        public static byte[] AddHeaderToSample(List<byte> sample, InterrogatorEnumerations interrogator)
+        public static byte[] AddHeaderToSample(this List<byte> sample, InterrogatorEnumerations interrogator)
         {
             byte[] retBuf = new byte[sample.Count + 18];
             // The size written into the header is the full length including the 18 header bytes.

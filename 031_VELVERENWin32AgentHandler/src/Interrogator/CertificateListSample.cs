@@ -374,16 +374,16 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator
             switch (certificateStore.ToUpperInvariant())
             {
                 case "MY":
-                    return CertificateStore.My;
+                    return CertificateStore.Personal;
 
                 case "ROOT":
-                    return CertificateStore.Root;
+                    return CertificateStore.TrustedRoot;
 
                 case "CA":
-                    return CertificateStore.Ca;
+                    return CertificateStore.Intermediate;
 
                 case "TRUSTEDPUBLISHER":
-                    return CertificateStore.TrustedPublisher;
+                    return CertificateStore.TrustedPublishers;
 
                 case "TRUSTEDPEOPLE":
                     return CertificateStore.TrustedPeople;

@@ -19,6 +19,7 @@ using VELVEREN.Win32.Agent.Entity.Sample;
 using VELVEREN.Win32.AgentHandler.Common;
 using EvviNo.Hub.Logging;
 using Google.Protobuf;
+using SampleType = VELVEREN.Win32.Agent.Entity.SampleType;
 
 namespace VELVEREN.Win32.AgentHandler.Interrogator
 {
@@ -277,7 +278,7 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator
             var encryptionSampleBinaryPayload = await GetSampleAsync().ConfigureAwait(false);
             if(encryptionSampleBinaryPayload.Count > 0)
             {
-                var sampleType = isDdpStatusSupported ? InterrogatorEnumerations.DiskEncryptionV2Sample : InterrogatorEnumerations.DiskEncryptionSample; //v2 sample for DDPE support
+                var sampleType = isDdpStatusSupported ? InterrogatorEnumerations.DiskEncryptionSampleV2 : InterrogatorEnumerations.DiskEncryption; //v2 sample for DDPE support
                 sampleMessageEntity.SampleMessage = Utility.AddHeaderToSample(encryptionSampleBinaryPayload, sampleType);
             }
             else

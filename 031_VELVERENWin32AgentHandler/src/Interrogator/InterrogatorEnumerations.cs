@@ -36,7 +36,8 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator
         ApplicationListV6 = 155,
         WindowsSecurityInformationSampleV4 = 156,
         WindowsSecurityInformationSampleV5 = 159,
-        WindowsSecurityInformationSampleV6 = 160
+        WindowsSecurityInformationSampleV6 = 160,
+        ApplicationListSampleV7 = 161
     }
 
     /// <summary>

@@ -167,7 +167,7 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator
                 var response = await this.powershellExecutionHelper
                     .ExecutePowershellCommandAsync(
                         GetWindowsServerFeaturePSCmd,
-                        expectedTotalExecutionSeconds: 300,
+                        timeout: 300,
                         executionArchitecture: ExecutionArchitecture.x64,
                         executionContext: VELVEREN.Win32.Agent.Entity.DeviceSensors.ExecutionContext.System)
                     .ConfigureAwait(false);

@@ -350,6 +350,7 @@ namespace VELVEREN.Win32.Utilities
         LoggedOn = SessionChange_Logon,
         LoggingOff = SessionChange_Logoff,
         MachineSessionLocked = SessionChange_Lock,
-        MachineSessionUnlocked = SessionChange_Lock + 1
+        MachineSessionUnlocked = SessionChange_Lock + 1,
+        Post_Uninstallation = 18
     }
 }

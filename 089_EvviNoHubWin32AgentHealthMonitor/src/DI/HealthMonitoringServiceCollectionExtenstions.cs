@@ -16,6 +16,8 @@ using EvviNo.Hub.Win32Agent.HealthMonitoring.Common.Wrapper.Interface;
 using EvviNo.Hub.Win32Agent.HealthMonitoringServiceBusiness.Implementation;
 using EvviNo.Hub.Win32Agent.HealthMonitoringServiceBusiness.Interface;
 using EvviNo.Hub.Win32Agent.HealthMonitoringServiceBusiness.TaskSchedulerJob;
+using IRegistryHelper = EvviNo.Hub.Win32Agent.HealthMonitoring.Common.RegistryHelper.IRegistryHelper;
+using RegistryHelper = EvviNo.Hub.Win32Agent.HealthMonitoring.Common.RegistryHelper.RegistryHelper;
 
 namespace EvviNo.Hub.Win32Agent.HealthMonitoringServiceBusiness.DI
 {

@@ -285,7 +285,7 @@ namespace EvviNo.Hub.Win32Agent.HealthMonitoringServiceBusiness.Implementation
                 var serviceHandle = OpenService(scmHandle, serviceName, ServiceRights.QueryStatus);
                 if (serviceHandle == IntPtr.Zero)
                 {
-                    return ServiceInstallState.Uninstalled;
+                    return ServiceInstallState.NotInstalled;
                 }
                 try
                 {

@@ -71,7 +71,7 @@ namespace EvviNo.Hub.Win32Agent.HealthMonitoringServiceBusiness.Implementation
                     // Prevent agent start during update, or if msi running
                     var isMsiRunning =
                         registryManager.GetValue(Constants.UpgradeCheckRegistryPath, Constants.Upgrade, false);
-                    var isUpdateRunning = updateContext.State >= UpdateSequenceState.UnInstallInProgressAfterSafeMode ||
+                    var isUpdateRunning = updateContext.State >= UpdateState.Executing ||
                         isMsiRunning;
 
                     logger.LogDebug("Upgrade status : {updateState}, msi running: {msiRunning}", updateContext.State, isMsiRunning);

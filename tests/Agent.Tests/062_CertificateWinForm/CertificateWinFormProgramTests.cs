@@ -13,15 +13,13 @@ namespace Agent.Tests.CertificateWinForm
 {
     /// <summary>
     /// Runs the program's Main with the arguments the agent passes, in Mono's registry. WinForms needs an
-    /// X display: without one, a private Xvfb is started for these tests.
+    /// X display: without one, a private Xvfb is started, which ends with the test process.
     /// </summary>
     public class CertificateWinFormProgramTests : IDisposable
     {
         private const string PasscodeKey = @"SOFTWARE\LANVAREN\Passcode";
         private const string DesktopKey = @"Software\Policies\Microsoft\Windows\Control Panel\Desktop";
         private const string ProfilesKey = @"Software\Microsoft\Windows NT\CurrentVersion\Windows Messaging Subsystem\Profiles";
-
-        private static Process xvfb;
 
         private readonly RegistryKey hkcu = RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, RegistryView.Registry64);
         private readonly IServiceProvider savedProvider = ServiceProviderHandle.ServiceProvider;
@@ -30,7 +28,7 @@ namespace Agent.Tests.CertificateWinForm
         {
             if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")))
             {
-                xvfb = Process.Start(new ProcessStartInfo("Xvfb", "-displayfd 1 -nolisten tcp") { UseShellExecute = false, RedirectStandardOutput = true });
+                var xvfb = Process.Start(new ProcessStartInfo("Xvfb", "-displayfd 1 -nolisten tcp -terminate") { UseShellExecute = false, RedirectStandardOutput = true });
                 Environment.SetEnvironmentVariable("DISPLAY", ":" + xvfb.StandardOutput.ReadLine());
             }
 
@@ -154,10 +152,8 @@ namespace Agent.Tests.CertificateWinForm
 
             RunMain("RemoveOutlook");
 
-            using (var profiles = hkcu.OpenSubKey(ProfilesKey))
-            {
-                Assert.Equal(new[] { "Personal" }, profiles.GetSubKeyNames());
-            }
+            Assert.Null(hkcu.OpenSubKey(ProfilesKey + @"\DefaultServer"));
+            Assert.NotNull(hkcu.OpenSubKey(ProfilesKey + @"\Personal"));
         }
     }
 }

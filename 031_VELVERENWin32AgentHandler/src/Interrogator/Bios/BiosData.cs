@@ -954,7 +954,7 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator.Bios
             try
             {
                 object outputSet = null;
-                wmiHelper.Invoke("\\\\localhost\\ROOT\\dcim\\sysman", "DCIM_AssetWarrantyInformation", null, "RefreshWarranty", new Dictionary<string, object>(), "SetResult", ref outputSet);
+                wmiHelper.Invoke("\\\\localhost\\ROOT\\dcim\\sysman", "DCIM_AssetWarrantyInformation", null, "RefreshWarranty", new Dictionary<string, object>(), "SetResult", out outputSet);
                 // Success is logged only when the output is a uint equal to 0. Any other result is
                 // silent.
                 if (outputSet is uint result && result == 0)

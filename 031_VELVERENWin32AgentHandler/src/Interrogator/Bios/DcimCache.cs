@@ -149,7 +149,7 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator.Bios
                         try
                         {
                             wmiHelper.Invoke(@"\\localhost\ROOT\dcim\sysman", "DCIM_BIOSService", null, "SetBIOSAttributes",
-                                inParams, "SetResult", ref outParams);
+                                inParams, "SetResult", out outParams);
                             if (outParams is null)
                             {
                                 this.logger.LogWarning("Bios attribute not available : {attributeName}", attributeName);

@@ -7,6 +7,7 @@ using System.Globalization;
 using System.Linq;
 using System.Management;
 using System.Threading.Tasks;
+using EvviNo.Hub.Device.Management.Core;
 using EvviNo.Hub.Device.Management.Models;
 using EvviNo.Hub.Logging;
 
@@ -103,7 +104,7 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator.Bitlocker
                     var conversionStatus = volumeInstance.GetConversionStatus(ProtectionPercentage);
 
                     uint retVal = conversionStatus.Result;
-                    uint conversionStatusMethodCall = conversionStatus.ConversionStatus;
+                    uint conversionStatusMethodCall = conversionStatus.Item2;
                     Log.Logger.LogInformation("MMI call Result. MethodName:GetConversionStatus; ReturnValue:{ReturnValue}; PrecisionFactor:{PrecisionFactor}; ConversionStatus:{ConversionStatus};", retVal, ProtectionPercentage, conversionStatusMethodCall);
                     if (retVal != (uint)ReturnCode.Success)
                     {
@@ -230,8 +231,8 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator.Bitlocker
                 var conversionStatus = volumeInstance.GetConversionStatus(PrecisionFactor);
 
                 uint retVal = conversionStatus.Result;
-                uint conversionStatusMethodCall = conversionStatus.ConversionStatus;
-                uint encryptionPercentage = conversionStatus.EncryptionPercentage;
+                uint conversionStatusMethodCall = conversionStatus.Item2;
+                uint encryptionPercentage = conversionStatus.Item4;
                 Log.Logger.LogInformation("MMI call Result. MethodName:GetConversionStatus; ReturnValue:{ReturnValue}; PrecisionFactor:{PrecisionFactor}; ConversionStatus:{ConversionStatus}; EncryptionPercentage:{EncryptionPercentage};", retVal, PrecisionFactor, conversionStatusMethodCall, encryptionPercentage);
                 if (retVal != (uint)ReturnCode.Success)
                 {
@@ -273,7 +274,7 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator.Bitlocker
                 var conversionStatus = volumeInstance.GetConversionStatus(PrecisionFactor);
 
                 uint retVal = conversionStatus.Result;
-                uint conversionStatusMethodCall = conversionStatus.ConversionStatus;
+                uint conversionStatusMethodCall = conversionStatus.Item2;
                 Log.Logger.LogInformation("MMI call Result. MethodName:GetConversionStatus; ReturnValue:{ReturnValue}; PrecisionFactor:{PrecisionFactor}; ConversionStatus:{ConversionStatus};", retVal, PrecisionFactor, conversionStatusMethodCall);
                 if (retVal != (uint)ReturnCode.Success)
                 {

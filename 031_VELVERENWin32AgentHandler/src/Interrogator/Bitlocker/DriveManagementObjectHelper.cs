@@ -1,5 +1,6 @@
 using LanvaRen.UEM.SamplesDataModel.BitLocker;
 using Core.Business;
+using Core.MasterData;
 using Core.Model;
 using Google.Protobuf.WellKnownTypes;
 using Microsoft.Extensions.Logging;
@@ -11,6 +12,7 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 using EvviNo.Hub.Device.Management.Models;
+using Enum = System.Enum;
 
 namespace VELVEREN.Win32.AgentHandler.Interrogator.Bitlocker
 {

@@ -10,7 +10,8 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator.Bitlocker
     {
         Encrypted = 0,
         EncryptionInProgress = 1,
-        DecryptionInProgress = 2
+        DecryptionInProgress = 2,
+        DriveUnknown = 3
     }
 
     public interface IBitLockerEncryptionHelper

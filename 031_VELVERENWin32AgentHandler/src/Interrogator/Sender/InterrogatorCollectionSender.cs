@@ -3,6 +3,7 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator.Sender
     using LanvaRen.UEM.DeviceSampling.Models.V2;
     using VELVEREN.Win32.Unified.Handlers;
     using VELVEREN.Win32.Unified.Rest;
+    using EvviNo.Hub.Win32Agent.Common.Rest;
     using VELVEREN.Win32.Utilities.GenericHelper;
     using Microsoft.Extensions.Logging;
     using Newtonsoft.Json;

@@ -7,6 +7,7 @@ using VELVEREN.Win32.AgentHandler.Interrogator.WindowsDeviceStatus;
 using VELVEREN.Win32.AgentHandler.Interrogator.WindowsSecurityInformation;
 using VELVEREN.Win32.Agent.Entity;
 using VELVEREN.Win32.Agent.Entity.Sample;
+using VELVEREN.Win32.Utilities.CustomException;
 using Microsoft.Extensions.Logging;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -131,7 +131,7 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator.UnmanagedAppList
                 List<byte> applicationListSample;
                 // The header type and the byte layout must agree: V7 header with the
                 // GetV6SampleBytes layout, V6 header with GetSampleBytesAsync.
-                var appSampleType = server2206OrHigher ? InterrogatorEnumerations.ApplicationListSampleV7 : InterrogatorEnumerations.ApplicationListSampleV6;
+                var appSampleType = server2206OrHigher ? InterrogatorEnumerations.ApplicationListSampleV7 : InterrogatorEnumerations.ApplicationListV6;
 
                 if (server2206OrHigher)
                 {

@@ -1,5 +1,6 @@
 using LanvaRen.UEM.DeviceSampling.Models;
 using LanvaRen.UEM.DeviceSampling.Models.V2;
+using VELVEREN.Win32.Agent.Entity;
 using VELVEREN.Win32.Agent.Entity.DeviceDetails;
 using VELVEREN.Win32.AgentHandler.Interrogator.Sender;
 using VELVEREN.Win32.Unified.Handlers;
@@ -99,7 +100,7 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator.WindowsInformation
                 }
 
                 var agentBehaviourType = await unifiedHandler.GetAgentBehaviourTypeAsync().ConfigureAwait(false);
-                if (agentBehaviourType != AgentBehaviourType.Hub)
+                if (agentBehaviourType != AgentBehaviourType.HubOnly)
                 {
                     logger.LogDebug("Agent behavior is {agentBehaviour}. Skipping Windows Information sample.", agentBehaviourType);
                     return false;

@@ -185,13 +185,13 @@ public class BiosAttestationProcessor : IBiosAttestationProcessor
                     {
                         // Statuses at or above 100 are the fabricated range, so a failure reported
                         // for a fake run stays within the fake codes.
-                        bvResult = (int)biosVerificationStatus < FakeBiosVerificationStatusMinValue ? BiosVerificationResult.BvResultDoesNotMatchBvGeneratedNonce : BiosVerificationResult.FakeBvResultDoesNotMatchBvGeneratedNonce;
+                        bvResult = (int)biosVerificationStatus < FakeBiosVerificationStatusMinValue ? BiosVerificationResult.NonceVerificationFailed : BiosVerificationResult.FakeNonceVerificationFailed;
                         biosVerificationStatus = bvResult;
                     }
                 }
                 else
                 {
-                    bvResult = (int)biosVerificationStatus < FakeBiosVerificationStatusMinValue ? BiosVerificationResult.BvServerResponseFileNotFound : BiosVerificationResult.FakeBvServerResponseFileNotFound;
+                    bvResult = (int)biosVerificationStatus < FakeBiosVerificationStatusMinValue ? BiosVerificationResult.SignedResponseFileNotFound : BiosVerificationResult.FakeSignedResponseFileNotFound;
                     biosVerificationStatus = bvResult;
                 }
             }
@@ -201,7 +201,7 @@ public class BiosAttestationProcessor : IBiosAttestationProcessor
             this.logger.LogError(e, "Error processing safe bios response file");
             // A read or JSON failure replaces the status but still appends a status byte, so the
             // sample is never left without one.
-            biosVerificationStatus = (int)biosVerificationStatus < FakeBiosVerificationStatusMinValue ? BiosVerificationResult.BvResponseProcessingError : BiosVerificationResult.FakeBvResponseProcessingError;
+            biosVerificationStatus = (int)biosVerificationStatus < FakeBiosVerificationStatusMinValue ? BiosVerificationResult.SignedResponseProcessingError : BiosVerificationResult.FakeSignedResponseProcessingError;
         }
 
         windowsSecurityInfoSample.Add((byte)biosVerificationStatus);

@@ -4,6 +4,7 @@ using VELVEREN.Win32.Agent.Entity.Sample;
 using VELVEREN.Win32.AgentHandler.Common;
 using VELVEREN.Win32.Utilities.Extensions;
 using VELVEREN.Win32.Utilities.GenericHelper;
+using VELVEREN.Win32.Utilities.WindowsSecurityInformation;
 using Microsoft.Extensions.Logging;
 using System.Threading.Tasks;
 

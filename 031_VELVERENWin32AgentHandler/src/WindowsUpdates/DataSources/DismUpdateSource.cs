@@ -1,6 +1,7 @@
 using System.Text.RegularExpressions;
 using LanvaRen.UEM.DeviceSampling.Models.V2;
 using VELVEREN.Win32.Agent.Entity.WindowsUpdates.Enum;
+using VELVEREN.Win32.Agent.Entity.ProvisionJob.Conditions;
 using VELVEREN.Win32.Utilities.Powershell;
 using Microsoft.Extensions.Logging;
 using EvviNo.Hub.Common.Extensions;

@@ -71,7 +71,8 @@ namespace VELVEREN.Win32.Utilities.GenericHelper
         private const uint ProductTypeServer = 3;
         private const int DataCenterEvaluationSkuProductId = 175;
 
-        public static readonly string SystemDrive = Path.GetPathRoot(Environment.SystemDirectory);
+        // The separator keeps the root defined where the runtime has no system directory (Mono gives "").
+        public static readonly string SystemDrive = Path.GetPathRoot(Environment.SystemDirectory + Path.DirectorySeparatorChar);
         public static readonly string DefaultInstallationFilePath = IntPtr.Size == 4 ? SystemDrive + @"\Program Files (x86)\LanvaRen" : SystemDrive + @"\Program Files\LanvaRen";
 
         private readonly IRegistryManager registryManager;

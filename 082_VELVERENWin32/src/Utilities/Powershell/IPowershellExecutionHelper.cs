@@ -28,6 +28,6 @@ namespace VELVEREN.Win32.Utilities.Powershell
             PowershellCommandData commandData = null);
         
         // Executes powershell commands
-        Task<PowershellExecutionResult> ExecutePowershellAsync(string powershellCommand, int timeout);
+        Task<PowershellExecutionResult> ExecutePowershellAsync(string powershellCommand, int timeout = 300);
     }
 }

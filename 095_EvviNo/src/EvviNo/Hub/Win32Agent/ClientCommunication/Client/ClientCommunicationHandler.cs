@@ -11,7 +11,6 @@ using EvviNo.Hub.Sdk.ClientPlatform.Api;
 using EvviNo.Hub.Sdk.ClientPlatform.Client;
 using EvviNo.Hub.Sdk.ClientPlatform.Client.NamedPipes;
 using EvviNo.Hub.Sdk.ClientPlatform.CommonUtilities;
-using EvviNo.Hub.Win32Agent.Client;
 using EvviNo.Hub.Win32Agent.Common.Util;
 
 namespace EvviNo.Hub.Win32Agent.ClientCommunication.Client
@@ -408,7 +407,7 @@ namespace EvviNo.Hub.Win32Agent.ClientCommunication.Client
             }
 
             var statusTime = default(DateTimeOffset);
-            var isHostReadyForClientCommunication = this.hubAgentStatus.GetStatus(ref statusTime) == HubAgentStatusType.Active;
+            var isHostReadyForClientCommunication = this.hubAgentStatus.GetStatus(out statusTime) == HubAgentStatusType.Active;
 
             // maxWaitTime is taken as now, so the loop keeps polling for about one retryInterval
             // (30 s). Because the status is checked before each delay, the loop can end right
@@ -419,7 +418,7 @@ namespace EvviNo.Hub.Win32Agent.ClientCommunication.Client
 
             while (!isHostReadyForClientCommunication && DateTime.UtcNow <= maxWaitTime.Add(retryInterval) && !this.cancellation.IsCancellationRequested)
             {
-                isHostReadyForClientCommunication = this.hubAgentStatus.GetStatus(ref statusTime) == HubAgentStatusType.Active;
+                isHostReadyForClientCommunication = this.hubAgentStatus.GetStatus(out statusTime) == HubAgentStatusType.Active;
                 // Throws TaskCanceledException on cancellation; StartAsync catches it and leaves
                 // initialized false.
                 await Task.Delay(retryInterval, this.cancellation).ConfigureAwait(false);
