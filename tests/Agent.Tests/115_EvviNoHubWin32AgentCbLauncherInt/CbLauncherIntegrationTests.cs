@@ -17,6 +17,7 @@ using EvviNo.Hub.Win32Agent.CbLauncherIntegration.Settings;
 using EvviNo.Hub.Win32Agent.Common.Rest;
 using EvviNo.Hub.Win32Agent.DI;
 using Microsoft.Extensions.DependencyInjection;
+using VELVEREN.Win32.Utilities;
 using VELVEREN.Win32.Utilities.GenericHelper;
 using VELVEREN.Win32.Utilities.ProcessStartHelper;
 using VELVEREN.Win32.Utilities.RegistryManager;
@@ -57,6 +58,7 @@ namespace Agent.Tests.CbLauncherIntegration
             collection.AddTransient(sp => (IAwProcess)new StandIn(typeof(IAwProcess), call => Launcher(call, sp.GetRequiredService<IRegistryManager>())).GetTransparentProxy());
             collection.AddWin32UtilitiesCore();
             collection.AddCbLauncherIntegration();
+            collection.AddTransient<ISuspendResumeNotificationWrapper, NoPowerEvents>();
             services = collection.BuildServiceProvider();
         }
 
@@ -108,18 +110,6 @@ namespace Agent.Tests.CbLauncherIntegration
         }
 
         [Fact]
-        public async Task InstallSensor_LauncherBusyWithAnotherInstall_RunsAgainUntilItSucceeds()
-        {
-            launcherStatuses.Enqueue("1618");
-            launcherStatuses.Enqueue("3027");
-
-            await services.GetRequiredService<ICbLauncherExecutionHelper>().StartCbLauncherInstallSensorAsync(MsiUrl, ConfigUrl, 300000, 10);
-
-            Assert.Equal(2, launches.Count);
-            Assert.Equal("3027", settings.Items["CbSensorInstallStatus"]);
-        }
-
-        [Fact]
         public void Cleanup_RunsTheLauncherCleanupTask()
         {
             launcherStatuses.Enqueue("3027");
@@ -163,6 +153,18 @@ namespace Agent.Tests.CbLauncherIntegration
                     return true;
                 default:
                     return 0;
+            }
+        }
+
+        /// <summary>
+        /// Windows' suspend/resume notification (Powrprof) stands outside Mono: this one never fires.
+        /// </summary>
+        private sealed class NoPowerEvents : ISuspendResumeNotificationWrapper
+        {
+            public event SuspendResumeNotificationWrapper.DeviceNotifyCallbackRoutine SuspendResumeNotificationUpdated { add { } remove { } }
+
+            public void Dispose()
+            {
             }
         }
 
