@@ -226,7 +226,7 @@ namespace VELVEREN.Win32.BaselineGPO
 
             // This runs after the lock is released. It executes on every path that leaves the try
             // normally or via the catch, except the early returns above.
-            await UpdateBaselineConcurrencyStatusAsync(ConcurrencyStatus.NotRunning,
+            await UpdateBaselineConcurrencyStatusAsync(ConcurrencyStatus.Completed,
                     processName, processType)
                 .ConfigureAwait(false);
         }
@@ -263,7 +263,7 @@ namespace VELVEREN.Win32.BaselineGPO
             {
                 var baselines = (await baselineStatusProvider.GetBaselineStatusesAsync().ConfigureAwait(false))
                 ?.Where(baseline =>
-                    baseline.BaselineType == BaselineTemplateType.LGPO ||
+                    baseline.BaselineType == BaselineTemplateType.LGPOCUSTOM ||
                     baseline.BaselineType == BaselineTemplateType.LGPO_GPDU)?.ToList();
                 if (baselines?.Count > 0)
                 {
@@ -287,8 +287,8 @@ namespace VELVEREN.Win32.BaselineGPO
             {
                 var baselines = (await baselineStatusProvider.GetBaselineStatusesAsync().ConfigureAwait(false))
                 ?.Where(baseline =>
-                    (baseline.BaselineType == BaselineTemplateType.LGPO ||
-                    baseline.BaselineType == BaselineTemplateType.LGPO_GPDU) && baseline.Status.Equals(Status.NotCompliant) && baseline.ErrorCode == 1003L)?.ToList();
+                    (baseline.BaselineType == BaselineTemplateType.LGPOCUSTOM ||
+                    baseline.BaselineType == BaselineTemplateType.LGPO_GPDU) && baseline.Status.Equals(Status.FAILED_INSTALL) && baseline.ErrorCode == 1003L)?.ToList();
                 if (baselines?.Count > 0)
                 {
                     return true;
@@ -354,7 +354,7 @@ namespace VELVEREN.Win32.BaselineGPO
                 }
                 // The result of BaselineInProgressAsync is dereferenced directly, so a missing row
                 // here would throw into the caller.
-                if ((await BaselineInProgressAsync().ConfigureAwait(false)).Status == ConcurrencyStatus.NotRunning)
+                if ((await BaselineInProgressAsync().ConfigureAwait(false)).Status == ConcurrencyStatus.Completed)
                 {
                     break;
                 }
@@ -373,7 +373,7 @@ namespace VELVEREN.Win32.BaselineGPO
         {
             bool canContinue = true;
             logger.LogDebug("Checking the concurrency before executing the process for {ProcessName}. Status: {ConcurrencyStatus}", processName, baselineConcurrencyStatusModel.Status);
-            if (baselineConcurrencyStatusModel.Status != ConcurrencyStatus.Running)
+            if (baselineConcurrencyStatusModel.Status != ConcurrencyStatus.InProgress)
             {
                 logger.LogDebug("Baseline concurrency status {Status} for the process {ProcessName} - {ProcessType}", baselineConcurrencyStatusModel.Status, baselineConcurrencyStatusModel.ProcessName, baselineConcurrencyStatusModel.ProcessType);
                 return canContinue;
@@ -428,7 +428,7 @@ namespace VELVEREN.Win32.BaselineGPO
                     var isBaselineV2Enabled = await baselineHelper
                         .CanApplyBaselinesWithNoUserSessionAsync().ConfigureAwait(false);
                     await UpdatePendingRebootAndLogoutBaselinesAsync(checkReboot, checkLogout, isBaselineV2Enabled, baselineProcessSource).ConfigureAwait(false);
-                    await UpdateBaselineConcurrencyStatusAsync(ConcurrencyStatus.NotRunning,
+                    await UpdateBaselineConcurrencyStatusAsync(ConcurrencyStatus.Completed,
                         processName,
                         ProcessType.ApplyOnce).ConfigureAwait(false);
                     // This returns from inside the try, but the finally releases the lock only
@@ -634,7 +634,7 @@ namespace VELVEREN.Win32.BaselineGPO
         /// </summary>
         private static bool DoesBaselineNeedRetryDuringCommandProcessing(BaselineEntity dbBaseline)
         {
-            return dbBaseline.Status == Status.NotCompliant
+            return dbBaseline.Status == Status.FAILED_INSTALL
                 || dbBaseline.HasPrerequisiteFailures;
         }
 
@@ -776,7 +776,7 @@ namespace VELVEREN.Win32.BaselineGPO
                 VELVEREN.Win32.BaselineGPO.Model.Baseline baseline = new Model.Baseline()
                 {
                     BaselineUuid = status.BaselineId,
-                    Status = (int)Status.NotInstalled,
+                    Status = (int)Status.CONFIRMED_REMOVAL,
                     BaselineVersion = status.BaselineVersion,
                     BaselineName = status.BaselineName,
                     DeviceUUID = deviceUuid
@@ -832,7 +832,7 @@ namespace VELVEREN.Win32.BaselineGPO
                 // For an existing row, this overwrites it with this caller's name and type and a
                 // fresh UpdatedDate. That restarts the stale timeout measured in
                 // CanContinueProcessingBaselineAsync.
-                await UpdateBaselineConcurrencyStatusAsync(baselineConcurrencyStatus, ConcurrencyStatus.Running, processName, processType).ConfigureAwait(false);
+                await UpdateBaselineConcurrencyStatusAsync(baselineConcurrencyStatus, ConcurrencyStatus.InProgress, processName, processType).ConfigureAwait(false);
 
                 return true;
             }
@@ -856,7 +856,7 @@ namespace VELVEREN.Win32.BaselineGPO
             var baselineConcurrencyStatus = new BaselineConcurrencyStatusModel
             {
                 ProcessName = processName,
-                Status = ConcurrencyStatus.Running,
+                Status = ConcurrencyStatus.InProgress,
                 CreatedDate = DateTime.Now,
                 UpdatedDate = DateTime.Now,
                 ProcessType = processType
@@ -917,7 +917,7 @@ namespace VELVEREN.Win32.BaselineGPO
         private async Task<bool> PrioritizeProcessAsync(string processName, BaselineConcurrencyStatusModel baselineConcurrencyStatus)
         {
             var canContinue = true;
-            if (baselineConcurrencyStatus.Status != ConcurrencyStatus.NotRunning)
+            if (baselineConcurrencyStatus.Status != ConcurrencyStatus.Completed)
             {
                 switch (processName)
                 {
@@ -947,7 +947,7 @@ namespace VELVEREN.Win32.BaselineGPO
         private async Task<List<Model.Baseline>> GetPendingRebootBaselinesToUpdateAsync(List<BaselineStatusModel> baselineStatuses, string deviceUuid, DateTime lastRebootTime)
         {
             var baselines = new List<Model.Baseline>();
-            var filteredBaselines = baselineStatuses.Where(x => x.Status == Status.NeedsReboot);
+            var filteredBaselines = baselineStatuses.Where(x => x.Status == Status.Pending_Reboot);
             logger.LogDebug("Baselines: Last reboot time is {lastRebootTime}", lastRebootTime.ToString("O"));
             // check if pending reboot baseline status and last reboot time of device comparison
             // update the status to success if last reboot time is greater than last applied time
@@ -965,14 +965,14 @@ namespace VELVEREN.Win32.BaselineGPO
                     var baseline = new Model.Baseline()
                     {
                         BaselineUuid = item.BaselineId,
-                        Status = (int)Status.Success,
+                        Status = (int)Status.CONFIRMED_INSTALL,
                         BaselineVersion = item.BaselineVersion,
                         BaselineName = item.BaselineName,
                         DeviceUUID = deviceUuid
                     };
 
                     baselines.Add(baseline);
-                    item.Status = Status.Success;
+                    item.Status = Status.CONFIRMED_INSTALL;
                     logger.LogDebug("Updates the baseline {name} applied on {lastAppliedAt} with the success status", item.BaselineName, lastAppliedOn);
                     await baselineStatusProvider.SaveBaselineStatusAsync(item).ConfigureAwait(false);
                 }
@@ -995,7 +995,7 @@ namespace VELVEREN.Win32.BaselineGPO
             }
 
             logger.LogDebug("Baselines: Last login time is {lastLoginTime} and reboot  time is {lastRebootTime}", lastLoginTime.Value.ToString("O"), lastRebootTime.ToString("O"));
-            var filteredBaselines = baselineStatuses.Where(x => x.Status == Status.NeedsLogout);
+            var filteredBaselines = baselineStatuses.Where(x => x.Status == Status.PENDING_LOGOUT);
             foreach (var item in filteredBaselines)
             {
                 DateTime? lastAppliedOn = item.LastAppliedDate?.ToUniversalTime();
@@ -1012,14 +1012,14 @@ namespace VELVEREN.Win32.BaselineGPO
                     var baseline = new Model.Baseline()
                     {
                         BaselineUuid = item.BaselineId,
-                        Status = (int)Status.Success,
+                        Status = (int)Status.CONFIRMED_INSTALL,
                         BaselineVersion = item.BaselineVersion,
                         BaselineName = item.BaselineName,
                         DeviceUUID = deviceUuid
                     };
 
                     baselines.Add(baseline);
-                    item.Status = Status.Success;
+                    item.Status = Status.CONFIRMED_INSTALL;
                     logger.LogDebug("Updates the baseline {name} applied on {lastAppliedAt} with the success status", item.BaselineName, lastAppliedOn);
                     await baselineStatusProvider.SaveBaselineStatusAsync(item).ConfigureAwait(false);
                 }

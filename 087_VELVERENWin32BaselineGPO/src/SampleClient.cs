@@ -655,7 +655,7 @@ namespace VELVEREN.Win32.BaselineGPO
             // Never returns null; a missing status store gives an empty list. Only Installed and
             // InstalledInUserSession are kept.
             return baselines != null ? baselines.Where(baseline =>
-                baseline.Status == Status.Installed || baseline.Status == Status.InstalledInUserSession).ToList()
+                baseline.Status == Status.CONFIRMED_INSTALL || baseline.Status == Status.InstalledInUserSession).ToList()
                 : new List<BaselineStatusModel>();
         }
 
@@ -719,16 +719,25 @@ namespace VELVEREN.Win32.BaselineGPO
 
         /// <summary>
         /// Maps the compliance percentage level to the <see cref="ComplianceStatus"/> enum value.
-        /// 100% → Compliant, 85-99% → Partial, below 85% → NonCompliant.
+        /// 100% → Compliant, 85-99% → Intermediate, below 85% → NonCompliant.
         /// </summary>
         /// <param name="complianceLevel">Compliance percentage level (0-100).</param>
         /// <returns>The corresponding <see cref="ComplianceStatus"/> value.</returns>
+        /// <summary>
+        /// V2 knows one installed state, so the session-specific installed statuses report as
+        /// ConfirmedInstall; the others share their numbers with <see cref="BaselineStatusV2"/>.
+        /// </summary>
+        private static BaselineStatusV2 ToBaselineStatusV2(Status status)
+        {
+            return status == Status.InstalledInUserSession || status == Status.InstalledInMachineSession ? BaselineStatusV2.ConfirmedInstall : (BaselineStatusV2)status;
+        }
+
         private ComplianceStatus MapComplianceLevelToComplianceStatus(int complianceLevel)
         {
             // Both bounds matter here: 85 to 99 maps to Partial, anything below 85 (including
             // negative values) maps to NonCompliant, and 100 or more falls through to Compliant.
             // For example, 92 gives Partial, 84 gives NonCompliant and 100 gives Compliant.
-            if (complianceLevel >= 85 && complianceLevel < 100) return ComplianceStatus.Partial;
+            if (complianceLevel >= 85 && complianceLevel < 100) return ComplianceStatus.Intermediate;
             if (complianceLevel < 85) return ComplianceStatus.NonCompliant;
             return ComplianceStatus.Compliant;
         }
@@ -739,7 +748,7 @@ namespace VELVEREN.Win32.BaselineGPO
 
             // V2 also accepts InstalledInMachineSession, which GetAppliedBaselinesAsync does not
             // include in the V1 path.
-            var acceptableBaselineStatuses = new List<Status>(){ Status.Installed, Status.InstalledInUserSession, Status.InstalledInMachineSession };
+            var acceptableBaselineStatuses = new List<Status>(){ Status.CONFIRMED_INSTALL, Status.InstalledInUserSession, Status.InstalledInMachineSession };
             var savedBaselines = baselines.Where(x => acceptableBaselineStatuses.Contains(x.Status)).ToList();
             if (savedBaselines == null || !savedBaselines.Any())
             {
@@ -777,7 +786,7 @@ namespace VELVEREN.Win32.BaselineGPO
                         Version = baselineSample.Version.Value,
                         Installation = new BaselineInstallationDetail
                         {
-                            Status = baselineSample.Status,
+                            Status = ToBaselineStatusV2(baselineSample.Status),
                             ActiveUserSession = baselineSample.InstalledInUserSession,
                             ErrorCode = baselineSample.ErrorCode,
                             ErrorMessage = baselineSample.ErrorMessage
@@ -787,7 +796,7 @@ namespace VELVEREN.Win32.BaselineGPO
                             TotalPolicyCount = baselineSample.PolicyCount,
                             CompliantPolicyCount = baselineSample.CompliantPolicyCount,
                             Level = baselineSample.ComplianceLevel,
-                            Status = status,
+                            Status = (ComplianceStatusV2)status,
                             ActiveUserSession = baselineSample.ComplianceCheckedInUserSession,
                             NonCompliantPolicies = baselineSample.NonCompliantPolicies?.Select(s => s.Uuid).ToList()
                         },
@@ -825,7 +834,7 @@ namespace VELVEREN.Win32.BaselineGPO
                         Version = baseline.BaselineVersion,
                         Installation = new BaselineInstallationDetail
                         {
-                            Status = baseline.Status,
+                            Status = ToBaselineStatusV2(baseline.Status),
                             ActiveUserSession = baseline.InstalledInUserSession.GetValueOrDefault(activeUserSession),
                             ErrorCode = (int)baseline.ErrorCode,
                             ErrorMessage = baseline.ErrorMessage
@@ -841,7 +850,7 @@ namespace VELVEREN.Win32.BaselineGPO
             var baselinesSampleToReport = new List<BaselineSampleV2>();
             // Only InstallationFailed is handled here. Status.Failed entries are handled by the
             // prerequisite pass.
-            var failedBaselines = baselines.Where(x => x.Status == Status.InstallationFailed).ToList();
+            var failedBaselines = baselines.Where(x => x.Status == Status.FAILED_INSTALL).ToList();
             foreach (var failedBaseline in failedBaselines)
             {
                     baselinesSampleToReport.Add(new BaselineSampleV2
@@ -850,7 +859,7 @@ namespace VELVEREN.Win32.BaselineGPO
                         Version = failedBaseline.BaselineVersion,
                         Installation = new BaselineInstallationDetail
                         {
-                            Status = failedBaseline.Status,
+                            Status = ToBaselineStatusV2(failedBaseline.Status),
                             ActiveUserSession = failedBaseline.InstalledInUserSession.GetValueOrDefault(activeUserSession),
                             ErrorCode = (int)failedBaseline.ErrorCode,
                             ErrorMessage = failedBaseline.ErrorMessage

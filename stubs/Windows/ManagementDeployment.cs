@@ -1,5 +1,5 @@
 // Stand-in for the AppX deployment host (Windows.Management.Deployment.PackageManager): the package
-// (.appx/.msix, a zip) is read for its AppxManifest.xml identity and kept in this process's list
+// (.appx/.msix, a zip) is read for its AppxManifest.xml identity (a bundle for its bundle manifest's) and kept in this process's list
 // of installed packages; nothing is installed on the machine.
 using System;
 using System.Collections.Generic;
@@ -147,7 +147,7 @@ namespace Windows.Management.Deployment
         {
             using (var archive = ZipFile.OpenRead(packageUri.LocalPath))
             {
-                var manifestEntry = archive.GetEntry("AppxManifest.xml") ?? throw new InvalidDataException("The package has no AppxManifest.xml.");
+                var manifestEntry = archive.GetEntry("AppxManifest.xml") ?? archive.GetEntry("AppxMetadata/AppxBundleManifest.xml") ?? throw new InvalidDataException("The package has no AppxManifest.xml.");
                 XDocument manifest;
                 using (var stream = manifestEntry.Open())
                 {

@@ -8,6 +8,7 @@ namespace Core.Model
         NONE,
         LGPOSEEDED,
         LGPOCUSTOM,
-        GPOSEEDED
+        GPOSEEDED,
+        LGPO_GPDU
     }
 }

@@ -60,5 +60,20 @@ namespace Core.Model
         Applied = 12,
 
         Failed = 13,
+
+        // Named by the baseline callers; numbered after the highest value.
+        InstalledInMachineSession = 14,
+
+        InstalledInUserSession = 15,
+
+        Removing = 16,
+
+        NotStarted = 17,
+
+        NotProcessed = 18,
+
+        SettingConflicts = 19,
+
+        Drifted = 20,
     }
 }

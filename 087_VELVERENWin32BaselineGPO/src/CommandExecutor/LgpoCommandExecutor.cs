@@ -27,8 +27,8 @@ public class LgpoCommandExecutor : ILgpoCommandExecutor
     /// </summary>
     public readonly List<BaselineTemplateType> LgpoTemplates = new()
     {
-        BaselineTemplateType.APPLOCKER,
-        BaselineTemplateType.SRP
+        BaselineTemplateType.LGPOCUSTOM,
+        BaselineTemplateType.LGPOSEEDED
     };
 
 

@@ -308,7 +308,7 @@ namespace VELVEREN.Win32.BaselineGPO.ConflictResolution
 
             var applyOrder = await policyApplyOrderHelper.GetApplyPolicyOrderAsync().ConfigureAwait(false);
             logger.LogDebug("Policy apply order is set to {ApplyOrder}.", applyOrder);
-            if (applyOrder == PolicyApplyOrder.ADMX_FIRST)
+            if (applyOrder == PolicyApplyOrder.ProfilesFirst)
             {
                 // With ADMX first and no revert, profiles stay applied as they are and only
                 // baselines are installed on top. After a revert they are reinstalled first so the
@@ -425,7 +425,7 @@ namespace VELVEREN.Win32.BaselineGPO.ConflictResolution
             // Stays empty if InstallAdmxProfilesAsync never runs; in practice one of the two order
             // branches always runs it.
             var executionResults = new Dictionary<Guid, ExecutionResult>();
-            if (applyOrder == PolicyApplyOrder.ADMX_FIRST)
+            if (applyOrder == PolicyApplyOrder.ProfilesFirst)
             {
                 // ADMX first: profiles, then baselines, then post-installation actions. Otherwise
                 // baselines come first and profiles follow. Post-installation actions always run
@@ -441,7 +441,7 @@ namespace VELVEREN.Win32.BaselineGPO.ConflictResolution
                 await baselineManager.InstallBaselinesAsync(baselineRequest).ConfigureAwait(false);
             }
 
-            if (applyOrder != PolicyApplyOrder.ADMX_FIRST)
+            if (applyOrder != PolicyApplyOrder.ProfilesFirst)
             {
                 executionResults = await admxProfileManager.InstallAdmxProfilesAsync(allProfiles)
                     .ConfigureAwait(false);

@@ -34,19 +34,19 @@ namespace VELVEREN.Win32.BaselineGPO.Handlers
         protected List<Baseline> baselines;
 
         #region Statuses
-        protected static readonly List<Core.Model.BaselineTemplateType> LgpoTemplates = new() { Core.Model.BaselineTemplateType.LGPO, Core.Model.BaselineTemplateType.REFERENCE};
+        protected static readonly List<Core.Model.BaselineTemplateType> LgpoTemplates = new() { Core.Model.BaselineTemplateType.LGPOCUSTOM, Core.Model.BaselineTemplateType.LGPOSEEDED};
 
         protected static readonly List<Core.Model.Status> PendingOrRemovedStatuses = new()
         {
-            Core.Model.Status.PendingInstall,
-            Core.Model.Status.Removed
+            Core.Model.Status.Pending_Install,
+            Core.Model.Status.CONFIRMED_REMOVAL
         };
 
         protected static readonly List<Core.Model.Status> AppliedStatuses = new()
         {
-            Core.Model.Status.Success,
-            Core.Model.Status.InstalledInNoUser,
-            Core.Model.Status.InstalledInUser
+            Core.Model.Status.CONFIRMED_INSTALL,
+            Core.Model.Status.InstalledInMachineSession,
+            Core.Model.Status.InstalledInUserSession
         };
         #endregion
         #region "Constructor"
@@ -169,8 +169,8 @@ namespace VELVEREN.Win32.BaselineGPO.Handlers
             }
 
             logger.LogDebug("Baseline Installation Status on device for Baseline:{UUID}, Name:{BaselineName},PayloadStatus:{PayloadStatus} Previous Status: {Status} Current Status: {InstallationStatus}", baseline.BaselineUuid, baseline.Name, baseline.Status.ToString(), baselineStatus.Status.ToString(), installationStatus.ToString());
-            List<Status> pendingOrFailedStatuses = [Status.PendingInstall, Status.Failed];
-            List<Status> successStatuses = [Status.Success, Status.InstalledInNoUser, Status.InstalledInUser];
+            List<Status> pendingOrFailedStatuses = [Status.Pending_Install, Status.Failed];
+            List<Status> successStatuses = [Status.CONFIRMED_INSTALL, Status.InstalledInMachineSession, Status.InstalledInUserSession];
             if (pendingOrFailedStatuses.Contains(baseline.Status) && successStatuses.Contains(installationStatus))
             {
                 // Reports the current status only when the server still shows pending or failed,
@@ -189,7 +189,7 @@ namespace VELVEREN.Win32.BaselineGPO.Handlers
             }
 
             // A pending install blocks reapply for the whole request, not just for that baseline.
-            if (request.Baselines.Exists(payloadResult => payloadResult.Status == Core.Model.Status.PendingInstall))
+            if (request.Baselines.Exists(payloadResult => payloadResult.Status == Core.Model.Status.Pending_Install))
             {
                 logger.LogWarning("Reapply Baseline: Cannot reapply because the baselines with pendingInstall exists");
                 return false;
@@ -384,24 +384,24 @@ namespace VELVEREN.Win32.BaselineGPO.Handlers
         protected async Task SendBaselineV2Sample(BaselineConfiguration baselineConfig)
         {
             var shouldAddTags = true;
-            BaselineSampleSource baselineSampleSource = BaselineSampleSource.BASELINE_REAPPLY;
+            BaselineSampleSource baselineSampleSource = BaselineSampleSource.RegularApply;
 
             if (baselineConfig.Reapply)
             {
                 shouldAddTags = true; // For regular reapply enable fleet tags is called
-                baselineSampleSource = BaselineSampleSource.BASELINE_HEARTBEAT_REAPPLY; // Always heartbeat reapply will be used for regular reapply.
+                baselineSampleSource = BaselineSampleSource.Reapply; // Always heartbeat reapply will be used for regular reapply.
             }
 
             if (baselineConfig.ForceReapply)
             {
                 shouldAddTags = false; // Since Force reapply is considered a full install we don't need to send the fleet tags
-                baselineSampleSource = BaselineSampleSource.BASELINE_RELOAD; // For force reapply we keep the baselineSampleSource = BASELINE_RELOAD;
+                baselineSampleSource = BaselineSampleSource.MultiUserForceReapply; // For force reapply we keep the baselineSampleSource = BASELINE_RELOAD;
             }
 
             if (baselineConfig.OnlyApplyUserSession)
             {
                 shouldAddTags = true; // OnlyApplyUserSession is true only incase of user  session missing we call this methods
-                baselineSampleSource = BaselineSampleSource.BASELINE_APPLY_USER_SESSION;
+                baselineSampleSource = BaselineSampleSource.ApplyOnlyMissingUserPolicies;
             }
 
             await baselineSampleV2Reporter.SendBaselineSamples(baselineSampleSource.ToString(), shouldAddTags).ConfigureAwait(false);
@@ -446,7 +446,7 @@ namespace VELVEREN.Win32.BaselineGPO.Handlers
                 // either applied, or removed while not known to be in a user session. A null
                 // InstalledInUserSession is treated as true and excluded from the Removed branch.
                 relevantBaselines = baselineStatuses.FindAll(s => s.HasUserPolicies.GetValueOrDefault(true) &&
-                                                            (AppliedStatuses.Contains(s.Status) || (s.Status == Core.Model.Status.Removed && !s.InstalledInUserSession.GetValueOrDefault(true))));
+                                                            (AppliedStatuses.Contains(s.Status) || (s.Status == Core.Model.Status.CONFIRMED_REMOVAL && !s.InstalledInUserSession.GetValueOrDefault(true))));
             }
             else if (baselineConfig.Reapply && !baselineConfig.IsActiveUserSession)
             {
@@ -463,7 +463,7 @@ namespace VELVEREN.Win32.BaselineGPO.Handlers
         {
             if (request.Configuration.IsBaselineNoUserFeatureEnabled)
             {
-                await baselineSampleV2Reporter.SendBaselineSamples(BaselineSampleSource.BASELINE_FAILURE.ToString(), true).ConfigureAwait(false);
+                await baselineSampleV2Reporter.SendBaselineSamples(BaselineSampleSource.BackupFailedOrLgpoMissing.ToString(), true).ConfigureAwait(false);
             }
             else
             {                
@@ -532,7 +532,7 @@ namespace VELVEREN.Win32.BaselineGPO.Handlers
 
         protected bool HasMachinePolicies(PayloadResult baseline)
         {
-            if (baseline.BaselineTemplateType == Core.Model.BaselineTemplateType.REFERENCE)
+            if (baseline.BaselineTemplateType == Core.Model.BaselineTemplateType.LGPOSEEDED)
             {
                 return true;
             }
@@ -544,7 +544,7 @@ namespace VELVEREN.Win32.BaselineGPO.Handlers
 
         protected bool HasUserPolicies(PayloadResult baseline)
         {
-            if (baseline.BaselineTemplateType == Core.Model.BaselineTemplateType.REFERENCE)
+            if (baseline.BaselineTemplateType == Core.Model.BaselineTemplateType.LGPOSEEDED)
             {
                 return true;
             }
@@ -555,7 +555,7 @@ namespace VELVEREN.Win32.BaselineGPO.Handlers
 
         protected async Task ResetHashInSampleSchedulerAsync()
         {
-            var exisitngBaselineSampleSchedule = await sampleSchedulerProvider.GetSampleScheduleAsync(SampleType.BASELINE.ToString()).ConfigureAwait(false);
+            var exisitngBaselineSampleSchedule = await sampleSchedulerProvider.GetSampleScheduleAsync(VELVEREN.Win32.Agent.Entity.SampleType.BASELINE.ToString()).ConfigureAwait(false);
             if (exisitngBaselineSampleSchedule is null)
             {
                 logger.LogDebug("Sample scheduler is null");
@@ -604,7 +604,7 @@ namespace VELVEREN.Win32.BaselineGPO.Handlers
             // Non-null assertion: UploadBaselineStatusToApiAsync only reaches here with baselines
             // non-null, and this assumes request.Baselines is set; a null list would throw here
             // rather than skip.
-            bool failureInPayload = request.Baselines!.Exists(payload => payload.Status.Equals(Core.Model.Status.Failed) || payload.Status.Equals(Core.Model.Status.PendingInstall));
+            bool failureInPayload = request.Baselines!.Exists(payload => payload.Status.Equals(Core.Model.Status.Failed) || payload.Status.Equals(Core.Model.Status.Pending_Install));
             logger.LogDebug("Failure in payload detected: {FailureInPayload}", failureInPayload);
 
             // Raw integer status codes are compared against Baseline.Status, which

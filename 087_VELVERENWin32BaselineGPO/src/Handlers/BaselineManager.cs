@@ -304,14 +304,14 @@ namespace VELVEREN.Win32.BaselineGPO.Handlers
                 this.baselines.Add(new Baseline
                 {
                     BaselineUuid = baseline.BaselineUuid,
-                    Status = (int)Status.Removed,
+                    Status = (int)Status.CONFIRMED_REMOVAL,
                     BaselineVersion = baseline.Version,
                     BaselineName = baseline.Name,
                     DeviceUUID = uuid,
                 });
 
                 logger.LogInformation("Saving the deleted baseline {Name} to database", baseline.Name);
-                await this.baselineStatusService.SaveStatusAsync(baseline, Status.Removed, request.Configuration.IsActiveUserSession, request.Configuration.IsBaselineViaDsmFeatureEnabled, 0, "").ConfigureAwait(false);
+                await this.baselineStatusService.SaveStatusAsync(baseline, Status.CONFIRMED_REMOVAL, request.Configuration.IsActiveUserSession, request.Configuration.IsBaselineViaDsmFeatureEnabled, 0, "").ConfigureAwait(false);
             }
         }
 
@@ -397,7 +397,7 @@ namespace VELVEREN.Win32.BaselineGPO.Handlers
             // running the executor.
             if (!baselineConfig.IsActiveUserSession && !baseline.HasMachinePolicies)
             {
-                if (baselineStatusModel == null || baselineStatusModel.Status == Status.Removed ||
+                if (baselineStatusModel == null || baselineStatusModel.Status == Status.CONFIRMED_REMOVAL ||
                     baseline.Version > baselineStatusModel.BaselineVersion)
                 {
                     logger.LogDebug("Marking baseline:{BaselineUUID} as installed as it does not contain machine policies and there is no active user session.", baseline.BaselineUuid);
@@ -511,7 +511,7 @@ namespace VELVEREN.Win32.BaselineGPO.Handlers
 
                     if (installedInUserSession ||
                         (!request.Configuration.IsActiveUserSession && !hasMachinePolicies) ||
-                        (baselineStatus.Status == Status.Pending && baselineStatus.HasPrerequisiteFailures))
+                        (baselineStatus.Status == Status.Pending_Install && baselineStatus.HasPrerequisiteFailures))
                     {
                         continue;
                     }
@@ -586,8 +586,8 @@ namespace VELVEREN.Win32.BaselineGPO.Handlers
         private async Task<string> GetBaselineNotificationKeyAsync()
         {
             var baselineStatuses = await this.baselineStatusService.GetBaselineStatusesAsync().ConfigureAwait(false);
-            var hasPendingLogout = baselineStatuses?.Any(status => status.Status == Status.PendingLogout) == true;
-            var hasPendingReboot = baselineStatuses?.Any(status => status.Status == Status.PendingReboot) == true;
+            var hasPendingLogout = baselineStatuses?.Any(status => status.Status == Status.PENDING_LOGOUT) == true;
+            var hasPendingReboot = baselineStatuses?.Any(status => status.Status == Status.Pending_Reboot) == true;
 
             // The logout message is used only when some baseline waits for logout and none waits
             // for reboot; if a reboot is pending, the general message is used instead.

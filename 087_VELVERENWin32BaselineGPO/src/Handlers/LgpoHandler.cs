@@ -11,6 +11,7 @@ namespace VELVEREN.Win32.BaselineGPO.Handlers
     using VELVEREN.Win32.BaselineGPO.CommandExecutor.Interface;
     using VELVEREN.Win32.BaselineGPO.Interface;
     using VELVEREN.Win32.BaselineGPO.Model;
+    using VELVEREN.Win32.BaselineGPO.PolicyCompliance.Extensions;
     using VELVEREN.Win32.Utilities.FileSignatureValidator;
     using VELVEREN.Win32.Utilities.GenericHelper;
     using VELVEREN.Win32.Utilities.RegistryManager;
@@ -244,7 +245,7 @@ namespace VELVEREN.Win32.BaselineGPO.Handlers
             // kept.
             if (!this.baselineConfiguration.IsActiveUserSession || this.baselineConfiguration.OnlyApplyUserSession)
             {
-                this.fileSystemWrapper.DeleteDirectory(lgpoFolder, isRecursive: true);
+                this.fileSystemWrapper.DeleteDirectory(lgpoFolder, recursive: true);
             }
 
             // Throw it after cleanup
@@ -353,7 +354,7 @@ namespace VELVEREN.Win32.BaselineGPO.Handlers
                 List<Baseline> baselines = new List<Baseline>();
                 // Only records whose server upload failed and have been retried fewer than 5 times
                 // are resent, so a server that keeps failing is not retried forever.
-                IEnumerable<BaselineStatusModel> failedBaselineStatusModels = baselineStatusModels.Where(baseline => baseline.ServerStatus.Equals(Status.Error) && baseline.RetryCount < 5);
+                IEnumerable<BaselineStatusModel> failedBaselineStatusModels = baselineStatusModels.Where(baseline => baseline.ServerStatus.Equals(Status.FAILED_INSTALL) && baseline.RetryCount < 5);
                 if (failedBaselineStatusModels.Any())
                 {
                     var deviceUUID = await this.baselineHelper.GetDeviceUUIDAsync();
@@ -421,7 +422,7 @@ namespace VELVEREN.Win32.BaselineGPO.Handlers
                     // and successful records marked with prerequisite failures, are skipped. They
                     // are not marked deleted again, so they do not trigger a restore.
                     if ((BaselineHandler.PendingOrRemovedStatuses.Contains(baselineStatus.Status) && isCurrentInstallInUserSession)
-                        || (baselineStatus.Status == Status.Success && baselineStatus.HasPrerequisiteFailures))
+                        || (baselineStatus.Status == Status.CONFIRMED_INSTALL && baselineStatus.HasPrerequisiteFailures))
                     {
                         continue;
                     }
@@ -543,7 +544,7 @@ namespace VELVEREN.Win32.BaselineGPO.Handlers
                 // status.
                 if (BaselineHandler.LgpoTemplates.Contains(baseline.BaselineTemplateType))
                 {
-                    await this.AddToBaselineListAsync(baseline, Status.Error, (int)errorCode, errorMessage).ConfigureAwait(false);
+                    await this.AddToBaselineListAsync(baseline, Status.FAILED_INSTALL, (int)errorCode, errorMessage).ConfigureAwait(false);
                 }
             }
 
@@ -597,8 +598,8 @@ namespace VELVEREN.Win32.BaselineGPO.Handlers
             {
                 int errorCode = ErrorCodes.BackupFailed.ToInt();
                 var errorMessage = $"Failed to take back up to {backupFolder}";
-                await this.AddToBaselineListAsync(baseline, Status.Error, errorCode, errorMessage);
-                await this.baselineStatusService.SaveStatusAsync(baseline, Status.Error, this.baselineConfiguration.IsActiveUserSession, savePrerequisiteFailure: false, errorCode: errorCode, errorMessage: errorMessage).ConfigureAwait(false);
+                await this.AddToBaselineListAsync(baseline, Status.FAILED_INSTALL, errorCode, errorMessage);
+                await this.baselineStatusService.SaveStatusAsync(baseline, Status.FAILED_INSTALL, this.baselineConfiguration.IsActiveUserSession, isBaselineViaDsmFeatureEnabled: false, errorCode: errorCode, errorMessage: errorMessage).ConfigureAwait(false);
                 // The sample scheduler hash is reset so the next sample is sent even though the
                 // policy content has not changed.
                 await this.ResetHashInSampleSchedulerAsync().ConfigureAwait(false);

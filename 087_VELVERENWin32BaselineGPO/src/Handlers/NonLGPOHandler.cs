@@ -135,7 +135,7 @@ namespace VELVEREN.Win32.BaselineGPO.Handlers
                         // With no user session, a baseline with only user policies is recorded as
                         // installed when it is new, was removed, or has a newer version. Execution
                         // still falls through to the apply call below.
-                        if (!request.Configuration.IsActiveUserSession && !baseline.HasMachinePolicies && (baselineStatus is null || baselineStatus.Status == Status.Removed || baseline.Version > baselineStatus.BaselineVersion))
+                        if (!request.Configuration.IsActiveUserSession && !baseline.HasMachinePolicies && (baselineStatus is null || baselineStatus.Status == Status.CONFIRMED_REMOVAL || baseline.Version > baselineStatus.BaselineVersion))
                         {
                             logger.LogDebug("NonLGPOHandler: Marking baseline:{BaselineUUID} as installed as it does not contain machine policies and there is no active user session.", baseline.BaselineUuid);
                             isBaselineApplied = true;
@@ -231,7 +231,7 @@ namespace VELVEREN.Win32.BaselineGPO.Handlers
                             // to undo, or when they are pending on prerequisite failures.
                             if (installedInUserSession
                                 || (!request.Configuration.IsActiveUserSession && !hasMachinePolicies)
-                                || (baselineStatus.Status == Status.Pending && baselineStatus.HasPrerequisiteFailures))
+                                || (baselineStatus.Status == Status.Pending_Install && baselineStatus.HasPrerequisiteFailures))
                             {
                                 continue;
                             }
@@ -339,7 +339,7 @@ namespace VELVEREN.Win32.BaselineGPO.Handlers
                     new Baseline
                     {
                         BaselineUuid = baseline.BaselineUuid,
-                        Status = (int)Status.Removed,
+                        Status = (int)Status.CONFIRMED_REMOVAL,
                         BaselineVersion = baseline.Version,
                         BaselineName = baseline.Name,
                         DeviceUUID = uuid
@@ -349,7 +349,7 @@ namespace VELVEREN.Win32.BaselineGPO.Handlers
                     // Goes into the shared list that is uploaded to the server after apply.
                     baselines.Add(deletedBaseline);
                     logger.LogDebug("Saving the deleted baseline {Name} to database", baseline.Name);
-                    await baselineStatusService.SaveStatusAsync(baseline, Status.Removed, request.Configuration.IsActiveUserSession).ConfigureAwait(false);
+                    await baselineStatusService.SaveStatusAsync(baseline, Status.CONFIRMED_REMOVAL, request.Configuration.IsActiveUserSession, request.Configuration.IsBaselineViaDsmFeatureEnabled).ConfigureAwait(false);
                 }
             }
         }
@@ -391,10 +391,10 @@ namespace VELVEREN.Win32.BaselineGPO.Handlers
 
             foreach (var baseline in request.Baselines)
             {
-                await AddToBaselineListAsync(baseline, Status.Failure, (int)errorCode, errorMessage).ConfigureAwait(false);
+                await AddToBaselineListAsync(baseline, Status.FAILED_INSTALL, (int)errorCode, errorMessage).ConfigureAwait(false);
             }
 
-            await baselineStatusService.SaveBaselineStatusesAsync(baselines, request.Baselines, request.Configuration.IsActiveUserSession).ConfigureAwait(false);
+            await baselineStatusService.SaveBaselineStatusesAsync(baselines, request.Baselines, request.Configuration.IsActiveUserSession, request.Configuration.IsBaselineViaDsmFeatureEnabled).ConfigureAwait(false);
             await UpdateFailuresToServerAsync(request, baselines).ConfigureAwait(false);
         }
 

@@ -540,7 +540,7 @@ public class BaselineHelper : IBaselineHelper
     public async Task<bool> IsBaselineDeliveryViaDsmSupported()
     {
         var isBaselineHubSideFeatureFlagEnabled = await featureHelper.IsFeatureEnabledAsync("BaselineDeliveryViaDsmFeatureFlag").ConfigureAwait(false);
-        var isBaselineSupportedOnDsm = featureHelper.IsSupportedTypeOnDsm(LanvaRen.UEM.DesiredStateManagement.Entity.ResourceType.Baseline);
+        var isBaselineSupportedOnDsm = featureHelper.IsSupportedTypeOnDsm(LanvaRen.UEM.DesiredStateManagement.Entity.ResourceType.BASELINE);
         var isBaselineServerSideFeatureFlagEnabled = await ((IAgentSettingsProvider)agentSettingBusiness).IsServerFeatureEnabledAsync("WindowsBaselineDSMFeatureFlag").ConfigureAwait(false);
         var isBaselineProfileCoexistenceFeatureFlagEnabled = await IsBaselineProfileCoexistenceFeatureEnabledAsync().ConfigureAwait(false);
 

@@ -107,7 +107,7 @@ public class BaselinePayloadHelper : IBaselinePayloadHelper
 
                 // Removed baselines are excluded so they do not count as baselines still present
                 // on the device when the unassigned key is decided.
-                var desiredBaselineStatuses = baselineStatuses?.Where(x => x.Status != Status.Removed);
+                var desiredBaselineStatuses = baselineStatuses?.Where(x => x.Status != Status.CONFIRMED_REMOVAL);
                 if (baselineConfiguration.IsBaselineNoUserFeatureEnabled)
                 {
                     UpdateAllBaselinesUnassignedRegistryKey(desiredBaselineStatuses, payloadResults);
@@ -412,7 +412,7 @@ public class BaselinePayloadHelper : IBaselinePayloadHelper
         }
 
         var dbBaselines = baselineStatuses
-            .Where(b => b.Status != Status.Removed)
+            .Where(b => b.Status != Status.CONFIRMED_REMOVAL)
             .OrderBy(b => b.Id)
             .ToList();
         var serverBaselines = payloadResults
@@ -595,7 +595,7 @@ public class BaselinePayloadHelper : IBaselinePayloadHelper
                     BaselineUuid = baseline.BaselineUuid,
                     ErrorCode = (int)ErrorCodes.HashMissing,
                     ErrorMessage = errorMessage,
-                    Status = (int)Status.Error,
+                    Status = (int)Status.FAILED_INSTALL,
                     BaselineVersion = baseline.Version,
                     BaselineName = baseline.Name,
                     DeviceUUID = deviceUuid
@@ -789,7 +789,7 @@ public class BaselinePayloadHelper : IBaselinePayloadHelper
     {
         return allBaselineStatuses.Any(x =>
                                         !x.InstalledInUserSession.GetValueOrDefault(true)
-                                        && (appliedStatuses.Contains(x.Status) || x.Status == Status.Removed));
+                                        && (appliedStatuses.Contains(x.Status) || x.Status == Status.CONFIRMED_REMOVAL));
     }
 
     private async Task<(bool Ok, PrerequisiteFailureModel Failure)> DownloadBlobAsync(PayloadResult response, BaselineStatusModel status, BaselineConfiguration baselineConfiguration)
@@ -888,8 +888,8 @@ public class BaselinePayloadHelper : IBaselinePayloadHelper
             var errorMessage = $"Failed to process the blob associated with baseline";
             logger.LogError(e, errorMessage);
             // The error status is saved locally and also uploaded when the upload is enabled.
-            await baselineStatusService.SaveStatusAsync(response, Status.Error, baselineConfiguration.IsActiveUserSession, baselineConfiguration.IsBaselineViaDsmFeatureEnabled, (int)ErrorCodes.FailedToApplyBaseline, errorMessage).ConfigureAwait(false);
-            await UploadBaselineStatus(response, Status.Error, ErrorCodes.FailedToApplyBaseline, errorMessage, baselineConfiguration).ConfigureAwait(false);
+            await baselineStatusService.SaveStatusAsync(response, Status.FAILED_INSTALL, baselineConfiguration.IsActiveUserSession, baselineConfiguration.IsBaselineViaDsmFeatureEnabled, (int)ErrorCodes.FailedToApplyBaseline, errorMessage).ConfigureAwait(false);
+            await UploadBaselineStatus(response, Status.FAILED_INSTALL, ErrorCodes.FailedToApplyBaseline, errorMessage, baselineConfiguration).ConfigureAwait(false);
         }
 
         return (true, null);
@@ -937,7 +937,7 @@ public class BaselinePayloadHelper : IBaselinePayloadHelper
             {
                 var errorMessage = "Failed to create folder " + targetFolder + " for baseline " + response.Name;
                 logger.LogError(e, "An error occurred when creating folder: {Message}", errorMessage);
-                await UploadBaselineStatus(response, Status.Error, ErrorCodes.FailedToCreateBaselineFolders, errorMessage, baselineConfiguration).ConfigureAwait(false);
+                await UploadBaselineStatus(response, Status.FAILED_INSTALL, ErrorCodes.FailedToCreateBaselineFolders, errorMessage, baselineConfiguration).ConfigureAwait(false);
                 var prerequisiteFailure = new PrerequisiteFailureModel
                 {
                     BaselineVersion = response.Version,
@@ -963,7 +963,7 @@ public class BaselinePayloadHelper : IBaselinePayloadHelper
             logger.LogDebug("Start downloading the blob from the uri {BlobUri}", response.BlobUri);
             if (!downloadFileHelper.DownloadFileFromBlobUrl(response.BlobUri.ToString(), targetFolder, false))
             {
-                await UploadBaselineStatus(response, Status.Error, ErrorCodes.FailedDownloadingBlob, "Failed to download the blob", baselineConfiguration).ConfigureAwait(false);
+                await UploadBaselineStatus(response, Status.FAILED_INSTALL, ErrorCodes.FailedDownloadingBlob, "Failed to download the blob", baselineConfiguration).ConfigureAwait(false);
                 var prerequisiteFailure = new PrerequisiteFailureModel
                 {
                     BaselineVersion = response.Version,
@@ -978,7 +978,7 @@ public class BaselinePayloadHelper : IBaselinePayloadHelper
         {
             string errorMessage = "Failed to download the blob - " + e.Message;
             logger.LogError(e, errorMessage);
-            await UploadBaselineStatus(response, Status.Error, ErrorCodes.FailedDownloadingBlob, errorMessage, baselineConfiguration).ConfigureAwait(false);
+            await UploadBaselineStatus(response, Status.FAILED_INSTALL, ErrorCodes.FailedDownloadingBlob, errorMessage, baselineConfiguration).ConfigureAwait(false);
             var prerequisiteFailure = new PrerequisiteFailureModel
             {
                 BaselineVersion = response.Version,
@@ -1003,7 +1003,7 @@ public class BaselinePayloadHelper : IBaselinePayloadHelper
         {
             string errorMessage = $"Failed to extract the zip file for baseline {response.BaselineUuid} - {e.Message}";
             logger.LogError(e, errorMessage);
-            await UploadBaselineStatus(response, Status.Error, ErrorCodes.FailedToExtract, errorMessage, baselineConfiguration).ConfigureAwait(false);
+            await UploadBaselineStatus(response, Status.FAILED_INSTALL, ErrorCodes.FailedToExtract, errorMessage, baselineConfiguration).ConfigureAwait(false);
             var prerequisiteFailure = new PrerequisiteFailureModel
             {
                 BaselineVersion = response.Version,
@@ -1212,7 +1212,7 @@ public class BaselinePayloadHelper : IBaselinePayloadHelper
     /// </summary>
     private static bool HasMachinePolicies(PayloadResult baseline)
     {
-        if (baseline.BaselineTemplateType == BaselineTemplateType.SCB)
+        if (baseline.BaselineTemplateType == BaselineTemplateType.LGPOSEEDED)
         {
             return true;
         }
@@ -1222,7 +1222,7 @@ public class BaselinePayloadHelper : IBaselinePayloadHelper
 
     private static bool HasUserPolicies(PayloadResult baseline)
     {
-        if (baseline.BaselineTemplateType == BaselineTemplateType.SCB)
+        if (baseline.BaselineTemplateType == BaselineTemplateType.LGPOSEEDED)
         {
             return true;
         }

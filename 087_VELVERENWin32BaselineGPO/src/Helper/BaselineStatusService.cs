@@ -23,9 +23,9 @@ namespace VELVEREN.Win32.BaselineGPO.Helper
         /// </summary>
         private static readonly HashSet<Status> AppliedStatuses = new HashSet<Status>()
         {
-            Status.Installed,
-            Status.ReappliedWithCertMissing,
-            Status.ReappliedWithAllPoliciesRemoved
+            Status.CONFIRMED_INSTALL,
+            Status.InstalledInMachineSession,
+            Status.InstalledInUserSession
         };
 
         /// <summary>
@@ -34,10 +34,10 @@ namespace VELVEREN.Win32.BaselineGPO.Helper
         /// </summary>
         private static readonly HashSet<Status> AppliedAndFailedStatuses = new HashSet<Status>()
         {
-            Status.Installed,
-            Status.ReappliedWithCertMissing,
-            Status.ReappliedWithAllPoliciesRemoved,
-            Status.Failure,
+            Status.CONFIRMED_INSTALL,
+            Status.InstalledInMachineSession,
+            Status.InstalledInUserSession,
+            Status.FAILED_INSTALL,
         };
 
         public BaselineStatusService(ILogger<BaselineStatusService> logger, IBaselineStatusProvider baselineStatusProvider)
@@ -142,7 +142,7 @@ namespace VELVEREN.Win32.BaselineGPO.Helper
                     BaselineType = payloadResult.BaselineTemplateType,
                     LastAppliedDate = DateTime.UtcNow,
                     RetryCount = baselineStatus != null && !IsLgpoError(baseline.ErrorCode) ? baselineStatus.RetryCount + 1 : 0,
-                    ServerStatus = IsLgpoError(baseline.ErrorCode) ? Status.NotProcessed : Status.Failure,
+                    ServerStatus = IsLgpoError(baseline.ErrorCode) ? Status.NotProcessed : Status.FAILED_INSTALL,
                     BaselineVersion = payloadResult.Version,
                     HashType = payloadResult.BlobHashAlgorithm,
                     BaselineHash = payloadResult.BlobHash ?? string.Empty,
@@ -293,7 +293,7 @@ namespace VELVEREN.Win32.BaselineGPO.Helper
 
             // A successful apply or a removal makes earlier prerequisite failures obsolete, so
             // they are cleared and no longer reported.
-            if (AppliedStatuses.Contains(status) || status == Status.Removed)
+            if (AppliedStatuses.Contains(status) || status == Status.CONFIRMED_REMOVAL)
             {
                 if (baselineStatus.HasPrerequisiteFailures)
                 {
@@ -320,7 +320,7 @@ namespace VELVEREN.Win32.BaselineGPO.Helper
 
         public async Task SaveFailureStatusAsync(PayloadResult payloadResult, Exception exception, bool isActiveUserSession, bool isBaselineViaDsmFeatureEnabled, int errorCode, string errorMessage)
         {
-            await SaveStatusAsync(payloadResult, Status.Failure, isActiveUserSession, isBaselineViaDsmFeatureEnabled, errorCode, errorMessage).ConfigureAwait(false);
+            await SaveStatusAsync(payloadResult, Status.FAILED_INSTALL, isActiveUserSession, isBaselineViaDsmFeatureEnabled, errorCode, errorMessage).ConfigureAwait(false);
         }
 
         /// <summary>
@@ -404,14 +404,14 @@ namespace VELVEREN.Win32.BaselineGPO.Helper
         private Status GetSuccessInstallationStatusNoUserDisabled(PayloadResult baseline, BaselineStatusModel baselineStatus, BaselineConfiguration baselineConfig, bool hasMachinePolicies)
         {
             logger.LogDebug("Baseline:{uuid} is installed.", baseline.BaselineUuid);
-            Status status = Status.Installed;
+            Status status = Status.CONFIRMED_INSTALL;
 
             if (hasMachinePolicies)
             {
-                status = Status.ReappliedWithCertMissing;
+                status = Status.InstalledInMachineSession;
             }
 
-            if (baselineStatus != null && !baselineConfig.ForceReapply && baselineConfig.Reapply && baselineStatus.Status != Status.Failure)
+            if (baselineStatus != null && !baselineConfig.ForceReapply && baselineConfig.Reapply && baselineStatus.Status != Status.FAILED_INSTALL)
             {
                 logger.LogDebug("Baseline:{uuid} got re-applied, retaining the existing status.", baseline.BaselineUuid);
                 status = baselineStatus.Status;
@@ -430,15 +430,15 @@ namespace VELVEREN.Win32.BaselineGPO.Helper
             logger.LogDebug("NoUserEnabled Baseline:{uuid} is installed when Active User Session is {IsActiveUserSession}, Only Apply User Session is {OnlyApplyUserSession} and Has Machine ({hasMachinePolicies}) and User ({hasUserPolicies})",
                 baseline.BaselineUuid, baselineConfig.IsActiveUserSession, baselineConfig.OnlyApplyUserSession, hasMachinePolicies, hasUserPolicies);
 
-            Status status = Status.Installed;
+            Status status = Status.CONFIRMED_INSTALL;
 
             if (hasMachinePolicies)
             {
-                status = Status.ReappliedWithCertMissing;
+                status = Status.InstalledInMachineSession;
             }
             else if (hasUserPolicies && baselineConfig.IsActiveUserSession)
             {
-                status = Status.ReappliedWithAllPoliciesRemoved;
+                status = Status.InstalledInUserSession;
             }
 
             if (baselineStatus != null && !baselineConfig.ForceReapply)
@@ -448,7 +448,7 @@ namespace VELVEREN.Win32.BaselineGPO.Helper
                     logger.LogDebug(
                         "Baseline:{uuid} was earlier installed during no user session and and rebooted",
                         baseline.BaselineUuid);
-                    status = Status.ReappliedWithAllPoliciesRemoved;
+                    status = Status.InstalledInUserSession;
                 }
                 else if (baselineConfig.OnlyApplyUserSession && !hasUserPolicies)
                 {
@@ -461,7 +461,7 @@ namespace VELVEREN.Win32.BaselineGPO.Helper
                     {
                         logger.LogDebug("Baseline:{BaselineUuid} got re-applied but earlier had prereq failures. So setting it to {Status}.", baseline.BaselineUuid, status);
                     }
-                    else if (baselineStatus.Status != Status.Failure)
+                    else if (baselineStatus.Status != Status.FAILED_INSTALL)
                     {
                         logger.LogDebug("Baseline:{uuid} got re-applied, retaining the existing status.", baseline.BaselineUuid);
                         status = baselineStatus.Status;
@@ -482,7 +482,7 @@ namespace VELVEREN.Win32.BaselineGPO.Helper
         {
             if (baselineStatus.InstalledInUserSession != null && !baselineStatus.InstalledInUserSession.Value)
             {
-                return baselineStatus.Status == Status.Installed;
+                return baselineStatus.Status == Status.CONFIRMED_INSTALL;
             }
 
             return false;
@@ -507,7 +507,7 @@ namespace VELVEREN.Win32.BaselineGPO.Helper
         /// </summary>
         private static bool IsUpdatedVersionOrPreviousFailureorRemoval(PayloadResult payloadResult, BaselineStatusModel baselineStatus)
         {
-            return payloadResult.Version > baselineStatus.BaselineVersion || baselineStatus.Status == Status.Failure || baselineStatus.Status == Status.NotStarted || baselineStatus.Status == Status.Removed;
+            return payloadResult.Version > baselineStatus.BaselineVersion || baselineStatus.Status == Status.FAILED_INSTALL || baselineStatus.Status == Status.NotStarted || baselineStatus.Status == Status.CONFIRMED_REMOVAL;
         }
 
         /// <summary>
@@ -550,7 +550,7 @@ namespace VELVEREN.Win32.BaselineGPO.Helper
         /// </summary>
         private static int FindUserSessionInstalledVersion(PayloadResult payloadResult, BaselineStatusModel baselineStatus, Status newStatus, bool ranInActiveUserSession)
         {
-            if (baselineStatus == null || baselineStatus.Status == Status.Removed)
+            if (baselineStatus == null || baselineStatus.Status == Status.CONFIRMED_REMOVAL)
             {
                 if (AppliedStatuses.Contains(newStatus))
                 {
@@ -560,7 +560,7 @@ namespace VELVEREN.Win32.BaselineGPO.Helper
 
             if (baselineStatus != null)
             {
-                if (newStatus == Status.Removed)
+                if (newStatus == Status.CONFIRMED_REMOVAL)
                 {
                     return baselineStatus.UserSessionInstalledVersion ?? baselineStatus.BaselineVersion;
                 }

@@ -560,7 +560,12 @@ namespace VELVEREN.Win32.BaselineGPO.PolicyCompliance.Extensions
             return auditSetting;
         }
 
-        public static string[] SplitCommaSeperatedWithinSquareBracket(string commaSeparatedValue)
+        public static int ToInt(this Enum value)
+        {
+            return Convert.ToInt32(value);
+        }
+
+        public static string[] SplitCommaSeperatedWithinSquareBracket(this string commaSeparatedValue)
         {
             var pattern = "\\[(?<values>.*)\\]";
 

@@ -88,7 +88,7 @@ namespace VELVEREN.Win32.Utilities.ApplicationDetailsProvider
                     }
                 }
                 var dmEnterpriseResources = seededResourcesCacheManager.Retrieve();
-                var seededResources = dmEnterpriseResources?.Where(x => x.Key == ResourceType.Application);
+                var seededResources = dmEnterpriseResources?.Where(x => x.Key == ResourceType.APPS);
                 if (seededResources == null || !seededResources.Any())
                 {
                     return Result.Ok(AllDesktopApps.Distinct());
