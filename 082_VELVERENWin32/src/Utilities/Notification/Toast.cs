@@ -42,5 +42,7 @@ namespace VELVEREN.Win32.Agent.Entity.Notification
         /// The toast's buttons (at most three are shown).
         /// </summary>
         public List<ToastButton> Buttons { get; set; }
+
+        public string ToolTipIcon { get; set; }
     }
 }
