@@ -39,7 +39,7 @@ namespace EvviNo.Hub.Win32Agent.AppXInstaller
 
             var serviceCollection = new ServiceCollection();
 
-            ServiceCollectionExtensions.ConfigureLogger(serviceCollection);
+            EvviNo.Hub.Logging.ServiceCollectionExtensions.ConfigureLogger(serviceCollection);
 
             logger = Log.CreateLogger<Program>();
             Log.LogAssemblyInfo(logger, args);
@@ -105,10 +105,10 @@ namespace EvviNo.Hub.Win32Agent.AppXInstaller
 
         private static async Task UninstallHubUi(HubUiAppManager hubUiAppManager, HubWinUiAppManager hubWinUiAppManager, bool forAllUsers)
         {
-            await hubUiAppManager.StopHubUiAsync(shouldShutdownSilently: false).ConfigureAwait(false);
+            await hubUiAppManager.StopHubUiAsync(showMessage: true).ConfigureAwait(false);
             await hubUiAppManager.UnInstallAsync(forAllUsers).ConfigureAwait(false);
 
-            await hubWinUiAppManager.StopHubUiAsync(shouldShutdownSilently: false).ConfigureAwait(false);
+            await hubWinUiAppManager.StopHubUiAsync(showMessage: true).ConfigureAwait(false);
             await hubWinUiAppManager.UnInstallAsync(forAllUsers).ConfigureAwait(false);
         }
 
@@ -116,14 +116,14 @@ namespace EvviNo.Hub.Win32Agent.AppXInstaller
         {
             logger.LogInformation("Arguments: {arg1} {arg2}", args[1], args[2]);
 
-            var wasProcessRunning = hubUiAppManager.ShowUpgradeToast(args[2], false);
+            var wasProcessRunning = hubUiAppManager.ShowUpgradeToast(args[2], false, false);
             var isSuccess = await hubWinUiAppManager.InstallAsync(args[2]).ConfigureAwait(false);
 
             if (isSuccess)
             {
                 logger.LogInformation("Hub Win Ui installation succeeded. Uninstalling legacy uwp app.");
 
-                await hubUiAppManager.StopHubUiAsync(shouldShutdownSilently: true).ConfigureAwait(false);
+                await hubUiAppManager.StopHubUiAsync(showMessage: false).ConfigureAwait(false);
                 var isUnInstallSuccess = await hubUiAppManager.UnInstallAsync(false).ConfigureAwait(false);
 
                 if (isUnInstallSuccess)

@@ -41,6 +41,8 @@ namespace LanvaRen.UEM.WorkflowEngine
 
         RemovalFailed,
 
-        BlockRemovalFailed
+        BlockRemovalFailed,
+
+        Skipped
     }
 }

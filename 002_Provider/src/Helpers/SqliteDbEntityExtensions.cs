@@ -16,6 +16,7 @@ using ComplianceStatus = Core.Model.ComplianceStatus;
 using ExecutionErrorCode = LanvaRen.UEM.WorkflowEngine.Enums.ExecutionErrorCode;
 using ScriptParser = VELVEREN.Win32.Agent.Entity.Script;
 using TimeWindowEntity = LanvaRen.UEM.TimeWindow.Entities;
+using ResourceType = LanvaRen.UEM.DesiredStateManagement.Entity.ResourceType;
 
 
 namespace Provider.Helpers
@@ -258,7 +259,7 @@ namespace Provider.Helpers
             var model = new DeviceWorkflow
             {
                 WorkflowUuid = new Guid(entity.WorkflowUuid),
-                Status = string.IsNullOrEmpty(entity.Status) ? LanvaRen.UEM.WorkflowEngine.WorkflowStatus.Running : (LanvaRen.UEM.WorkflowEngine.WorkflowStatus)Enum.Parse(typeof(LanvaRen.UEM.WorkflowEngine.WorkflowStatus), entity.Status, true),
+                Status = string.IsNullOrEmpty(entity.Status) ? LanvaRen.UEM.WorkflowEngine.WorkflowStatus.InProgress : (LanvaRen.UEM.WorkflowEngine.WorkflowStatus)Enum.Parse(typeof(LanvaRen.UEM.WorkflowEngine.WorkflowStatus), entity.Status, true),
                 DeviceUuid = new Guid(entity.ContextIdentifier),
                 LastModifiedOn = entity.LastModifiedOn
             };
@@ -281,7 +282,7 @@ namespace Provider.Helpers
             var model = new DeviceWorkflowStep
             {
                 StepUuid = new Guid(entity.StepUuid),
-                Status = string.IsNullOrEmpty(entity.Status) ? LanvaRen.UEM.WorkflowEngine.WorkflowStepStatus.NotStarted : (LanvaRen.UEM.WorkflowEngine.WorkflowStepStatus)Enum.Parse(typeof(LanvaRen.UEM.WorkflowEngine.WorkflowStepStatus), entity.Status, true),
+                Status = string.IsNullOrEmpty(entity.Status) ? LanvaRen.UEM.WorkflowEngine.WorkflowStepStatus.NotEvaluated : (LanvaRen.UEM.WorkflowEngine.WorkflowStepStatus)Enum.Parse(typeof(LanvaRen.UEM.WorkflowEngine.WorkflowStepStatus), entity.Status, true),
                 DeviceUuid = new Guid(entity.ContextIdentifier),
                 LastModifiedOn = entity.LastModifiedOn,
                 Input = entity.Input != null ? JToken.Parse(entity.Input) : null,

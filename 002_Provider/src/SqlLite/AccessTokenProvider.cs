@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using VELVEREN.Win32.Utilities.GenericHelper;
 using Core.Model;
 using Provider.Helpers;
+using Helper = Provider.Helpers.Helper;
 using static Storage.Common.Enforce;
 
 namespace Provider.SqlLite

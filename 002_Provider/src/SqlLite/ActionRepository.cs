@@ -1,10 +1,10 @@
 using LanvaRen.UEM.DesiredStateManagement.Entity;
-using LanvaRen.UEM.DesiredStateManagement.Factory;
 using LanvaRen.UEM.DesiredStateManagement.Repository;
 using VELVEREN.Win32.Utilities.GenericHelper;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
 using Provider.Helpers;
+using Helper = Provider.Helpers.Helper;
 using System;
 using System.Collections.Generic;
 using System.Linq;

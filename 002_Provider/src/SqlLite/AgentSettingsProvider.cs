@@ -4,9 +4,9 @@ using System.Data.Entity;
 using System.Linq;
 using VELVEREN.Win32.Utilities.GenericHelper;
 using Microsoft.Extensions.Logging;
-using Core.Infrastructure;
 using Core.Model;
 using Provider.Helpers;
+using Helper = Provider.Helpers.Helper;
 using static Storage.Common.Enforce;
 
 namespace Provider.SqlLite

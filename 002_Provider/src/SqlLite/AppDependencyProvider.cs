@@ -5,6 +5,7 @@ namespace Provider.SqlLite
     using VELVEREN.Win32.Utilities.GenericHelper;
     using Core.Model;
     using Helpers;
+    using Helper = Provider.Helpers.Helper;
 
     /// <summary>
     /// Defines the <see cref="AppDependencyProvider" />.

@@ -3,6 +3,7 @@ namespace Provider.SqlLite
     using VELVEREN.Win32.Utilities.GenericHelper;
     using Core.Model;
     using Helpers;
+    using Helper = Provider.Helpers.Helper;
     using Microsoft.Extensions.Logging;
     using System;
     using System.Collections.Generic;

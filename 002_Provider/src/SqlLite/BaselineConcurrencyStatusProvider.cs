@@ -1,6 +1,7 @@
 using VELVEREN.Win32.Utilities.GenericHelper;
 using Core.Model;
 using Provider.Helpers;
+using Helper = Provider.Helpers.Helper;
 using Storage.Common;
 using System;
 using System.Collections.Generic;

@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using VELVEREN.Win32.Utilities.GenericHelper;
 using Core.Model;
 using Provider.Helpers;
+using Helper = Provider.Helpers.Helper;
 
 namespace Provider.SqlLite
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Text;
-using LanvaRen.UEM.WorkflowEngine.CodeTask;
 using VELVEREN.Win32.Utilities.GenericHelper;
 using Core.Model;
 using VELVEREN.Win32.Agent.Entity;
@@ -12,6 +11,7 @@ using System.Data.Entity.Migrations;
 using VELVEREN.Win32.Agent.Entity.DeviceSensors;
 using VELVEREN.Win32.Agent.Entity.Interrogator.CustomQuery;
 using Provider.Helpers;
+using Helper = Provider.Helpers.Helper;
 using MethodExtensionsEntityFramework = Provider.Helpers.SqliteDbEntityExtensions;
 
 namespace Provider.SqlLite
@@ -87,7 +87,7 @@ namespace Provider.SqlLite
                     {
                         Timestamp = DateTime.UtcNow.ToString(System.Globalization.CultureInfo.InvariantCulture),
                         TransactionIdentifier = sampleIdentifier,
-                        SampleType = SampleType.CustomQuery.ToString()
+                        SampleType = VELVEREN.Win32.Agent.Entity.SampleType.CustomQuery.ToString()
                     });
 
                     dbEntities.CustomQuerySampleHashMappings.AddOrUpdate(new CustomQuerySampleHashMapping

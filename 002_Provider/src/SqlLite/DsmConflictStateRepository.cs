@@ -4,6 +4,7 @@ using VELVEREN.Win32.Utilities.GenericHelper;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
 using Provider.Helpers;
+using Helper = Provider.Helpers.Helper;
 using System;
 using System.Collections.Generic;
 using System.Linq;

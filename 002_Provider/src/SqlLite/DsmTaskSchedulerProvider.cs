@@ -9,6 +9,7 @@ using VELVEREN.Win32.Utilities.GenericHelper;
 using Core.Model;
 using Microsoft.Extensions.Logging;
 using Provider.Helpers;
+using Helper = Provider.Helpers.Helper;
 using EvviNo.Hub.Logging;
 
 namespace Provider.SqlLite

@@ -12,6 +12,7 @@ namespace Provider.SqlLite
     using VELVEREN.Win32.Utilities.GenericHelper;
 
     using Provider.Helpers;
+    using Helper = Provider.Helpers.Helper;
 
     public class FilesAndActionProvider
     {        

@@ -11,6 +11,7 @@ namespace Provider.SqlLite
     using LanvaRen.UEM.DesiredStateManagement.Entity;
 
     using Provider.Helpers;
+    using Helper = Provider.Helpers.Helper;
 
     public class OverrideRepository
     {

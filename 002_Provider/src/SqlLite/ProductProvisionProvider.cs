@@ -9,6 +9,7 @@ namespace Provider.SqlLite
     using Core.Model;
 
     using Provider.Helpers;
+    using Helper = Provider.Helpers.Helper;
 
     public class ProductProvisionProvider
     {        

@@ -8,6 +8,7 @@ using VELVEREN.Win32.Utilities.GenericHelper;
 using Core.Model;
 using Microsoft.Extensions.Logging;
 using Provider.Helpers;
+using Helper = Provider.Helpers.Helper;
 using Storage.Common;
 using EvviNo.Hub.Logging;
 

@@ -6,6 +6,7 @@ using System.Linq;
 using VELVEREN.Win32.Utilities.GenericHelper;
 using Core.Model;
 using Provider.Helpers;
+using Helper = Provider.Helpers.Helper;
 using Storage.Common;
 
 namespace Provider.SqlLite

@@ -1,5 +1,4 @@
 using VELVEREN.Win32.Utilities.GenericHelper;
-using VELVEREN.Win32.Utilities.SQLUtility;
 using Core.Model;
 using System;
 using System.Collections.Generic;
@@ -7,7 +6,6 @@ using System.Data.Entity;
 using System.Data.Entity.Migrations;
 using System.Globalization;
 using System.Linq;
-using AW.Logging;
 using Microsoft.Extensions.Logging;
 using Provider.Helpers;
 using System.Threading.Tasks;

@@ -4,6 +4,7 @@ using System.Linq;
 using VELVEREN.Win32.Utilities.GenericHelper;
 using Core.Model;
 using Provider.Helpers;
+using Helper = Provider.Helpers.Helper;
 
 namespace Provider.SqlLite
 {

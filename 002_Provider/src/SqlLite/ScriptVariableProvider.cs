@@ -5,6 +5,7 @@ using VELVEREN.Win32.Agent.Entity.Script;
 using VELVEREN.Win32.Utilities.GenericHelper;
 using Core.Model;
 using Provider.Helpers;
+using Helper = Provider.Helpers.Helper;
 
 namespace Provider.SqlLite
 {

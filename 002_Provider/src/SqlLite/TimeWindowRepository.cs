@@ -8,6 +8,7 @@ using LanvaRen.UEM.TimeWindow.Repositories;
 using VELVEREN.Win32.Utilities.GenericHelper;
 using Microsoft.Extensions.Logging;
 using Provider.Helpers;
+using Helper = Provider.Helpers.Helper;
 using EvviNo.Hub.Logging;
 
 namespace Provider.SqlLite

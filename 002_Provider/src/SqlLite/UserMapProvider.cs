@@ -6,6 +6,7 @@ using VELVEREN.Win32.Utilities.GenericHelper;
 using Core.Model;
 using Microsoft.Extensions.Logging;
 using Provider.Helpers;
+using Helper = Provider.Helpers.Helper;
 
 namespace Provider.SqlLite
 {
@@ -20,7 +21,7 @@ namespace Provider.SqlLite
 
         public bool SaveUserMapping(UserMapModel model)
         {
-            if (model.Status == UserState.ACTIVE)
+            if (model.Status == UserState.Active)
             {
                 this.DeactivateActiveUser();
             }
@@ -67,7 +68,7 @@ namespace Provider.SqlLite
 
         private void DeactivateActiveUser()
         {
-            string activeState = UserState.ACTIVE.ToString();
+            string activeState = UserState.Active.ToString();
             Helper.AgentDatabaseSemaphore.Wait();
             try
             {
@@ -77,7 +78,7 @@ namespace Provider.SqlLite
 
                     foreach (var entity in result)
                     {
-                        entity.Status = UserState.INACTIVE.ToString();
+                        entity.Status = UserState.Inactive.ToString();
                         context.AWDeviceUserMaps.AddOrUpdate(entity);
                     }
 

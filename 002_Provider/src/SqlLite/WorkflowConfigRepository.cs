@@ -7,6 +7,7 @@ using LanvaRen.UEM.WorkflowEngine.Entity;
 using VELVEREN.Win32.Utilities.GenericHelper;
 using Microsoft.Extensions.Logging;
 using Provider.Helpers;
+using Helper = Provider.Helpers.Helper;
 using EvviNo.Hub.Logging;
 
 namespace Provider.SqlLite

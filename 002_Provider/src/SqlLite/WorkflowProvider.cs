@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Provider.Helpers;
+using Helper = Provider.Helpers.Helper;
 using VELVEREN.Win32.Utilities.GenericHelper;
 using LanvaRen.UEM.WorkflowEngine;
 using System.Data.Entity;
@@ -213,16 +214,16 @@ namespace Provider.SqlLite
         /// <param name="deviceUuid">The device uuid.</param>
         /// <param name="workflowStepStatus">The workflow step status to be executed.</param>
         /// <returns>True when no step was in progress, otherwise the result of saving the step statuses.</returns>
-        public async Task<bool> UpdateInProgressStepsToStatus(Guid workflowUuid, Guid deviceUuid, WorkflowStepStatus workflowStepStatus)
+        public async Task<bool> UpdateInProgressStepsToStatus(Guid workflowUuid, Guid deviceUuid, LanvaRen.UEM.WorkflowEngine.WorkflowStepStatus workflowStepStatus)
         {
             using (var context = new awWindowsAgentProviderDbEntities(helper))
             {
-                var stepsInProgress = (await workflowStatusRepository.GetWorkflowStepsByStatusAsync(workflowUuid, deviceUuid, WorkflowStepStatus.InProgress).ConfigureAwait(false));
+                var stepsInProgress = (await workflowStatusRepository.GetWorkflowStepsByStatusAsync(workflowUuid, deviceUuid, LanvaRen.UEM.WorkflowEngine.WorkflowStepStatus.InProgress).ConfigureAwait(false));
                 if (stepsInProgress.Any())
                 {
                     foreach (var step in stepsInProgress)
                     {
-                        step.Status = WorkflowStepStatus.Skipped;
+                        step.Status = LanvaRen.UEM.WorkflowEngine.WorkflowStepStatus.Skipped;
                     }
 
                     var requiredSteps = await workflowStatusRepository.GetWorkflowStepsByStatusAsync(workflowUuid, deviceUuid, workflowStepStatus)

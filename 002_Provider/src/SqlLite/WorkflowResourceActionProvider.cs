@@ -1,6 +1,7 @@
 using Core.Model;
 using Microsoft.Extensions.Logging;
 using Provider.Helpers;
+using Helper = Provider.Helpers.Helper;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,6 +1,7 @@
 using VELVEREN.Win32.Utilities.GenericHelper;
 using Core.Model;
 using Provider.Helpers;
+using Helper = Provider.Helpers.Helper;
 using System;
 using System.Collections.Generic;
 using System.Data.Entity;
@@ -37,7 +38,7 @@ namespace Provider.SqlLite
                             WorkflowUuid = wf.Uuid,
                             WorkflowName = wf.Name,
                             Version = wf.Version,
-                            Status = string.IsNullOrEmpty(wfs.Status) ? LanvaRen.UEM.WorkflowEngine.WorkflowStatus.NeverRun.ToString() : wfs.Status,
+                            Status = string.IsNullOrEmpty(wfs.Status) ? LanvaRen.UEM.WorkflowEngine.WorkflowStatus.NotEvaluated.ToString() : wfs.Status,
                             LastModifiedOn = wfs.LastModifiedOn
                         }).ToListAsync().ConfigureAwait(false);
 
@@ -47,7 +48,7 @@ namespace Provider.SqlLite
                         {
                             wfs.WorkflowUuid,
                             StepName = wfs.Name,
-                            Status = string.IsNullOrEmpty(wfss.Status) ? LanvaRen.UEM.WorkflowEngine.WorkflowStepStatus.NeverRun.ToString() : wfss.Status,
+                            Status = string.IsNullOrEmpty(wfss.Status) ? LanvaRen.UEM.WorkflowEngine.WorkflowStepStatus.NotEvaluated.ToString() : wfss.Status,
                             wfss.Reason,
                             wfss.LastModifiedOn
                         }).ToList();
@@ -86,7 +87,7 @@ namespace Provider.SqlLite
                             WorkflowUuid = joined.wf.Uuid,
                             WorkflowName = joined.wf.Name,
                             Version = joined.wf.Version,
-                            Status = string.IsNullOrEmpty(joined.wfs.Status) ? LanvaRen.UEM.WorkflowEngine.WorkflowStatus.NeverRun.ToString() : joined.wfs.Status,
+                            Status = string.IsNullOrEmpty(joined.wfs.Status) ? LanvaRen.UEM.WorkflowEngine.WorkflowStatus.NotEvaluated.ToString() : joined.wfs.Status,
                             LastModifiedOn = joined.wfs.LastModifiedOn
                         }).SingleOrDefaultAsync().ConfigureAwait(false);
 
@@ -101,7 +102,7 @@ namespace Provider.SqlLite
                         .Select(joined => new
                         {
                             StepName = joined.wfs.Name,
-                            Status = string.IsNullOrEmpty(joined.wfss.Status) ? LanvaRen.UEM.WorkflowEngine.WorkflowStepStatus.NeverRun.ToString() : joined.wfss.Status,
+                            Status = string.IsNullOrEmpty(joined.wfss.Status) ? LanvaRen.UEM.WorkflowEngine.WorkflowStepStatus.NotEvaluated.ToString() : joined.wfss.Status,
                             joined.wfss.Reason,
                             joined.wfss.LastModifiedOn
                         })

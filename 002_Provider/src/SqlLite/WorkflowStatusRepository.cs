@@ -2,6 +2,7 @@
 #pragma warning disable SA1600 // Elements should be documented
 using VELVEREN.Win32.Utilities.GenericHelper;
 using Provider.Helpers;
+using Helper = Provider.Helpers.Helper;
 
 namespace Provider.SqlLite
 {
@@ -107,7 +108,7 @@ namespace Provider.SqlLite
                 using (var context = new awWindowsAgentProviderDbEntities(helper))
                 {
                     var workflows = new List<DeviceWorkflow>();
-                    foreach (WorkflowStatus status in context.WorkflowStatuses.ToList())
+                    foreach (Provider.WorkflowStatus status in context.WorkflowStatuses.ToList())
                     {
                         workflows.Add(status.ToDeviceWorkflowModel());
                     }

@@ -3,6 +3,7 @@ using System.Globalization;
 using VELVEREN.Win32.Utilities.GenericHelper;
 using Core.Model;
 using Provider.Helpers;
+using Helper = Provider.Helpers.Helper;
 using System.Linq;
 
 namespace Provider.SqlLite

@@ -1,17 +1,10 @@
-using LanvaRen.Agent.Utility.DesiredState.Model;
-using LanvaRen.UEM.DesiredStateManagement.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Data.Entity.Migrations;
 using System.Linq;
-using AW.Logging;
-using AW.Exceptions;
-using VELVEREN.Win32.Utilities.SQLUtility;
 using Core.Model;
-using VELVEREN.Win32.Utilities.Extension;
 using VELVEREN.Win32.Utilities.WMI;
 using LiteDB;
-using WMIUtility = VELVEREN.Win32.Utilities.WMI.WMIUtility;
 using Provider.Helpers;
 using VELVEREN.Win32.Utilities.GenericHelper;
 using Microsoft.Extensions.Logging;
