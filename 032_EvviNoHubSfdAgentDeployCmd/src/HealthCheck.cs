@@ -131,7 +131,7 @@ namespace EvviNo.Hub.SfdAgent.DeployCmd
             }
           }
 
-          if (!FileUtils.SymbolicLinkExists(legacyExe))
+          if (!FileUtils.SymbolicLinkExists(legacyExe, false))
           {
             var success = kernel32.CreateSymbolicLink(legacyExe, targetExe, SymbolicLinkFlags.File);
             if (!success)
@@ -142,7 +142,7 @@ namespace EvviNo.Hub.SfdAgent.DeployCmd
             }
           }
 
-          if (!FileUtils.SymbolicLinkExists(legacyConfig))
+          if (!FileUtils.SymbolicLinkExists(legacyConfig, false))
           {
             var success = kernel32.CreateSymbolicLink(legacyConfig, targetConfig, SymbolicLinkFlags.File);
             if (!success)

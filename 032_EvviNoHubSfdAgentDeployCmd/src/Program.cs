@@ -17,6 +17,8 @@ using EvviNo.Hub.SfdAgent.Logging;
 
 namespace EvviNo.Hub.SfdAgent.DeployCmd
 {
+  using Utils = EvviNo.Hub.Sdk.ClientPlatform.CommonUtilities.Utils;
+
   [ExcludeFromCodeCoverage]
   public class Program
   {
@@ -58,7 +60,7 @@ namespace EvviNo.Hub.SfdAgent.DeployCmd
         long fileSizeLimit = 52428800L;
         var logFilePath = Configuration.AppDataFolder.GetPathStatic(SfdConstants.Folder.Log);
 
-        (retentionDays, fileSizeLimit) = ServiceCollectionExtensions.ConfigureLogger(serviceCollection, logFilePath,
+        (retentionDays, fileSizeLimit) = EvviNo.Hub.SfdAgent.Logging.ServiceCollectionExtensions.ConfigureLogger(serviceCollection, logFilePath,
           logName, consoleLogging, FeatureFlags.GetSeqUrl());
 
         LogDirectoryManager.DeleteExpiredLogs(logFilePath, TimeSpan.FromDays(retentionDays));
@@ -168,7 +170,7 @@ namespace EvviNo.Hub.SfdAgent.DeployCmd
       var uninstallFlagTime = default(DateTime);
       return (argsString.IndexOf("/install", StringComparison.OrdinalIgnoreCase) >= 0) &&
              !stateStore.ShouldPreserveUninstallEvidence() &&
-             stateStore.GetFlag("UninstallFlag", ref uninstallFlagTime);
+             stateStore.GetFlag("UninstallFlag", out uninstallFlagTime);
     }
 
     private static void CurrentDomain_UnhandledException(object sender, UnhandledExceptionEventArgs e)

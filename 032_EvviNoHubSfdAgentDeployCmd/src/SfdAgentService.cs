@@ -239,7 +239,7 @@ namespace EvviNo.Hub.SfdAgent.DeployCmd
                             }
 
                             bool sfxff = ArgStringToBool(args[i + 1]);
-                            return await deployment.SetSfxEnabledAsync(sfxff, enableFastFollow: true).ConfigureAwait(false);
+                            return await deployment.SetSfxEnabledAsync(sfxff, true).ConfigureAwait(false);
 
                         case "/getcachedata":
                             if (i + 2 >= (args?.Length ?? 0))
@@ -336,7 +336,7 @@ namespace EvviNo.Hub.SfdAgent.DeployCmd
                                     goto endparse;
                                 }
 
-                                bool success = Crypto.GetFileSHA256Hash(args[i + 1], ref fileHash);
+                                bool success = Crypto.GetFileSHA256Hash(args[i + 1], out fileHash);
                                 var status = success ? "SUCCESS" : "FAILED";
 
                                 Console.WriteLine("File Hash: " + status);
@@ -361,15 +361,15 @@ namespace EvviNo.Hub.SfdAgent.DeployCmd
                                 {
                                     if (string.Equals(arg, "assume"))
                                     {
-                                        operationFlags |= OperationFlags.AssumeAppsInstalled;
+                                        operationFlags |= OperationFlags.IsPreviouslyInstalled;
                                     }
                                     else if (string.Equals(arg, "required"))
                                     {
-                                        operationFlags |= OperationFlags.SkipOptionalInstalls;
+                                        operationFlags |= OperationFlags.MarkAppRequired;
                                     }
                                     else if (string.Equals(arg, "hide"))
                                     {
-                                        operationFlags |= OperationFlags.HideAppsFromUser;
+                                        operationFlags |= OperationFlags.HideNotifications;
                                     }
                                     else if (string.Equals(arg, "forceremoval"))
                                     {
@@ -823,8 +823,8 @@ endparse:
                         {
                             SecurityIdentifier rbUserSid = null;
                             SecurityIdentifier installUserSid = null;
-                            deployment.GetUserSid(rollbackUserSid, ref rbUserSid);
-                            deployment.GetUserSid(userSid, ref installUserSid);
+                            deployment.GetUserSid(rollbackUserSid, out rbUserSid);
+                            deployment.GetUserSid(userSid, out installUserSid);
                             AppRollbackSetting settings = new AppRollbackSetting()
                             {
                                 RollbackUserSid = rbUserSid != null ? rbUserSid.ToString() : null,

@@ -63,6 +63,10 @@ namespace EvviNo.Hub.SfdAgent.Schemas
 
         [XmlAttribute]
         public string ExternalID { get; set; }
+
+        // Stored with the app's manifest record (SfdConstants.AppManifests.Publisher).
+        [XmlAttribute]
+        public string Publisher { get; set; }
     }
 
     /// <remarks>Points at the content manifest by its Id.</remarks>

@@ -7,6 +7,7 @@ using System.Security.Principal;
 using System.Threading.Tasks;
 using EvviNo.Hub.SfdAgent.Common;
 using EvviNo.Hub.SfdAgent.Diagnostics;
+using EvviNo.Hub.SfdAgent.Extensions;
 using EvviNo.Hub.SfdAgent.Interop.Windows;
 using EvviNo.Hub.SfdAgent.Schemas;
 using EvviNo.Hub.SfdAgent.Utils;
@@ -47,7 +48,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                         [CallerLineNumber] int        lineNumber = 0)
         {
             Logger.TraceSource.Information($"StateId: {stateId}, DeploymentId: {deploymentId}, {message}", className, method, lineNumber);
-            logger?.Log(DeploymentLogSeverity.Info, $"{deploymentId}: {message}", className, method, lineNumber);
+            logger?.Log(0, $"{deploymentId}: {message}", className, method, lineNumber);
         }
 
         public abstract Task EvaluateStateAsync(Guid stateId);
@@ -82,7 +83,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             this.className        = className;
             Logger.TraceSource.Information($"DeploymentManifestId: {manifestId}");
             operationType         = operation;
-            targetDeployState     = operation == OperationType.DeploymentInstall ? State.Success : State.Fail;
+            targetDeployState     = operation == OperationType.Install ? State.True : State.False;
             stateContexts         = new ConcurrentDictionary<Guid, DeploymentStateObject>();
             this.deploymentObjectCache = deploymentObjectCache;
             if(services == null || !services.GetService(out logger))
@@ -96,7 +97,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                                      DeploymentId             = manifestId,
                                      IsDependencyCountingAllowed = true,
                                      RootDeploymentId         = manifestId,
-                                     State                    = (uint)DeploymentState.Init,
+                                     State                    = (uint)DeploymentState.FirstDetection,
                                      DependencyIndex          = ushort.MaxValue,
                                      DependencyDeploymentId   = Guid.Empty,
                                  });
@@ -173,13 +174,13 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                                            $"DependAppId: {stateContext.DependencyDeploymentId}, DependState: {stateContext.DependencyState}, " +
                                            $"Complete: {stateContext.IsComplete}");
 
-            if(state == DeploymentState.Dependency)
+            if(state == DeploymentState.Dependencies)
             {
-                stateContext.SetState(record.StateId, dependencyState, success ? State.Success : State.Fail, true);
+                stateContext.SetState(record.StateId, dependencyState, success ? State.True : State.False, true);
             }
             else
             {
-                stateContext.SetState(record.StateId, state, success ? State.Success : State.Fail);
+                stateContext.SetState(record.StateId, state, success ? State.True : State.False);
             }
 
             // Complete
@@ -194,10 +195,10 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 return;
             }
 
-            if(status == (uint)HResult.ERROR_CANCELLED)
+            if(status == (uint)ErrorCodes.OperationAborted)
             {
                 Logger.TraceSource.Information($"State {record.StateId} resetting state {state} due to cancellaion request.");
-                stateContext.SetState(record.StateId, state, State.NotDone);
+                stateContext.SetState(record.StateId, state, State.Unstarted);
 
                 if(cb != null)
                 {
@@ -214,7 +215,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             }
 
             // Failed
-            if(status != (uint)HResult.ERROR_SUCCESS)
+            if(status != (uint)ErrorCodes.Ok)
             {
                 if(cb != null)
                 {
@@ -232,7 +233,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 if(state == DeploymentState.DownloadContent)
                 {
                     var haltOnFailure = OnDownloadFailure(stateContext.DeploymentId, retVal);
-                    stateContext.SetState(record.StateId, state, haltOnFailure ? State.NotDone : State.Fail);
+                    stateContext.SetState(record.StateId, state, haltOnFailure ? State.Unstarted : State.False);
 
                     if(cb != null)
                     {
@@ -244,10 +245,10 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 }
 
                 // Execute
-                if(state == DeploymentState.ExecuteContent)
+                if(state == DeploymentState.ExecDeployment)
                 {
-                    var again = ExecutionStatus.DeferReattempt.IsIn(retVal) ? OnExecutionDeferral(stateContext.DeploymentId) : OnExecutionFailure(stateContext.DeploymentId, retVal);
-                    stateContext.SetState(record.StateId, state, again ? State.NotDone : State.Fail);
+                    var again = ExecutionStatus.Deferred.IsIn(retVal) ? OnExecutionDeferral(stateContext.DeploymentId) : OnExecutionFailure(stateContext.DeploymentId, retVal);
+                    stateContext.SetState(record.StateId, state, again ? State.Unstarted : State.False);
 
                     if(cb != null)
                     {
@@ -262,9 +263,9 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             var doRebootCheck = false;
             if(success)
             {
-                if(state == DeploymentState.ExecuteContent && ExecutionStatus.SuccessReboot.IsIn(retVal))
+                if(state == DeploymentState.ExecDeployment && ExecutionStatus.Reboot.IsIn(retVal))
                 {
-                    var isRestart = ExecutionStatus.SuccessRestart.IsIn(retVal);
+                    var isRestart = ExecutionStatus.PerformReboot.IsIn(retVal);
                     if(OnRebootRequired(stateContext.DeploymentId, isRestart))
                     {
                         Logger.TraceSource.Verbose($"OnRebootRequired {stateContext.DeploymentId}");
@@ -325,36 +326,32 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             var reasonCode = ExReasonCode.None;
             switch(deployState)
             {
-                case DeploymentState.Init:
-                    reasonCode = ExReasonCode.Initializing;
+                case DeploymentState.FirstDetection:
+                    reasonCode = ExReasonCode.FirstDetection;
                     break;
 
-                case DeploymentState.Deployment:
-                    reasonCode = ExReasonCode.Deploying;
+                case DeploymentState.RequirementsEvaluation:
+                    reasonCode = ExReasonCode.Eligibility;
                     break;
 
-                case DeploymentState.Requirements:
-                    reasonCode = ExReasonCode.EvaluatingRequirements;
-                    break;
-
-                case DeploymentState.CacheSanitization:
-                    reasonCode = ExReasonCode.SanitizingCache;
+                case DeploymentState.SanitizeCache:
+                    reasonCode = ExReasonCode.SanitizeCache;
                     break;
 
                 case DeploymentState.DownloadContent:
-                    reasonCode = ExReasonCode.Downloading;
+                    reasonCode = ExReasonCode.Download;
                     break;
 
-                case DeploymentState.CacheTransform:
-                    reasonCode = ExReasonCode.TransformingCache;
+                case DeploymentState.TransformCache:
+                    reasonCode = ExReasonCode.TransformCache;
                     break;
 
-                case DeploymentState.ExecuteContent:
-                    reasonCode = ExReasonCode.Executing;
+                case DeploymentState.ExecDeployment:
+                    reasonCode = ExReasonCode.Exec;
                     break;
 
                 case DeploymentState.Rollback:
-                    reasonCode = ExReasonCode.RollingBack;
+                    reasonCode = ExReasonCode.Exec;
                     break;
 
                 default:
@@ -370,27 +367,27 @@ namespace EvviNo.Hub.SfdAgent.Deployment
         protected async Task<bool> HandleRequirementsEvaluationAsync(DeploymentStateObject stateContext, Guid stateId)
         {
             // Not Done - Add EvaluateRequirements Execution
-            if(stateContext.State.GetState(DeploymentState.Requirements) == State.NotDone)
+            if(stateContext.State.GetState(DeploymentState.RequirementsEvaluation) == State.Unstarted)
             {
-                stateContext.SetState(stateId, DeploymentState.Requirements, State.Executing);
+                stateContext.SetState(stateId, DeploymentState.RequirementsEvaluation, State.InProgress);
                 EnqueueNextExecution(ExecutionGuids.ConditionEvalExecution,
                                      stateId,
                                      stateContext.DeploymentId,
                                      stateContext.RootDeploymentId,
                                      0,
-                                     DeploymentState.Requirements.CreateContext());
+                                     DeploymentState.RequirementsEvaluation.CreateContext());
                 return true;
             }
 
             // Executing
-            if(stateContext.State.GetState(DeploymentState.Requirements) == State.Executing)
+            if(stateContext.State.GetState(DeploymentState.RequirementsEvaluation) == State.InProgress)
             {
                 Log(stateId, stateContext.DeploymentId, "Waiting for RequirementsEvaluation to complete");
                 return true;
             }
 
             // Failed
-            if(stateContext.State.GetState(DeploymentState.Requirements) == State.Fail)
+            if(stateContext.State.GetState(DeploymentState.RequirementsEvaluation) == State.False)
             {
                 await CompleteStateAsync(stateId, false, "Requirements evaluation was not successful.").SuppressContextFlow();
                 return true;
@@ -410,61 +407,61 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             }
 
             // Cache
-            if(stateContext.State.GetState(DeploymentState.CacheSanitization) == State.Executing)
+            if(stateContext.State.GetState(DeploymentState.SanitizeCache) == State.InProgress)
             {
                 Log(stateId, stateContext.DeploymentId, "Waiting for SanitizeCache to complete");
                 return true;
             }
 
-            if(stateContext.State.GetState(DeploymentState.CacheSanitization) == State.Fail)
+            if(stateContext.State.GetState(DeploymentState.SanitizeCache) == State.False)
             {
                 await CompleteStateAsync(stateId, false, "Failed to sanitize the cache directory.").SuppressContextFlow();
                 return true;
             }
 
             // Cache Consistency
-            if(stateContext.State.GetState(DeploymentState.CacheConsistency) == State.Executing)
+            if(stateContext.State.GetState(DeploymentState.CacheConsistency) == State.InProgress)
             {
                 Log(stateId, stateContext.DeploymentId, "Waiting for CacheConsistency to complete");
                 return true;
             }
 
             // Download
-            if(stateContext.State.GetState(DeploymentState.DownloadContent) == State.Executing)
+            if(stateContext.State.GetState(DeploymentState.DownloadContent) == State.InProgress)
             {
                 Log(stateId, stateContext.DeploymentId, "Waiting for DownloadContent to complete");
                 return true;
             }
 
-            if(stateContext.State.GetState(DeploymentState.DownloadContent) == State.Fail)
+            if(stateContext.State.GetState(DeploymentState.DownloadContent) == State.False)
             {
                 await CompleteStateAsync(stateId, false, "Failed to download contents.").SuppressContextFlow();
                 return true;
             }
 
-            var firstTimeInstall = stateContext.State.GetState(DeploymentState.DownloadContent) == State.NotDone && 
-                                    stateContext.State.GetState(DeploymentState.CacheSanitization) == State.NotDone &&
-                                    stateContext.State.GetState(DeploymentState.CacheConsistency) == State.NotDone;
-            var recoveryOrUpgradeInstall = stateContext.State.GetState(DeploymentState.DownloadContent) == State.Success && 
-                                           stateContext.State.GetState(DeploymentState.CacheSanitization) == State.NotDone;
+            var firstTimeInstall = stateContext.State.GetState(DeploymentState.DownloadContent) == State.Unstarted && 
+                                    stateContext.State.GetState(DeploymentState.SanitizeCache) == State.Unstarted &&
+                                    stateContext.State.GetState(DeploymentState.CacheConsistency) == State.Unstarted;
+            var recoveryOrUpgradeInstall = stateContext.State.GetState(DeploymentState.DownloadContent) == State.True && 
+                                           stateContext.State.GetState(DeploymentState.SanitizeCache) == State.Unstarted;
                 
-            if(stateContext.State.GetState(DeploymentState.CacheTransform) == State.NotDone && (firstTimeInstall || recoveryOrUpgradeInstall))
+            if(stateContext.State.GetState(DeploymentState.TransformCache) == State.Unstarted && (firstTimeInstall || recoveryOrUpgradeInstall))
             {
-                stateContext.SetState(stateId, DeploymentState.CacheSanitization, State.Executing);
-                stateContext.SetState(stateId, DeploymentState.CacheConsistency, State.NotDone);
+                stateContext.SetState(stateId, DeploymentState.SanitizeCache, State.InProgress);
+                stateContext.SetState(stateId, DeploymentState.CacheConsistency, State.Unstarted);
                 EnqueueNextExecution(ExecutionGuids.SanitizeCacheExecution,
                                      stateId,
                                      stateContext.DeploymentId,
                                      stateContext.RootDeploymentId,
                                      0,
-                                     DeploymentState.CacheSanitization.CreateContext());
+                                     DeploymentState.SanitizeCache.CreateContext());
                 return true;
             }
 
-            if(stateContext.State.GetState(DeploymentState.CacheSanitization) == State.Success &&
-               stateContext.State.GetState(DeploymentState.CacheConsistency) == State.NotDone)
+            if(stateContext.State.GetState(DeploymentState.SanitizeCache) == State.True &&
+               stateContext.State.GetState(DeploymentState.CacheConsistency) == State.Unstarted)
             {
-                stateContext.SetState(stateId, DeploymentState.CacheConsistency, State.Executing);
+                stateContext.SetState(stateId, DeploymentState.CacheConsistency, State.InProgress);
                 EnqueueNextExecution(ExecutionGuids.CacheConsistencyExecution,
                                      stateId,
                                      stateContext.DeploymentId,
@@ -477,14 +474,14 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             switch(stateContext.State.GetState(DeploymentState.CacheConsistency))
             {
                 // Invalid
-                case State.Fail:
+                case State.False:
                     return await HandleInconsistentCacheAsync(stateContext, stateId, contentTypes).ConfigureAwait(false);
                 
-                case State.Executing:
+                case State.InProgress:
                     Log(stateId, stateContext.DeploymentId, "Waiting for CacheConsistency to complete");
                     return true;
                 
-                case State.NotDone:
+                case State.Unstarted:
                     await CompleteStateAsync(stateId, false, "Unexpected CacheConsistency state").SuppressContextFlow();
                     return true;
 
@@ -504,14 +501,14 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
         protected bool IsDeploymentStuck(DeploymentStateObject stateContext)
         {
-            if(stateContext.State.GetState(DeploymentState.Init) == State.NotDone)
+            if(stateContext.State.GetState(DeploymentState.FirstDetection) == State.Unstarted)
             {
                 return false;
             }
 
-            for(var i = DeploymentState.Init; i < DeploymentState.Rollback; ++i)
+            for(var i = DeploymentState.FirstDetection; i < DeploymentState.Rollback; ++i)
             {
-                if(stateContext.State.GetState(i) == State.Executing)
+                if(stateContext.State.GetState(i) == State.InProgress)
                 {
                     return false;
                 }
@@ -520,7 +517,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             return true;
         }
 
-        protected async Task CompleteStateAsync(Guid stateId, bool value, string reason)
+        protected async Task CompleteStateAsync(Guid stateId, bool value, string reason = null)
         {
             if(!stateContexts.TryGetValue(stateId, out var state))
             {
@@ -550,7 +547,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     return;
                 }
 
-                parentState.SetState(stateId, DeploymentState.DependencyInstallation, value ? State.Success : State.Fail, true);
+                parentState.SetState(stateId, DeploymentState.DependencyEvalDeployment, value ? State.True : State.False, true);
 
                 if(!value)
                 {
@@ -589,13 +586,13 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     await cb.OnSyncContextAsync(this, stateContext.DeploymentId, stateContext.State).ConfigureAwait(false);
                 }
 
-                stateContext.DependencyState = (uint)State.NotDone;
+                stateContext.DependencyState = (uint)State.Unstarted;
                 stateContext.DependencyIndex = NextDependency(dm, ushort.MaxValue);
                 while(stateContext.DependencyIndex < dm.GetDependencyCount())
                 {
                     DeploymentManifestDependency dependency = default;
                     var dependencyId = Guid.Empty;
-                    if(dm.GetDependencyInfo((uint)stateContext.DependencyIndex, ref dependency))
+                    if(dm.GetDependencyInfo((uint)stateContext.DependencyIndex, out dependency))
                     {
                         dependencyId = dependency.DeploymentManifestId.FromString();
                     }
@@ -603,10 +600,10 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     Logger.TraceSource.Information($"DMID {stateContext.DeploymentId} - Initializing dependency {stateContext.DependencyIndex + 1} of {dm.GetDependencyCount()}: {dependencyId}");
                     if(cb != null)
                     {
-                        await cb.OnSyncContextAsync(this, dependencyId, (uint)DeploymentState.Init).ConfigureAwait(false);
+                        await cb.OnSyncContextAsync(this, dependencyId, (uint)DeploymentState.FirstDetection).ConfigureAwait(false);
                     }
 
-                    stateContext.DependencyState = (uint)State.NotDone;
+                    stateContext.DependencyState = (uint)State.Unstarted;
                     stateContext.DependencyIndex = NextDependency(dm, stateContext.DependencyIndex);
                 }
 
@@ -636,7 +633,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     ParentStateId            = stateId,
                 };
 
-                dependencyState.SetState(dependencyStateId, DeploymentState.Init, State.NotDone);
+                dependencyState.SetState(dependencyStateId, DeploymentState.FirstDetection, State.Unstarted);
                 stateContexts.TryAdd(dependencyStateId, dependencyState);
             }
 
@@ -678,19 +675,19 @@ namespace EvviNo.Hub.SfdAgent.Deployment
         protected bool IsDeploymentNeeded(uint state, uint installCount)
         {
             // Not done deploying
-            if(!state.IsDone(DeploymentState.Deployment))
+            if(!state.IsDone(DeploymentState.ExecDeployment))
             {
                 return true;
             }
 
-            var isInitialized = state.GetState(DeploymentState.Init) == State.Success;
-            if(targetDeployState == State.Success)
+            var isInitialized = state.GetState(DeploymentState.FirstDetection) == State.True;
+            if(targetDeployState == State.True)
             {
-                return (!isInitialized && installCount.GetReferenceCount() != 0);
+                return (!isInitialized && InstallCountFlags.GetReferenceCount(installCount) != 0);
             }
 
-            return state.GetState(DeploymentState.Deployment) == State.Success &&
-                   isInitialized && installCount.GetReferenceCount() == 0;
+            return state.GetState(DeploymentState.ExecDeployment) == State.True &&
+                   isInitialized && InstallCountFlags.GetReferenceCount(installCount) == 0;
         }
 
         public override bool Deserialize(System.IO.Stream stream)
@@ -727,22 +724,22 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                         return false;
                     }
 
-                    for(var j = DeploymentState.Init; j <= DeploymentState.Rollback; ++j)
+                    for(var j = DeploymentState.FirstDetection; j <= DeploymentState.Rollback; ++j)
                     {
-                        if(state.State.GetState(j) == State.Executing)
+                        if(state.State.GetState(j) == State.InProgress)
                         {
-                            state.SetState(guid, j, State.NotDone);
+                            state.SetState(guid, j, State.Unstarted);
                         }
                     }
 
-                    if(state.DependencyState.GetState(DeploymentState.DependencyInstallation) == State.Executing)
+                    if(state.DependencyState.GetState(DeploymentState.DependencyEvalDeployment) == State.InProgress)
                     {
-                        state.SetState(guid, DeploymentState.DependencyInstallation, State.NotDone, true);
+                        state.SetState(guid, DeploymentState.DependencyEvalDeployment, State.Unstarted, true);
                     }
 
-                    if(state.DependencyState.GetState(DeploymentState.OtherGroupInstallation) == State.Executing)
+                    if(state.DependencyState.GetState(DeploymentState.OtherGroupInstallation) == State.InProgress)
                     {
-                        state.SetState(guid, DeploymentState.OtherGroupInstallation, State.NotDone, true);
+                        state.SetState(guid, DeploymentState.OtherGroupInstallation, State.Unstarted, true);
                     }
 
                     state.IsComplete = false;
@@ -797,7 +794,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
         private async Task<bool> HandlePreDownloadAsync(DeploymentStateObject state, Guid stateId)
         {
-            if(operationType == OperationType.DeploymentUninstall || operationType == OperationType.DeploymentRepair)
+            if(operationType == OperationType.Uninstall || operationType == OperationType.None)
             {
                 return false;
             }
@@ -822,25 +819,25 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             }
 
             // TransformCache
-            if(stateContext.State.GetState(DeploymentState.CacheTransform) == State.NotDone)
+            if(stateContext.State.GetState(DeploymentState.TransformCache) == State.Unstarted)
             {
-                stateContext.SetState(stateId, DeploymentState.CacheTransform, State.Executing);
+                stateContext.SetState(stateId, DeploymentState.TransformCache, State.InProgress);
                 EnqueueNextExecution(ExecutionGuids.TransformCacheExecution,
                                      stateId,
                                      stateContext.DeploymentId,
                                      stateContext.RootDeploymentId,
                                      0,
-                                     DeploymentState.CacheTransform.CreateContext());
+                                     DeploymentState.TransformCache.CreateContext());
                 return true;
             }
 
-            if(stateContext.State.GetState(DeploymentState.CacheTransform) == State.Executing)
+            if(stateContext.State.GetState(DeploymentState.TransformCache) == State.InProgress)
             {
                 Log(stateId, stateContext.DeploymentId, "Waiting for TransformCache to complete");
                 return true;
             }
 
-            if(stateContext.State.GetState(DeploymentState.CacheTransform) == State.Fail)
+            if(stateContext.State.GetState(DeploymentState.TransformCache) == State.False)
             {
                 await CompleteStateAsync(stateId, false, "Failed to transform contents.").SuppressContextFlow();
                 return true;
@@ -854,12 +851,12 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                                                               ContentManifestContentTypes contentTypes)
         {
             // Download and retry verification
-            if(stateContext.State.GetState(DeploymentState.DownloadContent) == State.NotDone)
+            if(stateContext.State.GetState(DeploymentState.DownloadContent) == State.Unstarted)
             {
                 if(IsDownloadAllowed())
                 {
-                    stateContext.SetState(stateId, DeploymentState.DownloadContent, State.Executing);
-                    stateContext.SetState(stateId, DeploymentState.CacheSanitization, State.NotDone);
+                    stateContext.SetState(stateId, DeploymentState.DownloadContent, State.InProgress);
+                    stateContext.SetState(stateId, DeploymentState.SanitizeCache, State.Unstarted);
                     EnqueueNextExecution(ExecutionGuids.DownloadExecution,
                                          stateId,
                                          stateContext.DeploymentId,
@@ -878,7 +875,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 Log(stateId, stateContext.DeploymentId, "Network down.");
             }
 
-            if(stateContext.State.GetState(DeploymentState.DownloadContent) == State.Success)
+            if(stateContext.State.GetState(DeploymentState.DownloadContent) == State.True)
             {
                 await CompleteStateAsync(stateId, false, "Downloaded content differs from Content Manifest.").SuppressContextFlow();
             }

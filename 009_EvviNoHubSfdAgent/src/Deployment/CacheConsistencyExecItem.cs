@@ -24,8 +24,8 @@ namespace EvviNo.Hub.SfdAgent.Deployment
           CancellationToken cancellationToken)
         {
             await Task.Yield();
-            const DeploymentState error = DeploymentState.Evaluated;
-            ExStatus.ReasonCode = ExReasonCode.DebugCacheConsistencyDownloadRequired;
+            const DeploymentState error = DeploymentState.CacheConsistency;
+            ExStatus.ReasonCode = ExReasonCode.Download;
             if (!DeploymentObjectCache.GetDeploymentManifest(ExecutionRecord.ManifestId, out var m))
             {
                 Logger.TraceSource.Error($"GetDeploymentManifest({ExecutionRecord.ManifestId}) failed!");

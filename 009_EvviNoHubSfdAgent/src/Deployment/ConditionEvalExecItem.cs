@@ -52,15 +52,15 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 if (ExecutionRecord.Argument == 0U)
                 {
                     isReqirementEvaluation = true;
-                    ExStatus.ReasonCode = ExReasonCode.DebugEligibilityCriteriaEvaluating;
+                    ExStatus.ReasonCode = ExReasonCode.Eligibility;
                 }
-                else if (deploymentState == DeploymentState.Pending)
+                else if (deploymentState == DeploymentState.ExecDeployment)
                 {
-                    ExStatus.ReasonCode = ExReasonCode.UserEligibilityPolicyEvaluating;
+                    ExStatus.ReasonCode = ExReasonCode.Eligibility;
                 }
                 else
                 {
-                    ExStatus.ReasonCode = ExReasonCode.UserPromptPolicyEvaluating;
+                    ExStatus.ReasonCode = ExReasonCode.Eligibility;
                 }
                 if (!await InitializeAsync().ConfigureAwait(false))
                 {
@@ -84,7 +84,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     if (!RuleEvaluator.EvaluateRule(num, properties, out var result))
                     {
                         Logger.TraceSource.Error("EvaluateRule(" + num + ") failed.");
-                        ExecutionLogger?.Log(0U, "EvaluateRule(" + num + ") Failed");
+                        ExecutionLogger?.Log(0, "EvaluateRule(" + num + ") Failed");
                         ExStatus.Description = $"<{deploymentState}> Failed to evaluate rule {num}";
                         ExStatus.SealTimestamp();
                         UpdateIsInstalled(false);
@@ -98,27 +98,27 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                         {
                             if (num.Contains("Property"))
                             {
-                                ExStatus.ReasonCode = ExReasonCode.DebugEligibilityPropertyFailed;
+                                ExStatus.ReasonCode = ExReasonCode.EligibilityContingency;
                                 ExStatus.Description = $"<{deploymentState}> Contingency evaluated to false";
                             }
                             else if (num.Contains("DevicePowerLevel"))
                             {
-                                ExStatus.ReasonCode = ExReasonCode.DebugEligibilityBatteryFailed;
+                                ExStatus.ReasonCode = ExReasonCode.EligibilityBattery;
                                 ExStatus.Description = $"<{deploymentState}> BATTRY <{num}> evaluated to false";
                             }
                             else if (num.Contains("PhysicalMemory") || num.Contains("AvailPhysMem"))
                             {
-                                ExStatus.ReasonCode = ExReasonCode.DebugEligibilityMemoryFailed;
+                                ExStatus.ReasonCode = ExReasonCode.EligibilityRam;
                                 ExStatus.Description = $"<{deploymentState}> RAM <{num}> evaluated to false";
                             }
                             else if (num.Contains("SystemDriveFreeDiskSpace"))
                             {
-                                ExStatus.ReasonCode = ExReasonCode.DebugEligibilityDiskFailed;
+                                ExStatus.ReasonCode = ExReasonCode.EligibilityDisk;
                                 ExStatus.Description = $"<{deploymentState}> DISK <{num}> evaluated to false";
                             }
                             else
                             {
-                                ExStatus.ReasonCode = ExReasonCode.DebugEligibilityCriteriaEvaluating;
+                                ExStatus.ReasonCode = ExReasonCode.Eligibility;
                                 ExStatus.Description = $"<{deploymentState}> Eligibility <{num}> evaluated to false";
                             }
                             ExStatus.SealTimestamp();
@@ -206,7 +206,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 {
                     return false;
                 }
-                if (!deploymentManifest.GetMethod(DeploymentManifestMethodID.Detection, out _, out rules))
+                if (!deploymentManifest.GetMethod(DeploymentManifestMethodID.detect, out _, out rules))
                 {
                     Logger.TraceSource.Error($"GetMethod failed - {ExecutionRecord.ManifestId}");
                     return false;
@@ -247,7 +247,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             var is64 = false;
             if (Environment.Is64BitOperatingSystem)
             {
-                is64 = deploymentManifest.Identity.Architecture == DeploymentManifestIdentityArchitecture.X64;
+                is64 = deploymentManifest.Identity.Architecture == DeploymentManifestIdentityArchitecture.x64;
             }
             if (!userService.GetAccessToken(out var accessTokenHandle))
             {

@@ -146,16 +146,16 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 if ((rollback && this.ExecutionRecord.Argument == 1) ||
                     (!rollback && this.ExecutionRecord.Argument == 0))
                 {
-                    methodID = DeploymentManifestMethodID.Install;
+                    methodID = DeploymentManifestMethodID.install;
                 }
                 else if ((rollback && this.ExecutionRecord.Argument == 0) ||
                     (!rollback && this.ExecutionRecord.Argument == 1))
                 {
-                    methodID = DeploymentManifestMethodID.Uninstall;
+                    methodID = DeploymentManifestMethodID.uninstall;
                 }
                 else if (this.ExecutionRecord.Argument == 2)
                 {
-                    methodID = DeploymentManifestMethodID.Repair;
+                    methodID = DeploymentManifestMethodID.install;
                 }
                 else
                 {
@@ -234,7 +234,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
                 // Once all plugin execution is complete, reset CWD
                 bool success = false;
-                if (exitCode == ErrorSuccess && ExecutionStatusExtensions.IsIn(ExecutionStatus.Completed, executionStatus))
+                if (exitCode == ErrorSuccess && ExecutionStatusExtensions.IsIn(ExecutionStatus.Successful, executionStatus))
                 {
                     success = true;
                 }
@@ -347,7 +347,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             try
             {
                 if (!this.DeploymentObjectCache.GetDeploymentManifest(this.ExecutionRecord.ManifestId, out DeploymentManifest deploymentManifest) ||
-                    !GuidExtensions.FromString(deploymentManifest.ContentManifest?.Id, ref contentManifestID))
+                    !GuidExtensions.FromString(deploymentManifest.ContentManifest?.Id, out contentManifestID))
                 {
                     return false;
                 }
@@ -391,30 +391,30 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             {
                 this.ExStatus = execHandler.ExStatus;
                 DeploymentState deploymentState = this.ExecutionRecord.GetState();
-                if (deploymentState == DeploymentState.Pending)
+                if (deploymentState == DeploymentState.ExecDeployment)
                 {
-                    this.ExStatus.ReasonCode = ExReasonCode.DEP_REASON_CODE_INSTALL_RETRY;
+                    this.ExStatus.ReasonCode = ExReasonCode.Exec;
                 }
                 else if (deploymentState == DeploymentState.Rollback)
                 {
-                    this.ExStatus.ReasonCode = ExReasonCode.DEP_REASON_CODE_UNINSTALL_RETRY;
+                    this.ExStatus.ReasonCode = ExReasonCode.Exec;
                 }
                 this.ExStatus.Description = $"<{deploymentState}> " + this.ExStatus.Description;
             }
         }
         private void InitExecStatusReasonCode(DeploymentState state)
         {
-            if (state == DeploymentState.Pending)
+            if (state == DeploymentState.ExecDeployment)
             {
-                this.ExStatus.ReasonCode = ExReasonCode.DEP_REASON_CODE_INSTALL_RETRY;
+                this.ExStatus.ReasonCode = ExReasonCode.Exec;
             }
             else if (state == DeploymentState.Rollback)
             {
-                this.ExStatus.ReasonCode = ExReasonCode.DEP_REASON_CODE_UNINSTALL_RETRY;
+                this.ExStatus.ReasonCode = ExReasonCode.Exec;
             }
             else
             {
-                this.ExStatus.ReasonCode = ExReasonCode.DEP_REASON_CODE_NONE;
+                this.ExStatus.ReasonCode = ExReasonCode.None;
             }
         }
     }

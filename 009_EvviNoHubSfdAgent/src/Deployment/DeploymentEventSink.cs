@@ -32,7 +32,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
     public async Task OnEventAsync( OperationContext context, ExecutionPlanEventId eventId, Guid dmId, uint stateCode )
     {
-      if( eventId == ExecutionPlanEventId.DeploymentBlocks )
+      if( eventId == ExecutionPlanEventId.DeploymentManagerWait )
       {
         Logger.TraceSource.Warning( $"ExecutionPlanEventId: {eventId}" );
         this.CanWait( context, eventId, -1 );

@@ -47,7 +47,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                         BytesTransferred = bytesTransferred,
                         BytesTotal = bytesTotal
                     } };
-                    WS1NotificationCenter.NotifyWs1EventAsync(context, ExecutionPlanEventId.DownloadProgress, context.ManifestId, itemStatusInfo).ConfigureAwait(false);
+                    WS1NotificationCenter.NotifyWs1EventAsync(context, ExecutionPlanEventId.DownloadProgressNotify, context.ManifestId, itemStatusInfo).ConfigureAwait(false);
                 }
             }
             catch (Exception e)
@@ -76,11 +76,11 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 if (operationContexts.TryGetValue(executionPlan, out var operationContext))
                 {
                     var response = await WS1NotificationCenter.SendRefreshAppDetailsAsync(operationContext).ConfigureAwait(false);
-                    if (response.Status == HubResponse.HttpResponseCode.OK)
+                    if (response.Status == MessageStatus.Success)
                     {
                         result = RefreshAppDetailsResult.Success;
                     }
-                    else if (response.Status == HubResponse.HttpResponseCode.InternalServerError)
+                    else if (response.Status == MessageStatus.InternalServerError)
                     {
                         var appStatus = response.Content.ExtractValue<string>();
                         Logger.TraceSource.Information($"Server returned appStatus {appStatus} for {operationContext.OperationId} {operationContext.ManifestId}.");
@@ -161,13 +161,13 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             var isParent = dmId == context.ManifestId;
             var hasRelated = !context.RelatedManifestId.IsEmpty();
             //Reset dependencies on retry of a failed operation
-            if (isParent && hasRelated && StateExtensions.GetState(DeploymentState.Pending, state) == State.Success)
+            if (isParent && hasRelated && StateExtensions.GetState(DeploymentState.ExecDeployment, state) == State.True)
             {
                 Logger.TraceSource.Information($"Resetting state on {context.OperationId} {context.ManifestId} existing dependencies.");
                 context.ResetDependencies();
             }
 
-            var suspendState = (context.SuspendState > 0 && isParent && hasRelated) ? PendingState.InstallDependency : context.SuspendState;
+            var suspendState = (context.SuspendState > 0 && isParent && hasRelated) ? PendingState.Dependencies : context.SuspendState;
             var execState = executionPlan.GetState();
             var status = context.OperationType.ToStatus(state, execState, suspendState);
 
@@ -245,7 +245,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             }
 
             Logger.TraceSource.Information($"Context: operation type = {context.OperationType}, operation status = {context.OperationStatus}");
-            if (context.OperationStatus != OperationStatus.Unknown)
+            if (context.OperationStatus != OperationStatus.None)
             {
                 context.Log(0,$"Resuming from status code: 0x{(uint)context.OperationStatus:X8}");
             }
@@ -254,11 +254,11 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             ClearDeploymentRecord(executionPlan, context);
 
             //reset extended reason
-            context.ExReasonCode = ExReasonCode.Success; //default value
+            context.ExReasonCode = ExReasonCode.None; //default value
             context.ExDescription = "Execution started";
             context.ExTimestamp = DateTime.UtcNow.ToString("o");
 
-            await WS1NotificationCenter.NotifyExAppStatusAsync(context, ExecutionPlanEventId.ExecutionStarted, context.ManifestId, context.State, ExExecutionState.Started).SuppressContextFlow();
+            await WS1NotificationCenter.NotifyExAppStatusAsync(context, ExecutionPlanEventId.StartExecuting, context.ManifestId, context.State, ExExecutionState.Started).SuppressContextFlow();
         }
 
         /// <summary>
@@ -288,10 +288,10 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                         {
                             if (dependency.OperationStatus.GetOperation() == OperationStatus.None)
                             {
-                                dependency.OperationStatus = dependency.OperationStatus.CombineWith(OperationStatus.DependencySuspendThenPause);
+                                dependency.OperationStatus = dependency.OperationStatus.CombineWith(OperationStatus.DeploymentOperationSuspended);
                                 if (dependency.OperationStatus.GetState() == OperationStatus.None)
                                 {
-                                    dependency.OperationStatus = dependency.OperationStatus.CombineWith(OperationStatus.Pending);
+                                    dependency.OperationStatus = dependency.OperationStatus.CombineWith(OperationStatus.DeploymentOperationQueued);
                                 }
 
                                 //Update App status based on Suspend state if context Id and dependent Id are same.
@@ -304,28 +304,17 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                         }
 
                         break;
-                    case ExecutionPlanState.Abort:
+                    case ExecutionPlanState.Aborted:
                         foreach (var dependency in context.Dependencies)
                         {
                             // Neither started nor succeeded
                             if (dependency.OperationStatus.GetOperation() == OperationStatus.None)
                             {
-                                dependency.OperationStatus = dependency.OperationStatus.CombineWith(OperationStatus.DependencyAbortThenSuccess);
+                                dependency.OperationStatus = dependency.OperationStatus.CombineWith(OperationStatus.DeploymentOperationFailed);
                                 if (dependency.OperationStatus.GetState() == OperationStatus.None)
                                 {
-                                    dependency.OperationStatus = dependency.OperationStatus.CombineWith(OperationStatus.Success);
+                                    dependency.OperationStatus = dependency.OperationStatus.CombineWith(OperationStatus.DeploymentOperationQueued);
                                 }
-                            }
-                        }
-
-                        break;
-                    case ExecutionPlanState.Fail:
-                        foreach (var dependency in context.Dependencies)
-                        {
-                            // Neither started nor failed
-                            if (dependency.OperationStatus.GetOperation() == OperationStatus.None)
-                            {
-                                dependency.OperationStatus = dependency.OperationStatus.CombineWith(OperationStatus.DependencyFailureThenPause);
                             }
                         }
 
@@ -341,17 +330,17 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
                 if (GetEventSink(out eventSink))
                 {
-                    await eventSink.OnEventAsync(context, ExecutionPlanEventId.ExecutionStopped, context.ManifestId, context.State).SuppressContextFlow();
+                    await eventSink.OnEventAsync(context, ExecutionPlanEventId.StopExecuting, context.ManifestId, context.State).SuppressContextFlow();
                 }
 
-                await WS1NotificationCenter.NotifyExAppStatusAsync(context, ExecutionPlanEventId.ExecutionEnded, context.ManifestId, context.State, ExExecutionState.Ended).SuppressContextFlow();
+                await WS1NotificationCenter.NotifyExAppStatusAsync(context, ExecutionPlanEventId.StopExecuting, context.ManifestId, context.State, ExExecutionState.Ended).SuppressContextFlow();
 
                 if (executionPlan.GetState().Equals(ExecutionPlanState.Suspended))
                 {
                     context.Log(0,"Execution suspended.");
                     switch(context.SuspendState)
                     {
-                        case PendingState.UserHasToAcceptPrivacyRules:
+                        case PendingState.PolicyDenied:
                         {
                             if (context.SuspendStateRelatedCmId == null)
                             {
@@ -362,16 +351,16 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                             await SendNotificationStatusAsync(context, false, (Guid)context.SuspendStateRelatedCmId).SuppressContextFlow();
                             return;
                         }
-                        case PendingState.TimeWindow:
-                        case PendingState.Wifi:
+                        case PendingState.InstallScheduled:
+                        case PendingState.NetworkConnectivity:
                         {
                             await SendNotificationStatusAsync(context, true, context.ManifestId).SuppressContextFlow();
                             return;
                         }
                     }
                 }
-                else if ((executionPlan.GetState().Equals(ExecutionPlanState.Fail)) ||
-                         (executionPlan.GetState().Equals(ExecutionPlanState.Abort)))
+                else if ((executionPlan.GetState().Equals(ExecutionPlanState.Aborted)) ||
+                         (executionPlan.GetState().Equals(ExecutionPlanState.Aborted)))
                 {
                     //set cache dir permissions to user
                     if (!String.IsNullOrEmpty(context.UserSid))
@@ -381,7 +370,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
                     await SendNotificationStatusAsync(context, true, context.ManifestId).SuppressContextFlow();
 
-                    if (executionPlan.GetState().Equals(ExecutionPlanState.Abort))
+                    if (executionPlan.GetState().Equals(ExecutionPlanState.Aborted))
                     {
                         context.Log(0,"Execution aborted.");
                     }
@@ -392,11 +381,11 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     }
                    
 
-                    if (context.OperationFlags.HasFlag(OperationFlags.RemovePackageRequired) || context.OperationType == OperationType.AppRemove)
+                    if (context.OperationFlags.HasFlag(OperationFlags.DeleteCacheOnComplete) || context.OperationType == OperationType.Uninstall)
                     {
                         if (!this.sfdPolicies.IsPolicySet(SfdConstants.PolicyNames.UnmanageDoNotAutoRemoveApps))
                         {
-                            DeleteAppWithNoReferenceFromCache(context, context.ManifestId);
+                            DeleteAppWithNoReferenceFromCache(context, context.ManifestId, false);
 
                             //Check for dependencies
                             if (context.Dependencies != null)

@@ -37,7 +37,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     return;
                 }
 
-                SyncContext(executionPlan, context, dmId, stateCode, isDependency: false);
+                SyncContext(executionPlan, context, dmId, stateCode, false);
 
                 // Synchronize ProcessExitCode to OperationContext
                 if (executionPlan.ExStatus.ProcessExitCode != null)
@@ -53,17 +53,17 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 // explicitly), Install operation will be aborted by the UEM.
                 if (DeploymentObjectCache.IsPatch(context.ManifestId) && dmId == context.ManifestId 
                         && context.OperationType == OperationType.Install
-                        && (context.SuspendState == PendingState.PendingInstall ||
-                            DeploymentState.Execution.GetState(stateCode) == State.Failed))
+                        && (context.SuspendState == PendingState.InstallScheduled ||
+                            DeploymentState.ExecDeployment.GetState(stateCode) == State.False))
                 {
-                    await WS1NotificationCenter.NotifyWs1EventAsync(context, ExecutionPlanEventId.Ws1InstallFailure, dmId, stateCode).ConfigureAwait(false);
+                    await WS1NotificationCenter.NotifyWs1EventAsync(context, ExecutionPlanEventId.ExecutionFailed, dmId, stateCode).ConfigureAwait(false);
                 }
 
                 // Send MD completion event to UWM
-                if (DeploymentState.Detection.GetState(context.State) == State.Complete && DeploymentState.Install.IsDone(context.State))
+                if (DeploymentState.FirstDetection.GetState(context.State) == State.True && DeploymentState.ExecDeployment.IsDone(context.State))
                 {
                     // If first-detection is successful, mark that install notification is to be suppressed
-                    if (DeploymentState.Install.GetState(context.State) == State.Unspecified && context.OperationType == OperationType.Install)
+                    if (DeploymentState.ExecDeployment.GetState(context.State) == State.Unstarted && context.OperationType == OperationType.Install)
                     {
                         Logger.TraceSource.Information($"FirstDetection is successful for app {dmId} install, set SuppressNotificationForInstall flag.");
                         context.OperationFlags |= OperationFlags.SuppressNotificationForInstall;
@@ -73,20 +73,20 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     // So have to send EX notification & rely on APP notification
                     await WS1NotificationCenter.NotifyWs1EventAsync(
                                                         context,
-                                                        ExecutionPlanEventId.Ws1CompletionMd,
+                                                        ExecutionPlanEventId.AfterExecution,
                                                         dmId).ConfigureAwait(false);
                 }
 
                 // Send more relevant status to user notification center & also to EX channel
                 await NotifyExAppStatusAsync(executionPlan, context,
-                    ExecutionPlanEventId.ExAppManifest,
+                    ExecutionPlanEventId.AfterExecution,
                     dmId, stateCode, ExExecutionState.InProgress).SuppressContextFlow();
 
                 // Additional per-device event notification to workspace
                 if (GetEventSink(out IDeploymentManagerEvents sink))
-                    await sink.OnEventAsync(context, ExecutionPlanEventId.FailOrUpdateDeviceEvent, dmId, stateCode).SuppressContextFlow();
+                    await sink.OnEventAsync(context, ExecutionPlanEventId.AfterExecution, dmId, stateCode).SuppressContextFlow();
 
-                await OnExecutionRollbackFinalAsync(executionPlan, context, ExecutionPlanEventId.FailOrUpdateDeviceEvent, dmId, stateCode).SuppressContextFlow();
+                await OnExecutionRollbackFinalAsync(executionPlan, context, ExecutionPlanEventId.AfterExecution, dmId, stateCode).SuppressContextFlow();
 
             }
             catch (Exception e)
@@ -114,7 +114,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             {
                 // Send start notification to workspace for the execution
                 await NotifyExAppStatusAsync(executionPlan, context,
-                    ExecutionPlanEventId.ExAppStart,
+                    ExecutionPlanEventId.BeforeExecution,
                     dmId, stateCode, ExExecutionState.InProgress).SuppressContextFlow();
             }
             else
@@ -123,11 +123,11 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 executionPlan.ExStatus.SkipNotification = false;
             }
 
-            await OnExecutionRollbackFinalAsync(executionPlan, context, ExecutionPlanEventId.StartDeviceEvent, dmId, stateCode).SuppressContextFlow();
+            await OnExecutionRollbackFinalAsync(executionPlan, context, ExecutionPlanEventId.BeforeExecution, dmId, stateCode).SuppressContextFlow();
 
             // Additional per-device event notification to workspace
             if (GetEventSink(out IDeploymentManagerEvents sink))
-                await sink.OnEventAsync(context, ExecutionPlanEventId.StartDeviceEvent, dmId, stateCode).SuppressContextFlow();
+                await sink.OnEventAsync(context, ExecutionPlanEventId.BeforeExecution, dmId, stateCode).SuppressContextFlow();
         }
 
         /// <summary>
@@ -147,18 +147,18 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     return;
                 }
 
-                SyncContext(executionPlan, context, dmId, stateCode, isDependency: false);
+                SyncContext(executionPlan, context, dmId, stateCode, false);
 
                 // Send final state for this deployment operation
                 await NotifyExAppStatusAsync(executionPlan, context,
-                    ExecutionPlanEventId.ExAppManifest,
-                    dmId, stateCode, ExExecutionState.FailedAbandoned).SuppressContextFlow();
+                    ExecutionPlanEventId.DeploymentFinalState,
+                    dmId, stateCode, ExExecutionState.FinalTransition).SuppressContextFlow();
 
                 // Let also additional per-device event notifications to workspace
                 if (GetEventSink(out IDeploymentManagerEvents sink))
-                    await sink.OnEventAsync(context, ExecutionPlanEventId.FinalFailedStateDeviceEvent, dmId, stateCode).SuppressContextFlow();
+                    await sink.OnEventAsync(context, ExecutionPlanEventId.DeploymentFinalState, dmId, stateCode).SuppressContextFlow();
 
-                await OnExecutionRollbackFinalAsync(executionPlan, context, ExecutionPlanEventId.FinalFailedStateDeviceEvent, dmId, stateCode).SuppressContextFlow();
+                await OnExecutionRollbackFinalAsync(executionPlan, context, ExecutionPlanEventId.DeploymentFinalState, dmId, stateCode).SuppressContextFlow();
 
             }
             catch (Exception e)
@@ -187,7 +187,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 context.DeferralCurrentCountTime = DateTime.UtcNow;
                 context.DeferralCurrentCount++;
 
-                context.Log(LogSeverity.Information, $"{context.ManifestId}: Deferral attempt {context.DeferralCurrentCount}. Suspending for " +
+                context.Log(0, $"{context.ManifestId}: Deferral attempt {context.DeferralCurrentCount}. Suspending for " +
                     $"{context.DeferralInterval} hours.");
 
                 // Modify execution plan description to mention the deferral.
@@ -195,7 +195,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
                 // Convert to milliseconds.
                 uint milliseconds = context.DeferralInterval * 60 * 60 * 1000;
-                context.Suspend(PendingState.Deferral, milliseconds);
+                context.Suspend(PendingState.ExecDeferred, milliseconds);
 
                 executionPlan.Suspend();
                 return true;
@@ -228,20 +228,20 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 }
 
                 // Check for reboot-suppress flag in operation
-                if (context.OperationFlags.HasFlag(OperationFlags.SuppressReboot))
+                if (context.OperationFlags.HasFlag(OperationFlags.IgnoreReboots))
                 {
                     Logger.TraceSource.Information("Operation flag indicate that reboot requests be suppressed.");
                     return false;
                 }
 
-                Logger.TraceSource.Information($"Suspending operation: {context.OperationId.AsString(includeBraces: false)}, dmid: {dmId.AsString(includeBraces: false)}, reboot: {performReboot}");
-                context.Suspend(PendingState.PendingReboot);
+                Logger.TraceSource.Information($"Suspending operation: {context.OperationId.AsString(false)}, dmid: {dmId.AsString(false)}, reboot: {performReboot}");
+                context.Suspend(PendingState.Reboot);
 
                 executionPlan.Suspend();
 
                 if (performReboot && !featureFlags.IsHubFeatureFlagEnabled("EnhancedRebootToast", false))
                 {
-                    if (!StateStore.OpenRecord("AppManifests", dmId.AsString(includeBraces: false), true, out IStateRecord manifests))
+                    if (!StateStore.OpenRecord("AppManifests", dmId.AsString(false), true, out IStateRecord manifests))
                     {
                         Logger.TraceSource.Error("OpenRecord failed.");
                         return false;
@@ -270,11 +270,11 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                                 return false;
                             }
 
-                            context.Log(LogSeverity.Information, "%S Rebooting Now.");
+                            context.Log(0, "%S Rebooting Now.");
                             return true;
                         }
 
-                        context.Log(LogSeverity.Information,
+                        context.Log(0,
                             $"{context.ManifestId} Sending reboot required notice. days: {restartOptions.ApplyBySpan.Days}, hours: {restartOptions.ApplyBySpan.Hours}, minutes: {restartOptions.ApplyBySpan.Minutes}, seconds: {restartOptions.ApplyBySpan.Seconds}, timeout: {restartOptions.timeout}.");
 
                         DateTime dt = DateTime.UtcNow;
@@ -286,7 +286,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                             return false;
                         }
 
-                        Logger.TraceSource.Information("Reboot request sent. operation: " + context.OperationId.AsString(includeBraces: false) + ", dmid: " + dmId.AsString(includeBraces: false));
+                        Logger.TraceSource.Information("Reboot request sent. operation: " + context.OperationId.AsString(false) + ", dmid: " + dmId.AsString(false));
                     }
                 }
 
@@ -366,7 +366,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 if (Network.GetIsNetworkAvailable())
                     return true;
 
-                context.Suspend(PendingState.PendingNetworkAvailability);
+                context.Suspend(PendingState.NetworkConnectivity);
                 executionPlan.Suspend();
             }
             catch (Exception e)
@@ -405,7 +405,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 // Check if maximum download failure attempts reached.
                 if (context.DownloadFailureCount++ >= retryCount)
                 {
-                    context.Log(LogSeverity.Information, $"{context.ManifestId}: Download attempt {context.DownloadFailureCount} of {retryCount + 1} failed. Maximum attempts reached. Aborting.");
+                    context.Log(0, $"{context.ManifestId}: Download attempt {context.DownloadFailureCount} of {retryCount + 1} failed. Maximum attempts reached. Aborting.");
 
                     // Modify execution plan description to mention the download failures.
                     executionPlan.ExStatus.Description += $", download attempt {context.DownloadFailureCount} of {retryCount + 1} failed, maximum attempts reached";
@@ -416,31 +416,31 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 itemStatus = "Unknown";
                 if (!Network.GetIsNetworkAvailable())
                 {
-                    context.Log(LogSeverity.Information, $"{context.ManifestId}: Download attempt {context.DownloadFailureCount} of {retryCount + 1} failed. Suspending until network is available.");
+                    context.Log(0, $"{context.ManifestId}: Download attempt {context.DownloadFailureCount} of {retryCount + 1} failed. Suspending until network is available.");
 
                     // Modify execution plan description to mention the download failures.
                     executionPlan.ExStatus.Description += $", download attempt {context.DownloadFailureCount} of {retryCount + 1} failed, suspending until network is available";
-                    context.Suspend(PendingState.PendingNetworkAvailability);
+                    context.Suspend(PendingState.NetworkConnectivity);
                     itemStatus = "Network not available";
                 }
-                else if (ExecutionStatus.CmUrlExpired.IsIn(status))
+                else if (ExecutionStatus.UrlExpired.IsIn(status))
                 {
-                    context.Log(LogSeverity.Information, $"{context.ManifestId}: Download attempt {context.DownloadFailureCount} of {retryCount + 1} failed. " +
+                    context.Log(0, $"{context.ManifestId}: Download attempt {context.DownloadFailureCount} of {retryCount + 1} failed. " +
                         $"Suspending for {retryInterval} seconds due to expired URL in the content manifest.");
 
                     // Modify execution plan description to mention the download failures.
                     executionPlan.ExStatus.Description += $", download attempt {context.DownloadFailureCount} of {retryCount + 1} failed, suspending for {retryInterval} " +
                            $"seconds due to expired URL in the content manifest";
-                    context.Suspend(PendingState.RetryUrlExpired, retryInterval * 1000, cmId);
+                    context.Suspend(PendingState.UrlExpired, retryInterval * 1000, cmId);
                     itemStatus = "URL expired";
                 }
                 else
                 {
-                    context.Log(LogSeverity.Information, $"{context.ManifestId}: Download attempt {context.DownloadFailureCount} of {retryCount + 1} failed. Suspending for {retryInterval} seconds.");
+                    context.Log(0, $"{context.ManifestId}: Download attempt {context.DownloadFailureCount} of {retryCount + 1} failed. Suspending for {retryInterval} seconds.");
 
                     // Modify execution plan description to mention the download failures.
                     executionPlan.ExStatus.Description += $", download attempt {context.DownloadFailureCount} of {retryCount + 1} failed, suspending for {retryInterval} seconds";
-                    context.Suspend(PendingState.RetryOther, retryInterval * 1000, cmId);
+                    context.Suspend(PendingState.DownloadRetry, retryInterval * 1000, cmId);
                 }
 
                 executionPlan.ExStatus.SealTimestamp();
@@ -459,10 +459,10 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 };
                 WS1NotificationCenter.NotifyWs1EventAsync(
                                 context,
-                                ExecutionPlanEventId.Ws1Download,
+                                ExecutionPlanEventId.DownloadFailed,
                                 context.ManifestId,
                                 itemStatusInfo
-                                ).Forget(false);
+                                ).Forget();
 
                 return true;
             }

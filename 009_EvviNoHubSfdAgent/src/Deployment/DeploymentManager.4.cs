@@ -39,7 +39,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
                 if (context.UseUemDeferral)
                 {
-                    context.ExReasonCode = EvviNo.Hub.HubApi.Apps.ExReasonCode.UEM_APPDEFERRAL_DELAY_INTERVAL_ELAPSED;
+                    context.ExReasonCode = EvviNo.Hub.HubApi.Apps.ExReasonCode.ExecUemDeferred;
                     context.ExDescription = "Executing deferred app deployment now";
                     context.ExTimestamp = DateTime.UtcNow.ToString("o");
 
@@ -47,7 +47,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
                     Logger.TraceSource.Information("UEM AppDeferral window has elapsed - can execute now.");
 
-                    await WS1NotificationCenter.NotifyExAppStatusAsync(context, ExecutionPlanEventId.AppStatusInfo, context.ManifestId, context.State, EvviNo.Hub.HubApi.Apps.ExExecutionState.InProgress).SuppressContextFlow();
+                    await WS1NotificationCenter.NotifyExAppStatusAsync(context, ExecutionPlanEventId.DeploymentDeferralNotify, context.ManifestId, context.State, EvviNo.Hub.HubApi.Apps.ExExecutionState.InProgress).SuppressContextFlow();
                     return true;
                 }
 
@@ -63,7 +63,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     return true;
                 }
 
-                if (IsOperationAllowed(context, TimeWindow.Model.ActionKind.Install, now))
+                if (IsOperationAllowed(context, TimeWindow.Model.ActionKind.INSTALL, now))
                 {
                     context.Log(0, $"{context.ManifestId}: Current time is within the allowed schedule window.");
                     return true;
@@ -72,17 +72,17 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 const string exDescription = "Install operation suspended because current time is outside the allowed schedule window.";
                 context.Log(0, $"{context.ManifestId}: {exDescription}");
 
-                context.ExReasonCode = EvviNo.Hub.HubApi.Apps.ExReasonCode.SCHEDULE_TIME_NOT_ALLOWED;
+                context.ExReasonCode = EvviNo.Hub.HubApi.Apps.ExReasonCode.ExecInstallScheduled;
                 context.ExDescription = exDescription;
                 context.ExTimestamp = DateTime.UtcNow.ToString("o");
 
                 // Suspend this execution plan context and the execution plan itself
-                context.Suspend(PendingState.TimeWindow, 0, null);
+                context.Suspend(PendingState.InstallScheduled, 0, null);
                 executionPlan?.Suspend();
 
                 context.Save();
 
-                await WS1NotificationCenter.NotifyExAppStatusAsync(context, ExecutionPlanEventId.AppStatusInfo, context.ManifestId, context.State, EvviNo.Hub.HubApi.Apps.ExExecutionState.InProgress).SuppressContextFlow();
+                await WS1NotificationCenter.NotifyExAppStatusAsync(context, ExecutionPlanEventId.DeploymentDeferralNotify, context.ManifestId, context.State, EvviNo.Hub.HubApi.Apps.ExExecutionState.InProgress).SuppressContextFlow();
                 
                 return false;
             }
@@ -137,7 +137,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     return false;
                 }
 
-                return context.OperationFlags.HasFlag(OperationFlags.IsRequiredApp);
+                return context.OperationFlags.HasFlag(OperationFlags.MarkAppRequired);
             }
             catch (Exception exception)
             {
@@ -159,7 +159,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 var opType = context.OperationType;
 
                 // operation == install, and user config's hide notifications flags..
-                if (opType == OperationType.Install && context.OperationFlags.HasFlag(OperationFlags.HideInstallNotifications))
+                if (opType == OperationType.Install && context.OperationFlags.HasFlag(OperationFlags.SuppressNotificationForInstall))
                 {
                     Logger.TraceSource.Information($"Hide Notifications enabled during install for {context.ManifestId}");
                     return true;
@@ -261,7 +261,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             }
 
             if (context.OperationType == OperationType.Uninstall &&
-                    context.OperationFlags.HasFlag(OperationFlags.IgnoreUninstallRollback))
+                    context.OperationFlags.HasFlag(OperationFlags.IgnoreRollback))
             {
                 Logger.TraceSource.Information($"Ignore rollback enabled during uninstall for {context.ManifestId}");
                 return false;
@@ -282,7 +282,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 }
 
                 // This is a clean condition to error on.
-                if (!ExecutionStatus.Suspend.IsIn(status))
+                if (!ExecutionStatus.Deferred.IsIn(status))
                 {
                     if ((context.ExecFailureCount++ >= retryCount))
                     {
@@ -299,7 +299,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     context.Log(0, $"{context.ManifestId}: reTryInterval 0, setting to a default of {retryInterval} seconds.");
                 }
 
-                if (ExecutionStatus.Suspend.IsIn(status))
+                if (ExecutionStatus.Deferred.IsIn(status))
                 {
                     context.Log(0, $"{context.ManifestId}: Exec attempt failed because another MSI was running - error 1618. Retrying after {retryInterval} seconds.");
 
@@ -312,7 +312,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     executionPlan.ExStatus.Description += $", exec attempt {context.ExecFailureCount} of {retryCount + 1} failed, suspending for {retryInterval} seconds";
                 }
 
-                context.Suspend(PendingState.ExecutionFailed, retryInterval * 1000u, null);
+                context.Suspend(PendingState.ExecRetry, retryInterval * 1000u, null);
                 executionPlan.Suspend();
 
                 return true;
@@ -336,7 +336,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
                 Logger.TraceSource.Information($"Re-enable notifications for required app {context.ManifestId}");
 
-                context.OperationFlags &= ~OperationFlags.HideUninstallNotifications;
+                context.OperationFlags &= ~OperationFlags.HideNotifications;
                 return true;
             }
             catch (Exception e)

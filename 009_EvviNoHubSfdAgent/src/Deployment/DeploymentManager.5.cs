@@ -8,6 +8,7 @@ using System.Security.Principal;
 using System.Threading.Tasks;
 using EvviNo.Hub.HubApi.Apps;
 using EvviNo.Hub.Sdk.ClientPlatform.CommonUtilities;
+using EvviNo.Hub.SfdAgent.Common;
 using EvviNo.Hub.SfdAgent.Configuration;
 using EvviNo.Hub.SfdAgent.Diagnostics;
 using EvviNo.Hub.SfdAgent.Security;
@@ -298,16 +299,16 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 return false;
             }
 
-            OperationFlags flags = OperationFlags.NotifySender | OperationFlags.NotifyTargetGroupOnInstall | OperationFlags.NotifyTargetGroupOnUninstall;
+            OperationFlags flags = OperationFlags.MarkAppRequired | OperationFlags.RequiredAppCheckTask | OperationFlags.MarkAppRequired;
 
             if (InstallCountFlags.IsHideNotifications(installCount))
             {
                 flags |= OperationFlags.HideNotifications;
             }
 
-            flags |= OperationFlags.UsePreExistingDependencies;
+            flags |= OperationFlags.None;
 
-            return await CreateOperationAsync(dmId, context.UserSid, context.MdmAccountId, OperationType.Install, async: false, cancel: false, stateStore: StateStore, flags: flags).ConfigureAwait(false) != Guid.Empty;
+            return await CreateOperationAsync(dmId, context.UserSid, context.MdmAccountId, OperationType.Install, immediate: false, wait: false, stateStore: StateStore, flags: flags).ConfigureAwait(false) != Guid.Empty;
         }
 
         public override Task OnHubCacheAppUpdateAsync(IExecutionPlan executionPlan, string appId, bool isInstalled, SecurityIdentifier targetSid)
@@ -340,7 +341,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
             switch (deferralStatus.State)
             {
-                case QueryExecDeferralState.CanInstallNow:
+                case QueryExecDeferralState.Install:
                     return QueryCanUemAppDeferrealExecute_CanInstallNow(context, executionPlan, currDateTime, deferralStatus);
 
                 case QueryExecDeferralState.Cancel:
@@ -467,7 +468,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     return false;
                 }
 
-                var isDetection = context.OperationType == OperationType.Detection;
+                var isDetection = context.OperationType == OperationType.Detect;
                 var prefix = isDetection ? "detect." : string.Empty;
                 using (record)
                 {

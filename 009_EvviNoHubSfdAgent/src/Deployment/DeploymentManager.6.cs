@@ -41,9 +41,9 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
         using (targetDeploymentRecord)
         {
-          if (fieldName == ValueNames.RunningOperationId && !context.OperationId.IsEmpty())
+          if (fieldName == SfdConstants.Deployment.RunningOperationId && !context.OperationId.IsEmpty())
           {
-            if (!targetDeploymentRecord.SetValue(ValueNames.RunningOperationId, context.OperationId))
+            if (!targetDeploymentRecord.SetValue(SfdConstants.Deployment.RunningOperationId, context.OperationId))
             {
               Logger.TraceSource.Error("Write RunningOperationId failed!");
               return false;
@@ -65,7 +65,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
     {
       try
       {
-        bool detectionOperation = context.OperationType == OperationType.Detection;
+        bool detectionOperation = context.OperationType == OperationType.Detect;
         string prefix = detectionOperation ? "detect." : string.Empty;
         Logger.TraceSource.Information($"Updating deployment record for operation type {context.OperationType} with prefix: [{prefix}]");
         if (!detectionOperation)
@@ -75,7 +75,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
           {
               Directory.CreateDirectory(logFileDir);
           }
-          string logFileName = $"{prefix}{ValueNames.LastDeploymentLog}-{context.ManifestId.ToString().Substring(0, 8)}-{DateTime.Now:yyyyMMddhmmss}.log";
+          string logFileName = $"{prefix}{SfdConstants.Deployment.LastDeploymentLog}-{context.ManifestId.ToString().Substring(0, 8)}-{DateTime.Now:yyyyMMddhmmss}.log";
           File.WriteAllText(Path.Combine(logFileDir, logFileName), context.GetLog());
         }
 
@@ -99,9 +99,9 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
           if (context.OperationType == OperationType.Uninstall || (context.OperationType == OperationType.Install))
           {
-            if (OperationStatusExtensionsCommon.IsSucceeded(context.OperationStatus) || context.ExecutionState == ExecutionPlanState.Succeeded)
+            if (OperationStatusExtensionsCommon.IsSucceeded(context.OperationStatus) || context.ExecutionState == ExecutionPlanState.Completed)
             {
-              if (deployStatus.DeploymentState == DeploymentStateType.Installed)
+              if (deployStatus.DeploymentState == DeploymentStateType.Succeeded)
               {
                 if (!DeleteOutdatedArchiveRecord(context, targetDeploymentRecord))
                   Logger.TraceSource.Error($"Failed to delete outdated archive record: {context.ManifestId}");
@@ -112,7 +112,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             }
           }
 
-          if (!targetDeploymentRecord.SetValue($"{prefix}{ValueNames.LastDeploymentLog}", context.GetLog()))
+          if (!targetDeploymentRecord.SetValue($"{prefix}{SfdConstants.Deployment.LastDeploymentLog}", context.GetLog()))
           {
             Logger.TraceSource.Error($"AppId: {context.ManifestId} OperationId: {context.OperationId} - Write LastDeploymentLog failed");
             return false;
@@ -120,7 +120,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
           if (context.OperationStatus != OperationStatus.None)
           {
-            if (!targetDeploymentRecord.SetValue($"{prefix}{ValueNames.LastStatusCode}", context.OperationStatus))
+            if (!targetDeploymentRecord.SetValue($"{prefix}{SfdConstants.Deployment.LastStatusCode}", context.OperationStatus))
             {
               Logger.TraceSource.Error($"AppId: {context.ManifestId} OperationId: {context.OperationId} - Write LastStatusCode failed.");
               return false;
@@ -128,19 +128,19 @@ namespace EvviNo.Hub.SfdAgent.Deployment
           }
           else
           {
-            targetDeploymentRecord.DeleteValue($"{prefix}{ValueNames.LastStatusCode}");
+            targetDeploymentRecord.DeleteValue($"{prefix}{SfdConstants.Deployment.LastStatusCode}");
           }
 
           if (!string.IsNullOrEmpty(context.LastErrorDesc))
           {
-            if (!targetDeploymentRecord.SetValue($"{prefix}{ValueNames.LastErrorDesc}", context.LastErrorDesc))
+            if (!targetDeploymentRecord.SetValue($"{prefix}{SfdConstants.Deployment.LastErrorDesc}", context.LastErrorDesc))
             {
               Logger.TraceSource.Error($"AppId: {context.ManifestId} OperationId: {context.OperationId} - Write LastErrorDesc failed");
             }
           }
           else
           {
-            targetDeploymentRecord.DeleteValue($"{prefix}{ValueNames.LastErrorDesc}");
+            targetDeploymentRecord.DeleteValue($"{prefix}{SfdConstants.Deployment.LastErrorDesc}");
           }
 
           if (!targetDeploymentRecord.SetValue($"{prefix}LastErrorHRESULT", context.LastError))
@@ -150,34 +150,34 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
           if (!detectionOperation && Enum.IsDefined(typeof(OperationType), context.OperationType))
           {
-            if (!targetDeploymentRecord.SetValue(ValueNames.LastOperation, (int)context.OperationType))
+            if (!targetDeploymentRecord.SetValue(SfdConstants.Deployment.LastOperation, (int)context.OperationType))
             {
               Logger.TraceSource.Error($"AppId: {context.ManifestId} OperationId: {context.OperationId} - Write LastOperation failed");
               return false;
             }
 
-            if (!targetDeploymentRecord.SetValue(ValueNames.LastDeploymentTime, DateTime.UtcNow.ToString("o")))
+            if (!targetDeploymentRecord.SetValue(SfdConstants.Deployment.LastDeploymentTime, DateTime.UtcNow.ToString("o")))
             {
               Logger.TraceSource.Error($"AppId: {context.ManifestId} OperationId: {context.OperationId} - Write LastDeploymentTime failed");
               return false;
             }
           }
 
-          if (context.ExecutionState == ExecutionPlanState.Succeeded || context.ExecutionState == ExecutionPlanState.Failed)
+          if (context.ExecutionState == ExecutionPlanState.Completed || context.ExecutionState == ExecutionPlanState.Aborted)
           {
-            if (targetDeploymentRecord.GetValue($"{prefix}{ValueNames.LastOperationId}", out Guid lastOperationId))
+            if (targetDeploymentRecord.GetValue($"{prefix}{SfdConstants.Deployment.LastOperationId}", out Guid lastOperationId))
             {
               context.PreviousLastOperationId = lastOperationId;
             }
 
-            targetDeploymentRecord.SetValue($"{prefix}{ValueNames.LastOperationId}", context.OperationId);
-            targetDeploymentRecord.DeleteValue(ValueNames.RunningOperationId);
-            targetDeploymentRecord.DeleteValue(ValueNames.PreviousInstallCount);
+            targetDeploymentRecord.SetValue($"{prefix}{SfdConstants.Deployment.LastOperationId}", context.OperationId);
+            targetDeploymentRecord.DeleteValue(SfdConstants.Deployment.RunningOperationId);
+            targetDeploymentRecord.DeleteValue(SfdConstants.Deployment.PreviousInstallCount);
           }
 
           if (detectionOperation)
           {
-            if (!targetDeploymentRecord.SetValue($"{prefix}{ValueNames.LastOperationTime}", DateTime.UtcNow.ToString("o")))
+            if (!targetDeploymentRecord.SetValue($"{prefix}{SfdConstants.Deployment.LastOperationTime}", DateTime.UtcNow.ToString("o")))
             {
               Logger.TraceSource.Error($"AppId: {context.ManifestId} OperationId: {context.OperationId} - Write LastOperationTime failed");
               return false;
@@ -218,7 +218,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             {
               WriteAppDeploymentCountFields(context, dependencyId, false);
 
-              if (!targetDependencyRecord.SetValue($"{prefix}{ValueNames.LastStatusCode}", dependency.OperationStatus))
+              if (!targetDependencyRecord.SetValue($"{prefix}{SfdConstants.Deployment.LastStatusCode}", dependency.OperationStatus))
               {
                 Logger.TraceSource.Error($"AppId: {dependencyId} OperationId: {context.OperationId} - Write LastStatusCode failed!");
               }
@@ -230,42 +230,42 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
               if (!string.IsNullOrEmpty(dependency.LastErrorDesc))
               {
-                if (!targetDependencyRecord.SetValue($"{prefix}{ValueNames.LastErrorDesc}", dependency.LastErrorDesc))
+                if (!targetDependencyRecord.SetValue($"{prefix}{SfdConstants.Deployment.LastErrorDesc}", dependency.LastErrorDesc))
                 {
                   Logger.TraceSource.Error($"AppId: {dependencyId} OperationId: {context.OperationId} - Write LastErrorDesc failed");
                 }
               }
               else
               {
-                targetDependencyRecord.DeleteValue($"{prefix}{ValueNames.LastErrorDesc}");
+                targetDependencyRecord.DeleteValue($"{prefix}{SfdConstants.Deployment.LastErrorDesc}");
               }
 
               if (!detectionOperation)
               {
-                if (!targetDependencyRecord.SetValue(ValueNames.LastDeploymentTime, DateTime.UtcNow.ToString("o")))
+                if (!targetDependencyRecord.SetValue(SfdConstants.Deployment.LastDeploymentTime, DateTime.UtcNow.ToString("o")))
                 {
                   Logger.TraceSource.Error($"AppId: {dependencyId} OperationId: {context.OperationId} - Write LastDeploymentTime failed");
                 }
 
                 if (Enum.IsDefined(typeof(OperationType), dependency.OperationType))
                 {
-                  if (!targetDependencyRecord.SetValue(ValueNames.LastOperation, dependency.OperationType))
+                  if (!targetDependencyRecord.SetValue(SfdConstants.Deployment.LastOperation, dependency.OperationType))
                   {
                     Logger.TraceSource.Error($"AppId: {dependencyId} OperationId: {context.OperationId} - Write LastOperation failed");
                   }
                 }
 
-                if (!targetDependencyRecord.SetValue(ValueNames.LastParentDeploymentId, dependency.ParentManifestId))
+                if (!targetDependencyRecord.SetValue(SfdConstants.Deployment.LastParentDeploymentId, dependency.ParentManifestId))
                 {
                   Logger.TraceSource.Error($"AppId: {dependencyId} OperationId: {context.OperationId} - Write LastParentDeploymentId failed!");
                 }
               }
 
-              if (context.ExecutionState == ExecutionPlanState.Succeeded || context.ExecutionState == ExecutionPlanState.Failed)
+              if (context.ExecutionState == ExecutionPlanState.Completed || context.ExecutionState == ExecutionPlanState.Aborted)
               {
-                targetDependencyRecord.SetValue($"{prefix}{ValueNames.LastOperationId}", context.OperationId);
-                targetDependencyRecord.DeleteValue(ValueNames.RunningOperationId);
-                targetDependencyRecord.DeleteValue(ValueNames.PreviousInstallCount);
+                targetDependencyRecord.SetValue($"{prefix}{SfdConstants.Deployment.LastOperationId}", context.OperationId);
+                targetDependencyRecord.DeleteValue(SfdConstants.Deployment.RunningOperationId);
+                targetDependencyRecord.DeleteValue(SfdConstants.Deployment.PreviousInstallCount);
               }
             }
           }
@@ -310,7 +310,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
         string cspNodePath = (isDeploymentId ? DmCspNodePathPrefix : CmCspNodePathPrefix) + manifestId.AsString();
         string statusCode = $"{(uint)context.OperationStatus:X8}";
 
-        return await MdmNotifications.SendMdmNotificationAsync(context.MdmAccountId, AlertTypeDeploymentStatus, cspNodePath, statusCode).SuppressContextFlow();
+        return await MdmNotifications.SendMdmNotificationAsync(context.MdmAccountId, AlertTypeDeploymentStatus, cspNodePath, statusCode, (uint)context.OperationStatus).SuppressContextFlow();
       }
       catch (Exception ex)
       {
@@ -343,7 +343,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
           using (recordState)
           {
-            if (!recordState.GetValue(ValueNames.Name, out string name))
+            if (!recordState.GetValue(SfdConstants.Deployment.Name, out string name))
             {
               Logger.TraceSource.Error("Failed to find name value for app: " + app.Key.AsString());
               name = app.Key.AsString();

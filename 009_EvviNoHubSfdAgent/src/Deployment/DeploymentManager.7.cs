@@ -44,7 +44,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             Logger.TraceSource.Information($"OpenDeploymentRecord context: {context.ManifestId}");
 
             IStateRecord deploymentRecord;
-            if (!OpenDeploymentRecord(context, out deploymentRecord, isNewRecord: false, true))
+            if (!OpenDeploymentRecord(context, out deploymentRecord, false, true))
             {
                 Logger.TraceSource.Error("OpenDeploymentRecord failed!");
                 count = 0;
@@ -75,7 +75,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 return false;
             }
 
-            if (!StateStore.OpenRecord(deploymentSid.Value, dmId.AsString(), isNewRecord: false, out deploymentRecord))
+            if (!StateStore.OpenRecord(deploymentSid.Value, dmId.AsString(), false, out deploymentRecord))
             {
                 Logger.TraceSource.Error($"GetStateStore({deploymentSid.Value}, {dmId}) failed");
                 return false;
@@ -336,24 +336,24 @@ namespace EvviNo.Hub.SfdAgent.Deployment
         private async Task OnExecutionRollbackFinalAsync(IExecutionPlan executionPlan, OperationContext context, ExecutionPlanEventId eventId, Guid dmId, uint state)
         {
             string relatedMId = context.RelatedManifestId.IsEmpty() ? string.Empty : ("dep: " + context.RelatedManifestId.AsString(true) + ", ");
-            context.Log(LogLevel.Debug, $"{context.ManifestId} - {relatedMId}status: {context.OperationStatus}, suspend: {context.SuspendState}, event: {eventId}");
+            context.Log(0, $"{context.ManifestId} - {relatedMId}status: {context.OperationStatus}, suspend: {context.SuspendState}, event: {eventId}");
 
             if (dmId == context.ManifestId && !context.RelatedManifestId.IsEmpty())
             {
-                context.Log(LogLevel.Debug, $"{context.RelatedManifestId} - Clearing relatedManifestId.");
+                context.Log(0, $"{context.RelatedManifestId} - Clearing relatedManifestId.");
                 context.RelatedManifestId = Guid.Empty;
             }
 
-            SyncContext(executionPlan, context, dmId, state, persistPlan: false);
+            SyncContext(executionPlan, context, dmId, state, false);
 
-            if (dmId == context.ManifestId && (DeploymentState.ExecutionPlanFailed.GetState(state) == State.Enforced) &&
-                !MdmNotificationFlags.HasNotifiedFlag(DeploymentState.ExecutionPlanFailed, context.NotificationFlags))
+            if (dmId == context.ManifestId && (DeploymentState.ExecDeployment.GetState(state) == State.False) &&
+                !MdmNotificationFlags.HasNotifiedFlag(DeploymentState.ExecDeployment, context.NotificationFlags))
             {
                 if (DeploymentObjectCache.GetContentManifestId(dmId, out Guid contentManId))
                 {
                     await SendNotificationStatusAsync(context, false, contentManId).SuppressContextFlow();
                 }
-                context.NotificationFlags = MdmNotificationFlags.IncludeNotifiedFlag(DeploymentState.ExecutionPlanFailed, context.NotificationFlags);
+                context.NotificationFlags = MdmNotificationFlags.IncludeNotifiedFlag(DeploymentState.ExecDeployment, context.NotificationFlags);
             }
 
             context.ExecutionState = executionPlan.GetState();

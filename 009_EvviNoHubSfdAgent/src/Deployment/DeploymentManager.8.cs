@@ -192,7 +192,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             {
                 GetAppDeferralSuspendInterval(currDateTime, scheduledExecUTC, out var deferralIntervalMilliSec);
                 Logger.TraceSource.Information($"QueryCanUemAppDeferrealExecute_CanInstallNow - {context.ManifestId}: Pending Query App Execution Deferral - Scheduled execution time {scheduledExecUTC.ToString("O")}, suspend for {deferralIntervalMilliSec} milliseconds from {currDateTime.ToString("O")}");
-                context.Suspend(PendingState.PendingSchedule, deferralIntervalMilliSec);
+                context.Suspend(PendingState.ExecDeferred, deferralIntervalMilliSec);
                 executionPlan.Suspend();
                 return false;
             }
@@ -205,7 +205,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
         {
             if (context.ExecutionStartTime.IsDefault() || context.ExecutionStartTime <= currDateTime)
             {
-                if (deferralStatus.State == QueryExecDeferralState.QexeDeferred)
+                if (deferralStatus.State == QueryExecDeferralState.Defer)
                 {
                     if (context.DeferralCurrentCountTime.IsDefault() || deferralStatus.GetStateUpdatedTimeUtc() > context.DeferralCurrentCountTime)
                     {
@@ -218,7 +218,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 if (context.UseUemDeferral)
                 {
                     var hasRemainingDeferrals = context.DeferralLimit > context.DeferralCurrentCount ? (uint)(context.DeferralLimit - context.DeferralCurrentCount) : 0;
-                    context.ExReasonCode = ExReasonCode.ExCodePendingDeferral;
+                    context.ExReasonCode = ExReasonCode.ExecDeferred;
                     if (scheduledExecUTC.Equals(DateTime.MinValue))
                     {
                         context.ExDescription = $"App deployment was deferred, remaining deferrals: {hasRemainingDeferrals}, deferral deadline: {context.DeferralDeadline}";
@@ -229,10 +229,10 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     }
 
                     context.Save();
-                    await WS1NotificationCenter.NotifyExAppStatusAsync(context, ExecutionPlanEventId.ExAppStatus, context.ManifestId, context.State, ExExecutionState.EesPendingDeferral).SuppressContextFlow();
+                    await WS1NotificationCenter.NotifyExAppStatusAsync(context, ExecutionPlanEventId.DeploymentDeferralNotify, context.ManifestId, context.State, ExExecutionState.Transition).SuppressContextFlow();
                 }
                 Logger.TraceSource.Information($"{context.ManifestId}: Pending Query App Execution Deferral - Scheduled execution time {scheduledExecUTC.ToString("O")}, suspend for {deferralIntervalMilliSec} milliseconds from {currDateTime.ToString("O")}");
-                context.Suspend(PendingState.PendingSchedule, deferralIntervalMilliSec);
+                context.Suspend(PendingState.ExecDeferred, deferralIntervalMilliSec);
                 executionPlan.Suspend();
                 return false;
             }
@@ -280,13 +280,13 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
             Logger.TraceSource.Verbose($"Current operation type is {context.OperationType}.");
 
-            if (context.OperationType == OperationType.Remove)
+            if (context.OperationType == OperationType.Uninstall)
             {
                 Logger.TraceSource.Verbose("Uninstallation does not support app deferral.");
                 return true;
             }
 
-            if (context.OperationType == OperationType.Add && context.OperationFlags.HasFlag(OperationFlags.Forceinstall))
+            if (context.OperationType == OperationType.Install && context.OperationFlags.HasFlag(OperationFlags.ForceInstall))
             {
                 Logger.TraceSource.Information("ForceInstall flag set - app deferral is ignored.");
                 return true;
@@ -302,7 +302,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             var operations = GetOperationContexts(false).ToList();
             foreach (var operation in operations)
             {
-                if (operation.ExecutionState == ExecutionPlanState.ExecutionFinished)
+                if (operation.ExecutionState == ExecutionPlanState.Completed)
                 {
                     var operationId = operation.OperationId;
                     var manifestId = operation.ManifestId;

@@ -185,9 +185,9 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 return false;
             }
 
-            if (deploymentStatus.DeploymentState != DeploymentStateType.Installed)
+            if (deploymentStatus.DeploymentState != DeploymentStateType.Succeeded)
             {
-                Logger.TraceSource.Error($"Invalid operation - DeploymentState is '{deploymentStatus.DeploymentState}', expected '{DeploymentStateType.Installed}'. Cannot set IsLatestDeployedVersion flag.");
+                Logger.TraceSource.Error($"Invalid operation - DeploymentState is '{deploymentStatus.DeploymentState}', expected '{DeploymentStateType.Succeeded}'. Cannot set IsLatestDeployedVersion flag.");
                 return false;
             }
 
@@ -202,7 +202,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     }
 
                     Logger.TraceSource.Information($"Setting IsLatestDeployedVersion to true for app: {operationDeploymentRecord.Name}");
-                    if (!operationDeploymentRecord.SetValue(nameof(IStateRecord.IsLatestDeployedVersion), true))
+                    if (!operationDeploymentRecord.SetValue(SfdConstants.Deployment.IsLatestDeployedVersion, true))
                     {
                         Logger.TraceSource.Error($"Failed to write deployment record IsLatestDeployedVersion to true for app: {operationDeploymentRecord.Name}");
                         return false;
@@ -214,7 +214,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 {
 
                     Logger.TraceSource.Information($"Setting IsLatestDeployedVersion to false for app: {operationDeploymentRecord.Name}");
-                    if (!operationDeploymentRecord.SetValue(nameof(IStateRecord.IsLatestDeployedVersion), false))
+                    if (!operationDeploymentRecord.SetValue(SfdConstants.Deployment.IsLatestDeployedVersion, false))
                     {
                         Logger.TraceSource.Error($"Failed to write deployment record IsLatestDeployedVersion to false for app: {operationDeploymentRecord.Name}");
                         return false;
@@ -254,7 +254,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 var upgradeCodeStr = string.Empty;
                 using (deploymentRecord)
                 {
-                    if (!deploymentRecord.GetValue(nameof(DmManifest.UpgradeCode), out upgradeCodeStr))
+                    if (!deploymentRecord.GetValue(SfdConstants.AppManifests.UpgradeCode, out upgradeCodeStr))
                     {
                         Logger.TraceSource.Error($"Failed to read AppManifest upgrade code for operation deployment record: {deploymentRecord.Name}");
                         return false;
@@ -273,7 +273,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             {
                 using (appManifestRecord)
                 {
-                    if (!appManifestRecord.GetValue(nameof(DmManifest.UpgradeCode), out string tmpUpgradeCode))
+                    if (!appManifestRecord.GetValue(SfdConstants.AppManifests.UpgradeCode, out string tmpUpgradeCode))
                     {
                         Logger.TraceSource.Error($"Failed to read AppManifest upgrade code for app: {appManifestRecord.Name}");
                         return false;
@@ -301,7 +301,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     {
                         var appIsLatest = appStateRecord.Name.Equals(latestVersionProductCode, StringComparison.OrdinalIgnoreCase);
                         Logger.TraceSource.Information($"Setting isLatest to {appIsLatest} for app: {appStateRecord.Name}");
-                        if (!appStateRecord.SetValue(nameof(IStateRecord.IsLatestDeployedVersion), appIsLatest))
+                        if (!appStateRecord.SetValue(SfdConstants.Deployment.IsLatestDeployedVersion, appIsLatest))
                         {
                             Logger.TraceSource.Error($"Failed to write deployment record IsLatestDeployedVersion {appIsLatest} for app: {appStateRecord.Name}");
                             return false;
@@ -358,37 +358,37 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
                     using (existingState)
                     {
-                        if (existingState.GetValue(nameof(IStateRecord.InstallCount), out uint userSidInstallCount))
+                        if (existingState.GetValue(SfdConstants.Deployment.InstallCount, out uint userSidInstallCount))
                         {
-                            newState.GetValue(nameof(IStateRecord.InstallCount), out uint tmpRefCount);
+                            newState.GetValue(SfdConstants.Deployment.InstallCount, out uint tmpRefCount);
                             if (userSidInstallCount != 0)
                             {
                                 executionPlan.GetService<IDeploymentLogger>(out var deploymentLogger);
                                 deploymentLogger?.Log(0, $"Migrating previous user install ref count. {InstallCountFlags.GetReferenceCount(userSidInstallCount)} from {strSid}");
                                 tmpRefCount += InstallCountFlags.GetReferenceCount(userSidInstallCount);
                                 userSidInstallCount = tmpRefCount;
-                                newState.SetValue(nameof(IStateRecord.InstallCount), userSidInstallCount);
+                                newState.SetValue(SfdConstants.Deployment.InstallCount, userSidInstallCount);
                             }
                         }
 
-                        if (existingState.GetValue(nameof(IStateRecord.Name), out string name))
+                        if (existingState.GetValue(SfdConstants.Deployment.Name, out string name))
                         {
-                            newState.SetValue(nameof(IStateRecord.Name), name);
+                            newState.SetValue(SfdConstants.Deployment.Name, name);
                         }
 
-                        if (existingState.GetValue(nameof(IStateRecord.Version), out string version))
+                        if (existingState.GetValue(SfdConstants.Deployment.Version, out string version))
                         {
-                            newState.SetValue(nameof(IStateRecord.Version), version);
+                            newState.SetValue(SfdConstants.Deployment.Version, version);
                         }
 
-                        if (existingState.GetValue(nameof(IStateRecord.AppInstallCount), out uint refCount))
+                        if (existingState.GetValue(SfdConstants.Deployment.AppInstallCount, out uint refCount))
                         {
-                            newState.SetValue(nameof(IStateRecord.AppInstallCount), refCount);
+                            newState.SetValue(SfdConstants.Deployment.AppInstallCount, refCount);
                         }
 
-                        if (existingState.GetValue(nameof(IStateRecord.AppUninstallCount), out refCount))
+                        if (existingState.GetValue(SfdConstants.Deployment.AppUninstallCount, out refCount))
                         {
-                            newState.SetValue(nameof(IStateRecord.AppUninstallCount), refCount);
+                            newState.SetValue(SfdConstants.Deployment.AppUninstallCount, refCount);
                         }
 
                         return existingState.Delete();

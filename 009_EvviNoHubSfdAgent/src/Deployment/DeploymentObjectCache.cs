@@ -117,7 +117,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
                 try
                 {
-                    appDataFolder.EnsureFolder(contentManifestFolder);
+                    appDataFolder.EnsureFolder(contentManifestFolder, true);
 
                     this.contentManifestUtils.EncryptCMData(xml, filePath);
 
@@ -147,7 +147,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 return false;
             }
 
-            return dm.GetContentManifestId(ref cmId);
+            return dm.GetContentManifestId(out cmId);
         }
 
         public void ClearCache()
@@ -266,7 +266,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     throw new System.IO.IOException($"Failed to write Publisher for {manifestId}");
                 }
 
-                if (!dm.GetUpgradeCode(ref upgradeCode))
+                if (!dm.GetUpgradeCode(out upgradeCode))
                 {
                     Logger.TraceSource.Warning($"{manifestId} GetUpgradeCode -- no upgrade code specified.");
                 }
@@ -321,7 +321,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                         throw new System.IO.IOException($"Failed to write app record VersionHash for {manifestId}");
                     }
 
-                    if (dm.GetMethodProperty(DeploymentManifestMethodID.AssertInstalled, "DeploymentOptionsHash", out string _, out string deploymentOptionsHash)
+                    if (dm.GetMethodProperty(DeploymentManifestMethodID.install, "DeploymentOptionsHash", out string _, out string deploymentOptionsHash)
                             && !appRecord.SetValue("DeploymentOptionsHash", deploymentOptionsHash))
                     {
                         throw new System.IO.IOException($"Failed to write app record DeploymentOptionsHash for {manifestId}");

@@ -14,7 +14,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
         public DeploymentPlan(Guid manifestId, OperationType operation, IServiceProvider services, IExecutionPlanCallback executionPlanCallback, IDeploymentObjectCache deploymentObjectCache)
             : base("DeploymentPlan", manifestId, operation, services, executionPlanCallback, deploymentObjectCache)
         {
-            targetDeployState = (operation == OperationType.Install) ? State.Deploy_Install : State.Deploy_Remove;
+            targetDeployState = (operation == OperationType.Install) ? State.True : State.False;
         }
 
         public static bool IsDependencyDangling(DeploymentManifest dm, Guid dependencyDmId)
@@ -71,9 +71,9 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             bool isDependency = !state.ParentStateId.IsEmpty();
 
             Logger.TraceSource.Information($"App: {state.DeploymentId}, Depend: {state.DependencyDeploymentId} ({state.DependencyIndex}), Parent: {state.RootDeploymentId}");
-            SfdStateExtensions.TraceStates(DeploymentState.FinalDetectionStatus, nameof(EvaluateStateAsync), state.State, null, null, null);
+            SfdStateExtensions.TraceStates(DeploymentState.FinalDetection, nameof(EvaluateStateAsync), state.State, null, null, null);
 
-            if (!dm.IsDetectionMethodCondition() && DeploymentState.DetectionStatus.GetState(state.State) == State.None)
+            if (!dm.IsDetectionMethodCondition() && DeploymentState.FirstDetection.GetState(state.State) == State.Unstarted)
             {
                 Logger.TraceSource.Information("Script based detection, download the scripts first for deployment plan.");
 
@@ -84,27 +84,27 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     return;
                 }
 
-                state.SetState(stateId, DeploymentState.FirstDetectionStatus, State.None, false);
-                state.SetState(stateId, DeploymentState.CheckLicenseRestrictionsStatus, State.None, false);
-                state.SetState(stateId, DeploymentState.ValidatePreConditionStatus, State.None, false);
+                state.SetState(stateId, DeploymentState.FirstDetection, State.Unstarted, false);
+                state.SetState(stateId, DeploymentState.CheckReferenceCount, State.Unstarted, false);
+                state.SetState(stateId, DeploymentState.RequirementsEvaluation, State.Unstarted, false);
             }
 
-            if (DeploymentState.DetectionStatus.GetState(state.State) == State.None)
+            if (DeploymentState.FirstDetection.GetState(state.State) == State.Unstarted)
             {
-                state.SetState(stateId, DeploymentState.DetectionStatus, State.Pending, false);
+                state.SetState(stateId, DeploymentState.FirstDetection, State.InProgress, false);
 
                 EnqueueNextExecution(ExecutionGuids.DetectionExecution,
                                      stateId,
                                      state.DeploymentId,
                                      state.RootDeploymentId,
-                                     (targetDeployState == State.Deploy_Install) ? 1u : 0u,
-                                     ExecutionRecordContextExtensions.CreateContext(DeploymentState.DetectionStatus));
+                                     (targetDeployState == State.True) ? 1u : 0u,
+                                     ExecutionRecordContextExtensions.CreateContext(DeploymentState.FirstDetection));
                 return;
             }
 
-            if (DeploymentState.CheckReferenceCountStatus.GetState(state.State) == State.None && DeploymentState.DetectionStatus.IsDone(state.State))
+            if (DeploymentState.CheckReferenceCount.GetState(state.State) == State.Unstarted && DeploymentState.FirstDetection.IsDone(state.State))
             {
-                bool isInstalled = (DeploymentState.DetectionStatus.GetState(state.State) == State.Complete);
+                bool isInstalled = (DeploymentState.FirstDetection.GetState(state.State) == State.True);
 
                 Log(stateId, state.DeploymentId, $"FirstDetection - IsInstalled => {(isInstalled ? "true" : "false")}");
 
@@ -114,20 +114,20 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 }
                 else
                 {
-                    GetCallback()?.OnFirstDetectionSucceeded(this, state.DeploymentId, isDependency, targetDeployState == State.Deploy_Install);
+                    GetCallback()?.OnFirstDetectionSucceeded(this, state.DeploymentId, isDependency, targetDeployState == State.True);
                 }
             }
 
-            if (DeploymentState.DetectionStatus.GetState(state.State) == State.Pending)
+            if (DeploymentState.FirstDetection.GetState(state.State) == State.InProgress)
             {
                 Log(stateId, state.DeploymentId, "Waiting for FirstDetection to complete");
 
                 return;
             }
 
-            if (DeploymentState.CheckReferenceCountStatus.GetState(state.State) == State.None)
+            if (DeploymentState.CheckReferenceCount.GetState(state.State) == State.Unstarted)
             {
-                state.SetState(stateId, DeploymentState.CheckReferenceCountStatus, State.Pending, false);
+                state.SetState(stateId, DeploymentState.CheckReferenceCount, State.InProgress, false);
 
                 state.IsDependencyCountingAllowed = IsDependencyCountingAllowed(state, dm);
 
@@ -135,17 +135,17 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                                      stateId,
                                      state.DeploymentId,
                                      state.RootDeploymentId,
-                                     RefCountEvalArguments.GetArgument(targetDeployState == State.Deploy_Install,
+                                     RefCountEvalArguments.GetArgument(targetDeployState == State.True,
                                                                        !isDependency && IsUserInstallAllowed(state.DeploymentId),
                                                                        !isDependency && dm.GetDependencyCount() != 0,
                                                                        state.IsDependencyCountingAllowed,
                                                                        !isDependency && IsRequiredApp(state.DeploymentId),
                                                                        IsHideNotifications(state.DeploymentId)),
-                                     ExecutionRecordContextExtensions.CreateContext(DeploymentState.CheckReferenceCountStatus));
+                                     ExecutionRecordContextExtensions.CreateContext(DeploymentState.CheckReferenceCount));
                 return;
             }
 
-            if (DeploymentState.CheckReferenceCountStatus.GetState(state.State) == State.Pending)
+            if (DeploymentState.CheckReferenceCount.GetState(state.State) == State.InProgress)
             {
                 Log(stateId, state.DeploymentId, "Waiting for CheckReferenceCount to complete");
 
@@ -156,13 +156,13 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
             bool isDeploymentNeeded = IsDeploymentNeeded(state.State, installCount);
 
-            if (DeploymentState.EvalRequirementsStatus.GetState(state.State) == State.None)
+            if (DeploymentState.RequirementsEvaluation.GetState(state.State) == State.Unstarted)
             {
-                if ((targetDeployState == State.Deploy_Remove) || !isDeploymentNeeded)
+                if ((targetDeployState == State.False) || !isDeploymentNeeded)
                 {
                     Log(stateId, state.DeploymentId, "Skipping RequirementsEvaluation");
 
-                    state.SetState(stateId, DeploymentState.EvalRequirementsStatus, State.Complete, false);
+                    state.SetState(stateId, DeploymentState.RequirementsEvaluation, State.True, false);
                 }
             }
 
@@ -171,14 +171,14 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 return;
             }
 
-            if ((DeploymentState.ProcessDependenciesStatus.GetState(state.State) == State.None) && (targetDeployState == State.Deploy_Install))
+            if ((DeploymentState.Dependencies.GetState(state.State) == State.Unstarted) && (targetDeployState == State.True))
             {
-                state.SetState(stateId, DeploymentState.ProcessDependenciesStatus, State.Pending, false);
+                state.SetState(stateId, DeploymentState.Dependencies, State.InProgress, false);
 
                 await InitializeDependenciesAsync(state, dm).ConfigureAwait(false);
             }
 
-            if (DeploymentState.ProcessDependenciesStatus.GetState(state.State) == State.Pending)
+            if (DeploymentState.Dependencies.GetState(state.State) == State.InProgress)
             {
                 //  Initialize the dependency index on the first evaluation.
                 if (state.DependencyIndex == ushort.MaxValue)
@@ -195,18 +195,18 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     bool needed = false;
                     Guid dependency = Guid.Empty;
 
-                    if (dm.GetDependencyInfo((uint)state.DependencyIndex, ref dependencyInfo))
+                    if (dm.GetDependencyInfo((uint)state.DependencyIndex, out dependencyInfo))
                     {
                         autoInstall = dependencyInfo.AutoInstall;
                         needed = dependencyInfo.Fatal;
                         dependency = dependencyInfo.DeploymentManifestId.FromString();
                     }
 
-                    DeploymentState dependencyStatus = autoInstall ? DeploymentState.DependencyInstallStatus : DeploymentState.DependencyDetectionStatus;
+                    DeploymentState dependencyStatus = autoInstall ? DeploymentState.DependencyEvalDeployment : DeploymentState.DependencyEvalDetection;
 
                     Log(stateId, state.DeploymentId, $"DEPEND({state.DependencyIndex}): {dependency} {dependencyStatus}: {dependencyStatus.GetState(state.DependencyState)}");
 
-                    if (!autoInstall && (targetDeployState == State.Deploy_Remove || !needed))
+                    if (!autoInstall && (targetDeployState == State.False || !needed))
                     {
                         Log(stateId, state.DeploymentId, $"DEPEND({state.DependencyIndex}): Ignoring non-auto dependency");
                     }
@@ -214,9 +214,9 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     {
                         switch (dependencyStatus.GetState(state.DependencyState))
                         {
-                            case State.None:
+                            case State.Unstarted:
                                 //  Initialize the dependency state status for the current dependency then launch the dependency handler.
-                                state.SetState(stateId, dependencyStatus, State.Pending, true);
+                                state.SetState(stateId, dependencyStatus, State.InProgress, true);
 
                                 if (autoInstall)
                                 {
@@ -226,7 +226,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                                 {
                                     Guid dependencyManifestId = Guid.Empty;
 
-                                    if (dm.GetDependencyInfo((uint)state.DependencyIndex, ref dependencyInfo))
+                                    if (dm.GetDependencyInfo((uint)state.DependencyIndex, out dependencyInfo))
                                     {
                                         dependencyManifestId = dependencyInfo.DeploymentManifestId.FromString();
                                     }
@@ -242,23 +242,23 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                                                          stateId,
                                                          dependencyManifestId,
                                                          state.RootDeploymentId,
-                                                         (targetDeployState == State.Deploy_Install) ? 1u : 0u,
-                                                         ExecutionRecordContextExtensions.CreateContext(DeploymentState.ProcessDependenciesStatus, DeploymentState.DependencyDetectionStatus, state.DependencyIndex));
+                                                         (targetDeployState == State.True) ? 1u : 0u,
+                                                         ExecutionRecordContextExtensions.CreateContext(DeploymentState.Dependencies, DeploymentState.DependencyEvalDetection, state.DependencyIndex));
                                 }
 
-                                SfdStateExtensions.TraceStates(DeploymentState.FinalDetectionStatus, nameof(EvaluateStateAsync), state.State, stateId, state.DeploymentId, this);
+                                SfdStateExtensions.TraceStates(DeploymentState.FinalDetection, nameof(EvaluateStateAsync), state.State, stateId, state.DeploymentId, this);
 
                                 return;
 
-                            case State.Complete:
+                            case State.True:
                                 Log(stateId, state.DeploymentId, $"DEPEND({state.DependencyIndex}): Dependency {((autoInstall) ? "completed" : "detected")} successfully.");
 
                                 state.DependencyDeploymentId = Guid.Empty;
 
                                 break;
 
-                            case State.Failed:
-                                if (targetDeployState == State.Deploy_Remove)
+                            case State.False:
+                                if (targetDeployState == State.False)
                                 {
                                     if (!deploymentObjectCache.GetDeploymentManifest(dependencyInfo.DeploymentManifestId.FromString(), out DeploymentManifest? failedDependency))
                                     {
@@ -280,7 +280,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
                                 if (needed)
                                 {
-                                    state.SetState(stateId, DeploymentState.ProcessDependenciesStatus, State.Failed, false);
+                                    state.SetState(stateId, DeploymentState.Dependencies, State.False, false);
 
                                     await CompleteStateAsync(stateId, false, autoInstall ? "Required dependency failed to install." : "Dependency not set to auto install not detected.").SuppressContextFlow();
 
@@ -291,7 +291,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
                                 break;
 
-                            case State.Pending:
+                            case State.InProgress:
                                 Log(stateId, state.DeploymentId, $"DEPEND({state.DependencyIndex}): Waiting for dependency to complete.");
 
                                 return;
@@ -305,10 +305,10 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 }
 
                 //  Handle any dangling dependencies.
-                if (!isDependency && targetDeployState == State.Deploy_Remove &&
+                if (!isDependency && targetDeployState == State.False &&
                     ((GetReferencedDependencies(out IEnumerable<Guid>? dependentDms) && (dependentDms?.Any() ?? false)) ||
                      (state.DependencyIndex != ushort.MaxValue && state.DependencyIndex >= dm.GetDependencyCount() &&
-                      DeploymentState.DependencyInstallStatus.GetState(state.DependencyState) != State.None)))
+                      DeploymentState.DependencyEvalDeployment.GetState(state.DependencyState) != State.Unstarted)))
                 {
                     bool foundReference = true;
 
@@ -321,7 +321,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     if (danglingIndex == ushort.MaxValue)
                     {
                         //  Initialize the rollback state.
-                        state.SetState(stateId, DeploymentState.DependencyInstallStatus, State.None, true);
+                        state.SetState(stateId, DeploymentState.DependencyEvalDeployment, State.Unstarted, true);
 
                         //  Start by obtaining the first index to the first/next dangling dependency.
                         foundReference = NextDanglingDependency(dm, dependentDms, danglingIndex, out danglingIndex, out dependencyDmId);
@@ -335,18 +335,18 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     {
                         state.SetDependencyIndex((ushort)dm.GetDependencyCount(), danglingIndex);
 
-                        switch (DeploymentState.DependencyInstallStatus.GetState(state.DependencyState))
+                        switch (DeploymentState.DependencyEvalDeployment.GetState(state.DependencyState))
                         {
-                            case State.None:
+                            case State.Unstarted:
                                 Log(stateId, state.DeploymentId, $"DANGLING DEPEND({danglingIndex}): Handling dependency: {dependencyDmId}");
 
                                 //  Initialize the dependency state status for the dangling dependency then launch the dependency rollback handler.
-                                state.SetState(stateId, DeploymentState.DependencyInstallStatus, State.Pending, true);
+                                state.SetState(stateId, DeploymentState.DependencyEvalDeployment, State.InProgress, true);
 
                                 await HandleDependencyAsync(state, stateId, dependencyDmId).ConfigureAwait(false);
 
                                 return;
-                            case State.Failed:
+                            case State.False:
                                 Log(stateId, state.DeploymentId, $"DANGLING DEPEND({danglingIndex}): Dependency removal failed. Ignoring. Re-adding dependency reference {dependencyDmId}");
 
                                 //  Ignore the dependency removal failure, the app will be completely removed in subsequent deployment runs.
@@ -355,10 +355,10 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                                 state.DependencyDeploymentId = Guid.Empty;
 
                                 return;
-                            case State.Complete:
+                            case State.True:
                                 Log(stateId, state.DeploymentId, $"DANGLING DEPEND({danglingIndex}): Dependency removal succeeded.");
                                 break;
-                            case State.Pending:
+                            case State.InProgress:
                                 Log(stateId, state.DeploymentId, $"DANGLING DEPEND({danglingIndex}): Waiting for dependency to complete : {dependencyDmId}");
                                 return;
                         }
@@ -371,9 +371,9 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     }
                 }
 
-                state.SetState(stateId, DeploymentState.ProcessDependenciesStatus, State.Complete, false);
+                state.SetState(stateId, DeploymentState.Dependencies, State.True, false);
 
-                if (targetDeployState == State.Deploy_Remove)
+                if (targetDeployState == State.False)
                 {
                     await CompleteStateAsync(stateId, true).SuppressContextFlow();
                     return;
@@ -399,7 +399,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             state.DependencyState = 0u;
 
             //  Check to see if the dependency check failed.
-            if (DeploymentState.ProcessDependenciesStatus.GetState(state.State) == State.Failed)
+            if (DeploymentState.Dependencies.GetState(state.State) == State.False)
             {
                 await CompleteStateAsync(stateId, false, "Dependency evaluation failed.").SuppressContextFlow();
                 return;
@@ -409,19 +409,19 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             //  installed.
             if (!isDeploymentNeeded && !IsSanitizeCacheNeeded(state.State, installCount))
             {
-                if (targetDeployState == State.Deploy_Remove && DeploymentState.DetectionStatus.GetState(state.State) == State.Failed)
+                if (targetDeployState == State.False && DeploymentState.FirstDetection.GetState(state.State) == State.False)
                 {
                     Log(stateId, state.DeploymentId, "Deployment and SanitizeCache not needed. App has already been removed or failure is being intentionally ignored.");
                 }
                 else
                 {
-                    if (targetDeployState == State.Deploy_Install && DeploymentState.DetectionStatus.GetState(state.State) == State.Complete)
+                    if (targetDeployState == State.True && DeploymentState.FirstDetection.GetState(state.State) == State.True)
                     {
                         Logger.TraceSource.Information($"Calling OnEvent EVENT_DEPENDENCY_DETECTION_STATE_UPDATED DMID {state.DeploymentId}");
                         GetCallback()?.OnDependencyDetectionStateUpdated(this, state.DeploymentId, true);
                     }
 
-                    Log(stateId, state.DeploymentId, $"Deployment and SanitizeCache not needed. App is user installed {(targetDeployState == State.Deploy_Install ? string.Empty : " and will not be removed.")}");
+                    Log(stateId, state.DeploymentId, $"Deployment and SanitizeCache not needed. App is user installed {(targetDeployState == State.True ? string.Empty : " and will not be removed.")}");
                 }
 
                 await CompleteStateAsync(stateId, true).SuppressContextFlow();
@@ -430,16 +430,16 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             }
 
             //  Prepare to install by download content.
-            if (await HandleDownloadAsync(state, stateId, ContentManifestContentTypes.Deploy).SuppressContextFlow())
+            if (await HandleDownloadAsync(state, stateId, ContentManifestContentTypes.Application).SuppressContextFlow())
             {
                 return;
             }
 
             if (!isDeploymentNeeded)
             {
-                Log(stateId, state.DeploymentId, $"Deployment not needed. Already {((targetDeployState == State.Deploy_Install) ? "installed" : "uninstalled")}");
+                Log(stateId, state.DeploymentId, $"Deployment not needed. Already {((targetDeployState == State.True) ? "installed" : "uninstalled")}");
 
-                if (targetDeployState == State.Deploy_Install && DeploymentState.DetectionStatus.GetState(state.State) == State.Complete)
+                if (targetDeployState == State.True && DeploymentState.FirstDetection.GetState(state.State) == State.True)
                 {
                     Log(stateId, state.DeploymentId, $"Calling OnEvent EVENT_DEPENDENCY_DETECTION_STATE_UPDATED DMID {state.DeploymentId}");
                     GetCallback()?.OnDependencyDetectionStateUpdated(this, state.DeploymentId, true);
@@ -455,16 +455,16 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 return;
             }
 
-            if (DeploymentState.DownloadStatus.GetState(state.State) == State.Complete && DeploymentState.DeployStatus.GetState(state.State) == State.None)
+            if (DeploymentState.DownloadContent.GetState(state.State) == State.True && DeploymentState.ExecDeployment.GetState(state.State) == State.Unstarted)
             {
                 if ((await IsExecutionAllowedAsync(isDependency).ConfigureAwait(false)))
                 {
-                    state.SetState(stateId, DeploymentState.DeployStatus, State.Pending, false);
+                    state.SetState(stateId, DeploymentState.ExecDeployment, State.InProgress, false);
 
                     Log(stateId, state.DeploymentId, $"Executing now. Time: {DateTime.UtcNow}");
 
-                    uint doUninstall = (targetDeployState == State.Deploy_Install) ? 0u : 1u;
-                    EnqueueNextExecution(ExecutionGuids.DeployExecution, stateId, state.DeploymentId, state.RootDeploymentId, doUninstall, ExecutionRecordContextExtensions.CreateContext(DeploymentState.DeployStatus));
+                    uint doUninstall = (targetDeployState == State.True) ? 0u : 1u;
+                    EnqueueNextExecution(ExecutionGuids.DeployExecution, stateId, state.DeploymentId, state.RootDeploymentId, doUninstall, ExecutionRecordContextExtensions.CreateContext(DeploymentState.ExecDeployment));
                 }
                 else
                 {
@@ -476,48 +476,48 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 return;
             }
 
-            if (DeploymentState.DeployStatus.GetState(state.State) == State.Pending)
+            if (DeploymentState.ExecDeployment.GetState(state.State) == State.InProgress)
             {
                 Log(stateId, state.DeploymentId, "Waiting for ExecDeployment to complete");
 
                 return;
             }
 
-            if (DeploymentState.DeployStatus.GetState(state.State) == State.Failed)
+            if (DeploymentState.ExecDeployment.GetState(state.State) == State.False)
             {
                 await CompleteStateAsync(stateId, false, "Deployment execution failed.").SuppressContextFlow();
 
                 return;
             }
 
-            if (DeploymentState.DeployStatus.GetState(state.State) == State.Complete && DeploymentState.FinalDetectionStatus.GetState(state.State) == State.None)
+            if (DeploymentState.ExecDeployment.GetState(state.State) == State.True && DeploymentState.FinalDetection.GetState(state.State) == State.Unstarted)
             {
-                state.SetState(stateId, DeploymentState.FinalDetectionStatus, State.Pending, false);
+                state.SetState(stateId, DeploymentState.FinalDetection, State.InProgress, false);
 
                 EnqueueNextExecution(ExecutionGuids.DetectionExecution,
                                      stateId,
                                      state.DeploymentId,
                                      state.RootDeploymentId,
-                                     (targetDeployState == State.Deploy_Install) ? 1u : 0u,
-                                     ExecutionRecordContextExtensions.CreateContext(DeploymentState.FinalDetectionStatus));
+                                     (targetDeployState == State.True) ? 1u : 0u,
+                                     ExecutionRecordContextExtensions.CreateContext(DeploymentState.FinalDetection));
                 return;
             }
 
-            if (DeploymentState.FinalDetectionStatus.GetState(state.State) == State.Pending)
+            if (DeploymentState.FinalDetection.GetState(state.State) == State.InProgress)
             {
                 Log(stateId, state.DeploymentId, "Waiting for FinalDetection to complete");
 
                 return;
             }
 
-            if ((DeploymentState.ProcessDependenciesStatus.GetState(state.State) == State.Complete || DeploymentState.ProcessDependenciesStatus.GetState(state.State) == State.None) &&
-                DeploymentState.FinalDetectionStatus.IsDone(state.State))
+            if ((DeploymentState.Dependencies.GetState(state.State) == State.True || DeploymentState.Dependencies.GetState(state.State) == State.Unstarted) &&
+                DeploymentState.FinalDetection.IsDone(state.State))
             {
-                bool isInstalled = DeploymentState.FinalDetectionStatus.GetState(state.State) == State.Complete;
+                bool isInstalled = DeploymentState.FinalDetection.GetState(state.State) == State.True;
 
                 Log(stateId, state.DeploymentId, $"FinalDetection - IsInstalled => {isInstalled}");
 
-                if (DeploymentState.FinalDetectionStatus.GetState(state.State) != targetDeployState)
+                if (DeploymentState.FinalDetection.GetState(state.State) != targetDeployState)
                 {
                     await CompleteStateAsync(stateId, false, "Final detection failed for deployment.").SuppressContextFlow();
 
@@ -526,7 +526,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
                 GetCallback()?.OnFinalDetectionSucceeded(this, state.DeploymentId);
 
-                if (targetDeployState == State.Deploy_Install)
+                if (targetDeployState == State.True)
                 {
                     await CompleteStateAsync(stateId, true).SuppressContextFlow();
 
@@ -534,9 +534,9 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 }
             }
 
-            if (DeploymentState.FinalDetectionStatus.IsDone(state.State) && DeploymentState.ProcessDependenciesStatus.GetState(state.State) == State.None)
+            if (DeploymentState.FinalDetection.IsDone(state.State) && DeploymentState.Dependencies.GetState(state.State) == State.Unstarted)
             {
-                state.SetState(stateId, DeploymentState.ProcessDependenciesStatus, State.Pending, false);
+                state.SetState(stateId, DeploymentState.Dependencies, State.InProgress, false);
 
                 await EvaluateStateAsync(stateId).SuppressContextFlow();
             }
@@ -549,7 +549,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 return true;
             }
 
-            if ((targetDeployState == State.Deploy_Remove) && (DeploymentState.DetectionStatus.GetState(state) == State.Failed))
+            if ((targetDeployState == State.False) && (DeploymentState.FirstDetection.GetState(state) == State.False))
             {
                 return false;
             }
@@ -570,16 +570,16 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 ParentStateId = stateId
             };
 
-            rollbackStateObject.SetState(rollbackState, DeploymentState.DetectionStatus, State.Failed, false);
-            rollbackStateObject.SetState(rollbackState, DeploymentState.EvalRequirementsStatus, State.Complete, false);
-            rollbackStateObject.SetState(rollbackState, DeploymentState.ProcessDependenciesStatus, State.Complete, false);
-            rollbackStateObject.SetState(rollbackState, DeploymentState.CheckReferenceCountStatus, State.Pending, false);
+            rollbackStateObject.SetState(rollbackState, DeploymentState.FirstDetection, State.False, false);
+            rollbackStateObject.SetState(rollbackState, DeploymentState.RequirementsEvaluation, State.True, false);
+            rollbackStateObject.SetState(rollbackState, DeploymentState.Dependencies, State.True, false);
+            rollbackStateObject.SetState(rollbackState, DeploymentState.CheckReferenceCount, State.InProgress, false);
 
             stateContexts.TryAdd(rollbackState, rollbackStateObject);
 
             state.DependencyState = 0u;
 
-            EnqueueNextExecution(ExecutionGuids.RefCountEvalExecution, rollbackState, rollbackStateObject.DeploymentId, state.RootDeploymentId, RefCountEvalArguments.GetDependencyRollbackArgument(IsHideNotifications(rollbackStateObject.DeploymentId)), ExecutionRecordContextExtensions.CreateContext(DeploymentState.CheckReferenceCountStatus));
+            EnqueueNextExecution(ExecutionGuids.RefCountEvalExecution, rollbackState, rollbackStateObject.DeploymentId, state.RootDeploymentId, RefCountEvalArguments.GetDependencyRollbackArgument(IsHideNotifications(rollbackStateObject.DeploymentId)), ExecutionRecordContextExtensions.CreateContext(DeploymentState.CheckReferenceCount));
 
             await EvaluateStateAsync(rollbackState).SuppressContextFlow();
         }
@@ -588,12 +588,12 @@ namespace EvviNo.Hub.SfdAgent.Deployment
         {
             if (!state.ParentStateId.IsEmpty())
             {
-                return state.IsDependencyCountingAllowed || (targetDeployState == State.Deploy_Remove && IsDependencyDangling(dm, state.DeploymentId));
+                return state.IsDependencyCountingAllowed || (targetDeployState == State.False && IsDependencyDangling(dm, state.DeploymentId));
             }
             
             bool referencedDependenciesResult = GetReferencedDependencies(out IEnumerable<Guid>? referencedDependencies);
 
-            if (GetInstallCount(state.RootDeploymentId, false).GetReferenceCount() == ((targetDeployState != State.Deploy_Install) ? 1u : 0u) || (!referencedDependenciesResult && (dm.Dependencies?.Count() ?? 0) == 0))
+            if (InstallCountFlags.GetReferenceCount(GetInstallCount(state.RootDeploymentId, false)) == ((targetDeployState != State.True) ? 1u : 0u) || (!referencedDependenciesResult && (dm.Dependencies?.Count() ?? 0) == 0))
             {
                 return true;
             }

@@ -145,7 +145,7 @@ public class DeploymentStore : IDeploymentStore
 
         try
         {
-            return Xml.Deserialize<DeploymentManifest>(deploymentManifestXml);
+            return Serialization.Xml.Deserialize<DeploymentManifest>(deploymentManifestXml);
         }
         catch (Exception ex)
         {
@@ -221,7 +221,7 @@ public class DeploymentStore : IDeploymentStore
             {
                 Logger.TraceSource.Information("Current user is system, encrypt CM data.");
                 string userSpecificFolder = this.appDataFolder.GetPath(SfdConstants.Folder.RuntimeDataFolder);
-                this.appDataFolder.EnsureFolder(userSpecificFolder, systemFolder: true);
+                this.appDataFolder.EnsureFolder(userSpecificFolder, true);
                 var outputFolder = Path.Combine(userSpecificFolder, cmId);
                 success = this.contentManifestUtils.EncryptCMData(contentManifestXml, outputFolder);
             }
@@ -265,7 +265,7 @@ public class DeploymentStore : IDeploymentStore
 
         try
         {
-            return Xml.Deserialize<ContentManifest>(contentManifestXml);
+            return Serialization.Xml.Deserialize<ContentManifest>(contentManifestXml);
         }
         catch (Exception ex)
         {
@@ -439,7 +439,7 @@ public class DeploymentStore : IDeploymentStore
         {
             using (stateRecord)
             {
-                if (!stateRecord.SetValue<string>("DeploymentManifestXML", Xml.Serialize(deploymentManifest)))
+                if (!stateRecord.SetValue<string>("DeploymentManifestXML", Serialization.Xml.Serialize(deploymentManifest)))
                 {
                     logger.LogError($"Failed to update content manifest id in DeploymentManifestXML for app {dmId}.");
                     return false;

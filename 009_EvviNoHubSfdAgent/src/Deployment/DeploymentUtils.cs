@@ -140,7 +140,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             {
                 stateStore.ArchiveAppVersion(appId.AsString(), hubUtility);
             }
-            return CreateOperationAsync(userSid, OperationType.Uninstall, flags | OperationFlags.DoNotRemoveFromState, mdmAccountId, immediate, wait, fullyRemovableApps);
+            return CreateOperationAsync(userSid, OperationType.Uninstall, flags | OperationFlags.None, mdmAccountId, immediate, wait, fullyRemovableApps);
         }
 
         public async Task<int> DetectAsync(string userSid, OperationFlags flags, string mdmAccountId, bool immediate, bool wait, IEnumerable<Guid> manifestIds)
@@ -275,7 +275,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 {
                     if (installStatus == uint.MaxValue)
                     {
-                        installStatus = (uint)(InstallerReturnCodes.Reboot | InstallerReturnCodes.RebootDmUpdate);
+                        installStatus = (uint)(ExecutionStatus.Reboot | ExecutionStatus.PerformReboot);
                     }
 
                     var deadline = DateTime.UtcNow.AddHours(deadlineHours);
@@ -288,7 +288,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 {
                     if (installStatus == uint.MaxValue)
                     {
-                        installStatus = (uint)InstallerReturnCodes.RebootCancelled;
+                        installStatus = (uint)ExecutionStatus.Deferred;
                     }
 
                     reboot.CancelAppReboot((appId, appName, installStatus), 0);
@@ -299,7 +299,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 {
                     if (installStatus == uint.MaxValue)
                     {
-                        installStatus = (uint)InstallerReturnCodes.Reboot;
+                        installStatus = (uint)ExecutionStatus.Reboot;
                     }
 
                     reboot.AppInstalledOnReboot((appId, appName, installStatus));
@@ -847,7 +847,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 return true;
             }
 
-            if (flags.HasFlag(OperationFlags.LanvaRenApplication))
+            if (flags.HasFlag(OperationFlags.ForceRemoval))
             {
                 logger.LogInformation("App {ManifestId} will be deleted due to ForceRemoval flag", manifestId);
                 return false;
@@ -948,7 +948,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
         {
             logger.LogInformation("{userSidName}: {userSid}, count: {Length}", "userSid", userSid, apps?.Length);
 
-            var json = Helpers.ObjectToJson(apps);
+            var json = Newtonsoft.Json.JsonConvert.SerializeObject(apps);
             logger.LogInformation("{operationName} result(0): {result}", operationName, json);
             Console.WriteLine(operationName + " result (0): ");
             Console.WriteLine(JToken.Parse(json).ToString(Newtonsoft.Json.Formatting.Indented));

@@ -50,9 +50,9 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             try
             {
                 var state = ExecutionRecord.GetState();
-                ExStatus.ReasonCode = state == DeploymentState.Initial
-                    ? ExReasonCode.ApplicationDetectionInProcess
-                    : ExReasonCode.ApplicationDetectionInProcessForInstalled;
+                ExStatus.ReasonCode = state == DeploymentState.FirstDetection
+                    ? ExReasonCode.FirstDetection
+                    : ExReasonCode.FinalDetection;
                 if (!Initialize())
                 {
                     ExStatus.Description = string.Format("<{0}> Failed to initialize detection", state);
@@ -71,12 +71,12 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 var appType = IsDependency ? "Dependency" : "Root";
                 var detectionSource = "StateStore";
                 bool higherVersionInstalled =
-                    await DetectAppVersionsAsync(ExecutionRecord.ManifestId, success && currentState == DeploymentState.Completed).SuppressContextFlow();
+                    await DetectAppVersionsAsync(ExecutionRecord.ManifestId, success && currentState == DeploymentState.FinalDetection).SuppressContextFlow();
 
                 var canUseMsiFallback =
                     !success &&
                     !IsDependency &&
-                    currentState == DeploymentState.Initial &&
+                    currentState == DeploymentState.FirstDetection &&
                     ExecutionRecord.Argument.CastTo<bool>();
 
                 if (!higherVersionInstalled && canUseMsiFallback)
@@ -93,7 +93,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 {
                     if (IsDependency && ExecutionRecord.Argument.CastTo<bool>())
                     {
-                        if (currentState == DeploymentState.Initial || dependencyState == DeploymentState.InstallFailed)
+                        if (currentState == DeploymentState.FirstDetection || dependencyState == DeploymentState.DependencyEvalDeployment)
                         {
                             Logger.TraceSource.Information(
                                 "Higher version detected. AppType=" + appType + ", " +
@@ -107,7 +107,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                             return (0u, 0, true);
                         }
                     }
-                    else if (!IsDependency && currentState == DeploymentState.Initial)
+                    else if (!IsDependency && currentState == DeploymentState.FirstDetection)
                     {
                         Logger.TraceSource.Information(
                             "Higher version detected. AppType=Root, " +
@@ -119,7 +119,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
                         if (ExStatus != null)
                         {
-                            ExStatus.ReasonCode = ExReasonCode.ApplicationDetectionInProcess;
+                            ExStatus.ReasonCode = ExReasonCode.FirstDetection;
                             ExStatus.Description = string.Format(
                                 "<{0}> {1}",
                                 currentState,
@@ -135,7 +135,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     }
                 }
 
-                if (this.ExecutionRecord.GetState() == DeploymentState.Completed)
+                if (this.ExecutionRecord.GetState() == DeploymentState.FinalDetection)
                 {
                     DeleteExtractedContentsFromCache();
                 }
@@ -296,7 +296,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             {
                 var currentState = this.ExecutionRecord.GetState();
                 var isInstall = this.ExecutionRecord.Argument.CastTo<bool>();
-                if (IsDependency || currentState != DeploymentState.Initial || !isInstall)
+                if (IsDependency || currentState != DeploymentState.FirstDetection || !isInstall)
                 {
                     ExecutionLogger?.Log(0,
                         string.Format(

@@ -44,30 +44,30 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
             Logger.TraceSource.Information($"Found Manifest for: {stateContext.DeploymentId}");
             Logger.TraceSource.Information($"App: {stateContext.DeploymentId}, Depend: {stateContext.DependencyDeploymentId} ({stateContext.DependencyIndex}), Parent: {stateContext.RootDeploymentId}");            
-            stateContext.TraceStates(DeploymentState.Detection, nameof(EvaluateStateAsync));
+            DeploymentState.FirstDetection.TraceStates(nameof(EvaluateStateAsync), stateContext.State);
           
-            if (!manifest.IsDetectionMethodCondition() && (stateContext.State.GetState(DeploymentState.Detection) == State.NONE))
+            if (!manifest.IsDetectionMethodCondition() && (stateContext.State.GetState(DeploymentState.FirstDetection) == State.Unstarted))
             {
                 Logger.TraceSource.Information("Script based detection, download the scripts first for detection plan.");
                 CheckAndSetIsPreviouslyInstalled(stateContext);
-                if (await HandleDownloadAsync(stateContext, stateId, ContentManifestContentTypes.SCRIPT).ConfigureAwait(false))
+                if (await HandleDownloadAsync(stateContext, stateId, ContentManifestContentTypes.ScriptsContent).ConfigureAwait(false))
                 {
                     return;
                 }
             }
 
-            if (stateContext.State.GetState(DeploymentState.Detection) == State.NONE)
+            if (stateContext.State.GetState(DeploymentState.FirstDetection) == State.Unstarted)
             {
-                stateContext.SetState(stateId, DeploymentState.Detection, State.START);                
+                stateContext.SetState(stateId, DeploymentState.FirstDetection, State.InProgress);                
                 CheckAndSetIsPreviouslyInstalled(stateContext);
                 Log(stateId, stateContext.DeploymentId, $"Prior to FirstDetection - IsInstalled => {stateContext.IsPreviouslyInstalled}");
-                EnqueueNextExecution(ExecutionGuids.DetectionExecution, stateId, stateContext.DeploymentId, stateContext.RootDeploymentId, 0, ExecutionRecordContextExtensions.CreateContext(DeploymentState.Detection));
+                EnqueueNextExecution(ExecutionGuids.DetectionExecution, stateId, stateContext.DeploymentId, stateContext.RootDeploymentId, 0, ExecutionRecordContextExtensions.CreateContext(DeploymentState.FirstDetection));
                 return;
             }
 
-            if (stateContext.State.GetState(DeploymentState.Dependency) == State.NONE && stateContext.State.IsDone(DeploymentState.Detection))
+            if (stateContext.State.GetState(DeploymentState.Dependencies) == State.Unstarted && stateContext.State.IsDone(DeploymentState.FirstDetection))
             {
-                bool isInstalled = stateContext.State.GetState(DeploymentState.Detection) == State.COMPLETED;
+                bool isInstalled = stateContext.State.GetState(DeploymentState.FirstDetection) == State.True;
                 Log(stateId, stateContext.DeploymentId, $"FirstDetection - IsInstalled => {(isInstalled ? "true" : "false")}");
               
 
@@ -87,19 +87,19 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 }
             }
 
-            if (stateContext.State.GetState(DeploymentState.Detection) == State.START)
+            if (stateContext.State.GetState(DeploymentState.FirstDetection) == State.InProgress)
             {
                 Log(stateId, stateContext.DeploymentId, "Waiting for FirstDetection to complete");
                 return;
             }
 
-            if (stateContext.State.GetState(DeploymentState.Dependency) == State.NONE)
+            if (stateContext.State.GetState(DeploymentState.Dependencies) == State.Unstarted)
             {
-                stateContext.SetState(stateId, DeploymentState.Dependency, State.START);
+                stateContext.SetState(stateId, DeploymentState.Dependencies, State.InProgress);
                 await InitializeDependenciesAsync(stateContext, manifest).ConfigureAwait(false);
             }
 
-            if (stateContext.State.GetState(DeploymentState.Dependency) == State.START)
+            if (stateContext.State.GetState(DeploymentState.Dependencies) == State.InProgress)
             {
                 if (stateContext.DependencyIndex == ushort.MaxValue)
                 {
@@ -117,7 +117,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                         fatal = dependency.Fatal;
                         manifestId = dependency.DeploymentManifestId.FromString();
                     }
-                    DeploymentState dependencyKind = DeploymentState.Depend;
+                    DeploymentState dependencyKind = DeploymentState.Dependencies;
                     Log(stateId, stateContext.DeploymentId, $"DEPEND({stateContext.DependencyIndex}): {manifestId} {dependencyKind}: {stateContext.DependencyState.GetState(dependencyKind)}");
                     
                     if (!fatal)
@@ -131,9 +131,9 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     bool isInstalled = true;
                     switch (stateContext.DependencyState.GetState(dependencyKind))
                     {
-                        case State.NONE: // start dependency detection plan
+                        case State.Unstarted: // start dependency detection plan
                             // first, set the state indicating that we have started
-                            stateContext.SetState(stateId, dependencyKind, State.START, forceSave: true);
+                            stateContext.SetState(stateId, dependencyKind, State.InProgress, forceSave: true);
                             Log(stateId, stateContext.DeploymentId, $"Calling OnEvent QUERY_LAST_DETECTION_TIME for DMID {manifestId} before starting Dependency Detection");
                             DateTime lastDetectionTime = GetCallback()?.OnQueryLastDetectionTime(this, manifestId) ?? DateTime.MinValue;
 
@@ -153,23 +153,23 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                                 Log(stateId, stateContext.DeploymentId, $"Calling OnEvent EVENT_DEPENDENCY_DETECTION_STATE_UPDATED DMID {stateContext.DeploymentId}");
                                 GetCallback()?.OnDependencyDetectionStateUpdated(this, stateContext.DeploymentId, false);
 
-                                stateContext.SetState(stateId, DeploymentState.Dependency, State.FAILED);
+                                stateContext.SetState(stateId, DeploymentState.Dependencies, State.False);
                                 await CompleteStateAsync(stateId, true, "Required dependency failed detection.").ConfigureAwait(false);
                                 return;
                             }
 
                             await HandleDependencyAsync(stateContext, stateId, manifestId).ConfigureAwait(false);                            
-                            stateContext.TraceStates(DeploymentState.Detection, nameof(EvaluateStateAsync), stateId, stateContext.DeploymentId, this);
+                            DeploymentState.FirstDetection.TraceStates(nameof(EvaluateStateAsync), stateContext.State, stateId, stateContext.DeploymentId, this);
                             return; // exit this loop since we will be repeated called from HandleDependencyAsync to continue dependencies
-                        case State.FAILED: // earlier dependency failure - fail the detection
+                        case State.False: // earlier dependency failure - fail the detection
                             stateContext.DependencyDeploymentId = Guid.Empty;
-                            stateContext.SetState(stateId, DeploymentState.Dependency, State.FAILED);
+                            stateContext.SetState(stateId, DeploymentState.Dependencies, State.False);
                             Log(stateId, stateContext.DeploymentId, $"Calling OnEvent EVENT_DEPENDENCY_DETECTION_COMPLETED DMID {stateContext.DeploymentId} Dependency {manifestId}");
                             GetCallback()?.OnDependencyDetectionCompleted(this, manifestId, false);
-                            stateContext.SetState(stateId, DeploymentState.Dependency, State.FAILED);
+                            stateContext.SetState(stateId, DeploymentState.Dependencies, State.False);
                             await CompleteStateAsync(stateId, false, "Dependency detection operation failed.").ConfigureAwait(false);
                             return;
-                        case State.COMPLETED: // earlier dependency completed - set state and fall through to next dependency                            
+                        case State.True: // earlier dependency completed - set state and fall through to next dependency                            
                             Log(stateId, stateContext.DeploymentId, $"DEPEND({stateContext.DependencyIndex}): Dependency detection completed.");                            
                             Log(stateId, stateContext.DeploymentId, $"Calling OnEvent QUERY_DEPENDENCY_IS_INSTALLED DMID {manifestId} after completing Dependency Detection.");
                             isInstalled = GetCallback()?.OnQueryDependencyIsInstalled(this, manifestId) ?? true;
@@ -181,14 +181,14 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                             if (!isInstalled)
                             {
                                 // dependency requirement failed                                 
-                                stateContext.SetState(stateId, DeploymentState.Dependency, State.FAILED);
+                                stateContext.SetState(stateId, DeploymentState.Dependencies, State.False);
                                 await CompleteStateAsync(stateId, true, $"Required dependency {manifestId} failed detection.").ConfigureAwait(false);
                                 return;
                             }
 
                             stateContext.DependencyDeploymentId = Guid.Empty;
                             break;
-                        case State.START: // currently executing dependency plan - dependency method must call EvaluateStateAsync when the dependency plan is complete
+                        case State.InProgress: // currently executing dependency plan - dependency method must call EvaluateStateAsync when the dependency plan is complete
                             Log(stateId, stateContext.DeploymentId, $"DEPEND({stateContext.DependencyIndex}): Waiting for dependency detection to complete.");                            
                             return;
                         default: // unknown state - move on to next dependency
@@ -199,7 +199,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     stateContext.DependencyState = 0;
                 }
 
-                stateContext.SetState(stateId, DeploymentState.Dependency, State.COMPLETED);
+                stateContext.SetState(stateId, DeploymentState.Dependencies, State.True);
 
                 if (manifest.GetDependencyCount() > 0)
                 {                    
@@ -220,12 +220,12 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             // we are completing the deployment
             stateContext.DependencyDeploymentId = Guid.Empty;
             stateContext.DependencyState = 0;
-            if (stateContext.State.GetState(DeploymentState.Dependency) == State.FAILED)
+            if (stateContext.State.GetState(DeploymentState.Dependencies) == State.False)
             {
                 // complete as failed because dependecy failed
                 await CompleteStateAsync(stateId, false, "Dependency detection failed.").ConfigureAwait(false);
             }
-            else if (stateContext.State.GetState(DeploymentState.Dependency) == State.COMPLETED)
+            else if (stateContext.State.GetState(DeploymentState.Dependencies) == State.True)
             {
                 // complete as successful because all dependencies succeeded                                        
                 await CompleteStateAsync(stateId, true, "Dependency detection succeeded.").ConfigureAwait(false);
@@ -237,7 +237,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             Logger.TraceSource.Information($"Calling OnEvent QUERY_IS_INSTALLED DMID {stateContext.DeploymentId} before starting FirstDetection");                        
             stateContext.IsPreviouslyInstalled = GetCallback()?.OnQueryIsInstalled(this, stateContext.DeploymentId) ?? false;
             if(context != null && stateContext.IsPreviouslyInstalled)
-                context.OperationFlags |= OperationFlags.IsDetectionCompleted;            
+                context.OperationFlags |= OperationFlags.IsPreviouslyInstalled;            
         }
     }
 }

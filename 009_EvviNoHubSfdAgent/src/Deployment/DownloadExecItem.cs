@@ -25,7 +25,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
         public override async Task<(uint, uint, bool)> ExecuteAsync(CancellationToken cancellationToken)
         {
             DeploymentState deploymentState = ExecutionRecord.GetState();
-            ExStatus.ReasonCode = ExReasonCode.Downloading;
+            ExStatus.ReasonCode = ExReasonCode.Download;
 
             try
             {
@@ -42,7 +42,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
                 // Get Content manifest
                 Guid contentManifestId = Guid.Empty;
-                if (!deploymentManifest.GetContentManifestId(ref contentManifestId))
+                if (!deploymentManifest.GetContentManifestId(out contentManifestId))
                 {
                     ExecutionLogger?.Log(0, "Warning: No content manifest associated with deployment manifest.");
                     ExStatus.Description = $"<{deploymentState}> No content manifest associated with deployment manifest";
@@ -109,7 +109,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                         }
 
                         // Get Content manifest
-                        if (!deploymentManifest.GetContentManifestId(ref contentManifestId))
+                        if (!deploymentManifest.GetContentManifestId(out contentManifestId))
                         {
                             ExecutionLogger?.Log(0, "Warning: No content manifest associated with deployment manifest.");
                             ExStatus.Description = $"<{deploymentState}> No content manifest associated with deployment manifest (UrlExpired)";

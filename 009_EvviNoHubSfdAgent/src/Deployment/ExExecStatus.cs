@@ -17,7 +17,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
         public void Clear()
         {
-            this.ReasonCode = ExReasonCode.Success;
+            this.ReasonCode = ExReasonCode.None;
             this.Description = string.Empty;
             this.Timestamp = string.Empty;
             this.SkipNotification = false;

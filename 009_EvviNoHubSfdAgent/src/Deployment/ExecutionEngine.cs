@@ -113,7 +113,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     // nothing else to do... wait till something happens
                     Logger.TraceSource.Verbose($"{executionPlan.Id} - Wait for more work.");
 
-                    await controlEvent.WaitOneAsync().SuppressContextFlow();
+                    await controlEvent.WaitOneAsync(CancellationToken.None).SuppressContextFlow();
 
                     Logger.TraceSource.Information($"{executionPlan.Id} - Wait done.");
                 }

@@ -10,6 +10,7 @@ using System.Security.Principal;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using Microsoft.Win32.SafeHandles;
 using EvviNo.Hub.SfdAgent.Common;
 using EvviNo.Hub.SfdAgent.Diagnostics;
 using EvviNo.Hub.SfdAgent.Extensions;
@@ -284,12 +285,12 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                         hr = unchecked((uint) Marshal.GetHRForLastWin32Error());
                         logger.Log(0, $"Exec failed, error {win32Error} {hr}");
                         Logger.TraceSource.Error($"CreateProcessAsUser failed, err={win32Error} hr:{hr}");
-                        ExStatus.ReasonCode = EvviNo.Hub.HubApi.Apps.ExReasonCode.ExEXEC_ERROR;
+                        ExStatus.ReasonCode = EvviNo.Hub.HubApi.Apps.ExReasonCode.ExecOtherError;
                         ExStatus.Description = $"Exec failed (CreateProcessAsUser), error {win32Error} {hr}";
                         ExStatus.SealTimestamp();
 
                         // Obtain more detailed debug info on the file which is expected to result in ERROR_FILE_NOT_FOUND
-                        if (win32Error == ExecutionError.ERROR_FILE_NOT_FOUND)
+                        if (win32Error == ErrorCodes.FileNotFound)
                         {
                             ReportFileExists(execInfo);
                         }
@@ -341,7 +342,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                                 var processName = GetActiveProcessesSummary();
                                 logger.Log(0, $"Execution has timed out after {(int) TimeSpan.FromMilliseconds(execInfo.MaxExecuteTime).TotalSeconds} seconds. The command will be terminated.");
                                 logger.Log(0, processName ?? "");
-                                ExStatus.ReasonCode = EvviNo.Hub.HubApi.Apps.ExReasonCode.ExEXEC_TIMEOUT;
+                                ExStatus.ReasonCode = EvviNo.Hub.HubApi.Apps.ExReasonCode.ExecTimedOut;
                                 ExStatus.Description = $"Exec timed out after {(int) TimeSpan.FromMilliseconds(execInfo.MaxExecuteTime).TotalSeconds} seconds. {processName}";
                                 ExStatus.SealTimestamp();
                             }
@@ -401,9 +402,9 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
                         if (execInfo.DeferralExitCodes?.Contains(exitCode) ?? false)
                         {
-                            status |= (uint) ExecutionStatus.EXS_deferral;
+                            status |= (uint) ExecutionStatus.Deferred;
                             logger.Log(0, $"Exec deferred, ExitCode={exitCode} (deferral code)");
-                            ExStatus.ReasonCode = EvviNo.Hub.HubApi.Apps.ExReasonCode.ExEXEC_SUCCESS_DEFERRAL_CODE_WITHOUT_REBOOT;
+                            ExStatus.ReasonCode = EvviNo.Hub.HubApi.Apps.ExReasonCode.ExecDeferred;
                             ExStatus.Description = $"Exec deferred, ExitCode={exitCode} (deferral code)";
                             ExStatus.SealTimestamp();
                             break;
@@ -414,10 +415,10 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                             var exists = Process.GetProcessesByName("msiexec").Length > 0;
                             if (exists)
                             {
-                                status |= (uint) ExecutionStatus.EXS_dependent;
+                                status |= (uint) ExecutionStatus.Deferred;
                                 logger.Log(0, $"Exited with MsiAlreadyRunningExitCode {exitCode} and found another msiexec process running");
                                 Logger.TraceSource.Information($"Exited with MsiAlreadyRunningExitCode {exitCode} and found another msiexec process running");
-                                ExStatus.ReasonCode = EvviNo.Hub.HubApi.Apps.ExReasonCode.ExEXEC_RETRY_MSIEXEC_ALREADY_RUNNING;
+                                ExStatus.ReasonCode = EvviNo.Hub.HubApi.Apps.ExReasonCode.ExecMsiAlreadyRun;
                                 ExStatus.Description = $"Exec exited with MsiAlreadyRunningExitCode {exitCode} and found another msiexec process running";
                                 ExStatus.SealTimestamp();
                                 break;
@@ -426,7 +427,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                             {
                                 logger.Log(0, $"Exited with MsiAlreadyRunningExitCode {exitCode}, but msiexec process not found");
                                 Logger.TraceSource.Information($"Exited with MsiAlreadyRunningExitCode {exitCode}, but msiexec process not found");
-                                ExStatus.ReasonCode = EvviNo.Hub.HubApi.Apps.ExReasonCode.ExEXEC_RETRY_MSIEXEC_ALREADY_RUNNING;
+                                ExStatus.ReasonCode = EvviNo.Hub.HubApi.Apps.ExReasonCode.ExecMsiAlreadyRun;
                                 ExStatus.Description = $"Exec exited with MsiAlreadyRunningExitCode {exitCode} without finding another running msiexec process";
                                 ExStatus.SealTimestamp();
                             }
@@ -438,25 +439,25 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                             {
                                 hr = unchecked((uint) Marshal.GetHRForLastWin32Error());
                                 logger.Log(0, $"Exec failed (internal), error {Marshal.GetLastWin32Error()} {hr}");
-                                ExStatus.ReasonCode = EvviNo.Hub.HubApi.Apps.ExReasonCode.ExEXEC_ERROR;
+                                ExStatus.ReasonCode = EvviNo.Hub.HubApi.Apps.ExReasonCode.ExecOtherError;
                                 ExStatus.Description = $"Exec failed (internal), error {Marshal.GetLastWin32Error()} {hr}";
                                 ExStatus.SealTimestamp();
                             }
                             else if (execInfo.SuccessExitCodes?.Contains(exitCode) ?? false)
                             {
                                 // hard-coded success code
-                                status |= (uint) ExecutionStatus.EXS_success;
+                                status |= (uint) ExecutionStatus.Successful;
                                 logger.Log(0, $"Exec completed, ExitCode={exitCode} (success code)");
-                                ExStatus.ReasonCode = EvviNo.Hub.HubApi.Apps.ExReasonCode.ExEXEC_SUCCESS;
+                                ExStatus.ReasonCode = EvviNo.Hub.HubApi.Apps.ExReasonCode.Exec;
                                 ExStatus.Description = $"Exec completed, ExitCode={exitCode} (success code)";
                                 ExStatus.SealTimestamp();
                             }
                             else if (execInfo.RebootExitCodes?.Contains(exitCode) ?? false)
                             {
                                 // hard-coded reboot code
-                                status |= (uint) (ExecutionStatus.EXS_success | ExecutionStatus.EXS_reboot);
+                                status |= (uint) (ExecutionStatus.Successful | ExecutionStatus.Reboot);
                                 logger.Log(0, $"Exec completed, ExitCode={exitCode} (reboot code)");
-                                ExStatus.ReasonCode = EvviNo.Hub.HubApi.Apps.ExReasonCode.ExEXEC_SUCESS_REBOOT_CODE;
+                                ExStatus.ReasonCode = EvviNo.Hub.HubApi.Apps.ExReasonCode.ExecReboot;
                                 ExStatus.Description = $"Reboot requested by application installer with exit code {exitCode}";
                                 ExStatus.SealTimestamp();
                             }
@@ -474,7 +475,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                             {
                                 // app failed
                                 logger.Log(0, $"Exec completed, ExitCode={exitCode} (failure code)");
-                                ExStatus.ReasonCode = EvviNo.Hub.HubApi.Apps.ExReasonCode.ExEXEC_ERROR_INVALID_EXIT_CODE;
+                                ExStatus.ReasonCode = EvviNo.Hub.HubApi.Apps.ExReasonCode.ExecExitCodeMismatch;
                                 ExStatus.Description = $"Exec failed with exit code: {exitCode}, expected exit code: {String.Join(", ", execInfo.SuccessExitCodes ?? Array.Empty<uint>())}";
                                 ExStatus.SealTimestamp();
                             }
@@ -489,8 +490,8 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
                             // just log the exit code
                             logger.Log(0, $"Exec completed, ExitCode={exitCode} (ignored)");
-                            status |= (uint) ExecutionStatus.EXS_success; // CheckExitCode==False always success
-                            ExStatus.ReasonCode = EvviNo.Hub.HubApi.Apps.ExReasonCode.ExEXEC_SUCCESS_IGNORED;
+                            status |= (uint) ExecutionStatus.Successful; // CheckExitCode==False always success
+                            ExStatus.ReasonCode = EvviNo.Hub.HubApi.Apps.ExReasonCode.ExecExitCodeIgnored;
                             ExStatus.Description = $"Exec completed with exit code {exitCode} (ignored)";
                             ExStatus.SealTimestamp();
                         }
@@ -503,7 +504,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
                         if (ExStatus.Description.IsNullOrEmpty())
                         {
-                            ExStatus.ReasonCode = EvviNo.Hub.HubApi.Apps.ExReasonCode.ExEXEC_ERROR;
+                            ExStatus.ReasonCode = EvviNo.Hub.HubApi.Apps.ExReasonCode.ExecOtherError;
                             ExStatus.Description = $"Exec aborted, error ({Marshal.GetLastWin32Error()})";
                             ExStatus.SealTimestamp();
                         }
@@ -513,7 +514,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 {
                     logger.Log(0, $"Exception creating process '{ex.Message}', {ex.HResult}");
                     Logger.TraceSource.Error($"Exception creating process {ex}");
-                    ExStatus.ReasonCode = EvviNo.Hub.HubApi.Apps.ExReasonCode.ExEXEC_ERROR;
+                    ExStatus.ReasonCode = EvviNo.Hub.HubApi.Apps.ExReasonCode.ExecOtherError;
                     ExStatus.Description = $"Exception creating process {ex}";
                     ExStatus.SealTimestamp();
                 }
@@ -522,16 +523,16 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             }
 
             // Allow reboot, force reboot
-            if (ExecutionStatus.EXS_success.IsIn(status))
+            if (ExecutionStatus.Successful.IsIn(status))
             {
                 if (((Enum) execInfo.Flags).HasFlag(ExecutionFlags.ForceReboot))
                 {
-                    status |= (uint) ExecutionStatus.EXS_reboot;
+                    status |= (uint) ExecutionStatus.Reboot;
                 }
 
-                if (ExecutionStatus.EXS_reboot.IsIn(status) && ((Enum) execInfo.Flags).HasFlag(ExecutionFlags.PerformReboot))
+                if (ExecutionStatus.Reboot.IsIn(status) && ((Enum) execInfo.Flags).HasFlag(ExecutionFlags.PerformReboot))
                 {
-                    status |= (uint) ExecutionStatus.EXS_perform_reboot;
+                    status |= (uint) ExecutionStatus.PerformReboot;
                 }
             }
 
@@ -1050,18 +1051,18 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 ExStatus = mainPatchStatus;
             }
 
-            if (ExecutionStatus.EXS_success.IsIn(mainStatus))
+            if (ExecutionStatus.Successful.IsIn(mainStatus))
             {
                 var force = properties.TryGetValue("ForceReboot", out bool boolValue) && boolValue;
-                var forceReboot = patchResults.Any(p => ExecutionStatus.EXS_reboot.IsIn(p.operationStatus)) || force;
+                var forceReboot = patchResults.Any(p => ExecutionStatus.Reboot.IsIn(p.operationStatus)) || force;
                 if (forceReboot)
                 {
-                    mainStatus |= (uint) ExecutionStatus.EXS_reboot;
+                    mainStatus |= (uint) ExecutionStatus.Reboot;
                 }
 
-                if (ExecutionStatus.EXS_reboot.IsIn(mainStatus) && properties.TryGetValue("PerformReboot", out bool performReboot) && performReboot)
+                if (ExecutionStatus.Reboot.IsIn(mainStatus) && properties.TryGetValue("PerformReboot", out bool performReboot) && performReboot)
                 {
-                    mainStatus |= (uint) ExecutionStatus.EXS_perform_reboot;
+                    mainStatus |= (uint) ExecutionStatus.PerformReboot;
                 }
             }
 
@@ -1181,8 +1182,8 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             {
                 return new List<uint>
                 {
-                    ExecutionError.ERROR_SUCCESS,
-                    ExecutionError.WU_ALREADY_INSTALLED
+                    ErrorCodes.Ok,
+                    InteropConstants.WuAlreadyInstalledSuccessCode
                 };
             }
 
@@ -1206,8 +1207,8 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             {
                 return new List<uint>
                 {
-                    ExecutionError.ERROR_SUCCESS_REBOOT_REQUIRED,
-                    ExecutionError.WU_REBOOT_REQUIRED
+                    InteropConstants.ErrorSuccessRebootRequired,
+                    InteropConstants.WuRebootRequiredSuccessCode
                 };
             }
 

@@ -1,3 +1,4 @@
+using EvviNo.Hub.SfdAgent.Interop.Windows;
 using System;
 using System.Security.Principal;
 using System.Threading;
@@ -11,7 +12,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
     /// Base of the execution items: runs the item's work, keeps its result for GetAsyncStatus and
     /// tells the engine when it is done.
     /// </summary>
-    public abstract class ExecutionItem : IExecutionItem
+    public abstract class ExecutionItem : IExecutionItem, IServiceProvider
     {
         private readonly CancellationTokenSource cancellation = new CancellationTokenSource();
         private uint status;
@@ -48,7 +49,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             }
             catch (OperationCanceledException)
             {
-                (status, result, success) = ((uint)HResult.ERROR_CANCELLED, 0U, false);
+                (status, result, success) = ((uint)ErrorCodes.OperationAborted, 0U, false);
             }
             catch (Exception ex)
             {
@@ -73,7 +74,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
         public virtual void Cancel() => cancellation.Cancel();
 
-        protected bool GetService<T>(out T service) where T : class
+        public bool GetService<T>(out T service) where T : class
         {
             service = null;
             return ExecutionPlan != null && ExecutionPlan.GetService(out service);

@@ -275,7 +275,7 @@ public class InstallAgent
             }
 
             string setting = app.UserApp ? targetedUserSid : Sids.GetSystemSid();
-            var operationId = await operationQueue.CreateOperationAsync(appId, setting, String.Empty, OperationType.Uninstall, stateStore, OperationFlags.Silent | OperationFlags.PreCheckApp | OperationFlags.ForceSchedule).ConfigureAwait(false);
+            var operationId = await operationQueue.CreateOperationAsync(appId, setting, String.Empty, OperationType.Uninstall, stateStore, OperationFlags.HideNotifications | OperationFlags.IgnoreRollback | OperationFlags.ForceRemoval, false, false).ConfigureAwait(false);
 
             if (operationId.IsEmpty())
             {
@@ -312,7 +312,7 @@ public class InstallAgent
                 {
                     Logger.TraceSource.Information("Processing directory " + subDirInfo.FullName);
 
-                    if (subDirInfo.Name.Equals(SfdConstants.Folder.AppDeploymentCache.ToString()) && stateStore.IsPolicySet(SfdConstants.PolicyNames.KeepAppData))
+                    if (subDirInfo.Name.Equals(SfdConstants.Folder.AppDeploymentCache.ToString()) && stateStore.IsPolicySet(SfdConstants.PolicyNames.KeepAppData, Guid.Empty))
                     {
                         Logger.TraceSource.Information("KeepAppData policy set, not deleting AppDeploymentCache folder");
                         canDeleteBase = false;
@@ -361,7 +361,7 @@ public class InstallAgent
     public bool DeleteRegistryData()
     {
         //Don't cleanup registry if we should keep app info
-        if (stateStore.IsPolicySet(SfdConstants.PolicyNames.KeepApps))
+        if (stateStore.IsPolicySet(SfdConstants.PolicyNames.KeepApps, Guid.Empty))
         {
             Logger.TraceSource.Information("KeepApps policy set, cleanup only non app related registry data");
             return DeleteNonAppRegistryData();
@@ -435,7 +435,7 @@ public class InstallAgent
             var install_path = Path.GetDirectoryName(Assembly.GetEntryAssembly()?.Location);
             Logger.TraceSource.Information($"Deleting self. Self Path: '{install_path}'. LanvarenMdm.dll path: '{lastLanvaRenMdmDllPath}'");
 
-            if (!SysIO.DeleteFolderComponent(install_path, delete_empty_parent_folder: true))
+            if (!SysIO.DeleteFolderComponent(install_path, true))
             {
                 Logger.TraceSource.Warning($"Failed to delete folder: {install_path}");
             }
@@ -477,11 +477,11 @@ public class InstallAgent
                         continue;
                     }
 
-                    if (state == ExecutionPlanState.Staged || state == ExecutionPlanState.Complete)
+                    if (state == ExecutionPlanState.Unstarted || state == ExecutionPlanState.Completed)
                     {
                         var operationFlags = (OperationFlags)op.GetValue("OperationFlags", (uint)0);
-                        if (operationFlags.HasFlag(OperationFlags.DoNotSync) ||
-                            operationFlags.HasFlag(OperationFlags.DoNotCallApps))
+                        if (operationFlags.HasFlag(OperationFlags.HubAppsSyncNeeded) ||
+                            operationFlags.HasFlag(OperationFlags.HubAppOperationsSyncNeeded))
                         {
                             Logger.TraceSource.Warning("Operation " + op.Name + " is complete and is waiting to sync the data." +
                                 "But the hub agent is already uninstalled and sync cannot complete, do not block the uninstallation.");
@@ -526,7 +526,7 @@ public class InstallAgent
                 var stopwatch = new Stopwatch();
                 stopwatch.Start();
                 //Our regserver unregister may time out - especially if the user hasn't restarted the machine yet.
-                while (stopwatch.Elapsed.TotalMilliseconds <  30 * 1000 && !SysIO.DeleteFileComponent(lastLanvaRenMdmDllPath, delete_empty_parent_folder: false))
+                while (stopwatch.Elapsed.TotalMilliseconds <  30 * 1000 && !SysIO.DeleteFileComponent(lastLanvaRenMdmDllPath, false))
                 {
                     Logger.TraceSource.Information("Waiting up to 30 seconds for LanvaRenMdm.dll to be deleted.");
 
@@ -534,17 +534,17 @@ public class InstallAgent
                     Task.Delay(1000).ConfigureAwait(false).GetAwaiter().GetResult();
                 }
 
-                _ = SysIO.DeleteFileComponent(Path.Combine(dllDir, "DeployCmd.exe"), delete_empty_parent_folder: false);
-                _ = SysIO.DeleteFileComponent(Path.Combine(dllDir, "AWSurrogate.exe"), delete_empty_parent_folder: false);
+                _ = SysIO.DeleteFileComponent(Path.Combine(dllDir, "DeployCmd.exe"), false);
+                _ = SysIO.DeleteFileComponent(Path.Combine(dllDir, "AWSurrogate.exe"), false);
             }
 
             //Cleanup legacy File Names
             //These may or may not have been loaded via the lastLanvarenMdmDllPath - so double check
             if (dllDir is null || dllDir.IsNullOrEmpty() || !dllDir.Equals(system32Path, StringComparison.OrdinalIgnoreCase))
             {
-                _ = SysIO.DeleteFileComponent(Path.Combine(system32Path, "LanvaRenMdm.dll"), delete_empty_parent_folder: false);
-                _ = SysIO.DeleteFileComponent(Path.Combine(system32Path, "DeployCmd.exe"), delete_empty_parent_folder: false);
-                _ = SysIO.DeleteFileComponent(Path.Combine(system32Path, "AWSurrogate.exe"), delete_empty_parent_folder: false);
+                _ = SysIO.DeleteFileComponent(Path.Combine(system32Path, "LanvaRenMdm.dll"), false);
+                _ = SysIO.DeleteFileComponent(Path.Combine(system32Path, "DeployCmd.exe"), false);
+                _ = SysIO.DeleteFileComponent(Path.Combine(system32Path, "AWSurrogate.exe"), false);
             }
             return true;
         }
@@ -559,7 +559,7 @@ public class InstallAgent
     {
         //Older versions of agent used to drop symbollinks here and sometimes they stick around
         var linkPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), "EvteTo", "sfdagent");
-        if (FileUtils.SymbolicLinkExists(linkPath, includeDeadLinks: true))
+        if (FileUtils.SymbolicLinkExists(linkPath, true))
         {
             Directory.Delete(linkPath);
         }

@@ -31,7 +31,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     return "RUNNING";
                 case ExecutionPlanState.Aborted:
                     return "ABORTED";
-                case ExecutionPlanState.Complete:
+                case ExecutionPlanState.Completed:
                     return "COMPLETE";
                 default:
                     return "UNKNOWN";

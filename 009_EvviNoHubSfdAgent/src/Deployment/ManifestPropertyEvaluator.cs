@@ -36,7 +36,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             this.isWoW64 = isWoW64;
             this.advApi32Wrapper = advApi32Wrapper;
 
-            if (!tokenHandle.Duplicate(ref this.tokenHandle))
+            if (!tokenHandle.Duplicate(out this.tokenHandle))
             {
                 Logger.TraceSource.Error($"Duplicate Token failed. {Marshal.GetLastWin32Error()}");
             }
@@ -282,7 +282,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 else
                 {
                     Logger.TraceSource.Error("Impersonation successful. Get handle for current user's root branch in the registry.");
-                    int rv = advApi32Wrapper.RegOpenCurrentUser(MagicNumbers.KEY_READ, ref currentUserHandle);
+                    int rv = advApi32Wrapper.RegOpenCurrentUser(InteropConstants.KeyRead, out currentUserHandle);
                     if (rv != 0)
                     {
                         Logger.TraceSource.Error($"RegOpenCurrentUser failed with err {rv}");

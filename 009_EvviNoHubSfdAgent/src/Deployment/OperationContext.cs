@@ -57,7 +57,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             OperationId = operationId;
 
             IStateRecord record = null;
-            if (isVolatile && !stateStore.OpenVolatileRecord("Queue", operationId.AsString(), ref record))
+            if (isVolatile && !stateStore.OpenVolatileRecord("Queue", operationId.AsString(), out record))
             {
                 Logger.TraceSource.Error($"Unable to create volatile Operation Context for id: {operationId}");
             }
@@ -93,7 +93,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
         {
             ManifestId = manifestId;
             OperationType = operationType;
-            ExecutionState = ExecutionPlanState.Queued;
+            ExecutionState = ExecutionPlanState.Unstarted;
             CreationTime = DateTime.UtcNow.AddMilliseconds(delayInMs);
             OperationFlags = operationFlags;
         }
@@ -117,7 +117,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
         /// </summary>
         public ExReasonCode ExReasonCode
         {
-            get => Record.GetValue("ExReasonCode", ExReasonCode.ExReasonUndefined);
+            get => Record.GetValue("ExReasonCode", ExReasonCode.None);
             set => Record.SetValue("ExReasonCode", (uint)value);
         }
 
@@ -170,7 +170,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
         /// </summary>
         public ExecutionPlanState ExecutionState
         {
-            get => Record.GetValue("ExecutionState", ExecutionPlanState.Queued);
+            get => Record.GetValue("ExecutionState", ExecutionPlanState.Unstarted);
             set => CheckAndSet("ExecutionState", (uint)value, uint.MaxValue);
         }
 
@@ -229,7 +229,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
         }
 
         public bool IsInstallAppNotificationsHidden => OperationType == OperationType.Install &&
-                                                       OperationFlags.HasFlag(DeploymentCacheOnly);
+                                                       OperationFlags.HasFlag(OperationFlags.SuppressNotificationForInstall);
 
         public bool IsSuspended => SuspendState != PendingState.None;
 
@@ -383,7 +383,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
         /// </summary>
         public DeploymentStage Stage
         {
-            get => Record.GetValue("DeploymentStage", DeploymentStage.Unknown);
+            get => Record.GetValue("DeploymentStage", DeploymentStage.None);
             set => Record.SetValue("DeploymentStage", (uint)value);
         }
 
@@ -547,7 +547,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             RelatedManifestId = Guid.Empty;
             foreach (var operationDep in Dependencies)
             {
-                operationDep.OperationStatus = OperationStatus.Unavailable;
+                operationDep.OperationStatus = OperationStatus.None;
                 operationDep.State = 0;
                 operationDep.OperationType = OperationType;
                 operationDep.LastError = 0;
@@ -646,7 +646,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
         public void Close(bool delete = false)
         {
             deleteOnClose = delete;
-            Dispose(true);
+            Dispose();
         }
 
         protected override void OnDispose()
@@ -654,8 +654,8 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             IsDisposed = true;
             if (deleteOnClose && Record.Exists())
             {
-                if (!OperationFlags.HasFlag(Ephemeral) &&
-                    !OperationFlags.HasFlag(Volatile))
+                if (!OperationFlags.HasFlag(OperationFlags.Ephemeral) &&
+                    !OperationFlags.HasFlag(OperationFlags.Volatile))
                 {
                     Record.Delete();
                     Logger.TraceSource.Information($"Deleting operation {OperationId}");

@@ -15,7 +15,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
     {
         protected OperationContextBase()
         {
-            OperationStatus = (OperationStatus)unchecked((int)0xFFFFFFFF);
+            OperationStatus = OperationStatus.None;
         }
 
         protected OperationContextBase(IStateRecord record)
@@ -55,7 +55,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
         /// </summary>
         public OperationStatus OperationStatus
         {
-            get => Record.GetValue("StatusCode", (OperationStatus)unchecked((int)0xFFFFFFFF));
+            get => Record.GetValue("StatusCode", OperationStatus.None);
             set => CheckAndSet("StatusCode", (uint)value);
         }
 

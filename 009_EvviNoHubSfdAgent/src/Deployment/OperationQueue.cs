@@ -572,14 +572,14 @@ public abstract class OperationQueue : IExecutionPlanCallback, IOperationQueue, 
 
                     if (isPlanReady)
                     {
-                        if (context.OperationFlags.HasFlag(OperationFlags.PlanReadyPendingNotify))
+                        if (context.OperationFlags.HasFlag(OperationFlags.DelayOperationQueuedNotification))
                         {
                             Logger.TraceSource.Information(
                                 $"Sending OperationQueued notification, Operation Id = {context.OperationId}, App = {context.ManifestId}");
                             await WS1NotificationCenter
                                 .NotifyWs1EventAsync(context, ExecutionPlanEventId.OperationQueued,
                                     context.ManifestId).ConfigureAwait(false);
-                            context.OperationFlags &= ~OperationFlags.PlanReadyPendingNotify;
+                            context.OperationFlags &= ~OperationFlags.DelayOperationQueuedNotification;
                         }
 
                         queue.Remove(context);
@@ -610,7 +610,7 @@ public abstract class OperationQueue : IExecutionPlanCallback, IOperationQueue, 
                 shortestWaitTimeMs = shortestWaitTime ?? -1;
                 // Don't wait for any events. Just return.
                 if ((eventSink != null) &&
-                    (eventSink.CanWait(context, ExecutionPlanEventId.NoWait, shortestWaitTimeMs) == false))
+                    (eventSink.CanWait(context, ExecutionPlanEventId.DeploymentManagerWait, shortestWaitTimeMs) == false))
                 {
                     Logger.TraceSource.Information(
                         $"Returning FALSE, not waiting for {shortestWaitTimeMs}ms. App = {context?.ManifestId}");
@@ -685,7 +685,7 @@ public abstract class OperationQueue : IExecutionPlanCallback, IOperationQueue, 
 
         if ((context.OperationType != OperationType.Install) &&
             (context.OperationType != OperationType.Uninstall) &&
-            (context.OperationType != OperationType.Detection))
+            (context.OperationType != OperationType.Detect))
         {
             Logger.TraceSource.Information(
                 $"App {context.ManifestId}, OperationId {context.OperationId} Operation type {context.OperationType} not install/uninstall/detect");
@@ -704,7 +704,7 @@ public abstract class OperationQueue : IExecutionPlanCallback, IOperationQueue, 
                 Logger.TraceSource.Information(
                     $"App {context.ManifestId}, OperationId {context.OperationId}: ForceInstall overrides app deferral ({context.SuspendState}). Resuming without waiting.");
             }
-            else if (context.SuspendState is PendingState.Network)
+            else if (context.SuspendState is PendingState.NetworkConnectivity)
             {
                 if (!Network.GetIsNetworkAvailable())
                 {
@@ -713,7 +713,7 @@ public abstract class OperationQueue : IExecutionPlanCallback, IOperationQueue, 
                     return (false, executionPlan, shortestWaitTime, suspended);
                 }
             }
-            else if (context.SuspendState is PendingState.Retry or PendingState.Reboot)
+            else if (context.SuspendState is PendingState.ExecRetry or PendingState.Reboot)
             {
                 if (context.WakeTime.IsDefault())
                 {
@@ -759,7 +759,7 @@ public abstract class OperationQueue : IExecutionPlanCallback, IOperationQueue, 
                 Logger.TraceSource.Information(
                     $"Suspended due to URL token expiration. App {context.ManifestId}, OperationId {context.OperationId} is now ready to resume.");
             }
-            else if (context.SuspendState == PendingState.AssumeManaged)
+            else if (context.SuspendState == PendingState.Reboot)
             {
                 var lastReboot = sys.GetBootTime();
                 if (lastReboot < context.SuspendedTime)
@@ -784,7 +784,7 @@ public abstract class OperationQueue : IExecutionPlanCallback, IOperationQueue, 
                     return (false, executionPlan, shortestWaitTime, suspended);
                 }
             }
-            else if (context.SuspendState == PendingState.ForceExec)
+            else if (context.SuspendState == PendingState.ExecDeferred)
             {
                 var result = await GetDeferralStatusAsync(context).ConfigureAwait(false);
                 var scheduledExecUTC = result.GetScheduleExecTimeUtc();
@@ -793,7 +793,7 @@ public abstract class OperationQueue : IExecutionPlanCallback, IOperationQueue, 
                 // derived from DeploymentScheduleTime which can be a past value set when
                 // CalculateDeploymentScheduleTime finds no deferrals remain. Treat a past
                 // scheduleexectime in this state the same as DateTime.MinValue (no scheduled time).
-                if (result.State == NativeDeferrals.QueryExecDeferralState.ScheduledStart && scheduledExecUTC != DateTime.MinValue && scheduledExecUTC < currentTime)
+                if (result.State == NativeDeferrals.QueryExecDeferralState.Defer && scheduledExecUTC != DateTime.MinValue && scheduledExecUTC < currentTime)
                 {
                     Logger.TraceSource.Information(
                         $"{context.ManifestId}: scheduledExecUTC {scheduledExecUTC:O} is in the past (state={result.State}), treating as no scheduled time");
@@ -820,8 +820,8 @@ public abstract class OperationQueue : IExecutionPlanCallback, IOperationQueue, 
                     }
                 }
             }
-            else if (context.SuspendState == PendingState.InstallOutsideWindow &&
-                     !IsOperationAllowed(context, ActionKind.Install, currentTime))
+            else if (context.SuspendState == PendingState.InstallScheduled &&
+                     !IsOperationAllowed(context, ActionKind.INSTALL, currentTime))
             {
                 Logger.TraceSource.Information(
                     $"App {context.ManifestId}, OperationId {context.OperationId} installation is blocked because the scheduled install window is closed.");
@@ -831,7 +831,7 @@ public abstract class OperationQueue : IExecutionPlanCallback, IOperationQueue, 
 
         SecurityIdentifier sid = null;
         SafeAccessTokenHandle h = null;
-        if (!windowsIdentity.GetUserOrProcessSid(context.UserSid, ref sid, ref h))
+        if (!windowsIdentity.GetUserOrProcessSid(context.UserSid, out sid, out h))
         {
             Logger.TraceSource.Error(
                 $"OperationId {context.OperationId} Unable to GetUserOrProcessSid({context.UserSid}).");
@@ -841,7 +841,7 @@ public abstract class OperationQueue : IExecutionPlanCallback, IOperationQueue, 
         context.CreateDeploymentServices(h);
 
         AppPlan plan;
-        if (context.OperationType == OperationType.Detection)
+        if (context.OperationType == OperationType.Detect)
         {
             plan = new DetectionPlan(context.ManifestId, context.OperationType, context, this,
                 DeploymentObjectCache)
@@ -918,7 +918,7 @@ public abstract class OperationQueue : IExecutionPlanCallback, IOperationQueue, 
         DateTime nowInUtc)
     {
         // ForceInstall flag requested by the user — schedules are not applicable here.
-        if (actionKind == ActionKind.Install && context.OperationFlags.HasFlag(OperationFlags.ForceInstall))
+        if (actionKind == ActionKind.INSTALL && context.OperationFlags.HasFlag(OperationFlags.ForceInstall))
         {
             Logger.TraceSource.Information(
                 $"App {context.ManifestId}, OperationId {context.OperationId}, Action {actionKind}: ForceInstall flag set. Bypassing schedule check.");
@@ -1038,7 +1038,7 @@ public abstract class OperationQueue : IExecutionPlanCallback, IOperationQueue, 
     }
 
     private static bool IsDeferralState(PendingState pendingState) =>
-        pendingState is PendingState.ForceExec or PendingState.PendingExecDeferred;
+        pendingState is PendingState.ExecDeferred or PendingState.PendingExecDeferred;
 
     /// <summary>
     ///     Opens the queue store.
@@ -1130,7 +1130,7 @@ public abstract class OperationQueue : IExecutionPlanCallback, IOperationQueue, 
                 changed = false;
                 if ((context.OperationType != OperationType.Install) &&
                     (context.OperationType != OperationType.Uninstall) &&
-                    (context.OperationType != OperationType.Detection))
+                    (context.OperationType != OperationType.Detect))
                 {
                     Logger.TraceSource.Warning(
                         $"Removing queued item due to invalid operation type. OperationId: {context.OperationId}, type: {context.OperationType}");
@@ -1321,8 +1321,8 @@ public abstract class OperationQueue : IExecutionPlanCallback, IOperationQueue, 
         var suspendedContext = contexts.FirstOrDefault(item =>
             item.ManifestId == manifestId &&
             item.OperationType == type &&
-            item.ExecutionState == ExecutionPlanState.Executing &&
-            (item.SuspendState == PendingState.InstallOutsideWindow || IsDeferralState(item.SuspendState)));
+            item.ExecutionState == ExecutionPlanState.Running &&
+            (item.SuspendState == PendingState.InstallScheduled || IsDeferralState(item.SuspendState)));
 
         foreach (var context in contexts)
         {
@@ -1361,9 +1361,9 @@ public abstract class OperationQueue : IExecutionPlanCallback, IOperationQueue, 
                         $"Existing operation same manifestId: {manifestId}, Type: {context.OperationType}, Flags: {context.OperationFlags}, State: {context.ExecutionState}");
                     if (context.OperationType == type && context.OperationFlags == flags)
                     {
-                        if (context.ExecutionState == ExecutionPlanState.Initialized ||
-                            context.ExecutionState == ExecutionPlanState.Executing ||
-                            context.ExecutionState == ExecutionPlanState.RollingBack)
+                        if (context.ExecutionState == ExecutionPlanState.Running ||
+                            context.ExecutionState == ExecutionPlanState.Running ||
+                            context.ExecutionState == ExecutionPlanState.Running)
                         {
                             Logger.TraceSource.Information(
                                 $"operation is already queued for manifest id {manifestId}");
@@ -1417,7 +1417,7 @@ public abstract class OperationQueue : IExecutionPlanCallback, IOperationQueue, 
 
             Logger.TraceSource.Information(
                 $"Successfully created app rollback operations, Rollback Operation Id = {rollbackContext.OperationId}, Rollback App Id = {rollbackContext.ManifestId}, Install Operation Id = {installContext.OperationId}, Install App Id = {installContext.ManifestId}");
-            installContext.OperationFlags |= OperationFlags.PlanReadyPendingNotify;
+            installContext.OperationFlags |= OperationFlags.DelayOperationQueuedNotification;
             installContext.RollbackOperationId = rollbackContext.OperationId;
             rollbackContext.Save();
             installContext.Save();

@@ -11,236 +11,129 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             {
                 state = 0;
             }
-            DeploymentState.Relocation.TraceStates(nameof(ToStatus), state);
+            DeploymentState.FinalDetection.TraceStates(nameof(ToStatus), state);
 
             var status = OperationStatus.None;
-            if (executionState == ExecutionPlanState.Queued)
+            if (executionState == ExecutionPlanState.Unstarted)
             {
-                status = OperationStatus.Queued;
+                status = OperationStatus.DeploymentOperationQueued;
             }
-            else if (executionState == ExecutionPlanState.Active)
+            else if (executionState == ExecutionPlanState.Running ||
+                    executionState == ExecutionPlanState.Suspended ||
+                    executionState == ExecutionPlanState.Completed ||
+                    executionState == ExecutionPlanState.Aborted)
             {
-                var userLogoff = DeploymentState.UserLogon.GetState(state);
-                if (userLogoff == State.Pending)
+                if (operationType == OperationType.Uninstall && executionState != ExecutionPlanState.Running)
                 {
-                    status = OperationStatus.LogoffWait;
-                }
-                else
-                {
-                    switch (pendingState)
+                    var status0 = DeploymentState.FirstDetection.GetState(state);
+                    if ((status0 != State.InProgress) && (status0 != State.Unstarted))
                     {
-                        case PendingState.UserSession:
-                            status = OperationStatus.PendingUserSession;
-                            break;
-                        case PendingState.MaintenanceWindow:
-                        case PendingState.Reschedule:
-                            status = OperationStatus.PendingMaintenanceWindow;
-                            break;
-                        case PendingState.Repair:
-                            status = OperationStatus.Repairing;
-                            break;
-                        case PendingState.User:
-                            status = OperationStatus.PendingForUser;
-                            break;
-                        case PendingState.NetworkNotAllowed:
-                            status = OperationStatus.NetworkNotAllowed;
-                            break;
-                        case PendingState.DiskSpaceNotAvailable:
-                            status = OperationStatus.DiskSpaceNotAvailable;
-                            break;
-                        case PendingState.OnBattery:
-                            status = OperationStatus.OnBattery;
-                            break;
-                        case PendingState.UserLogoff:
-                            status = OperationStatus.LogoffWait;
-                            break;
-                        case PendingState.Expired:
-                            status = OperationStatus.Expired;
-                            break;
-                        case PendingState.Paused:
-                            status = OperationStatus.Paused;
-                            break;
+                        state = DeploymentState.FirstDetection.GetUpdatedValue(state, status0.Invert());
+                    }
+
+                    var status1 = DeploymentState.FinalDetection.GetState(state);
+                    if ((status1 != State.InProgress) && (status1 != State.Unstarted))
+                    {
+                        state = DeploymentState.FinalDetection.GetUpdatedValue(state, status1.Invert());
                     }
                 }
 
-                status = status.CombineWith(OperationStatus.InProgress);
-            }
-            else if (executionState == ExecutionPlanState.Pending ||
-                    executionState == ExecutionPlanState.Deferred ||
-                    executionState == ExecutionPlanState.Complete)
-            {
-                if (operationType == OperationType.Uninstall)
-                {
-                    var status0 = DeploymentState.PreInstallCheck.GetState(state);
-                    if ((status0 != State.Pending) && (status0 != State.None))
-                    {
-                        state = DeploymentState.PreInstallCheck.GetUpdatedValue(state, status0.Invert());
-                    }
-
-                    var status1 = DeploymentState.Relocation.GetState(state);
-                    if ((status1 != State.Pending) && (status1 != State.None))
-                    {
-                        state = DeploymentState.Relocation.GetUpdatedValue(state, status1.Invert());
-                    }
-                }
-
-                if (executionState == ExecutionPlanState.Deferred)
+                if (executionState == ExecutionPlanState.Suspended)
                 {
                     // reset Pending and Failed
-                    for (DeploymentState index = DeploymentState.PreInstallCheck; index <= DeploymentState.Relocation; ++index)
+                    for (DeploymentState index = DeploymentState.FirstDetection; index <= DeploymentState.FinalDetection; ++index)
                     {
                         var subStatus = index.GetState(state);
-                        if ((subStatus == State.Pending) || (subStatus == State.Failed))
+                        if ((subStatus == State.InProgress) || (subStatus == State.False))
                         {
-                            state = index.GetUpdatedValue(state, State.None);
+                            state = index.GetUpdatedValue(state, State.Unstarted);
                         }
                     }
                 }
 
-                switch (DeploymentState.PreInstallCheck.GetState(state))
+                // The last stage that has a state gives the status; each stage owns a block of 0x100.
+                for (DeploymentState index = DeploymentState.FirstDetection; index <= DeploymentState.FinalDetection; ++index)
                 {
-                    case State.Pending:
-                        status = OperationStatus.PreInstallChecksPending;
-                        break;
-                    case State.Failed:
-                        status = OperationStatus.PreInstallChecksFailed;
-                        break;
-                    case State.Success:
-                        status = OperationStatus.PreInstallChecksSuccess;
-                        break;
-                }
-                switch (DeploymentState.DownloadContent.GetState(state))
-                {
-                    case State.Pending:
-                        status = OperationStatus.DownloadContentPending;
-                        break;
-                    case State.Failed:
-                        status = OperationStatus.DownloadContentFailed;
-                        break;
-                    case State.Success:
-                        status = OperationStatus.DownloadContentSuccess;
-                        break;
-                }
-                switch (DeploymentState.FileActionsPreProcess.GetState(state))
-                {
-                    case State.Pending:
-                        status = OperationStatus.FileActionsPreProcessPending;
-                        break;
-                    case State.Failed:
-                        status = OperationStatus.FileActionsPreProcessFailed;
-                        break;
-                    case State.Success:
-                        status = OperationStatus.FileActionsPreProcessSuccess;
-                        break;
-                }
-                switch (DeploymentState.UserLogon.GetState(state))
-                {
-                    case State.Pending:
-                        status = OperationStatus.UserLogonPending;
-                        break;
-                    case State.Failed:
-                        status = OperationStatus.UserLogonFailed;
-                        break;
-                    case State.Success:
-                        status = OperationStatus.UserLogonSuccess;
-                        break;
-                }
-                switch (DeploymentState.FileActionsForUser.GetState(state))
-                {
-                    case State.Pending:
-                        status = OperationStatus.FileActionsPostProcessPending;
-                        break;
-                    case State.Failed:
-                        status = OperationStatus.FileActionsPostProcessFailed;
-                        break;
-                    case State.Success:
-                        status = OperationStatus.FileActionsPostProcessSuccess;
-                        break;
-                }
-                switch (DeploymentState.InstallApplication.GetState(state))
-                {
-                    case State.Pending:
-                        status = OperationStatus.InstallApplicationPending;
-                        break;
-                    case State.Failed:
-                        status = OperationStatus.InstallApplicationFailed;
-                        break;
-                    case State.Success:
-                        status = OperationStatus.InstallApplicationSuccess;
-                        break;
-                }
-                switch (DeploymentState.PostInstallCheck.GetState(state))
-                {
-                    case State.Pending:
-                        status = OperationStatus.PostInstallChecksPending;
-                        break;
-                    case State.Failed:
-                        status = OperationStatus.PostInstallChecksFailed;
-                        break;
-                    case State.Success:
-                        status = OperationStatus.PostInstallChecksSuccess;
-                        break;
-                }
-                switch (DeploymentState.InstalingApplication.GetState(state))
-                {
-                    case State.Pending:
-                        status = OperationStatus.BootRestartPending;
-                        break;
-                    case State.Failed:
-                        status = OperationStatus.InstallingApplicationFailed;
-                        break;
-                    case State.Success:
-                        status = OperationStatus.InstallingApplicationSuccess;
-                        break;
-                }
-                switch (DeploymentState.Relocation.GetState(state))
-                {
-                    case State.Pending:
-                        status = OperationStatus.RelocationChecksPending;
-                        break;
-                    case State.Failed:
-                        status = OperationStatus.RelocationChecksFailed;
-                        break;
-                    case State.Success:
-                        status = OperationStatus.RelocationChecksSuccess;
-                        break;
-                }
-
-                if (operationType == OperationType.Repair)
-                {
-                    switch (DeploymentState.PreInstallCheck.GetState(state))
+                    var block = StageBlock(index);
+                    if (block == 0)
                     {
-                        case State.Pending:
-                            status = OperationStatus.PreInstallChecksPending;
-                            break;
-                        case State.Failed:
-                            status = OperationStatus.PreInstallChecksFailed;
-                            break;
-                        case State.Success:
-                            status = OperationStatus.PreInstallChecksSuccess;
-                            break;
+                        continue;
                     }
-                    switch (DeploymentState.UserLogon.GetState(state))
+
+                    switch (index.GetState(state))
                     {
-                        case State.Pending:
-                            status = OperationStatus.UserLogonPending;
+                        case State.InProgress:
+                            status = index == DeploymentState.DownloadContent ? OperationStatus.DownloadContentInProgress
+                                : index == DeploymentState.ExecDeployment ? OperationStatus.ExecDeploymentInProgress
+                                : (OperationStatus)block;
                             break;
-                        case State.Failed:
-                            status = OperationStatus.UserLogonFailed;
+                        case State.False:
+                            status = index == DeploymentState.DownloadContent ? OperationStatus.DownloadContentFailed
+                                : index == DeploymentState.ExecDeployment ? OperationStatus.ExecDeploymentFailed
+                                : (OperationStatus)(block + 1);
                             break;
-                        case State.Success:
-                            status = OperationStatus.UserLogonSuccess;
+                        case State.True:
+                            status = index == DeploymentState.DownloadContent ? OperationStatus.DownloadContentSuccessful
+                                : index == DeploymentState.ExecDeployment ? OperationStatus.ExecDeploymentSuccessful
+                                : (OperationStatus)(block + 2);
                             break;
                     }
                 }
 
-                if (executionState == ExecutionPlanState.Complete)
+                if (executionState == ExecutionPlanState.Running || executionState == ExecutionPlanState.Suspended)
                 {
-                    status = status.CombineWith(OperationStatus.Completed);
+                    switch (pendingState)
+                    {
+                        case PendingState.NetworkConnectivity:
+                            status = OperationStatus.PendingNetworkConnectivity;
+                            break;
+                        case PendingState.DownloadRetry:
+                        case PendingState.UrlExpired:
+                            status = OperationStatus.PendingDownloadRetry;
+                            break;
+                        case PendingState.UserSession:
+                            status = OperationStatus.PendingUserSession;
+                            break;
+                        case PendingState.ExecRetry:
+                            status = OperationStatus.PendingExecDeploymentRetry;
+                            break;
+                        case PendingState.Reboot:
+                            status = OperationStatus.PendingReboot;
+                            break;
+                        case PendingState.PendingExecDeferred:
+                            status = OperationStatus.PendingQueryExecDeferral;
+                            break;
+                        case PendingState.ExecDeferred:
+                            status = OperationStatus.ExecDeploymentDeferred;
+                            break;
+                        case PendingState.Dependencies:
+                            status = OperationStatus.DependenciesRetry;
+                            break;
+                        case PendingState.InstallScheduled:
+                            status = OperationStatus.ExecInstallScheduled;
+                            break;
+                        case PendingState.DownloadScheduled:
+                            status = OperationStatus.DownloadScheduled;
+                            break;
+                    }
                 }
-                else if (executionState == ExecutionPlanState.Deferred)
+
+                if (status == OperationStatus.None)
                 {
-                    status = status.CombineWith(OperationStatus.Deferred);
+                    status = OperationStatus.DeploymentOperationQueued;
+                }
+
+                if (executionState == ExecutionPlanState.Completed)
+                {
+                    status = status.CombineWith(OperationStatus.DeploymentOperationSucceeded);
+                }
+                else if (executionState == ExecutionPlanState.Aborted)
+                {
+                    status = status.CombineWith(OperationStatus.DeploymentOperationFailed);
+                }
+                else if (executionState == ExecutionPlanState.Suspended)
+                {
+                    status = status.CombineWith(OperationStatus.DeploymentOperationSuspended);
                 }
             }
             else
@@ -250,6 +143,24 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             }
 
             return status;
+        }
+
+        // First OperationStatus of the stage's block; the cache consistency check has none.
+        private static uint StageBlock(DeploymentState stage)
+        {
+            switch (stage)
+            {
+                case DeploymentState.FirstDetection: return (uint)OperationStatus.FirstDetectionInProgress;
+                case DeploymentState.CheckReferenceCount: return (uint)OperationStatus.CheckReferenceCountInProgress;
+                case DeploymentState.RequirementsEvaluation: return (uint)OperationStatus.RequirementsEvaluationInProgress;
+                case DeploymentState.Dependencies: return (uint)OperationStatus.DependenciesInProgress;
+                case DeploymentState.SanitizeCache: return (uint)OperationStatus.SanitizeCacheInProgress;
+                case DeploymentState.DownloadContent: return (uint)OperationStatus.PendingNetworkConnectivity;
+                case DeploymentState.TransformCache: return (uint)OperationStatus.TransformCacheInProgress;
+                case DeploymentState.ExecDeployment: return (uint)OperationStatus.PendingUserSession;
+                case DeploymentState.FinalDetection: return (uint)OperationStatus.FinalDetectionInProgress;
+                default: return 0;
+            }
         }
     }
 }

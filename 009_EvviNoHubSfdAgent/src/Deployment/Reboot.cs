@@ -28,7 +28,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
         {
             foreach (var kvp in RebootStatusMap)
             {
-                if (kvp.Value.SuspendState != PendingState.PendingReboot)
+                if (kvp.Value.SuspendState != PendingState.Reboot)
                 {
                     yield return kvp;
                 }
@@ -46,7 +46,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
             foreach (var opCtx in operations)
             {
-                if (opCtx.SuspendState == PendingState.PendingReboot)
+                if (opCtx.SuspendState == PendingState.Reboot)
                 {
                     IOperationContext relatedOperationDmId = !opCtx.RelatedManifestId.IsEmpty()
                         ? (IOperationContext)opCtx.Dependencies.FirstOrDefault(x => x.ManifestId == opCtx.RelatedManifestId)

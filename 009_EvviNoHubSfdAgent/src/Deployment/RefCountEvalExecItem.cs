@@ -56,7 +56,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             string id = isDependency ? RefCountEvalExecItem.DependencyLabel : RefCountEvalExecItem.AppLabel;
             DeploymentState state = this.ExecutionRecord.GetState();
             
-            this.ExStatus.ReasonCode = ExReasonCode.Success;
+            this.ExStatus.ReasonCode = ExReasonCode.None;
             if (!this.GetDeploymentUser(out var targetSid))
             {
                 this.ExecutionLogger?.Log(0, "Failed to determine deployment sid.", "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 76);

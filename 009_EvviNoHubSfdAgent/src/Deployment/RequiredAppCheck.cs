@@ -187,9 +187,9 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                         Logger.TraceSource.Information($"Scheduled this task after {requiredAppsIntervalOverride} minutes");
                     }
                 }
-                if (operationQueue.HasSuspendedOperation(PendingState.System))
+                if (operationQueue.HasSuspendedOperation(PendingState.UserSession))
                 {
-                    await operationQueue.RunDeploymentQueueTaskAsync(runDelayed: false).ConfigureAwait(continueOnCapturedContext: false);
+                    await operationQueue.RunDeploymentQueueTaskAsync(false).ConfigureAwait(continueOnCapturedContext: false);
                 }
             }
             catch (Exception e2)
@@ -204,7 +204,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
         public bool IsAppInOperationQueue(Guid appId)
         {
-            if (!stateStore.OpenStore("Queue", secureContainer: true, forWrite: false, out var queueStore))
+            if (!stateStore.OpenStore("Queue", true, false, out var queueStore))
             {
                 Logger.TraceSource.Warning($"Failed to open Queue state store record for app {appId}");
                 return false;
@@ -235,7 +235,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             Logger.TraceSource.Information("Opening State Store: " + storeName);
             bool runDetectionJobsEnabled = featureFlags.IsRunDetectionJobsEnabled;
             Logger.TraceSource.Information("Running detection jobs is " + (runDetectionJobsEnabled ? string.Empty : "not ") + "enabled.");
-            if (!stateStore.OpenStore(storeName, secureContainer: false, forWrite: true, out var uiStore))
+            if (!stateStore.OpenStore(storeName, false, true, out var uiStore))
             {
                 Logger.TraceSource.Warning("State Store '" + storeName + "' doesn't exist.");
                 Logger.TraceSource.Information("End of Enumeration!");
@@ -331,7 +331,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     Guid appId = current.appId;
                     index++;
                     bool isLastApp = index == appIds.Count;
-                    OperationFlags covFlags = OperationFlags.DetectApplicationLocation;
+                    OperationFlags covFlags = OperationFlags.RequiredAppCheckTask;
                     if (await operationQueue.CreateOperationAsync(appId, targetUserSid, mdmAccountId, OperationType.Install, stateStore, covFlags, isLastApp, false).ConfigureAwait(continueOnCapturedContext: false) == Guid.Empty)
                     {
                         if (operationQueue.GetAndResetAlreadyQueuedFlag())
@@ -339,7 +339,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                             Logger.TraceSource.Information($"detect task already queued for app {appId}, skipping.");
                             if (isLastApp)
                             {
-                                await operationQueue.RunDeploymentQueueTaskAsync(runDelayed: false).ConfigureAwait(continueOnCapturedContext: false);
+                                await operationQueue.RunDeploymentQueueTaskAsync(false).ConfigureAwait(continueOnCapturedContext: false);
                             }
                             continue;
                         }
@@ -452,7 +452,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             {
                 return true;
             }
-            if (!stateStore.OpenStore("AppManifests", secureContainer: true, forWrite: false, out var manifestStore))
+            if (!stateStore.OpenStore("AppManifests", true, false, out var manifestStore))
             {
                 Logger.TraceSource.Error("Failed to open AppManifests state store record.");
                 return false;

@@ -1,5 +1,7 @@
 namespace EvviNo.Hub.SfdAgent.Deployment
 {
+    using EvviNo.Hub.SfdAgent.Interop.Windows;
+    using EvviNo.Hub.SfdAgent.Schemas;
     using System;
     using System.Runtime.CompilerServices;
     using System.Security.Principal;
@@ -32,16 +34,16 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             {
                 this.ExStatus.Description = $"<{state}> Failed to get deployment manifest";
                 this.ExStatus.SealTimestamp();
-                return (AppError.E_FAIL, 0, false);
+                return (ErrorCodes.Fail, 0, false);
             }
 
             Guid cmId;
             if (!deploymentManifest.GetContentManifestId(out cmId))
             {
-                this.ExecutionLogger?.Log(LogLevel.Info, "Warning: No content manifest associated with deployment manifest.");
+                this.ExecutionLogger?.Log(0, "Warning: No content manifest associated with deployment manifest.");
                 this.ExStatus.Description = $"<{state}> No content manifest associated with deployment manifest";
                 this.ExStatus.SealTimestamp();
-                return (AppError.ERROR_SUCCESS, 0, true);
+                return (ErrorCodes.Ok, 0, true);
             }
 
             SecurityIdentifier deploymentUserSid;
@@ -49,21 +51,21 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             {
                 this.ExStatus.Description = $"<{state}> Failed to get deployment user sid";
                 this.ExStatus.SealTimestamp();
-                return (AppError.ERROR_SUCCESS, 0, false);
+                return (ErrorCodes.Ok, 0, false);
             }
 
             if (!this.DeploymentCacheUtility.CreateCache(cmId, deploymentUserSid, out bool isNewCache))
             {
                 this.ExStatus.Description = $"<{state}> Failed to create cache for cmId {cmId}";
                 this.ExStatus.SealTimestamp();
-                return (AppError.ERROR_SUCCESS, 0, false);
+                return (ErrorCodes.Ok, 0, false);
             }
 
-            if (!isNewCache && !await this.DeploymentCacheUtility.SanitizeCacheAsync(cmId, fullSanitization: true).SuppressContextFlow())
+            if (!isNewCache && !await this.DeploymentCacheUtility.SanitizeCacheAsync(cmId, true).SuppressContextFlow())
             {
                 this.ExStatus.Description = $"<{state}> Failed to sanitize cache for cmId {cmId}";
                 this.ExStatus.SealTimestamp();
-                return (AppError.ERROR_SUCCESS, 0, false);
+                return (ErrorCodes.Ok, 0, false);
             }
 
             long cacheSize = await this.DeploymentCacheUtility.GetCacheSizeAsync(cmId).SuppressContextFlow();
@@ -74,7 +76,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 {
                     this.ExStatus.Description = $"<{state}> Failed to open record for cmdId {cmId}";
                     this.ExStatus.SealTimestamp();
-                    return (AppError.ERROR_SUCCESS, 0, false);
+                    return (ErrorCodes.Ok, 0, false);
                 }
 
                 using (stateRecord)
@@ -85,7 +87,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
             this.ExStatus.Description = $"<{state}> SanitizeCache({cmId}) succeeded";
             this.ExStatus.SealTimestamp();
-            return (AppError.ERROR_SUCCESS, 0, true);
+            return (ErrorCodes.Ok, 0, true);
         }
 
         public override void Cancel()

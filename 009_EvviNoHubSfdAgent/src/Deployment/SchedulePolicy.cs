@@ -33,7 +33,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
         /// <param name="stateStore">The state store used to lookup the schedules stored after enroll command.</param>
         public SchedulePolicy(Guid manifestId, IStateStore stateStore)
         {
-            if (stateStore.OpenRecord("Policy", manifestId.AsString(false), create: true, out policyRecord) && policyRecord.Exists())
+            if (stateStore.OpenRecord("Policy", manifestId.AsString(false), true, out policyRecord) && policyRecord.Exists())
             {
                 schedules = GetSchedulesFromStore();
             }
@@ -75,7 +75,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                         Logger.TraceSource.Information("Current time is within one of the defined windows. Proceeding.");
                         return true;
 
-                    case TimeWindowResult.Invalid:
+                    case TimeWindowResult.Broken:
                         Logger.TraceSource.Warning("Invalid schedule encountered during window check. Reverts to default behavior: execute immediately.");
                         return true;
 
@@ -124,7 +124,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             if (actionKind == ActionKind.Configure)
             {
                 // Combine Configure and Install schedules
-                actionSchedules = actionSchedules.Concat(GetSchedulesForAction(ActionKind.Install)).Distinct().ToList();
+                actionSchedules = actionSchedules.Concat(GetSchedulesForAction(ActionKind.INSTALL)).Distinct().ToList();
             }
             
             return IsWindowOpen(actionSchedules, nowInUtc);
@@ -149,7 +149,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             // Special handling for Configure action: also get Install schedules
             if (actionKind == ActionKind.Configure)
             {
-                actionSchedules = actionSchedules.Concat(GetSchedulesForAction(ActionKind.Install)).Distinct().ToList();
+                actionSchedules = actionSchedules.Concat(GetSchedulesForAction(ActionKind.INSTALL)).Distinct().ToList();
             }
             
             DateTime? earliest = null;

@@ -23,7 +23,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     executionPlan.GetService(out logger);
                 }
 
-                logger?.Log(LogLevel.Info, $"{dmId} - {state}: {state.GetState(currentState)}");
+                logger?.Log(0, $"{dmId} - {state}: {state.GetState(currentState)}");
             }
         }
     }

@@ -131,7 +131,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 return true;
             }
 
-            if (node.Type == TokenAndNodeType.OpAND || node.Type == TokenAndNodeType.Null)
+            if (node.Type == TokenAndNodeType.OpAND || node.Type == TokenAndNodeType.OpOR)
             {
                 if (left.ChangeType(out bool leftBool) && right.ChangeType(out bool rightBool))
                 {
@@ -142,7 +142,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                         result = leftBool && rightBool;
                         return true;
                     }
-                    else if (node.Type == TokenAndNodeType.Null)
+                    else if (node.Type == TokenAndNodeType.OpOR)
                     {
                         result = leftBool || rightBool;
                         return true;
@@ -180,7 +180,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 }
 
                 // cast to the same type as left.
-                if (!right.TryCast(left.GetType(), ref right))
+                if (!right.TryCast(left.GetType(), out right))
                 {
                     Logger.TraceSource.Information($"ChangeType from {right?.GetType()} to {left?.GetType()} failed");
                     result = false;

@@ -1,5 +1,7 @@
 namespace EvviNo.Hub.SfdAgent.Deployment
 {
+    using EvviNo.Hub.SfdAgent.Interop.Windows;
+    using EvviNo.Hub.SfdAgent.Schemas;
     using System;
     using System.Threading;
     using System.Threading.Tasks;
@@ -27,43 +29,43 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
             if (!this.GetContentManifestId(out Guid cmId))
             {
-                this.ExecutionLogger?.Log(LogLevel.Info, "Warning: No content manifest associated with deployment manifest.");
+                this.ExecutionLogger?.Log(0, "Warning: No content manifest associated with deployment manifest.");
                 this.ExStatus.Description = $"<{state}> No content manifest associated with deployment manifest";
                 this.ExStatus.SealTimestamp();
-                return (AppError.ERROR_SUCCESS, 0, true);
+                return (ErrorCodes.Ok, 0, true);
             }
 
             if (!this.GetDeploymentUser(out var deploymentUserSid))
             {
                 this.ExStatus.Description = $"<{state}> Failed to get deployment user";
                 this.ExStatus.SealTimestamp();
-                return (AppError.ERROR_SUCCESS, 0, false);
+                return (ErrorCodes.Ok, 0, false);
             }
 
             if (!this.DeploymentCacheUtility.CreateCache(cmId, deploymentUserSid, out bool isNewCache))
             {
                 this.ExStatus.Description = $"<{state}> Failed to cerate cache";
                 this.ExStatus.SealTimestamp();
-                return (AppError.ERROR_SUCCESS, 0, false);
+                return (ErrorCodes.Ok, 0, false);
             }
 
             if (isNewCache)
             {
                 this.ExStatus.Description = $"<{state}> No need to transform cache";
                 this.ExStatus.SealTimestamp();
-                return (AppError.ERROR_SUCCESS, 0, true);
+                return (ErrorCodes.Ok, 0, true);
             }
 
-            this.ExecutionLogger?.Log(LogLevel.Info, "Running cache transformation action");
+            this.ExecutionLogger?.Log(0, "Running cache transformation action");
             if (!await this.DeploymentCacheUtility.TransformCacheAsync(cmId).SuppressContextFlow())
             {
-                this.ExecutionLogger?.Log(LogLevel.Info, "Cache transformation failed.");
+                this.ExecutionLogger?.Log(0, "Cache transformation failed.");
                 this.ExStatus.Description = $"<{state}> Failed to transform cache";
                 this.ExStatus.SealTimestamp();
-                return (AppError.ERROR_SUCCESS, 0, false);
+                return (ErrorCodes.Ok, 0, false);
             }
 
-            this.ExecutionLogger?.Log(LogLevel.Info, "Cache transformation complete.");
+            this.ExecutionLogger?.Log(0, "Cache transformation complete.");
 
             long cacheSize = await this.DeploymentCacheUtility.GetCacheSizeAsync(cmId).SuppressContextFlow();
             if (cacheSize >= 0)
@@ -72,7 +74,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 {
                     this.ExStatus.Description = $"<{state}> Failed to open record for cmdId {cmId}";
                     this.ExStatus.SealTimestamp();
-                    return (AppError.ERROR_SUCCESS, 0, false);
+                    return (ErrorCodes.Ok, 0, false);
                 }
 
                 using (stateRecord)
@@ -83,7 +85,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
             this.ExStatus.Description = $"<{state}> TransformCache({cmId}) succeeded";
             this.ExStatus.SealTimestamp();
-            return (AppError.ERROR_SUCCESS, 0, true);
+            return (ErrorCodes.Ok, 0, true);
         }
 
         public override void Cancel()

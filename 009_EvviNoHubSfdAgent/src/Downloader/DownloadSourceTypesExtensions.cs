@@ -14,7 +14,7 @@ namespace EvviNo.Hub.SfdAgent.Downloader
         /// <returns>The string representation of the enum value.</returns>
         public static string GetName(this DownloadSourceTypes type)
         {
-            if (type == DownloadSourceTypes.Unknown)
+            if (type == DownloadSourceTypes.None)
             {
                 return string.Empty;
             }

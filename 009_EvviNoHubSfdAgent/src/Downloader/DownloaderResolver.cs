@@ -33,18 +33,18 @@ namespace EvviNo.Hub.SfdAgent.Downloader
         {
             if (nomadDownloader?.IsActive == true)
             {
-                logger?.Log(DeploymentLogLevel.Info, "(NomadClient) Transport: P2P");
+                logger?.Log(0, "(NomadClient) Transport: P2P");
                 downloader = nomadDownloader;
             }
             else if (adaptivaDownloader?.IsActive == true)
             {
-                logger?.Log(DeploymentLogLevel.Info, "(AdaptivaClient) Transport: P2P");
+                logger?.Log(0, "(AdaptivaClient) Transport: P2P");
                 downloader = adaptivaDownloader;
             }
             else
             {
-                logger?.Log(DeploymentLogLevel.Info, "External P2P client isn't available or activated.");
-                logger?.Log(DeploymentLogLevel.Info, "Transport: BITS");
+                logger?.Log(0, "External P2P client isn't available or activated.");
+                logger?.Log(0, "Transport: BITS");
                 downloader = bitsDownloader;
             }
         }
@@ -56,7 +56,7 @@ namespace EvviNo.Hub.SfdAgent.Downloader
         /// <param name="downloader">The IDownloader interface for the upstream file transfer client.</param>
         public void ResolveUpstreamDownloader(IDeploymentLogger logger, out IDownloader downloader)
         {
-            logger?.Log(DeploymentLogLevel.Info, "(Upstream downloader) Transport: RSFtp");
+            logger?.Log(0, "(Upstream downloader) Transport: RSFtp");
             downloader = rsFtpDownloader;
         }
     }

@@ -9,14 +9,14 @@ namespace EvviNo.Hub.SfdAgent.Hub
         {
             switch (eventId)
             {
-                case ExecutionPlanEventId.DownloadAppContentStarted:
-                    return DownloadState.Started;
-                case ExecutionPlanEventId.DownloadAppContentComplete:
-                    return DownloadState.Complete;
-                case ExecutionPlanEventId.DownloadAppContentError:
-                    return DownloadState.Error;
+                case ExecutionPlanEventId.BeforeDownload:
+                    return DownloadState.Downloading;
+                case ExecutionPlanEventId.AfterDownload:
+                    return DownloadState.Succeeded;
+                case ExecutionPlanEventId.DownloadFailed:
+                    return DownloadState.Failed;
                 default:
-                    return DownloadState.Unknown;
+                    return default; // the message's default, Downloading
             }
         }
     }

@@ -9,18 +9,18 @@ namespace EvviNo.Hub.SfdAgent.Hub
         {
             switch (executionPlanState)
             {
-                case ExecutionPlanState.Started:
-                    return OperationStateType.Started;
-                case ExecutionPlanState.Paused:
-                    return OperationStateType.Paused;
+                case ExecutionPlanState.Unstarted:
+                    return OperationStateType.Unstarted;
+                case ExecutionPlanState.Suspended:
+                    return OperationStateType.Suspended;
+                case ExecutionPlanState.Running:
+                    return OperationStateType.Running;
+                case ExecutionPlanState.Aborted:
+                    return OperationStateType.Aborted;
                 case ExecutionPlanState.Completed:
                     return OperationStateType.Completed;
-                case ExecutionPlanState.Error:
-                    return OperationStateType.Error;
-                case ExecutionPlanState.Cancelled:
-                    return OperationStateType.Cancelled;
                 default:
-                    return OperationStateType.Unknown;
+                    return OperationStateType.None;
             }
         }
     }

@@ -61,17 +61,17 @@ namespace EvviNo.Hub.SfdAgent.Hub
         {
             methodId = default;
 
-            if (opType == OperationType.INSTALL)
+            if (opType == OperationType.Install)
             {
-                methodId = DeploymentManifestMethodID.ManifestMethodInstall;
+                methodId = DeploymentManifestMethodID.install;
             }
-            else if (opType == OperationType.UNINSTALL)
+            else if (opType == OperationType.Uninstall)
             {
-                methodId = DeploymentManifestMethodID.ManifestMethodUninstall;
+                methodId = DeploymentManifestMethodID.uninstall;
             }
-            else if (opType == OperationType.DETECT)
+            else if (opType == OperationType.Detect)
             {
-                methodId = DeploymentManifestMethodID.ManifestMethodDetection;
+                methodId = DeploymentManifestMethodID.detect;
             }
             else
             {
@@ -89,13 +89,13 @@ namespace EvviNo.Hub.SfdAgent.Hub
             switch (opType)
             {
                 case EvviNo.Hub.HubApi.Apps.OperationType.Install:
-                    methodId = DeploymentManifestMethodID.ManifestMethodInstall;
+                    methodId = DeploymentManifestMethodID.install;
                     break;
                 case EvviNo.Hub.HubApi.Apps.OperationType.Uninstall:
-                    methodId = DeploymentManifestMethodID.ManifestMethodUninstall;
+                    methodId = DeploymentManifestMethodID.uninstall;
                     break;
                 case EvviNo.Hub.HubApi.Apps.OperationType.Detect:
-                    methodId = DeploymentManifestMethodID.ManifestMethodDetection;
+                    methodId = DeploymentManifestMethodID.detect;
                     break;
                 default:
                     Logger.TraceSource.Error(string.Format("Invalid operation type {0}", opType));
@@ -125,21 +125,21 @@ namespace EvviNo.Hub.SfdAgent.Hub
 
                 IOperationContext activeState = context;
 
-                if (!isParentState && context.GetDependency(appId, recursive: true, out var depContext))
+                if (!isParentState && context.GetDependency(appId, true, out var depContext))
                 {
                     activeState = depContext;
                 }
 
                 appData = new ApplicationData()
                 {
-                    ProductCode = appId.AsString(upperCase: false),
+                    ProductCode = appId.AsString(false),
                     Name = deploymentManifest.Identity.Name,
                     LastResult = new DeploymentResult()
                     {
                         LastOperationFlags = new EvviNo.Hub.HubApi.Apps.OperationFlags()
                         {
-                            AssumeManagement = context.OperationFlags.HasFlag(OperationFlags.EnableManagement),
-                            Required = context.OperationFlags.HasFlag(OperationFlags.Required),
+                            AssumeManagement = context.OperationFlags.HasFlag(OperationFlags.IsPreviouslyInstalled),
+                            Required = context.OperationFlags.HasFlag(OperationFlags.MarkAppRequired),
                             // Note that software installed via SyncML may specify HideNotifications when it is also required or targeted (Notifications on by default)
                             HideNotifications = context.OperationFlags.HasFlag(OperationFlags.HideNotifications) || context.OperationFlags.HasFlag(OperationFlags.HideDetectAppNotification)
                         },
@@ -162,8 +162,8 @@ namespace EvviNo.Hub.SfdAgent.Hub
 
                     // Here we want to update the LastStatusDescription and LastStatusString only when the Execution is Complete (either Success or Failure)
                     var execPlanState = context.OperationStatus.ToExecutionState();
-                    if (execPlanState == ExecutionPlanState.EXEC_PLAN_COMPLETE_FAILURE ||
-                        execPlanState == ExecutionPlanState.EXEC_PLAN_COMPLETE_SUCCESS)
+                    if (execPlanState == ExecutionPlanState.Aborted ||
+                        execPlanState == ExecutionPlanState.Completed)
                     {
                         // Update Last Stage
                         record.SetValue("LastOperationStage", context.Stage);
@@ -184,7 +184,7 @@ namespace EvviNo.Hub.SfdAgent.Hub
 
                 if (record.GetValue("LastErrorHRESULT", out int lastErrorResult))
                 {
-                    if (lastErrorResult != (int)Errors.S_OK)
+                    if (lastErrorResult != (int)ErrorCodes.Ok)
                     {
                         appData.LastResult.LastError = (uint)lastErrorResult;
                     }
@@ -210,23 +210,23 @@ namespace EvviNo.Hub.SfdAgent.Hub
                 string runningOperationId = null;
 
                 // If operation completed, LastOperationId will reset when moving into the archive store next nagent run.
-                if (context.ExecutionState != ExecutionPlanState.EXEC_PLAN_COMPLETE_SUCCESS &&
-                    context.ExecutionState != ExecutionPlanState.EXEC_PLAN_COMPLETE_FAILURE)
+                if (context.ExecutionState != ExecutionPlanState.Completed &&
+                    context.ExecutionState != ExecutionPlanState.Aborted)
                 {
-                    runningOperationId = context.OperationId.AsString(upperCase: false);
+                    runningOperationId = context.OperationId.AsString(false);
 
                     // Attempting to set last operation value to the last running operation.
                     // This value will be updated during a SENDING_RESPONSE entry.
                     if (record.GetValue("LastOperationId", out Guid lastOpId))
                     {
-                        lastOperationId = lastOpId.AsString(upperCase: false);
+                        lastOperationId = lastOpId.AsString(false);
                     }
                 }
                 else
                 {
                     // If the operation is finished, this value upgrades to the running operation ID to ensure it always
                     // correlates to the last ran operation.
-                    lastOperationId = context.OperationId.AsString(upperCase: false);
+                    lastOperationId = context.OperationId.AsString(false);
                     appData.LastResult.LastOperationId = lastOperationId;
                 }
 
@@ -252,14 +252,14 @@ namespace EvviNo.Hub.SfdAgent.Hub
                 // For the dependent state, we set the LastParentProductCode to the parents product code (the Id)
                 if (!isParentState)
                 {
-                    appData.LastResult.LastParentProductCode = context.ManifestId.AsString(upperCase: false);
+                    appData.LastResult.LastParentProductCode = context.ManifestId.AsString(false);
                 }
                 else if (deploymentManifest.GetDependencyCount() > 0)
                 {
                     for (uint index = 0; index < deploymentManifest.GetDependencyCount(); index++)
                     {
                         var dependencyInfo = new DeploymentManifestDependency();
-                        if (deploymentManifest.GetDependencyInfo(index, ref dependencyInfo))
+                        if (deploymentManifest.GetDependencyInfo(index, out dependencyInfo))
                         {
                             if (dependencyInfo.AutoInstall)
                             {
@@ -334,7 +334,7 @@ namespace EvviNo.Hub.SfdAgent.Hub
 
                 // Produce the proper value for ExecFailureCount on Hub v1
                 int execFailureCount = (int)context.ExecFailureCount;
-                if (execFailureCount == 0 && context.Stage == DeploymentStage.FAILURE)
+                if (execFailureCount == 0 && context.Stage == DeploymentStage.InstallFailed)
                 {
                     // Fixes bug on Hub v1 - We are making sure that ExecFailureCount is correctly reported as '1' if Stage is reported as failure, but ExecFailureCount is '0'
                     execFailureCount = 1;
@@ -357,15 +357,15 @@ namespace EvviNo.Hub.SfdAgent.Hub
                 };
 
       
-                if (context.Stage == DeploymentStage.DOWNLOAD_FAILURE)
+                if (context.Stage == DeploymentStage.DownloadFailed)
                 {
                     // Set the value of "StatusDetail" in the table from "context.SuspendState"
 
-                    if (context.SuspendState == PendingState.SCHED_PENDING_FINAL_DETECTION)
+                    if (context.SuspendState == PendingState.Reboot)
                     {
                         patchData.StatusDetail = TargetedSystemUpdateStatusDetail.COMPLETE_PENDING_REBOOT;
                     }
-                    else if (context.SuspendState == PendingState.SCHED_PENDING_PREREBOOT)
+                    else if (context.SuspendState == PendingState.Reboot)
                     {
                         patchData.StatusDetail = TargetedSystemUpdateStatusDetail.COMPLETE_REBOOT_REQUIRED;
                     }
@@ -374,7 +374,7 @@ namespace EvviNo.Hub.SfdAgent.Hub
                         patchData.StatusDetail = TargetedSystemUpdateStatusDetail.NONE;
                     }
                 }
-                else if (context.Stage == DeploymentStage.FAILURE && context.ProcessExitCode.IsPatchNonRetryableExitCode())
+                else if (context.Stage == DeploymentStage.InstallFailed && InteropConstants.IsPatchNonRetryableExitCode(context.ProcessExitCode))
                 {
                     // If patch failed with a non-retryable exit code, 
                     // set the value of "StatusDetail" in the table to FAILED_PATCH_NEW_VERSION_AVAILABLE;
@@ -387,7 +387,7 @@ namespace EvviNo.Hub.SfdAgent.Hub
                     patchData.QueryExecDeferralParams = BuildQueryExecDeferralParams(context);
                 }
 
-                if (reboot.GetRestartOptions(dmId, out var restartInfo))
+                if (reboot.GetRestartOptions(dmId, out (string, uint) restartInfo))
                 {
                     patchData.PolicyInfo = new PolicyData
                     {
@@ -406,7 +406,7 @@ namespace EvviNo.Hub.SfdAgent.Hub
                         return false;
                     }
 
-                    if (deploymentManifest.GetMethod(methodId, out _, out var methodProps))
+                    if (deploymentManifest.GetMethod(methodId, out _, out IDictionary<string, object> methodProps))
                     {
                         // for patches, we only check if either PerformReboot or ForceReboot is true, then set the policy to be reboot required.
                         methodProps.TryGetValue("ForceReboot", out bool performForceReboot);
@@ -504,7 +504,7 @@ namespace EvviNo.Hub.SfdAgent.Hub
 
                 appData = new ApplicationData
                 {
-                    ProductCode = appId.AsString(upperCase: false),
+                    ProductCode = appId.AsString(false),
                     Name = deploymentManifest.Identity.Name,
                     LastResult = new DeploymentResult
                     {
@@ -537,7 +537,7 @@ namespace EvviNo.Hub.SfdAgent.Hub
                 {
                     // Migration: if v2 entries are missing, fall back to AppsV1 entries and existing registry state store values
                     // to prevent spiking ESM based metrics for orgs that have already activated v2 notificaitons.
-                    ApplicationData oldAppData = await hubClient.GetDataAsync<ApplicationData>("Apps", appId.AsString(upperCase: false)).ConfigureAwait(false);
+                    ApplicationData oldAppData = await hubClient.GetDataAsync<ApplicationData>("Apps", appId.AsString(false)).ConfigureAwait(false);
                     if (oldAppData != null)
                     {
                         if (!hasLastOperationStage)
@@ -585,7 +585,7 @@ namespace EvviNo.Hub.SfdAgent.Hub
                     appData.LastResult.LastError = operationResult.LastError;
                     appData.LastResult.LastErrorDescription = operationResult.LastErrorDescription;
 
-                    if (operationResult.State != OperationStateType.Completed && operationResult.State != OperationStateType.Failed)
+                    if (operationResult.State != OperationStateType.Completed && operationResult.State != OperationStateType.Aborted)
                     {
                         var runningOperationId = operationResult.OperationId;
                         if (!isParentApp)
@@ -613,7 +613,7 @@ namespace EvviNo.Hub.SfdAgent.Hub
                     // to prevent spiking ESM based metrics for orgs that have already activated v2 notificaitons.
                     SetDeploymentValue<int>(appDeploymentRecord, "LastErrorHRESULT", lastErrorResult =>
                     {
-                        if (lastErrorResult != (int)Errors.S_OK)
+                        if (lastErrorResult != (int)ErrorCodes.Ok)
                         {
                             appData.LastResult.LastError = (uint)lastErrorResult;
                         }
@@ -626,12 +626,12 @@ namespace EvviNo.Hub.SfdAgent.Hub
 
                     SetDeploymentValue<Guid>(appDeploymentRecord, "LastOperationId", value =>
                     {
-                        appData.LastResult.LastOperationId = value.AsString(upperCase: false);
+                        appData.LastResult.LastOperationId = value.AsString(false);
                     });
 
                     SetDeploymentValue<Guid>(appDeploymentRecord, "RunningOperationId", value =>
                     {
-                        appData.RunningOperationId = value.AsString(upperCase: false);
+                        appData.RunningOperationId = value.AsString(false);
                     });
 
                     if (!isParentApp)
@@ -680,7 +680,7 @@ namespace EvviNo.Hub.SfdAgent.Hub
             queueStateStore.Dispose();
 
             // Pickup oldest operations first
-            var operationContexts = operationQueue.GetOperationContexts(recursive: false).ToList();
+            var operationContexts = operationQueue.GetOperationContexts(false).ToList();
             if (operationContexts.Count > 1)
             {
                 operationContexts.Sort((x, y) => x.CreationTime.CompareTo(y.CreationTime));
@@ -693,12 +693,12 @@ namespace EvviNo.Hub.SfdAgent.Hub
                 if (await SyncAppDataIfDirtyAsync(context).SuppressContextFlow())
                 {
                     Logger.TraceSource.Information($"{context.ManifestId}  - Sync succeeded for operationId = {context.OperationId}, ExecutionState: {context.ExecutionState}");
-                    context.OperationFlags &= ~OperationFlags.SendingAppUpdatesPending;
-                    context.OperationFlags &= ~OperationFlags.SendingOpUpdatesPending;
+                    context.OperationFlags &= ~OperationFlags.HubAppsSyncNeeded;
+                    context.OperationFlags &= ~OperationFlags.HubAppOperationsSyncNeeded;
                     context.Save();
 
-                    if (context.ExecutionState == ExecutionPlanState.EXEC_PLAN_COMPLETE_FAILURE ||
-                        context.ExecutionState == ExecutionPlanState.EXEC_PLAN_COMPLETE_SUCCESS)
+                    if (context.ExecutionState == ExecutionPlanState.Aborted ||
+                        context.ExecutionState == ExecutionPlanState.Completed)
                     {
                         context.DeleteOnClose();
                     }
@@ -748,9 +748,9 @@ namespace EvviNo.Hub.SfdAgent.Hub
             }
 
             // Check whether the computed app status has actually changed
-            bool statusUnchanged = context.OperationFlags.HasFlag(OperationFlags.Install) == appData.IsInstalled;
+            bool statusUnchanged = context.OperationFlags.HasFlag(OperationFlags.IsPreviouslyInstalled) == appData.IsInstalled;
             bool hideUnchanged = context.OperationFlags.HasFlag(OperationFlags.HideDetectAppNotification)
-                && (context.OperationFlags.HasFlag(OperationFlags.Required) || statusUnchanged);
+                && (context.OperationFlags.HasFlag(OperationFlags.MarkAppRequired) || statusUnchanged);
             bool lastSentKnown = false;
 
             // Quick abort when the status already reported is unchanged
@@ -778,11 +778,11 @@ namespace EvviNo.Hub.SfdAgent.Hub
             {
                 Logger.TraceSource.Information($"{dmId} - Hub already has IsInstalled: {appData.IsInstalled}, recording it without sending");
                 RecordLastSentAppIsInstalled(context, dmId, appData.IsInstalled);
-                context.OperationFlags &= ~OperationFlags.SendingAppUpdatesPending;
+                context.OperationFlags &= ~OperationFlags.HubAppsSyncNeeded;
                 return true;
             }
 
-            context.OperationFlags |= OperationFlags.SendingAppUpdatesPending;
+            context.OperationFlags |= OperationFlags.HubAppsSyncNeeded;
 
             appData.SequenceId = sequenceId;
 
@@ -811,7 +811,7 @@ namespace EvviNo.Hub.SfdAgent.Hub
                 Logger.TraceSource.Information($"{dmId} - Deleting last operationId {context.PreviousLastOperationId} as we now have new operationId {context.OperationId}");
 
                 // Delete the previous operation from the table
-                string deleteFilter = context.PreviousLastOperationId.AsString(upperCase: false);
+                string deleteFilter = context.PreviousLastOperationId.AsString(false);
                 deleteFilter += "*";
 
                 if (!await hubClient.DeleteDataAsync("AppOperations", deleteFilter).SuppressContextFlow())
@@ -822,7 +822,7 @@ namespace EvviNo.Hub.SfdAgent.Hub
 
             Logger.TraceSource.Information($"{dmId} - Succeeded");
             RecordLastSentAppIsInstalled(context, dmId, appData.IsInstalled);
-            context.OperationFlags &= ~OperationFlags.SendingAppUpdatesPending;
+            context.OperationFlags &= ~OperationFlags.HubAppsSyncNeeded;
 
             return true;
         }
@@ -851,7 +851,7 @@ namespace EvviNo.Hub.SfdAgent.Hub
 
             var auditEntry = new HubAudit
             {
-                EventSource = EventSource.SFD,
+                EventSource = EventSource.EvtSfd,
                 CorrelationId = exStatus.ProductCode,
                 EventTime = DateTimeOffset.UtcNow.ToString("yyyyMMddTHHmmssZ", System.Globalization.CultureInfo.InvariantCulture),
                 AppStatus = exStatus
@@ -898,19 +898,19 @@ namespace EvviNo.Hub.SfdAgent.Hub
                 // Do not send operation updates for a soft required app with Detect-only and Install operations, if hide notifications is enabled and required is disabled
                 if (context.OperationFlags.HasFlag(OperationFlags.HideDetectAppNotification))
                 {
-                    if (context.OperationFlags.HasFlag(OperationFlags.Required))
+                    if (context.OperationFlags.HasFlag(OperationFlags.MarkAppRequired))
                     {
                         Logger.TraceSource.Information($"HideDetectAppNotification Is enabled for required app - Not sending Db Update");
                         return true;
                     }
-                    if (context.OperationFlags.HasFlag(OperationFlags.Install) == IsAppInstalled(context, dmId))
+                    if (context.OperationFlags.HasFlag(OperationFlags.IsPreviouslyInstalled) == IsAppInstalled(context, dmId))
                     {
                         Logger.TraceSource.Information($"HideDetectAppNotification Is enabled and no status change - Not sending Db Update");
                         return true;
                     }
                 }
 
-                context.OperationFlags |= OperationFlags.SendingOpUpdatesPending;
+                context.OperationFlags |= OperationFlags.HubAppOperationsSyncNeeded;
 
                 if (!OperationContextToDeploymentOperation(dmId, context, currentStatus, out var operation, out var operationString))
                 {
@@ -936,7 +936,7 @@ namespace EvviNo.Hub.SfdAgent.Hub
                 }
 
                 Logger.TraceSource.Information($"{dmId} - Succeeded");
-                context.OperationFlags &= ~OperationFlags.SendingOpUpdatesPending;
+                context.OperationFlags &= ~OperationFlags.HubAppOperationsSyncNeeded;
                 return true;
             }
             catch (Exception ex)
@@ -1071,9 +1071,9 @@ namespace EvviNo.Hub.SfdAgent.Hub
 
             if (isParentState)
             {
-                currentStatus = currentStatus != OperationStatus.NOTKNOWN ? currentStatus : context.OperationStatus;
-                operation.OperationId = context.OperationId.AsString(upperCase: false);
-                operation.ProductCode = context.ManifestId.AsString(upperCase: false);
+                currentStatus = currentStatus != OperationStatus.None ? currentStatus : context.OperationStatus;
+                operation.OperationId = context.OperationId.AsString(false);
+                operation.ProductCode = context.ManifestId.AsString(false);
                 operation.Action = context.OperationType.ToHubApiAction();
                 operation.Status = UpdateDeploymentStatusFromStatus(currentStatus, false, out operationString);
                 operation.LastError = (uint)context.LastError;
@@ -1090,13 +1090,13 @@ namespace EvviNo.Hub.SfdAgent.Hub
             {
                 Logger.TraceSource.Information($"Finding dependency: {context.RelatedManifestId}, depedency count: {context.DependenciesReadOnly.Count()}");
 
-                operation.ProductCode = dmId.AsString(upperCase: false);
+                operation.ProductCode = dmId.AsString(false);
 
-                if (context.GetDependency(dmId, recursive: true, out var dependencyContext))
+                if (context.GetDependency(dmId, true, out var dependencyContext))
                 {
-                    operation.OperationId = dmId.AsString(upperCase: false);
-                    operation.ParentOperationId = context.OperationId.AsString(upperCase: false);
-                    operation.ParentProductCode = dependencyContext.ParentManifestId.AsString(upperCase: false);
+                    operation.OperationId = dmId.AsString(false);
+                    operation.ParentOperationId = context.OperationId.AsString(false);
+                    operation.ParentProductCode = dependencyContext.ParentManifestId.AsString(false);
                     operation.Action = dependencyContext.OperationType.ToHubApiAction();
 
                     if (dependencyContext.OperationStatus != currentStatus)
@@ -1114,15 +1114,15 @@ namespace EvviNo.Hub.SfdAgent.Hub
                 }
 
                 // Skip dependencies that failed earlier in the sequence and where a subsequent app/patch result is preferred by the reporting system
-                if (currentStatus == OperationStatus.NOTKNOWN)
+                if (currentStatus == OperationStatus.None)
                 {
-                    var id = dmId.AsString(upperCase: false);
+                    var id = dmId.AsString(false);
                     operation.OperationId = id;
                     operation.ProductCode = id;
                     operation.Action = context.OperationType.ToHubApiAction();
-                    operation.ParentOperationId = context.OperationId.AsString(upperCase: false);
-                    operation.ParentProductCode = context.ManifestId.AsString(upperCase: false);
-                    operation.Status = UpdateDeploymentStatusFromStatus(OperationStatus.NOTKNOWN, true, out operationString);
+                    operation.ParentOperationId = context.OperationId.AsString(false);
+                    operation.ParentProductCode = context.ManifestId.AsString(false);
+                    operation.Status = UpdateDeploymentStatusFromStatus(OperationStatus.None, true, out operationString);
                     return true;
                 }
 
@@ -1150,10 +1150,10 @@ namespace EvviNo.Hub.SfdAgent.Hub
             }
             appDeploymentRecord?.Dispose();
 
-            if (!stateStore.OpenRecord(userSid, appId.AsString(upperCase: false), readOnly, out appDeploymentRecord))
+            if (!stateStore.OpenRecord(userSid, appId.AsString(false), readOnly, out appDeploymentRecord))
             {
                 // Attempt to fallback to system if targeted state is not found for dependent apps
-                if (isParentApp || Sids.IsSystemSid(userSid) || !stateStore.OpenRecord(Sids.GetSystemSid(), appId.AsString(upperCase: false), readOnly, out appDeploymentRecord))
+                if (isParentApp || Sids.IsSystemSid(userSid) || !stateStore.OpenRecord(Sids.GetSystemSid(), appId.AsString(false), readOnly, out appDeploymentRecord))
                 {
                     Logger.TraceSource.Error($"{appId} - Open App Record failed for both system sid and {userSid}. isParentApp: {isParentApp}");
                     return false;
@@ -1186,18 +1186,18 @@ namespace EvviNo.Hub.SfdAgent.Hub
 
         internal void SetFlags(OperationContext context, DeploymentOperation operation)
         {
-            operation.Flags.AssumeManagement = context.OperationFlags.HasFlag(OperationFlags.EnableManagement);
-            operation.Flags.Required = context.OperationFlags.HasFlag(OperationFlags.Required);
-            operation.Flags.IgnoreReboots = context.OperationFlags.HasFlag(OperationFlags.IgnoreRestart);
+            operation.Flags.AssumeManagement = context.OperationFlags.HasFlag(OperationFlags.IsPreviouslyInstalled);
+            operation.Flags.Required = context.OperationFlags.HasFlag(OperationFlags.MarkAppRequired);
+            operation.Flags.IgnoreReboots = context.OperationFlags.HasFlag(OperationFlags.IgnoreReboots);
             // Note that software installed via SyncML may specify HideNotifications when it is also required or targeted (Notifications on by default)
             operation.Flags.HideNotifications = context.OperationFlags.HasFlag(OperationFlags.HideNotifications) ||
                 context.OperationFlags.HasFlag(OperationFlags.HideDetectAppNotification) ||
-                context.OperationFlags.HasFlag(OperationFlags.HideUninstallFeedback);
+                context.OperationFlags.HasFlag(OperationFlags.HideNotifications);
         }
 
         internal void SetFlagsForUninstallOperation(OperationContext context, string userSid, Guid dmId, bool isParentState, DeploymentOperation operation)
         {
-            if (context.OperationType == OperationType.UNINSTALL)
+            if (context.OperationType == OperationType.Uninstall)
             {
                 if (!stateUtils.GetDeploymentRecord(userSid, dmId, out var record) &&
                     !stateUtils.GetDependencyAppRecord(dmId, userSid, isParentState, out record))
@@ -1234,14 +1234,14 @@ namespace EvviNo.Hub.SfdAgent.Hub
             var appId = context.ManifestId;
 
             // Verify that the parent manifest has been updated
-            if (!context.OperationFlags.HasFlag(OperationFlags.SendingAppUpdatesPending) &&
-                !context.OperationFlags.HasFlag(OperationFlags.SendingOpUpdatesPending))
+            if (!context.OperationFlags.HasFlag(OperationFlags.HubAppsSyncNeeded) &&
+                !context.OperationFlags.HasFlag(OperationFlags.HubAppOperationsSyncNeeded))
             {
                 Logger.TraceSource.Verbose($"{appId} - Sync not pending for {appId} - operation {operationId}, move on");
                 return false;
             }
 
-            if ((int)context.ExecutionState == -1 || context.ExecutionState == ExecutionPlanState.EXEC_PLAN_QUEUED)
+            if ((int)context.ExecutionState == -1 || context.ExecutionState == ExecutionPlanState.Unstarted)
             {
                 Logger.TraceSource.Verbose($"{appId} {operationId} - Do not attempt to sync when the execution state is {context.ExecutionState}");
                 return false;
@@ -1253,7 +1253,7 @@ namespace EvviNo.Hub.SfdAgent.Hub
                 targetSid = Sids.GetSystemSid();
             }
 
-            if (!stateStore.OpenRecord(targetSid, appId.AsString(upperCase: false), false, out var spAppRecord))
+            if (!stateStore.OpenRecord(targetSid, appId.AsString(false), false, out var spAppRecord))
             {
                 Logger.TraceSource.Warning($"{appId} - Failed to open the state store {targetSid}.");
                 return true;
@@ -1261,9 +1261,9 @@ namespace EvviNo.Hub.SfdAgent.Hub
 
             using (spAppRecord)
             {
-                if (context.ExecutionState != ExecutionPlanState.EXEC_PLAN_UNSTARTED)
+                if (context.ExecutionState != ExecutionPlanState.Unstarted)
                 {
-                    var lastId = context.OperationType == OperationType.DETECT ? "detect.LastOperationId" : "LastOperationId";
+                    var lastId = context.OperationType == OperationType.Detect ? "detect.LastOperationId" : "LastOperationId";
 
                     if (!spAppRecord.GetValue(lastId, out Guid lastOperationId))
                     {
@@ -1286,16 +1286,16 @@ namespace EvviNo.Hub.SfdAgent.Hub
                 var currentStatus = context.State == 0 ? context.OperationStatus : context.GetStatusFromState();
                 var sequenceId = GenerateNewSequenceId();
 
-                if (context.OperationFlags.HasFlag(OperationFlags.SendingOpUpdatesPending))
+                if (context.OperationFlags.HasFlag(OperationFlags.HubAppOperationsSyncNeeded))
                 {
-                    if (!await SendOperationUpdateAsync(appId, context, currentStatus, operationId.AsString(upperCase: false), sequenceId).SuppressContextFlow())
+                    if (!await SendOperationUpdateAsync(appId, context, currentStatus, operationId.AsString(false), sequenceId).SuppressContextFlow())
                     {
                         Logger.TraceSource.Error($"{appId} - {operationId} SendOperationUpdateAsync Failed!");
                         updateSuccess = false;
                     }
                 }
 
-                if (context.OperationFlags.HasFlag(OperationFlags.SendingAppUpdatesPending))
+                if (context.OperationFlags.HasFlag(OperationFlags.HubAppsSyncNeeded))
                 {
                     if (!await SendAppsUpdateAsync(appId, context, sequenceId).ConfigureAwait(false))
                     {
@@ -1306,8 +1306,8 @@ namespace EvviNo.Hub.SfdAgent.Hub
 
                 foreach (var manifestId in context.DependenciesReadOnly.Select(dependencyContext => dependencyContext.ManifestId))
                 {
-                    string dependencyOperationId = operationId.AsString(upperCase: false) + manifestId.AsString(upperCase: false);
-                    if (context.OperationFlags.HasFlag(OperationFlags.SendingOpUpdatesPending))
+                    string dependencyOperationId = operationId.AsString(false) + manifestId.AsString(false);
+                    if (context.OperationFlags.HasFlag(OperationFlags.HubAppOperationsSyncNeeded))
                     {
                         if (!await SendOperationUpdateAsync(manifestId, context, currentStatus, dependencyOperationId, sequenceId).SuppressContextFlow())
                         {
@@ -1316,7 +1316,7 @@ namespace EvviNo.Hub.SfdAgent.Hub
                         }
                     }
 
-                    if (context.OperationFlags.HasFlag(OperationFlags.SendingAppUpdatesPending))
+                    if (context.OperationFlags.HasFlag(OperationFlags.HubAppsSyncNeeded))
                     {
                         if (!await SendAppsUpdateAsync(manifestId, context, sequenceId).SuppressContextFlow())
                         {
@@ -1397,18 +1397,18 @@ namespace EvviNo.Hub.SfdAgent.Hub
 
         private static void UpdateDeploymentStageAndExecTime(OperationContext context, IStateRecord appDeploymentRecord)
         {
-            var stage = DeploymentStage.NONE;
+            var stage = DeploymentStage.None;
             var shouldReadLastOperationStage = true;
 
-            var isInstall = context.OperationType == OperationType.INSTALL;
-            var isUninstall = context.OperationType == OperationType.UNINSTALL;
+            var isInstall = context.OperationType == OperationType.Install;
+            var isUninstall = context.OperationType == OperationType.Uninstall;
 
             var updateExecTime = false;
 
-            var finalDetection = DeploymentState.FINAL_DETECTION.GetState(context.State);
-            var execDeployment = DeploymentState.EXEC_DEPLOYMENT.GetState(context.State);
-            var downloadContent = DeploymentState.DOWNLOAD_CONTENT.GetState(context.State);
-            var firstDetection = DeploymentState.FIRST_DETECTION.GetState(context.State);
+            var finalDetection = DeploymentState.FinalDetection.GetState(context.State);
+            var execDeployment = DeploymentState.ExecDeployment.GetState(context.State);
+            var downloadContent = DeploymentState.DownloadContent.GetState(context.State);
+            var firstDetection = DeploymentState.FirstDetection.GetState(context.State);
 
             var execState = context.OperationStatus.ToExecutionState();
 
@@ -1417,94 +1417,94 @@ namespace EvviNo.Hub.SfdAgent.Hub
             // Install or uninstall operation.
             if (isInstall || isUninstall)
             {
-                if (finalDetection == State.FAILURE)
+                if (finalDetection == State.False)
                 {
                     shouldReadLastOperationStage = false;
 
                     if (isInstall)
                     {
-                        stage = DeploymentStage.FAILURE;
+                        stage = DeploymentStage.InstallFailed;
                     }
                     else
                     {
-                        stage = DeploymentStage.REMOVAL_SUCCESS;
+                        stage = DeploymentStage.Uninstalled;
                     }
                 }
-                else if (finalDetection == State.SUCCESS)
+                else if (finalDetection == State.True)
                 {
                     shouldReadLastOperationStage = false;
 
                     if (isInstall)
                     {
-                        stage = DeploymentStage.SUCCESS;
+                        stage = DeploymentStage.Installed;
                     }
                     else
                     {
-                        stage = DeploymentStage.REMOVAL_FAILURE;
+                        stage = DeploymentStage.UninstallFailed;
                     }
                 }
-                else if (execDeployment == State.FAILURE)
+                else if (execDeployment == State.False)
                 {
                     shouldReadLastOperationStage = false;
 
                     if (isInstall)
                     {
-                        stage = DeploymentStage.FAILURE;
+                        stage = DeploymentStage.InstallFailed;
                     }
                     else
                     {
-                        stage = DeploymentStage.REMOVAL_FAILURE;
+                        stage = DeploymentStage.UninstallFailed;
                     }
 
                     updateExecTime = true;
                 }
-                else if (execDeployment == State.SUCCESS)
+                else if (execDeployment == State.True)
                 {
                     if (isInstall)
                     {
-                        stage = DeploymentStage.SUCCESS;
+                        stage = DeploymentStage.Installed;
                     }
                     else
                     {
-                        stage = DeploymentStage.REMOVAL_SUCCESS;
+                        stage = DeploymentStage.Uninstalled;
                     }
 
                     updateExecTime = true;
                 }
-                else if (execDeployment == State.PENDING)
+                else if (execDeployment == State.InProgress)
                 {
                     shouldReadLastOperationStage = false;
 
                     if (isInstall)
                     {
-                        stage = DeploymentStage.INSTALL_IN_PROGRESS;
+                        stage = DeploymentStage.Installing;
                     }
                     else
                     {
-                        stage = DeploymentStage.UNINSTALL_IN_PROGRESS;
+                        stage = DeploymentStage.Uninstalling;
                     }
                 }
-                else if (downloadContent == State.FAILURE)
+                else if (downloadContent == State.False)
                 {
-                    stage = DeploymentStage.DOWNLOAD_FAILURE;
+                    stage = DeploymentStage.DownloadFailed;
                 }
-                else if (downloadContent == State.SUCCESS)
+                else if (downloadContent == State.True)
                 {
-                    stage = DeploymentStage.DOWNLOAD_SUCCESS;
+                    stage = DeploymentStage.Downloaded;
                 }
-                else if (downloadContent == State.PENDING)
+                else if (downloadContent == State.InProgress)
                 {
                     shouldReadLastOperationStage = false;
-                    stage = DeploymentStage.DOWNLOAD_IN_PROGRESS;
+                    stage = DeploymentStage.Downloading;
                 }
-                else if (firstDetection != State.NONE)
+                else if (firstDetection != State.Unstarted)
                 {
-                    stage = DeploymentStage.DOWNLOAD_REQUIREMENTS_IN_PROGRESS;
+                    stage = DeploymentStage.Queued;
                 }
 
-                if (isUninstall && stage < DeploymentStage.UNINSTALL_IN_PROGRESS)
+                if (isUninstall && stage < DeploymentStage.Uninstalling)
                 {
-                    stage = DeploymentStage.UNINSTALL_IN_PROGRESS;
+                    stage = DeploymentStage.Uninstalling;
                 }
             }
             else
@@ -1516,79 +1516,79 @@ namespace EvviNo.Hub.SfdAgent.Hub
                 appDeploymentRecord.GetValue("LastOperationStage", out lastOperationStage);
                 context.Stage = lastOperationStage;
 
-                if (firstDetection == State.SUCCESS)
+                if (firstDetection == State.True)
                 {
-                    if (lastOperationStage == DeploymentStage.REMOVAL_SUCCESS || lastOperationStage == DeploymentStage.FAILURE)
+                    if (lastOperationStage == DeploymentStage.Uninstalled || lastOperationStage == DeploymentStage.InstallFailed)
                     {
-                        stage = DeploymentStage.SUCCESS;
+                        stage = DeploymentStage.Installed;
                     }
                 }
 
-                if (firstDetection == State.FAILURE)
+                if (firstDetection == State.False)
                 {
-                    if (lastOperationStage == DeploymentStage.SUCCESS || lastOperationStage == DeploymentStage.REMOVAL_FAILURE)
+                    if (lastOperationStage == DeploymentStage.Installed || lastOperationStage == DeploymentStage.UninstallFailed)
                     {
-                        stage = DeploymentStage.REMOVAL_SUCCESS;
+                        stage = DeploymentStage.Uninstalled;
                     }
                 }
             }
 
-            if (stage != DeploymentStage.NONE)
+            if (stage != DeploymentStage.None)
             {
                 if (shouldReadLastOperationStage)
                 {
                     // For parent operations, ExecutionPlanState results (success / failure) overrides state store.
-                    if (execState == ExecutionPlanState.EXEC_PLAN_COMPLETE_SUCCESS)
+                    if (execState == ExecutionPlanState.Completed)
                     {
                         if (isInstall)
                         {
-                            stage = DeploymentStage.SUCCESS;
+                            stage = DeploymentStage.Installed;
                         }
                         else
                         {
-                            if (firstDetection == State.FAILURE)
+                            if (firstDetection == State.False)
                             {
-                                stage = DeploymentStage.REMOVAL_SUCCESS;
+                                stage = DeploymentStage.Uninstalled;
                             }
                             else
                             {
-                                stage = DeploymentStage.REMOVAL_FAILURE;
+                                stage = DeploymentStage.UninstallFailed;
                             }
                         }
                     }
-                    else if (execState == ExecutionPlanState.EXEC_PLAN_COMPLETE_FAILURE)
+                    else if (execState == ExecutionPlanState.Aborted)
                     {
                         if (isInstall)
                         {
-                            stage = DeploymentStage.FAILURE;
+                            stage = DeploymentStage.InstallFailed;
                         }
                         else
                         {
-                            stage = DeploymentStage.REMOVAL_FAILURE;
+                            stage = DeploymentStage.UninstallFailed;
                         }
                     }
-                    else if (execState == ExecutionPlanState.EXEC_PLAN_PENDING &&
-                        context.SuspendState == PendingState.SCHED_PENDING_REBOOT)
+                    else if (execState == ExecutionPlanState.Suspended &&
+                        context.SuspendState == PendingState.Reboot)
                     {
-                        stage = DeploymentStage.PENDING;
+                        stage = DeploymentStage.PendingReboot;
                     }
                     // Compute the Last Stage with legacy possible statuses.
-                    else if (execState == ExecutionPlanState.EXEC_PLAN_PENDING)
+                    else if (execState == ExecutionPlanState.Suspended)
                     {
-                        if (context.SuspendState == PendingState.SCHED_PENDING_NEW_APPLICABILITY ||
-                            context.SuspendState == PendingState.SCHED_PENDING_PAUSED)
+                        if (context.SuspendState == PendingState.ExecRetry ||
+                            context.SuspendState == PendingState.DownloadRetry)
                         {
-                            stage = DeploymentStage.WAITING_TO_RETRY;
+                            stage = DeploymentStage.Deferred;
                         }
-                        else if (execState == ExecutionPlanState.EXEC_PLAN_PENDING &&
-                            context.SuspendState == PendingState.SCHED_PENDING_NEW_VERSION)
+                        else if (execState == ExecutionPlanState.Suspended &&
+                            context.SuspendState == PendingState.PolicyDenied)
                         {
-                            stage = DeploymentStage.FAILED_TO_INSTALL_NEW_VERSION;
+                            stage = DeploymentStage.InstallFailed;
                         }
                     }
                 }
 
-                if (context.Stage < stage || stage != DeploymentStage.DOWNLOAD_REQUIREMENTS_IN_PROGRESS)
+                if (context.Stage < stage || stage != DeploymentStage.Queued)
                 {
                     context.Stage = stage;
                 }
@@ -1615,7 +1615,7 @@ namespace EvviNo.Hub.SfdAgent.Hub
                 for (uint index = 0; index < deploymentManifest.GetDependencyCount(); index++)
                 {
                     var dependencyInfo = new DeploymentManifestDependency();
-                    if (deploymentManifest.GetDependencyInfo(index, ref dependencyInfo))
+                    if (deploymentManifest.GetDependencyInfo(index, out dependencyInfo))
                     {
                         if (dependencyInfo.AutoInstall)
                         {
@@ -1630,7 +1630,7 @@ namespace EvviNo.Hub.SfdAgent.Hub
         {
             if (appDeploymentRecord.GetValue<Guid>(operationIdKey, out var operationId))
             {
-                return await hubClient.GetDataAsync<DeploymentOperation>("AppOperations", operationId.AsString(upperCase: false)).ConfigureAwait(false);
+                return await hubClient.GetDataAsync<DeploymentOperation>("AppOperations", operationId.AsString(false)).ConfigureAwait(false);
             }
             return null;
         }
@@ -1703,7 +1703,7 @@ namespace EvviNo.Hub.SfdAgent.Hub
         {
             var contentManifestId = default(Guid);
 
-            if (deploymentManifest.GetContentManifestId(ref contentManifestId) && deploymentObjectCache.GetContentManifest(contentManifestId, out var contentManifest))
+            if (deploymentManifest.GetContentManifestId(out contentManifestId) && deploymentObjectCache.GetContentManifest(contentManifestId, out var contentManifest))
             {
                 foreach (var contentManifestContent in contentManifest.Contents)
                 {
@@ -1718,7 +1718,7 @@ namespace EvviNo.Hub.SfdAgent.Hub
                     {
                         content.Sources.Add(new ContentSource
                         {
-                            Type = Enum.TryParse(contentManifestContentSource.Type, true, out SourceType convertedType) ? convertedType : SourceType.Primary,
+                            Type = Enum.TryParse(contentManifestContentSource.Type, true, out SourceType convertedType) ? convertedType : SourceType.Unknown,
                             Url = UrlSanitizer.StripUserCredentials(contentManifestContentSource.Value)
                         });
                     }
@@ -1727,7 +1727,7 @@ namespace EvviNo.Hub.SfdAgent.Hub
                 }
             }
 
-            if (reboot.GetRestartOptions(appId, out var restartInfo))
+            if (reboot.GetRestartOptions(appId, out (string, uint) restartInfo))
             {
                 appData.PolicyInfo = new PolicyData
                 {
@@ -1740,7 +1740,7 @@ namespace EvviNo.Hub.SfdAgent.Hub
             }
             else
             {
-                if (deploymentManifest.GetMethod(methodId, out _, out var methodProps))
+                if (deploymentManifest.GetMethod(methodId, out _, out IDictionary<string, object> methodProps))
                 {
                     methodProps.TryGetValue("ForceReboot", out bool performForceReboot);
                     methodProps.TryGetValue("PerformReboot", out bool performReboot);

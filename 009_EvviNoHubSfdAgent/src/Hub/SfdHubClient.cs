@@ -16,6 +16,7 @@ using HubApi = EvviNo.Hub.HubApi;
 
 namespace EvviNo.Hub.SfdAgent.Hub
 {
+    using Utils = EvviNo.Hub.Sdk.ClientPlatform.CommonUtilities.Utils;
     public class SfdHubClient
     {
         private const string HubClientLocation = "SfdAgent";
@@ -174,7 +175,7 @@ namespace EvviNo.Hub.SfdAgent.Hub
                             }
 
                             // start connection retry handler
-                            StartRetryHandlerAsync().Forget(false);
+                            StartRetryHandlerAsync().Forget();
                         }
                     }
                     else if (!Client.Started)
@@ -378,7 +379,7 @@ namespace EvviNo.Hub.SfdAgent.Hub
 
         private ClientConnectionHelper CreateClientConnectionHelper()
         {
-            var protocol = IpcProtocol.Json;
+            var protocol = IpcProtocol.NamedPipes;
             TraceSource.Information($"{Utils.GetCurrentMethod(nameof(CreateClientConnectionHelper))} | Creating CreateClientConnectionHelper, Protocol: {protocol}");
 
             return new ClientConnectionHelper(Client, protocol)

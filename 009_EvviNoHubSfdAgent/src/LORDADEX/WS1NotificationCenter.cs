@@ -105,12 +105,12 @@ public class WS1NotificationCenter : IDisposable
 
         switch (eventId)
         {
-            case ExecutionPlanEventId.StateCompleted:
-            case ExecutionPlanEventId.RebootPlanned2:
-            case ExecutionPlanEventId.StateCompleted2:
+            case ExecutionPlanEventId.DownloadProgressNotify:
+            case ExecutionPlanEventId.BeforeDownload:
+            case ExecutionPlanEventId.AfterDownload:
                 await SendDownloadProgressAsync(dmId, context, eventId, itemInfo, operationExternalId, sequenceId).SuppressContextFlow();
                 break;
-            case ExecutionPlanEventId.OperationDelegated:
+            case ExecutionPlanEventId.DownloadFailed:
                 handled = true;
                 await SendDownloadProgressAsync(dmId, context, eventId, itemInfo, operationExternalId, sequenceId).SuppressContextFlow();
                 break;
@@ -121,8 +121,8 @@ public class WS1NotificationCenter : IDisposable
                     return false;
                 }
 
-                if (context.OperationFlags.HasFlag(OperationFlags.HideDetectAppNotification)
-                    && context.OperationType == OperationType.VerificationDetection)
+                if (context.OperationFlags.HasFlag(Deployment.OperationFlags.HideDetectAppNotification)
+                    && context.OperationType == OperationType.Detect)
                 {
                     Logger.TraceSource.Information("HideDetectAppNotification enabled and queued operation for detection skipped - Not sending Db Update");
                     return true;
@@ -153,7 +153,7 @@ public class WS1NotificationCenter : IDisposable
 
                 await hubUtility.SendOperationUpdateAsync(dmId, context, currentStatus, operationExternalId, sequenceId).SuppressContextFlow();
                 break;
-            case ExecutionPlanEventId.OperationCompleted:
+            case ExecutionPlanEventId.DeploymentFinalState:
                 foreach (var dependId in context.DependenciesReadOnly.Select(dependency => dependency.ManifestId))
                 {
                     var operationExternalIdDependency = operationId + dependId.AsString();
@@ -182,8 +182,8 @@ public class WS1NotificationCenter : IDisposable
 
                 handled = true;
                 break;
-            case ExecutionPlanEventId.SuspendRequested:
-            case ExecutionPlanEventId.ResumeRequested:
+            case ExecutionPlanEventId.StopExecuting:
+            case ExecutionPlanEventId.StartExecuting:
                 if (await hubUtility.SendAppsUpdateAsync(context.ManifestId, context, sequenceId).SuppressContextFlow() == false)
                 {
                     Logger.TraceSource.Warning($"SendAppsUpdateAsync {context.ManifestId} failed.");
@@ -226,7 +226,7 @@ public class WS1NotificationCenter : IDisposable
                 return false;
             }
 
-            using (var context = new OperationContext(StateStore, isHubNotificationRequired: true))
+            using (var context = new OperationContext(StateStore, true))
             {
                 if (string.IsNullOrEmpty(userId) == false)
                 {
@@ -246,7 +246,7 @@ public class WS1NotificationCenter : IDisposable
 
     public async Task<bool> SendDownloadProgressAsync(Guid dmId, OperationContext context, ExecutionPlanEventId eventId, ItemStatusInfo itemStatus, string operationExternalId, string sequenceId)
     {
-        if (eventId == ExecutionPlanEventId.OperationDelegated && itemStatus == null)
+        if (eventId == ExecutionPlanEventId.DownloadFailed && itemStatus == null)
         {
             Logger.TraceSource.Error($"{dmId} - Invalid Arg");
             return false;
@@ -259,7 +259,7 @@ public class WS1NotificationCenter : IDisposable
             OperationId = operationExternalId,
             ProductCode = dmId.AsString(),
             SequenceId  = sequenceId,
-            ResourceType = deploymentObjectCache.IsPatch(dmId) ? DeploymentResourceType.Patch : DeploymentResourceType.Product
+            ResourceType = deploymentObjectCache.IsPatch(dmId) ? DeploymentResourceType.TargetedSystemUpdate : DeploymentResourceType.App
         };
 
         if (string.IsNullOrEmpty(context.UserSid) == false)
@@ -281,7 +281,7 @@ public class WS1NotificationCenter : IDisposable
             downloadProgress.BytesTransferred = itemStatus.Download.BytesTransferred;
             downloadProgress.BytesTotal    = itemStatus.Download.BytesTotal;
 
-            if (eventId == ExecutionPlanEventId.StateCompleted)
+            if (eventId == ExecutionPlanEventId.DownloadProgressNotify)
             {
                 if (itemStatus.Download.ErrorMessage != null)
                 {
@@ -326,9 +326,9 @@ public class WS1NotificationCenter : IDisposable
             return false;
         }
 
-        if (context.OperationType != OperationType.Installation
-            && context.OperationType != OperationType.QueuedOperation
-            && context.OperationType != OperationType.VerificationDetection)
+        if (context.OperationType != OperationType.Install
+            && context.OperationType != OperationType.None
+            && context.OperationType != OperationType.Detect)
         {
             Logger.TraceSource.Warning($"OperationType: {context.OperationType}.");
             return false;
@@ -336,23 +336,7 @@ public class WS1NotificationCenter : IDisposable
 
         var hubRelatedEvent = false;
 
-        // Since we don't handle this event, we can return at this point.
-        switch (eventId)
-        {
-            case ExecutionPlanEventId.StateChanged:
-            case ExecutionPlanEventId.StatusChanged:
-            case ExecutionPlanEventId.RebootFollowStatusPlan:
-            case ExecutionPlanEventId.WaitingForDependency:
-            case ExecutionPlanEventId.DownloadStarted:
-            case ExecutionPlanEventId.DownloadPaused:
-            case ExecutionPlanEventId.DownloadResumed:
-            case ExecutionPlanEventId.InstallStarted:
-            case ExecutionPlanEventId.UninstallStarted:
-            case ExecutionPlanEventId.RepairStarted:
-            case ExecutionPlanEventId.DetectionStarted:
-                Logger.TraceSource.Warning($"Event {eventId} not supported.");
-                return false;
-        }
+        // Events not handled below are not sent (notifyHub stays false).
 
         // All dependencies are targeted to the same manifest id so we keep a separate internal ID
         var targetManifestId = context.RelatedManifestId.IsEmpty() ? context.ManifestId : context.RelatedManifestId;
@@ -363,70 +347,70 @@ public class WS1NotificationCenter : IDisposable
 
         switch (eventId)
         {
-            case ExecutionPlanEventId.OperationCreated:
+            case ExecutionPlanEventId.Initializing:
             case ExecutionPlanEventId.OperationQueued:
-            case ExecutionPlanEventId.StateCompleted:
-            case ExecutionPlanEventId.SuspendRequested:
-            case ExecutionPlanEventId.ResumeRequested:
-            case ExecutionPlanEventId.OperationDelegated:
+            case ExecutionPlanEventId.DownloadProgressNotify:
+            case ExecutionPlanEventId.StopExecuting:
+            case ExecutionPlanEventId.StartExecuting:
+            case ExecutionPlanEventId.DownloadFailed:
                 targetManifestId = manifestId;
                 notifyHub        = true;
                 break;
-            case ExecutionPlanEventId.RebootNeeded:
+            case ExecutionPlanEventId.RebootRequired:
                 hubRelatedEvent    = true;
                 targetManifestId = manifestId;
-                if (StateExtensions.GetState(DeploymentState.PreReboot, stateCode) == State.Success)
+                if (StateExtensions.GetState(DeploymentState.ExecDeployment, stateCode) == State.True)
                 {
                     // Sending event to go from Prereboot to Reboot succeeded but don't notify install state to Hub
                     // This will trigger sending an update to the app table
-                    notifyEventId = ExecutionPlanEventId.StateCompleted2;
+                    notifyEventId = ExecutionPlanEventId.AfterDownload;
                     notifyHub = true;
                 }
-                else if (StateExtensions.GetState(DeploymentState.PostReboot, stateCode) == State.Success)
+                else if (StateExtensions.GetState(DeploymentState.FinalDetection, stateCode) == State.True)
                 {
                     // Sending event to go from Reboot to PostReboot succeeded but don't notify install state to Hub
                     // This will trigger sending an update to the app table
-                    notifyEventId = ExecutionPlanEventId.StateCompleted3;
+                    notifyEventId = ExecutionPlanEventId.AfterDeploy;
                     notifyHub = true;
                 }
 
                 currentStatus = OperationStatusExtensions.ToStatus(context.OperationType, stateCode, context.ExecutionState, context.SuspendState);
 
                 break;
-            case ExecutionPlanEventId.RebootForcePlaned:
+            case ExecutionPlanEventId.ExecStatePostNotify:
                 hubRelatedEvent    = true;
                 targetManifestId = manifestId;
 
-                if (StateExtensions.GetState(DeploymentState.PostReboot, stateCode) == State.Required
-                    && StateExtensions.GetState(DeploymentState.Finalize, stateCode) == State.Required)
+                if (StateExtensions.GetState(DeploymentState.FinalDetection, stateCode) == State.True
+                    && StateExtensions.GetState(DeploymentState.FinalDetection, stateCode) == State.True)
                 {
-                    notifyEventId = ExecutionPlanEventId.RebootPlanned1;
+                    notifyEventId = ExecutionPlanEventId.BeforeDeploy;
                     notifyHub = true;
                 }
-                else if (StateExtensions.GetState(DeploymentState.PreReboot, stateCode) == State.Required
-                         && StateExtensions.GetState(DeploymentState.PostInstall, stateCode) == State.Required
-                         && StateExtensions.GetState(DeploymentState.Reboot, stateCode) == State.Pending
-                         && StateExtensions.GetState(DeploymentState.PostReboot, stateCode) == State.Pending)
+                else if (StateExtensions.GetState(DeploymentState.ExecDeployment, stateCode) == State.True
+                         && StateExtensions.GetState(DeploymentState.ExecDeployment, stateCode) == State.True
+                         && StateExtensions.GetState(DeploymentState.FinalDetection, stateCode) == State.InProgress
+                         && StateExtensions.GetState(DeploymentState.FinalDetection, stateCode) == State.InProgress)
                 {
-                    notifyEventId = ExecutionPlanEventId.RebootPlanned2;
+                    notifyEventId = ExecutionPlanEventId.BeforeDownload;
                     notifyHub = true;
                 }
 
                 currentStatus = OperationStatusExtensions.ToStatus(context.OperationType, stateCode, context.ExecutionState, context.SuspendState);
 
                 break;
-            case ExecutionPlanEventId.StatusChanged1:
+            case ExecutionPlanEventId.ExecStatePreNotify:
                 hubRelatedEvent  = true;
                 targetManifestId = manifestId;
                 notifyHub = true;
                 break;
-            case ExecutionPlanEventId.StatusChanged2:
-            case ExecutionPlanEventId.OperationCompleted:
+            case ExecutionPlanEventId.DeploymentRecordUpdated:
+            case ExecutionPlanEventId.DeploymentFinalState:
                 targetManifestId = manifestId;
                 currentStatus    = OperationStatusExtensions.ToStatus(context.OperationType, stateCode, context.ExecutionState, context.SuspendState);
                 notifyHub        = true;
                 break;
-            case ExecutionPlanEventId.SuspendStateChanged:
+            case ExecutionPlanEventId.DeploymentDeferralNotify:
                 targetManifestId = manifestId;
                 notifyHub        = true;
                 currentStatus    = OperationStatusExtensions.ToStatus(context.OperationType, stateCode, context.ExecutionState, context.SuspendState);
@@ -499,11 +483,11 @@ public class WS1NotificationCenter : IDisposable
 
         try
         {
-            var resourceType = deploymentObjectCache.IsPatch(context.ManifestId) ? RefreshDetailsResourceType.Patch : RefreshDetailsResourceType.Product;
+            var resourceType = deploymentObjectCache.IsPatch(context.ManifestId) ? RefreshDetailsResourceType.TargetedSystemUpdate : RefreshDetailsResourceType.App;
             var refreshAppDetails = new RefreshAppDetails
             {
                 ProductCode     = context.ManifestId.ToString(),
-                RefreshReason   = RefreshAppDetailsReason.Unknown,
+                RefreshReason   = RefreshAppDetailsReason.DownloadUrlExpired,
                 ResourceType    = resourceType,
                 ResponseTimeout = 30
             };
@@ -535,7 +519,7 @@ public class WS1NotificationCenter : IDisposable
         }
 
         // Only support two event id so far -- ExecutionPlan success and ExecutionPlan Reboot required
-        if (eventId != ExecutionPlanEventId.ExecutionPlanSuccess  && eventId != ExecutionPlanEventId.ExecutionPlanRebootRequired)
+        if (eventId != ExecutionPlanEventId.DeploymentFinalState  && eventId != ExecutionPlanEventId.RebootRequired)
         {
             Logger.TraceSource.Error($"Unsupported event id {eventId} for app Id {manifestId.AsString()}");
             return false;
@@ -560,9 +544,9 @@ public class WS1NotificationCenter : IDisposable
 
         OperationStatus opStatus;
         // For Execution Plan Success event, we need to provide DEPLOYED as the current status. However, the status in operation context might still be PENDING_INSTALL.
-        if (eventId == ExecutionPlanEventId.ExecutionPlanSuccess)
+        if (eventId == ExecutionPlanEventId.DeploymentFinalState)
         {
-            opStatus = OperationStatusExtensions.ToStatus(context.OperationType, stateCode, ExecutionPlanState.Exited, context.SuspendState);
+            opStatus = OperationStatusExtensions.ToStatus(context.OperationType, stateCode, ExecutionPlanState.Completed, context.SuspendState);
         }
         else
         {
@@ -582,7 +566,7 @@ public class WS1NotificationCenter : IDisposable
                       ReasonCode      = context.ExReasonCode,
                       Description     = context.ExDescription,
                       Timestamp       = context.ExTimestamp,
-                      ResourceType    = deploymentObjectCache.IsPatch(manifestId) ? DeploymentResourceType.Patch : DeploymentResourceType.Product
+                      ResourceType    = deploymentObjectCache.IsPatch(manifestId) ? DeploymentResourceType.TargetedSystemUpdate : DeploymentResourceType.App
 
                   };
 

@@ -29,7 +29,7 @@ namespace EvviNo.Hub.SfdAgent.Tasks
             }
             catch (Exception ex)
             {
-                _ = Logger.TraceSource.Error($"Exception getting task '{taskPath}': {ex}");
+                Logger.TraceSource.Error($"Exception getting task '{taskPath}': {ex}");
                 task = default(Task);
                 return false;
             }
@@ -44,7 +44,7 @@ namespace EvviNo.Hub.SfdAgent.Tasks
             }
             catch (Exception ex)
             {
-                _ = Logger.TraceSource.Error($"Exception getting task '{taskPath}': {ex}");
+                Logger.TraceSource.Error($"Exception getting task '{taskPath}': {ex}");
                 task = default;
                 return false;
             }
@@ -52,7 +52,7 @@ namespace EvviNo.Hub.SfdAgent.Tasks
 
         public virtual bool EnsureTasks()
         {
-            _ = Logger.TraceSource.Information("EnsureTasks executing");
+            Logger.TraceSource.Information("EnsureTasks executing");
 
             // If any tasks exists in the old folder, delete the folder.
             try
@@ -72,36 +72,36 @@ namespace EvviNo.Hub.SfdAgent.Tasks
                     {
                         if (!EnsureTask(taskService, SfdConstants.Tasks.InstallValidationPath, Files.UninstallTask))
                         {
-                            _ = Logger.TraceSource.Error("Unable to create task " + SfdConstants.Tasks.InstallValidationPath);
+                            Logger.TraceSource.Error("Unable to create task " + SfdConstants.Tasks.InstallValidationPath);
                             success = false;
                         }
 
                         if (!EnsureTask(taskService, SfdConstants.Tasks.RequiredAppsCheckPath, Files.RequiredAppsCheckTask))
                         {
-                            _ = Logger.TraceSource.Error("Unable to create task " + SfdConstants.Tasks.RequiredAppsCheckPath);
+                            Logger.TraceSource.Error("Unable to create task " + SfdConstants.Tasks.RequiredAppsCheckPath);
                             success = false;
                         }
                         if (!EnsureTask(taskService, SfdConstants.Tasks.DeploymentQueuePath, Files.ProcessQueueTask))
                         {
-                            _ = Logger.TraceSource.Error("Unable to create task " + SfdConstants.Tasks.DeploymentQueuePath);
+                            Logger.TraceSource.Error("Unable to create task " + SfdConstants.Tasks.DeploymentQueuePath);
                             success = false;
                         }
                     }
 
-                    _ = Logger.TraceSource.Information($"Created tasks {success}");
+                    Logger.TraceSource.Information($"Created tasks {success}");
                     return success;
                 }
             }
             catch (Exception ex)
             {
-                _ = Logger.TraceSource.Error($"Exception ensuring tasks: {ex}");
+                Logger.TraceSource.Error($"Exception ensuring tasks: {ex}");
                 return false;
             }
         }
 
         public void DeleteTasksFolders()
         {
-            _ = Logger.TraceSource.Error("Deleting all tasks folders.");
+            Logger.TraceSource.Error("Deleting all tasks folders.");
             // Remove the base folder containing/deleting all our tasks.
             TaskUtils.DeleteTasks(SfdConstants.Tasks.TasksFolderBase);
             TaskUtils.DeleteTasks(SfdConstants.Tasks.TasksFolder);
@@ -114,7 +114,7 @@ namespace EvviNo.Hub.SfdAgent.Tasks
             {
                 if (!Resources.Files.ReadFileResource(taskFilePath, out var data))
                 {
-                    _ = Logger.TraceSource.Error("Unable to read resource " + taskFilePath);
+                    Logger.TraceSource.Error("Unable to read resource " + taskFilePath);
                     return false;
                 }
 
@@ -133,14 +133,14 @@ namespace EvviNo.Hub.SfdAgent.Tasks
             }
             catch (Exception ex)
             {
-                _ = Logger.TraceSource.Error($"Exception ensuring task '{taskpath}': {ex}");
+                Logger.TraceSource.Error($"Exception ensuring task '{taskpath}': {ex}");
                 return false;
             }
         }
 
         private void EnsureLegacyTasksRemoved()
         {
-            _ = Logger.TraceSource.Information("EnsureLegacyTasksRemoved executing");
+            Logger.TraceSource.Information("EnsureLegacyTasksRemoved executing");
 
             try
             {
@@ -149,7 +149,7 @@ namespace EvviNo.Hub.SfdAgent.Tasks
             }
             catch (Exception ex)
             {
-                _ = Logger.TraceSource.Error($"Exception ensuring legacy tasks removed: {ex}");
+                Logger.TraceSource.Error($"Exception ensuring legacy tasks removed: {ex}");
             }
         }
 
@@ -159,24 +159,24 @@ namespace EvviNo.Hub.SfdAgent.Tasks
             {
                 if (task == null)
                 {
-                    _ = Logger.TraceSource.Error("Unable to register null task");
+                    Logger.TraceSource.Error("Unable to register null task");
                     return false;
                 }
 
                 if (task.Definition.Settings.Enabled)
                 {
-                    _ = Logger.TraceSource.Error("Already registered task " + task.Name);
+                    Logger.TraceSource.Error("Already registered task " + task.Name);
                     return true;
                 }
 
                 task.Definition.Settings.Enabled = true;
                 task.RegisterChanges();
-                _ = Logger.TraceSource.Error("Successfully registered task " + task.Name);
+                Logger.TraceSource.Error("Successfully registered task " + task.Name);
                 return true;
             }
             catch (Exception ex)
             {
-                _ = Logger.TraceSource.Error($"Exception enabling task '{task?.Name}': {ex}");
+                Logger.TraceSource.Error($"Exception enabling task '{task?.Name}': {ex}");
                 return false;
             }
         }

@@ -4,7 +4,7 @@ using EvviNo.Hub.Common;
 
 namespace EvviNo.Hub.SfdAgent.Common
 {
-    public class CommonTraceLogger : ICommonLogger
+    public class CommonTraceLogger : ICommonLogger, EvviNo.Hub.HubApi.Common.ICommonLogger
     {
         public void Log(LogLevel logLevel, string logMessage)
         {

@@ -322,6 +322,16 @@ namespace EvviNo.Hub.SfdAgent.Common
             TempData,
             CMs,
             Archive,
+            // Added for the SFD agent's callers (009, DeployCmd).
+            AppInstallStatus,
+            Cache,
+            ClosureCache,
+            ContentManifest,
+            DX,
+            RuntimeDataFolder,
+            SystemCache,
+            TempDeployment,
+            Log,
         }
 
         public static class HubFeatureFlags
@@ -383,7 +393,8 @@ namespace EvviNo.Hub.SfdAgent.Common
         {
             None = 0,
             KeepApps = 0x1,
-            KeepAppData = 0x2
+            KeepAppData = 0x2,
+            UnmanageDoNotAutoRemoveApps = 0x4
         }
 
         public static class ProductInfo

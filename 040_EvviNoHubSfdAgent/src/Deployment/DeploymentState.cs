@@ -19,6 +19,8 @@ namespace EvviNo.Hub.SfdAgent.Deployment
         InvalidDependencyState,
         DependencyEvalDetection,
         DependencyEvalDeployment,
+        Rollback, // 13: deployment's rollback stage (DeployExecItem, AppPlan)
+        OtherGroupInstallation, // 14: dependency installed by another group (AppPlan)
     }
 
     /// <summary>

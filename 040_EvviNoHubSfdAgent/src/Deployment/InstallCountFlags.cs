@@ -24,6 +24,11 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
         public static void ClearHideNotifications(ref uint value) => value = unchecked(value & ~0x10000000u);
 
+        /// <summary>
+        /// Set while the app is installed (DeploymentManager's install count accumulator).
+        /// </summary>
+        public const uint IsInstalled = 0x04000000u;
+
         public static bool IsDependencyMissing(uint value) => (value & 0x08000000u) > 0;
         public static void SetDependencyMissing(ref uint value) => value |= 0x08000000u;
 

@@ -54,6 +54,9 @@ namespace EvviNo.Hub.SfdAgent.Deployment
         SuppressNotificationForInstall = 0x00001000, 
         ForceRemoval = 0x00002000, // Mark health check failed apps to be force removed at device reboot.
         ForceInstall = 0x00004000, // Mark health check failed apps to be force installed agian after removal at device reboot.
+        RetainAborted = 0x00008000, // Keep an aborted operation's record (OperationQueue).
+        Ephemeral = 0x00010000, // The record is not deleted on close (OperationContext).
+        Volatile = 0x00020000, // Kept in the volatile store, not deleted on close (OperationContext).
     }
 
     /// <summary>

@@ -7,6 +7,7 @@ namespace EvviNo.Hub.SfdAgent.TimeWindow.Model
     {
         DOWNLOAD = 1,
         INSTALL = 2,
-        UNINSTALL = 3
+        UNINSTALL = 3,
+        Configure = 4 // SchedulePolicy: configuration runs in its own and the install windows
     }
 }

@@ -276,7 +276,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment.AppArchive
                 }
 
                 var dm = Xml.Deserialize<DeploymentManifest>(deploymentManifest);
-                dm.GetContentManifestId(ref retValue);
+                dm.GetContentManifestId(out retValue);
                 contentManifestId = retValue.AsString(false);
                 return true;
             }

@@ -57,7 +57,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment.Cache
                 var symLinkInfo = new FileInfo(cacheRootSymLink);
                 if (((int)symLinkInfo.Attributes) == -1)
                 {
-                    if(this.kernel32Wrapper.CreateSymbolicLink(cacheRootSymLink, cacheRoot, SymbolicLinkFlags.SYMBOLIC_LINK_FLAG_DIRECTORY) == false)
+                    if(this.kernel32Wrapper.CreateSymbolicLink(cacheRootSymLink, cacheRoot, SymbolicLinkFlags.Directory) == false)
                     {
                         Logger.TraceSource.Warning($"CreateSymbolicLink ({cacheRootSymLink}) failed! Error: {Marshal.GetLastWin32Error()}");
                         return false;
@@ -170,9 +170,9 @@ namespace EvviNo.Hub.SfdAgent.Deployment.Cache
                 {
                     Logger.TraceSource.Information($"Cache already exists, resetting ACLs. cmId: {cmId}");
                     if (!this.accessControl.ResetDirectorySecurity(
-                        directory: new DirectoryInfo(path),
-                        sid: sid,
-                        includeCreatorOwner: false))
+                        new DirectoryInfo(path),
+                        sid,
+                        false))
                     {
                         Logger.TraceSource.Error($"Unable to reset security information on cache, error.");
                         return false;
@@ -181,9 +181,9 @@ namespace EvviNo.Hub.SfdAgent.Deployment.Cache
                 else
                 {
                     if (!this.accessControl.SetDirectorySecurity(
-                        directory: Directory.CreateDirectory(path),
-                        sid: sid,
-                        includeCreatorOwner: false))
+                        Directory.CreateDirectory(path),
+                        sid,
+                        false))
                     {
                         Logger.TraceSource.Error($"Unable to set security information on cache, error.");
                         return false;
@@ -549,7 +549,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment.Cache
                 var extractPath = Path.GetDirectoryName(fileName);
                 using (var stream = File.OpenRead(fileName))
                 {
-                    using (var archive = new ZipArchive(stream, ZipArchiveMode.Read, false, CodePagesEncodingProvider.Instance.GetEncoding(437)))
+                    using (var archive = new ZipArchive(stream, ZipArchiveMode.Read, false, System.Text.Encoding.GetEncoding(437)))
                     {
                         archive.ExtractToDirectory(extractPath, OverwriteMode.Never);
                     }
@@ -565,7 +565,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment.Cache
 
         public bool GetDeltaCache(Guid cmId, out System.Collections.Generic.IEnumerable<ContentManifestContent> deltaContents)
         {
-            return GetDeltaCache(cmId, ~ContentManifestContentTypes.Update, out deltaContents);
+            return GetDeltaCache(cmId, ~ContentManifestContentTypes.TargetedSystemUpdate, out deltaContents);
         }
 
         public bool GetDeltaCache(Guid cmId, ContentManifestContentTypes contetTypes, out System.Collections.Generic.IEnumerable<ContentManifestContent> deltaContents)

@@ -16,7 +16,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment.WindowsUpdates
         {
             try
             {
-                var updateResult = updateSessionWrapper.Search();
+                dynamic updateResult = updateSessionWrapper.Search();
                 if (updateResult == null)
                 {
                     Logger.TraceSource.Error("Failed to retrieve updates from WUA.");

@@ -1,5 +1,6 @@
 namespace EvviNo.Hub.SfdAgent.Downloader.Adaptiva
 {
+    using EvviNo.Hub.SfdAgent.Interop.Windows;
     using System;
     using System.Collections.Generic;
     using System.Linq;
@@ -60,7 +61,7 @@ namespace EvviNo.Hub.SfdAgent.Downloader.Adaptiva
         /// </summary>
         public async Task<(uint, uint)> DownloadAsync(ContentManifest contentManifest, IServiceProvider services, CancellationToken cancellationToken, ContentManifestContentTypes contentTypes = ContentManifestContentTypes.All)
         {
-            this.ExStatus.ReasonCode = ExReasonCode.Downloader;
+            this.ExStatus.ReasonCode = ExReasonCode.Download;
 
             if ((contentManifest == null) || (services == null))
             {
@@ -68,7 +69,7 @@ namespace EvviNo.Hub.SfdAgent.Downloader.Adaptiva
 
                 this.ExStatus.Description = "Adaptiva identified null content manifest or services";
 
-                return (HResult.DWORD_E_FAIL, 0);
+                return (ErrorCodes.Fail, 0);
             }
 
             if (!services.GetService<IDeploymentLogger>(out IDeploymentLogger logger))
@@ -77,7 +78,7 @@ namespace EvviNo.Hub.SfdAgent.Downloader.Adaptiva
 
                 this.ExStatus.Description = "Adaptiva failed to get deployment logger";
 
-                return (HResult.DWORD_E_FAIL, 0);
+                return (ErrorCodes.Fail, 0);
             }
 
             var retryStatus = RetryStatus.GetRetryInfo((ushort)this.DefaultRetryIntervalSeconds, (byte)this.DefaultRetryCount);
@@ -93,7 +94,7 @@ namespace EvviNo.Hub.SfdAgent.Downloader.Adaptiva
 
                 this.ExStatus.Description = "Adaptiva failed to get CMID";
 
-                return (HResult.DWORD_E_FAIL, retryStatus);
+                return (ErrorCodes.Fail, retryStatus);
             }
 
             if (this.deploymentCacheUtility.GetDeltaCache(cmId, contentTypes, out IEnumerable<ContentManifestContent> deltaContents))
@@ -104,7 +105,7 @@ namespace EvviNo.Hub.SfdAgent.Downloader.Adaptiva
 
                     this.ExStatus.Description = "Adaptiva cache consistent, download not needed";
 
-                    return (HResult.S_OK, retryStatus);
+                    return (ErrorCodes.Ok, retryStatus);
                 }
             }
 
@@ -116,7 +117,7 @@ namespace EvviNo.Hub.SfdAgent.Downloader.Adaptiva
 
                     this.ExStatus.Description = "Adaptiva ContentManifest has no contents!";
 
-                    return (HResult.DWORD_E_FAIL, retryStatus);
+                    return (ErrorCodes.Fail, retryStatus);
                 }
 
                 deltaContents = contentManifest.Contents;
@@ -126,13 +127,13 @@ namespace EvviNo.Hub.SfdAgent.Downloader.Adaptiva
             {
                 logger.Log(0, "Download completed successfully.");
 
-                return (HResult.S_OK, retryStatus);
+                return (ErrorCodes.Ok, retryStatus);
             }
             else
             {
                 logger.Log(0, "Download failed");
 
-                return (HResult.DWORD_E_FAIL, retryStatus);
+                return (ErrorCodes.Fail, retryStatus);
             }
         }
 
@@ -231,7 +232,7 @@ namespace EvviNo.Hub.SfdAgent.Downloader.Adaptiva
 
                         logger.Log(0, $"[{elapsedInSecond}] Download starts. ContentId={p2pContentId}. FileName={fileName}");
 
-                        if (!this.adaptivaClient.ContentDownload(p2pContentId, fileName, cachePath, sha256, bAllowFallbackToCDN: true, urlList, out var adaptivaContentDownloadResult))
+                        if (!this.adaptivaClient.ContentDownload(p2pContentId, fileName, cachePath, sha256, true, urlList, out var adaptivaContentDownloadResult))
                         {
                             logger.Log(0, $"[{elapsedInSecond}] AdaptivaContentDownload failed. ContentId={p2pContentId}.");
 
@@ -267,7 +268,7 @@ namespace EvviNo.Hub.SfdAgent.Downloader.Adaptiva
                         // Get ContentDownloadStatus one by one
                         foreach (var p2pDownloadInProgressId in p2pDownloadInProgressIds)
                         {
-                            if (!this.adaptivaClient.GetContentDownloadStatus(p2pDownloadInProgressId, adaptivaContentId: null, out var adaptivaContentDownloadStatus))
+                            if (!this.adaptivaClient.GetContentDownloadStatus(p2pDownloadInProgressId, null, out var adaptivaContentDownloadStatus))
                             {
                                 logger.Log(0, $"[{elapsedInSecond}] AdaptivaGetContentDownloadStatus failed. ContentId={p2pDownloadInProgressId}.");
 
@@ -338,7 +339,7 @@ namespace EvviNo.Hub.SfdAgent.Downloader.Adaptiva
 
                         logger.Log(0, $"[{elapsedInSecond}] Download progress {totalBytesReceived} of {totalFileSize} bytes");
 
-                        progressCallback?.OnDownloadProgress(cmId, totalBytesReceived, totalFileSize, SourceType.P2pCache, string.Join(",", p2pDownloadInProgressIds));
+                        progressCallback?.OnDownloadProgress(cmId, totalBytesReceived, totalFileSize, SourceType.P2P, string.Join(",", p2pDownloadInProgressIds));
 
                         if (totalBytesReceived >= totalFileSize && completeContentCount == adaptivaContentDownload.Count)
                         {

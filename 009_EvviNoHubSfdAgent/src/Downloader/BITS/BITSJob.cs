@@ -306,7 +306,7 @@ namespace EvviNo.Hub.SfdAgent.Downloader.BITS
                                 this.Cancel();
                             }
                             this.ExStatus.Description = "Bits download job cancelled";
-                            return 0;
+                            return 0u;
                         }
 
                         await Task.Delay(
@@ -324,7 +324,7 @@ namespace EvviNo.Hub.SfdAgent.Downloader.BITS
                         return operationAbortedCode;
                     }
 
-                    return 0;
+                    return 0u;
                 }
                 catch (OperationCanceledException)
                 {
@@ -650,7 +650,7 @@ namespace EvviNo.Hub.SfdAgent.Downloader.BITS
                     bytesTransferred,
                     bytesTotal,
                     Enum.TryParse(this.contentManifestContentSource?.Type, true, out EvviNo.Hub.HubApi.Apps.SourceType source) ?
-                        source : None,
+                        source : EvviNo.Hub.HubApi.Apps.SourceType.Unknown,
                     this.contentManifestContentSource?.Value);
             }
             catch (Exception ex)

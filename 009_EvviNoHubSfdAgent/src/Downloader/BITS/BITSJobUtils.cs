@@ -95,7 +95,7 @@ namespace EvviNo.Hub.SfdAgent.Downloader.BITS
                     isNewJob = true;
                 }
 
-                logger.Log(Tag.MAIN, $"Using BITS job {bitsJobId}.");
+                logger.Log(0, $"Using BITS job {bitsJobId}.");
 
                 if (isNewJob)
                 {
@@ -215,7 +215,7 @@ namespace EvviNo.Hub.SfdAgent.Downloader.BITS
                 }
 
                 Logger.TraceSource.Information("Adding download job. Local path: \"" + localPath + "\"");
-                logger.Log(Tag.MAIN, "Download Source Type: " + selectedContentManifestContentSource.Type + ", URL: " + UrlSanitizer.GetDomainName(selectedContentManifestContentSource.Value));
+                logger.Log(0, "Download Source Type: " + selectedContentManifestContentSource.Type + ", URL: " + UrlSanitizer.GetDomainName(selectedContentManifestContentSource.Value));
                 bitsJob.SetContentManifestContentSource(selectedContentManifestContentSource);
                 bitsJob.UpdateJobDownloadSourceTypes(selectedContentManifestContentSource.Type);
                 if (!bitsJob.AddFile(selectedContentManifestContentSource.Value, localPath))
@@ -258,18 +258,18 @@ namespace EvviNo.Hub.SfdAgent.Downloader.BITS
 
             if (!job.GetBranchCacheStatisticsForJob(out long bytesFromCache, out long bytesFromServer, out bool hasP2PDownloads, out int jobFilesWithInvalidStatistics))
             {
-                logger.Log(Tag.MAIN, "BITS job: error when obtaining BranchCache statistics.");
-                logger.Log(Tag.MAIN, $"BITS job: number of files with invalid BranchCache statistics = {jobFilesWithInvalidStatistics}");
+                logger.Log(0, "BITS job: error when obtaining BranchCache statistics.");
+                logger.Log(0, $"BITS job: number of files with invalid BranchCache statistics = {jobFilesWithInvalidStatistics}");
             }
 
-            logger.Log(Tag.MAIN, "BITS job: downloaded from peer = " + (hasP2PDownloads ? "true" : "false"));
-            logger.Log(Tag.MAIN, $"BITS job: bytes downloaded from cache = {bytesFromCache}");
-            logger.Log(Tag.MAIN, $"BITS job: bytes downloaded from server = {bytesFromServer}");
+            logger.Log(0, "BITS job: downloaded from peer = " + (hasP2PDownloads ? "true" : "false"));
+            logger.Log(0, $"BITS job: bytes downloaded from cache = {bytesFromCache}");
+            logger.Log(0, $"BITS job: bytes downloaded from server = {bytesFromServer}");
 
             bool isPeerCachingAvailable;
             branchCache.GetBranchCacheServiceEnableValue(out isPeerCachingAvailable);
 
-            logger.Log(Tag.MAIN, "BITS job: BranchCache service is " + (isPeerCachingAvailable ? "enabled" : "disabled"));
+            logger.Log(0, "BITS job: BranchCache service is " + (isPeerCachingAvailable ? "enabled" : "disabled"));
 
             if (branchCache.SaveBranchCacheStatistics(
                 contentManifestRecord,
@@ -279,11 +279,11 @@ namespace EvviNo.Hub.SfdAgent.Downloader.BITS
                 isPeerCachingAvailable,
                 job.GetJobDownloadSourceTypes()))
             {
-                logger.Log(Tag.MAIN, "BITS job: successfully saved BranchCache statistics for CMID " + contentManifestId.AsString());
+                logger.Log(0, "BITS job: successfully saved BranchCache statistics for CMID " + contentManifestId.AsString());
             }
             else
             {
-                logger.Log(Tag.MAIN, "BITS job: failed to save BranchCache statistics for CMID " + contentManifestId.AsString() + ".");
+                logger.Log(0, "BITS job: failed to save BranchCache statistics for CMID " + contentManifestId.AsString() + ".");
             }
 
             return true;
@@ -318,7 +318,7 @@ namespace EvviNo.Hub.SfdAgent.Downloader.BITS
             foreach (var source in sources)
             {
                 // Skip FTP urls.
-                if (source.Value.IsFtpUrl())
+                if (ContentManifestUtils.IsFtpUrl(source.Value))
                 {
                     continue;
                 }

@@ -26,7 +26,7 @@ namespace EvviNo.Hub.SfdAgent.Downloader.BITS
         {
             var obj = Activator.CreateInstance(
                 Marshal.GetTypeFromCLSID(new Guid("F087771F-D74F-4C1A-BB8A-E16ACA9124EA")));
-            this.manager = (BackgroundCopyManager1_5)obj;
+            this.manager = (IBackgroundCopyManager)obj;
             this.deploymentCacheUtility = deploymentCacheUtility;
         }
 

@@ -46,7 +46,7 @@ namespace EvviNo.Hub.SfdAgent.Downloader.BITS
         public async Task<(UInt32, UInt32)> DownloadAsync(ContentManifest contentManifest, SfdAgent.Deployment.IServiceProvider services,
             CancellationToken cancellationToken, ContentManifestContentTypes contentTypes = ContentManifestContentTypes.All)
         {
-            ExStatus.ReasonCode = EvviNo.Hub.HubApi.Apps.ExReasonCode.BitsNoLongerDownload;
+            ExStatus.ReasonCode = EvviNo.Hub.HubApi.Apps.ExReasonCode.DownloadBits;
             if (contentManifest == null || services == null)
             {
                 Logger.TraceSource.Error("contentManifest or services cannot be null.");
@@ -72,16 +72,16 @@ namespace EvviNo.Hub.SfdAgent.Downloader.BITS
             }
 
             Guid cmId = default;
-            if (!GuidExtensions.FromString(contentManifest.Identity?.Id, ref cmId))
+            if (!GuidExtensions.FromString(contentManifest.Identity?.Id, out cmId))
             {
-                logger.Log(DeploymentLogLevel.Information, $"Unable to get CMID");
+                logger.Log(0, $"Unable to get CMID");
                 ExStatus.Description = "Bits failed to get CMID";
                 return (E_FAIL, retryStatusInfo);
             }
 
             if (!stateStore.OpenRecord("ContentManifests", cmId.AsString(false), false, out var cmRecord))
             {
-                logger.Log(DeploymentLogLevel.Information, $"Unable to open CMID {cmId} record");
+                logger.Log(0, $"Unable to open CMID {cmId} record");
                 ExStatus.Description = $"Bits failed to open record for CMID {cmId}";
                 return (E_FAIL, retryStatusInfo);
             }
@@ -92,7 +92,7 @@ namespace EvviNo.Hub.SfdAgent.Downloader.BITS
                 {
                     if (unmatched == null || !unmatched.Any())
                     {
-                        logger.Log(DeploymentLogLevel.Information, $"Cache is consistent.  Download not needed.");
+                        logger.Log(0, $"Cache is consistent.  Download not needed.");
                         ExStatus.Description = "Bits cache consistent, download not needed";
                         return (S_OK, retryStatusInfo);
                     }

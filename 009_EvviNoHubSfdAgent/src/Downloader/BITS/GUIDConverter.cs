@@ -33,7 +33,7 @@ namespace EvviNo.Hub.SfdAgent.Downloader.BITS
         {
             nativeGuid = new NativeBits.GUID();
             Guid dotnetGuid = default;
-            if (!GuidExtensions.FromString(value, ref dotnetGuid))
+            if (!GuidExtensions.FromString(value, out dotnetGuid))
             {
                 return false;
             }

@@ -50,7 +50,7 @@ namespace EvviNo.Hub.SfdAgent.Downloader.Nomad
 
         public async Task<(uint, uint)> DownloadAsync(ContentManifest contentManifest, Deployment.IServiceProvider services, CancellationToken cancellationToken, ContentManifestContentTypes contentTypes = ContentManifestContentTypes.All)
         {
-            ExStatus.ReasonCode = ExReasonCode.Downloader;
+            ExStatus.ReasonCode = ExReasonCode.Download;
 
             if (contentManifest == null || services == null)
             {
@@ -76,7 +76,7 @@ namespace EvviNo.Hub.SfdAgent.Downloader.Nomad
 
             if (!(contentManifest.Identity?.Id).FromString(out Guid cmGuid))
             {
-                logger.Log(LogLvl.Error, "Unable to get CMID");
+                logger.Log(0, "Unable to get CMID");
                 ExStatus.Description = "Nomad failed to get CMID";
                 return (GeneralFailureCode, retryStatus);
             }
@@ -85,7 +85,7 @@ namespace EvviNo.Hub.SfdAgent.Downloader.Nomad
             {
                 if (contentsToDownload == null || !contentsToDownload.Any())
                 {
-                    logger.Log(LogLvl.Error, "Cache is consistent.  Download not needed.");
+                    logger.Log(0, "Cache is consistent.  Download not needed.");
                     ExStatus.Description = "Nomad cache consistent, download not needed";
                     return (SuccessCode, retryStatus);
                 }
@@ -103,20 +103,20 @@ namespace EvviNo.Hub.SfdAgent.Downloader.Nomad
                 contentsToDownload = contentManifest.Contents;
             }
 
-            if (!stateStore.OpenRecord("ContentManifests", cmGuid.AsString(outputFormatted: false), forcedCreate: false, out var cmRecord))
+            if (!stateStore.OpenRecord("ContentManifests", cmGuid.AsString(false), false, out var cmRecord))
             {
-                logger.Log(LogLvl.Error, $"Unable to open CMID {cmGuid} record");
+                logger.Log(0, $"Unable to open CMID {cmGuid} record");
                 ExStatus.Description = $"Nomad failed to open record for CMID {cmGuid}";
                 return (GeneralFailureCode, retryStatus);
             }
 
             if (await DownloadAsync(cmGuid, cmRecord, contentsToDownload, logger, progressCallback, cancellationToken).SuppressContextFlow())
             {
-                logger.Log(LogLvl.Debug, "Download completed successfully.");
+                logger.Log(0, "Download completed successfully.");
                 return (SuccessCode, retryStatus);
             }
 
-            logger.Log(LogLvl.Error, "Download failed");
+            logger.Log(0, "Download failed");
             return (GeneralFailureCode, retryStatus);
         }
 
@@ -152,13 +152,13 @@ namespace EvviNo.Hub.SfdAgent.Downloader.Nomad
 
                         if (!await nomadClient.WaitForCompletionAsync(cmId, p2pSources.Select(s => (s.P2PSourceId, string.Join(",", s.CdnUrls))), progressCallback, cmRecord, cancellationToken).SuppressContextFlow())
                         {
-                            logger.Log(LogLvl.Error, "NomadClient download failed.");
+                            logger.Log(0, "NomadClient download failed.");
                             ExStatus.Description = "Nomad download failed";
                             CancelJobs(cmId, logger, p2pSources.Select(s => s.P2PSourceId));
                             return false;
                         }
 
-                        logger.Log(LogLvl.Debug, "NomadClient download completed.");
+                        logger.Log(0, "NomadClient download completed.");
                         ExStatus.Description = "Nomad download completed";
                         return true;
                     }
@@ -188,7 +188,7 @@ namespace EvviNo.Hub.SfdAgent.Downloader.Nomad
 
                     if (!ByteConverter.FromBase64(sha256, out byte[] digest) || !long.TryParse(content.FileSize, out long fileSize))
                     {
-                        logger.Log(LogLvl.Error, $"[{tsDelta}] Content SHA256 or file size parsing failed.");
+                        logger.Log(0, $"[{tsDelta}] Content SHA256 or file size parsing failed.");
                         ExStatus.Description = "Nomad failed to parse content SHA256 or file size";
                         return false;
                     }
@@ -196,7 +196,7 @@ namespace EvviNo.Hub.SfdAgent.Downloader.Nomad
                     if (!GetCDNUrls(content.Source, tsDelta, logger, out var p2pSourceId, out var cdnUrls))
                     {
                         // If more than one P2P ContentId, fail!
-                        logger.Log(LogLvl.Error, $"%[{tsDelta}] Unexpected additional P2P ContentId is present. Abort!");
+                        logger.Log(0, $"%[{tsDelta}] Unexpected additional P2P ContentId is present. Abort!");
                         ExStatus.Description = "Nomad identified unexpected P2P ContentId";
                         return false;
                     }
@@ -205,16 +205,16 @@ namespace EvviNo.Hub.SfdAgent.Downloader.Nomad
                     {
                         // If no ContentId, use SHA256 as unique ID.
                         // Not expecting P2P transfer and Nomad will download from CDNs.
-                        logger.Log(LogLvl.Debug, $"[{tsDelta}] P2P ContentId is not found. Using file digest for package unique id.");
+                        logger.Log(0, $"[{tsDelta}] P2P ContentId is not found. Using file digest for package unique id.");
                         p2pSourceId = sha256;
                     }
 
                     p2pSources.Add((p2pSourceId, cdnUrls));
-                    logger.Log(LogLvl.Debug, $"[{tsDelta}] Download starts. ContentId={p2pSourceId}. FileName={fileName}");
+                    logger.Log(0, $"[{tsDelta}] Download starts. ContentId={p2pSourceId}. FileName={fileName}");
 
                     if (!nomadClient.QueueJob(p2pSourceId, fileName, sha256, fileSize, cacheRoot, cdnUrls, cmRecord))
                     {
-                        logger.Log(LogLvl.Error, $"[{tsDelta}] NomadClient QueueJob failed. ContentId={p2pSourceId}.");
+                        logger.Log(0, $"[{tsDelta}] NomadClient QueueJob failed. ContentId={p2pSourceId}.");
                         ExStatus.Description = $"Nomad failed to queue job, ContentId={p2pSourceId}";
                         return false;
                     }
@@ -256,7 +256,7 @@ namespace EvviNo.Hub.SfdAgent.Downloader.Nomad
                 }
                 else
                 {
-                    logger.Log(LogLvl.Debug, $"[{tickDelta}] Add URL: {UrlSanitizer.GetDomainName(url)}");
+                    logger.Log(0, $"[{tickDelta}] Add URL: {UrlSanitizer.GetDomainName(url)}");
                     cdnUrls.Add(url);
 
                     if (!p2pSourceFound && DownloadSourceTypes.AW.NameEquals(type))
@@ -286,11 +286,11 @@ namespace EvviNo.Hub.SfdAgent.Downloader.Nomad
             {
                 if (!nomadClient.CancelJob(p2pSourceId))
                 {
-                    logger?.Log(LogLvl.Error, $"Nomad download cancelling has encountered an error. CMId:{cmId}, P2P Source Id:{p2pSourceId}.");
+                    logger?.Log(0, $"Nomad download cancelling has encountered an error. CMId:{cmId}, P2P Source Id:{p2pSourceId}.");
                 }
                 else
                 {
-                    logger?.Log(LogLvl.Debug, $"Nomad download cancelled. CMId:{cmId}.");
+                    logger?.Log(0, $"Nomad download cancelled. CMId:{cmId}.");
                 }
             }
         }

@@ -230,7 +230,7 @@ namespace EvviNo.Hub.SfdAgent.Downloader.Nomad
                 }
             }
 
-            progressCallback.OnDownloadProgress(cmId, totalBytes, bytes, SourceType.Swd, keyValues);
+            progressCallback.OnDownloadProgress(cmId, totalBytes, bytes, SourceType.P2PBc, keyValues);
         }
     }
 }

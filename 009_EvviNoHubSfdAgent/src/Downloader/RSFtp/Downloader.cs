@@ -71,7 +71,7 @@ namespace EvviNo.Hub.SfdAgent.Downloader.RSFtp
             ContentManifestContentTypes contentTypes = ContentManifestContentTypes.All)
         {
             // Pre: Check for errors
-            ExStatus.ReasonCode = ExReasonCode.Undefined;
+            ExStatus.ReasonCode = ExReasonCode.None;
 
             if (contentManifest == null || services == null)
             {
@@ -96,9 +96,9 @@ namespace EvviNo.Hub.SfdAgent.Downloader.RSFtp
 
             var cmGuid = Guid.Empty;
 
-            if (!GuidExtensions.FromString(contentManifest.Identity?.Id, ref cmGuid))
+            if (!GuidExtensions.FromString(contentManifest.Identity?.Id, out cmGuid))
             {
-                logger.Log(Logger.Level.Debug, "Unable to get CMID");
+                logger.Log(0, "Unable to get CMID");
                 ExStatus.Description = $"RelayServer failed to get CMID";
                 return (HResultFailUnspecified, retryInfo);
             }
@@ -109,7 +109,7 @@ namespace EvviNo.Hub.SfdAgent.Downloader.RSFtp
                 (contents == null ||
                 !contents.Any()))
             {
-                logger.Log(Logger.Level.Debug,
+                logger.Log(0,
                     $"Cache is consistent. Download not needed for types {contentTypes}.");
 
                 ExStatus.Description = $"{downloader} cache consistent, download not needed for types {contentTypes}";
@@ -132,11 +132,11 @@ namespace EvviNo.Hub.SfdAgent.Downloader.RSFtp
 
             if (dlOk)
             {
-                logger.Log(Logger.Level.Debug, $"Download completed successfully.");
+                logger.Log(0, $"Download completed successfully.");
                 return (HResultSuccess, retryInfo);
             }
 
-            logger.Log(Logger.Level.Debug, $"Download failed");
+            logger.Log(0, $"Download failed");
 
             return (HResultFailUnspecified, retryInfo);
         }
@@ -215,14 +215,14 @@ namespace EvviNo.Hub.SfdAgent.Downloader.RSFtp
 
                     if (!ulong.TryParse(content.FileSize, out var fileSize))
                     {
-                        logger.Log(Logger.Level.Debug, "ContentRecord::GetFileInfo failed.");
+                        logger.Log(0, "ContentRecord::GetFileInfo failed.");
                         ExStatus.Description = $"{downloader} failed to get file information";
                         return false;
                     }
 
                     if (!TryGetPathInFolder(cacheRoot, fileName, out var localFilePath))
                     {
-                        logger.Log(Logger.Level.Debug, "Content local name resolves outside the cache folder.");
+                        logger.Log(0, "Content local name resolves outside the cache folder.");
                         ExStatus.Description = $"{downloader} content local name is not inside the cache folder";
                         return false;
                     }
@@ -352,14 +352,14 @@ namespace EvviNo.Hub.SfdAgent.Downloader.RSFtp
 
                     if (cancellationToken.IsCancellationRequested)
                     {
-                        logger.Log(Logger.Level.Debug, "Download cancelled");
+                        logger.Log(0, "Download cancelled");
                         ExStatus.Description = $"{downloader} FTP download cancelled";
                         return false;
                     }
 
                     if (totalRead != fileSize)
                     {
-                        logger.Log(Logger.Level.Debug, "Download size is not expected.");
+                        logger.Log(0, "Download size is not expected.");
                         ExStatus.Description = $"{downloader} FTP download size is not expected";
                         return false;
                     }
@@ -459,7 +459,7 @@ namespace EvviNo.Hub.SfdAgent.Downloader.RSFtp
 
                 if (totalRead != fileSize)
                 {
-                    logger.Log(Logger.Level.Debug, $"Failed to download {UrlSanitizer.GetDomainName(urlWithoutCredential)}.");
+                    logger.Log(0, $"Failed to download {UrlSanitizer.GetDomainName(urlWithoutCredential)}.");
                     ExStatus.Description = $"{downloader} SFTP download size is not expected";
                     return false;
                 }

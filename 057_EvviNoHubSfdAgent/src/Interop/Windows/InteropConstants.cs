@@ -14,6 +14,8 @@ namespace EvviNo.Hub.SfdAgent.Interop.Windows
 
         public const int MaxPath = 260;
 
+        public const int KeyRead = 0x20019; // KEY_READ
+
         #region Exception Codes
         public const uint CbsNotApplicableExitCode = 0x800F081E;
 

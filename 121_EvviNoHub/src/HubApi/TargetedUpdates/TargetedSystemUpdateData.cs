@@ -30,6 +30,8 @@ namespace EvviNo.Hub.HubApi.TargetedUpdates
         public OperationType Action { get; set; }
 
         public PolicyData PolicyInfo { get; set; }
+
+        public DeploymentQueryExecDeferralParameters QueryExecDeferralParams { get; set; }
     }
 
     /// <summary>

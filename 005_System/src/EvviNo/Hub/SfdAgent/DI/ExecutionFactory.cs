@@ -7,6 +7,7 @@ using EvviNo.Hub.SfdAgent.Downloader;
 using EvviNo.Hub.SfdAgent.Interop.Windows;
 using EvviNo.Hub.SfdAgent.Security;
 using EvviNo.Hub.SfdAgent.Utils;
+using IServiceProvider = System.IServiceProvider;
 
 namespace EvviNo.Hub.SfdAgent.DI
 {
