@@ -18,6 +18,9 @@ namespace LanvaRen.UEM.WorkflowEngine
         Failed,
 
         Blocked,
-        CompletedWithException
+        CompletedWithException,
+
+        // Named by the LiteDB workflow store; numbered after the highest value.
+        NotApplicable
     }
 }

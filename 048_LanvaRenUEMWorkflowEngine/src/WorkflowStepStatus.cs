@@ -43,6 +43,15 @@ namespace LanvaRen.UEM.WorkflowEngine
 
         BlockRemovalFailed,
 
-        Skipped
+        Skipped,
+
+        // Named by the LiteDB workflow store; numbered after the highest value.
+        NotApplicable,
+
+        Suspended,
+
+        ExecutionCompleted,
+
+        SkippedDueToDependency
     }
 }

@@ -2,8 +2,8 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using Microsoft.Extensions.Logging;
-using EvviNo.Hub.Core.Provider;
-using EvviNo.Hub.Storage.LiteDB.Provider.SqlLite;
+using Core.Provider;
+using Provider.SqlLite;
 using LanvaRen.UEM.DesiredStateManagement.Entity;
 
 namespace EvviNo.Hub.Storage.LiteDB.Upgrade

@@ -1,9 +1,9 @@
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
-using EvviNo.Hub.Core.Model;
-using EvviNo.Hub.Core.Provider;
-using EvviNo.Hub.Storage.LiteDB.Provider.SqlLite;
+using Core.Model;
+using Core.Provider;
+using Provider.SqlLite;
 
 namespace EvviNo.Hub.Storage.LiteDB.Upgrade
 {

@@ -1,8 +1,8 @@
 using System;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
-using EvviNo.Hub.Core.Provider;
-using EvviNo.Hub.Storage.LiteDB.Provider.SqlLite;
+using Core.Provider;
+using Provider.SqlLite;
 
 namespace EvviNo.Hub.Storage.LiteDB.Upgrade
 {

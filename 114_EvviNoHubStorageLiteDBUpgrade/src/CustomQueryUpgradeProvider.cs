@@ -2,7 +2,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using VELVEREN.Win32.Utilities.GenericHelper;
 using Microsoft.Extensions.Logging;
-using EvviNo.Hub.Storage.LiteDB.Provider.SqlLite;
+using Provider.SqlLite;
 
 namespace EvviNo.Hub.Storage.LiteDB.Upgrade
 {

@@ -1,7 +1,7 @@
 using System.Linq;
 using System.Threading;
 using Microsoft.Extensions.Logging;
-using EvviNo.Hub.Storage.LiteDB.Provider.SqlLite;
+using Provider.SqlLite;
 
 namespace EvviNo.Hub.Storage.LiteDB.Upgrade
 {

@@ -2,9 +2,9 @@ using VELVEREN.Win32.Utilities.Extensions;
 using Microsoft.Extensions.Logging;
 using System;
 using System.Threading.Tasks;
-using EvviNo.Hub.Core.Model;
-using EvviNo.Hub.Core.Provider;
-using EvviNo.Hub.Provider.SqlLite;
+using Core.Model;
+using Core.Provider;
+using Provider.SqlLite;
 
 namespace EvviNo.Hub.Storage.LiteDB.Upgrade
 {

@@ -1,7 +1,7 @@
 using LanvaRen.UEM.TimeWindow.Repositories;
 using Microsoft.Extensions.Logging;
 using System.Threading.Tasks;
-using EvviNo.Hub.Provider.SqlLite;
+using Provider.SqlLite;
 
 namespace EvviNo.Hub.Storage.LiteDB.Upgrade
 {

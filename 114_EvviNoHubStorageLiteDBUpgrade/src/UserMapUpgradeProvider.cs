@@ -1,7 +1,7 @@
 using Microsoft.Extensions.Logging;
 using System.Threading.Tasks;
-using EvviNo.Hub.Core.Provider;
-using EvviNo.Hub.Provider.SqlLite;
+using Core.Provider;
+using Provider.SqlLite;
 
 namespace EvviNo.Hub.Storage.LiteDB.Upgrade
 {

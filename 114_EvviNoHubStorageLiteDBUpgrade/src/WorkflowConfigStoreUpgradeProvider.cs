@@ -3,8 +3,9 @@ using Microsoft.Extensions.Logging;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using EvviNo.Hub.Provider.LiteDB;
-using EvviNo.Hub.Provider.SqlLite;
+using Task = System.Threading.Tasks.Task;
+using Provider.LiteDB;
+using Provider.SqlLite;
 
 namespace EvviNo.Hub.Storage.LiteDB.Upgrade
 {

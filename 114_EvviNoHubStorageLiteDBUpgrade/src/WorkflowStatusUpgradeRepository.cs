@@ -5,18 +5,19 @@ using Newtonsoft.Json.Linq;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
+using Task = System.Threading.Tasks.Task;
 
 namespace EvviNo.Hub.Storage.LiteDB.Upgrade
 {
 	public class WorkflowStatusUpgradeRepository : IStorageUpgradeProvider
 	{
-		private readonly EvviNo.Hub.Provider.SqlLite.WorkflowStatusRepository sqlLiteWorkflowStatusRepository;
-		private readonly EvviNo.Hub.Provider.LiteDB.WorkflowStatusRepository workflowStatusRepository;
+		private readonly Provider.SqlLite.WorkflowStatusRepository sqlLiteWorkflowStatusRepository;
+		private readonly Provider.LiteDB.WorkflowStatusRepository workflowStatusRepository;
 		private readonly ILogger<WorkflowStatusUpgradeRepository> logger;
 
 		public WorkflowStatusUpgradeRepository(
-						EvviNo.Hub.Provider.SqlLite.WorkflowStatusRepository sqlLiteWorkflowStatusRepository,
-						EvviNo.Hub.Provider.LiteDB.WorkflowStatusRepository workflowStatusRepository,
+						Provider.SqlLite.WorkflowStatusRepository sqlLiteWorkflowStatusRepository,
+						Provider.LiteDB.WorkflowStatusRepository workflowStatusRepository,
 						ILogger<WorkflowStatusUpgradeRepository> logger)
 		{
 			this.sqlLiteWorkflowStatusRepository = sqlLiteWorkflowStatusRepository;

@@ -31,5 +31,9 @@ namespace LanvaRen.UEM.DesiredStateManagement.Entity.Overrides
         /// OVERRIDE_TYPE - A rule for tags.
         /// </summary>
         RULE = 4,
+        /// <summary>
+        /// Named by the LiteDB override store (the type it purges); numbered after the highest value.
+        /// </summary>
+        Uem = 5,
     }
 }

@@ -31,7 +31,7 @@ namespace Provider.LiteDB
                 var accessToken = accessTokens.FirstOrDefault();
                 if (accessToken == null)
                 {
-                    accessToken = new AccessToken { Token = token, LastModifiedOn = DateTime.UtcNow };
+                    accessToken = new Core.Model.AccessToken { Token = token, LastModifiedOn = DateTime.UtcNow };
                 }
                 else
                 {
@@ -43,7 +43,7 @@ namespace Provider.LiteDB
               }
         }
 
-        public async Task<AccessToken> GetTokenAsync()
+        public async Task<Core.Model.AccessToken> GetTokenAsync()
         { 
            using(var storageContext = dbContext.GetAsyncStorageContext())
            {

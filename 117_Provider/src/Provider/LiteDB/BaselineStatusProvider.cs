@@ -1,8 +1,9 @@
+using System.Linq;
+
 namespace Provider.LiteDB
 {
     using System;
     using System.Collections.Generic;
-    using System.Linq;
     using System.Threading.Tasks;
     using Core.Model;
     using Core.Provider;
@@ -73,7 +74,7 @@ namespace Provider.LiteDB
         public async Task<List<BaselineStatusModel>> GetNonRemovedBaselineStatusesAsync()
         {
             using var storageContext = this.dbContext.GetAsyncStorageContext();
-            var records = await storageContext.BaselineStatusRepository.GetManyAsync(e => e.Status != BaselineDeploymentStatus.Removed);
+            var records = await storageContext.BaselineStatusRepository.GetManyAsync(e => e.Status != Status.CONFIRMED_REMOVAL);
             return records.ToList();
         }
 

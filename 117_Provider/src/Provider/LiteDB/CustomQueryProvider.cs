@@ -4,7 +4,6 @@ using VELVEREN.Win32.Agent.Entity.Interrogator.CustomQuery;
 using Core.Model;
 using Core.Provider;
 using LiteDB;
-using Storage.Common;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,6 +12,7 @@ using System.Threading.Tasks;
 
 namespace Provider.LiteDB
 {
+    using Storage.Common;
     /// <summary>
     /// Provides functionality for managing Custom query.
     /// </summary>
@@ -423,7 +423,7 @@ namespace Provider.LiteDB
             using (var storageContext = this.dbContext.GetAsyncStorageContext())
             {
                 return (await storageContext.CustomQueryDetailRepository
-                        .GetManyAsync(p => p.SampleTrigger == CustomQueryTriggerType.DeviceEventChange
+                        .GetManyAsync(p => p.SampleTrigger == CustomQuerySampleTriggerType.EVENT
                                         && p.SubscribedEvents.Contains(customQueryEvent)
                                         && p.UserSid == userSid))
                         .DistinctBy(s => s.Name).ToList();
@@ -440,7 +440,7 @@ namespace Provider.LiteDB
             using (var storageContext = this.dbContext.GetAsyncStorageContext())
             {
                 return (await storageContext.CustomQueryDetailRepository
-                        .GetManyAsync(p => p.SampleTrigger == CustomQueryTriggerType.ScheduledBased
+                        .GetManyAsync(p => p.SampleTrigger == CustomQuerySampleTriggerType.SCHEDULE
                                         && p.UserSid == userSid))
                          .DistinctBy(s => s.Name).ToList();
             }

@@ -72,7 +72,7 @@ namespace Provider.LiteDB
                                              {
                                                  OverrideStatus.AcknowledgementReceived.ToString(),
                                                  OverrideStatus.TimedOut.ToString(),
-                                                 OverrideStatus.Failed.ToString()
+                                                 OverrideStatus.FAILED.ToString()
                                              };
 
             var userDeviceTenantResourceKeys = new HashSet<(Guid UserUuid, Guid DeviceUuid, Guid ResourceUuid)>(

@@ -6,8 +6,9 @@ using LanvaRen.UEM.WorkflowEngine;
 using LanvaRen.UEM.WorkflowEngine.Interfaces;
 using Core.Model;
 using Core.Provider;
-using Storage.Common;
 namespace Provider.LiteDB {
+	using WorkflowStatus = LanvaRen.UEM.WorkflowEngine.WorkflowStatus;
+	using WorkflowStepStatus = LanvaRen.UEM.WorkflowEngine.WorkflowStepStatus;
 	public class WorkflowProvider : IWorkflowProvider {
 		private readonly IDbContext dbContext;
 		private readonly IWorkflowStatusRepository workflowStatusRepository;

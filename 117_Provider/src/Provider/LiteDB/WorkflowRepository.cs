@@ -1,13 +1,14 @@
 using LanvaRen.UEM.WorkflowEngine;
 using LanvaRen.UEM.WorkflowEngine.Interfaces;
 using Core.Model;
-using Storage.Common;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
 
 namespace Provider.LiteDB
 {
+    using Storage.Common;
+    using Workflow = LanvaRen.UEM.WorkflowEngine.Workflow;
     /// <summary>
     /// Implements repository for Workflows, which hold the state of a workflow in the system
     /// </summary>

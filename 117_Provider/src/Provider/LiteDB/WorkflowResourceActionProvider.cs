@@ -1,5 +1,6 @@
 using Core.Model;
 using Core.Provider;
+using Microsoft.Extensions.Logging;
 using Storage.Contexts;
 using System;
 using System.Collections.Generic;

@@ -1,8 +1,9 @@
+using System.Linq;
+
 namespace Provider.LiteDB
 {
     using System;
     using System.Collections.Generic;
-    using System.Linq;
     using LanvaRen.UEM.WorkflowEngine.Models;
     using VELVEREN.Win32.Utilities.Extensions;
     using Core.Provider;

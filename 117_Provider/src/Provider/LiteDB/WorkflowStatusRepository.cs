@@ -8,12 +8,13 @@ using LanvaRen.UEM.WorkflowEngine.Entity;
 using LanvaRen.UEM.WorkflowEngine.Interfaces;
 using Core.Model;
 using Microsoft.Extensions.Logging;
-using Storage.Common;
 using Storage.Contexts;
 using EvviNo.Hub.Logging;
 
 namespace Provider.LiteDB
 {
+    using Storage.Common;
+    using WorkflowStepStatus = LanvaRen.UEM.WorkflowEngine.WorkflowStepStatus;
     /// <summary>
     ///     Workflow status repository implementation.
     /// </summary>

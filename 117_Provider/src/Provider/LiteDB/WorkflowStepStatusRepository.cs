@@ -8,12 +8,14 @@ using LanvaRen.UEM.WorkflowEngine.Repositories;
 using LanvaRen.UEM.WorkflowEngine.Enums;
 using LanvaRen.UEM.WorkflowEngine.Models;
 using Core.Model;
-using Storage.Common;
 using WorkflowStatusReportingModel = LanvaRen.UEM.WorkflowEngine.Models.WorkflowStatusReportingModel;
 using WorkflowStepStatusReportingModel = LanvaRen.UEM.WorkflowEngine.Models.WorkflowStepStatusReportingModel;
 
 namespace Provider.LiteDB
 {
+    using Storage.Common;
+    using WorkflowStatus = LanvaRen.UEM.WorkflowEngine.WorkflowStatus;
+    using WorkflowStepStatus = LanvaRen.UEM.WorkflowEngine.WorkflowStepStatus;
     public class WorkflowStepStatusRepository : IWorkflowStepStatusRepository
     {
         private readonly IDbContext dbContext;

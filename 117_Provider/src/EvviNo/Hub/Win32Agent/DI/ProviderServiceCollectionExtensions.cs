@@ -33,7 +33,7 @@ namespace EvviNo.Hub.Win32Agent.DI
         private static IServiceCollection AddDbBusiness(this IServiceCollection serviceCollection)
         {
             serviceCollection.TryAddSingleton<IScheduleSampleBusiness, SampleScheduleBusiness>();
-            serviceCollection.TryAddSingleton<IAgentSettingBusiness>(sp => sp.GetService<IAgentSettingsProvider>());
+            serviceCollection.TryAddSingleton<IAgentSettingBusiness>(sp => (IAgentSettingBusiness)sp.GetService<IAgentSettingsProvider>());
 
             serviceCollection.TryAddSingleton<IBitLockerProtectorBusiness, BitLockerProtectorBusiness>();
             serviceCollection.TryAddSingleton<IBitlockerRemovableDriveBusiness, BitlockerRemovableDriveBusiness>();

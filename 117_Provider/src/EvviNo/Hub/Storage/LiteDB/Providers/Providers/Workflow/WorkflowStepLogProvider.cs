@@ -1,8 +1,9 @@
+using System.Linq;
+
 namespace EvviNo.Hub.Storage.LiteDB.Providers.Providers.Workflow
 {
     using System;
     using System.Collections.Generic;
-    using System.Linq;
     using System.Threading.Tasks;
     using LanvaRen.UEM.WorkflowEngine;
     using LanvaRen.UEM.WorkflowEngine.Interfaces;
