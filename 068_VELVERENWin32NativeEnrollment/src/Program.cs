@@ -19,7 +19,6 @@ using EvviNo.Hub.Common;
 using EvviNo.Hub.Device.Management.WinMock.Extensions;
 using EvviNo.Hub.Logging;
 using EvviNo.Hub.Sdk.ClientPlatform.MicrosoftPluginResolver;
-using EvviNo.Hub.Win32Agent.ClientCommunication.SDKExecutor;
 using EvviNo.Hub.Win32Agent.DI;
 using EvviNo.Hub.Win32Agent.IntelCloudIntegration;
 using EvviNo.Hub.Win32Agent.IntelCloudIntegration.DI;
@@ -120,7 +119,7 @@ namespace VELVEREN.Win32.NativeEnrollment
                                 logger.LogError(ex, "Hub -Native Client enrollment failed.");
                                 // Any exception still prints a code, so the caller always gets one
                                 // line of output.
-                                Console.WriteLine(DmEnrollmentCode.Failure);
+                                Console.WriteLine(DmEnrollmentCode.CustomMDMServiceRegistrationError);
                             }
                         }
                     }

@@ -47,6 +47,13 @@ namespace EvviNo.Hub.Sdk.ClientPlatform.CommonUtilities
         }
 
         /// <summary>
+        /// The id of the process that made the id (ids are made only by GenerateNewId, in this process).
+        /// </summary>
+        public int Pid => CurrentProcessId;
+
+        private static readonly int CurrentProcessId = System.Diagnostics.Process.GetCurrentProcess().Id;
+
+        /// <summary>
         /// The id as 24 lowercase hex digits.
         /// </summary>
         public override string ToString()

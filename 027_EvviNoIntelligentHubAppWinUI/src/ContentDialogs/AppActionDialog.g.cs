@@ -19,13 +19,13 @@ namespace EvviNo.IntelligentHub.App.WinUI.ContentDialogs
         private void ContentDialog_PrimaryButtonClick(Microsoft.UI.Xaml.Controls.ContentDialog sender, Microsoft.UI.Xaml.Controls.ContentDialogButtonClickEventArgs args)
         {
             Hide();
-            TaskCompletion.TrySetResult(Modules.Infra.Contract.Enums.ContentMessageDialogResult.Confirm);
+            TaskCompletion.TrySetResult(Modules.Infra.Contract.Enums.ContentMessageDialogResult.Primary);
         }
 
         private void ContentDialog_CloseButtonClick(Microsoft.UI.Xaml.Controls.ContentDialog sender, Microsoft.UI.Xaml.Controls.ContentDialogButtonClickEventArgs args)
         {
             Hide();
-            TaskCompletion.TrySetResult(Modules.Infra.Contract.Enums.ContentMessageDialogResult.Cancel);
+            TaskCompletion.TrySetResult(Modules.Infra.Contract.Enums.ContentMessageDialogResult.Secondary);
         }
     }
 }

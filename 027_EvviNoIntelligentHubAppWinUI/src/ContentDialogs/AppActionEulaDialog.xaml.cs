@@ -41,12 +41,12 @@ public sealed partial class AppActionEulaDialog : ContentDialog
     private void ContentDialog_PrimaryButtonClick(ContentDialog sender, ContentDialogButtonClickEventArgs args)
     {
         this.Hide();
-        this.TaskCompletion.TrySetResult(ContentMessageDialogResult.Positive);
+        this.TaskCompletion.TrySetResult(ContentMessageDialogResult.Primary);
     }
 
     private void ContentDialog_CloseButtonClick(ContentDialog sender, ContentDialogButtonClickEventArgs args)
     {
         this.Hide();
-        this.TaskCompletion.TrySetResult(ContentMessageDialogResult.Negitive);
+        this.TaskCompletion.TrySetResult(ContentMessageDialogResult.Secondary);
     }
 }

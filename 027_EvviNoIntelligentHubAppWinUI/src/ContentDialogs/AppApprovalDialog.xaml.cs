@@ -55,12 +55,12 @@ public sealed partial class AppApprovalDialog : ContentDialog
         viewModel?.SendForApprovalCommand?.Execute(this);
         // Callers awaiting Task learn only that Send was pressed, not whether the request
         // succeeded.
-        TaskCompletion.TrySetResult(ContentMessageDialogResult.Positive);
+        TaskCompletion.TrySetResult(ContentMessageDialogResult.Primary);
     }
 
     private void ContentDialog_CloseButtonClick(ContentDialog sender, ContentDialogButtonClickEventArgs args)
     {
         Hide();
-        TaskCompletion.TrySetResult(ContentMessageDialogResult.Negitive);
+        TaskCompletion.TrySetResult(ContentMessageDialogResult.Secondary);
     }
 }

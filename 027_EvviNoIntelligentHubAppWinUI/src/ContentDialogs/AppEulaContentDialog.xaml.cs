@@ -36,7 +36,7 @@ public sealed partial class AppEulaContentDialog : ContentDialog
     private void ContentDialog_PrimaryButtonClick(ContentDialog sender, ContentDialogButtonClickEventArgs args)
     {
         Hide();
-        TaskCompletion.TrySetResult(ContentMessageDialogResult.Positive);
+        TaskCompletion.TrySetResult(ContentMessageDialogResult.Primary);
     }
 
     /// <summary>
@@ -45,6 +45,6 @@ public sealed partial class AppEulaContentDialog : ContentDialog
     private void ContentDialog_CloseButtonClick(ContentDialog sender, ContentDialogButtonClickEventArgs args)
     {
         Hide();
-        TaskCompletion.TrySetResult(ContentMessageDialogResult.Negitive);
+        TaskCompletion.TrySetResult(ContentMessageDialogResult.Secondary);
     }
 }

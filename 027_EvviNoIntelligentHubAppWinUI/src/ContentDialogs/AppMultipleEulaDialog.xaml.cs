@@ -34,7 +34,7 @@ public sealed partial class AppMultipleEulaDialog : ContentDialog
 	private void AppMultipleEulaDialog_Closed(ContentDialog sender, ContentDialogClosedEventArgs args)
     {
         // After an item click the task is already Positive, so this TrySetResult does nothing.
-        TaskCompletion.TrySetResult(ContentMessageDialogResult.Negitive);
+        TaskCompletion.TrySetResult(ContentMessageDialogResult.Secondary);
     }
 
     public Task<ContentMessageDialogResult> Task => TaskCompletion.Task;
@@ -58,7 +58,7 @@ public sealed partial class AppMultipleEulaDialog : ContentDialog
             SelectedEula = eula;
             // The result is set before Hide so that the Closed handler cannot turn it into
             // Negitive.
-            this.TaskCompletion.TrySetResult(ContentMessageDialogResult.Positive);
+            this.TaskCompletion.TrySetResult(ContentMessageDialogResult.Primary);
             this.Hide();
         }
     }
@@ -66,6 +66,6 @@ public sealed partial class AppMultipleEulaDialog : ContentDialog
     private void CloseButton_Click(object sender, RoutedEventArgs e)
     {
         this.Hide();
-        TaskCompletion.TrySetResult(ContentMessageDialogResult.Negitive);
+        TaskCompletion.TrySetResult(ContentMessageDialogResult.Secondary);
     }
 }

@@ -56,8 +56,8 @@ namespace EvviNo.IntelligentHub.App.WinUI.ContentDialogs
             catch (Exception)
             {
                 // If the browser runtime cannot start, the dialog cannot show its terms, so it is
-                // closed as Cancelled rather than left open with an empty page.
-                TaskCompletion.TrySetResult(ContentMessageDialogResult.Cancelled);
+                // closed with None rather than left open with an empty page.
+                TaskCompletion.TrySetResult(ContentMessageDialogResult.None);
                 Hide();
             }
         }
@@ -66,7 +66,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.ContentDialogs
         {
             if (args.Exception is not null)
             {
-                TaskCompletion.TrySetResult(ContentMessageDialogResult.Cancelled);
+                TaskCompletion.TrySetResult(ContentMessageDialogResult.None);
                 Hide();
                 return;
             }
@@ -93,13 +93,13 @@ namespace EvviNo.IntelligentHub.App.WinUI.ContentDialogs
         /// <summary>
         /// The Closing event also fires when the dialog is dismissed with Escape or closed by the
         /// system, so any close that no button handler already resolved completes the task as
-        /// Cancelled and the awaiting caller never hangs.
+        /// None and the awaiting caller never hangs.
         /// </summary>
         private void ContentDialog_Closing(ContentDialog sender, ContentDialogClosingEventArgs args)
         {
             if (!TaskCompletion.Task.IsCompleted)
             {
-                TaskCompletion.TrySetResult(ContentMessageDialogResult.Cancelled);
+                TaskCompletion.TrySetResult(ContentMessageDialogResult.None);
             }
         }
     }

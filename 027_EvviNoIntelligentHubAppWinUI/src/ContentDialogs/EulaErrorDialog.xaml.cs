@@ -33,7 +33,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.ContentDialogs
         private void CloseButton_Click(object sender, Microsoft.UI.Xaml.RoutedEventArgs e)
         {
             this.Hide();
-            TaskCompletion.TrySetResult(ContentMessageDialogResult.Close);
+            TaskCompletion.TrySetResult(ContentMessageDialogResult.None);
         }
     }
 }

@@ -65,13 +65,13 @@ namespace EvviNo.IntelligentHub.App.WinUI.ContentDialogs
             }
         }
         /// <summary>
-        /// The corner button reports Close, while the dialog's own close button reports Secondary,
+        /// The corner button reports None, while the dialog's own close button reports Secondary,
         /// so callers can tell the two apart.
         /// </summary>
         private void CloseButton_Click(object sender, Microsoft.UI.Xaml.RoutedEventArgs e)
         {
             this.Hide();
-            TaskCompletion.TrySetResult(ContentMessageDialogResult.Close);
+            TaskCompletion.TrySetResult(ContentMessageDialogResult.None);
         }
 
         private void ContentDialog_PrimaryButtonClick(ContentDialog sender, ContentDialogButtonClickEventArgs args)

@@ -4,7 +4,6 @@ using Microsoft.UI.Xaml.Media;
 using System;
 using System.Collections.Generic;
 using Windows.UI;
-using EvviNo.IntelligentHub.App.Logic.Contracts.Service;
 using EvviNo.IntelligentHub.App.Logic.Utils;
 
 namespace EvviNo.IntelligentHub.App.WinUI.Convertors

@@ -37,13 +37,13 @@ public sealed partial class MessageContentDialog : ContentDialog
 
     public void ContentDialog_PrimaryButtonClick(ContentDialog sender, ContentDialogButtonClickEventArgs args)
     {
-        this.TaskCompletion.TrySetResult(ContentMessageDialogResult.Ok);
+        this.TaskCompletion.TrySetResult(ContentMessageDialogResult.Primary);
         Hide();
     }
 
     public void ContentDialog_SecondaryButtonClick(ContentDialog sender, ContentDialogButtonClickEventArgs args)
     {
-        this.TaskCompletion.TrySetResult(ContentMessageDialogResult.Cancel);
+        this.TaskCompletion.TrySetResult(ContentMessageDialogResult.Secondary);
         Hide();
     }
 
@@ -88,7 +88,7 @@ public sealed partial class MessageContentDialog : ContentDialog
         {
             // Stop first so no further tick fires while the dialog is hiding.
             timer?.Stop();
-            this.TaskCompletion.TrySetResult(ContentMessageDialogResult.Ok);
+            this.TaskCompletion.TrySetResult(ContentMessageDialogResult.Primary);
             Hide();
         }
         else

@@ -50,24 +50,22 @@ namespace EvviNo.IntelligentHub.App.WinUI.Services
         public bool IsConnectedToInternet()
         {
             var networkInformation = CanAccessInternet();
-            return networkInformation == NetworkAccessStatus.Available;
+            return networkInformation == NetworkAccessStatus.InternetAccess;
         }
 
         /// <summary>
         /// Maps the connectivity level to NetworkAccessStatus by enum name, so it depends on the
-        /// two enums sharing member names. No profile counts as None, and a failure yields
-        /// Disabled.
+        /// two enums sharing member names. No profile counts as None, and so does a failure.
         /// </summary>
         private NetworkAccessStatus CanAccessInternet()
         {
-            var status = NetworkAccessStatus.Disabled;
+            var status = NetworkAccessStatus.None;
             try
             {
                 var connectionProfile = NetworkInformation.GetInternetConnectionProfile();
                 var networkAccessLevel = connectionProfile?.GetNetworkConnectivityLevel()
                                                           ?? NetworkConnectivityLevel.None;
-                // If the name has no match, TryParse leaves status at its default value, not
-                // Disabled.
+                // If the name has no match, TryParse leaves status at its default value, None.
                 Enum.TryParse(networkAccessLevel.ToString(), out status);
                 return status;
             }

@@ -33,10 +33,10 @@ namespace EvviNo.IntelligentHub.App.WinUI.Services
         private IResourceLoader ResourceLoader { get; }
 
         /// <summary>
-        /// Every branch sets both Title and Content. Codes with no branch, including Unknown, get
+        /// Every branch sets both Title and Content. Codes with no branch, including UnknownError, get
         /// the generic request-failed text.
         /// </summary>
-        public Task ShowError(AuthenticationRegistrationErrorCodes errorCode = AuthenticationRegistrationErrorCodes.Unknown)
+        public Task ShowError(AuthenticationRegistrationErrorCodes errorCode = AuthenticationRegistrationErrorCodes.UnknownError)
         {
             var contentMessage = new ContentMessageModel
             {
@@ -46,18 +46,18 @@ namespace EvviNo.IntelligentHub.App.WinUI.Services
             // and a completed Task is returned instead, so callers never see the exception.
             try
             {
-                if (errorCode == AuthenticationRegistrationErrorCodes.WrongUser)
+                if (errorCode == AuthenticationRegistrationErrorCodes.UserMismatch)
                 {
                     contentMessage.Title = ResourceLoader.GetString("LoginError/Text");
                     contentMessage.Content = ResourceLoader.GetString("WrongUser/Text") + "\n" + ResourceLoader.GetString("UserMismatchError/Text");
                 }
-                else if (errorCode == AuthenticationRegistrationErrorCodes.TokensCleared || errorCode == AuthenticationRegistrationErrorCodes.RefreshTokenExpired)
+                else if (errorCode == AuthenticationRegistrationErrorCodes.RefreshFailed)
                 {
                     contentMessage.Title = ResourceLoader.GetString("Failed/Text");
                     contentMessage.Content =
                         ResourceLoader.GetString("RefreshTokenExpiredTitle/Text") + "\n" + ResourceLoader.GetString("RefreshTokenExpired/Text");
                 }
-                else if (errorCode == AuthenticationRegistrationErrorCodes.BlockByAdmin)
+                else if (errorCode == AuthenticationRegistrationErrorCodes.BlacklistedDevice)
                 {
                     contentMessage.Title = ResourceLoader.GetString("BlacklistHeading/Text");
                     contentMessage.Content = ResourceLoader.GetString("BlacklistedDeviceContent/Text");
@@ -77,7 +77,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.Services
                     contentMessage.Title = ResourceLoader.GetString("RegistrationFailedTitle/Text");
                     contentMessage.Content = ResourceLoader.GetString("RegisteredUnderAnotherGroup/Text");
                 }
-                else if (errorCode == AuthenticationRegistrationErrorCodes.MismatchedMdmServers)
+                else if (errorCode == AuthenticationRegistrationErrorCodes.MisMatchedMdmServerUrls)
                 {
                     contentMessage.Title = ResourceLoader.GetString("RegistrationFailedTitle/Text");
                     contentMessage.Content = ResourceLoader.GetString("MismatchedMdmServers/Text");
@@ -87,17 +87,17 @@ namespace EvviNo.IntelligentHub.App.WinUI.Services
                     contentMessage.Title = ResourceLoader.GetString("RegistrationFailedTitle/Text");
                     contentMessage.Content = ResourceLoader.GetString("DeviceEnterpriseWipe/Text");
                 }
-                else if (errorCode == AuthenticationRegistrationErrorCodes.SAMLAuthenticationSessionExpire)
+                else if (errorCode == AuthenticationRegistrationErrorCodes.UserSessionExpired)
                 {
                     contentMessage.Title = ResourceLoader.GetString("UserSessionExpiredTitle/Text");
                     contentMessage.Content = ResourceLoader.GetString("UserSessionExpired/Text");
                 }
-                else if (errorCode == AuthenticationRegistrationErrorCodes.UEMConsoleLoginRequired)
+                else if (errorCode == AuthenticationRegistrationErrorCodes.UEMConsoleLoginFailed)
                 {
                     contentMessage.Title = ResourceLoader.GetString("UEMConsoleLoginFailedTitle/Text");
                     contentMessage.Content = ResourceLoader.GetString("UEMConsoleLoginFailedDesc/Text");
                 }
-                else if (errorCode == AuthenticationRegistrationErrorCodes.UserOrDeviceValidationForConsoleLoginFailed)
+                else if (errorCode == AuthenticationRegistrationErrorCodes.UEMConsoleLoginValidationFailed)
                 {
                     contentMessage.Title = ResourceLoader.GetString("UEMConsoleLoginValidationFailedTitle/Text");
                     contentMessage.Content = ResourceLoader.GetString("UEMConsoleLoginValidationFailedDesc/Text");

@@ -10,7 +10,6 @@ using Microsoft.Windows.ApplicationModel.DynamicDependency;
 using Microsoft.Windows.AppNotifications;
 using Windows.ApplicationModel.AppService;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Services;
-using EvviNo.IntelligentHub.App.WinUI.Helpers;
 using Microsoft.Toolkit.Mvvm.Messaging;
 using CommunityToolkit.WinUI.Notifications;
 using Microsoft.AppCenter.Crashes;
@@ -21,7 +20,6 @@ using EvviNo.IntelligentHub.Modules.Infra.Contract.Models;
 using EvviNo.IntelligentHub.Storage.Contract.Enums;
 using EvviNo.IntelligentHub.Storage.Contract.Models;
 using EvviNo.IntelligentHub.App.Logic.Apis;
-using EvviNo.IntelligentHub.App.WinUI.Constants;
 using Microsoft.UI.Xaml.Shapes;
 using Windows.Media.Playback;
 using Windows.Storage;
@@ -35,7 +33,6 @@ using Windows.Foundation;
 using System.Security.Cryptography.X509Certificates;
 using EvviNo.IntelligentHub.App.WinUI.ContentDialogs;
 using EvviNo.IntelligentHub.GDPR;
-using EvviNo.IntelligentHub.App.WinUI.PublicApis;
 using System.Security.Cryptography;
 using Microsoft.Windows.ApplicationModel.WindowsAppRuntime;
 
@@ -159,7 +156,7 @@ public class LauncherService : ILauncherService
         try
         {
             // An empty relative path resolves to the app's local folder itself.
-            var path = Path.Combine(ApplicationData.Current.LocalFolder.Path, relativeFolderPath);
+            var path = System.IO.Path.Combine(ApplicationData.Current.LocalFolder.Path, relativeFolderPath);
             var folder = await StorageFolder.GetFolderFromPathAsync(path);
             StorageFile file = await folder.GetFileAsync(filename);
             await Windows.System.Launcher.LaunchFileAsync(file);

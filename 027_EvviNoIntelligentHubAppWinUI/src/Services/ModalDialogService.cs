@@ -35,13 +35,13 @@ namespace EvviNo.IntelligentHub.App.WinUI.Services
             IUIDispatcher dispatcher,
             IDialogHelper dialogHelper)
         {
-            logger.ValidateObject(nameof(logger));
+            Validator.ValidateObject(logger, nameof(logger));
             Logger = logger;
 
-            dispatcher.ValidateObject(nameof(dispatcher));
+            Validator.ValidateObject(dispatcher, nameof(dispatcher));
             UIDispatcher = dispatcher;
 
-            dialogHelper.ValidateObject(nameof(dialogHelper));
+            Validator.ValidateObject(dialogHelper, nameof(dialogHelper));
             this.DialogHelper = dialogHelper;
         }
 

@@ -23,7 +23,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.Services
 
         public Navigator(Frame frame)
         {
-            frame.ValidateObject(nameof(frame));
+            Validator.ValidateObject(frame, nameof(frame));
             this.NavigatingFrame = frame;
         }
 

@@ -2,7 +2,6 @@ using Microsoft.Extensions.DependencyInjection;
 using EvviNo.IntelligentHub.App.Logic.Interfaces;
 using EvviNo.IntelligentHub.App.WinUI.Services;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Navigation;
-using EvviNo.IntelligentHub.App.Logic.AppCatalog.Services;
 using EvviNo.IntelligentHub.App.WinUI.Views.Native;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Services;
 using System;

@@ -5,7 +5,6 @@ using Microsoft.Extensions.Logging;
 using Windows.ApplicationModel;
 using Windows.Storage;
 using EvviNo.Hub.Sdk.Console;
-using EvviNo.Hub.Sdk.Console.ClientPlatform;
 using EvviNo.Hub.Sdk.Console.Settings;
 using EvviNo.IntelligentHub.App.Logic.DI;
 using EvviNo.IntelligentHub.App.Logic.Interfaces;
@@ -27,6 +26,7 @@ using EvviNo.IntelligentHub.Modules.Infra.Logic.Settings;
 using EvviNo.Hub.Sdk.Console.Security;
 using EvviNo.Hub.Sdk.Console.Apis;
 using EvviNo.Hub.Sdk.Diagnostics;
+using PackageInfo = EvviNo.Hub.Sdk.Diagnostics.Platforms.Standard20.PackageInfo;
 using EvviNo.Hub.Sdk.Settings;
 using EvviNo.Sdk.Security;
 using EvviNo.Sdk.Security.Storage;
@@ -57,7 +57,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.TypeRegistration
                 ///<summary>
                 /// Register <see cref="IApplicationSettings"/> as singleton
                 /// </summary>
-                serviceCollection.AddSingleton<IApplicationSettings>(p => new ApplicationSettings());
+                serviceCollection.AddSingleton<IApplicationSettings>(p => p.GetService<IAppSettings>());
                 
                 ///<summary>
                 /// Register <see cref="IConsoleSettings"/> as singleton
@@ -72,7 +72,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.TypeRegistration
                 ///<summary>
                 /// Register <see cref="IDeviceSettings"/> as singleton
                 /// </summary>
-                serviceCollection.AddSingleton<IDeviceSettings>(p => new DeviceSettings());
+                serviceCollection.AddSingleton<IDeviceSettings>(p => p.GetService<IAppSettings>());
 
                 ///<summary>
                 /// Register <see cref="IPackageInfo"/> as transient
@@ -198,9 +198,9 @@ namespace EvviNo.IntelligentHub.App.WinUI.TypeRegistration
                     var deviceUidService = p.GetService<IDeviceUidService>();
                     return new MigrationHandler(null, notificationSettings,
                         loggerFactory.CreateLogger<MigrationHandler>(), systemInfo, deviceUidService, new System.Version("1.0.0.0"));
-                }, replaceExisting: true);
+                }, overwriteExistingMapping: true);
                 // The key must be unique among the IMigrationHandler registrations;
-                // replaceExisting lets a later registration under the same key take its place.
+                // overwriteExistingMapping lets a later registration under the same key take its place.
                 serviceCollection.AddTransient<IMigrationHandler, PostEnrollmentOnboardingMigrationHandler>("PostEnrollmentOnboardingMigrationHandler",
                 p =>
                 {
@@ -208,7 +208,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.TypeRegistration
                     var notificationSettings = p.GetService<IAppSettings>();
                     return new PostEnrollmentOnboardingMigrationHandler(loggerFactory.CreateLogger<PostEnrollmentOnboardingMigrationHandler>(),
                          notificationSettings, new System.Version("21.4.0.0"));
-                }, replaceExisting: true);
+                }, overwriteExistingMapping: true);
                 // The provider is given the root IServiceProvider so it can look up the keyed
                 // migration handlers when it needs them, not here at registration time.
                 serviceCollection.AddSingleton<IMigrationHandlerProvider>(new Func<IServiceProvider, MigrationHandlerProvider>((provider) =>

@@ -9,7 +9,6 @@ using EvviNo.IntelligentHub.Storage.LiteDb.Wrapper;
 using Windows.Foundation;
 using Windows.Storage;
 using EvviNo.Sdk.Security.Cryptography;
-using StorageFolder = EvviNo.IntelligentHub.App.Logic.Models.StorageFolder;
 using EvviNo.Sdk.Security.Hash;
 using EvviNo.Sdk.Security.KeyDerivation;
 using EvviNo.Sdk.Security.KeyManagement;

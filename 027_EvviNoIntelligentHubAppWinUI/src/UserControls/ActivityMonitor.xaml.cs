@@ -1,6 +1,5 @@
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
-using Microsoft.Toolkit.Mvvm.DependencyInjection;
 using EvviNo.IntelligentHub.App.Logic.ViewModels.Catalog;
 using EvviNo.IntelligentHub.App.WinUI.Resolver;
 using EvviNo.IntelligentHub.App.Logic.Utils;

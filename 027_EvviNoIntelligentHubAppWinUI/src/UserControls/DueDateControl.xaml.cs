@@ -9,7 +9,7 @@ using Windows.Foundation;
 using Windows.Foundation.Collections;
 using Windows.System;
 using EvviNo.IntelligentHub.App.Logic;
-using Colors = global::Windows.UI.Colors;
+using Colors = global::Microsoft.UI.Colors;
 
 namespace EvviNo.IntelligentHub.App.WinUI.UserControls
 {

@@ -197,7 +197,7 @@ public class AppShellPageViewModel : ObservableObject, IDisposable
     {
         // Entitlement loading is requested without waiting, unlike post-enrollment onboarding,
         // which asks for a wait.
-        Messenger.Send(new LoadEntitlementsEvent(isWaitRequired: false));
+        Messenger.Send(new LoadEntitlementsEvent(false));
 
         // Every registered IBackgroundMonitorService is started; with none registered this loop
         // does nothing.
@@ -248,7 +248,7 @@ public class AppShellPageViewModel : ObservableObject, IDisposable
     {
         var installMonitorService = ServiceProvider.GetService<IAppInstallMonitorService>();
         // Entitlements are requested with waiting before the onboarding page is shown.
-        Messenger.Send(new LoadEntitlementsEvent(isWaitRequired: true));
+        Messenger.Send(new LoadEntitlementsEvent(true));
         var entitlementService = ServiceProvider.GetService<IEntitlementService>();
         var entitlementStatusService = ServiceProvider.GetService<IEntitlementStatusService>();
         ExperienceManager.Navigate(HubExperiences.PostEnrollmentOnboardingPage.Name);

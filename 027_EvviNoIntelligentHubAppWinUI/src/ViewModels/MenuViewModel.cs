@@ -129,8 +129,8 @@ namespace EvviNo.IntelligentHub.App.WinUI.ViewModels
         /// <inheritdoc cref="IMenuViewModel.NavigateToPageCommand"/>
         public RelayCommand<object> NavigateToPageCommand { get; set; }
 
-        /// <summary> Gets the string representation of the <see cref="ExperienceView.Accounts"/> experience. </summary>
-        public string AccountsPage => ExperienceView.Accounts.ToString();
+        /// <summary> Gets the string representation of the <see cref="ExperienceView.AccountsPage"/> experience. </summary>
+        public string AccountsPage => ExperienceView.AccountsPage.ToString();
 
         /// <summary> Gets the margin for lower build versions. </summary>
         public string MarginForLowerBuildVersions { get; }
@@ -262,36 +262,35 @@ namespace EvviNo.IntelligentHub.App.WinUI.ViewModels
             if (Enum.TryParse(experienceName, out ExperienceView experience))
             {
                 // Each tab family is normalized to whichever variant the current feature flag
-                // exposes, so callers can pass either name. For example, "Catalog" becomes
-                // NativeCatalog when NATIVE_APP_TABS_ENABLED is on. For notifications, the hybrid
-                // flag selects the non-native Notifications value.
+                // exposes, so callers can pass either name. For example, "GbAppCatalogPage" becomes
+                // AppCatalogPage when the native app tabs flag is on. For notifications, the hybrid
+                // flag selects the web GbNotificationsPage.
                 return experience switch
                 {
-                    ExperienceView.Catalog or ExperienceView.NativeCatalog => featureFlagHelper.GetFeatureFlag(FeatureConstants.NATIVE_APP_TABS_ENABLED, false) ? ExperienceView.NativeCatalog : ExperienceView.Catalog,
-                    ExperienceView.Announcement or ExperienceView.NativeAnnouncement => featureFlagHelper.GetFeatureFlag(FeatureConstants.NATIVE_APP_TABS_ENABLED, false) ? ExperienceView.NativeAnnouncement : ExperienceView.Announcement,
-                    ExperienceView.Notifications or ExperienceView.NativeNotifications => featureFlagHelper.GetFeatureFlag("HybridForYouTabEnabled", false) ? ExperienceView.Notifications : ExperienceView.NativeNotifications,
-                    ExperienceView.Support or ExperienceView.NativeSupport => featureFlagHelper.GetFeatureFlag(FeatureConstants.NATIVE_SUPPORT_TAB_ENABLED, false) ? ExperienceView.NativeSupport : ExperienceView.Support,
+                    ExperienceView.GbAppCatalogPage or ExperienceView.AppCatalogPage => featureFlagHelper.GetFeatureFlag(FeatureConstants.IsNativeAppTabsEnabled, false) ? ExperienceView.AppCatalogPage : ExperienceView.GbAppCatalogPage,
+                    ExperienceView.GbNotificationsPage or ExperienceView.NotificationsPage => featureFlagHelper.GetFeatureFlag(FeatureConstants.IsHybridForYouTabEnabled, false) ? ExperienceView.GbNotificationsPage : ExperienceView.NotificationsPage,
+                    ExperienceView.GbSupportPage or ExperienceView.SupportPage => featureFlagHelper.GetFeatureFlag(FeatureConstants.IsNativeSupportTabEnabled, false) ? ExperienceView.SupportPage : ExperienceView.GbSupportPage,
                     _ => experience,
                 };
             }
 
             // A name that does not parse as an ExperienceView, including null or empty, resolves
             // to the Accounts page.
-            return ExperienceView.Accounts;
+            return ExperienceView.AccountsPage;
         }
 
         private void SelectMenuBasedOnLaunchSource(LaunchSource launchSource)
         {
             switch (launchSource)
             {
-                case LaunchSource.Notification:
+                case LaunchSource.Toast:
                     // A notification launch opens the notifications page. GetExperienceView still
                     // maps this to the variant the hybrid flag allows.
-                    NavigateToPage(ExperienceView.NativeNotifications.ToString());
+                    NavigateToPage(ExperienceView.NotificationsPage.ToString());
                     return;
 
                 case LaunchSource.AboutUsDialog:
-                    NavigateToPage(ExperienceView.Accounts.ToString());
+                    NavigateToPage(ExperienceView.AccountsPage.ToString());
                     return;
 
                 default:
@@ -358,7 +357,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.ViewModels
             var appSettings = Provider.GetService<IAppSettings>();
             // The dialog opens only when the popup flag is on and the tenant has self-service
             // enabled. In every other case the Accounts page is opened instead.
-            if (featureFlagHelper.GetFeatureFlag(FeatureConstants.IS_ACCOUNT_POPUP_ENABLED, false) && appSettings.TenantCustomizationResponse.SelfServiceEnabled)
+            if (featureFlagHelper.GetFeatureFlag(FeatureConstants.IsAccountPopUpEnabled, false) && appSettings.TenantCustomizationResponse.SelfServiceEnabled)
             {
                 await UiDispatcher.SafeActionAsync(async () =>
                 {
@@ -369,7 +368,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.ViewModels
             }
             else
             {
-                ExperienceManager.Navigate(ExperienceView.Accounts.ToString());
+                ExperienceManager.Navigate(ExperienceView.AccountsPage.ToString());
             }
         }
 
@@ -398,14 +397,14 @@ namespace EvviNo.IntelligentHub.App.WinUI.ViewModels
 
             UiDispatcher.SafeAction(() =>
             {
-                var notificationMenu = MenusSource.FirstOrDefault(m => m.MenuName == MenuItems.Notifications);
+                var notificationMenu = MenusSource.FirstOrDefault(m => m.MenuName == MenuItems.GbNotifications);
                 if (notificationMenu is not null)
                 {
                     notificationMenu.BadgeCount = value;
                     notificationMenu.ShowBadge = value > 0;
                 }
 
-                var announmentMenu = MenusSource.FirstOrDefault(m => m.MenuName == MenuItems.Announcement);
+                var announmentMenu = MenusSource.FirstOrDefault(m => m.MenuName == MenuItems.Notifications);
                 if (announmentMenu is not null)
                 {
                     announmentMenu.BadgeCount = value;
@@ -428,7 +427,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.ViewModels
                     // Custom tab position maps to the extreme int values so that the
                     // OrderBy(Position) in UpdateMenu always places it first (Front) or last. Any
                     // other item that also used int.MinValue or int.MaxValue would tie with it.
-                    tabsMenuItem.Position = featureCustomizations.CustomTabPosition == CustomTabPosition.Front ? int.MinValue : int.MaxValue;
+                    tabsMenuItem.Position = featureCustomizations.CustomTabPosition == CustomTabPosition.LEFT ? int.MinValue : int.MaxValue;
 
                     if (!string.IsNullOrEmpty(featureCustomizations.CustomTabLabel))
                     {
@@ -440,16 +439,16 @@ namespace EvviNo.IntelligentHub.App.WinUI.ViewModels
 
         private void SetupCatalog()
         {
-            bool isNativeAppTabsEnabled = featureFlagHelper.GetFeatureFlag(FeatureConstants.NATIVE_APP_TABS_ENABLED, false);
+            bool isNativeAppTabsEnabled = featureFlagHelper.GetFeatureFlag(FeatureConstants.IsNativeAppTabsEnabled, false);
 
-            var catalogMenuItem = Menus.FirstOrDefault(m => m.MenuName == MenuItems.Catalog);
+            var catalogMenuItem = Menus.FirstOrDefault(m => m.MenuName == MenuItems.GbAppCatalog);
             if (catalogMenuItem is not null)
             {
                 // Exactly one catalog entry is visible, selected by NATIVE_APP_TABS_ENABLED.
                 catalogMenuItem.IsVisible = !isNativeAppTabsEnabled;
             }
 
-            var nativeCatalogMenuItem = Menus.FirstOrDefault(m => m.MenuName == MenuItems.NativeCatalog);
+            var nativeCatalogMenuItem = Menus.FirstOrDefault(m => m.MenuName == MenuItems.AppCatalog);
             if (nativeCatalogMenuItem is not null)
             {
                 nativeCatalogMenuItem.IsVisible = isNativeAppTabsEnabled;
@@ -457,9 +456,9 @@ namespace EvviNo.IntelligentHub.App.WinUI.ViewModels
         }
         private void SetupFavorite(FeatureCustomizationResponse featureCustomizations)
         {
-            var isNativeAppTabsEnabled = featureFlagHelper.GetFeatureFlag(FeatureConstants.NATIVE_APP_TABS_ENABLED, false);
+            var isNativeAppTabsEnabled = featureFlagHelper.GetFeatureFlag(FeatureConstants.IsNativeAppTabsEnabled, false);
 
-            var favoriteMenuItem = Menus.FirstOrDefault(m => m.MenuName == MenuItems.Shortcuts);
+            var favoriteMenuItem = Menus.FirstOrDefault(m => m.MenuName == MenuItems.GbFavorites);
             if (favoriteMenuItem is not null)
             {
                 // The favorites tab and its native variant are mutually exclusive on the
@@ -471,7 +470,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.ViewModels
             // menu.
             FeatureConstants.FavoriteEnabled = isFavoriteEnabled;
 
-            var nativeFavoriteMenuItem = Menus.FirstOrDefault(m => m.MenuName == MenuItems.NativeShortcuts);
+            var nativeFavoriteMenuItem = Menus.FirstOrDefault(m => m.MenuName == MenuItems.Favorites);
             if (nativeFavoriteMenuItem is not null)
             {
                 nativeFavoriteMenuItem.IsVisible = featureCustomizations.FavoritesEnabled && isNativeAppTabsEnabled;
@@ -490,7 +489,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.ViewModels
         {
             // Only one of the two For You entries is configured here, chosen by the hybrid flag.
             // The visibility of the other entry is not touched by this method.
-            var experience = featureFlagHelper.GetFeatureFlag("HybridForYouTabEnabled", false) ? MenuItems.Notifications : MenuItems.Announcement;
+            var experience = featureFlagHelper.GetFeatureFlag("HybridForYouTabEnabled", false) ? MenuItems.GbNotifications : MenuItems.Notifications;
             var announcementMenuItem = Menus.FirstOrDefault(m => m.MenuName == experience);
             SetupForYouMenuItem(announcementMenuItem, featureCustomizations);
 
@@ -518,9 +517,9 @@ namespace EvviNo.IntelligentHub.App.WinUI.ViewModels
 
         private void SetupSupport(FeatureCustomizationResponse featureCustomizations)
         {
-            bool isNativeSupportTabsEnabled = featureFlagHelper.GetFeatureFlag(FeatureConstants.NATIVE_SUPPORT_TAB_ENABLED, false);
+            bool isNativeSupportTabsEnabled = featureFlagHelper.GetFeatureFlag(FeatureConstants.IsNativeSupportTabEnabled, false);
 
-            var supportMenuItem = Menus.FirstOrDefault(m => m.MenuName == MenuItems.About);
+            var supportMenuItem = Menus.FirstOrDefault(m => m.MenuName == MenuItems.GbSupport);
 
             if (supportMenuItem is not null)
             {
@@ -534,7 +533,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.ViewModels
                 }
             }
 
-            var nativeSupportMenuItem = Menus.FirstOrDefault(m => m.MenuName == MenuItems.NativeSupport);
+            var nativeSupportMenuItem = Menus.FirstOrDefault(m => m.MenuName == MenuItems.Support);
 
             if (nativeSupportMenuItem is not null)
             {

@@ -23,7 +23,6 @@ using EvviNo.IntelligentHub.Modules.Infra.Contract.Enums;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Events;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Extensions;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Services;
-using EvviNo.IntelligentHub.Modules.Infra.Logic.Orchestrator;
 
 namespace EvviNo.IntelligentHub.App.WinUI.Views
 
@@ -52,7 +51,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.Views
             // Register for InfoBar notify event
             ViewModel.Messenger?.TryRegister<AppShellPageViewModel, InfoBarNotifyEvent>(  
                 ViewModel,  
-                (_, @event) => AddInfoBar(@event.Value.message, @event.Value.isError));  
+                (_, @event) => AddInfoBar(@event.Value.msg, @event.Value.shouldShow));  
     
             // Content is drawn into the title bar area and AppTitleBar becomes the drag region;
             // the caption buttons are then coloured to blend with the theme.

@@ -65,5 +65,8 @@ namespace EvviNo.Hub.Win32Agent.Common.Rest
         /// Signed as the device, the server's certificate checked less strictly (device logs).
         /// </summary>
         ModerateSsl,
+
+        // The DRANERIO client's poll (118); next free number, the code does not settle one.
+        PinnedSslAndCertificateAuthentication,
     }
 }

@@ -171,7 +171,7 @@ namespace VELVEREN.Win32.NativeEnrollment.Helper
             {
                 // The group must appear at exactly nextIndex, not just later, to count as a
                 // repeat.
-                var subStrIndex = password[nextIndex..].IndexOf(subStr);
+                var subStrIndex = password.Slice(nextIndex).IndexOf(subStr);
                 nextIndex += subStr.Length;
                 // Stops when the group is missing here or would run past the end.
                 if (subStrIndex != 0 || nextIndex > password.Length)

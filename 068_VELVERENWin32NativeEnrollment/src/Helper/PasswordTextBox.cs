@@ -35,7 +35,7 @@ namespace VELVEREN.Win32.NativeEnrollment.Helper
             // appears.
             if (m.Msg == ShowBalloonTip)
             {
-                m.Result = 0;
+                m.Result = System.IntPtr.Zero;
                 return;
             }
 

@@ -104,7 +104,7 @@ public class BitlockerToGoPage : BaseControl
                 {
                     IpcTypes = IpcTypes.BitlockerToGoStartupPinTransfer,
                     RequestObject = txtConfirmPin.Text
-                }, ipcWaitMillisecijond: 5000, isPipeClientConnectAsync: true);
+                }, 5000);
                 logger.LogDebug("CommandProcessor response : {response}", responseMessage?.Response);
                 // A null response is treated as a failed pipe connection; the page stays open so
                 // the user can retry.
@@ -153,7 +153,7 @@ public class BitlockerToGoPage : BaseControl
             {
                 IpcTypes = IpcTypes.BitlockerToGoStartupPinTransfer,
                 RequestObject = string.Empty
-            }, ipcWaitMillisecijond: 5000, isPipeClientConnectAsync: true);
+            }, 5000);
             logger.LogDebug("CommandProcessor response : {response}", responseMessage?.Response);
         }
         catch (Exception ex)

@@ -119,7 +119,7 @@ namespace VELVEREN.Win32.NativeEnrollment.Pages
 
                 // Encryption mode places its only page here. Other modes expect a page to be added
                 // through RefreshPageControl.
-                if (ExecutionType == ExecutionType.BitLockerToGo)
+                if (ExecutionType == ExecutionType.BitlockerToGo)
                 {
                     this.HandleBitLockerToGoEncryption();
                 }
@@ -203,7 +203,7 @@ namespace VELVEREN.Win32.NativeEnrollment.Pages
             {
                 string message;
                 string title;
-                if (ExecutionType == ExecutionType.BitLockerToGo)
+                if (ExecutionType == ExecutionType.BitlockerToGo)
                 {
                     message = this.globalizationResource.GetString("ExitEncryption");
                     title = this.globalizationResource.GetString("ExitConfirmationTitle");
@@ -398,7 +398,7 @@ namespace VELVEREN.Win32.NativeEnrollment.Pages
 
         private void MasterPage_Shown(object sender, EventArgs e)
         {
-            if (ExecutionType == ExecutionType.BitLockerToGo)
+            if (ExecutionType == ExecutionType.BitlockerToGo)
             {
                 this.Text = this.globalizationResource.GetString("ToastTitle");
                 this.SetBitlockerToGoEncryptionSettings();

@@ -24,5 +24,10 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Contract.Constants
             { "image/gif", ".gif" },
             { "image/bmp", ".bmp" },
         };
+
+        /// <summary>
+        /// Windows Explorer, which the Hub app hands files and folders to open.
+        /// </summary>
+        public static readonly string ExplorerExePath = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Windows), "explorer.exe");
     }
 }

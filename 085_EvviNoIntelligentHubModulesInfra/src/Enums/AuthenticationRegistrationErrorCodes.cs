@@ -99,5 +99,26 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Contract.Enums
         /// No token could be had with the activation code the user was given.
         /// </summary>
         InvalidActivationCode,
+
+        /// <summary>
+        /// The device was enterprise wiped. This member and the three below are named by the Hub
+        /// app's callers; no number is settled by the code (next free ones).
+        /// </summary>
+        DeviceEnterpriseWipe = 19,
+
+        /// <summary>
+        /// The user was logged out in the web views.
+        /// </summary>
+        UserLoggedOutOnGB = 20,
+
+        /// <summary>
+        /// The identity server's login redirected to its catalog instead of the Hub.
+        /// </summary>
+        VidmServerLoginRedirectToCatalog = 21,
+
+        /// <summary>
+        /// The identity server answered the login with an error.
+        /// </summary>
+        OverallFailure = 22,
     }
 }

@@ -18,6 +18,11 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Contract.Enums
         /// <summary>
         /// EvviNo was launched from Google Drive.
         /// </summary>
-        Google = 2
+        Google = 2,
+
+        /// <summary>
+        /// EvviNo was opened from the about dialog (no number settled by the code: next free one).
+        /// </summary>
+        AboutUsDialog = 3
     }
 }

@@ -69,5 +69,10 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Contract.Enums
         /// Represents the account menu item.
         /// </summary>
         Account,
+
+        /// <summary>
+        /// Represents the tenant's custom tab (no number settled by the code: next free one).
+        /// </summary>
+        Tabs = 13,
     }
 }

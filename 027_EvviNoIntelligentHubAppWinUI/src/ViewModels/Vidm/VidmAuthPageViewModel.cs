@@ -7,11 +7,7 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Toolkit.Mvvm.Input;
 using Microsoft.Toolkit.Mvvm.Messaging;
 using EvviNo.Hub.HubApi.Enrollment;
-using EvviNo.Hub.Sdk.Contracts.Navigation;
-using EvviNo.IntelligentHub.App.Logic.Enrollment.HubClientPlatform;
 using EvviNo.IntelligentHub.App.Logic.ViewModels.Enrollment;
-using EvviNo.IntelligentHub.App.WinUI.Contract;
-using EvviNo.IntelligentHub.App.WinUI.LoginManagement;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Enums;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Extensions;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.FeatureFlag;
@@ -20,7 +16,6 @@ using EvviNo.IntelligentHub.Modules.Infra.Contract.Navigation;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Resources;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Services;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Settings;
-using EvviNo.Hub.Sdk.Contracts.QueryString;
 using Ws1Events = EvviNo.IntelligentHub.Modules.Infra.Contract.Events;
 
 namespace EvviNo.IntelligentHub.App.WinUI.ViewModels.Vidm

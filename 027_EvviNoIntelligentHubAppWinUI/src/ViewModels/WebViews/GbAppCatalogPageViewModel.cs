@@ -68,7 +68,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.ViewModels.WebViews
 
         public void ErrorPageUserControl_RefreshPageClick(object? sender, EventArgs e)
         {
-            _ = NavigateWithCookieAsync(force: false, loadBaseUrl: true);
+            _ = NavigateWithCookieAsync(force: false, reload: true);
         }
         public override void HandleNavigatedTo(Hub.Sdk.Navigation.NavigatedToEventArgs e)
         {
@@ -124,13 +124,13 @@ namespace EvviNo.IntelligentHub.App.WinUI.ViewModels.WebViews
             if (!string.IsNullOrEmpty(AppDetailsId))
             {
                 return GbWebViewBaseHelper.WsEndpoints.GetAppDetailUrl(
-                                                     udid: AppSettings.Udid,
-                                                     deviceType: "WINRT",
+                                                     deviceId: AppSettings.Udid,
+                                                     deviceFamilyType: "WINRT",
                                                      appId: AppDetailsId);
             }
             return GbWebViewBaseHelper.WsEndpoints.GetUiUrl(
-                                                      udid: AppSettings.Udid,
-                                                      deviceType: "WINRT");
+                                                      deviceId: AppSettings.Udid,
+                                                      deviceFamilyType: "WINRT");
         }
 
         private void HandleLaunchInstallMonitor(object obj, ShowAppInstallEvent showAppInstallEvent)

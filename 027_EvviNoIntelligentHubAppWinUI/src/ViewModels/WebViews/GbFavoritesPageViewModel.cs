@@ -32,7 +32,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.ViewModels.WebViews
 
         public void ErrorPageUserControl_RefreshPageClick(object? sender, EventArgs e)
         {
-            _ = NavigateWithCookieAsync(force: false, loadBaseUrl: true);
+            _ = NavigateWithCookieAsync(force: false, reload: true);
         }
         public override void HandleNavigatedTo(Hub.Sdk.Navigation.NavigatedToEventArgs e)
         {
@@ -73,13 +73,13 @@ namespace EvviNo.IntelligentHub.App.WinUI.ViewModels.WebViews
             if (!string.IsNullOrEmpty(AppDetailsId))
             {
                 return GbWebViewBaseHelper.WsEndpoints.GetAppDetailUrl(
-                                                     udid: AppSettings.Udid,
-                                                     deviceType: "WINRT",
+                                                     deviceId: AppSettings.Udid,
+                                                     deviceFamilyType: "WINRT",
                                                      appId: AppDetailsId);
             }
             return GbWebViewBaseHelper.WsEndpoints.GetFavoritesUrl(
-                                                      udid: AppSettings.Udid,
-                                                      deviceType: "WINRT");
+                                                      deviceId: AppSettings.Udid,
+                                                      deviceFamilyType: "WINRT");
         }
     }
 }

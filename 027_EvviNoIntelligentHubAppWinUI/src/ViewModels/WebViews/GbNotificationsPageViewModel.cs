@@ -29,7 +29,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.ViewModels.WebViews
         }
         public void ErrorPageUserControl_RefreshPageClick(object? sender, EventArgs e)
         {
-            _ = NavigateWithCookieAsync(force: false, loadBaseUrl: true);
+            _ = NavigateWithCookieAsync(force: false, reload: true);
         }
         public override string? GetLaunchUrl()
         {
@@ -38,10 +38,10 @@ namespace EvviNo.IntelligentHub.App.WinUI.ViewModels.WebViews
             if (reload || string.IsNullOrEmpty(notificationsUrl))
             {
                 notificationsUrl = AppSettings.TenantCustomizationResponse.ForYouFlagEnabled
-                    ? GbWebViewBaseHelper.WsEndpoints.GetForYouUrl(udid: AppSettings.Udid,
-                                                      deviceType: "WINRT")
-                    : GbWebViewBaseHelper.WsEndpoints.GetNotificationsUrl(udid: AppSettings.Udid,
-                                                      deviceType: "WINRT");
+                    ? GbWebViewBaseHelper.WsEndpoints.GetForYouUrl(deviceId: AppSettings.Udid,
+                                                      deviceFamilyType: "WINRT")
+                    : GbWebViewBaseHelper.WsEndpoints.GetNotificationsUrl(deviceId: AppSettings.Udid,
+                                                      deviceFamilyType: "WINRT");
 
             }
             return notificationsUrl;

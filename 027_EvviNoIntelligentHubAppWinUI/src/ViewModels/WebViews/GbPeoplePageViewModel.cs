@@ -29,14 +29,14 @@ namespace EvviNo.IntelligentHub.App.WinUI.ViewModels.WebViews
         public override string? GetLaunchUrl()
         {
             return GbWebViewBaseHelper.WsEndpoints.GetPeopleUrl(
-                                                    udid: AppSettings.Udid,
-                                                    deviceType: "WINRT");
+                                                    deviceId: AppSettings.Udid,
+                                                    deviceFamilyType: "WINRT");
         }
         public void ErrorPageUserControl_RefreshPageClick(object? sender, EventArgs e)
         {
             // The task is not awaited, so the click returns at once and the outcome of the
             // navigation is not observed here.
-            NavigateWithCookieAsync(force: false, loadBaseUrl: true);
+            NavigateWithCookieAsync(force: false, reload: true);
         }
     }
 }

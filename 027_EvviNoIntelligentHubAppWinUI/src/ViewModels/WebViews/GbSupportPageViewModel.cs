@@ -57,13 +57,13 @@ namespace EvviNo.IntelligentHub.App.WinUI.ViewModels.WebViews
         public override string? GetLaunchUrl()
         {
             return GbWebViewBaseHelper.WsEndpoints.GetSupportUrl(
-                                                 udid: AppSettings.Udid,
-                                                 deviceType: "WINRT");
+                                                 deviceId: AppSettings.Udid,
+                                                 deviceFamilyType: "WINRT");
         }
         public void ErrorPageUserControl_RefreshPageClick(object? sender, EventArgs e)
         {
             // Reloads the base address without forcing; the task is not awaited.
-            NavigateWithCookieAsync(force: false, loadBaseUrl: true);
+            NavigateWithCookieAsync(force: false, reload: true);
         }
     }
 }

@@ -377,7 +377,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.ViewModels.WebViews
             }
 
             // Sent even when clearing the cache failed, so sign-out always goes ahead.
-            Messenger.Send(new TokenRefreshFailedEvent(ShowErrorForFailed: true));
+            Messenger.Send(new TokenRefreshFailedEvent(value: true));
         }
 
         protected virtual async Task HandleRegisteredUserConflictAsync()
@@ -444,14 +444,14 @@ namespace EvviNo.IntelligentHub.App.WinUI.ViewModels.WebViews
                         // After the last retry the user is shown the token refresh failure, and
                         // the counter goes back to zero so a later load starts over with five
                         // retries.
-                        Messenger.Send(new TokenRefreshFailedEvent(ShowErrorForFailed: true));
+                        Messenger.Send(new TokenRefreshFailedEvent(value: true));
                         retryCount = 0;
                     }
                 }
             }
             else
             {
-                Messenger.Send(new TokenRefreshFailedEvent(ShowErrorForFailed: true));
+                Messenger.Send(new TokenRefreshFailedEvent(value: true));
             }
         }
 
@@ -488,7 +488,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.ViewModels.WebViews
         {
             // Only regaining connectivity triggers anything; a lost connection is left to the
             // normal navigation error path.
-            if (networkStatusChangedEvent.Value == NetworkAccessStatus.Connected)
+            if (networkStatusChangedEvent.Value == NetworkAccessStatus.InternetAccess)
             {
                 await UIDispatcher.SafeActionAsync(async () =>
                 {
@@ -506,7 +506,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.ViewModels.WebViews
                 {
 
                     //If token is expired, send an message saying its failed.
-                    Messenger.Send(new TokenRefreshFailedEvent(ShowErrorForFailed: false));
+                    Messenger.Send(new TokenRefreshFailedEvent(value: false));
                     // Returning true here stops the retry loop in NavigateWithCookieAsync even
                     // though nothing was loaded.
                     return true;
@@ -671,7 +671,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.ViewModels.WebViews
             }
         }
 
-        private async Task ShowErrorAsync(AuthenticationRegistrationErrorCodes errorCode = AuthenticationRegistrationErrorCodes.ControlStator)
+        private async Task ShowErrorAsync(AuthenticationRegistrationErrorCodes errorCode = AuthenticationRegistrationErrorCodes.UnknownError)
         {
             await GbWebViewBaseHelper.ShowError(errorCode);
         }

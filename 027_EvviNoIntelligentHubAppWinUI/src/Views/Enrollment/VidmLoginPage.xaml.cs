@@ -18,7 +18,6 @@ namespace EvviNo.IntelligentHub.App.WinUI.Views.Enrollment
     using EvviNo.IntelligentHub.App.WinUI.Extensions;
     using Microsoft.UI.Xaml.Navigation;
     using EvviNo.Hub.Sdk.Navigation;
-    using EvviNo.IntelligentHub.Modules.Infra.Logic.Utility;
     using EvviNo.IntelligentHub.App.Logic.Extensions;
 
     /// <summary>

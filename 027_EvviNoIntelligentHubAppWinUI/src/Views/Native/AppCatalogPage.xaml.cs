@@ -7,11 +7,10 @@ using Windows.Foundation;
 using EvviNo.IntelligentHub.App.Logic.Events;
 using EvviNo.IntelligentHub.App.Logic.Models;
 using EvviNo.IntelligentHub.App.Logic.Models.Catalog;
-using EvviNo.IntelligentHub.App.Logic.Utility;
 using EvviNo.IntelligentHub.App.Logic.ViewModels.Native;
 using EvviNo.IntelligentHub.App.WinUI.Resolver;
 using EvviNo.IntelligentHub.App.WinUI.UserControls;
-using EvviNo.IntelligentHub.Modules.Infra.Contract.DataContract.HubLandingV4;
+using static EvviNo.IntelligentHub.Modules.Infra.Contract.DataContract.HubLandingV4;
 
 
 namespace EvviNo.IntelligentHub.App.WinUI.Views.Native

@@ -14,7 +14,7 @@ using Windows.Foundation.Collections;
 using System.Linq;
 using EvviNo.IntelligentHub.App.Logic.ViewModels.Native;
 using EvviNo.IntelligentHub.App.WinUI.Resolver;
-using EvviNo.IntelligentHub.Modules.Infra.Contract.DataContract.HubLandingV4;
+using static EvviNo.IntelligentHub.Modules.Infra.Contract.DataContract.HubLandingV4;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Enums;
 using EvviNo.IntelligentHub.App.WinUI.UserControls;
 using System.Threading.Tasks;
@@ -141,7 +141,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.Views.Native
             while (AppCatalogContentConstainer.ScrollableHeight == 0 && newItemCount != lastItemCount)
             {
                 // Not awaited, so Items.Count read below may not yet include this call's results.
-                ViewModel.LoadCategoryAppsAsync(appendToBottom: true);
+                ViewModel.LoadCategoryAppsAsync(false);
                 newItemCount = lastItemCount;
                 lastItemCount = this.CategorySectionGridView.Items.Count;
             }
@@ -180,7 +180,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.Views.Native
             // 600 of 1000 gives 0.6; any ratio of 1 or more also triggers.
             if (scrollOffset >= 0.6 && 1 > scrollOffset || scrollOffset >= 1)
             {
-                ViewModel.LoadCategoryAppsAsync(appendToBottom: false);
+                ViewModel.LoadCategoryAppsAsync(false);
             }
         }
 

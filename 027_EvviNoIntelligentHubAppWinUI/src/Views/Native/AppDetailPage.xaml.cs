@@ -15,7 +15,7 @@ using EvviNo.Hub.Sdk.Navigation;
 using EvviNo.IntelligentHub.App.Logic.ViewModels.Native;
 using EvviNo.IntelligentHub.App.WinUI.Resolver;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.DataContract;
-using EvviNo.IntelligentHub.Modules.Infra.Contract.DataContract.HubLandingV4;
+using static EvviNo.IntelligentHub.Modules.Infra.Contract.DataContract.HubLandingV4;
 
 namespace EvviNo.IntelligentHub.App.WinUI.Views.Native;
 

@@ -5,10 +5,8 @@ using Microsoft.UI.Xaml.Navigation;
 using Microsoft.UI.Xaml.Media.Animation;
 using EvviNo.IntelligentHub.App.Logic.ViewModels.Native;
 using System.Threading.Tasks;
-using EvviNo.Hub.Sdk.Console.Logging.Model;
 using EvviNo.Hub.Sdk.Navigation;
 using EvviNo.IntelligentHub.App.WinUI.Resolver;
-using static EvviNo.Hub.Sdk.Console.WindowsLogger;
 
 namespace EvviNo.IntelligentHub.App.WinUI.Views.Native
 {

@@ -80,7 +80,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.Views.Native
                 int currentCount = 1;
                 while (AppCatalogContentContainer.ScrollableHeight == 0 && currentCount != previousCount)
                 {
-                    this.ViewModel.LoadCategoryAppsAsync(shouldAutoLoadItems: true);
+                    this.ViewModel.LoadCategoryAppsAsync(false);
                     currentCount = previousCount;
                     previousCount = gridview?.Items?.Count ?? 0;
                 }
@@ -113,7 +113,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.Views.Native
 
             if ((offsetPercentage >= 0.6 && offsetPercentage < 1) || offsetPercentage >= 1)
             {
-                this.ViewModel.LoadCategoryAppsAsync();
+                this.ViewModel.LoadCategoryAppsAsync(false);
             }
         }
 

@@ -420,11 +420,11 @@ namespace EvviNo.Hub.Common
         /// "C:\", so this becomes "C:\Program Files\...". Both paths are worked out once, when the
         /// type is first used.
         /// </summary>
-        public static readonly string DeployCommandFilePath = Path.Combine(Path.GetPathRoot(Environment.SystemDirectory),
+        public static readonly string DeployCommandFilePath = Path.Combine(Path.GetPathRoot(Environment.SystemDirectory + Path.DirectorySeparatorChar),
             "Program Files\\EvteTo\\SfdAgent\\EvteTo.Hub.SfdAgent.DeployCmd.exe");
 
         public static readonly string NewDeployCommandFilePath = Path.Combine(
-            Path.GetPathRoot(Environment.SystemDirectory),
+            Path.GetPathRoot(Environment.SystemDirectory + Path.DirectorySeparatorChar),
             "Program Files\\EvviNo\\SfdAgent\\EvviNo.Hub.SfdAgent.DeployCmd.exe");
 
         public const string DellDeploymentAgentRegistryKey = @"SOFTWARE\Dell\Deployment Agent\";

@@ -13,7 +13,6 @@ using EvviNo.Hub.Win32Agent.Common;
 using EvviNo.Hub.Win32Agent.Common.Rest;
 using Core.Business;
 using VELVEREN.Win32.Unified.Handlers;
-using VELVEREN.Win32.Agent.Messaging.Notication;
 using Newtonsoft.Json;
 using VELVEREN.Win32.Agent.Entity.Ipc;
 using System.IO;
