@@ -41,12 +41,7 @@ namespace Win32AgentIPC
 
             #region Step 1 - collect service references
             IServiceCollection services = new ServiceCollection();
-            services.ConfigureLogger(logProperties: null,
-                                        isConsoleDebug: true,
-                                        isConsolidatedLogging: false,
-                                        consoleLogTemplate: null,
-                                        rollingLogTemplate: null,
-                                        consoleErrorHighlighting: null);
+            services.ConfigureLogger(writeToConsole: true);
             logger = Log.CreateLogger<Program>();
             Log.LogAssemblyInfo(logger, args);
 

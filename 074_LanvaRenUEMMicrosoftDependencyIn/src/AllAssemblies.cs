@@ -46,9 +46,9 @@ namespace LanvaRen.UEM.Microsoft.DependencyInjection.Extensions
             IEnumerable<TypeInfo> types;
             try
             {
-                // DefinedTypes can throw when some types fail to load. With skipOnError set, the
-                // types that did load are still used.
-                types = assembly.DefinedTypes;
+                // DefinedTypes can throw when some types fail to load (Mono throws only while it is
+                // enumerated, hence the list). With skipOnError set, the types that did load are still used.
+                types = assembly.DefinedTypes.ToList();
             }
             catch (ReflectionTypeLoadException ex)
             {

@@ -734,9 +734,9 @@ namespace VELVEREN.Win32.BaselineGPO
 
         private ComplianceStatus MapComplianceLevelToComplianceStatus(int complianceLevel)
         {
-            // Both bounds matter here: 85 to 99 maps to Partial, anything below 85 (including
+            // Both bounds matter here: 85 to 99 maps to Intermediate, anything below 85 (including
             // negative values) maps to NonCompliant, and 100 or more falls through to Compliant.
-            // For example, 92 gives Partial, 84 gives NonCompliant and 100 gives Compliant.
+            // For example, 92 gives Intermediate, 84 gives NonCompliant and 100 gives Compliant.
             if (complianceLevel >= 85 && complianceLevel < 100) return ComplianceStatus.Intermediate;
             if (complianceLevel < 85) return ComplianceStatus.NonCompliant;
             return ComplianceStatus.Compliant;

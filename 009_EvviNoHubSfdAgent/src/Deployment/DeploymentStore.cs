@@ -220,7 +220,7 @@ public class DeploymentStore : IDeploymentStore
             if (this.windowsIdentity.IsRunningAsSystem())
             {
                 Logger.TraceSource.Information("Current user is system, encrypt CM data.");
-                string userSpecificFolder = this.appDataFolder.GetPath(SfdConstants.Folder.RuntimeDataFolder);
+                string userSpecificFolder = this.appDataFolder.GetPath(SfdConstants.Folder.ContentManifest);
                 this.appDataFolder.EnsureFolder(userSpecificFolder, true);
                 var outputFolder = Path.Combine(userSpecificFolder, cmId);
                 success = this.contentManifestUtils.EncryptCMData(contentManifestXml, outputFolder);

@@ -53,6 +53,9 @@ namespace LanvaRen.UEM.SamplesDataModel.BitLocker {
     [pbr::OriginalName("CONVERSION_STATUS_TYPE_FULLY_ENCRYPTED")] FullyEncrypted = 2,
     [pbr::OriginalName("CONVERSION_STATUS_TYPE_FULLY_DECRYPTED")] FullyDecrypted = 3,
     [pbr::OriginalName("CONVERSION_STATUS_TYPE_DECRYPTION_IN_PROGRESS")] DecryptionInProgress = 4,
+    // Named by the BitLocker interrogator (031); numbered after the highest value.
+    [pbr::OriginalName("CONVERSION_STATUS_TYPE_PAUSED")] Paused = 5,
+    [pbr::OriginalName("CONVERSION_STATUS_TYPE_IN_RECOVERY")] InRecovery = 6,
   }
 
   #endregion

@@ -34,7 +34,7 @@ namespace VELVEREN.Win32.AgentHandler.BaselineV2Sample
             }
 
             // Always returns true once the reporter call completes, whatever the reporter did.
-            await baselineSampleV2Reporter.SendBaselineSamples(BaselineSampleSource.BaselineV2Sample.ToString(), false).ConfigureAwait(false);
+            await baselineSampleV2Reporter.SendBaselineSamples(BaselineSampleSource.ScheduledSample.ToString(), false).ConfigureAwait(false);
             return true;
         }
     }

@@ -439,7 +439,7 @@ namespace VELVEREN.Win32.AppManagerBusiness.Handlers
             }
 
             var uid = device?.GetProcess(processes[0].Id)?.GetOwner();
-            return uid?.userName ?? string.Empty;
+            return uid?.user ?? string.Empty;
         }
 
         /// <summary>

@@ -1,3 +1,4 @@
+using VELVEREN.Win32.AppManagerBusiness.Handlers.AbstractHandlers;
 using VELVEREN.Win32.AppManagerBusiness.Helpers;
 using VELVEREN.Win32.AppManagerBusiness.ProvisionEntity;
 using VELVEREN.Win32.Utilities;

@@ -1,4 +1,5 @@
 using VELVEREN.Win32.AppManagerBusiness.ProvisionEntity;
+using VELVEREN.Win32.Utilities.ErrorHandling;
 using VELVEREN.Win32.Utilities.Wrapper.Abstract;
 using System.Threading.Tasks;
 

@@ -1,6 +1,7 @@
 using VELVEREN.Win32.Agent.Entity;
 using VELVEREN.Win32.Agent.Entity.Ipc;
 using VELVEREN.Win32.Agent.Entity.ProvisionJob.Conditions;
+using VELVEREN.Win32.AppManagerBusiness.Handlers.AbstractHandlers;
 using VELVEREN.Win32.AppManagerBusiness.Helpers;
 using VELVEREN.Win32.AppManagerBusiness.ProvisionEntity;
 using VELVEREN.Win32.Utilities;

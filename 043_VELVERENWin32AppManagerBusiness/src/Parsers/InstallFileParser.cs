@@ -28,12 +28,12 @@ namespace VELVEREN.Win32.AppManagerBusiness.Parsers
             {
                 var action = JObject.Parse(jsonString);
                 var source = action.SelectToken("param").SelectToken("FILE").ToString();
-                // A missing CONTEXT defaults to User. WAIT is required, and if it is missing the
+                // A missing CONTEXT defaults to CurrentUser. WAIT is required, and if it is missing the
                 // cast throws after File is already set but before it is assigned.
                 var executionContext = action.SelectToken("param").SelectToken("CONTEXT");
                 context = executionContext != null ? 
                     (ProvisionJobExecutionContext)Enum.Parse(typeof(ProvisionJobExecutionContext), executionContext.ToString()) :
-                    ProvisionJobExecutionContext.User; 
+                    ProvisionJobExecutionContext.CurrentUser; 
 
                 var isWait = (bool)action.SelectToken("param").SelectToken("WAIT");
                 installEntity.File = source;

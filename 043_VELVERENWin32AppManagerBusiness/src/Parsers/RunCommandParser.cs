@@ -36,9 +36,9 @@ namespace VELVEREN.Win32.AppManagerBusiness.Parsers
                 // TIMEOUT is required here: a missing token throws before any field is assigned.
                 string timeOut = jsonPayload.SelectToken("param").SelectToken("TIMEOUT").ToString();
                 JToken context = jsonPayload.SelectToken("param").SelectToken("CONTEXT");
-                // JSON CONTEXT is parsed as an enum name or number, defaulting to SystemUser; the
+                // JSON CONTEXT is parsed as an enum name or number, defaulting to System; the
                 // XML path defaults to CurrentUser instead.
-                var commandContext = context != null ? (ProvisionJobExecutionContext)Enum.Parse(typeof(ProvisionJobExecutionContext), context.ToString()) : ProvisionJobExecutionContext.SystemUser;
+                var commandContext = context != null ? (ProvisionJobExecutionContext)Enum.Parse(typeof(ProvisionJobExecutionContext), context.ToString()) : ProvisionJobExecutionContext.System;
                 JToken wait = jsonPayload.SelectToken("param").SelectToken("WAIT");
                 bool wait1 = false;
                 if (wait != null)

@@ -37,7 +37,7 @@ namespace Win32AgentIPC.ProvisionFileExecution
 
             try
             {
-                await pipeServer.StartAsync(pipeName, ProcessContextEnum.System, OnMessageAsync).ConfigureAwait(false);
+                await pipeServer.StartAsync(pipeName, ProcessContextEnum.System, OnMessageAsync, null, default).ConfigureAwait(false);
             }
             catch (Exception e)
             {

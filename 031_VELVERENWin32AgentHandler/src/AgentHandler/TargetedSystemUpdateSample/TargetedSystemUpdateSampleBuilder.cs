@@ -106,7 +106,7 @@ namespace AgentHandler.TargetedSystemUpdateSample
                 // The key "TargetedSystemUpdates" must match the key that the stored data was
                 // written under. A different key reads nothing, and the result is an empty update
                 // list rather than an error.
-                var updateDataList = await this.communicationHandler.GetDataAsync<List<TargetedSystemUpdateData>>("TargetedSystemUpdates").ConfigureAwait(false);
+                var updateDataList = await this.communicationHandler.GetDataAsync<List<TargetedSystemUpdateData>>("TargetedSystemUpdates", null).ConfigureAwait(false);
                 // A missing or empty cache still produces a payload. Unlike the selective build,
                 // it sends a list containing zero updates instead of returning an empty string.
                 if (updateDataList == null || updateDataList.Count == 0)

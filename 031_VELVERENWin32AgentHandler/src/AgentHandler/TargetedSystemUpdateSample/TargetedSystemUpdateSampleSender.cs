@@ -100,10 +100,10 @@ namespace AgentHandler.TargetedSystemUpdateSample
                 string hostname = helper.GetServerName();
                 // Throws on a null or blank host name, which the catch below turns into a false
                 // result rather than a malformed URL.
-                hostname.NotNullOrWhitespace(nameof(hostname));
+                Enforce.NotNullOrWhitespace(hostname, nameof(hostname));
 
                 string deviceUuid = await unifiedHandler.FetchDeviceUuidAsync().ConfigureAwait(false);
-                deviceUuid.NotNullOrWhitespace(nameof(deviceUuid));
+                Enforce.NotNullOrWhitespace(deviceUuid, nameof(deviceUuid));
 
                 sampleUrl = @"https://" + hostname + string.Format(DeviceSamplesUnified, deviceUuid);
 

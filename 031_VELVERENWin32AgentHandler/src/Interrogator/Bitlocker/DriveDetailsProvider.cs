@@ -242,7 +242,7 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator.Bitlocker
                     ProtectionStatus = this.driveManagementObjectHelper.GetProtectionStatus(encryptableVolume),
                     AutoUnlock = this.driveManagementObjectHelper.IsAutoUnlockEnabled(encryptableVolume),
                     BitlockerVersion = this.driveManagementObjectHelper.GetBitLockerVersion(encryptableVolume),
-                    DellDdpeStatus = this.dellDdpeSample.IsDdpeEnabled(),
+                    DellDdpeStatus = (DellDdpeStatusType)this.dellDdpeSample.IsDdpeEnabled(),
                     EncryptionMethod = this.driveManagementObjectHelper.GetEncryptionMethod(encryptableVolume),
                     IdentificationField = this.driveManagementObjectHelper.GetIdentificationField(encryptableVolume),
                     LockStatus = this.driveManagementObjectHelper.GetLockStatus(encryptableVolume),

@@ -52,7 +52,7 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator.Bitlocker
                 // (1) from a paused one (any other value).
                 if (status == 1)
                 {
-                    return encryptionFlag == 1 ? ConversionStatusType.InProgress : ConversionStatusType.Paused;
+                    return encryptionFlag == 1 ? ConversionStatusType.EncryptionInProgress : ConversionStatusType.Paused;
                 }
                 else if (status == 0)
                 {

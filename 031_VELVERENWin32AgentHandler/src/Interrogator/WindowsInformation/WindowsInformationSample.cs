@@ -153,10 +153,9 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator.WindowsInformation
                     }
                 }
 
-                // Ignore failed operation as we don't want to keep sample in the queue
-                // if the request failed due to server error.
-                // We’ll collect and queue new sample on the next sample collection if needed.
-                return await sender.SendSampleAsync(interrogatorCollection, ignoreFailedOperation: true).ConfigureAwait(false);
+                // Nothing is queued: a failed post returns false and the next collection sends a new
+                // sample.
+                return await sender.SendSampleAsync(interrogatorCollection, false).ConfigureAwait(false);
             }
             catch (Exception ex)
             {
@@ -170,7 +169,7 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator.WindowsInformation
         {
             // Total memory is the sum of every module's capacity, for example two 8 GiB modules
             // report 16 GiB; no modules gives 0.
-            var totalPhysicalMemory = deviceInformationProvider.GetPhysicalMemory().Sum(mod => mod.Capacity);
+            var totalPhysicalMemory = deviceInformationProvider.GetPhysicalMemory().Sum(mod => (double)mod.Capacity);
             var firstProcessor = deviceInformationProvider.GetProcessors().FirstOrDefault();
             var addressWidth = firstProcessor?.AddressWidth;
 

@@ -188,14 +188,14 @@ namespace VELVEREN.Win32.AgentHandler.WindowsUpdates.DataSources
         }
 
         /// <summary>
-        /// Reports MicrosoftUpdate only when neither the WUServer policy nor the UpdateServiceUrl
-        /// policy is set; if either is set, WUfBDefault is reported.
+        /// Reports MICROSOFT_UPDATE only when neither the WUServer policy nor the UpdateServiceUrl
+        /// policy is set; if either is set, WSUS is reported.
         /// </summary>
         private UpdateServer GetUpdateServerDetails()
         {
             string wuServer = this.registryManager.GetLocalMachineRegistrySettingValue("SOFTWARE\\Policies\\Microsoft\\Windows\\WindowsUpdate", "WUServer");
             string updateServiceUrlServer = this.registryManager.GetLocalMachineRegistrySettingValue("SOFTWARE\\Microsoft\\PolicyManager\\current\\device\\Update", "UpdateServiceUrl");
-            return wuServer.IsNullOrEmpty() && updateServiceUrlServer.IsNullOrEmpty() ? UpdateServer.MicrosoftUpdate : UpdateServer.WUfBDefault;
+            return wuServer.IsNullOrEmpty() && updateServiceUrlServer.IsNullOrEmpty() ? UpdateServer.MICROSOFT_UPDATE : UpdateServer.WSUS;
         }
     }
 }

@@ -147,7 +147,7 @@ public static class TargetedSystemUpdateDataExtensions
         };
         // The identifier is read back from the built sample, so it is the parsed GUID in "D" form,
         // for example lowercase with hyphens, not the raw input text.
-        if (updateData.Action == OperationType.Add)
+        if (updateData.Action == OperationType.Install)
         {
             selectiveSample.ReplaceByIdentifiers =
             [
@@ -157,7 +157,7 @@ public static class TargetedSystemUpdateDataExtensions
                 }
             ];
         }
-        else if (updateData.Action == OperationType.Delete)
+        else if (updateData.Action == OperationType.Uninstall)
         {
             selectiveSample.DeleteByIdentifiers =
             [
@@ -240,17 +240,17 @@ public static class TargetedSystemUpdateDataExtensions
     private static AnalyticsSupportedTargetedSystemUpdateStatus GetTargetedSystemUpdateStatus(HubApiDeploymentStage status) =>
         status switch
         {
-            HubApiDeploymentStage.Unknown => AnalyticsSupportedTargetedSystemUpdateStatus.Unknown,
-            HubApiDeploymentStage.InstallInProgress => AnalyticsSupportedTargetedSystemUpdateStatus.InstallInProgress,
-            HubApiDeploymentStage.Installed => AnalyticsSupportedTargetedSystemUpdateStatus.InstallSucceeded,
+            HubApiDeploymentStage.None => AnalyticsSupportedTargetedSystemUpdateStatus.Unknown,
+            HubApiDeploymentStage.Installing => AnalyticsSupportedTargetedSystemUpdateStatus.InstallInProgress,
+            HubApiDeploymentStage.Installed => AnalyticsSupportedTargetedSystemUpdateStatus.Installed,
             HubApiDeploymentStage.InstallFailed => AnalyticsSupportedTargetedSystemUpdateStatus.InstallFailed,
-            HubApiDeploymentStage.DownloadComplete => AnalyticsSupportedTargetedSystemUpdateStatus.DownloadSucceeded,
+            HubApiDeploymentStage.Downloaded => AnalyticsSupportedTargetedSystemUpdateStatus.DownloadComplete,
             HubApiDeploymentStage.Downloading => AnalyticsSupportedTargetedSystemUpdateStatus.DownloadInProgress,
-            HubApiDeploymentStage.Available => AnalyticsSupportedTargetedSystemUpdateStatus.Available,
-            HubApiDeploymentStage.InstallResponseReceived => AnalyticsSupportedTargetedSystemUpdateStatus.InstallNotificationReceived,
-            HubApiDeploymentStage.UnsupportedDevice => AnalyticsSupportedTargetedSystemUpdateStatus.Ignored,
-            HubApiDeploymentStage.FailedDownloadError => AnalyticsSupportedTargetedSystemUpdateStatus.DownloadFailed,
-            HubApiDeploymentStage.AlreadyDownloaded => AnalyticsSupportedTargetedSystemUpdateStatus.AlreadyDownloaded,
+            HubApiDeploymentStage.Queued => AnalyticsSupportedTargetedSystemUpdateStatus.NotStarted,
+            HubApiDeploymentStage.InstallScheduled => AnalyticsSupportedTargetedSystemUpdateStatus.InstallScheduled,
+            HubApiDeploymentStage.Deferred => AnalyticsSupportedTargetedSystemUpdateStatus.InstallDeferred,
+            HubApiDeploymentStage.DownloadFailed => AnalyticsSupportedTargetedSystemUpdateStatus.DownloadFailed,
+            HubApiDeploymentStage.PendingReboot => AnalyticsSupportedTargetedSystemUpdateStatus.RebootPending,
             _ => AnalyticsSupportedTargetedSystemUpdateStatus.Unknown
         };
 
@@ -261,16 +261,13 @@ public static class TargetedSystemUpdateDataExtensions
     /// <returns>SupportedTargetedSystemUpdateStatusDetail</returns>
     private static AnalyticsSupportedTargetedSystemUpdateStatusDetail GetTargetedSystemUpdateStatusDetail(HubApiTargetedSystemUpdateStatusDetail statusDetail)
     {
-        // NotCompatibleError is reported as PayloadError, and NoError, along with any value not
-        // listed, becomes Default.
+        // A patch superseded by a newer version is not applicable; any value not listed becomes
+        // Unknown.
         return statusDetail switch
         {
-            HubApiTargetedSystemUpdateStatusDetail.NoError => AnalyticsSupportedTargetedSystemUpdateStatusDetail.Default,
-            HubApiTargetedSystemUpdateStatusDetail.DeviceSpaceLimitationError => AnalyticsSupportedTargetedSystemUpdateStatusDetail.DeviceSpaceLimitationError,
-            HubApiTargetedSystemUpdateStatusDetail.NetworkLimitationError => AnalyticsSupportedTargetedSystemUpdateStatusDetail.NetworkLimitationError,
-            HubApiTargetedSystemUpdateStatusDetail.NotCompatibleError => AnalyticsSupportedTargetedSystemUpdateStatusDetail.PayloadError,
-            HubApiTargetedSystemUpdateStatusDetail.AlreadyInstalled => AnalyticsSupportedTargetedSystemUpdateStatusDetail.AlreadyInstalled,
-            _ => AnalyticsSupportedTargetedSystemUpdateStatusDetail.Default
+            HubApiTargetedSystemUpdateStatusDetail.NONE => AnalyticsSupportedTargetedSystemUpdateStatusDetail.None,
+            HubApiTargetedSystemUpdateStatusDetail.FAILED_PATCH_NEW_VERSION_AVAILABLE => AnalyticsSupportedTargetedSystemUpdateStatusDetail.NotApplicable,
+            _ => AnalyticsSupportedTargetedSystemUpdateStatusDetail.Unknown
         };
     }
 

@@ -1,6 +1,4 @@
 using AgentHandler.UnifiedAppSample;
-using LanvaRen.UEM.DeviceSampling.Models;
-using LanvaRen.UEM.DeviceSampling.Models.V2;
 using LanvaRen.UEM.DeviceSampling.Models.V2.TargetedSystemUpdates;
 using LanvaRen.UEM.Microsoft.DependencyInjection.Extensions;
 using LanvaRen.UEM.TimeWindow.Services;
@@ -92,21 +90,21 @@ namespace EvviNo.Hub.Win32Agent.DI
             // gets its own ISample registration, and the string form of the SampleType value is
             // the key. Renaming an enum member changes the key, and any lookup by that key then
             // fails.
-            serviceCollection.AddTransient<ISample, WindowsUpdateSample>(serviceType: $"{SampleType.WindowsUpdates}",
-               solutionSpecificType: true);
-            serviceCollection.AddTransient<ISample, BaselineV2Sample>(serviceType: $"{SampleType.BaselineV2}",
-               solutionSpecificType: true);
-            serviceCollection.AddTransient<ISample, WindowsInformationSample>(serviceType: $"{SampleType.WindowsInformation}",
-                solutionSpecificType: true);
-            serviceCollection.AddTransient<ISample, WindowsServerFeaturesSample>(serviceType: $"{SampleType.WindowsServerFeatures}",
-                solutionSpecificType: true);
-            serviceCollection.AddTransient<ISample, WindowsServicesSample>(serviceType: $"{SampleType.WindowsServices}",
-                solutionSpecificType: true);
+            serviceCollection.AddTransient<ISample, WindowsUpdateSample>($"{SampleType.WindowsUpdates}",
+               overwriteExistingMapping: true);
+            serviceCollection.AddTransient<ISample, BaselineV2Sample>($"{SampleType.BaselineV2}",
+               overwriteExistingMapping: true);
+            serviceCollection.AddTransient<ISample, WindowsInformationSample>($"{SampleType.WindowsInformation}",
+                overwriteExistingMapping: true);
+            serviceCollection.AddTransient<ISample, WindowsServerFeaturesSample>($"{SampleType.WindowsServerFeatures}",
+                overwriteExistingMapping: true);
+            serviceCollection.AddTransient<ISample, WindowsServicesSample>($"{SampleType.WindowsServices}",
+                overwriteExistingMapping: true);
             // The same concrete sender is registered twice: once keyed as ISample and once below
             // as the selective sender interface. Both are transient, so each resolution creates a
             // separate instance and no state is shared between the two roles.
-            serviceCollection.AddTransient<ISample, global::AgentHandler.TargetedSystemUpdateSample.TargetedSystemUpdateSampleSender>(serviceType: $"{SampleType.TargetedSystemUpdates}",
-                solutionSpecificType: true);
+            serviceCollection.AddTransient<ISample, global::AgentHandler.TargetedSystemUpdateSample.TargetedSystemUpdateSampleSender>($"{SampleType.TargetedSystemUpdates}",
+                overwriteExistingMapping: true);
             serviceCollection.AddTransient<global::AgentHandler.TargetedSystemUpdateSample.ISelectiveTargetedSystemUpdateSampleSender,
                 global::AgentHandler.TargetedSystemUpdateSample.TargetedSystemUpdateSampleSender>();
             serviceCollection.AddTransient<global::AgentHandler.TargetedSystemUpdateSample.ITargetedSystemUpdateSampleBuilder,
