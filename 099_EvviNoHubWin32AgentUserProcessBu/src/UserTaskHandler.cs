@@ -17,6 +17,7 @@ using System;
 using System.Diagnostics;
 using System.Threading;
 using System.Threading.Tasks;
+using EvviNo.Hub.Common;
 using EvviNo.Hub.Sdk.ClientPlatform.Api;
 using EvviNo.Hub.Sdk.ClientPlatform.Client;
 using EvviNo.Hub.Win32Agent.Common;
@@ -104,7 +105,7 @@ namespace EvviNo.Hub.Win32Agent.UserProcess.Business
             // Requests the hub sends under the name JalsaTroProcessor take the same path as
             // pipe messages, through the IPC helper and MessageHandlerAsync.
             await client
-                .RegisterRequestHandlerAsync(this, nameof(JalsaTroProcessor), HandleHubIpcRequestAsync)
+                .RegisterRequestHandlerAsync(this, CommonConstants.IpcServerName, HandleHubIpcRequestAsync)
                 .ConfigureAwait(false);
 
             // Subscribes to the int value BadgeCount in the HubConfigurations cache, so each
@@ -127,7 +128,7 @@ namespace EvviNo.Hub.Win32Agent.UserProcess.Business
             this.cancellation = cancellation;
             logger.LogInformation($"Starting User Ipc server.");
             var userPipeServer = pipeServerFactory.GetPipeServer();
-            await userPipeServer.StartAsync(nameof(JalsaTroProcessor), ProcessContextEnum.User, MessageHandlerAsync, null, this.cancellation.Token).ConfigureAwait(false);
+            await userPipeServer.StartAsync(CommonConstants.IpcServerName, ProcessContextEnum.User, MessageHandlerAsync, null, this.cancellation.Token).ConfigureAwait(false);
         }
 
         /// <summary>

@@ -16,6 +16,8 @@ namespace Windows.Foundation
         Error = 3,
     }
 
+    public delegate void TypedEventHandler<TSender, TResult>(TSender sender, TResult args);
+
     public delegate void AsyncOperationCompletedHandler<TResult>(IAsyncOperation<TResult> asyncInfo, AsyncStatus asyncStatus);
 
     public delegate void AsyncOperationWithProgressCompletedHandler<TResult, TProgress>(IAsyncOperationWithProgress<TResult, TProgress> asyncInfo, AsyncStatus asyncStatus);
@@ -97,6 +99,10 @@ namespace Windows.Foundation.Collections
     }
 
     public sealed class PropertySet : Dictionary<string, object>, IPropertySet
+    {
+    }
+
+    public sealed class ValueSet : Dictionary<string, object>, IPropertySet
     {
     }
 }

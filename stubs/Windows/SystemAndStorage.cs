@@ -99,6 +99,45 @@ namespace Windows.UI.Notifications
         public DateTimeOffset? ExpirationTime { get; set; }
 
         public bool SuppressPopup { get; set; }
+
+        public NotificationData Data { get; set; }
+
+        public event TypedEventHandler<ToastNotification, object> Activated;
+
+        public event TypedEventHandler<ToastNotification, ToastDismissedEventArgs> Dismissed;
+
+        public event TypedEventHandler<ToastNotification, ToastFailedEventArgs> Failed;
+    }
+
+    public sealed class NotificationData
+    {
+        public IDictionary<string, string> Values { get; } = new Dictionary<string, string>();
+    }
+
+    public enum NotificationSetting
+    {
+        Enabled = 0,
+        DisabledForApplication = 1,
+        DisabledForUser = 2,
+        DisabledByGroupPolicy = 3,
+        DisabledByManifest = 4,
+    }
+
+    public sealed class ToastActivatedEventArgs
+    {
+        public string Arguments { get; set; }
+
+        public Windows.Foundation.Collections.ValueSet UserInput { get; } = new Windows.Foundation.Collections.ValueSet();
+    }
+
+    public sealed class ToastDismissedEventArgs
+    {
+        public ToastDismissalReason Reason { get; set; }
+    }
+
+    public sealed class ToastFailedEventArgs
+    {
+        public Exception ErrorCode { get; set; }
     }
 
     public sealed class ToastNotifier
@@ -107,7 +146,58 @@ namespace Windows.UI.Notifications
 
         internal ToastNotifier(string applicationId) => this.applicationId = applicationId;
 
-        public void Show(ToastNotification notification) => Trace.WriteLine($"Toast from {applicationId}: {notification.Content.GetXml()}");
+        public NotificationSetting Setting => NotificationSetting.Enabled;
+
+        public void Show(ToastNotification notification)
+        {
+            Trace.WriteLine($"Toast from {applicationId}: {notification.Content.GetXml()}");
+            ToastNotificationManager.History.Add(applicationId, notification);
+        }
+    }
+
+    public enum ToastDismissalReason
+    {
+        UserCanceled = 0,
+        ApplicationHidden = 1,
+        TimedOut = 2,
+    }
+
+    /// <summary>The toasts shown in this process, per application, until they are cleared.</summary>
+    public sealed class ToastNotificationHistory
+    {
+        private readonly List<KeyValuePair<string, ToastNotification>> shown = new List<KeyValuePair<string, ToastNotification>>();
+
+        internal void Add(string applicationId, ToastNotification notification)
+        {
+            lock (shown)
+            {
+                shown.Add(new KeyValuePair<string, ToastNotification>(applicationId, notification));
+            }
+        }
+
+        public IReadOnlyList<ToastNotification> GetHistory(string applicationId)
+        {
+            lock (shown)
+            {
+                return shown.Where(t => t.Key == applicationId).Select(t => t.Value).ToList();
+            }
+        }
+
+        public void RemoveGroup(string group, string applicationId)
+        {
+            lock (shown)
+            {
+                shown.RemoveAll(t => t.Key == applicationId && t.Value.Group == group);
+            }
+        }
+
+        public void Clear(string applicationId)
+        {
+            lock (shown)
+            {
+                shown.RemoveAll(t => t.Key == applicationId);
+            }
+        }
     }
 
     public static class ToastNotificationManager
@@ -128,6 +218,8 @@ namespace Windows.UI.Notifications
         }
 
         public static ToastNotifier CreateToastNotifier(string applicationId) => new ToastNotifier(applicationId);
+
+        public static ToastNotificationHistory History { get; } = new ToastNotificationHistory();
     }
 }
 

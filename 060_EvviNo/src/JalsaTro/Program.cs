@@ -51,7 +51,7 @@ namespace JalsaTro
         var serviceCollection = new ServiceCollection();
         RegisterServices(serviceCollection, new PluginResolver(Assembly.GetAssembly(typeof(Program))));
 
-        using (var serviceProvider = serviceCollection.BuildServiceProvider())
+        await using (var serviceProvider = serviceCollection.BuildServiceProvider())
         {
           helper = serviceProvider.GetRequiredService<IHelper>();
 
@@ -69,8 +69,8 @@ namespace JalsaTro
           logger = serviceProvider.GetRequiredService<ILogger<Program>>();
 
           Application.ApplicationExit += OnApplicationExit;
-          using (var handleCommunication = serviceProvider.GetRequiredService<IHandleCommunication>())
-          using (var userTaskHandler = serviceProvider.GetRequiredService<IUserTaskHandler>())
+          var handleCommunication = serviceProvider.GetRequiredService<IHandleCommunication>();
+          var userTaskHandler = serviceProvider.GetRequiredService<IUserTaskHandler>();
           {
             await Task.Run(async () =>
             {
@@ -122,8 +122,8 @@ namespace JalsaTro
       serviceCollection.TryAddTransient<NotifyEventManager>();
       serviceCollection.TryAddTransient<INotifyEventManager, NotifyEventManager>();
       serviceCollection.TryAddSingleton<IToastNotificationHandler, ToastNotificationHandler>();
-      serviceCollection.AddTransient<IIpcHandlerAsync, LogCollectionHandler>(nameof(IpcTypes.GenerateLogs), isSafeTogglePercentage: true);
-      serviceCollection.AddTransient<IIpcHandlerAsync, PushLogNotificationHandler>(nameof(IpcTypes.PushLogNotification), isSafeTogglePercentage: true);
+      serviceCollection.AddTransient<IIpcHandlerAsync, LogCollectionHandler>(nameof(IpcTypes.GenerateLogs), overwriteExistingMapping: true);
+      serviceCollection.AddTransient<IIpcHandlerAsync, PushLogNotificationHandler>(nameof(IpcTypes.PushLogNotification), overwriteExistingMapping: true);
 
       serviceCollection.TryAddSingleton<IProcessCancellationProvider>(CancellationWrapper);
       serviceCollection.TryAddTransient<IOnboardingDetailProvider, OnboardingDetailProvider>();

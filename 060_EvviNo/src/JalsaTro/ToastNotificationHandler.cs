@@ -128,7 +128,7 @@ namespace JalsaTro
                 }
 
                 notifier.Show(toastNotification);
-                return ResultErrorCode.None;
+                return ResultErrorCode.Success;
             }
             catch (Exception ex)
             {

@@ -14,6 +14,7 @@ namespace EvviNo.Hub.Win32Agent.UserProcess.Business.Handlers
     using EvviNo.Hub.Win32Agent.Common;
     using EvviNo.Hub.Win32Agent.Common.Util;
     using EvviNo.Hub.Win32Agent.UserProcess.Business.Utilities;
+    using FuncResult = EvviNo.Hub.Win32Agent.Common.FuncResult;
 
     public class CreateToastHandler : IIpcHandler, ICreateToastHandler
     {
@@ -281,23 +282,23 @@ namespace EvviNo.Hub.Win32Agent.UserProcess.Business.Handlers
                     break;
                 case AppDeferralToastResponses.Remind15Min:
                     responseEntity.InstallScheduleUtc = DateTime.UtcNow.AddMinutes(15);
-                    responseEntity.Response = AppDeferralNotificationResponseType.Postpone;
+                    responseEntity.Response = AppDeferralNotificationResponseType.Defer;
                     break;
                 case AppDeferralToastResponses.Remind1Hr:
                     responseEntity.InstallScheduleUtc = DateTime.UtcNow.AddHours(1);
-                    responseEntity.Response = AppDeferralNotificationResponseType.Postpone;
+                    responseEntity.Response = AppDeferralNotificationResponseType.Defer;
                     break;
                 case AppDeferralToastResponses.Remind4Hr:
                     responseEntity.InstallScheduleUtc = DateTime.UtcNow.AddHours(4);
-                    responseEntity.Response = AppDeferralNotificationResponseType.Postpone;
+                    responseEntity.Response = AppDeferralNotificationResponseType.Defer;
                     break;
                 case AppDeferralToastResponses.Remind12Hr:
                     responseEntity.InstallScheduleUtc = DateTime.UtcNow.AddHours(12);
-                    responseEntity.Response = AppDeferralNotificationResponseType.Postpone;
+                    responseEntity.Response = AppDeferralNotificationResponseType.Defer;
                     break;
                 case AppDeferralToastResponses.Remind24Hr:
                     responseEntity.InstallScheduleUtc = DateTime.UtcNow.AddHours(24);
-                    responseEntity.Response = AppDeferralNotificationResponseType.Postpone;
+                    responseEntity.Response = AppDeferralNotificationResponseType.Defer;
                     break;
             }
 

@@ -45,13 +45,13 @@ namespace EvviNo.Hub.Win32Agent.UserProcess.Business.Handlers.Applist
             {
                 var appxPackages = this.appxPackageRegistryProvider.GetAppxPackages();
 
-                return new IpcResponse(response: appxPackages);
+                return new IpcResponse(isFailed: false, response: appxPackages);
             }
             catch (Exception exception)
             {
                 this.logger.LogError(exception, "Error while loading the appx packages from the registry.");
 
-                return new IpcResponse(response: null, isError: true);
+                return new IpcResponse(response: null, isFailed: true);
             }
         }
     }

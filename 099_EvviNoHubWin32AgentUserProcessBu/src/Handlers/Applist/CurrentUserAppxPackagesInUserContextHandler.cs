@@ -39,18 +39,18 @@ namespace EvviNo.Hub.Win32Agent.UserProcess.Business.Handlers.Applist
 
                 if (result.IsSuccess)
                 {
-                    return new IpcResponse(response: result.Value);
+                    return new IpcResponse(isFailed: false, response: result.Value);
                 }
                 else
                 {
                     this.logger.LogWarning("Failed to get extended appx packages for user {UserSid}", userSid);
-                    return new IpcResponse(response: null, isError: true);
+                    return new IpcResponse(response: null, isFailed: true);
                 }
             }
             catch (Exception exception)
             {
                 this.logger.LogError(exception, "Error while loading the appx packages in user context.");
-                return new IpcResponse(response: null, isError: true);
+                return new IpcResponse(response: null, isFailed: true);
             }
         }
     }

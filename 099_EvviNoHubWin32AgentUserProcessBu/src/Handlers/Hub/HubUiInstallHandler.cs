@@ -7,7 +7,6 @@ using Newtonsoft.Json;
 using System;
 using System.Threading.Tasks;
 using EvviNo.Hub.Win32Agent.AppXBusiness.HubUI;
-using AdminRights = VELVEREN.Win32.Utilities.Hub.UiUtility.AdminRights;
 
 namespace EvviNo.Hub.Win32Agent.UserProcess.Business.Handlers.Hub
 {
@@ -49,7 +48,7 @@ namespace EvviNo.Hub.Win32Agent.UserProcess.Business.Handlers.Hub
                     case OperationType.LaunchHubUiApp:
                         {
                             var isSuccessful = await hubUiAppManager.IsAppUriRegisteredAsync(HubUiAppRegistrationCheckWaitTime)
-                                && await hubUiAppManager.LaunchAsync(ipcLaunchProcessAndMonitorOutputObject.Arguments, HubUiAppRegistrationLaunchWaitTime, AdminRights.ExecuteAsLoggedInUser).ConfigureAwait(false);
+                                && await hubUiAppManager.LaunchAsync(ipcLaunchProcessAndMonitorOutputObject.Arguments, HubUiAppRegistrationLaunchWaitTime).ConfigureAwait(false);
                             logger.LogDebug("Initial launch attempt {isSuccessful}", isSuccessful);
 
                             if (!isSuccessful)
@@ -68,7 +67,7 @@ namespace EvviNo.Hub.Win32Agent.UserProcess.Business.Handlers.Hub
                                         InitializeHubUiSettings();
 
                                         logger.LogDebug("Launching Ui");
-                                        isSuccessful = await hubUiAppManager.LaunchAsync(ipcLaunchProcessAndMonitorOutputObject.Arguments, HubUiAppRegistrationInstallWaitTime, AdminRights.ExecuteAsAdmin).ConfigureAwait(false);
+                                        isSuccessful = await hubUiAppManager.LaunchAsync(ipcLaunchProcessAndMonitorOutputObject.Arguments, HubUiAppRegistrationInstallWaitTime).ConfigureAwait(false);
                                     }
                                 }
                             }

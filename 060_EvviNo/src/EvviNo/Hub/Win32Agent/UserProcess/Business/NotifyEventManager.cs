@@ -13,7 +13,6 @@ using EvviNo.Hub.Win32Agent.ClientCommunication.Client;
 using EvviNo.Hub.Win32Agent.Common;
 using EvviNo.Hub.Win32Agent.UserProcess.Business.Handlers;
 using EvviNo.Hub.Win32Agent.UserProcess.Business.Handlers.Hub;
-using EvviNo.Hub.Win32Agent.UserProcess.Business.Tray;
 using EvviNo.Hub.Win32Agent.UserProcess.Business.Utilities;
 using System.Threading.Tasks;
 
