@@ -1,6 +1,3 @@
-using VELVEREN.Win32.Agent.Entity.Logging;
-using VELVEREN.Win32.Interop.Interfaces;
-using VELVEREN.Win32.Mdm.Entity;
 using Microsoft.Extensions.Logging;
 using System.Xml.XPath;
 using EvviNo.Hub.Common;

@@ -1,16 +1,10 @@
-using VELVEREN.Win32.AgentDataStore;
 using VELVEREN.Win32.Utilities;
 using Microsoft.Extensions.DependencyInjection;
 using System.Threading;
 using System.Threading.Tasks;
 using EvviNo.Hub.Common;
-using EvviNo.Hub.Win32Agent.Business.HubServices;
-using VELVEREN.Win32.Interop.Interfaces;
 using System.Text.Json;
-using VELVEREN.Win32.Agent.Entity.Logging;
 using EvviNo.Hub.UpdateManager.Bits;
-using VELVEREN.Win32.AgentDataStore.Repositories.Sqlite;
-using VELVEREN.Win32.AgentDataStore.Repositories.Interfaces;
 
 namespace EvviNo.Hub.UpdateManager
 {

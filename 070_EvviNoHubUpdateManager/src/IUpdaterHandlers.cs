@@ -1,14 +1,10 @@
 using VELVEREN.Win32.Agent.Entity.SystemAppsUpgrade;
-using VELVEREN.Win32.AgentDataStore.Repositories.Interfaces;
-using VELVEREN.Win32.Interop.Interfaces;
 using VELVEREN.Win32.Utilities;
 using Microsoft.Extensions.Logging;
 using System.Diagnostics;
 using System.Threading.Tasks;
 using EvviNo.Hub.Common;
-using EvviNo.Hub.Common.Json;
 using EvviNo.Hub.Sdk.ClientPlatform.CommonUtilities;
-using EvviNo.Hub.Win32Agent.Business.Sdk.ClientSdks.Entity;
 
 namespace EvviNo.Hub.UpdateManager
 {

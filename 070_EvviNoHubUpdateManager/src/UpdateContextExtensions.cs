@@ -39,9 +39,9 @@ namespace EvviNo.Hub.UpdateManager
         public static bool CanStartOrContinue(this UpdateContext updateContext, UpdateState targetState, UpdateState dependsOnState)
         {
             // Allowed when the prerequisite state has completed, or when the target state itself
-            // is still at InProgress or earlier by enum order.
+            // is still before Completed by enum order.
             bool result = (updateContext.State == dependsOnState && updateContext.StateStatus == UpdateStatus.Completed) ||
-                (updateContext.State == targetState && updateContext.StateStatus <= UpdateStatus.InProgress);
+                (updateContext.State == targetState && updateContext.StateStatus < UpdateStatus.Completed);
 
             if (result)
             {
@@ -56,7 +56,7 @@ namespace EvviNo.Hub.UpdateManager
             // Once in the target state, the dependencies are ignored and only the status counts.
             if (updateContext.State == targetState)
             {
-                return updateContext.StateStatus <= UpdateStatus.InProgress;
+                return updateContext.StateStatus < UpdateStatus.Completed;
             }
             // Otherwise some dependency must be the current state and have completed. An empty
             // list never allows a start.

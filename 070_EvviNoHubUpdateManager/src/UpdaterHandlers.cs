@@ -23,6 +23,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using EvviNo.Hub.Common;
 using EvviNo.Hub.Common.Extensions;
+using EvviNo.Hub.Shared;
 using EvviNo.Hub.Sdk.ClientPlatform.CommonUtilities;
 using System.Collections.Generic;
 using EvviNo.Hub.UpdateManager.Bits;
@@ -33,8 +34,6 @@ using EvviNo.Hub.Win32Agent.Common.Rest;
 
 namespace EvviNo.Hub.UpdateManager
 {
-    using global::UpdateManager;
-
     public class UpdaterHandlers : IUpdaterHandlers
     {
         private readonly IUnifiedHelper unifiedHelper;
@@ -364,7 +363,7 @@ namespace EvviNo.Hub.UpdateManager
         public bool CheckForCustomUpdate(UpdateContext updateContext)
         {
             using (var localKey = registryManager.OpenBaseKey(RegistryHive.LocalMachine))
-            using (var subKey = registryManager.OpenSubKey(localKey, "SOFTWARE\\LANVAREN"))
+            using (var subKey = registryManager.OpenSubKey(localKey, "SOFTWARE\\LANVAREN", true))
             {
                 if (subKey == null)
                 {
@@ -529,7 +528,7 @@ namespace EvviNo.Hub.UpdateManager
             {
                 // Non-service agent components are stopped before the agent MSI runs, and the SFD
                 // service is left running.
-                await stopAgentHelper.StopAgentNonServicesAsync(restartSfdService: false).ConfigureAwait(false);
+                await stopAgentHelper.StopAgentNonServicesAsync(false).ConfigureAwait(false);
                 await this.LaunchProcessToInstallNewAgentAsync(updateContext).ConfigureAwait(false);
             }
 

@@ -12,6 +12,8 @@ namespace LanvaRen.UEM.SamplesDataModel.UnifiedAppSampling {
     [pbr::OriginalName("APPLICATION_REPORTED_TYPE_UNKNOWN")] Unknown = 0,
     [pbr::OriginalName("WIN32")] Win32 = 1,
     [pbr::OriginalName("WINDOWS_MODERN")] WindowsModern = 2,
+    // The managed app sample reports it (next free number: the code does not settle one).
+    PrimaryCatalogApp = 3,
   }
 
 }

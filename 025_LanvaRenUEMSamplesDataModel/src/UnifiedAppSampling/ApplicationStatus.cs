@@ -118,5 +118,7 @@ namespace LanvaRen.UEM.SamplesDataModel.UnifiedAppSampling
         /// </summary>
         [global::Google.Protobuf.Reflection.OriginalName("PARTIALLY_INSTALLED")]
         PartiallyInstalled = 43,
+        // The managed app sample reports it (next free number: the code does not settle one).
+        NotInstalled = 44,
     }
 }

@@ -24,5 +24,8 @@ namespace LanvaRen.UEM.SamplesDataModel.UnifiedAppSampling
         /// </summary>
         [global::Google.Protobuf.Reflection.OriginalName("ENABLED_WITH_PEERS")]
         EnabledWithPeers = 3,
+        // The BranchCache sample reports them (next free numbers: the code does not settle them).
+        Enabled = 4,
+        DistributedCacheMode = 5,
     }
 }

@@ -29,5 +29,7 @@ namespace LanvaRen.UEM.SamplesDataModel.UnifiedAppSampling
         /// </summary>
         [global::Google.Protobuf.Reflection.OriginalName("BEACON")]
         Beacon = 5,
+        // The SFD details sample reports it (next free number: the code does not settle one).
+        SampleSourceAgentCollected = 6,
     }
 }

@@ -25,6 +25,8 @@ namespace LanvaRen.UEM.DesiredStateManagement.Entity
         ASSET,
         DOMAIN_JOIN_CONFIG,
         TARGETED_SYSTEM_UPDATE,
-        BASELINE
+        BASELINE,
+        // The app delivery at scale check asks for it (next free number: the code does not settle one).
+        ApplicationManifest
     }
 }

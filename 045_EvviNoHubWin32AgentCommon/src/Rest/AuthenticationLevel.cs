@@ -68,5 +68,7 @@ namespace EvviNo.Hub.Win32Agent.Common.Rest
 
         // The DRANERIO client's poll (118); next free number, the code does not settle one.
         PinnedSslAndCertificateAuthentication,
+        // The device details service call (098); next free number, the code does not settle one.
+        JwtAndMutualAuth,
     }
 }

@@ -1,12 +1,9 @@
-using VELVEREN.Win32.Interop.Interfaces;
 using BITSReference1_5;
 using System;
 using System.Net;
 using System.Security.Principal;
 using System.Threading;
 using System.Threading.Tasks;
-using EvviNo.Hub.Common.Json;
-using EvviNo.Hub.Win32Agent.Business.Sdk.ClientSdks.Entity;
 using BITS_BOOL = System.Int32;
 using HRESULT = System.Int32;
 
@@ -22,7 +19,7 @@ namespace EvviNo.Hub.UpdateManager.Bits
     /// Returns whether the download succeeded, together with the HTTP status, so a caller can tell
     /// a server refusal from a local failure.
     /// </summary>
-    Task<(bool success, HttpStatusCode statusCode)> DownloadFileAsync(string destinationPath, string sourceUrl, CancellationToken cancellationToken);
+    Task<(bool isSuccess, HttpStatusCode statusCode)> DownloadFileAsync(string destinationPath, string sourceUrl, CancellationToken cancellationToken);
   }
 
 }

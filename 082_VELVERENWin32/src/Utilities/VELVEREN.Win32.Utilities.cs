@@ -351,6 +351,14 @@ namespace VELVEREN.Win32.Utilities
         LoggingOff = SessionChange_Logoff,
         MachineSessionLocked = SessionChange_Lock,
         MachineSessionUnlocked = SessionChange_Lock + 1,
-        Post_Uninstallation = 18
+        Post_Uninstallation = 18,
+
+        // Raised once the Hub module has been registered; the update manager starts on it (next
+        // free number: the code does not settle one).
+        ModuleRegistered = 19,
+        // The agent lifecycle events the hub UI startup handles (next free numbers: the code does not settle them).
+        Installation = 20,
+        Upgrading = 21,
+        Deregister = 22
     }
 }

@@ -123,7 +123,7 @@ namespace EvviNo.Hub.Win32Agent.ClientCommunication
         /// </summary>
         private async Task LaunchAndSaveGDPRResponceAsync(HubApi.Enrollment.EnrollmentRequest enrollmentRequest, string isPivacyDataAcceptedData, string isCollectAnalyticsAllowedData)
         {
-            await this.initializeUserInterface.LaunchHubUiAsync().ConfigureAwait(true);
+            await this.initializeUserInterface.LaunchHubUiAsync(new LaunchParameters()).ConfigureAwait(true);
 
             var responseEnrollment = await this.handlePostEnrollmentUi.SendMessageAsync("Evteto.Hub.Enrollment", enrollmentRequest).ConfigureAwait(true);
 

@@ -94,7 +94,7 @@ namespace EvviNo.Hub.Win32Agent.ClientCommunication
                 }
 
                 // Wait till hub client communication server up.
-                await this.uiInitializationHandler.LaunchHubUiAsync().ConfigureAwait(true);
+                await this.uiInitializationHandler.LaunchHubUiAsync(new LaunchParameters()).ConfigureAwait(true);
 
                 // The UserCanceled and Failure checks in the overload below apply here. Their
                 // exceptions leave through the finally block, which still releases the slot.

@@ -176,4 +176,6 @@ public enum SupportedEventAction
     INSTALL = 81,
     [global::ProtoBuf.ProtoEnum(Name = "EVENT_LOG_NS_SUPPORTED_EVENT_ACTION_DEVICE_OR_APP_OS_TARGETED_SYSTEM_UPDATE")]
     DEVICE_OR_APP_OS_TARGETED_SYSTEM_UPDATE = 82,
+    // The download progress event log uses it (next free number: the code does not settle one).
+    TargetedSystemUpdateDownloadStatus = 83,
 }

@@ -36,4 +36,6 @@ public enum SupportedEventCategoryGroup
     BULK = 11,
     [global::ProtoBuf.ProtoEnum(Name = "EVENT_LOG_NS_SUPPORTED_EVENT_CATEGORY_GROUP_CATEGORY_CONFIG_DEVICE_OR_APP_OS")]
     CATEGORY_CONFIG_DEVICE_OR_APP_OS = 12,
+    // The download progress event log uses it (next free number: the code does not settle one).
+    SoftwareMgmt = 13,
 }

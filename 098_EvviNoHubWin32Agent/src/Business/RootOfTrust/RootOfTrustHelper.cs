@@ -6,8 +6,8 @@ using VELVEREN.Win32.Utilities.FeatureHelper;
 using LanvaRen.UEM.DeviceSampling.Models;
 using Microsoft.Extensions.Logging;
 using Microsoft.IdentityModel.Tokens;
-using EvviNo.Hub.Core.Business;
-using EvviNo.Hub.Core.Provider;
+using Core.Business;
+using Core.Provider;
 using EvviNo.Hub.HubApi;
 
 namespace EvviNo.Hub.Win32Agent.Business.RootOfTrust

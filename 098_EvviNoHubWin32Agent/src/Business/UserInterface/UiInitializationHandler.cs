@@ -15,7 +15,7 @@ using VELVEREN.Win32.Utilities.Hub;
 using VELVEREN.Win32.Utilities.Powershell;
 using VELVEREN.Win32.Utilities.UserInterface;
 using EvviNo.Hub.Common;
-using EvviNo.Hub.Core.Business;
+using Core.Business;
 using EvviNo.Hub.Sdk.ClientPlatform.Api;
 using EvviNo.Hub.Sdk.ClientPlatform.CommonUtilities;
 using EvviNo.Hub.Win32Agent.ClientCommunication.Client;
@@ -317,7 +317,7 @@ namespace EvviNo.Hub.Win32Agent.Business.UserInterface
 
             if (isReady)
             {
-                isReady = await uiContext.HubUiReadyEvent.WaitOneAsync(0).ConfigureAwait(false);
+                isReady = await uiContext.HubUiReadyEvent.WaitOneAsync(0, CancellationToken.None).ConfigureAwait(false);
             }
 
             if (isReady)

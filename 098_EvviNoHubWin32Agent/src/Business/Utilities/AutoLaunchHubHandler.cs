@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using VELVEREN.Win32.Agent.Entity.Ipc;
 using VELVEREN.Win32.Unified.Helper;
 using VELVEREN.Win32.Utilities;
-using VELVEREN.Win32.Utilities.DeviceHelper;
 using VELVEREN.Win32.Utilities.Extensions;
 using VELVEREN.Win32.Utilities.GenericHelper;
 using VELVEREN.Win32.Utilities.RegistrationStatus;

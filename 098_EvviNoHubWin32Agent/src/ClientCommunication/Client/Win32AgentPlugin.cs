@@ -207,7 +207,7 @@ namespace EvviNo.Hub.Win32Agent.ClientCommunication.Client
                     }
 
                     VELVEREN.Win32.Utilities.DeviceEventPublisher.EventResourceType resourceType =
-                        data.ResourceType == DeploymentResourceType.UpdateService ? VELVEREN.Win32.Utilities.DeviceEventPublisher.EventResourceType.UpdateService : VELVEREN.Win32.Utilities.DeviceEventPublisher.EventResourceType.Application;
+                        data.ResourceType == DeploymentResourceType.UpdateService ? VELVEREN.Win32.Utilities.DeviceEventPublisher.EventResourceType.TargetedSystemUpdate : VELVEREN.Win32.Utilities.DeviceEventPublisher.EventResourceType.App;
 
                     VELVEREN.Win32.Utilities.DeviceEventPublisher.DeviceEventApplicationData eventData = new VELVEREN.Win32.Utilities.DeviceEventPublisher.DeviceEventApplicationData
                     {
@@ -229,7 +229,7 @@ namespace EvviNo.Hub.Win32Agent.ClientCommunication.Client
                     string serializedEventData = JsonConvert.SerializeObject(eventLog);
                     var storeEntity = new DeviceEventStoreEntity
                     {
-                        EventType = resourceType == VELVEREN.Win32.Utilities.DeviceEventPublisher.EventResourceType.UpdateService ? EvviNo.Hub.Common.Enums.DeviceEventTypes.UpdateServiceState.ToString() : EvviNo.Hub.Common.Enums.DeviceEventTypes.ApplicationState.ToString(),
+                        EventType = resourceType == VELVEREN.Win32.Utilities.DeviceEventPublisher.EventResourceType.TargetedSystemUpdate ? EvviNo.Hub.Common.Enums.DeviceEventTypes.UpdateServiceState.ToString() : EvviNo.Hub.Common.Enums.DeviceEventTypes.ApplicationState.ToString(),
                         EventPayload = serializedEventData,
                         CreatedAt = DateTime.UtcNow
                     };

@@ -12,6 +12,7 @@ using EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.AppReboot;
 using EvviNo.Hub.Win32Agent.Business.Events.ResourceExecDeferral;
 using EvviNo.Hub.Win32Agent.ClientCommunication.Events.AppDeploymentOperations;
 using EvviNo.Hub.Win32Agent.ClientCommunication.Events.AppDeploymentOperations.Entity;
+using EvviNo.Hub.Win32Agent.ClientCommunication.Events.AppDeploymentOperations.Enums;
 using VELVEREN.Win32.Agent.Entity.Ipc;
 using VELVEREN.Win32.Agent.Entity.Notification;
 

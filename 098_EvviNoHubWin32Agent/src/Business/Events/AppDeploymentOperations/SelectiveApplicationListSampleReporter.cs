@@ -112,7 +112,7 @@ public class SelectiveApplicationListSampleReporter : ISelectiveApplicationListS
         }
     }
 
-    private Polly.Retry.AsyncRetryPolicy<HttpResponseMessage> CreateRestRetryPolicy(string url)
+    private Polly.Wrap.AsyncPolicyWrap<HttpResponseMessage> CreateRestRetryPolicy(string url)
     {
         return HubRetryPolicy.GetTransientRetryPolicy(
                 (result, timespan, retryAttempt, context) =>

@@ -56,13 +56,13 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.DownloadProgress
         public async Task HandleDownloadProgress(EvviNo.Hub.HubApi.Apps.DownloadProgress? downloadProgress)
         {
             if (downloadProgress == null || string.IsNullOrEmpty(downloadProgress.ProductCode) ||
-                downloadProgress.State != Success && downloadProgress.State != Failed &&
+                downloadProgress.State != Succeeded && downloadProgress.State != Failed &&
                 downloadProgress.State != Downloading)
             {
                 return;
             }
 
-            if (downloadProgress.State == Success || downloadProgress.State == Failed)
+            if (downloadProgress.State == Succeeded || downloadProgress.State == Failed)
             {
                 await PublishDownloadSuccessFailAsync(downloadProgress).ConfigureAwait(false);
                 appDownloadProgress = null;
@@ -87,7 +87,7 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.DownloadProgress
                 var downloadProgress = appDownloadProgress;
                 appDownloadProgress = null;
                 var resourceDisplayName = await GetResourceDisplayNameAsync(downloadProgress).ConfigureAwait(false);
-                var eventResourceName = downloadProgress.ResourceType == SystemUpdate
+                var eventResourceName = downloadProgress.ResourceType == TargetedSystemUpdate
                     ? "KB Number"
                     : "Application Name";
                 var percentComplete = downloadProgress.BytesTotal == 0
@@ -98,41 +98,41 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.DownloadProgress
                                    + $"Transferred Bytes / Total Bytes: ({percentComplete:F2}%) - {downloadProgress.BytesTransferred:N0}/{downloadProgress.BytesTotal:N0}\n"
                                    + $"Url Type: {downloadProgress.Source?.Type}\n"
                                    + $"Url: {downloadProgress.Source?.Url}";
-                if (downloadProgress.ResourceType == SystemUpdate)
+                if (downloadProgress.ResourceType == TargetedSystemUpdate)
                 {
-                    await PublishTargetedSystemUpdateEventLogAsync(eventDetails, SupportedEventSeverity.Info)
+                    await PublishTargetedSystemUpdateEventLogAsync(eventDetails, SupportedEventSeverity.INFO)
                         .ConfigureAwait(false);
                     return;
                 }
 
-                await deviceEventsPublisher.PublishEventAsync(DownloadInProgress, eventDetails).ConfigureAwait(false);
+                await deviceEventsPublisher.PublishEventAsync(ApplicationDownload, eventDetails).ConfigureAwait(false);
             }
         }
 
         private async Task PublishDownloadSuccessFailAsync(EvviNo.Hub.HubApi.Apps.DownloadProgress downloadProgress)
         {
             var resourceDisplayName = await GetResourceDisplayNameAsync(downloadProgress).ConfigureAwait(false);
-            var eventResourceName = downloadProgress.ResourceType == SystemUpdate
+            var eventResourceName = downloadProgress.ResourceType == TargetedSystemUpdate
                 ? "KB Number"
                 : "Application Name";
             var eventDetails = $"{eventResourceName}: {resourceDisplayName}\n"
                                + $"Download State: {downloadProgress.State}\n"
                                + $"Url Type: {downloadProgress.Source?.Type}\n"
                                + $"Url: {downloadProgress.Source?.Url}";
-            var eventSeverity = SupportedEventSeverity.Info;
+            var eventSeverity = SupportedEventSeverity.INFO;
             if (downloadProgress.State == Failed && !string.IsNullOrEmpty(downloadProgress.DownloadErrorMessage))
             {
                 eventDetails += $"\nDownload Error Message: {downloadProgress.DownloadErrorMessage}";
-                eventSeverity = SupportedEventSeverity.Error;
+                eventSeverity = SupportedEventSeverity.ERROR;
             }
 
-            if (downloadProgress.ResourceType == SystemUpdate)
+            if (downloadProgress.ResourceType == TargetedSystemUpdate)
             {
                 await PublishTargetedSystemUpdateEventLogAsync(eventDetails, eventSeverity).ConfigureAwait(false);
                 return;
             }
 
-            await deviceEventsPublisher.PublishEventAsync(DownloadInProgress, eventDetails).ConfigureAwait(false);
+            await deviceEventsPublisher.PublishEventAsync(ApplicationDownload, eventDetails).ConfigureAwait(false);
         }
 
         private async Task PublishTargetedSystemUpdateEventLogAsync(
@@ -162,7 +162,7 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.DownloadProgress
 
         private async Task<string?> GetResourceDisplayNameAsync(EvviNo.Hub.HubApi.Apps.DownloadProgress downloadProgress)
         {
-            if (downloadProgress.ResourceType == SystemUpdate)
+            if (downloadProgress.ResourceType == TargetedSystemUpdate)
             {
                 var targetedSystemUpdateData = await communicationHandler
                     .GetDataAsync<TargetedSystemUpdateData>(

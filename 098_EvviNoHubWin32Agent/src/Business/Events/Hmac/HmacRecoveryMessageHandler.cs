@@ -9,7 +9,6 @@ using VELVEREN.Win32.Utilities.MDMRegistration;
 
 using Microsoft.Extensions.Logging;
 
-using EvviNo.Hub.HubApi.Messages;
 using EvviNo.Hub.Sdk.ClientPlatform.Api;
 using EvviNo.Hub.Win32Agent.Business.HubHandlers;
 using EvviNo.Hub.Win32Agent.Common;

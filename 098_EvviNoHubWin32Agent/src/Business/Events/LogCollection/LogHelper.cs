@@ -68,7 +68,7 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.LogCollection
                 }
 
                 ILogProcessor logProcessor = await logProcessorFactory.GetLogProcessorAsync().ConfigureAwait(false);
-                LogProcessorResult logResult = await logProcessor.ProcessLogAsync(zippedFilePath: zippedFilePath).ConfigureAwait(false);
+                LogProcessorResult logResult = await logProcessor.ProcessLogAsync(filePath: zippedFilePath).ConfigureAwait(false);
                 logger.LogInformation("Execution result is {result} from {LogProcessor}", logResult.IsSuccessStatusCode, logProcessor.GetType().Name);
                 SetExecutionResult(executionResult, logResult);
                 return executionResult;

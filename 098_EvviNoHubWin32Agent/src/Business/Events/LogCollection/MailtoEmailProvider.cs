@@ -44,7 +44,7 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.LogCollection
             try
             {
                 this.logger.LogDebug("Checking if mailto protocol is available");
-                CheckEmailFileAssociation().Forget(true);
+                CheckEmailFileAssociation().Forget();
                 this.logger.LogDebug("No specific email association found, but mailto protocol should be available");
                 return Task.FromResult(true);
             }

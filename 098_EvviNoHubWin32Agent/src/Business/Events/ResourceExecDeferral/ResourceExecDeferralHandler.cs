@@ -181,7 +181,7 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.ResourceExecDeferral
                 await ClearNotificationResponseState(operationId, deferralParams).ConfigureAwait(false);
 
                 var status = await appDeferralNotificationManager.AlertAppDeferralNotificationAsync(resourceName, operationId, deferralParams.RemainingDeferrals, deadlineUtc.ToUniversalTime(), customNotification).ConfigureAwait(false);
-                if (status == ResponseStatusCode.Success)
+                if (status == EvviNo.Hub.Win32Agent.Common.FuncResult.ResultErrorCode.Success)
                 {
                     logger.LogInformation("{Context}: Sending Deferral Notification", context);
                     return true;

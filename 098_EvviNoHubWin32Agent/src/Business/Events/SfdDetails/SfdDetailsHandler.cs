@@ -105,7 +105,7 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.SfdDetails
                 Management = new DeviceApplicationManagement
                 {
                     IsManaged = true,
-                    Status = ApplicationStatus.ApplicationStatusManaged
+                    Status = ApplicationStatus.Managed
                 },
                 IsInstalled = true,
                 SampleSource = SampleSource.SampleSourceAgentCollected,

@@ -98,7 +98,7 @@ namespace EvviNo.Hub.Win32Agent.Business.Requests.BeaconCheckin
 
             return new HubResponse()
             {
-                Status = beaconPayloadResponse != null ? MessageStatus.OK : MessageStatus.BAD_REQUEST,
+                Status = beaconPayloadResponse != null ? MessageStatus.OK : MessageStatus.BadRequest,
                 Content = beaconPayloadResponse.ToHubData()
             };
         }

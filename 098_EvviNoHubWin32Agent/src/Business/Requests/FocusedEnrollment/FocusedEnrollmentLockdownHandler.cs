@@ -47,7 +47,7 @@ namespace EvviNo.Hub.Win32Agent.Business.Requests.FocusedEnrollment
                     logger.LogWarning(
                         "[PEO Lockdown] Rejecting lockdown request with missing or invalid payload, Id: {Id}",
                         hubMessage?.Id);
-                    return new HubResponse { Status = MessageStatus.BAD_REQUEST, Content = false.ToHubData() };
+                    return new HubResponse { Status = MessageStatus.BadRequest, Content = false.ToHubData() };
                 }
 
                 logger.LogInformation(
@@ -61,7 +61,7 @@ namespace EvviNo.Hub.Win32Agent.Business.Requests.FocusedEnrollment
                 logger.LogError(ex, "[PEO Lockdown] Failed to handle lockdown request, Id: {Id}", hubMessage?.Id);
             }
 
-            return new HubResponse { Status = result ? MessageStatus.OK : MessageStatus.BAD_REQUEST, Content = result.ToHubData() };
+            return new HubResponse { Status = result ? MessageStatus.OK : MessageStatus.BadRequest, Content = result.ToHubData() };
         }
     }
 }

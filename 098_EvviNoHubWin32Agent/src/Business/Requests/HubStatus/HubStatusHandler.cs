@@ -103,7 +103,7 @@ namespace EvviNo.Hub.Win32Agent.Business.Requests.HubStatus
 
             return new HubResponse
             {
-                Status = reportCreated ? MessageStatus.OK : MessageStatus.BAD_REQUEST,
+                Status = reportCreated ? MessageStatus.OK : MessageStatus.BadRequest,
                 Content = reportCreated.ToHubData()
             };
         }
@@ -138,7 +138,7 @@ namespace EvviNo.Hub.Win32Agent.Business.Requests.HubStatus
 
                     var ipcEntity = new IpcEntity
                     {
-                        IpcTypes = Entity.Ipc.IpcTypes.CUSTOM_OBJECT,
+                        IpcTypes = IpcTypes.CUSTOM_OBJECT,
                         RequestObject = new IpcCustomObject { CustomObjectDetails = new string[2] { "ExpandedPath", hubStatusFilePath } }
                     };
 

@@ -31,9 +31,7 @@ namespace EvviNo.Hub.Win32Agent.Business.Requests.HubSync
             return client.RegisterRequestHandlerAsync(
                 this,
                 "Evteto.Hub.InitiateSync",
-                HandleHubMessageAsync,
-                onlyForActiveUser: false, 
-                runOnMainThread: false);
+                HandleHubMessageAsync);
         }
         
         public async Task<HubResponse> HandleHubMessageAsync(HubMessage hubMessage)

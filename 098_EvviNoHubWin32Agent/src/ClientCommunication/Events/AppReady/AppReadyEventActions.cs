@@ -1,8 +1,8 @@
 using VELVEREN.Win32.Agent.Entity.Ipc;
-using EvviNo.Hub.Win32Agent.Core.Provider;
+using Core.Provider;
 using EvviNo.Hub.Win32Agent.ClientCommunication.Events.GDPR;
 using EvviNo.Hub.Win32Agent.Business.HubHandlers;
-using EvviNo.Hub.Win32Agent.Core.Model;
+using Core.Model;
 using VELVEREN.Win32.Utilities.RegistrationStatus;
 using EvviNo.Hub.Sdk.ClientPlatform.Api;
 using System;

@@ -2,7 +2,7 @@ using EvviNo.Hub.HubApi.Apps;
 using EvviNo.Hub.Win32Agent.Business.Extensions;
 using EvviNo.Hub.Win32Agent.Business.HubHandlers;
 using EvviNo.Hub.Sdk.ClientPlatform.Api;
-using EvviNo.Hub.Win32Agent.Core.Business;
+using Core.Business;
 using System;
 using System.Globalization;
 using System.Threading.Tasks;

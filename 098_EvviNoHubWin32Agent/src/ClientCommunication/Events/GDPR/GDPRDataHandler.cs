@@ -1,6 +1,6 @@
 using VELVEREN.Win32.Utilities.Extensions;
-using EvviNo.Hub.Win32Agent.Core.Business;
-using EvviNo.Hub.Win32Agent.Core.Provider;
+using Core.Business;
+using Core.Provider;
 using EvviNo.Hub.HubApi.Enrollment;
 using System;
 using System.Threading.Tasks;

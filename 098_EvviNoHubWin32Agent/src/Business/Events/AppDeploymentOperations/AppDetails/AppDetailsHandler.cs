@@ -118,7 +118,7 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.AppDetai
                 await contentManifestHelper.WriteContentManifestAsync(filePath, contentManifest, isCMEncryptionEnabled).ConfigureAwait(false);
                 logger.LogDebug("The content manifest for application {AppProductCode} is stored at {FilePath}", appProductCode, filePath);
 
-                ProcessStartResult processStartResult = await deployCommandExecutor.ExecuteProcessAsync($"/refreshcm \"{appProductCode}\" \"{filePath}\"").ConfigureAwait(false);
+                VELVEREN.Win32.Agent.Entity.Process.ProcessResult processStartResult = await deployCommandExecutor.ExecuteProcessAsync($"/refreshcm \"{appProductCode}\" \"{filePath}\"").ConfigureAwait(false);
                 if (processStartResult.ExitCode != 0)
                 {
                     logger.LogDebug("Failed to update content manifest for app {appProductCode}", appProductCode);

@@ -51,7 +51,7 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.AppDetai
 
             try
             {
-                RefreshAppDetails refreshAppDetails = Extensions.ExtractValue<RefreshAppDetails>(request.Content, null);
+                RefreshAppDetails refreshAppDetails = request.Content.ExtractValue<RefreshAppDetails>(null);
                 if (refreshAppDetails == null)
                 {
                     logger.LogError("Fail to get the RefreshAppDetails message content.");

@@ -1,10 +1,10 @@
 using System;
-using LanvaRen.UEM.Microsoft.Extensions.DependencyInjection.Extensions;
+using LanvaRen.UEM.Microsoft.DependencyInjection.Extensions;
 using LanvaRen.UEM.SyncML.Generator.Interfaces;
 using VELVEREN.Win32.Agent.Entity.AppMetadata;
 using VELVEREN.Win32.Unified.Handlers;
 using VELVEREN.Win32.Unified.Rest;
-using VELVEREN.Win32.Utilities.Extensions.StringEnumExtension;
+using VELVEREN.Win32.Utilities.Extensions;
 using VELVEREN.Win32.Utilities.FeatureHelper;
 using VELVEREN.Win32.Utilities.GenericHelper;
 using Core.Business;

@@ -206,10 +206,10 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.AppListS
             {
                 BranchCacheEnablementStatus = branchCachestats.Enabled switch
                     {
-                        0 => BranchCacheEnablementStatus.NotEnabled,
+                        0 => BranchCacheEnablementStatus.Disabled,
                         1 => BranchCacheEnablementStatus.Enabled,
                         2 => BranchCacheEnablementStatus.DistributedCacheMode,
-                        _ => BranchCacheEnablementStatus.NotEnabled,
+                        _ => BranchCacheEnablementStatus.Disabled,
                     },
                 BytesFromCache = branchCachestats.BytesFromCache,
                 BytesFromServer = branchCachestats.BytesFromServer,

@@ -16,6 +16,7 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.AppListS
     using EvviNo.Hub.Win32Agent.ClientCommunication.Events.AppDeploymentOperations;
     using EvviNo.Hub.Win32Agent.ClientCommunication.Events.AppDeploymentOperations.Extension;
     using AppStatus = Enums.AppStatus;
+    using ApplicationDeploymentStatus = EvviNo.Hub.Win32Agent.ClientCommunication.Events.AppDeploymentOperations.Enums.ApplicationDeploymentStatus;
 
     public class ManagedApplicationDataHandler : IHandleManagedApplicationData
     {
@@ -273,13 +274,13 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.AppListS
                 AppStatus.REDEEMING => ApplicationStatus.Redeeming,
                 AppStatus.PROMPTING => ApplicationStatus.Prompting,
                 AppStatus.MANAGED => ApplicationStatus.Managed,
-                AppStatus.MDM_REMOVED => ApplicationStatus.Removed,
+                AppStatus.MDM_REMOVED => ApplicationStatus.MdmRemoved,
                 AppStatus.FINAL_DETECTION_FAILED => ApplicationStatus.FinalDetectionFailed,
                 AppStatus.FAILED => ApplicationStatus.Failed,
                 AppStatus.USER_INSTALLED_APP => ApplicationStatus.UserInstalledApp,
                 AppStatus.PENDING_REMOVAL => ApplicationStatus.PendingRemoval,
                 AppStatus.QUEUED => ApplicationStatus.Queued,
-                AppStatus.DOWNLOAD_IN_PROGRESS => ApplicationStatus.Downloading,
+                AppStatus.DOWNLOAD_IN_PROGRESS => ApplicationStatus.DownloadInProgress,
                 AppStatus.DOWNLOAD_FAILED => ApplicationStatus.DownloadFailed,
                 AppStatus.DEVICE_ELIGIBILITY_CHECK_FAILED => ApplicationStatus.DeviceEligibilityCheckFailed,
                 AppStatus.EXECUTION_FAILED => ApplicationStatus.ExecutionFailed,
@@ -297,7 +298,7 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.AppListS
             ApplicationSampleV1Model applicationV1Model)
         {
             var isDeviceApp = string.IsNullOrWhiteSpace(applicationData.UserId);
-            var allInstalledAppDetails = await this.applicationDetailsProvider.GetApplicationListDetailsAsync(applicationData.UserId, isDeviceApp, includeNativeApps: true, isDisabledAppRequired: true).ConfigureAwait(false);
+            var allInstalledAppDetails = await this.applicationDetailsProvider.GetApplicationListDetailsAsync(applicationData.UserId, isDeviceApp, includeSystemApps: true, includeWithoutDisplayName: true).ConfigureAwait(false);
             var matchingInstalledApp = allInstalledAppDetails.FirstOrDefault(a =>
                 applicationV1Model.VersionIdentifier.Equals(a.ProductKey, StringComparison.InvariantCultureIgnoreCase));
             if (matchingInstalledApp != null)
@@ -332,10 +333,10 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.AppListS
                     Status = applicationStatus,
                 },
                 IsInstalled = applicationData.IsInstalled,
-                SampleSource = SampleSource.Lanvaren,
+                SampleSource = SampleSource.LanvarenWindowsProtectionAgent,
                 VersionIdentifier = applicationData.ProductCode,
                 Version = applicationData.Version,
-                IsSampleForUninstalledApp = applicationStatus.Equals(ApplicationStatus.Removed),
+                IsSampleForUninstalledApp = applicationStatus.Equals(ApplicationStatus.MdmRemoved),
                 IsApplicationDeviceScoped = string.IsNullOrWhiteSpace(applicationData.UserId),
                 ReportedName = applicationData.Name,
                 ReportedType = ApplicationReportedType.PrimaryCatalogApp,

@@ -5,7 +5,7 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.AppReboo
     using System.Linq;
     using System.Threading.Tasks;
     using LanvaRen.UEM.DesiredStateManagement.Entity;
-    using VELVEREN.Win32.Utilities.Extensions.GenericExtension;
+    using VELVEREN.Win32.Utilities.Extensions;
     using VELVEREN.Win32.Utilities.FeatureHelper;
     using VELVEREN.Win32.Utilities.GenericHelper;
     using VELVEREN.Win32.Utilities.RebootManagement.Interfaces;
@@ -30,9 +30,9 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.AppReboo
         private static bool DoesAppRequireARebootToInstall(DeploymentOperation deploymentOperation)
         {
             return deploymentOperation != null && deploymentOperation.State ==
-                OperationStateType.OPERATION_STATE_OPERATION_IN_PROGRESS && deploymentOperation.Status.LastStateCase ==
+                OperationStateType.Running && deploymentOperation.Status.LastStateCase ==
                 DeploymentStatus.LastStateOneofCase.Execution && deploymentOperation.Status.Execution ==
-                DeploymentExecutionState.DEPLOYMENT_EXECUTION_APPLICATION_LOAD_SUCCESS_RESTART_REQUIRED;
+                DeploymentExecutionState.PendingReboot;
         }
 
         /// <summary>
@@ -86,7 +86,7 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.AppReboo
             {
                 RebootResource rebootResource = new RebootResource()
                 {
-                    ResourceType = ResourceType.WIN32,
+                    ResourceType = ResourceType.APPS,
                     ResourceId = applicationData.ProductCode,
                     Name = applicationData.Name,
                     RestartDelayAfter = applicationData.PolicyInfo?.RestartInfo?.DelayAfter,
@@ -95,12 +95,12 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.AppReboo
 
                 return await this.ProcessRebootAsync(rebootResource).ConfigureAwait(false);
             }
-            else if (deploymentOperation.State == OperationStateType.OPERATION_STATE_OPERATION_SUCCEEDED || deploymentOperation.Status?.FinalDetection == FinalDetectionState.FINAL_DETECTION_STATE_SUCCEEDED)
+            else if (deploymentOperation.State == OperationStateType.Completed || deploymentOperation.Status?.FinalDetection == FinalDetectionState.Succeeded)
             {
                 this.logger.LogDebug("Check for Apps installed after reboot");
                 return await this.HandleInstallCompletedPostRebootAsync().ConfigureAwait(false);
             }
-            else if (deploymentOperation.State == OperationStateType.OPERATION_STATE_OPERATION_ABORTED)
+            else if (deploymentOperation.State == OperationStateType.Aborted)
             {
                 this.logger.LogDebug("App installation cancelled or aborted after reboot");
                 return await this.HandleAppAbortPostRebootAsync(applicationData).ConfigureAwait(false);
@@ -132,7 +132,7 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.AppReboo
             {
                 RebootResource rebootResource = new RebootResource()
                 {
-                    ResourceType = ResourceType.WIN32,
+                    ResourceType = ResourceType.APPS,
                     ResourceId = applicationData.ProductCode,
                     Name = applicationData.Name,
                     RestartDelayAfter = applicationData.PolicyInfo?.RestartInfo?.DelayAfter,
@@ -173,7 +173,7 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.AppReboo
                 {
                     RebootResource rebootResource = new RebootResource()
                     {
-                        ResourceType = ResourceType.WIN32_WINDOWSUPDATE,
+                        ResourceType = ResourceType.TARGETED_SYSTEM_UPDATE,
                         ResourceId = updateData.Uuid,
                         Name = updateData.ArticleId,
                         RestartDelayAfter = updateData.PolicyInfo?.RestartInfo?.DelayAfter,

@@ -37,7 +37,7 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.Extensio
                 case DeploymentStage.Execute:
                     status = AppStatus.INSTALLING;
                     break;
-                case DeploymentStage.Post_Evaluate:
+                case DeploymentStage.PostEvaluate:
                     status = applicationData.IsUserInstalled && !applicationData.IsAssumeManaged
                         ? AppStatus.INSTALLED
                         : AppStatus.MANAGED;

@@ -82,7 +82,7 @@ namespace EvviNo.Hub.Win32Agent.ClientCommunication.Events.AppDeploymentOperatio
             switch (status.DeploymentState)
             {
                 case DeploymentStateType.Pending:
-                    return lastState == DeploymentStatus.LastStateOneofCase.LastDetection && status.FirstDetection == FirstDetectionState.NotInstalled
+                    return lastState == DeploymentStatus.LastStateOneofCase.FirstDetection && status.FirstDetection == FirstDetectionState.NotInstalled
                         ? ApplicationDeploymentStatus.Queued : ApplicationDeploymentStatus.Unknown;
                 case DeploymentStateType.Failed:
                     return ApplicationDeploymentStatus.InstallFailed;
@@ -94,7 +94,7 @@ namespace EvviNo.Hub.Win32Agent.ClientCommunication.Events.AppDeploymentOperatio
 
                     if (lastState < DeploymentStatus.LastStateOneofCase.FinishedReboot)
                     {
-                        return lastState == DeploymentStatus.LastStateOneofCase.LastDetection && status.FirstDetection == FirstDetectionState.Installed
+                        return lastState == DeploymentStatus.LastStateOneofCase.FirstDetection && status.FirstDetection == FirstDetectionState.Installed
                             ? ApplicationDeploymentStatus.Installed : ApplicationDeploymentStatus.Installing;
                     }
 
@@ -106,7 +106,7 @@ namespace EvviNo.Hub.Win32Agent.ClientCommunication.Events.AppDeploymentOperatio
 
         private static ApplicationDeploymentStatus GetDetectStatus(DeploymentOperation deploymentOperation, bool isInstalled)
         {
-            if (deploymentOperation.State == OperationStateType.CleanedUp && deploymentOperation.Status.DeploymentState == DeploymentStateType.Success && deploymentOperation.Status.LastStateCase == DeploymentStatus.LastStateOneofCase.LastDetection)
+            if (deploymentOperation.State == OperationStateType.CleanedUp && deploymentOperation.Status.DeploymentState == DeploymentStateType.Success && deploymentOperation.Status.LastStateCase == DeploymentStatus.LastStateOneofCase.FirstDetection)
             {
                 if ((deploymentOperation.Status.FirstDetection == FirstDetectionState.Installed) && isInstalled)
                 {

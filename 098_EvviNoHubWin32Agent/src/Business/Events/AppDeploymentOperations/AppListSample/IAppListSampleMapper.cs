@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using EvviNo.Hub.HubApi.Apps;
+using EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.Entity;
+
+namespace EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.AppListSample
+{
+    public interface IAppListSampleMapper
+    {
+        Task<IEnumerable<SelectiveApplicationListSampleModel>> GetInstalledApplicationListAsync( IEnumerable<ApplicationData> applicationData);
+    }
+}

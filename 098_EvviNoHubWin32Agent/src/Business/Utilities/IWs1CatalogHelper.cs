@@ -1,0 +1,11 @@
+using System.Threading.Tasks;
+
+namespace EvviNo.Hub.Win32Agent.Business.Utilities
+{
+    public interface IWs1CatalogHelper
+    {
+        Task HandleCatalogEnabledAsync(string messageid, string dataHash, bool data);
+
+        Task CheckAndHandleCatalogEnabledAsync();
+    }
+}

@@ -1,0 +1,92 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using EvviNo.Hub.HubApi.Apps;
+using EvviNo.Hub.Sdk.ClientPlatform.Api;
+using EvviNo.Hub.Win32Agent.Business.HubHandlers;
+using EvviNo.Hub.Win32Agent.Business.RootOfTrust;
+using EvviNo.Hub.Win32Agent.ClientCommunication.Events.AppDeploymentOperations.Enums;
+using EvviNo.Hub.Win32Agent.ClientCommunication.Events.AppDeploymentOperations.Extension;
+using EvviNo.Hub.Win32Agent.DI;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Win32;
+using Newtonsoft.Json;
+using VELVEREN.Win32.Agent.Entity.Ipc;
+using VELVEREN.Win32.Utilities;
+using Xunit;
+using OperationType = EvviNo.Hub.HubApi.Apps.OperationType;
+
+namespace Agent.Tests.Win32Agent
+{
+    public class Win32AgentTests
+    {
+        [Fact]
+        public async Task CollectLogsMessage_IsRoutedByTheFactoryToTheAgentLogCollection()
+        {
+            var ipcHelper = new RecordingIpcHelper();
+            var services = new ServiceCollection().AddLogging().AddSingleton<IIpcHelper>(ipcHelper);
+            services.AddWin32AgentMessageHandlerDependencies();
+
+            using (var provider = services.BuildServiceProvider())
+            {
+                var handler = provider.GetRequiredService<IHubMessageHandlerFactory>().GetHandler("Evteto.Hub.CollectLogs");
+                await handler.HandleMessageAsync(new HubMessage { Name = "Evteto.Hub.CollectLogs" });
+            }
+
+            Assert.Equal((IpcTypes)38, ipcHelper.Sent.Single().IpcTypes);
+        }
+
+        [Fact]
+        public void DeploymentOperation_MapsToTheStatusShownInTheHub()
+        {
+            var failedUninstall = new DeploymentOperation { Action = OperationType.Uninstall, State = OperationStateType.CatastrophicFailure };
+            var finishedUninstall = new DeploymentOperation { Action = OperationType.Uninstall, State = OperationStateType.Success };
+            var unstarted = new DeploymentOperation { Action = OperationType.Install, State = OperationStateType.Uninitailized };
+
+            Assert.Equal(ApplicationDeploymentStatus.UninstallFailed, failedUninstall.GetStatus(isInstalled: true));
+            Assert.Equal(ApplicationDeploymentStatus.Uninstalled, finishedUninstall.GetStatus(isInstalled: false));
+            Assert.Equal(ApplicationDeploymentStatus.Unknown, unstarted.GetStatus(isInstalled: true));
+        }
+
+        [Fact]
+        public void JwksConfiguration_ReadsTheSignedResourceTypesByName()
+        {
+            var config = JsonConvert.DeserializeObject<ResourceSigningDeviceConfigurationV1Model>(
+                "{\"resource_signing_enabled\":true,\"signed_resource_types\":[\"Application\",\"Script\"],\"jwks_urls\":[\"https://localhost/jwks\"]}");
+
+            Assert.True(config.ResourceSigningEnabled);
+            Assert.Equal(new[] { ResourceSigningSignedResourceType.Application, ResourceSigningSignedResourceType.Script }, config.SignedResourceTypes);
+            Assert.Equal("Application,Script", string.Join(",", config.SignedResourceTypes));
+        }
+
+        private sealed class RecordingIpcHelper : IIpcHelper
+        {
+            public List<IpcEntity> Sent { get; } = new List<IpcEntity>();
+
+            public IpcResponse DelegateToIpc(IpcEntity ipcEntity) => Record(ipcEntity);
+
+            public Task<IpcResponse> DelegateToIpcAsync(IpcEntity ipcEntity) => Task.FromResult(Record(ipcEntity));
+
+            public Task<bool> CheckAndStartIpcAsync() => Task.FromResult(true);
+
+            public Task<string> GetValueFromHkcuRegistryAsync(string subkeyGeneral, string key) => Task.FromResult<string>(null);
+
+            public Task<bool> DeleteKeyFromHkcuRegistryAsync(string subkeyGeneral, string key) => Task.FromResult(false);
+
+            public Task<bool> UpdateRegistryKeyForHkcuAsync(string subKeyGeneral, string key, string value, RegistryValueKind type) => Task.FromResult(false);
+
+            public Task<HubResponse> HandleHubIpcRequestAsync<T>(HubMessage hubMessage, Func<IpcEntity, Task<IpcResponse>> handler) => Task.FromResult(new HubResponse());
+
+            public IpcResponse DelegateToSystemProcessIpc(IpcEntity ipcEntity) => Record(ipcEntity);
+
+            public Task<IpcResponse> DelegateToSystemProcessIpcAsync(IpcEntity ipcEntity) => Task.FromResult(Record(ipcEntity));
+
+            private IpcResponse Record(IpcEntity ipcEntity)
+            {
+                Sent.Add(ipcEntity);
+                return new IpcResponse();
+            }
+        }
+    }
+}
