@@ -48,7 +48,7 @@ namespace EvviNo.Hub.DeviceState
             var deviceEntities = await this.readDeviceStateProvider.GetManyDevicesAsync(
                                      deviceUuids,
                                      deviceSettings,
-                                     deviceContext == DeviceContext.Device,
+                                     deviceContext == DeviceContext.DeviceOnly,
                                      segmentNames).ConfigureAwait(false);
 
             return JToken.FromObject(deviceEntities?[0], new JsonSerializer() { NullValueHandling = NullValueHandling.Ignore });

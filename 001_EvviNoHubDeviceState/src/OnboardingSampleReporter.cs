@@ -61,7 +61,7 @@ namespace EvviNo.Hub.DeviceState
         {
             try
             {
-                OnboardingStatus onboardingStatus;
+                LanvaRen.UEM.DeviceSampling.Models.Enumerations.OnboardingStatus onboardingStatus;
                 Enum.TryParse(onboardingDetail.Status.ToString().SnakeCaseToCamelCase(), true, out onboardingStatus);
                 var systemInformation = new SystemInformation()
                 {
@@ -82,7 +82,7 @@ namespace EvviNo.Hub.DeviceState
                 var httpResponseOnboardingDetail = await this.restClient.PostAsByteArrayAsync(
                     sampleUploadUrl,
                     Encoding.UTF8.GetBytes(sampleCollectionPayloadJson),
-                    authLevel: AuthenticationLevel.Device).ConfigureAwait(false);
+                    authenticationLevel: AuthenticationLevel.Device).ConfigureAwait(false);
 
                 if (!httpResponseOnboardingDetail.IsSuccessStatusCode)
                 {

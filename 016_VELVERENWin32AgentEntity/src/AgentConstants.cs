@@ -16,6 +16,11 @@ namespace VELVEREN.Win32.Agent.Entity
 
         public const string RequestProtocol = "https://";
 
+        /// <summary>
+        /// Justification for suppressing analyzer messages on injected loggers.
+        /// </summary>
+        public const string LoggerSuppressMessage = "The logger is injected by the container and used for diagnostics only.";
+
         public const string TelemetryBundleId = "com.lanvaren.telemetry";
 
         #endregion Service names and Shutdown time out

@@ -7,6 +7,13 @@ namespace Core.Model
     {
         FirstEscrowPending,
         SecondEscrowPending,
-        Complete
+        Complete,
+
+        // Named by the key rotation callers (075); numbered after the highest value.
+        Active,
+
+        NewKeyAdded,
+
+        Removed
     }
 }

@@ -223,7 +223,7 @@ namespace EvviNo.Hub.DeviceManagementResources.Apps
                             application.Description = JsonConvert.SerializeObject(new AppResultDescription { AppErrorCode = AppErrorCode.InstallBlocked, Errors = "Invalid User Session" });
                         }
 
-                        logger.LogError("Blocking app installation for {appIdentifier} since user session is invalid. {entitledUser}, {currentUser}", app.Value.ApplicationResponse.ApplicationIdentifier, result1.Value.EntitledUser, result1.Value.CurrentUser);
+                        logger.LogError("Blocking app installation for {appIdentifier} since user session is invalid. {entitledUser}, {currentUser}", app.Value.ApplicationResponse.ApplicationIdentifier, result1.Value.EnrollmentUserSid, result1.Value.CurrentLoggedInUserSid);
                         var evt = EventExtensions.GetEvent(EventType.INSTALL_APPLICATION_FAILED, $"Invalid User Session.");
                         evt.AddApplicationDataAttributes(appInstallRequest);
                         await eventsHandler.HandleAsync(evt).ConfigureAwait(false);

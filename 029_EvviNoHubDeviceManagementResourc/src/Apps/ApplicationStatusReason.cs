@@ -61,5 +61,7 @@ namespace EvviNo.Hub.DeviceManagementResources.Apps
         PartiallyInstalled = 44,
         DownloadScheduled = 45,
         InstallScheduled = 46,
+        // Named by AppTaskScheduleHandler as the default when the agent reports no status; next free number.
+        NotInstalled = 47,
     }
 }

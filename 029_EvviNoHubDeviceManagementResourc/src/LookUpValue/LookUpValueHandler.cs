@@ -13,7 +13,6 @@ namespace EvviNo.Hub.DeviceManagementResources.LookUpValue
     using Core.Provider;
     using Microsoft.Extensions.Logging;
     using System.Threading.Tasks;
-    using VELVEREN.Win32.Utilities.Profile;
     using EvviNo.Hub.Win32Agent.Common.Util;
     using System.Collections.Generic;
 

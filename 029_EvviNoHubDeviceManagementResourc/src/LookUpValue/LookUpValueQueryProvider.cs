@@ -19,6 +19,7 @@ namespace EvviNo.Hub.DeviceManagementResources.LookUpValue
     using VELVEREN.Win32.Utilities.GenericHelper;
     using System.Collections.Generic;
     using VELVEREN.Win32.Utilities.Extensions;
+    using System.Linq;
     using VELVEREN.Win32.Utilities.UserInfo;
     using EvviNo.Hub.Win32Agent.Common.Rest;
     using EvviNo.Hub.Win32Agent.Common.Util;

@@ -17,7 +17,6 @@ using EvviNo.Hub.Win32Agent.Common.Rest;
 using EvviNo.Hub.Win32Agent.Common.Polly;
 using VELVEREN.Win32.Unified.Rest;
 using EvviNo.Hub.Win32Agent.Common.FuncResult;
-using LanvaRen.UEM.DesiredStateManagement.Interfaces;
 using Core.Provider;
 using Core.Model;
 using System.Net.Http;

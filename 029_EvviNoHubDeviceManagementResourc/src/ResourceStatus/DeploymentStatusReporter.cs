@@ -188,7 +188,7 @@ namespace EvviNo.Hub.DeviceManagementResources.ResourceStatus
             {
                 // Example: with three entries, one Unknown and two with other statuses, one is
                 // deleted and two are sent.
-                if (model.ResourceActionStatus == ResourceActionStatus.Unknown)
+                if (model.ResourceActionStatus == ResourceActionStatus.UNKNOWN)
                 {
                     unknownStatusModels.Add(model);
                 }

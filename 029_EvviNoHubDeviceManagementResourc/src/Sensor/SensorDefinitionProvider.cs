@@ -10,7 +10,6 @@
 using VELVEREN.Win32.Unified.Handlers;
 using VELVEREN.Win32.Unified.Rest;
 using VELVEREN.Win32.Utilities.GenericHelper;
-using Core.Exceptions;
 using Core.Model;
 using Core.Provider;
 using Microsoft.Extensions.Logging;
@@ -147,9 +146,9 @@ namespace EvviNo.Hub.DeviceManagementResources.Sensor
         /// <summary>
         /// Calls REST API to fetch the sensor definition payload.
         /// </summary>
-        private async Task<Result<Win32.Agent.Entity.DeviceSensors.SensorPartialDefinition>> GetSensorDefinitionPayloadAsync(Guid sensorUuid)
+        private async Task<Result<VELVEREN.Win32.Agent.Entity.DeviceSensors.SensorPartialDefinition>> GetSensorDefinitionPayloadAsync(Guid sensorUuid)
         {
-            Win32.Agent.Entity.DeviceSensors.SensorPartialDefinition sensorDefinition = new Win32.Agent.Entity.DeviceSensors.SensorPartialDefinition();
+            VELVEREN.Win32.Agent.Entity.DeviceSensors.SensorPartialDefinition sensorDefinition = new VELVEREN.Win32.Agent.Entity.DeviceSensors.SensorPartialDefinition();
 
             try
             {
@@ -191,7 +190,7 @@ namespace EvviNo.Hub.DeviceManagementResources.Sensor
                 // The token is fetched once, outside the retry loop, so every attempt reuses the
                 // same token.
                 var tokenInfo = await this.accessTokenProvider.GetTokenAsync().ConfigureAwait(false);
-                var request = new Win32.Agent.Entity.DeviceSensors.SensorDefinitionRequestPayload()
+                var request = new VELVEREN.Win32.Agent.Entity.DeviceSensors.SensorDefinitionRequestPayload()
                 {
                     SensorUuid = sensorUuid,
                     AccessToken = tokenInfo.Token
@@ -205,7 +204,7 @@ namespace EvviNo.Hub.DeviceManagementResources.Sensor
                 // for the log.
                 if (sensorExecutionResponse.IsSuccessStatusCode)
                 {
-                    sensorDefinition = await sensorExecutionResponse.ReadAsJsonAsync<Win32.Agent.Entity.DeviceSensors.SensorPartialDefinition>();
+                    sensorDefinition = await sensorExecutionResponse.ReadAsJsonAsync<VELVEREN.Win32.Agent.Entity.DeviceSensors.SensorPartialDefinition>();
                     return Result.Ok(sensorDefinition);
                 }
 

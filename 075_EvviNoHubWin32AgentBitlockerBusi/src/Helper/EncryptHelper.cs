@@ -394,7 +394,7 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Helper
                 // replaced on each call and contains only protectors pending removal.
                 bitLockerProtectorModelRemovalList = new List<BitLockerProtectorModel>();
                 var removalList = bitLockerProtectorModelRemovalList = await bitLockerProtectorBusiness
-                    .GetBitLockerProtectorModelAsync(BitlockerProtectorStatus.RemovalPending);
+                    .GetBitLockerProtectorModelAsync(BitlockerProtectorStatus.PendingRemoval);
 
                 logger.LogDebug("Scheduling bitlocker key protector removal. Removal protectors count: {protectorsCount}", removalList.Count);
 
@@ -458,7 +458,7 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Helper
                             // so the recovery key is removed from the disk. The stored record is
                             // removed even if no volume matches.
                             var volume = volumeProvider.EncryptableVolumes.ToList().FirstOrDefault(v =>
-                            driveManagementObjectHelper.GetSpecifiedKeyProtectors(v, ProtectorType.NumericPassword).Contains(protectorModel.ProtectorId));
+                            driveManagementObjectHelper.GetSpecifiedKeyProtectors(v, ProtectorType.NumericalPassword).Contains(protectorModel.ProtectorId));
 
                             if (volume != null)
                             {
@@ -524,7 +524,7 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Helper
 
             var encryptionProfileParser = new EncryptionProfileParser(new ParserHelper(profileParserFactory), loggerFactory.CreateLogger<EncryptionProfileParser>());
 
-            return encryptionProfileParser.GetProfileEntityFromDictionary(profileSettings);
+            return (EncryptionProfileEntity)encryptionProfileParser.GetProfileEntityFromDictionary(profileSettings);
         }
 
         #endregion
@@ -698,7 +698,7 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Helper
             byte[] externalKey;
 
             var protectorModel = (await protectorManager
-                .GetStoredProtectorModelsAsync(BitlockerProtectorStatus.Storage))
+                .GetStoredProtectorModelsAsync(BitlockerProtectorStatus.Added))
                 .FirstOrDefault();
 
             if (protectorModel != null)
@@ -1081,7 +1081,7 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Helper
 
                 if (sendSample)
                 {
-                    var sent = await sampleSender.SendSampleAsync(SampleType.BitLocker).ConfigureAwait(false);
+                    var sent = await sampleSender.SendSampleAsync(VELVEREN.Win32.Agent.Entity.SampleType.BitLocker).ConfigureAwait(false);
                     logger.LogInformation("BitLocker send sample status - {status}", sent);
                 }
 

@@ -1,4 +1,3 @@
-using VELVEREN.Win32.Utilities.EventHandlers;
 using VELVEREN.Win32.Utilities.GenericHelper;
 
 namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Helper

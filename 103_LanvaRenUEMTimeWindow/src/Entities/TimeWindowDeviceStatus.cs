@@ -32,6 +32,10 @@ namespace LanvaRen.UEM.TimeWindow.Entities
         // when Version on Device is not equal to matches Version on Server AND 
         // Version on Server does not contains self-assigned flag
         [EnumMember(Value = "OUTDATED")]
-        Outdated
+        Outdated,
+
+        // ACTION_NOT_APPLICABLE: the device reports a Time Window it holds without acting on it
+        [EnumMember(Value = "ACTION_NOT_APPLICABLE")]
+        ActionNotApplicable
     }
 }

@@ -7,7 +7,6 @@
  * The HTTP outcome or the exception then decides whether every app is recorded and reported as
  * queued or as failed.
  */
-using VELVEREN.Win32.Unified.Contracts.Devices;
 using VELVEREN.Win32.Unified.Rest;
 using VELVEREN.Win32.Utilities.DeviceSettingsProvider;
 using VELVEREN.Win32.Utilities.UserInfo;
@@ -27,7 +26,6 @@ using EvviNo.Hub.Win32Agent.Common.Polly;
 using EvviNo.Hub.Win32Agent.Common.Rest;
 using EvviNo.Hub.DeviceManagementResources.Apps.Entities;
 using EvviNo.Hub.DeviceManagementResources.Entities;
-using VELVEREN.Win32.Unified.Contracts.Rest;
 using LanvaRen.UEM.DesiredStateManagement.Entity;
 using LanvaRen.UEM.DesiredStateManagement.Entity.Overrides;
 using EvviNo.Hub.DeviceManagementResources.Extensions;
@@ -89,8 +87,8 @@ namespace EvviNo.Hub.DeviceManagementResources.Apps.DmApplications
                 blockedResults = applicationInstallRequests.Select(request => {
                     logger.LogError("Blocking installation override for {appIdentifier} since user session is invalid. {entitledUser}, {currentUser}"
                         , request.Uuid
-                        , userValidationResult.Value.entitlementDomainUser
-                        , userValidationResult.Value.currentDomainUser);
+                        , userValidationResult.Value.EnrollmentUserSid
+                        , userValidationResult.Value.CurrentLoggedInUserSid);
                     return new ApplicationResult
                     {
                         Uuid = request.Uuid,
@@ -248,7 +246,7 @@ namespace EvviNo.Hub.DeviceManagementResources.Apps.DmApplications
         /// </summary>
         private Task PersistAppsInstallUnknownStatusAsync(IEnumerable<ApplicationProcessingRequest> requests)
         {
-            var appsStatus = requests.Select(r => (r.Uuid, r.Name, ResourceActionType.INSTALL, ResourceActionStatus.UNKNOWN));
+            var appsStatus = requests.Select(r => (r.Uuid, r.Name, ResourceActionType.INSTALL, ResourceStatus.Entities.ResourceActionStatus.UNKNOWN));
             return writeAheadHelper.PersistAppsStatusManyAsync(appsStatus);
         }
     }

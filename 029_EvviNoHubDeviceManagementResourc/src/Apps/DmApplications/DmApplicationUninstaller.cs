@@ -291,7 +291,7 @@ namespace EvviNo.Hub.DeviceManagementResources.Apps.DmApplications
             // Records UNKNOWN for each app before the network call. If the process stops mid-call,
             // these records show the apps whose outcome was never decided.
             var enhancedListWithUuIdAndNames =
-                requests.Select(r => (r.Uuid, r.Name, ResourceActionType.REMOVE, ResourceActionStatus.UNKNOWN));
+                requests.Select(r => (r.Uuid, r.Name, ResourceActionType.REMOVE, ResourceStatus.Entities.ResourceActionStatus.UNKNOWN));
 
             return writeAheadHelper.PersistAppsStatusManyAsync(enhancedListWithUuIdAndNames);
         }

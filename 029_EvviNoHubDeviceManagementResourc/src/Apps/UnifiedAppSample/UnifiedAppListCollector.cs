@@ -11,7 +11,6 @@ using LanvaRen.UEM.SamplesDataModel.UnifiedAppSampling;
 using VELVEREN.Win32.Agent.Entity;
 using VELVEREN.Win32.Unified.Handlers;
 using VELVEREN.Win32.Utilities.GenericHelper;
-using VELVEREN.Win32.Utilities.Logging;
 using VELVEREN.Win32.Utilities;
 using Core.Business;
 using Core.Model;

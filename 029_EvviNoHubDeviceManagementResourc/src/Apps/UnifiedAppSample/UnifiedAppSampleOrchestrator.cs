@@ -8,7 +8,6 @@
 using AgentHandler.UnifiedAppSample;
 using VELVEREN.Win32.Agent.Entity;
 using VELVEREN.Win32.AgentHandler.Interrogator.Sender;
-using VELVEREN.Win32.Utilities.Logging;
 using Microsoft.Extensions.Logging;
 using System;
 using System.Threading;

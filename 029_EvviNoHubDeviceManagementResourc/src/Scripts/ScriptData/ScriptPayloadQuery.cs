@@ -14,7 +14,6 @@ using VELVEREN.Win32.Unified.Handlers;
 using VELVEREN.Win32.Unified.Rest;
 using VELVEREN.Win32.Utilities.Extensions;
 using VELVEREN.Win32.Utilities.GenericHelper;
-using Core.Extensions;
 using Core.Provider;
 using Microsoft.Extensions.Logging;
 using Polly;
@@ -29,6 +28,7 @@ using EvviNo.Hub.Win32Agent.Common.Polly;
 using EvviNo.Hub.Win32Agent.Common.Rest;
 using EvviNo.Hub.Win32Agent.Common.Util;
 using UemAccessToken = Core.Model.AccessToken;
+using Platform = VELVEREN.Win32.Agent.Entity.Script.Enums.Platform;
 
 namespace EvviNo.Hub.DeviceManagementResources.Scripts.ScriptData
 {

@@ -47,7 +47,7 @@ namespace EvviNo.Hub.DeviceManagementResources.Scripts.ScriptVariables
         /// </summary>
         /// <param name="scriptCommand">The script command.</param>
         /// <param name="scriptVariables">The payload variable.</param>
-        public async Task<StringBuilder> AddScriptVariablesAsync(StringBuilder scriptCommand, ICollection<ScriptVariables> scriptVariables)
+        public async Task<StringBuilder> AddScriptVariablesAsync(StringBuilder scriptCommand, ICollection<VELVEREN.Win32.Agent.Entity.Script.ScriptVariables> scriptVariables)
         {
             var lookups = new Dictionary<string, string>();
             var environmentVariable = new Dictionary<string, string>(); 

@@ -60,14 +60,14 @@ namespace EvviNo.Hub.DeviceManagementResources.TargetedSystemUpdates.Entities
             if (this.Status == successCode)
             {
                 resourceActionResult.IsSuccessful = true;
-                resourceActionResult.ActionStatus = ResourceActionStatus.Success;
+                resourceActionResult.ActionStatus = ResourceActionStatus.SUCCESS;
             }
             else if (this.Status == TargetedSystemUpdateValidationStatusCode.TargetedSystemUpdateBlocked)
             {
                 // For a blocked stop request, the ErrorMessage becomes the serialized description
                 // JSON carrying the error code, not plain text.
                 resourceActionResult.IsSuccessful = false;
-                resourceActionResult.ActionStatus = ResourceActionStatus.Blocked;
+                resourceActionResult.ActionStatus = ResourceActionStatus.BLOCKED;
                 resourceActionResult.ErrorMessage = this.Description;
             }
             else
@@ -76,7 +76,7 @@ namespace EvviNo.Hub.DeviceManagementResources.TargetedSystemUpdates.Entities
                 // becomes Failed, and its Description, such as the "not found in Hub cache DB"
                 // text, becomes the error message.
                 resourceActionResult.IsSuccessful = false;
-                resourceActionResult.ActionStatus = ResourceActionStatus.Failed;
+                resourceActionResult.ActionStatus = ResourceActionStatus.FAILED;
                 resourceActionResult.ErrorMessage = this.Description;
             }
         }

@@ -61,7 +61,7 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Helper.Enforcement
                 // the task.
                 newTask.Triggers.Add(this.GetEventTriggerForEventId(776));
 
-                var action = new AwExecAction(Path.Combine(this.helper.AgentBinaryPath, "Win32AgentIPC.exe"), "BitlockerTrigger");
+                var action = new AwExecAction(Path.Combine(this.helper.AgentBinaryPath, "Win32AgentIPC.exe"), "BitlockerTrigger", this.helper.AgentBinaryPath);
 
                 newTask.Actions.Add(action);
 

@@ -86,7 +86,7 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Helper.HubBitlockerInput
                 // Only a StartupKey protector can give a PIN prompt, and only when the feature
                 // flag and isEnhancedPinRequired are both true; any other protector type gets
                 // ClearKeyMode.
-                var communicationType = protectorType != ProtectorType.StartupKey ? HubApi.BitlockerPromptCommunicationType.ClearKeyMode
+                var communicationType = protectorType != ProtectorType.ExternalKey ? HubApi.BitlockerPromptCommunicationType.ClearKeyMode
                                         : (value && isEnhancedPinRequired) ? HubApi.BitlockerPromptCommunicationType.PinProtector
                                                                             : HubApi.BitlockerPromptCommunicationType.PreBootKeyMode;
 
@@ -201,11 +201,11 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Helper.HubBitlockerInput
                     var safeDriveLetter = new string((driveLetter ?? string.Empty).Where(c => char.IsLetterOrDigit(c) || c == ':' || c == '\\').ToArray());
                     additionalArguments = $"BitlockerToGoPasswordPrompt {minimumLength} {safeDriveLetter}";
                 }
-                else if (protectorType == ProtectorType.StartupKey)
+                else if (protectorType == ProtectorType.ExternalKey)
                 {
                     additionalArguments = $"BitLockerStartupPinAPA {minimumLength}";
                 }
-                else if (protectorType == ProtectorType.StartupPassword)
+                else if (protectorType == ProtectorType.Passphrase)
                 {
                     additionalArguments = $"BitLockerStartupPassword {minimumLength}";
                 }

@@ -31,10 +31,10 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Helper.SuspendResume
         private IDriveDetailsProvider DriveDetailsProvider { get; }
 
         /// <summary>
-        /// status is true only when no reboots remain and the saved count has been deleted.
-        /// sendSample is true when the stored count was deleted or lowered.
+        /// shouldResume is true only when no reboots remain and the saved count has been deleted.
+        /// enableEncryption (whether a sample is due) is true when the stored count was deleted or lowered.
         /// </summary>
-        public async Task<(bool status, bool sendSample)> VerifyBitlockerPendingRebootCountAsync()
+        public async Task<(bool shouldResume, bool enableEncryption)> VerifyBitlockerPendingRebootCountAsync()
         {
             bool sendSample = false;
 

@@ -68,7 +68,7 @@ public class AuthProtectorManager : IAuthProtectorManager
 
             // TPM-based protectors are removed before adding a passphrase so that only the
             // password unlock method remains on the OS drive.
-            RemoveAuthProtectors(operatingSystemVolume, ProtectorType.TpmAndPin);
+            RemoveAuthProtectors(operatingSystemVolume, ProtectorType.TpmAndStartupPin);
             RemoveAuthProtectors(operatingSystemVolume, ProtectorType.Tpm);
             await AddSpecifiedProtectorAndRecoveryProtectorsAsync(operatingSystemVolume, encryptionDetails, ProtectorType.Passphrase)
                     .ConfigureAwait(false);
@@ -83,18 +83,18 @@ public class AuthProtectorManager : IAuthProtectorManager
                 if (IsUserAuthProtectorDeletionRequired(encryptionDetails.MinimumPinLength, "BitlockerMinPinLength",
                         4))
                 {
-                    RemoveAuthProtectors(operatingSystemVolume, ProtectorType.TpmAndPin);
+                    RemoveAuthProtectors(operatingSystemVolume, ProtectorType.TpmAndStartupPin);
                 }
 
                 // The passphrase is removed whatever the PIN outcome, because TPM-plus-PIN and
                 // password unlock are not kept together.
                 RemoveAuthProtectors(operatingSystemVolume, ProtectorType.Passphrase);
                 await AddSpecifiedProtectorAndRecoveryProtectorsAsync(operatingSystemVolume, encryptionDetails,
-                    ProtectorType.TpmAndPin).ConfigureAwait(false);
+                    ProtectorType.TpmAndStartupPin).ConfigureAwait(false);
             }
             else
             {
-                RemoveAuthProtectors(operatingSystemVolume, ProtectorType.TpmAndPin);
+                RemoveAuthProtectors(operatingSystemVolume, ProtectorType.TpmAndStartupPin);
                 RemoveAuthProtectors(operatingSystemVolume, ProtectorType.Passphrase);
                 // Plain TPM needs no user input, so any pending-input flag left by an earlier PIN
                 // or password profile is cleared.
@@ -146,7 +146,7 @@ public class AuthProtectorManager : IAuthProtectorManager
             logger.LogDebug("ProtectorType {ProtectorType} is already applied and in Hub.", protectorType);
             await AgentSettingsProvider.DeleteAgentSettingAsync("BitlockerPendingUserInput").ConfigureAwait(false);
             
-            if (protectorType == ProtectorType.TpmAndPin)
+            if (protectorType == ProtectorType.TpmAndStartupPin)
             {
                 // The plain TPM protector is only removed when the profile enforces protectors in
                 // the registry; otherwise TPM and TPM-plus-PIN are left side by side.
@@ -155,7 +155,7 @@ public class AuthProtectorManager : IAuthProtectorManager
                     logger.LogDebug("TpmAndPin Protector is applied on the device and TPM protector is applied. Removing TPM protector.");
                     RemoveAuthProtectors(operatingSystemVolume, ProtectorType.Tpm);
                 }
-                await PolicyManager.SetUpRegistryKeysForTpmProtectionAsync(encryptionDetails, ProtectorType.TpmAndPin)
+                await PolicyManager.SetUpRegistryKeysForTpmProtectionAsync(encryptionDetails, ProtectorType.TpmAndStartupPin)
                     .ConfigureAwait(false);
             }
             else
@@ -184,7 +184,7 @@ public class AuthProtectorManager : IAuthProtectorManager
 
             // With no PIN available, a plain TPM protector is added so the drive can still be
             // protected at startup. The passphrase path gets no such fallback.
-            if (protectorType == ProtectorType.TpmAndPin)
+            if (protectorType == ProtectorType.TpmAndStartupPin)
             {
                 await AddBasicProtectorOnOsDriveAsync(operatingSystemVolume, encryptionDetails)
                     .ConfigureAwait(false);
@@ -237,7 +237,7 @@ public class AuthProtectorManager : IAuthProtectorManager
                     operatingSystemVolume.DriveLetter);
                 return;
             }
-            var (retVal, volKeyProtId) = operatingSystemVolume.ProtectKeyWithTPM(string.Empty);
+            var (retVal, volKeyProtId) = operatingSystemVolume.ProtectKeyWithTPM(string.Empty, null);
             logger.LogInformation("MMI call Result. MethodName:ProtectKeyWithTPM; ReturnValue:{ReturnValue}; VolumeKeyProtectorID:{VolumeKeyProtectorID}",
                 retVal,
                 volKeyProtId);
@@ -273,7 +273,7 @@ public class AuthProtectorManager : IAuthProtectorManager
             if (!string.IsNullOrEmpty(startupPin))
             {
                 logger.LogDebug("Startup PIN provided by the user.");
-                if (protectorType == ProtectorType.TpmAndPin)
+                if (protectorType == ProtectorType.TpmAndStartupPin)
                 {
                     await AddStartupPinAsync(operatingSystemVolume, startupPin, encryptionDetails).ConfigureAwait(false);
                 }
@@ -347,16 +347,16 @@ public class AuthProtectorManager : IAuthProtectorManager
         GenericRegistryHelper.DeleteFromRegistry("SOFTWARE\\LANVAREN", "BitlockerMinPasswordLength");
         // Any older TPM-plus-PIN protector is deleted first so that the new ID read afterwards is
         // the one just added.
-        RemoveAuthProtectors(operatingSystemVolume, ProtectorType.TpmAndPin);
-        await PolicyManager.SetUpRegistryKeysForTpmProtectionAsync(encryptionDetails, ProtectorType.TpmAndPin)
+        RemoveAuthProtectors(operatingSystemVolume, ProtectorType.TpmAndStartupPin);
+        await PolicyManager.SetUpRegistryKeysForTpmProtectionAsync(encryptionDetails, ProtectorType.TpmAndStartupPin)
             .ConfigureAwait(false);
-        var (retVal, volKeyProtId) = operatingSystemVolume.ProtectKeyWithTPMAndPIN(string.Empty, pin);
+        var (retVal, volKeyProtId) = operatingSystemVolume.ProtectKeyWithTPMAndPIN(string.Empty, pin, null);
         logger.LogInformation("MMI call Result. MethodName:ProtectKeyWithTPMAndPIN; ReturnValue:{ReturnValue}; VolumeKeyProtectorID:{VolumeKeyProtectorID}",
             retVal,
             volKeyProtId);
         if (retVal == 0)
         {
-            var protectorId = GetProtectorId(operatingSystemVolume, ProtectorType.TpmAndPin);
+            var protectorId = GetProtectorId(operatingSystemVolume, ProtectorType.TpmAndStartupPin);
             await AgentSettingsProvider.SaveAgentSettingAsync(new AgentSettingModel
             {
                 Key = "TpmAndPinProtectorID",
@@ -371,7 +371,7 @@ public class AuthProtectorManager : IAuthProtectorManager
             // The plain TPM protector is removed only after the PIN protector succeeds, so the
             // drive is never left without a TPM-based protector.
             RemoveAuthProtectors(operatingSystemVolume, ProtectorType.Tpm);
-            await PolicyManager.SetUpRegistryKeysForTpmProtectionAsync(encryptionDetails, ProtectorType.TpmAndPin)
+            await PolicyManager.SetUpRegistryKeysForTpmProtectionAsync(encryptionDetails, ProtectorType.TpmAndStartupPin)
                 .ConfigureAwait(false);
         }
         else
@@ -423,7 +423,7 @@ public class AuthProtectorManager : IAuthProtectorManager
         var protectorId = GetProtectorId(operatingSystemVolume, protectorType);
         switch (protectorType)
         {
-            case ProtectorType.TpmAndPin:
+            case ProtectorType.TpmAndStartupPin:
                 var tpmPinProtectorSetting =
                     await AgentSettingsProvider.GetSettingsAsync("TpmAndPinProtectorID").ConfigureAwait(false);
                 if (string.IsNullOrEmpty(tpmPinProtectorSetting?.Value))

@@ -77,7 +77,7 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Managers.Drive
                     foreach (IEncryptableVolume volumeInstance in fixedVolumes)
                     {
                         // Get the Protector Ids for the stored User Modified Recovery Key Protector Models
-                        var storedUserProtectors = await ProtectorManager.GetStoredProtectorModelsAsync(BitlockerProtectorStatus.UserModified);
+                        var storedUserProtectors = await ProtectorManager.GetStoredProtectorModelsAsync(BitlockerProtectorStatus.User);
                         // With no stored models this stays null, so the skip check below fails and
                         // a new key is added.
                         IEnumerable<string> storedUserProtectorIds = storedUserProtectors?.Select(v => v.ProtectorId);

@@ -52,7 +52,7 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Managers.Drive
                 IEncryptableVolume volumeInstance = VolumeProvider.OperatingSystemVolume;
 
                 // Get the Protector Ids for the stored User Modified Recovery Key Protector Models
-                var storedUserRecoveryKeys = await ProtectorManager.GetStoredProtectorModelsAsync(BitlockerProtectorStatus.UserModified).ConfigureAwait(false);
+                var storedUserRecoveryKeys = await ProtectorManager.GetStoredProtectorModelsAsync(BitlockerProtectorStatus.User).ConfigureAwait(false);
 
                 // Throws if the stored models come back null; the outer catch then turns that into
                 // a null result.

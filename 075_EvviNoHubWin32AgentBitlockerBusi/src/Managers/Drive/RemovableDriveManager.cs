@@ -153,7 +153,7 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Managers.Drive
         {
             try
             {
-                var message = await this.bitlockerSampleSender.GetBitLockerSampleMessageAsync(SampleType.BitlockerToGoRemovableDriveInfo).ConfigureAwait(false);
+                var message = await this.bitlockerSampleSender.GetBitLockerSampleMessageAsync(VELVEREN.Win32.Agent.Entity.SampleType.BitlockerToGoRemovableDriveInfo).ConfigureAwait(false);
 
                 if (message != null)
                 {
@@ -287,9 +287,9 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Managers.Drive
                 // get password from user
                 var password = await this.hubUserInputHelper.GetInputFromUserAsync(
                     encryptionType,
-                    ProtectorType.Password,
-                    firstInput: false,
-                    secondInput: true, driveName).ConfigureAwait(false);
+                    ProtectorType.Passphrase,
+                    isEnhancedPinRequired: false,
+                    isBitlockerToGoPrompt: true, driveName).ConfigureAwait(false);
 
                 // A cancelled or empty password stops before any protector is added, so the drive
                 // is left unchanged.

@@ -91,7 +91,7 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Managers.Encrypt
 
                 // Retries forever at a fixed interval while the listener returns null or throws,
                 // so this await does not finish until a subscription exists.
-                await Policy.HandleResult<Subject<EventLogRecord>>(subject => subject == null)
+                await Polly.Policy.HandleResult<Subject<EventLogRecord>>(subject => subject == null)
                             .Or<Exception>()
                             .WaitAndRetryForeverAsync(
                                 retryAttempt =>
@@ -107,7 +107,7 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Managers.Encrypt
                              {
                                  // Listens only for the volume-unlocked event in the BitLocker
                                  // management log.
-                                 var eventModel = new EventModel("Microsoft-Windows-BitLocker/BitLocker Management", "Microsoft-Windows-BitLocker-API", new List<long> { (long)BitlockerEventIdEnum.Bitlocker782_VolumeUnlockedEvent }, string.Empty, string.Empty);
+                                 var eventModel = new EventModel("Microsoft-Windows-BitLocker/BitLocker Management", "Microsoft-Windows-BitLocker-API", new List<long> { (long)BitlockerEventIdEnum.FixedDriveUnlock }, string.Empty, string.Empty);
 
                                  var subject = this.eventListener.ListenEventLogEvents(eventModel);
 
@@ -117,7 +117,7 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Managers.Encrypt
                                      // exceptions are caught inside ProcessBitlockerEventAsync.
                                      subject.Subscribe(async eventLogRecord =>
                                      {
-                                         await this.ProcessBitlockerEventAsync(eventLogRecord, BitlockerEventIdEnum.Bitlocker782_VolumeUnlockedEvent).ConfigureAwait(false);
+                                         await this.ProcessBitlockerEventAsync(eventLogRecord, BitlockerEventIdEnum.FixedDriveUnlock).ConfigureAwait(false);
                                      });
                                      logger.LogInformation("Subscribed to SURK - For Fixed Drive Unlock Event.");
                                  }
@@ -157,13 +157,13 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Managers.Encrypt
             var lastBootTime = this.GetLastRebootTimeStamp();
 
             // Check for caches mounts during the last reboot.
-            this.ReadSurkEventViewer(lastBootTime, BitlockerEventIdEnum.Bitlocker24652_FixedDriveVolumeCachedMounted);
+            this.ReadSurkEventViewer(lastBootTime, BitlockerEventIdEnum.OsDriveUnlock);
 
             // Check for manual volume unlocks.
-            this.ReadSurkEventViewer(lastBootTime, BitlockerEventIdEnum.Bitlocker805_BurstStart);
+            this.ReadSurkEventViewer(lastBootTime, BitlockerEventIdEnum.OsDriveUnlockApiManagement);
 
             // Check for any auto volume unlocks
-            this.ReadSurkEventViewer(lastBootTime, BitlockerEventIdEnum.Bitlocker782_VolumeUnlockedEvent);
+            this.ReadSurkEventViewer(lastBootTime, BitlockerEventIdEnum.FixedDriveUnlock);
         }
 
         /// <inheritdoc/>
@@ -272,10 +272,10 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Managers.Encrypt
                 var eventTimeCreated = eventLogRecord.TimeCreated.Value.ToUniversalTime();
                 // Cached-mount events name their properties differently from API events, hence the
                 // choice of property names.
-                var driveLetter = this.eventListener.GetPropertyValueFromEventLogRecord(eventLogRecord, bitlockerEvent == BitlockerEventIdEnum.Bitlocker24652_FixedDriveVolumeCachedMounted ? "Volume" : "VolumeMountPoint");
+                var driveLetter = this.eventListener.GetPropertyValueFromEventLogRecord(eventLogRecord, bitlockerEvent == BitlockerEventIdEnum.OsDriveUnlock ? "Volume" : "VolumeMountPoint");
                 // The protector id is wrapped in braces, e.g. ABC becomes {ABC}, to match the
                 // protector id format.
-                var currentProtectorId = $"{{{this.eventListener.GetPropertyValueFromEventLogRecord(eventLogRecord, bitlockerEvent == BitlockerEventIdEnum.Bitlocker24652_FixedDriveVolumeCachedMounted ? "OptionalGUID" : "ProtectorGUID")}}}";
+                var currentProtectorId = $"{{{this.eventListener.GetPropertyValueFromEventLogRecord(eventLogRecord, bitlockerEvent == BitlockerEventIdEnum.OsDriveUnlock ? "OptionalGUID" : "ProtectorGUID")}}}";
 
                 this.logger.LogInformation("Found {bitlockerEvent} event for {driveLetter} {currentProtectorId} {eventTimeCreated}", bitlockerEvent.ToString(), driveLetter, currentProtectorId, eventTimeCreated);
                 await this.InitiateBitlockerSingleUseRecoveryKeyAsync(driveLetter, currentProtectorId, eventTimeCreated).ConfigureAwait(false);
@@ -309,7 +309,7 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Managers.Encrypt
                 this.logger.LogDebug("Starting Unlocked Event Reader for {bitlockerEvent}", bitlockerEvent.ToString());
                 // Cached-mount events come from the driver provider in the System log; the others
                 // from the API provider in the BitLocker management log.
-                var eventModel = new EventModel(bitlockerEvent == BitlockerEventIdEnum.Bitlocker24652_FixedDriveVolumeCachedMounted ? "System" : "Microsoft-Windows-BitLocker/BitLocker Management", bitlockerEvent == BitlockerEventIdEnum.Bitlocker24652_FixedDriveVolumeCachedMounted ? "Microsoft-Windows-BitLocker-Driver" : "Microsoft-Windows-BitLocker-API", new List<long> { (long)bitlockerEvent }, string.Empty, filterDate);
+                var eventModel = new EventModel(bitlockerEvent == BitlockerEventIdEnum.OsDriveUnlock ? "System" : "Microsoft-Windows-BitLocker/BitLocker Management", bitlockerEvent == BitlockerEventIdEnum.OsDriveUnlock ? "Microsoft-Windows-BitLocker-Driver" : "Microsoft-Windows-BitLocker-API", new List<long> { (long)bitlockerEvent }, string.Empty, filterDate);
 
                 // The subject is disposed once reading returns; handlers started by it may still
                 // be running.
@@ -352,7 +352,7 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Managers.Encrypt
         private async Task SendSampleAsync(DateTimeOffset nextAttempt)
         {
             // Drops any pending retry first, so at most one retry job is scheduled.
-            this.timerTask.UnsubscribeAllEvents(TimerThread.EventKey.SendSurkPendingKeys);
+            this.timerTask.UnsubscribeAllEvents(VELVEREN.Win32.Agent.Entity.TimerThread.EventKey.SendSurkPendingKeys);
 
             (var sampleSent, var sentKeys) = await this.sampleManager.SendAndValidateSampleAsync(true).ConfigureAwait(false);
             if (sampleSent)
@@ -365,7 +365,7 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Managers.Encrypt
                 logger.LogError("Sending sample failed. Creating timer job to sent sample during next attempt and  schedule after 24 hours in case it fails");
 
                 // Create timer job to resend sample at the next attempt time; if that fails, schedule after 24 hours.
-                this.timerTask.SubscribeAsyncFromTime(TimerThread.EventKey.SendSurkPendingKeys, nextAttempt, 0, TimerThread.Recurrence.ONCE, () =>
+                this.timerTask.SubscribeAsyncFromTime(VELVEREN.Win32.Agent.Entity.TimerThread.EventKey.SendSurkPendingKeys, nextAttempt, 0, VELVEREN.Win32.Agent.Entity.TimerThread.Recurrence.ONCE, () =>
                 {
                     // Schedule after 24 hour
                     return this.SendSampleAsync(DateTimeOffset.Now.AddHours(24));

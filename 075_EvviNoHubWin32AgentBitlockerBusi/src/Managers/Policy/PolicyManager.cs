@@ -221,7 +221,7 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Managers.Policy
                     this.GenericRegistryHelper.DeleteFromRegistry(FveHub, "UseTPM");
                     this.GenericRegistryHelper.DeleteFromRegistry(FveHub, "UseTPMKey");
                     break;
-                case ProtectorType.TpmAndPin:
+                case ProtectorType.TpmAndStartupPin:
                     this.GenericRegistryHelper.DeleteFromRegistry(FveHub, "UseTPMKeyPin");
                     this.GenericRegistryHelper.DeleteFromRegistry(FveHub, "UseTPMPIN");
                     this.GenericRegistryHelper.DeleteFromRegistry(FveHub, "UseEnhancedPin");

@@ -120,8 +120,8 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Managers.ProtectorModel
                     ProtectorId = protectorId,
                     GracePeriod = 0,
                     RotationPeriod = 0,
-                    Type = ProtectorType.Password.ToString(),
-                    Status = BitlockerProtectorStatus.Used.ToString(),
+                    Type = ProtectorType.Passphrase.ToString(),
+                    Status = BitlockerProtectorStatus.Active.ToString(),
                     GenerationTime = $@"{dateTimeProvider.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture)}",
                 });
 
@@ -147,7 +147,7 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Managers.ProtectorModel
 					ProtectorId = protectorId,
 					GracePeriod = gracePeriod,
 					RotationPeriod = rotationPeriod,
-					Type = ProtectorType.Password.ToString(),
+					Type = ProtectorType.Passphrase.ToString(),
 					Status = BitlockerProtectorStatus.Active.ToString(),
 					GenerationTime = $@"{dateTimeProvider.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture)}",
 				});

@@ -169,8 +169,8 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Managers.RecoveryKey
                 var status = false;
 
                 // First removing stored keys
-                var staticRecoveryKeys = await ProtectorManager.GetStoredProtectorModelsAsync(BitlockerProtectorStatus.Verified);
-                staticRecoveryKeys.AddRange(await ProtectorManager.GetStoredProtectorModelsAsync(BitlockerProtectorStatus.Removal));
+                var staticRecoveryKeys = await ProtectorManager.GetStoredProtectorModelsAsync(BitlockerProtectorStatus.Active);
+                staticRecoveryKeys.AddRange(await ProtectorManager.GetStoredProtectorModelsAsync(BitlockerProtectorStatus.PendingRemoval));
 
                 logger.LogDebug($"Removing Static Recovery Keys - {{Count}} ", staticRecoveryKeys.Count);
 
@@ -223,7 +223,7 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Managers.RecoveryKey
 
                     // These models are read after the removal above, so a protector removed there
                     // is no longer counted as present.
-                    var storedModels = await ProtectorManager.GetStoredProtectorModelsAsync(BitlockerProtectorStatus.Verified);
+                    var storedModels = await ProtectorManager.GetStoredProtectorModelsAsync(BitlockerProtectorStatus.Active);
 
                     // The OS volume is always a target. Fixed volumes are added only when
                     // encryption type is NotConfigured and the enhancement flag is set.

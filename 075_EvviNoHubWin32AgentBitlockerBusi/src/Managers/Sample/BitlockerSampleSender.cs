@@ -17,7 +17,7 @@ using VELVEREN.Win32.Utilities.GenericHelper;
 using Core.Business;
 using Google.Protobuf;
 using VELVEREN.Win32.Utilities.FeatureHelper;
-using VELVEREN.Win32.Utilities.Extensions.StringEnumExtension;
+using static VELVEREN.Win32.Utilities.Extensions.StringEnumExtension;
 using EvviNo.Hub.Win32Agent.Common;
 using EvviNo.Hub.Device.Management.Models;
 using EvviNo.Hub.Win32Agent.Common.Polly;
@@ -55,7 +55,7 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Managers.Sample
         /// Returns null on any failure instead of throwing; the sample type is stored on the shared
         /// sample object before building, so concurrent calls can overwrite each other's type.
         /// </summary>
-        public async Task<byte[]?> GetBitLockerSampleMessageAsync(SampleType sampleType)
+        public async Task<byte[]?> GetBitLockerSampleMessageAsync(VELVEREN.Win32.Agent.Entity.SampleType sampleType)
         {
             try
             {
@@ -131,7 +131,7 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Managers.Sample
                     return null;
                 }
                 logger.LogDebug("Console Response successful");
-                await using var requestStream = await response.Content.ReadAsStreamAsync();
+                using var requestStream = await response.Content.ReadAsStreamAsync();
                 // The buffer is sized from the stream length and filled with a single read; the
                 // result relies on the stream being seekable and returning all bytes in one read.
                 byte[] binaryMessage = new byte[requestStream.Length];
@@ -165,7 +165,7 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Managers.Sample
 
                 logger.LogDebug("v3 Sample Response {Response} ", sampleResponse.ToString().RemoveRecoveryKey());
 
-                var userKeyProtectors = await bitLockerProtectorBusiness.GetBitLockerProtectorModelAsync(BitlockerProtectorStatus.Pending);
+                var userKeyProtectors = await bitLockerProtectorBusiness.GetBitLockerProtectorModelAsync(BitlockerProtectorStatus.NotYetUploaded);
                 var savedUserKeyProtectors = userKeyProtectors.ToList();
 
                 logger.LogDebug("User Recovery Key count {keyCount}", savedUserKeyProtectors.Count);
@@ -179,7 +179,7 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Managers.Sample
                     // Only recovery-password protectors that also appear among the locally saved
                     // pending protectors are considered, so unrelated protectors on the volume
                     // never enter the comparison.
-                    var protectorIds = managementObjectHelper.GetSpecifiedKeyProtectors(volume, VELVEREN.Win32.AgentHandler.Interrogator.Bitlocker.ProtectorType.RecoveryPassword)
+                    var protectorIds = managementObjectHelper.GetSpecifiedKeyProtectors(volume, VELVEREN.Win32.AgentHandler.Interrogator.Bitlocker.ProtectorType.NumericalPassword)
                         .Where(protector => savedUserKeyProtectors.Any(userKey => userKey.ProtectorId == protector));
 
                     foreach (var numericProtectorId in protectorIds)
@@ -194,7 +194,7 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Managers.Sample
                             {
                                 KeyProtectorId = numericProtectorId,
                                 RecoveryKey = managementObjectHelper.GetNumericPassword(volume, numericProtectorId),
-                                KeyProtectorType = KeyProtectorType.Numerical
+                                KeyProtectorType = KeyProtectorType.NumericalPassword
                             });
                         }
                     }
@@ -202,7 +202,7 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Managers.Sample
 
                 // Only numerical protectors from the server count; other protector types in the
                 // reply are ignored for both the count check and the returned list.
-                var protectors = sampleResponse.BitlockerDriveDetails.SelectMany(v => v.KeyProtectors.Where(k => k.KeyProtectorType == KeyProtectorType.Numerical)).ToList();
+                var protectors = sampleResponse.BitlockerDriveDetails.SelectMany(v => v.KeyProtectors.Where(k => k.KeyProtectorType == KeyProtectorType.NumericalPassword)).ToList();
 
                 // A count mismatch fails the whole validation. For example, two matching local
                 // recovery passwords against one server protector returns false with an empty

@@ -33,6 +33,6 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Managers.Sample
         /// <returns>Flag to specify, whether the encryption is success or failure.
         /// if failure, then collection of issues.
         /// if success then null.</returns>
-        Task<(bool, ICollection<string>)> ValidateSampleResponseAsync(byte[] responseBytes);
+        Task<(bool isValid, ICollection<string> protectors)> ValidateSampleResponseAsync(byte[] responseBytes);
     }
 }

@@ -13,7 +13,7 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Managers.Sample
         /// To send and validate the bitlocker sample.
         /// </summary>
         /// <returns>true or false, as per the success of the transaction.</returns>
-        Task<(bool, ICollection<string>)> SendAndValidateSampleAsync(bool isProfileEnhanced);
+        Task<(bool success, ICollection<string> protectors)> SendAndValidateSampleAsync(bool isProfileEnhanced);
 
         /// <summary>
         /// Handles the sample send failure for persisting the sample and recovery key to db in case the sample post/validation fails

@@ -82,7 +82,7 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Managers.Sample
         /// reported. The list stays empty on the v2 path, on a skip and on any error, so callers
         /// must not treat an empty list as "server knows no keys".
         /// </summary>
-        public async Task<(bool, ICollection<string>)> SendAndValidateSampleAsync(bool isProfileEnhanced)
+        public async Task<(bool success, ICollection<string> protectors)> SendAndValidateSampleAsync(bool isProfileEnhanced)
         {
             ICollection<string> serverKeyProtectors = new List<string>();
             bool isSent;
@@ -97,7 +97,7 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Managers.Sample
                 {
                     // Sending V3 Bitlocker Recovery data sample to server
                     var bitlockerSampleMessage = await this.BitlockerSampleSender
-                        .GetBitLockerSampleMessageAsync(SampleType.BitlockerRecoverySample)
+                        .GetBitLockerSampleMessageAsync(VELVEREN.Win32.Agent.Entity.SampleType.BitlockerRecoverySample)
                         .ConfigureAwait(false);
 
                     // Return if no Volumes are found to enhance
@@ -258,7 +258,7 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Managers.Sample
                 }
             });
 
-            EventListener.ListenVolumeChangedEvents(VolumeChangedEventEnum.DeviceArrival);
+            EventListener.ListenVolumeChangedEvents(VolumeChangedEventEnum.Inserted);
         }
 
         /// <summary>
@@ -269,7 +269,7 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Managers.Sample
         {
             logger.LogDebug("Subscribing to event - {eventName}", eventName);
 
-            var result = await SampleSender.SendSampleAsync(SampleType.BitlockerRecoverySample);
+            var result = await SampleSender.SendSampleAsync(VELVEREN.Win32.Agent.Entity.SampleType.BitlockerRecoverySample);
 
             logger.LogDebug("Bitlocker Sample Send Status - {result}", result);
 
@@ -277,7 +277,7 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Managers.Sample
             {
                 //If sample sending failed then material update will not be triggered sometimes
                 //This update will re-trigger material update in consequent device check-in
-                await AgentSettingsProvider.SaveAgentSettingAsync(new()
+                await AgentSettingsProvider.SaveAgentSettingAsync(new AgentSettingModel()
                 {
                     Key = "BitlockerEventSampleSent",
                     Value = "false"

@@ -11,7 +11,7 @@ namespace EvviNo.Hub.Win32Agent.Reassignment.DeviceReassignment.Implementation.P
     #region Class: PopulateFallbackAttribute
 
     using Core.Business;
-    using Core.Constants;
+    using VELVEREN.Win32.Agent.Entity;
     using System.Security.Principal;
 
     internal class PopulateFallbackAttribute : IPreReassignmentCheck
@@ -36,7 +36,7 @@ namespace EvviNo.Hub.Win32Agent.Reassignment.DeviceReassignment.Implementation.P
             {
                 token.ThrowIfCancellationRequested();
 
-                var attributeValue = await agentSettingBusiness.GetSettingsAsync(nameof(AgentSettingKeys.DomainUserUniqueAttribute))
+                var attributeValue = await agentSettingBusiness.GetSettingsAsync(nameof(AgentSettingsKeys.DomainUserUniqueAttribute))
                     .ConfigureAwait(false);
                 logger.LogInformation("DomainUserUniqueAttribute from DB : {attribute}", attributeValue?.Value);
 
@@ -50,7 +50,7 @@ namespace EvviNo.Hub.Win32Agent.Reassignment.DeviceReassignment.Implementation.P
                     context.Attribute = UserAttribute.ObjectGuid;
                 }
 
-                var vidmConfigured = (await agentSettingBusiness.TryGetBoolSettingAsync(nameof(AgentSettingKeys.VidmSettings.IsVidmConfigured))
+                var vidmConfigured = (await agentSettingBusiness.TryGetBoolSettingAsync(nameof(AgentSettingsKeys.IsVidmConfigured))
                     .ConfigureAwait(false)).GetValueOrDefault();
 
                 switch (context.Attribute)

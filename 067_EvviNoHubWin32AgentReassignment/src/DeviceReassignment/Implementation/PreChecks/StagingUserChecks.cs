@@ -1,6 +1,5 @@
 using VELVEREN.Win32.Agent.Entity;
 using Core.Business;
-using Core.Constants;
 using Microsoft.Extensions.Logging;
 using System;
 using System.Threading;
