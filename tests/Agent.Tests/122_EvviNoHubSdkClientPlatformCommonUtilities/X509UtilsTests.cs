@@ -35,7 +35,13 @@ namespace Agent.Tests.ClientPlatformCommonUtilities
             Assert.NotNull(loaded);
             Assert.Equal(leaf.Thumbprint, loaded.Thumbprint);
             Assert.True(loaded.HasPrivateKey);
-            Assert.Equal(ca.Thumbprint, X509Utils.LoadCertificateFromBytes(ca.Export(X509ContentType.Pfx)).Thumbprint);
+            // PFX written by BouncyCastle: Mono's own Export(Pfx) now and then writes a stream no reader takes.
+            var pfx = new Org.BouncyCastle.Pkcs.Pkcs12StoreBuilder().Build();
+            var caKey = Org.BouncyCastle.Security.DotNetUtilities.GetRsaKeyPair(ca.GetRSAPrivateKey().ExportParameters(true)).Private;
+            pfx.SetKeyEntry("ca", new Org.BouncyCastle.Pkcs.AsymmetricKeyEntry(caKey), new[] { new Org.BouncyCastle.Pkcs.X509CertificateEntry(bcCa) });
+            var pfxBytes = new System.IO.MemoryStream();
+            pfx.Save(pfxBytes, new char[0], new Org.BouncyCastle.Security.SecureRandom());
+            Assert.Equal(ca.Thumbprint, X509Utils.LoadCertificateFromBytes(pfxBytes.ToArray()).Thumbprint);
             Assert.Null(X509Utils.LoadCertificateFromBytes(Encoding.ASCII.GetBytes("not a certificate")));
         }
     }
