@@ -4,6 +4,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using EvviNo.Hub.HubApi.Apps;
 using EvviNo.Hub.Sdk.ClientPlatform.Api;
+using EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.Enums;
+using EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.Extension;
 using EvviNo.Hub.Win32Agent.Business.HubHandlers;
 using EvviNo.Hub.Win32Agent.Business.RootOfTrust;
 using EvviNo.Hub.Win32Agent.ClientCommunication.Events.AppDeploymentOperations.Enums;
@@ -40,13 +42,27 @@ namespace Agent.Tests.Win32Agent
         [Fact]
         public void DeploymentOperation_MapsToTheStatusShownInTheHub()
         {
-            var failedUninstall = new DeploymentOperation { Action = OperationType.Uninstall, State = OperationStateType.CatastrophicFailure };
-            var finishedUninstall = new DeploymentOperation { Action = OperationType.Uninstall, State = OperationStateType.Success };
-            var unstarted = new DeploymentOperation { Action = OperationType.Install, State = OperationStateType.Uninitailized };
+            var failedUninstall = new DeploymentOperation { Action = OperationType.Uninstall, State = OperationStateType.OperationAborting };
+            var finishedUninstall = new DeploymentOperation { Action = OperationType.Uninstall, State = OperationStateType.OperationCompleted };
+            var unstarted = new DeploymentOperation { Action = OperationType.Install, State = OperationStateType.OperationUndefined };
 
             Assert.Equal(ApplicationDeploymentStatus.UninstallFailed, failedUninstall.GetStatus(isInstalled: true));
             Assert.Equal(ApplicationDeploymentStatus.Uninstalled, finishedUninstall.GetStatus(isInstalled: false));
             Assert.Equal(ApplicationDeploymentStatus.Unknown, unstarted.GetStatus(isInstalled: true));
+        }
+
+        [Fact]
+        public void DeploymentStatus_MapsItsLastStageToTheAppStatusOfTheAppList()
+        {
+            var failedEligibility = new DeploymentStatus { DeploymentState = DeploymentStateType.Failed, FirstDetection = FirstDetectionState.Failed };
+            var waitingForReboot = new DeploymentStatus { DeploymentState = DeploymentStateType.Suspended, Execution = DeploymentExecutionState.PendingReboot };
+            var downloading = new DeploymentStatus { DeploymentState = DeploymentStateType.Queued, Download = DownloadState.Downloading };
+            var succeeded = new DeploymentStatus { DeploymentState = DeploymentStateType.Succeeded, FinalDetection = FinalDetectionState.Succeeded };
+
+            Assert.Equal(AppStatus.DEVICE_ELIGIBILITY_CHECK_FAILED, failedEligibility.ToAppStatus());
+            Assert.Equal(AppStatus.PENDING_REBOOT, waitingForReboot.ToAppStatus());
+            Assert.Equal(AppStatus.DOWNLOAD_IN_PROGRESS, downloading.ToAppStatus());
+            Assert.Equal(AppStatus.MANAGED, succeeded.ToAppStatus());
         }
 
         [Fact]

@@ -196,18 +196,18 @@ namespace EvviNo.Hub.Win32Agent.ClientCommunication.Client
                 }
 
                 // Publish events for Success (0) or Failed (4) execution states
-                if (data.ExecutionState == ExExecutionState.Success || data.ExecutionState == ExExecutionState.Failed)
+                if (data.ExecutionState == ExExecutionState.None || data.ExecutionState == ExExecutionState.End)
                 {
                     string regexPattern = "\\bexit\\s*code\\b";
                     string exitCode = string.Empty;
-                    if (data.ExecutionState == ExExecutionState.Failed)
+                    if (data.ExecutionState == ExExecutionState.End)
                     {
                         // use the captured exit code unless the description already mentions one
                         exitCode = Regex.IsMatch(data.Description, regexPattern, RegexOptions.IgnoreCase) ? string.Empty : appExitCode;
                     }
 
                     VELVEREN.Win32.Utilities.DeviceEventPublisher.EventResourceType resourceType =
-                        data.ResourceType == DeploymentResourceType.UpdateService ? VELVEREN.Win32.Utilities.DeviceEventPublisher.EventResourceType.TargetedSystemUpdate : VELVEREN.Win32.Utilities.DeviceEventPublisher.EventResourceType.App;
+                        data.ResourceType == DeploymentResourceType.TargetedSystemUpdate ? VELVEREN.Win32.Utilities.DeviceEventPublisher.EventResourceType.TargetedSystemUpdate : VELVEREN.Win32.Utilities.DeviceEventPublisher.EventResourceType.App;
 
                     VELVEREN.Win32.Utilities.DeviceEventPublisher.DeviceEventApplicationData eventData = new VELVEREN.Win32.Utilities.DeviceEventPublisher.DeviceEventApplicationData
                     {
@@ -351,7 +351,7 @@ namespace EvviNo.Hub.Win32Agent.ClientCommunication.Client
         {
             try
             {
-                if (data.ExecutionState == EvviNo.Hub.HubApi.Apps.ExExecutionState.Failed && data.DeploymentStatus.DeploymentState == HubApi.Apps.DeploymentStateType.End)
+                if (data.ExecutionState == EvviNo.Hub.HubApi.Apps.ExExecutionState.End && data.DeploymentStatus.DeploymentState == HubApi.Apps.DeploymentStateType.DeploymentFailed)
                 {
                     if (string.Equals(data.DeploymentType, "install", StringComparison.OrdinalIgnoreCase) || string.Equals(data.DeploymentType, "uninstall", StringComparison.OrdinalIgnoreCase))
                     {

@@ -73,8 +73,8 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.ResourceExecDeferral
             }
 
             // Entry State Check
-            if (deploymentOperation.Status.Execution == DeploymentExecutionState.WaitingDownload
-                && deploymentOperation.Status.LastStateCase == DeploymentStatus.LastStateOneofCase.StatusUpdate)
+            if (deploymentOperation.Status.Execution == DeploymentExecutionState.QueryExecDeferral
+                && deploymentOperation.Status.LastStateCase == DeploymentStatus.LastStateOneofCase.Execution)
             {
                 return await HandleExecDeferralCoreAsync(applicationData.Name, deploymentOperation.OperationId, deploymentOperation.QueryExecDeferralParams, nameof(HandleAppExecDeferralAsync)).ConfigureAwait(false);
             }
@@ -86,7 +86,7 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.ResourceExecDeferral
         public async Task<bool> HandleAppExecDeferralAsync(ApplicationData applicationData)
         {
             // Stage check 
-            if (applicationData == null || applicationData.Stage != DeploymentStage.AppInventoriedSync)
+            if (applicationData == null || applicationData.Stage != DeploymentStage.Deferred)
             {
                 return false;
             }

@@ -42,7 +42,7 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.AppDetai
         {
             bool result = false;
             AppStatus appStatus = AppStatus.DeploymentInProgress;
-            if (request.ProductCode.IsNullOrEmpty() || request.RefreshReason != RefreshAppDetailsReason.Default)
+            if (request.ProductCode.IsNullOrEmpty() || request.RefreshReason != RefreshAppDetailsReason.DownloadUrlExpired)
             {
                 logger.LogError("The request to refresh app details is invalid. App product code: {ProductCode}, type: {Type}", request.ProductCode, request.RefreshReason);
                 return (result, appStatus);

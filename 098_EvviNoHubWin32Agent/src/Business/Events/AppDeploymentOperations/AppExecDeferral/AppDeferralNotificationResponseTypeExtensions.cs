@@ -9,10 +9,10 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.AppExecD
         {
             return response switch
             {
-                AppDeferralNotificationResponseType.Restart => QueryExecDeferralState.Restart,
+                AppDeferralNotificationResponseType.Restart => QueryExecDeferralState.Install,
                 AppDeferralNotificationResponseType.Install => QueryExecDeferralState.Install,
-                AppDeferralNotificationResponseType.AlreadyInstalled => QueryExecDeferralState.AlreadyInstalled,
-                _ => QueryExecDeferralState.None,
+                AppDeferralNotificationResponseType.AlreadyInstalled => QueryExecDeferralState.Cancel,
+                _ => QueryExecDeferralState.Ignore,
             };
         }
     }

@@ -104,7 +104,7 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.AppListS
 
         private static AppStatus ResolveAppStatus(ApplicationData applicationData)
         {
-            if (applicationData.Stage == DeploymentStage.OrchestratingOutcome)
+            if (applicationData.Stage == DeploymentStage.None)
             {
                 return applicationData.LastResult?.LastStatus?.ToAppStatus() ?? default;
             }

@@ -128,7 +128,7 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.AppReboo
                 return false;
             }
 
-            if (applicationData.Stage == DeploymentStage.AppInstallationCompleted && applicationData.LastResult?.LastOperationFlags?.IgnoreReboots != true)
+            if (applicationData.Stage == DeploymentStage.PendingReboot && applicationData.LastResult?.LastOperationFlags?.IgnoreReboots != true)
             {
                 RebootResource rebootResource = new RebootResource()
                 {
@@ -141,12 +141,12 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.AppReboo
 
                 return await this.ProcessRebootAsync(rebootResource).ConfigureAwait(false);
             }
-            else if (applicationData.Stage == DeploymentStage.AppInstallationConfirmed)
+            else if (applicationData.Stage == DeploymentStage.Installed)
             {
                 this.logger.LogDebug("Check for Apps installed after reboot");
                 return await this.HandleInstallCompletedPostRebootAsync().ConfigureAwait(false);
             }
-            else if (applicationData.Stage == DeploymentStage.AppInstallationFailed || applicationData.Stage == DeploymentStage.AppInstallationCancelled)
+            else if (applicationData.Stage == DeploymentStage.InstallFailed || applicationData.Stage == DeploymentStage.Uninstalled)
             {
                 this.logger.LogDebug("App installation failed or uninstalled after reboot");
                 return await this.HandleAppAbortPostRebootAsync(applicationData).ConfigureAwait(false);
@@ -169,7 +169,7 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.AppReboo
                     return false;
                 }
 
-                if (updateData.Status == DeploymentStage.AppInstallationCompleted)
+                if (updateData.Status == DeploymentStage.PendingReboot)
                 {
                     RebootResource rebootResource = new RebootResource()
                     {
@@ -182,7 +182,7 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.AppReboo
 
                     return await this.ProcessRebootAsync(rebootResource).ConfigureAwait(false);
                 }
-                else if (updateData.Status == DeploymentStage.AppInstallationConfirmed)
+                else if (updateData.Status == DeploymentStage.Installed)
                 {
                     this.logger.LogDebug("Check for Updates installed after reboot");
                     return await this.HandleInstallCompletedPostRebootAsync().ConfigureAwait(false);

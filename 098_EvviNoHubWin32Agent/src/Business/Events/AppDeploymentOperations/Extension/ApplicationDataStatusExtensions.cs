@@ -19,46 +19,45 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.Extensio
 
             switch (applicationData.Stage)
             {
-                case DeploymentStage.PreEvaluate:
+                case DeploymentStage.Queued:
                     status = (AppStatus?)applicationData.LastResult?.LastStatus?.CheckDeviceEligibilityStatus() ?? AppStatus.QUEUED;
                     if (status == AppStatus.UNKNOWN)
                     {
                         status = AppStatus.QUEUED;
                     }
                     break;
-                case DeploymentStage.EvaluateDependencies:
-                case DeploymentStage.Fetch:
+                case DeploymentStage.Downloaded:
+                case DeploymentStage.Downloading:
                     status = AppStatus.DOWNLOAD_IN_PROGRESS;
                     break;
-                case DeploymentStage.Preinstall:
-                case DeploymentStage.ValidateAppDependencies:
+                case DeploymentStage.DownloadFailed:
+                case DeploymentStage.InstallFailed:
                     status = (AppStatus?)applicationData.LastResult?.LastStatus?.GetFailureAppStatus() ?? AppStatus.FAILED;
                     break;
-                case DeploymentStage.Execute:
+                case DeploymentStage.Installing:
                     status = AppStatus.INSTALLING;
                     break;
-                case DeploymentStage.PostEvaluate:
+                case DeploymentStage.Installed:
                     status = applicationData.IsUserInstalled && !applicationData.IsAssumeManaged
                         ? AppStatus.INSTALLED
                         : AppStatus.MANAGED;
                     break;
-                case DeploymentStage.TryUpdateUninstallCount:
-                case DeploymentStage.TryUpdateSystemCount:
+                case DeploymentStage.Uninstalling:
                     status = AppStatus.PENDING_REMOVAL;
                     break;
-                case DeploymentStage.Removed:
+                case DeploymentStage.Uninstalled:
                     status = AppStatus.MDM_REMOVED;
                     break;
-                case DeploymentStage.InstallDeferred:
+                case DeploymentStage.Deferred:
                     status = AppStatus.APP_INSTALL_DEFERRED;
                     break;
                 case DeploymentStage.PendingReboot:
                     status = AppStatus.PENDING_REBOOT;
                     break;
-                case DeploymentStage.ExecuteScheduled:
+                case DeploymentStage.DownloadScheduled:
                     status = AppStatus.DOWNLOAD_SCHEDULED;
                     break;
-                case DeploymentStage.GetExecutionStateScheduled:
+                case DeploymentStage.InstallScheduled:
                     status = AppStatus.INSTALL_SCHEDULED;
                     break;
             }

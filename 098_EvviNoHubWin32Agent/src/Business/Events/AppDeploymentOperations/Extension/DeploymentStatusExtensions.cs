@@ -22,7 +22,7 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.Extensio
                 case DeploymentStateType.Failed:
                     status = deploymentStatus.GetFailureAppStatus();
                     break;
-                case DeploymentStateType.Completed:
+                case DeploymentStateType.DeploymentSucceeded:
                     status = AppStatus.MANAGED;
                     break;
                 case DeploymentStateType.Suspended:
@@ -47,23 +47,23 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.Extensio
             switch (deploymentStatus.LastStateCase)
             {
                 case DeploymentStatus.LastStateOneofCase.FirstDetection:
-                    if (deploymentStatus.FirstDetection == FirstDetectionState.FirstDetectionFailed)
+                    if (deploymentStatus.FirstDetection == FirstDetectionState.Failed)
                         status = AppStatus.DEVICE_ELIGIBILITY_CHECK_FAILED;
                     break;
                 case DeploymentStatus.LastStateOneofCase.ReferenceCounting:
-                    if (deploymentStatus.ReferenceCounting == ReferenceCountingState.ReferenceCountingFailed)
+                    if (deploymentStatus.ReferenceCounting == ReferenceCountingState.Failed)
                         status = AppStatus.DEVICE_ELIGIBILITY_CHECK_FAILED;
                     break;
                 case DeploymentStatus.LastStateOneofCase.RequirementsEvaluation:
-                    if (deploymentStatus.RequirementsEvaluation == RequirementsEvaluationState.RequirementsFailed)
+                    if (deploymentStatus.RequirementsEvaluation == RequirementsEvaluationState.Failed)
                         status = AppStatus.DEVICE_ELIGIBILITY_CHECK_FAILED;
                     break;
                 case DeploymentStatus.LastStateOneofCase.Dependencies:
-                    if (deploymentStatus.Dependencies == DependenciesState.DependenciesFailed)
+                    if (deploymentStatus.Dependencies == DependenciesState.Failed)
                         status = AppStatus.DEPENDENT_APP_VALIDATION_FAILED;
                     break;
                 case DeploymentStatus.LastStateOneofCase.SanitizeCache:
-                    if (deploymentStatus.SanitizeCache == SanitizeCacheState.SanitizeCacheFailed)
+                    if (deploymentStatus.SanitizeCache == SanitizeCacheState.Failed)
                         status = AppStatus.DOWNLOAD_FAILED;
                     break;
                 case DeploymentStatus.LastStateOneofCase.Download:
@@ -71,15 +71,15 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.Extensio
                         status = AppStatus.DOWNLOAD_FAILED;
                     break;
                 case DeploymentStatus.LastStateOneofCase.TransformCache:
-                    if (deploymentStatus.TransformCache == TransformCacheState.CacheTransformFailed)
+                    if (deploymentStatus.TransformCache == TransformCacheState.Failed)
                         status = AppStatus.DOWNLOAD_FAILED;
                     break;
                 case DeploymentStatus.LastStateOneofCase.Execution:
-                    if (deploymentStatus.Execution == DeploymentExecutionState.ExecutionFailed)
+                    if (deploymentStatus.Execution == DeploymentExecutionState.Failed)
                         status = AppStatus.EXECUTION_FAILED;
                     break;
                 case DeploymentStatus.LastStateOneofCase.FinalDetection:
-                    if (deploymentStatus.FinalDetection == FinalDetectionState.FinalDetectionFailed)
+                    if (deploymentStatus.FinalDetection == FinalDetectionState.Failed)
                         status = AppStatus.FINAL_DETECTION_FAILED;
                     break;
             }
@@ -98,23 +98,19 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.Extensio
             switch (deploymentStatus.LastStateCase)
             {
                 case DeploymentStatus.LastStateOneofCase.FirstDetection:
-                    if (deploymentStatus.FirstDetection == FirstDetectionState.FirstDetectionNotAttempted
-                        || deploymentStatus.FirstDetection == FirstDetectionState.FirstDetectionInProgress)
+                    if (deploymentStatus.FirstDetection == FirstDetectionState.Started)
                         status = AppStatus.CHECKING_DEVICE_ELIGIBILITY;
                     break;
                 case DeploymentStatus.LastStateOneofCase.ReferenceCounting:
-                    if (deploymentStatus.ReferenceCounting == ReferenceCountingState.ReferenceCountingNotAttempted
-                        || deploymentStatus.ReferenceCounting == ReferenceCountingState.ReferenceCountingInProgress)
+                    if (deploymentStatus.ReferenceCounting == ReferenceCountingState.Started)
                         status = AppStatus.CHECKING_DEVICE_ELIGIBILITY;
                     break;
                 case DeploymentStatus.LastStateOneofCase.RequirementsEvaluation:
-                    if (deploymentStatus.RequirementsEvaluation == RequirementsEvaluationState.RequirementsNotAttempted
-                        || deploymentStatus.RequirementsEvaluation == RequirementsEvaluationState.RequirementsInProgress)
+                    if (deploymentStatus.RequirementsEvaluation == RequirementsEvaluationState.Started)
                         status = AppStatus.CHECKING_DEVICE_ELIGIBILITY;
                     break;
                 case DeploymentStatus.LastStateOneofCase.Dependencies:
-                    if (deploymentStatus.Dependencies == DependenciesState.DependenciesNotAttempted
-                        || deploymentStatus.Dependencies == DependenciesState.DependenciesInProgress)
+                    if (deploymentStatus.Dependencies == DependenciesState.Started)
                         status = AppStatus.VALIDATING_DEPENDENT_APPS;
                     break;
             }
@@ -133,8 +129,8 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.Extensio
             switch (deploymentStatus.LastStateCase)
             {
                 case DeploymentStatus.LastStateOneofCase.Download:
-                    if (deploymentStatus.Download == DownloadState.DownloadSuspended
-                        || deploymentStatus.Download == DownloadState.DownloadContinueSuspendedDownload)
+                    if (deploymentStatus.Download == DownloadState.PendingRetry
+                        || deploymentStatus.Download == DownloadState.PendingNetwork)
                     {
                         status = AppStatus.DOWNLOAD_IN_PROGRESS;
                     }
@@ -142,14 +138,13 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.Extensio
                 case DeploymentStatus.LastStateOneofCase.Execution:
                     switch (deploymentStatus.Execution)
                     {
-                        case DeploymentExecutionState.ExecutionNotAttempted:
-                        case DeploymentExecutionState.ExecutionPartialSuccess:
+                        case DeploymentExecutionState.Started:
                             break;
-                        case DeploymentExecutionState.ExecutionReboot:
+                        case DeploymentExecutionState.PendingReboot:
                             status = AppStatus.PENDING_REBOOT;
                             break;
-                        case DeploymentExecutionState.ExecutionDefer:
-                        case DeploymentExecutionState.ExecutionGatherStatus:
+                        case DeploymentExecutionState.DeploymentDeferred:
+                        case DeploymentExecutionState.QueryExecDeferral:
                             status = AppStatus.APP_INSTALL_DEFERRED;
                             break;
                     }
@@ -173,29 +168,25 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.Extensio
             switch (deploymentStatus.LastStateCase)
             {
                 case DeploymentStatus.LastStateOneofCase.SanitizeCache:
-                    if (deploymentStatus.SanitizeCache == SanitizeCacheState.SanitizeCacheNotAttempted
-                        || deploymentStatus.SanitizeCache == SanitizeCacheState.SanitizeCacheInProgress)
+                    if (deploymentStatus.SanitizeCache == SanitizeCacheState.Started)
                         status = AppStatus.DOWNLOAD_IN_PROGRESS;
                     break;
                 case DeploymentStatus.LastStateOneofCase.Download:
-                    if (deploymentStatus.Download == DownloadState.DownLoadNotAttempted
-                        || deploymentStatus.Download == DownloadState.DownloadInProgress)
+                    if (deploymentStatus.Download == DownloadState.DownloadQueued
+                        || deploymentStatus.Download == DownloadState.Downloading)
                         status = AppStatus.DOWNLOAD_IN_PROGRESS;
                     break;
                 case DeploymentStatus.LastStateOneofCase.TransformCache:
-                    if (deploymentStatus.TransformCache == TransformCacheState.CacheTransformNotAttempted
-                        || deploymentStatus.TransformCache == TransformCacheState.CacheTransformInProgress)
+                    if (deploymentStatus.TransformCache == TransformCacheState.Started)
                         status = AppStatus.DOWNLOAD_IN_PROGRESS;
                     break;
                 case DeploymentStatus.LastStateOneofCase.Execution:
-                    if (deploymentStatus.Execution == DeploymentExecutionState.ExecutionNotAttempted
-                        || deploymentStatus.Execution == DeploymentExecutionState.ExecutionInProgress
-                        || deploymentStatus.Execution == DeploymentExecutionState.ExecutionReboot)
+                    if (deploymentStatus.Execution == DeploymentExecutionState.Started
+                        || deploymentStatus.Execution == DeploymentExecutionState.PendingReboot)
                         status = AppStatus.INSTALLING;
                     break;
                 case DeploymentStatus.LastStateOneofCase.FinalDetection:
-                    if (deploymentStatus.FinalDetection == FinalDetectionState.FinalDetectionNotAttempted
-                        || deploymentStatus.FinalDetection == FinalDetectionState.FinalDetectionInProgress)
+                    if (deploymentStatus.FinalDetection == FinalDetectionState.Started)
                         status = AppStatus.INSTALLING;
                     break;
             }

@@ -85,7 +85,7 @@ namespace EvviNo.Hub.Win32Agent.ClientCommunication.Events.AppDeploymentOperatio
                 case DeploymentStage.DownloadFailed:
                     return ApplicationDeploymentStatus.DownloadFailed;
 
-                case DeploymentStage.DownloadComplete:
+                case DeploymentStage.Downloaded:
                     return ApplicationDeploymentStatus.Downloaded;
 
                 case DeploymentStage.Installing:
@@ -112,7 +112,7 @@ namespace EvviNo.Hub.Win32Agent.ClientCommunication.Events.AppDeploymentOperatio
                 case DeploymentStage.DownloadScheduled:
                     return ApplicationDeploymentStatus.DownloadScheduled;
 
-                case DeploymentStage.Unknown:
+                case DeploymentStage.None:
                 default:
                     return ApplicationDeploymentStatus.Unknown;
             }

@@ -17,22 +17,22 @@ namespace EvviNo.Hub.Win32Agent.ClientCommunication.Events.AppDeploymentOperatio
         public static ApplicationDeploymentStatus GetStatus(this DeploymentOperation deploymentOperation, bool isInstalled)
         {
             var state = deploymentOperation.State;
-            if (state == OperationStateType.Uninitailized)
+            if (state == OperationStateType.OperationUndefined)
             {
                 return ApplicationDeploymentStatus.Unknown;
             }
 
             switch (deploymentOperation.Action)
             {
-                case OperationType.Both:
-                    return state == OperationStateType.CatastrophicFailure ?
+                case OperationType.OperationRefresh:
+                    return state == OperationStateType.OperationAborting ?
                         ApplicationDeploymentStatus.Aborted : GetDetectStatus(deploymentOperation, isInstalled);
-                case OperationType.Test:
+                case OperationType.OperationDetect:
                     return GetDetectStatus(deploymentOperation, isInstalled);
                 case OperationType.Install:
                     return deploymentOperation.GetInstallStatus(isInstalled);
                 case OperationType.Uninstall:
-                    return state == OperationStateType.CatastrophicFailure ?
+                    return state == OperationStateType.OperationAborting ?
                         ApplicationDeploymentStatus.UninstallFailed : isInstalled ? deploymentOperation.Status.GetUninstallStatus() : ApplicationDeploymentStatus.Uninstalled;
             }
 
@@ -48,11 +48,11 @@ namespace EvviNo.Hub.Win32Agent.ClientCommunication.Events.AppDeploymentOperatio
         {
             switch (deploymentStatus.DeploymentState)
             {
-                case DeploymentStateType.Unknown:
+                case DeploymentStateType.DeploymentUndefined:
                     return ApplicationDeploymentStatus.Unknown;
                 case DeploymentStateType.Failed:
                     return ApplicationDeploymentStatus.UninstallFailed;
-                case DeploymentStateType.Success:
+                case DeploymentStateType.DeploymentSucceeded:
                     return ApplicationDeploymentStatus.Uninstalled;
             }
 
@@ -71,28 +71,26 @@ namespace EvviNo.Hub.Win32Agent.ClientCommunication.Events.AppDeploymentOperatio
             var lastState = deploymentOperation.Status.LastStateCase;
             switch (deploymentOperation.State)
             {
-                case OperationStateType.Uninitailized:
-                case OperationStateType.Success:
-                case OperationStateType.BelowMinSpecs:
+                case OperationStateType.OperationUndefined:
                     return ApplicationDeploymentStatus.Unknown;
-                case OperationStateType.CatastrophicFailure:
+                case OperationStateType.OperationAborting:
                     return ApplicationDeploymentStatus.InstallFailed;
             }
 
             switch (status.DeploymentState)
             {
-                case DeploymentStateType.Pending:
+                case DeploymentStateType.DeploymentQueued:
                     return lastState == DeploymentStatus.LastStateOneofCase.FirstDetection && status.FirstDetection == FirstDetectionState.NotInstalled
                         ? ApplicationDeploymentStatus.Queued : ApplicationDeploymentStatus.Unknown;
                 case DeploymentStateType.Failed:
                     return ApplicationDeploymentStatus.InstallFailed;
-                case DeploymentStateType.Success:
+                case DeploymentStateType.DeploymentSucceeded:
                     if (isInstalled)
                     {
                         return ApplicationDeploymentStatus.Installed;
                     }
 
-                    if (lastState < DeploymentStatus.LastStateOneofCase.FinishedReboot)
+                    if (lastState < DeploymentStatus.LastStateOneofCase.Execution)
                     {
                         return lastState == DeploymentStatus.LastStateOneofCase.FirstDetection && status.FirstDetection == FirstDetectionState.Installed
                             ? ApplicationDeploymentStatus.Installed : ApplicationDeploymentStatus.Installing;
@@ -106,7 +104,7 @@ namespace EvviNo.Hub.Win32Agent.ClientCommunication.Events.AppDeploymentOperatio
 
         private static ApplicationDeploymentStatus GetDetectStatus(DeploymentOperation deploymentOperation, bool isInstalled)
         {
-            if (deploymentOperation.State == OperationStateType.CleanedUp && deploymentOperation.Status.DeploymentState == DeploymentStateType.Success && deploymentOperation.Status.LastStateCase == DeploymentStatus.LastStateOneofCase.FirstDetection)
+            if (deploymentOperation.State == OperationStateType.OperationCompleted && deploymentOperation.Status.DeploymentState == DeploymentStateType.DeploymentSucceeded && deploymentOperation.Status.LastStateCase == DeploymentStatus.LastStateOneofCase.FirstDetection)
             {
                 if ((deploymentOperation.Status.FirstDetection == FirstDetectionState.Installed) && isInstalled)
                 {

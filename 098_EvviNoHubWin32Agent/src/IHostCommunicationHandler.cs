@@ -1,0 +1,14 @@
+using System.Threading.Tasks;
+
+namespace EvviNo.Hub.Win32Agent
+{
+    /// <summary>
+    /// Hosts the pipe the Hub clients talk to the agent over (started again when the database password changes).
+    /// </summary>
+    public interface IHostCommunicationHandler
+    {
+        Task<bool> StartClientPlatformHostAsync(string dbFile, string dbPassword, bool expireCertsNow = false);
+
+        Task StopAsync();
+    }
+}
