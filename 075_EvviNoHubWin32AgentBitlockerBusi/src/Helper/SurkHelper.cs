@@ -84,7 +84,7 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Helper
                 return false;
             }
 
-            var newProtectors = await protectorManager.GetStoredProtectorModelsAsync().ConfigureAwait(false);
+            var newProtectors = await protectorManager.GetStoredProtectorModelsAsync(BitlockerProtectorStatus.Active).ConfigureAwait(false);
             // Only keys that were stored as protector models (Hub managed) are rotated; ids are
             // compared case-insensitively, and a null list counts as no match.
             var ret = newProtectors != null && newProtectors.Any(userKey => string.Equals(userKey.ProtectorId, protectorId, StringComparison.OrdinalIgnoreCase));

@@ -359,6 +359,25 @@ namespace VELVEREN.Win32.Utilities
         // The agent lifecycle events the hub UI startup handles (next free numbers: the code does not settle them).
         Installation = 20,
         Upgrading = 21,
-        Deregister = 22
+        Deregister = 22,
+        // The events the BitLocker startup handles (next free numbers: the code does not settle them).
+        DeviceMonitorChecks = 23,
+        CamstoreDevicePollingStarted = 24,
+        StartupTaskCompleted = 25,
+        // The events the service business (sample scheduler, communication host, BITS proxy, logs
+        // and SFD migrations, reassignment actions) handles (next free numbers: the code does not settle them).
+        Startup = 26,
+        ProcessCommence = 27,
+        AgentInitialized = 28,
+        WindowsServiceStarted = 29,
+        EnrollmentStateComplete = 30,
+        EnrollmentStateSuccessReassignment = 31,
+        DeviceAssignment = 32,
+        HubCommunicationSettingsUpdate = 33,
+        UserSwitch = 34,
+        TimeZoneChanged = 35,
+        DSMLogonScript = 36,
+        AgentUpdated = 37,
+        SfdPosteval = 38
     }
 }

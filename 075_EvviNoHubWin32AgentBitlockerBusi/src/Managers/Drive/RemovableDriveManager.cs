@@ -153,7 +153,7 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Managers.Drive
         {
             try
             {
-                var message = await this.bitlockerSampleSender.GetBitLockerSampleMessageAsync(VELVEREN.Win32.Agent.Entity.SampleType.BitlockerToGoRemovableDriveInfo).ConfigureAwait(false);
+                var message = await this.bitlockerSampleSender.GetBitLockerSampleMessageAsync(VELVEREN.Win32.Agent.Entity.SampleType.UserSpecificSample).ConfigureAwait(false);
 
                 if (message != null)
                 {
