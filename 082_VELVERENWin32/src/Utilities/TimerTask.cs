@@ -619,6 +619,7 @@ namespace VELVEREN.Win32.Utilities
                                           logger.LogError(e, "Invoke exception: {eventEntity}", eventEntity);
                                       }
 
+                                      if (eventEntities.ContainsKey(eventEntity.Id))
                                       eventEntities.AddOrUpdate(eventEntity.Id, eventEntity, (_, value) =>
                                       {
                                           value.DateTime = ComputeNextExecution(value, false);
@@ -669,7 +670,7 @@ namespace VELVEREN.Win32.Utilities
                                 logger.LogError(e, "Invoke exception: {eventEntity}", eventEntity);
                             }
 
-                            if (eventEntity.Recurrence == Recurrence.WeeklySelectedDays)
+                            if (eventEntity.Recurrence == Recurrence.WeeklySelectedDays && eventEntities.ContainsKey(eventEntity.Id))
                             {
                                 eventEntities.AddOrUpdate(eventEntity.Id, eventEntity, (_, value) =>
                                 {
@@ -716,6 +717,7 @@ namespace VELVEREN.Win32.Utilities
                             logger.LogError(e, "Invoke exception: {eventEntity}", eventEntity);
                         }
 
+                        if (eventEntities.ContainsKey(eventEntity.Id))
                         eventEntities.AddOrUpdate(eventEntity.Id, eventEntity, (key, value) =>
                         {
                             value.DateTime = ComputeNextExecution(value, false);
@@ -766,7 +768,7 @@ namespace VELVEREN.Win32.Utilities
                             logger.LogError(e, "Invoke exception: {eventEntity}", eventEntity);
                         }
 
-                        if (eventEntity.Recurrence == Recurrence.WeeklySelectedDays)
+                        if (eventEntity.Recurrence == Recurrence.WeeklySelectedDays && eventEntities.ContainsKey(eventEntity.Id))
                         {
                             eventEntities.AddOrUpdate(eventEntity.Id, eventEntity, (key, value) =>
                             {
