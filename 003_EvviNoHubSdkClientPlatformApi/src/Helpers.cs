@@ -60,5 +60,13 @@ namespace EvviNo.Hub.Sdk.ClientPlatform.Api
                     return new HubData { ObjectValue = JsonConvert.SerializeObject(value) };
             }
         }
+
+        /// <summary>
+        /// The JSON text of a value, for logs: protobuf messages in their JSON mapping.
+        /// </summary>
+        public static string ObjectToJson(object value)
+        {
+            return value is IMessage message ? JsonFormatter.Default.Format(message) : JsonConvert.SerializeObject(value);
+        }
     }
 }

@@ -16,6 +16,8 @@ namespace VELVEREN.Win32.Agent.Entity
         PreProvisioning = 11,
         ReturnToOobeAndReEnroll = 12,
         ShellWithCache = 13,
+        // Staging the enrollment turns on when the server asks for it on a single-user device (105); next free number.
+        AutoStaging = 14,
         // Names the callers use for the members above.
         None = StagingDisabled,
         NotStaged = StagingDisabled,

@@ -16,6 +16,8 @@ namespace VELVEREN.Win32.Agent.Entity
         InstallFileDirectory = 12,
         InstallJobFile = 13,
         UninstallFileDirectory = 14,
+        FileAction = 15,
+        FileActionRevert = 16,
         // Names the callers use for the members above.
         InstallDeviceProfile = InstallProfile,
     }

@@ -211,5 +211,36 @@ namespace VELVEREN.Win32.Agent.Entity
         CustomSamples = CustomSampleForEnrollmentModeFetch,
         [SampleCategory(SampleBucket.Device)]
         Memory = CustomAttributeSample,
+        // The samples the sample scheduler sends on its timers (next free numbers: the numbers its
+        // comments give are taken here by other samples), and its name for the device information sample.
+        AGENTSETTINGS = 50,
+        APPINFO = 51,
+        NETWORKDEVICE = 52,
+        NETWORKSETTING = 53,
+        SERVICEPROTECTIONSPAYLOAD = 54,
+        WINDOWSINTEGRATION = 55,
+        WINDOWSCLOUDMANAGEMENT = 56,
+        CERTPROFILEV2 = 57,
+        CHECKINDEVICEMANAGEMENTAPI = 58,
+        ENGINECOMPLIANCE = 59,
+        GEOLOCATION = 60,
+        HARDWARE = 61,
+        ALERTQUERY = 62,
+        GETMSIXAPPS = 63,
+        DEVICEERRORSCOLLECTOR = 64,
+        POLICYMANAGEMENTV2 = 65,
+        DEVICESENSORSAMPLE = 66,
+        ENROLLMENTSTATUS = 67,
+        HOSTREQUEST = 68,
+        COMPLIANCEPOLICY = 69,
+        PROMPTCREDENTIAL = 70,
+        WINDOWSFIREWALLSTATUS = 71,
+        WINDOWSADMXPOLICIES = 72,
+        STAGINGWIFIPROVISIONING = 73,
+        VPNCERTSTATE = 74,
+        IFWFINAL = 75,
+        PRODUCTPROVISIONING = 76,
+        [SampleCategory(SampleBucket.Device)]
+        DEVICEINFORMATION = DeviceInformationSample,
     }
 }

@@ -71,7 +71,7 @@ namespace EvviNo.Hub.DeviceManagementResources
             var userValidationResult = await userProvider.IsCurrentUserEntitledAsync(userUuid).ConfigureAwait(false);
             // A null cache does not stop the batch. It makes each request that has a product code
             // fail at the cache check below.
-            var applicationDetails = await applicationHelper.GetAllAppsAsync(userValidationResult.Value.currentWindowsUser).ConfigureAwait(false);
+            var applicationDetails = await applicationHelper.GetAllAppsAsync(userValidationResult.Value.CurrentLoggedInUserSid).ConfigureAwait(false);
 
             foreach (var uninstallRequest in applicationProcessingRequests)
             {
@@ -125,7 +125,7 @@ namespace EvviNo.Hub.DeviceManagementResources
                 // entitlement failed. This case reports ApplicationBlocked rather than the
                 // queue-failed code.
                 if (isUserApp && !userValidationResult.IsSuccess) {
-                    logger.LogError("Failed to uninstall application {appIdentifier} since user session is invalid. {entitledUser}, {currentUser}.", uninstallRequest.Uuid, userValidationResult.Value.entitledUser, userValidationResult.Value.currentWindowsUser);
+                    logger.LogError("Failed to uninstall application {appIdentifier} since user session is invalid. {entitledUser}, {currentUser}.", uninstallRequest.Uuid, userValidationResult.Value.EnrollmentUserSid, userValidationResult.Value.CurrentLoggedInUserSid);
                     result.Add(new ApplicationResult {
                         Uuid = uninstallRequest.Uuid,
                         Description = "Failed to uninstall application because user session is invalid.",
@@ -144,7 +144,7 @@ namespace EvviNo.Hub.DeviceManagementResources
                 await writeAheadHelper.PersistAppsStatusAsync(uninstallRequest.Uuid, uninstallRequest.Name, ResourceActionType.REMOVE, ResourceActionStatus.UNKNOWN).ConfigureAwait(false);
                 // User apps are queued under the entitled user, and device apps pass an empty
                 // string. The one-time override flag is passed through unchanged.
-                var processResult = await queueApplication.QueueApplicationUninstallationAsync(uninstallRequest.ProductCode, isUserApp ? userValidationResult.Value.entitledUser : string.Empty, uninstallRequest.IsGeneratedByOnetimeOverride).ConfigureAwait(false);
+                var processResult = await queueApplication.QueueApplicationUninstallationAsync(uninstallRequest.ProductCode, isUserApp ? userValidationResult.Value.EnrollmentUserSid : string.Empty, uninstallRequest.IsGeneratedByOnetimeOverride).ConfigureAwait(false);
                 string description;
                 // Any non-zero exit code counts as failure. The process result is attached to the
                 // event so the failure details travel with it.

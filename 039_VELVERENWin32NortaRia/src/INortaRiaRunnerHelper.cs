@@ -10,7 +10,7 @@ namespace VELVEREN.Win32.NortaRia
 
         Task<bool> EnsureSingleInstanceAsync(bool kill);
 
-        Task<(int result, bool handled)> HandleCommandsAsync(bool singleInstance, bool synchCommand, bool unenrollmentCommand);
+        Task<(int statusCode, bool breakMdmOnlySynchInProgressFlagSet)> HandleCommandsAsync(bool singleInstance, bool synchCommand, bool unenrollmentCommand);
 
         Task<int> HandleUnenrollAsync(IDictionary<string, string> arguments);
 

@@ -25,7 +25,6 @@ namespace VELVEREN.Win32.NortaRia
     using System.Threading.Tasks;
     using EvviNo.WUA.Diagnostic.Business;
     using Intel.Ccs.Client;
-    using Intel.Ccs.Common;
     using VELVEREN.Win32.Agent.Entity.Diagnostic.Request;
     using VELVEREN.Win32.Agent.Entity.Diagnostic.Enums;
     using VELVEREN.Win32.Agent.Entity.ProvisionJob.Conditions;

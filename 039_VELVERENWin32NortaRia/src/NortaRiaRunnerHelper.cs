@@ -165,7 +165,7 @@ namespace VELVEREN.Win32.NortaRia
             Process currentProcess = this.processHelper.GetCurrentProcess();
 
             // The list includes this process, so a length of 1 means no other copy is running.
-            Process[] processes = this.processHelper.GetProcessesByName(currentProcess.ProcessName, considerAllInstances: true);
+            Process[] processes = this.processHelper.GetProcessesByName(currentProcess.ProcessName, throwOnError: true);
             if (processes.Length == 1)
             {
                 this.logger.LogInformation("Single process validated.");
@@ -196,7 +196,7 @@ namespace VELVEREN.Win32.NortaRia
                             this.logger.LogInformation("Command Processing in progress. Stopping the process for Unenrollment. Process {processName} ProcessId {processId}", currentProcess.ProcessName, process.Id);
                             // Waits up to 5000 ms with fail passed as true; any exception is
                             // logged, so the remaining processes are still handled.
-                            await this.processHelper.CloseAsync(process, timeoutMs: 5000, fail: true).ConfigureAwait(false);
+                            await this.processHelper.CloseAsync(process, waitCloseTimeout: 5000, killIfNeeded: true).ConfigureAwait(false);
                         }
                     }
                     catch (Exception ex)
@@ -238,7 +238,7 @@ namespace VELVEREN.Win32.NortaRia
             // processes.
             if (processes == null)
             {
-                processes = this.processHelper.GetProcessesByName(processName, considerAllInstances: true);
+                processes = this.processHelper.GetProcessesByName(processName, throwOnError: true);
             }
 
             bool foundSingle = true;

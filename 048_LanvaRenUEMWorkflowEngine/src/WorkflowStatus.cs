@@ -21,6 +21,11 @@ namespace LanvaRen.UEM.WorkflowEngine
         CompletedWithException,
 
         // Named by the LiteDB workflow store; numbered after the highest value.
-        NotApplicable
+        NotApplicable,
+
+        // Named by the Win32 agent's workflow step executors; numbered after the highest value.
+        Error,
+        HookBlocked,
+        WaitingForExecution
     }
 }

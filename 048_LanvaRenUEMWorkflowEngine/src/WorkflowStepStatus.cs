@@ -52,6 +52,15 @@ namespace LanvaRen.UEM.WorkflowEngine
 
         ExecutionCompleted,
 
-        SkippedDueToDependency
+        SkippedDueToDependency,
+
+        // Named by the Win32 agent's workflow step executors; numbered after the highest value.
+        Stopped,
+
+        Executing,
+
+        DeviceRejected,
+
+        Expired
     }
 }

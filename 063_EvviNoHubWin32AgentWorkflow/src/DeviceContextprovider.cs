@@ -27,10 +27,10 @@ namespace EvviNo.Hub.Win32Agent.Workflow
         {
             if (!this.helper.IsLoggedOn() || !await this.helper.IsValidUserSessionAsync().ConfigureAwait(false))
             {
-                return DeviceContext.SYSTEM;
+                return DeviceContext.DeviceOnly;
             }
 
-            return DeviceContext.USER;
+            return DeviceContext.DeviceAndUser;
         }
     }
 }

@@ -13,6 +13,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow
     using EvviNo.Hub.Device.Management.Models;
     using EvviNo.Hub.Win32Agent.Common.FuncResult;
     using EvviNo.Hub.Win32Agent.Workflow.Entities;
+    using WorkflowStatus = LanvaRen.UEM.WorkflowEngine.WorkflowStatus;
     using EvviNo.Hub.Win32Agent.Workflow.EventHandlers.Workflow.Publishers;
 
     /// <summary>
@@ -58,7 +59,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow
                 var blockedSteps = await this.workflowStatusRepository.GetWorkflowStepsByStatusAsync(workflowUuid, deviceUuid, WorkflowStepStatus.Blocked).ConfigureAwait(false);
 
                 if (blockedSteps.Any((stepStatus) =>
-                    stepStatus.StepExecutionInfo?.StatusInfo?.Code == WorkflowStepStatusCode.DefferedInstall.GetValue()))
+                    stepStatus.StepExecutionInfo?.StatusInfo?.Code == WorkflowStepStatusCode.DEFERRED_INSTALL.GetValue()))
                 {
                     this.logger.LogInformation("Workflow uuid {workflowUuid} with name {workflowName} has a step with deferred install, skipping sync.", workflow.Uuid, workflow.Name);
                     continue;

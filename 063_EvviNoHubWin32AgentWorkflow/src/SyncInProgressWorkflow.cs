@@ -9,6 +9,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow
     using EvviNo.Hub.Device.Management.Models;
     using EvviNo.Hub.Win32Agent.Common.FuncResult;
     using EvviNo.Hub.Win32Agent.Workflow.Entities;
+    using WorkflowStatus = LanvaRen.UEM.WorkflowEngine.WorkflowStatus;
     using EvviNo.Hub.Win32Agent.Workflow.EventHandlers.Workflow.Publishers;
 
     /// <summary>

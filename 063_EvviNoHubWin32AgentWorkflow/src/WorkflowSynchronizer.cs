@@ -4,6 +4,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow
     using System.Collections.Generic;
     using System.Linq;
     using System.Threading.Tasks;
+    using Task = System.Threading.Tasks.Task;
     using LanvaRen.UEM.CorrelationManager.Correlator;
     using LanvaRen.UEM.WorkflowEngine.Entity;
     using LanvaRen.UEM.WorkflowEngine.Interfaces;

@@ -10,8 +10,6 @@ namespace EvviNo.Hub.Win32Agent.DSM
     using global::Core.Provider;
     using Microsoft.Extensions.Logging;
     using EvviNo.Hub.Device.Management.Models;
-    using EvviNo.Hub.Device.Management.Models.Models.DtoModels;
-    using EvviNo.Hub.Device.State.Api.Apis.GetDeviceInfo;
 
     public class EntitlementApiService : IEntitlementApiService
     {
@@ -118,7 +116,7 @@ namespace EvviNo.Hub.Win32Agent.DSM
         private async Task SaveOrUpdateAppMetadataAsync(LanvaRen.UEM.DesiredStateManagement.Entity.ResourcesResponse entitlementsValue)
         {
             var appResources = entitlementsValue.Resources
-                .Where(r => r.Type == ResourceType.App)
+                .Where(r => r.Type == ResourceType.APPS)
                 .Select(r =>
                     new AppMetadataModel()
                     {
@@ -133,8 +131,8 @@ namespace EvviNo.Hub.Win32Agent.DSM
                     })
                 .ToList();
 
-            var appSubResources = entitlementsValue.Resources.Where(r => r.Type == ResourceType.ManagedProduct).SelectMany(r =>
-                r.SubResources.Where(sr => sr.ResourceType == ResourceType.App)
+            var appSubResources = entitlementsValue.Resources.Where(r => r.Type == ResourceType.PROVISIONING_PRODUCT).SelectMany(r =>
+                r.SubResources.Where(sr => sr.ResourceType == ResourceType.APPS)
                     .Select(r =>
                         new AppMetadataModel()
                         {

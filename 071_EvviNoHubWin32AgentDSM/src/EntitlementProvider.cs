@@ -20,6 +20,7 @@ using VELVEREN.Win32.Unified.Rest;
 using Core.Provider;
 using Core.Business;
 using Core.Model;
+using Task = System.Threading.Tasks.Task;
 
 namespace EvviNo.Hub.Win32Agent.DSM
 {
@@ -284,7 +285,7 @@ namespace EvviNo.Hub.Win32Agent.DSM
 
         private IList<WorkflowConfig> GetWorkflowConfigs(List<DSMModelV2.ResourceMetadataV2Model> resources)
         {
-            return resources.Where(resource => (resource.ResourceType == DSMModelV2.ResourceTypeV2.WORKFLOW) &&
+            return resources.Where(resource => (resource.ResourceType == DSMModelV2.ResourceTypeV2.WORKFLOWS) &&
                     !string.IsNullOrEmpty(resource.Properties["config_bundle_id"]))
                     .Select(resource => new WorkflowConfig { WorkflowUuid = resource.ResourceUuid, ConfigBundleId = new Guid(resource.Properties["config_bundle_id"]) }).ToList();
         }

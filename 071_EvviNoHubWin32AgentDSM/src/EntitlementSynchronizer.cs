@@ -6,7 +6,6 @@ namespace EvviNo.Hub.Win32Agent.DSM
     using VELVEREN.Win32.Utilities.DeviceSettingsProvider;
     using Core.Provider;
     using Microsoft.Extensions.Logging;
-    using EvviNo.Hub.Device.Management.Domain.Apis.ProvideDeviceSettings;
     using EvviNo.Hub.Device.Management.Models;
     using EvviNo.Hub.DeviceManagementResources.Profiles;
     using EvviNo.Hub.Logging;

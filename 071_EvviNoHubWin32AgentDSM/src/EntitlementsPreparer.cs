@@ -48,7 +48,7 @@ namespace EvviNo.Hub.Win32Agent.DSM
         }
 
         /// <inheritdoc />
-        public async Task<(ResourcesResponse EntitlementResponse, DeviceContext EntitlementRequestDeviceContext)> PrepareForSyncOperationAsync(
+        public async Task<(ResourcesResponse entitlements, DeviceContext deviceContext)> PrepareForSyncOperationAsync(
             ResourcesResponse entitlements,
             Guid deviceUuid,
             Guid userUuid)
@@ -64,7 +64,7 @@ namespace EvviNo.Hub.Win32Agent.DSM
                 .ConfigureAwait(continueOnCapturedContext: false);
 
             var isDeviceContext = !this.helper.IsLoggedOn() || !await this.helper.IsValidUserSessionAsync()
-                .ConfigureAwait(continueOnCapturedContext: false) ? DeviceContext.Device : DeviceContext.User;
+                .ConfigureAwait(continueOnCapturedContext: false) ? DeviceContext.DeviceOnly : DeviceContext.DeviceAndUser;
 
             // Back off : Filter the Supported Resource types if backoff for application or profile has been set.
             entitlements.SupportedTypes = this.FilterSupportedTypes(entitlements.SupportedTypes, dsmRootRegistryKey);
@@ -95,7 +95,7 @@ namespace EvviNo.Hub.Win32Agent.DSM
                 .LoadAllAsync(x =>
                                   x.DeviceUuid == deviceUuid &&
                                   x.UserUuid == userUuid &&
-                                  x.ActionStatus.Status == LanvaRen.UEM.DesiredStateManagement.Entity.ActionStatus.Pending,
+                                  x.ActionStatus.Status == LanvaRen.UEM.DesiredStateManagement.Entity.ActionStatus.INITIALIZED,
                               CancellationToken.None)
                 .ConfigureAwait(continueOnCapturedContext: false);
 
@@ -136,8 +136,8 @@ namespace EvviNo.Hub.Win32Agent.DSM
                 .Where(action =>
                     action.Action == "REMOVE" &&
                     action.IsGeneratedByOnetimeOverride == true &&
-                    (action.Status == LanvaRen.UEM.DesiredStateManagement.Entity.ActionStatus.NoActionNeeded ||
-                    action.Status == LanvaRen.UEM.DesiredStateManagement.Entity.ActionStatus.UspAcknowledged))
+                    (action.Status == LanvaRen.UEM.DesiredStateManagement.Entity.ActionStatus.PROCESSED ||
+                    action.Status == LanvaRen.UEM.DesiredStateManagement.Entity.ActionStatus.DEVICE_STATE_CONFIRMED))
                 .Select(o => new QueryFilterWithResourceAttributeModel
                 {
                     QueryFilterModel = new QueryFilterAttributeModel
@@ -171,8 +171,8 @@ namespace EvviNo.Hub.Win32Agent.DSM
             {
                 if (this.featureHelper.GetFeatureKeyValue("ScriptAndSensorSupportForWorkflowsViaDSM", false))
                 {
-                    filteredSupportedTypes.Add(ResourceType.Share);
-                    filteredSupportedTypes.Add(ResourceType.Share_V3);
+                    filteredSupportedTypes.Add(ResourceType.SCRIPTS);
+                    filteredSupportedTypes.Add(ResourceType.SENSORS);
                 }
 
                 // Back off for Applications
@@ -187,7 +187,7 @@ namespace EvviNo.Hub.Win32Agent.DSM
                     this.logger.LogWarning(
                         "DSM WF Overrides Migration for Apps is underway, backing off from processing APPS. Back off period is enabled until {DsmWfMigrationForAppsBackOffTime}",
                         backOffUntilTime);
-                    filteredSupportedTypes = filteredSupportedTypes.Where(x => x != ResourceType.App).ToList();
+                    filteredSupportedTypes = filteredSupportedTypes.Where(x => x != ResourceType.APPS).ToList();
                 }
                 else
                 {
@@ -207,7 +207,7 @@ namespace EvviNo.Hub.Win32Agent.DSM
                     this.logger.LogWarning(
                         "DSM WF Overrides Migration for Apps is underway, backing off from processing Profiles. Back off period is enabled until {DsmWfOverridesMigrationForProfilesBackOffUntilTime}",
                         dsmWfOverridesMigrationForProfilesBackOffTime);
-                    filteredSupportedTypes = filteredSupportedTypes.Where(x => x != ResourceType.Profile).ToList();
+                    filteredSupportedTypes = filteredSupportedTypes.Where(x => x != ResourceType.PROFILES).ToList();
                 }
                 else
                 {
@@ -237,21 +237,21 @@ namespace EvviNo.Hub.Win32Agent.DSM
             // This mainly handles the migration scenario where no server supported types have been recorded yet.
             if (serverSupportedTypes == null)
             {
-                previousServerSupportedTypes.Add(ResourceType.App);
-                previousServerSupportedTypes.Add(ResourceType.Profile);
+                previousServerSupportedTypes.Add(ResourceType.APPS);
+                previousServerSupportedTypes.Add(ResourceType.PROFILES);
             }
 
             var newResourceTypeSupported = previousServerSupportedTypes.Except(serverSupportedResourceTypes);
             var dsmMigrationStatusKey = this.registryManager.CreateSubKey(dsmRootRegistryKey, "WorkflowMigration", true);
 
             // If apps are not supported reset the status to false
-            if (newResourceTypeSupported.Contains(ResourceType.App))
+            if (newResourceTypeSupported.Contains(ResourceType.APPS))
             {
                 this.registryManager.SetValue(dsmMigrationStatusKey, "AppsMigrationStatus", "false");
             }
 
             // If profiles are not supported reset the status to false
-            if (newResourceTypeSupported.Contains(ResourceType.Profile))
+            if (newResourceTypeSupported.Contains(ResourceType.PROFILES))
             {
                 this.registryManager.SetValue(dsmMigrationStatusKey, "ProfilesMigrationStatus", "false");
             }
@@ -277,8 +277,8 @@ namespace EvviNo.Hub.Win32Agent.DSM
             var newResourceTypeSupported =
                 supportedResourceTypes.Except(previousServerSupportedTypes);
 
-            if (newResourceTypeSupported.Contains(ResourceType.App) ||
-                newResourceTypeSupported.Contains(ResourceType.Profile))
+            if (newResourceTypeSupported.Contains(ResourceType.APPS) ||
+                newResourceTypeSupported.Contains(ResourceType.PROFILES))
             {
                 this.SetBackOff(newResourceTypeSupported, dsmRootRegistryKey);
             }
@@ -294,7 +294,7 @@ namespace EvviNo.Hub.Win32Agent.DSM
                 DateTimeOffset.UtcNow.AddMinutes(30).ToString("yyyy-MM-ddTHH:mm:ssZ", System.Globalization.CultureInfo.InvariantCulture);
 
             var triggerForceCheckIn = false;
-            if (newResourceTypeSupported.Contains(ResourceType.App) &&
+            if (newResourceTypeSupported.Contains(ResourceType.APPS) &&
                 !wfMigrationStatusFlags.Apps)
             {
                 this.logger.LogWarning("Setting DSM back off time {scheduledTime} for application {backoffTimeKeyName}", scheduledTime, "DsmAppBackoffTime");
@@ -302,7 +302,7 @@ namespace EvviNo.Hub.Win32Agent.DSM
                 triggerForceCheckIn = true;
             }
 
-            if (newResourceTypeSupported.Contains(ResourceType.Profile) &&
+            if (newResourceTypeSupported.Contains(ResourceType.PROFILES) &&
                 !wfMigrationStatusFlags.Profiles)
             {
                 this.logger.LogWarning("Setting DSM back off time {scheduledTime} for profile {backoffTimeKeyName}", scheduledTime, "DsmProfileBackoffTime");

@@ -12,7 +12,6 @@ using VELVEREN.Win32.Utilities.OfflineDomainJoin;
 using Core.Provider;
 using Microsoft.Extensions.Logging;
 using Polly;
-using EvviNo.Hub.Device.Management.Domain.Apis.ProvideDeviceSettings;
 using EvviNo.Hub.Device.Management.Models;
 using EvviNo.Hub.DeviceManagementResources.OfflineDomainJoin;
 using EvviNo.Hub.Win32Agent.ClientCommunication.Client;
@@ -172,7 +171,7 @@ public class OfflineDomainJoinBlobGenerator : IOfflineDomainJoinBlobGenerator
             this.logger.LogInformation("Updating Domain Join status to HubConfigurations Cache.");
 
             // Update the DomainJoinStatus to InProgress before it starts waiting.
-            await this.communicationHandler.SetDataAsync("HubConfigurations", "DomainJoined", DomainJoinStatus.InProgress).ConfigureAwait(false);
+            await this.communicationHandler.SetDataAsync("HubConfigurations", "DomainJoined", DomainJoinStatus.Started).ConfigureAwait(false);
 
             var domainJoinStatus = await this.offlineDomainJoinHelper.WaitForDeviceDomainJoinAsync(
                 TimeSpan.FromMinutes(10), TimeSpan.FromSeconds(5), cancellationToken).ConfigureAwait(false);

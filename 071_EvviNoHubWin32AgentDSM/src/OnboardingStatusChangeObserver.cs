@@ -54,7 +54,7 @@ public class OnboardingStatusChangeObserver : Win32AgentEventSubscriberBase, IOn
         // report sample onboarding event
         await this.onboardingSampleReporter.ReportOnboardingDetailSampleAsync(value.DeviceUuid, value.OnboardingDetail).ConfigureAwait(false);
 
-        if (value.OnboardingDetail.Status is OnboardingStatus.IsComplied or OnboardingStatus.SkippedAccountSetup)
+        if (value.OnboardingDetail.Status is OnboardingStatus.COMPLETED or OnboardingStatus.NOT_APPLICABLE)
         {
             SyncRequestMessage syncRequestMessage = new()
             {
@@ -90,7 +90,7 @@ public class OnboardingStatusChangeObserver : Win32AgentEventSubscriberBase, IOn
 
     protected override Task OnWin32AgentEventAsync(Win32AgentContext agentContext)
     {
-        if (agentContext.Event != Win32AgentEvent.OnMainScopeInitialized)
+        if (agentContext.Event != Win32AgentEvent.AgentInitialized)
         {
             return Task.CompletedTask;
         }

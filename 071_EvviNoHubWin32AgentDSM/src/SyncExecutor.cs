@@ -169,27 +169,25 @@ namespace EvviNo.Hub.Win32Agent.DSM
                                                    4 * 60 * 60,
                                                    entitlements!.BlockRemoveActionResourceTypes,
                                                    CancellationToken.None,
-                                                   logDrift: false,
-                                                   ignoreServerDefinedTimeoutOnFirstDrift: true,
-                                                   driftProperties)
+                                                   driftProperties: driftProperties)
                               .ConfigureAwait(false);
 
-                List<ResourceAction>? resourceActions = drifts.resourceActions?.ToList();
+                List<ResourceAction>? resourceActions = drifts.Item1?.ToList();
 
                 logger.LogDebug("Actions on resources based on drift calculator is: {@ResourceActions}.", resourceActions);
 
                 // Filter out user-context apps/profiles when in DeviceContext
                 FilterResourceActionsBasedOnContext(resourceActions, deviceContext);
 
-                List<DesiredResource>? desiredResources = drifts.desiredResources?.ToList();
+                List<DesiredResource>? desiredResources = drifts.Item2?.ToList();
 
                 logger.LogDebug("Desired Resources from DSM is: {@DesiredResources}.", desiredResources);
 
                 // Before executing actions, We will try generating offline domain join blob for a domain join if present.
                 // This will be utilized when the device boots up after the domain join task is completed.
                 DesiredResource? resource = desiredResources?.FirstOrDefault(resource =>
-                    resource.Type == ResourceType.DomainJoin &&
-                    resource.ActionExecutionPolicy == ActionExecutionPolicy.Install);
+                    resource.Type == ResourceType.DOMAIN_JOIN_CONFIG &&
+                    resource.ActionExecutionPolicy == ActionExecutionPolicy.EXECUTE_NOW);
 
                 if (resource is not null)
                 {
@@ -199,7 +197,7 @@ namespace EvviNo.Hub.Win32Agent.DSM
                     }
                 }
 
-                var baselineResources = desiredResources?.Where(resource => resource.Type == ResourceType.Baselines).ToList();
+                var baselineResources = desiredResources?.Where(resource => resource.Type == ResourceType.BASELINE).ToList();
 
                 if (baselineResources != null)
                 {
@@ -211,7 +209,7 @@ namespace EvviNo.Hub.Win32Agent.DSM
                 {
                     // Mark whether mdm-only mode is active for this cycle
                     entitlements.MetaData = entitlements.MetaData ?? new Dictionary<string, string>();
-                    entitlements.MetaData["LoadedOnlyDeviceContext"] = (deviceContext == DeviceContext.Device).ToString();
+                    entitlements.MetaData["LoadedOnlyDeviceContext"] = (deviceContext == DeviceContext.DeviceOnly).ToString();
 
                     await actionOrchestrator.ExecuteAsync(entitlements,
                                    resourceActions.Where(r => r is not null),
@@ -252,8 +250,8 @@ namespace EvviNo.Hub.Win32Agent.DSM
         {
             switch (resourceType)
             {
-                case ResourceType.App:
-                case ResourceType.Profile:
+                case ResourceType.APPS:
+                case ResourceType.PROFILES:
                     return properties is not null &&
                            properties.TryGetValue(ContextKey, out var propVal) &&
                            propVal.Equals(UserContextValue, StringComparison.OrdinalIgnoreCase);
@@ -269,7 +267,7 @@ namespace EvviNo.Hub.Win32Agent.DSM
         /// <param name="deviceContext">Current DSM sync device context.</param>
         private void FilterResourceActionsBasedOnContext(List<ResourceAction>? resourceActions, DeviceContext deviceContext)
         {
-            if (resourceActions is null || deviceContext != DeviceContext.Device)
+            if (resourceActions is null || deviceContext != DeviceContext.DeviceOnly)
             {
                 return;
             }
@@ -299,7 +297,7 @@ namespace EvviNo.Hub.Win32Agent.DSM
             // If the status is set as NOT_APPLICABLE for other cases, undesired behaviour will occur
             var onboardingDetail = onboardingDetailsProvider.GetOnboardingDetail() ?? new OnboardingDetail();
 
-            if (onboardingDetail.Status == OnboardingStatus.NOT_STARTED || onboardingDetail.Status == OnboardingStatus.START_FAILED)
+            if (onboardingDetail.Status == OnboardingStatus.NOT_STARTED || onboardingDetail.Status == OnboardingStatus.FAILED)
             {
                 var onboarding = new OnboardingDetail()
                 {
@@ -349,18 +347,18 @@ namespace EvviNo.Hub.Win32Agent.DSM
             try
             {
                 // Pause the paused workflows
-                var pausedResourceActions = resources.Where(r => r.Type == ResourceType.Workflow && r.AssignmentStatus == AssignmentStatus.SuspendWorkflow);
+                var pausedResourceActions = resources.Where(r => r.Type == ResourceType.WORKFLOWS && r.AssignmentStatus == AssignmentStatus.Paused);
                 if (pausedResourceActions.Any())
                 {
-                    var resourceActions = pausedResourceActions.Select(p => new ResourceAction(string.Empty) { ResourceUuid = p.Uuid, Type = ResourceType.Workflow }).ToList();
+                    var resourceActions = pausedResourceActions.Select(p => new ResourceAction(string.Empty) { ResourceUuid = p.Uuid, Type = ResourceType.WORKFLOWS }).ToList();
                     await workflowPauseExecutor.ExecuteAsync(resourceActions, deviceUuid, userUuid, new Dictionary<string, string>()).ConfigureAwait(false);
                 }
 
                 // Resume the resumed workflows
-                var resumedResourceActions = resources.Where(r => r.Type == ResourceType.Workflow && r.AssignmentStatus == AssignmentStatus.ResumeWorkflow);
+                var resumedResourceActions = resources.Where(r => r.Type == ResourceType.WORKFLOWS && r.AssignmentStatus == AssignmentStatus.Published);
                 if (resumedResourceActions.Any())
                 {
-                    var resourceActions = resumedResourceActions.Select(p => new ResourceAction(string.Empty) { ResourceUuid = p.Uuid, Type = ResourceType.Workflow }).ToList();
+                    var resourceActions = resumedResourceActions.Select(p => new ResourceAction(string.Empty) { ResourceUuid = p.Uuid, Type = ResourceType.WORKFLOWS }).ToList();
                     await workflowResumeExecutor.ExecuteAsync(resourceActions, deviceUuid, userUuid, new Dictionary<string, string>()).ConfigureAwait(false);
                 }
             }

@@ -12,7 +12,7 @@ namespace EvviNo.Hub.Win32Agent.DSM
     using EvviNo.Hub.Win32Agent.Common;
     using EvviNo.Hub.Win32Agent.DSM.Entities;
 
-    public class SyncRequestMessageObserver : VELVEREN.Win32.Utilities.Win32AgentEventSubscriberBase, ISyncMessageRequestObserver
+    public class SyncRequestMessageObserver : VELVEREN.Win32.Utilities.Win32AgentEventSubscriberBase, ISyncMessageRequestObserver, IAsyncObserver<SyncRequestMessage>
     {
         private readonly ISubscriber<SyncRequestMessage> subscriber;
         private readonly IEntitlementSynchronizer entitlementSynchronizer;
@@ -79,7 +79,7 @@ namespace EvviNo.Hub.Win32Agent.DSM
 
         protected async override Task OnWin32AgentEventAsync(Win32AgentContext agentContext)
         {
-            if (agentContext.Event != VELVEREN.Win32.Utilities.Win32AgentEvent.Logon)
+            if (agentContext.Event != VELVEREN.Win32.Utilities.Win32AgentEvent.SessionChange_Logon)
             {
                 return;
             }

@@ -1,4 +1,5 @@
 using System.Threading.Tasks;
+using EvviNo.Hub.Sdk.ClientPlatform.Host;
 
 namespace EvviNo.Hub.Win32Agent
 {
@@ -7,6 +8,8 @@ namespace EvviNo.Hub.Win32Agent
     /// </summary>
     public interface IHostCommunicationHandler
     {
+        HubHost Host { get; }
+
         Task<bool> StartClientPlatformHostAsync(string dbFile, string dbPassword, bool expireCertsNow = false);
 
         Task StopAsync();

@@ -1,6 +1,5 @@
 namespace EvviNo.Hub.Win32Agent.Enrollment.Business
 {
-    using LanvaRen.Agent.Win32.Device.Management;
     using VELVEREN.Win32.Agent.Entity.Ipc;
     using VELVEREN.Win32.Unified.Helper;
     using VELVEREN.Win32.Utilities;
@@ -11,15 +10,13 @@ namespace EvviNo.Hub.Win32Agent.Enrollment.Business
     using DataFeeder.Abstract;
     using DataFeeder.Implementation;
     using Entity;
-    using Error;
-    using Extensions;
+    using JetBrains.Annotations;
     using Microsoft.Extensions.Logging;
     using Newtonsoft.Json;
     using StepUpEnrollment;
     using System;
     using System.Threading;
     using System.Threading.Tasks;
-    using Util;
     using EvviNo.Hub.Common.Extensions;
     using EvviNo.Hub.Logging;
     using EvviNo.Hub.Win32Agent.Common;
@@ -110,7 +107,7 @@ namespace EvviNo.Hub.Win32Agent.Enrollment.Business
                     // Initialize UI
                     if (enrollmentMode == EnrollmentType.UserInterface)
                     {
-                        await this.uiInitializationHandler.LaunchHubUiAsync().ConfigureAwait(false);
+                        await this.uiInitializationHandler.LaunchHubUiAsync(new LaunchParameters()).ConfigureAwait(false);
                     }
 
                     // Launch Enrollment Service

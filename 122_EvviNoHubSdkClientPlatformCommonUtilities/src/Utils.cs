@@ -90,6 +90,11 @@ namespace EvviNo.Hub.Sdk.ClientPlatform.CommonUtilities
         }
 
         /// <summary>
+        /// The value as the given type, or null when it is not one.
+        /// </summary>
+        public static T As<T>(this object value) where T : class => value as T;
+
+        /// <summary>
         /// Convert a value to the given type (enums from their name or number; the value itself when it already is one).
         /// </summary>
         public static object ChangeType(object value, Type type)

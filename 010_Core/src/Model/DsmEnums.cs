@@ -16,7 +16,11 @@ namespace Core.Model
     public enum SchedulerState
     {
         Pending,
-        Running
+        Running,
+
+        // Named by the workflow scheduler; numbered after the highest value.
+        Triggered,
+        Added
     }
 
     /// <summary>

@@ -11,6 +11,17 @@ namespace LanvaRen.UEM.DesiredStateManagement.Messaging.Contracts.Enums
         BLOCKED,
         DEVICE_STATE_CONFIRMED,
         IN_PROGRESS,
-        NOT_APPLICABLE
+        NOT_APPLICABLE,
+
+        // Named by the Win32 agent's workflow step executors; numbered after the highest value.
+        PENDING,
+        COMPLETED,
+        InstallationFailed,
+        PrerequisiteFailed,
+        Processing,
+        Activated,
+        Postponed,
+        Retry,
+        WaitForIdleThenInstall
     }
 }

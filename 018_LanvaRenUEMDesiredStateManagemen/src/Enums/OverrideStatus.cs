@@ -8,6 +8,9 @@ namespace LanvaRen.UEM.DesiredStateManagement.Messaging.Contracts.Enums
         UNKNOWN,
         PENDING,
         COMPLETED,
-        FAILED
+        FAILED,
+
+        // Named by the Win32 agent's workflow step executors; numbered after the highest value.
+        Active
     }
 }

@@ -7,7 +7,10 @@ namespace LanvaRen.UEM.DesiredStateManagement.Messaging.Contracts.Enums
         /// </summary>
         ONE_TIME,
         PERMANENT,
-        ONETIME_PERSISTABLE
+        ONETIME_PERSISTABLE,
 
+        // Named by the Win32 agent's workflow step executors; numbered after the highest value.
+        REMOVE,
+        OVERRIDE
     }
 }

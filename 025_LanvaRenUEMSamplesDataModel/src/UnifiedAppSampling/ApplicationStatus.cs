@@ -120,5 +120,7 @@ namespace LanvaRen.UEM.SamplesDataModel.UnifiedAppSampling
         PartiallyInstalled = 43,
         // The managed app sample reports it (next free number: the code does not settle one).
         NotInstalled = 44,
+        // The unified app list sample reports managed apps so (next free number: the code does not settle one).
+        Installed = 45,
     }
 }

@@ -31,5 +31,7 @@ namespace LanvaRen.UEM.SamplesDataModel.UnifiedAppSampling
         Beacon = 5,
         // The SFD details sample reports it (next free number: the code does not settle one).
         SampleSourceAgentCollected = 6,
+        // The unified app list sample (next free number: the code does not settle one).
+        UnifiedApplist = 7,
     }
 }

@@ -96,7 +96,7 @@ namespace EvviNo.Hub.DeviceManagementResources.Apps
                     ApplicationUuids = applicationIdentifiers,
                     AccessToken = accessToken?.Token,
                     SkipRuleEvaluation = (onboardingDetail != null
-                    && (onboardingDetail.Status == OnboardingStatus.Completed || onboardingDetail.Status == OnboardingStatus.Failed))
+                    && (onboardingDetail.Status == OnboardingStatus.COMPLETED || onboardingDetail.Status == OnboardingStatus.FAILED))
                 };
 
                 // The callback only logs and returns, because the waiting and retrying are done by

@@ -316,7 +316,7 @@ namespace EvviNo.Hub.DeviceManagementResources.Apps
         /// app that passes for any user.
         /// </summary>
         private static bool IsApplicationDataValid(
-            ApplicationData application,
+            HubApi.Apps.ApplicationData application,
             string userSid,
             bool isStageBasedFlowEnabled)
         {
@@ -747,7 +747,7 @@ namespace EvviNo.Hub.DeviceManagementResources.Apps
         /// </summary>
         /// <param name="applicationData"> The application data <see cref="ApplicationData"/> </param>
         /// <returns> The <see cref="ApplicationDetail"/>. Returns null if some exception occured. </returns>
-        private ApplicationDetail MapApplicationData(ApplicationData applicationData)
+        private ApplicationDetail MapApplicationData(HubApi.Apps.ApplicationData applicationData)
         {
             try
             {

@@ -22,6 +22,7 @@ using System.Xml.Linq;
 using EvviNo.Hub.Device.Management.Models;
 using EvviNo.Hub.DeviceManagementResources.Profiles.Entities;
 using EvviNo.Hub.Win32Agent.Common;
+using EvviNo.Hub.Win32Agent.Common.Rest;
 
 namespace EvviNo.Hub.DeviceManagementResources.BiosPassword
 {
@@ -201,15 +202,15 @@ namespace EvviNo.Hub.DeviceManagementResources.BiosPassword
         {
             string payload = ConstructResetBiosPasswordPayload(submittedPassword, appliedPassword);
 
-            // The same ResetBiosPassword value, cast to DeviceQueueCommandType, both selects the
+            // The same ResetBiosPassword value both selects the
             // handler and tags the entity, so the two stay consistent.
-            ICommandHandler handler = commandHandlerFactory.CreateObject((DeviceQueueCommandType)ProcessCommandType.ResetBiosPassword);
+            ICommandHandler handler = commandHandlerFactory.CreateObject(DeviceQueueCommandType.ResetBiosPassword);
 
             ProcessCommandEntity entity = new ProcessCommandEntity()
             {
                 CommandPayload = payload,
                 CommandUdid = Guid.NewGuid().ToString(),
-                CommandType = (DeviceQueueCommandType)ProcessCommandType.ResetBiosPassword
+                CommandType = DeviceQueueCommandType.ResetBiosPassword
             };
 
             // The handler's ExecutionResult is returned as is, and the caller branches on its

@@ -75,7 +75,7 @@ namespace EvviNo.Hub.DeviceManagementResources.DI
 			// host that registers its own implementation before calling this method keeps that
 			// implementation.
 			serviceCollection.TryAddTransient<IApplicationPayloadProvider, ApplicationPayloadProvider>();
-			serviceCollection.TryAddSingleton<ITransactionProvider, TransactionProvider>();
+			serviceCollection.TryAddSingleton<ITransactionProvider, Apps.TransactionProvider>();
 			serviceCollection.TryAddTransient<IQueueApplication, QueueApplication>();
 			serviceCollection.TryAddTransient<IManagedApplicationProvider, ManagedApplicationProvider>();
 			serviceCollection.TryAddTransient<IApplicationInstaller, ApplicationInstaller>();

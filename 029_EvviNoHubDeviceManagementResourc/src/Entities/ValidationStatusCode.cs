@@ -14,6 +14,15 @@ namespace EvviNo.Hub.DeviceManagementResources.Entities
         ApplicationUninstalled,
         ApplicationQueueForUninstall,
         ApplicationQueueForUnInstallSuccessful,
-        ApplicationQueueForUnInstallFailed
+        ApplicationQueueForUnInstallFailed,
+
+        // Named by the workflow's application step executors; numbered after the highest value.
+        InsufficientDiskSpace,
+        IncompatibleDevice,
+        OverAppCountLimit,
+        DeviceIsQuarantined,
+        ValidationPassed,
+        ValidationFailed,
+        ComputingValidationStatus
     }
 }

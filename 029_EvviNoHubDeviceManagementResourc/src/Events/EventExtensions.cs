@@ -16,7 +16,7 @@ namespace EvviNo.Hub.DeviceManagementResources.Events
 {
     public static class EventExtensions
     {
-        public static Event GetEvent(EventType eventType, string message)
+        public static Event GetEvent(this EventType eventType, string message)
         {
             // The time is stamped in UTC when the event is built, not when it is posted.
             Event eventToSend = new Event

@@ -96,7 +96,7 @@ namespace EvviNo.Hub.DeviceManagementResources.OsUpdate
                 var overrides = osUpdateApprovalRequest.Select(x => new Entities.Override
                 {
                     ResourceUuid = x.Uuid.ToString(),
-                    Action = LanvaRen.UEM.DesiredStateManagement.Entity.Overrides.OverrideAction.INSTALL.ToString(),
+                    Action = LanvaRen.UEM.DesiredStateManagement.Entity.Overrides.OverrideActionType.INSTALL,
                     OverrideType = LanvaRen.UEM.DesiredStateManagement.Entity.Overrides.OverrideType.GENERIC.ToString(),
                     ResourceType = LanvaRen.UEM.DesiredStateManagement.Entity.ResourceType.SOFTWARE_UPDATE.ToString(),
                     Target = "com.lanvaren.winrtdm",

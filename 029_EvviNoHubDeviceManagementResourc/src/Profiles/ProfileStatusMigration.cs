@@ -270,8 +270,8 @@ namespace EvviNo.Hub.DeviceManagementResources.Profiles
             // All three switches must be on. Any one of them off returns false before the registry
             // is touched.
             var isDsmEnabled = featureHelper.GetFeatureKeyValue("DSM", false);
-            var isProfileSupportedOnDsm = featureHelper.IsSupportedTypeOnDsm(ResourceType.Profiles);
-            var isProfileSupportedOnServer = featureHelper.IsResourceTypeSupportedOnServer(ResourceType.Profiles);
+            var isProfileSupportedOnDsm = featureHelper.IsSupportedTypeOnDsm(ResourceType.PROFILES);
+            var isProfileSupportedOnServer = featureHelper.IsResourceTypeSupportedOnServer(ResourceType.PROFILES);
 
             if (!isDsmEnabled || !isProfileSupportedOnDsm || !isProfileSupportedOnServer)
             {

@@ -37,7 +37,12 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator
         WindowsSecurityInformationSampleV4 = 156,
         WindowsSecurityInformationSampleV5 = 159,
         WindowsSecurityInformationSampleV6 = 160,
-        ApplicationListSampleV7 = 161
+        ApplicationListSampleV7 = 161,
+
+        // The names the sample interval settings are stored under (next free numbers: the code does not settle them).
+        CertificateSample = 162,
+        UsageInterrogator = 163,
+        WindowsFeatureSample = 164
     }
 
     /// <summary>

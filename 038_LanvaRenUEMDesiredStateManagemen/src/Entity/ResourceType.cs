@@ -27,6 +27,21 @@ namespace LanvaRen.UEM.DesiredStateManagement.Entity
         TARGETED_SYSTEM_UPDATE,
         BASELINE,
         // The app delivery at scale check asks for it (next free number: the code does not settle one).
-        ApplicationManifest
+        ApplicationManifest,
+        // The OS update approval override (029) sends it by name (next free number: the code does not settle one).
+        SOFTWARE_UPDATE,
+        // Types the DSM event publisher maps to the server's event resource types, and the MDM sync the Hub UI
+        // can ask for (next free numbers: the code does not settle them).
+        Tunnel = 20,
+        Apn = 21,
+        Wifi = 22,
+        SecurityPolicy = 23,
+        Certificate = 24,
+        Policy = 25,
+        Schedule = 26,
+        Custom = 27,
+        Thresholds = 28,
+        AppResource = 29,
+        Mdm = 30
     }
 }

@@ -44,13 +44,13 @@ namespace VELVEREN.Win32.NortaRia.CommandHandlers
                 {
                     EncryptionType encryptionType = default; //Default value 0
                     var encryptionTypeString = await profileHelper.GetProfileSettingByProfileGroupIdAsync("com.lanvaren.winrt.encryption", "EncryptedVolume").ConfigureAwait(false);
-                    if (!encryptionTypeString.TryParseEnum(ref encryptionType))
+                    if (!encryptionTypeString.TryParseEnum(out encryptionType))
                     {
                         logger.LogWarning("Unable to find Encryption type in database so considering OS drive only. EncryptionTypeString : {encryptionTypeString} ", encryptionTypeString);
                         encryptionType = EncryptionType.OSVOLUME;
                     }
 
-                    if (commandDetails.CommandType == DeviceCommandType.BITLOCKER_SUSPEND)
+                    if (commandDetails.CommandType == DeviceQueueCommandType.BITLOCKER_SUSPEND)
                     {
                         if (!new BitLockerSuspendResumeXmlParser().GetSettingRebootCount(commandDetails.CommandPayload, out var rebootCount))
                         {

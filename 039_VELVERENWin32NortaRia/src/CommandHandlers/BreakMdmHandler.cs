@@ -636,7 +636,7 @@ namespace VELVEREN.Win32.NortaRia.CommandHandlers
                 logger.LogInformation("netsh output: {output}", output);
 
                 // Wait for the process to exit
-                await processHelper.WaitForProcessExitAsync("cmd", new[] { netsh }).ConfigureAwait(false);
+                await processHelper.WaitForProcessExitAsync("cmd", new[] { netsh }, CancellationToken.None).ConfigureAwait(false);
 
                 // Delete file Flex Settings
                 fileSystemWrapper.DeleteFile(helper.AgentBinaryPath, "flexSettings.conf", false);
@@ -818,7 +818,7 @@ namespace VELVEREN.Win32.NortaRia.CommandHandlers
             logger.LogInformation("BreakMdmHandler: Emptying Temp Folder.");
             try
             {
-                fileSystemWrapper.EmptyDirectory(helper.TempFolderPath());
+                fileSystemWrapper.EmptyDirectory(helper.TempFolderPath(), false);
             }
             catch (Exception ex)
             {
@@ -832,7 +832,7 @@ namespace VELVEREN.Win32.NortaRia.CommandHandlers
         private void EmptyCacheFolder()
         {
             logger.LogInformation("BreakMdmHandler: Emptying Cache Folder.");
-            fileSystemWrapper.EmptyDirectory(helper.CacheFolderPath);
+            fileSystemWrapper.EmptyDirectory(helper.CacheFolderPath, false);
         }
     }
 }

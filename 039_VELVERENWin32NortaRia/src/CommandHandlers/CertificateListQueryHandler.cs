@@ -2,11 +2,9 @@ using System;
 using System.Threading.Tasks;
 
 using VELVEREN.Win32.Agent.Entity;
-using VELVEREN.Win32.Agent.Entity.AW.Win32.Agent.Entity.Definition;
 using VELVEREN.Win32.Agent.Entity.ProvisionJob.Conditions;
 using VELVEREN.Win32.AgentHandler.Interrogator.Sender;
 using VELVEREN.Win32.Unified.Handlers;
-using VELVEREN.Win32.Utilities.AppHelpers;
 
 using Microsoft.Extensions.Logging;
 

@@ -6,13 +6,9 @@ using VELVEREN.Win32.NortaRia.Profiles.Handlers;
 using System.Threading.Tasks;
 using EvviNo.Hub.Device.Management;
 using EvviNo.Hub.Win32Agent.Common.Util;
-using EvviNo.Hub.Win32Agent.Common.SystemIdentity;
-using EvviNo.Hub.Win32Agent.Common.Extensions;
 using VELVEREN.Win32.Utilities.GenericHelper;
 using VELVEREN.Win32.NortaRia.ProfileEntity.WinRT;
-using VELVEREN.Win32.ProjectResources.ConstantResources;
 using Newtonsoft.Json;
-using VELVEREN.Win32.Agent.Entity.AppManager;
 
 namespace VELVEREN.Win32.NortaRia.CommandHandlers
 {

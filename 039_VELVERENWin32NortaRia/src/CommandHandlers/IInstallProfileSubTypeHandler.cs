@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using EvviNo.Hub.Win32Agent.Common.Util;
-using VELVEREN.Win32.ProjectResources.ConstantResources;
 using VELVEREN.Win32.NortaRia.Profiles.Handlers;
 
 namespace VELVEREN.Win32.NortaRia.CommandHandlers

@@ -15,6 +15,8 @@ using System.Linq;
 using System.Management.Automation;
 using System.Threading;
 using System.Threading.Tasks;
+using VELVEREN.Win32.NortaRia.Profiles;
+using SampleType = VELVEREN.Win32.Agent.Entity.SampleType;
 
 namespace VELVEREN.Win32.NortaRia.CommandHandlers
 {

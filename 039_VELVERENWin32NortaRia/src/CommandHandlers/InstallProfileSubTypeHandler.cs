@@ -123,7 +123,7 @@ namespace VELVEREN.Win32.NortaRia.CommandHandlers
                 var successfulSubTypeResults = subTypeResults
                     .Where(result =>
                         result.IsSuccessful
-                        && result.ActionStatus == ResourceActionStatus.Completed
+                        && result.ActionStatus == ResourceActionStatus.SUCCESS
                         && result.ResourceAction != null)
                     .ToList();
 

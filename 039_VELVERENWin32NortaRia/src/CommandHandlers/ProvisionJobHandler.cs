@@ -17,6 +17,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using SampleType = VELVEREN.Win32.Agent.Entity.SampleType;
 
 namespace VELVEREN.Win32.NortaRia.CommandHandlers
 {

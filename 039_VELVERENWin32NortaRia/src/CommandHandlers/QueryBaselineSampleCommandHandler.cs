@@ -6,7 +6,7 @@ using VELVEREN.Win32.BaselineGPO.Interface;
 using Microsoft.Extensions.Logging;
 using System;
 using System.Threading.Tasks;
-using EvviNo.Hub.Common.Constants;
+using static EvviNo.Hub.Common.Constants;
 
 namespace VELVEREN.Win32.NortaRia.CommandHandlers
 {
@@ -46,11 +46,11 @@ namespace VELVEREN.Win32.NortaRia.CommandHandlers
 
             try
             {
-                if ((int)commandDetails.CommandType == (int)CommandType.QueryBaseline)
+                if ((int)commandDetails.CommandType == (int)DeviceQueueCommandType.QueryBaseline)
                 {
                     if (await baselineHelper.CanApplyBaselinesWithNoUserSessionAsync().ConfigureAwait(continueOnCapturedContext: false))
                     {
-                        await baselineSampleV2Reporter.SendBaselineSamples(BaselineSampleSource.CommandExecution.ToString()).ConfigureAwait(continueOnCapturedContext: false);
+                        await baselineSampleV2Reporter.SendBaselineSamples(BaselineSampleSource.BaselineQueryCommand.ToString()).ConfigureAwait(continueOnCapturedContext: false);
                     }
                     else
                     {

@@ -36,7 +36,7 @@ namespace VELVEREN.Win32.NortaRia.CommandHandlers
             ExecutionResult executionResult = new ExecutionResult { ExecutionStatus = ExecutionStatus.Fail };
             try
             {
-                if ((int)commandDetails.CommandType == (int)CommandType.TimeWindows)
+                if ((int)commandDetails.CommandType == (int)DeviceQueueCommandType.TimeWindows)
                 {
                     await sampleSender.SendSampleAsync(SampleType.outofservice).ConfigureAwait(continueOnCapturedContext: false);
                     executionResult.ExecutionStatus = ExecutionStatus.Success;

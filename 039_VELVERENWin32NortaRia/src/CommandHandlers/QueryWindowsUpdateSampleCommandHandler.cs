@@ -40,7 +40,7 @@ namespace VELVEREN.Win32.NortaRia.CommandHandlers
             ExecutionResult executionResult = new ExecutionResult { ExecutionStatus = ExecutionStatus.Fail };
             try
             {
-                if ((int)commandDetails.CommandType == (int)CommandType.QueryWindowsUpdate)
+                if ((int)commandDetails.CommandType == (int)DeviceQueueCommandType.QueryWindowsUpdate)
                 {
                     await sampleSenderV2.SendSampleAsync(SampleType.OperatingSystemUpdate).ConfigureAwait(continueOnCapturedContext: false);
 

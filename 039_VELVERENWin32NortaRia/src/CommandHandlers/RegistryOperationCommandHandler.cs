@@ -62,7 +62,7 @@ namespace VELVEREN.Win32.NortaRia.CommandHandlers
                     Uuid = uuid,
                 };
 
-                var executionResult = await registryOperationProfileHandler.InstallProfileAsync(characteristic, isCustomSettingAndUninstallable: false).ConfigureAwait(false);
+                var executionResult = await registryOperationProfileHandler.InstallProfileAsync(characteristic, isLocalEnforcement: false).ConfigureAwait(false);
 
                 if(executionResult.ExecutionStatus == ExecutionStatus.Success)
                 {

@@ -92,7 +92,7 @@ namespace VELVEREN.Win32.NortaRia.CommandHandlers
 
                 var encryptionTypeString = await profileHelper.GetProfileSettingByProfileGroupIdAsync("com.lanvaren.winrt.encryption", "EncryptedVolume").ConfigureAwait(false);
                 EncryptionType encryptionType = default;
-                if (!encryptionTypeString.TryParseEnum(ref encryptionType))
+                if (!encryptionTypeString.TryParseEnum(out encryptionType))
                 {
                     logger.LogError("Unable to find Encryption type in database. EncryptionTypeString : {encryptionTypeString}", encryptionTypeString);
                     return new ExecutionResult();
@@ -181,7 +181,7 @@ namespace VELVEREN.Win32.NortaRia.CommandHandlers
                         ProtectorId = volumeProtectorId,
                         GracePeriod = activeRecoveryKeys[0].GracePeriod,
                         RotationPeriod = activeRecoveryKeys[0].RotationPeriod,
-                        Type = ProtectorType.StaticRecoveryKey.ToString(),
+                        Type = ProtectorType.Passphrase.ToString(),
                         Status = BitlockerProtectorStatus.Active.ToString(),
                         GenerationTime = generationDateTime
                     }).ConfigureAwait(false);
@@ -208,7 +208,7 @@ namespace VELVEREN.Win32.NortaRia.CommandHandlers
                         ProtectorId = protector.ProtectorId,
                         GracePeriod = protector.GracePeriod,
                         RotationPeriod = protector.RotationPeriod,
-                        Type = ProtectorType.StaticRecoveryKey.ToString(),
+                        Type = ProtectorType.Passphrase.ToString(),
                         Status = BitlockerProtectorStatus.PendingRemoval.ToString(),
                         GenerationTime = protector.GenerationTime
                     }).ConfigureAwait(false);

@@ -24,7 +24,7 @@ namespace VELVEREN.Win32.NortaRia.CommandHandlers
             var result = new ExecutionResult { ExecutionStatus = ExecutionStatus.Failed };
             try
             {
-                if (commandDetails.CommandType != CommandType.SyncWorkflows)
+                if (commandDetails.CommandType != DeviceQueueCommandType.SyncWorkflows)
                 {
                     result.Logs = $"Invalid command type: {commandDetails.CommandType}";
                     return result;

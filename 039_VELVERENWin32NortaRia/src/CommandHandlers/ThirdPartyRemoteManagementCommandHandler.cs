@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 using System.Xml.Linq;
 using VELVEREN.Win32.Agent.Entity;
+using VELVEREN.Win32.Agent.Entity.AdvancedRemoteManagement.Enums;
 using VELVEREN.Win32.Agent.Entity.AdvancedRemoteManagement.Json;
 using VELVEREN.Win32.Agent.Entity.ProvisionJob.Conditions;
 using VELVEREN.Win32.Utilities.AdvancedRemoteManagement;
@@ -39,7 +40,7 @@ namespace VELVEREN.Win32.NortaRia.CommandHandlers
                 {
                     var actionStatus = jsonMessage.GetData<ActionStatus>();
 
-                    if (actionStatus?.Status == (int)ConnectionStatus.Success)
+                    if (actionStatus?.Status == (int)RemoteManagementResponse.Success)
                     {
                         return new ExecutionResult { ExecutionStatus = ExecutionStatus.Completed };
                     }
@@ -62,7 +63,7 @@ namespace VELVEREN.Win32.NortaRia.CommandHandlers
                     {
                         var actionStatus = jsonMessage.GetData<ActionStatus>();
 
-                        if (actionStatus?.Status == (int)ConnectionStatus.Success)
+                        if (actionStatus?.Status == (int)RemoteManagementResponse.Success)
                         {
                             return new ExecutionResult { ExecutionStatus = ExecutionStatus.Completed };
                         }

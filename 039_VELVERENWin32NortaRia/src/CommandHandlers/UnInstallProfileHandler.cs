@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using VELVEREN.Win32.NortaRia.Profiles;
 using System.Xml.Linq;
 using VELVEREN.Win32.NortaRia.Profiles.Handlers;
 using VELVEREN.Win32.Agent.Entity;

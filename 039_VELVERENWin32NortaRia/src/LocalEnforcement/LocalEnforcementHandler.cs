@@ -9,6 +9,7 @@ using Core.Provider;
 using Microsoft.Extensions.Logging;
 using System;
 using System.Threading.Tasks;
+using VELVEREN.Win32.NortaRia.Profiles;
 using EvviNo.Hub.Win32Agent.Common.Util;
 using ISystemHelper = VELVEREN.Win32.Utilities.GenericHelper.ISystemHelper;
 using VELVEREN.Win32.Agent.Entity.Profiles;
@@ -123,7 +124,7 @@ namespace VELVEREN.Win32.NortaRia.LocalEnforcement
                     });
                     if (profileHandler != null)
                     {
-                        await profileHandler.InstallProfileAsync(profileGroupModel.Id, isEnforcement: true).ConfigureAwait(continueOnCapturedContext: false);
+                        await profileHandler.InstallProfileAsync(profileGroupModel.Id, isLocalEnforcement: true).ConfigureAwait(continueOnCapturedContext: false);
                     }
                 }
             }

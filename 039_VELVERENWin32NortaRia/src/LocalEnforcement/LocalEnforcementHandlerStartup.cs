@@ -16,11 +16,11 @@ namespace VELVEREN.Win32.NortaRia.LocalEnforcement
         public LocalEnforcementHandlerStartup(LocalEnforcementHandler localEnforcementHandler, IWin32TaskScheduler taskScheduler, ILogger<LocalEnforcementHandlerStartup> logger)
         {
             this.logger = logger;
-            localEnforcementSubscription = taskScheduler.AgentContext.Where((Win32AgentContext x) => x.Event == Win32AgentEvent.SessionChangedLogon).Subscribe(async delegate
+            localEnforcementSubscription = taskScheduler.AgentContext.Where((Win32AgentContext x) => x.Event == Win32AgentEvent.SessionChange_Logon).Subscribe(async delegate
             {
                 try
                 {
-                    logger.LogDebug("Handling {SessionChangeLogon}", Win32AgentEvent.SessionChangedLogon);
+                    logger.LogDebug("Handling {SessionChangeLogon}", Win32AgentEvent.SessionChange_Logon);
                     await localEnforcementHandler.RunLocalPolicyComplianceCheckAsync().ConfigureAwait(continueOnCapturedContext: false);
                 }
                 catch (Exception ex)

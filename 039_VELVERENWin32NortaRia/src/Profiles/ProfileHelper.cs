@@ -8,6 +8,7 @@ using VELVEREN.Win32.Agent.Entity.Profiles;
 using VELVEREN.Win32.Agent.Entity.ProvisionJob.Conditions;
 using VELVEREN.Win32.Utilities;
 using VELVEREN.Win32.Utilities.GenericHelper;
+using VELVEREN.Win32.NortaRia.Profiles.Handlers;
 using VELVEREN.Win32.NortaRia.Profiles.WinRT.Handlers.Admx;
 using VELVEREN.Win32.Utilities.RegistryManager;
 
@@ -113,9 +114,7 @@ namespace VELVEREN.Win32.NortaRia.Profiles
                         await profileHandler.UnInstallProfileAsync(profileGroupModel.Id).ConfigureAwait(false);
                     }
 
-                    // setting the arg value as true, to avoid trigger product catalog command
-                    // as uninstall all profile is not profile specific operation
-                    await profilexBusiness.DeleteProfilexByUdidAsync(profilexModel.UniqueId, userSid, byPassTriggerCommand: true).ConfigureAwait(false);
+                    await profilexBusiness.DeleteProfilexByUdidAsync(profilexModel.UniqueId, userSid).ConfigureAwait(false);
                 }
             }
             catch (Exception ex)

@@ -12,6 +12,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using EvviNo.Hub.Common;
+using EvviNo.Hub.Shared;
 using EvviNo.Hub.Win32Agent.Common.Util;
 
 namespace VELVEREN.Win32.NortaRia.RepairDeem

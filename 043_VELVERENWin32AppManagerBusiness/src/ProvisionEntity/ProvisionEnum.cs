@@ -19,5 +19,6 @@ namespace VELVEREN.Win32.AppManagerBusiness.ProvisionEntity
         Terminate,
         Uninstall,
         WarmBoot,
+        FileAction,
     }
 }

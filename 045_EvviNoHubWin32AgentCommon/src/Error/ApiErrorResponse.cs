@@ -6,5 +6,10 @@ namespace EvviNo.Hub.Win32Agent.Common.Error
     public class ApiErrorResponse
     {
         public string Message { get; set; }
+
+        /// <summary>The server's error code.</summary>
+        public int ErrorCode { get; set; }
+
+        public UemApiErrorCodes GetErrorCode() => (UemApiErrorCodes)ErrorCode;
     }
 }

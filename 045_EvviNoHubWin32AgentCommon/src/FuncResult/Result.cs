@@ -34,6 +34,8 @@ namespace EvviNo.Hub.Win32Agent.Common.FuncResult
         public static Result<T> Fail<T>(T value) => new Result<T>(value, false, value, value as ErrorInformation);
 
         public static Result<T> Fail<T>(T value, ErrorInformation errorInfo) => new Result<T>(value, false, errorInfo, errorInfo);
+
+        public static Result<T> Fail<T>(EvviNo.Hub.Win32Agent.Common.Error.ApiErrorResponse apiErrorResponse) => new Result<T>(default, false, apiErrorResponse, new ErrorInformation(apiErrorResponse));
     }
 
     public class Result<T> : Result

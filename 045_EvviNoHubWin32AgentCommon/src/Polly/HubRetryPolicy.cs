@@ -17,6 +17,7 @@ namespace EvviNo.Hub.Win32Agent.Common.Polly
     {
         private const int RetryCount = 3;
         private const int DefaultRetryTimeSpan = 2;
+        private const int MoreWaitRetryTimeSpan = 4;
 
         public static AsyncRetryPolicy<HttpResponseMessage> GetTransientRetryPolicy(
             Func<DelegateResult<HttpResponseMessage>, TimeSpan, int, Context, Task> onRetry,
@@ -39,6 +40,15 @@ namespace EvviNo.Hub.Win32Agent.Common.Polly
                 RetryCount,
                 retryAttempt => TimeSpan.FromSeconds(Math.Pow(retryTimeSpan, retryAttempt)),
                 onRetry);
+        }
+
+        /// <summary>
+        /// As the exponential transient policy, with a longer base wait for calls that can wait.
+        /// </summary>
+        public static AsyncRetryPolicy<HttpResponseMessage> GetTransientRetryPolicyWithMoreWaitTime(
+            Func<DelegateResult<HttpResponseMessage>, TimeSpan, int, Context, Task> onRetry)
+        {
+            return GetTransientRetryPolicyWithExpWaitTime(onRetry, MoreWaitRetryTimeSpan);
         }
 
         public static AsyncRetryPolicy<HttpResponseMessage> GetTooManyRequestsRetryPolicy(

@@ -70,5 +70,13 @@ namespace EvviNo.Hub.Win32Agent.Common.Rest
         PinnedSslAndCertificateAuthentication,
         // The device details service call (098); next free number, the code does not settle one.
         JwtAndMutualAuth,
+        // The enrollment steps (105): next free numbers, the code does not settle them.
+        One,
+        OAuth,
+        AdminApiToken,
+        // The workflow status reports (063); next free number, the code does not settle one.
+        Multifactor,
+        // The BIOS password report to the devices gateway (029); next free number, the code does not settle one.
+        uAuth,
     }
 }

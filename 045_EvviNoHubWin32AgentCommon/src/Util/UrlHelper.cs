@@ -4,6 +4,8 @@ namespace EvviNo.Hub.Win32Agent.Common.Util
 {
     public class UrlHelper
     {
+        public const string Scheme_HTTPS = "https";
+
         /// <summary>
         /// Returns the absolute URL for url
         /// The URL is prepended with the scheme (https by default) if its missing

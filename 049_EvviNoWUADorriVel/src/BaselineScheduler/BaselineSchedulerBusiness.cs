@@ -5,9 +5,8 @@ using Microsoft.Extensions.Logging;
 using System;
 using System.Diagnostics;
 using System.Threading.Tasks;
-using EvviNo.Hub.Common.Constants;
+using static EvviNo.Hub.Common.Constants;
 using EvviNo.WUA.DorriVel.BaselineScheduler.Interfaces;
-using EvviNo.Hub.Common.Logger;
 using EvviNo.Hub.Win32Agent.Common.Util;
 
 namespace EvviNo.WUA.DorriVel.BaselineScheduler
@@ -65,12 +64,12 @@ namespace EvviNo.WUA.DorriVel.BaselineScheduler
 
                 var isUserSessionActive = await this.baselineHelper.IsActiveUserSessionAsync().ConfigureAwait(false);
                 var baselineConfiguration = new BaselineConfiguration(
-                    isComputerPolicyEnabled: true,
-                    isUserPolicyEnabled: false,
-                    isUserSessionActive: isUserSessionActive,
-                    shouldApplyUserOnLogonPolicy: false,
-                    winFormRequired: true,
-                    ignoreLogoutBaselineIntervalPassed: true
+                    reapply: true,
+                    forceReapply: false,
+                    isActiveUserSession: isUserSessionActive,
+                    onlyApplyUserSession: false,
+                    isBaselineNoUserFeatureEnabled: true,
+                    isBaselineViaDsmFeatureEnabled: true
                     );
                 await this.baselineClient.ProcessExistingBaselinesAsync(baselineConfiguration).ConfigureAwait(false);
             }
@@ -108,12 +107,12 @@ namespace EvviNo.WUA.DorriVel.BaselineScheduler
 
                 var isUserSessionActive = await this.baselineHelper.IsActiveUserSessionAsync().ConfigureAwait(false);
                 var baselineConfiguration = new BaselineConfiguration(
-                    isComputerPolicyEnabled: true,
-                    isUserPolicyEnabled: false,
-                    isUserSessionActive: isUserSessionActive,
-                    shouldApplyUserOnLogonPolicy: false,
-                    winFormRequired: true,
-                    ignoreLogoutBaselineIntervalPassed: true
+                    reapply: true,
+                    forceReapply: false,
+                    isActiveUserSession: isUserSessionActive,
+                    onlyApplyUserSession: false,
+                    isBaselineNoUserFeatureEnabled: true,
+                    isBaselineViaDsmFeatureEnabled: true
                     );
                 await this.baselineClient.ProcessExistingBaselinesAsync(baselineConfiguration).ConfigureAwait(false);
             }
@@ -138,15 +137,15 @@ namespace EvviNo.WUA.DorriVel.BaselineScheduler
 
                 logger.LogDebug("Applying user policies of baselines since user is logged in.");
 
-                // Only the user-on-logon policy is chosen; both computer and user policy flags
+                // Only the user session policies are applied; reapply and force reapply
                 // stay off.
                 var baselineConfiguration = new BaselineConfiguration(
-                    isComputerPolicyEnabled: false,
-                    isUserPolicyEnabled: false,
-                    isUserSessionActive: true,
-                    shouldApplyUserOnLogonPolicy: true,
-                    winFormRequired: true,
-                    ignoreLogoutBaselineIntervalPassed: true
+                    reapply: false,
+                    forceReapply: false,
+                    isActiveUserSession: true,
+                    onlyApplyUserSession: true,
+                    isBaselineNoUserFeatureEnabled: true,
+                    isBaselineViaDsmFeatureEnabled: true
                     );
                 await this.baselineClient.ProcessExistingBaselinesAsync(baselineConfiguration).ConfigureAwait(false);
             }
@@ -162,12 +161,12 @@ namespace EvviNo.WUA.DorriVel.BaselineScheduler
         }
 
         /// <summary>
-        /// Marks baselines waiting for a reboot as succeeded; throwIfFailed passes failures to the
-        /// caller.
+        /// Marks baselines waiting for a reboot as succeeded, and those waiting for a logout, which
+        /// a reboot also ends.
         /// </summary>
         public Task UpdatePendingRebootBaselinesAsync()
         {
-            return this.baselineClient.UpdatePendingRebootAndLogoutToSuccessAsync(Process.GetCurrentProcess().ProcessName, isReboot: true, throwIfFailed: true, sourceComment: BaselineSampleSource.ApplyBaselinesPendingReboot.ToString());
+            return this.baselineClient.UpdatePendingRebootAndLogoutToSuccessAsync(Process.GetCurrentProcess().ProcessName, checkReboot: true, checkLogout: true, baselineProcessSource: BaselineSampleSource.ApplyBaselinesPendingReboot.ToString());
         }    
 
         /// <summary>
@@ -175,7 +174,7 @@ namespace EvviNo.WUA.DorriVel.BaselineScheduler
         /// </summary>
         public Task UpdatePendingLogoutBaselinesAsync()
         {
-            return this.baselineClient.UpdatePendingRebootAndLogoutToSuccessAsync(Process.GetCurrentProcess().ProcessName, isReboot: false, throwIfFailed: true, sourceComment: BaselineSampleSource.ApplyBaselinesPendingLogout.ToString());
+            return this.baselineClient.UpdatePendingRebootAndLogoutToSuccessAsync(Process.GetCurrentProcess().ProcessName, checkReboot: false, checkLogout: true, baselineProcessSource: BaselineSampleSource.ApplyBaselinesPendingLogout.ToString());
         }    
     }
 }

@@ -1,5 +1,6 @@
 using VELVEREN.Win32.Agent.Entity.BitsAdminProxy;
 using VELVEREN.Win32.Utilities;
+using Bitsadmin = VELVEREN.Win32.Utilities.Bitsadmin;
 using VELVEREN.Win32.Utilities.Extensions;
 using VELVEREN.Win32.Utilities.FeatureHelper;
 using VELVEREN.Win32.Utilities.GenericHelper;

@@ -39,7 +39,7 @@ namespace EvviNo.WUA.DorriVel.BitsAdminProxy
                 // Every event that may change the user or the proxy settings triggers a fresh
                 // compare; the result is ignored here.
                 case Win32AgentEvent.HubCommunicationSettingsUpdate:
-                case Win32AgentEvent.UserLoggedIn:
+                case Win32AgentEvent.SessionChange_Logon:
                 case Win32AgentEvent.UserSwitch:
                 case Win32AgentEvent.WindowsServiceStarted:
                     await bitsAdminProxyConfiguration.ConfigureBitsProxyAsync().ConfigureAwait(false);

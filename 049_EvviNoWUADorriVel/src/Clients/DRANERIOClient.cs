@@ -1,7 +1,6 @@
 using VELVEREN.Win32.Utilities;
 using VELVEREN.Win32.Utilities.DI;
 using VELVEREN.Win32.Utilities.GenericHelper;
-using VELVEREN.Win32.Utilities.SupervisorWatcher;
 using EvviNo.Hub.Logging;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;

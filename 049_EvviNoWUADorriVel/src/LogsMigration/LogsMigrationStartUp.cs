@@ -47,8 +47,8 @@ namespace EvviNo.WUA.DorriVel.LogsMigration
                 switch (agentContext.Event)
                 {
                     case Win32AgentEvent.Startup:
-                    case Win32AgentEvent.Logon:
-                    case Win32AgentEvent.SessionUnlock:
+                    case Win32AgentEvent.SessionChange_Logon:
+                    case Win32AgentEvent.MachineSessionUnlocked:
                     case Win32AgentEvent.DSMLogonScript:
                         await this.MigrateLogsAsync().ConfigureAwait(false);
                         break;

@@ -13,6 +13,7 @@ using VELVEREN.Win32.Agent.Entity.TimerThread;
 using VELVEREN.Win32.Utilities;
 using Core.Business;
 using Core.Model;
+using SampleType = VELVEREN.Win32.Agent.Entity.SampleType;
 
 namespace EvviNo.WUA.DorriVel.SampleScheduler
 {
@@ -164,19 +165,19 @@ namespace EvviNo.WUA.DorriVel.SampleScheduler
                         if (string.IsNullOrEmpty(lastSentTime) || processNow)
                         {
                             timerTaskIds.Enqueue(timerTask.Subscribe(EventKey.SAMPLE, interval * EventInterval.MINUTES,
-                                Recurrence.RECURRENCETYPE_DAILY, () => SendAndSaveSampleScheduleAsync(sampleType)));
+                                Recurrence.Seconds, () => SendAndSaveSampleScheduleAsync(sampleType)));
                         }
                         else if (DateTimeOffset.UtcNow < newSchedule)
                         {
                             timerTaskIds.Enqueue(timerTask.SubscribeAsyncFromTime(EventKey.SAMPLE, newSchedule,
                                 interval * EventInterval.MINUTES,
-                                Recurrence.RECURRENCETYPE_DAILY,
+                                Recurrence.Seconds,
                                 () => SendAndSaveSampleScheduleAsync(sampleType)));
                         }
                         else
                         {
                             timerTaskIds.Enqueue(timerTask.SubscribeAsyncFromRandomInterval(EventKey.SAMPLE, interval * EventInterval.MINUTES,
-                                Recurrence.RECURRENCETYPE_DAILY,
+                                Recurrence.Seconds,
                                 () => SendAndSaveSampleScheduleAsync(sampleType), MaxRandomRetryInterval));
                         }
 
@@ -269,7 +270,7 @@ namespace EvviNo.WUA.DorriVel.SampleScheduler
         {
             try {
                 logger.LogDebug("Sending Sample {sampleType}", sampleType);
-                var (status, hashContent) = await sampleSender.SendSampleAsync(sampleType).ConfigureAwait(false);
+                var (status, hashContent) = await sampleSender.SendSampleAsync(sampleType, null).ConfigureAwait(false);
                 // An unsuccessful send yields an empty hash rather than a stale one.
                 return status ? hashContent : string.Empty;
             }

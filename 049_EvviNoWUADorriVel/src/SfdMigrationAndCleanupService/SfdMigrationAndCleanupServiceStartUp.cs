@@ -209,7 +209,7 @@ namespace EvviNo.WUA.DorriVel.SfdMigrationAndCleanupService
         {
             // Running DeployCmd with no argument is expected to print its usage text, which is
             // searched for each command name.
-            ProcessResult result = await deployCommandExecutor.ExecuteProcessAsync(command: string.Empty).ConfigureAwait(false);
+            ProcessResult result = await deployCommandExecutor.ExecuteProcessAsync(commandLineArgs: string.Empty).ConfigureAwait(false);
 
             var supportedCommands = new Dictionary<string, bool>
             {

@@ -75,7 +75,7 @@ namespace EvviNo.WUA.DorriVel.SilentEnrollment
                     var dict = ConvertRequestIntoCorrectParameters(request);
                     await argumentHelper.SaveArgumentToDatabaseAsync(dict).ConfigureAwait(false);
                     bool isDeferEnrollmentFeatureFlagEnabled = false;
-                    var isDeferEnrollmentFeatureFlagFound = featureHelper.TryGetFeatureKeyValue("DeferEnrollmentFeatureFlag", ref isDeferEnrollmentFeatureFlagEnabled);
+                    var isDeferEnrollmentFeatureFlagFound = featureHelper.TryGetFeatureKeyValue("DeferEnrollmentFeatureFlag", out isDeferEnrollmentFeatureFlagEnabled);
                     // The deferred path runs only when the flag is both present and true; a
                     // missing flag falls through to the synchronous path.
                     if (isDeferEnrollmentFeatureFlagFound && isDeferEnrollmentFeatureFlagEnabled)

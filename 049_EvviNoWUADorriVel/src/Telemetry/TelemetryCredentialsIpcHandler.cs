@@ -4,11 +4,8 @@ using VELVEREN.Win32.Unified.Handlers;
 using VELVEREN.Win32.Utilities;
 using VELVEREN.Win32.Utilities.MDMRegistration;
 using Core.Business;
-using Core.Entity;
-using Core.Model.ActiveDirectory;
 using Core.Provider;
 using Microsoft.Extensions.Logging;
-using EvviNo.Hub.Win32Agent.Common.SoftwareDistribution.Constants.Resources;
 using EvviNo.Hub.Win32Agent.Common.Util;
 using EvviNo.WUA.DorriVel.Telemetry.Interfaces;
 

@@ -12,10 +12,11 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using Core.Provider;
 using EvviNo.Hub.DeviceManagementResources.DeviceLogs;
+using EvviNo.Hub.DeviceManagementResources.DI;
+using EvviNo.Hub.DeviceState.DI;
 using EvviNo.Hub.Win32Agent.Workflow.DesiredStateConfigurator;
 using EvviNo.Hub.Win32Agent.Workflow.ScriptExecutionProvider;
 using EvviNo.Hub.Win32Agent.Workflow.StepExecutors;
-using EvviNo.Hub.Win32Agent.Workflow.StepExecutors.Utility;
 using EvviNo.Hub.Win32Agent.Workflow.ApplicationProvider;
 using EvviNo.Hub.Win32Agent.Workflow.RunSensorProvider;
 using EvviNo.Hub.Win32Agent.Workflow.ProfileProvider;
@@ -33,11 +34,8 @@ using EvviNo.Hub.DeviceManagementResources.Scripts.ScriptLog;
 using EvviNo.Hub.DeviceManagementResources.DeviceResourceAction;
 using EvviNo.Hub.DeviceManagementResources.OfflineDomainJoin;
 using EvviNo.Hub.Win32Agent.Workflow.EventHandlers.DomainJoin;
-using EvviNo.Hub.Win32Agent.Workflow.ProfileProvider.ProfileUnInstaller;
 using EvviNo.Hub.Win32Agent.Workflow.EventHandlers.Audit;
-using LanvaRen.UEM.WorkflowEngine.EventHandler.Events;
 using LanvaRen.UEM.WorkflowEngine.Extensions;
-using EvviNo.Hub.Win32Agent.Workflow.ProfileProvider.ProfileDataProvider;
 using EvviNo.Hub.Win32Agent.Workflow.EventHandlers.Workflow.Subscribers;
 using EvviNo.Hub.Win32Agent.Workflow.EventHandlers.Workflow.Publishers;
 using EvviNo.Hub.Win32Agent.Workflow.EventHandlers.Workflow.Subscribers.Registry;
@@ -73,7 +71,12 @@ namespace EvviNo.Hub.Win32Agent.Workflow.DI
                 .AddTransient<ISyncWorkflow, SyncInProgressWorkflow>("IStuckInProgressWorkflowExecutor")
                 ;
 
-            var assemblies = AllAssemblies.Loaded().ToList();
+            // Only assemblies that can implement the engine's or this part's interfaces are scanned: under Mono
+            // other assemblies may hold types whose fields name Windows-only assemblies, which fail to load when checked.
+            var scanned = new[] { typeof(IStepExecutor).Assembly.GetName().Name, typeof(ISyncWorkflow).Assembly.GetName().Name };
+            var assemblies = AllAssemblies.Loaded()
+                .Where(a => scanned.Contains(a.GetName().Name) || a.GetReferencedAssemblies().Any(r => scanned.Contains(r.Name)))
+                .ToList();
 
             serviceCollection.RegisterType(typeof(IWorkflowStepScheduleHandler<>), assemblies);
             serviceCollection.RegisterType(typeof(IWorkflowEventHandler<>), assemblies);

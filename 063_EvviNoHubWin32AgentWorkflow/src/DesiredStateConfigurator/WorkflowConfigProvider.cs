@@ -14,6 +14,7 @@ using System.Threading.Tasks;
 using EvviNo.Hub.Device.Management.Models;
 using EvviNo.Hub.Win32Agent.Common.Rest;
 using EvviNo.Hub.Win32Agent.Common.Serializer;
+using JsonSerializer = EvviNo.Hub.Win32Agent.Common.Serializer.JsonSerializer;
 using EvviNo.Hub.Win32Agent.Common.Util;
 using EvviNo.Hub.Win32Agent.Workflow.Entities;
 
@@ -64,7 +65,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.DesiredStateConfigurator
                     {
                         var triggerType = ToEnum<TriggerType>(item.Type);
 
-                        if (triggerType == TriggerType.ON_EVENT)
+                        if (triggerType == TriggerType.Event)
                         {
                             var events = AddEventTrigger(item);
                             if (events.Any())
@@ -72,15 +73,15 @@ namespace EvviNo.Hub.Win32Agent.Workflow.DesiredStateConfigurator
                                 triggers.AddRange(events);
                             }
                         }
-                        else if (triggerType == TriggerType.RECURRING)
+                        else if (triggerType == TriggerType.Schedule)
                         {
                             triggers.Add(new WorkflowTrigger
                             {
-                                TriggerType = TriggerType.RECURRING,
+                                TriggerType = TriggerType.Schedule,
                                 ScheduleTriggerValueInMins = item.ScheduleTriggerValueInMins
                             });
                         }
-                        else if (triggerType == TriggerType.BOTH)
+                        else if (triggerType == TriggerType.ScheduleAndEvent)
                         {
                             var events = AddEventTrigger(item);
                             if (events.Any())
@@ -90,7 +91,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.DesiredStateConfigurator
 
                             triggers.Add(new WorkflowTrigger
                             {
-                                TriggerType = TriggerType.RECURRING,
+                                TriggerType = TriggerType.Schedule,
                                 ScheduleTriggerValueInMins = item.ScheduleTriggerValueInMins
                             });
                         }
@@ -140,7 +141,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.DesiredStateConfigurator
                 var triggerEventValue = ToEnum<TriggerEvent>(triggerEvent);
                 WorkflowTrigger dynamicStateEvent = new WorkflowTrigger();
 
-                if (triggerEventValue == TriggerEvent.DEVICE_STATE_CHANGED)
+                if (triggerEventValue == TriggerEvent.DeviceStateChange)
                 {
                     if (model.DeviceStateChangeEvents == null)
                     {
@@ -150,14 +151,14 @@ namespace EvviNo.Hub.Win32Agent.Workflow.DesiredStateConfigurator
                         continue;
                     }
 
-                    dynamicStateEvent.TriggerType = TriggerType.ON_EVENT;
+                    dynamicStateEvent.TriggerType = TriggerType.Event;
                     dynamicStateEvent.TriggerEventValue = triggerEventValue;
                     var dynamicStateEventValues = model.DeviceStateChangeEvents.ToList();
                     dynamicStateEvent.DeviceStateEvents = dynamicStateEventValues;
                 }
                 else
                 {
-                    dynamicStateEvent.TriggerType = TriggerType.ON_EVENT;
+                    dynamicStateEvent.TriggerType = TriggerType.Event;
                     dynamicStateEvent.TriggerEventValue = triggerEventValue;
                 }
 

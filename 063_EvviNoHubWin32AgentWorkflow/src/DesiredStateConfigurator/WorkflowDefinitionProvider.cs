@@ -11,6 +11,7 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using EvviNo.Hub.Device.Management.Models;
 using EvviNo.Hub.Win32Agent.Common.Serializer;
+using JsonSerializer = EvviNo.Hub.Win32Agent.Common.Serializer.JsonSerializer;
 using EvviNo.Hub.Win32Agent.Common.FuncResult;
 using EvviNo.Hub.Win32Agent.Common.Util;
 using EvviNo.Hub.Win32Agent.Workflow.Entities;

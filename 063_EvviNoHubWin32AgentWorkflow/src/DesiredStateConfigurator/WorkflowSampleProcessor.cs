@@ -3,6 +3,9 @@ using LanvaRen.UEM.WorkflowEngine.Models;
 using VELVEREN.Win32.Utilities.DeviceSettingsProvider;
 using VELVEREN.Win32.Utilities.FeatureHelper;
 using Core.Model;
+using WorkflowStatusReportingModel = LanvaRen.UEM.WorkflowEngine.Models.WorkflowStatusReportingModel;
+using WorkflowStepStatusReportingModel = LanvaRen.UEM.WorkflowEngine.Models.WorkflowStepStatusReportingModel;
+using WorkflowStatus = LanvaRen.UEM.WorkflowEngine.WorkflowStatus;
 using Core.Provider;
 using Microsoft.Extensions.Logging;
 using System;
@@ -18,7 +21,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.DesiredStateConfigurator
     using LanvaRen.UEM.WorkflowEngine.Interfaces;
     using VELVEREN.Win32.Utilities.Samples;
     using Core.Business;
-    using Storage.Common;
+    using global::Storage.Common;
 
     public class WorkflowSampleProcessor : IWorkflowSampleProcessor, ISample
     {

@@ -13,6 +13,7 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using EvviNo.Hub.Win32Agent.Common;
 using EvviNo.Hub.Win32Agent.Common.Polly;
+using EvviNo.Hub.Win32Agent.Common.Rest;
 using EvviNo.Hub.Win32Agent.Common.Util;
 using EvviNo.Hub.Win32Agent.Workflow.StepLogs;
 

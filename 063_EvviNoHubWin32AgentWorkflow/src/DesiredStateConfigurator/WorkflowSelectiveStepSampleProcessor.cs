@@ -1,5 +1,6 @@
 using LanvaRen.UEM.WorkflowEngine.Models;
 using System.Threading.Tasks;
+using Task = System.Threading.Tasks.Task;
 using System.Linq;
 using System.Collections.Generic;
 using LanvaRen.UEM.WorkflowEngine.Services;

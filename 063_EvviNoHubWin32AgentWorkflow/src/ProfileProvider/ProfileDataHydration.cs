@@ -24,7 +24,7 @@ public class ProfileDataHydration : IProfileDataHydration
     private static Dictionary<string, string> GetCreatedTimeFromProfile(IEnumerable<Resource> resources)
     {
         return resources
-                .Where(r => r.Type == ResourceType.Profile &&
+                .Where(r => r.Type == ResourceType.PROFILES &&
                             r.Properties.TryGetValue(ResourceUniqueKey, out var uniqueKey) &&
                             !string.IsNullOrEmpty(uniqueKey))
                 .ToDictionary(
@@ -60,7 +60,7 @@ public class ProfileDataHydration : IProfileDataHydration
                 return;
             }
 
-            if (resources == null || !resources.Any(r => r.Type == ResourceType.Profile && r.Properties.ContainsKey(ResourceCreatedAt)))
+            if (resources == null || !resources.Any(r => r.Type == ResourceType.PROFILES && r.Properties.ContainsKey(ResourceCreatedAt)))
             {
                 this.logger.LogWarning("No valid Profile resources with 'resource_created_at' property provided for profile rehydration.");
                 return;

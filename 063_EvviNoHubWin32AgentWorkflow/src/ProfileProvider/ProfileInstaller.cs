@@ -17,6 +17,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
+using Task = System.Threading.Tasks.Task;
 using EvviNo.Hub.DeviceManagementResources.DeviceResourceAction;
 using EvviNo.Hub.DeviceManagementResources.DeviceResourceAction.Entities;
 using EvviNo.Hub.DeviceManagementResources.Entities;
@@ -24,7 +25,6 @@ using EvviNo.Hub.DeviceManagementResources.Profiles;
 using EvviNo.Hub.DeviceManagementResources.Profiles.Entities;
 using EvviNo.Hub.Win32Agent.Common.Polly;
 using EvviNo.Hub.Win32Agent.Common.Rest;
-using EvviNo.Hub.Win32Agent.Common.Rest.Extensions;
 using EvviNo.Hub.Win32Agent.Workflow.Entities;
 
 /// <summary>
@@ -90,7 +90,7 @@ public class ProfileInstaller : IProfileInstaller
             Status = ProfileValidationStatusCode.InstallationError,
             StepExecutionInfo = new StepExecutionInfo
             {
-                StatusInfo = new StatusInfo { Code = WorkflowStepStatusCode.PROFILE_PAYLOAD_NOT_FOUND.GetValue() }
+                StatusInfo = new StatusInfo { Code = WorkflowStepStatusCode.PROFILE_FAILED_TO_GET_PAYLOAD.GetValue() }
             }
         };
     }
@@ -201,7 +201,7 @@ public class ProfileInstaller : IProfileInstaller
             };
         }
 
-        var filteredDeviceResourceActions = updateDeviceResourceActionResult.Value.Where(x => x.Status == ResourceStatus.FAILED.ToString()).ToList();
+        var filteredDeviceResourceActions = updateDeviceResourceActionResult.Value.Where(x => x.Status == LanvaRen.UEM.DesiredStateManagement.Messaging.Contracts.Enums.ActionStatus.FAILED.ToString()).ToList();
         if (filteredDeviceResourceActions.Count > 0)
         {
             return new ProfileResult

@@ -1,7 +1,5 @@
 using VELVEREN.Win32.Agent.Entity.ProvisionJob;
 using VELVEREN.Win32.Agent.Entity.ProvisionJob.Conditions;
-using VELVEREN.Win32.Agent.Entity.ProvisionJob.Request;
-using VELVEREN.Win32.Utilities.RegistryConstants;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
 using System;

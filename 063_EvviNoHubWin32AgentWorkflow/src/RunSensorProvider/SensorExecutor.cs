@@ -8,7 +8,6 @@ using Microsoft.Extensions.Logging;
 using EvviNo.Hub.Device.Management;
 using EvviNo.Hub.DeviceManagementResources.Entities;
 using EvviNo.Hub.DeviceManagementResources.Sensor;
-using EvviNo.Hub.Sdk.ClientPlatform.Api.Entities.Resources;
 using EvviNo.Hub.Win32Agent.Common.Util;
 using EvviNo.WUA.DeviceSensor.Business.DeviceSensorSampleEvaluator;
 

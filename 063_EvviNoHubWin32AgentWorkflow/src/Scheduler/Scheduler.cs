@@ -167,11 +167,11 @@ namespace EvviNo.Hub.Win32Agent.Workflow.Scheduler
 
                         // For future ones create timers accordingly
                         int id = this.timerTask.SubscribeAsyncFromTime(
-                           key: EventKey.WorkFlowSchedular,
-                           startTime: scheduleMessage.NextRunTime,
-                           dueTime: interval,
+                           eventKey: EventKey.WorkFlowSchedular,
+                           dateTime: scheduleMessage.NextRunTime,
+                           recurrenceInterval: interval,
                            recurrence: Recurrence.OnceInSeconds,
-                           method: () => this.OnMessageReceivedAsync(scheduleMessage.Uuid, scheduleMessage.StepName, scheduleMessage.StepScheduleMessageTypeName));
+                           actionMethod: () => this.OnMessageReceivedAsync(scheduleMessage.Uuid, scheduleMessage.StepName, scheduleMessage.StepScheduleMessageTypeName));
 
                         scheduleWrapper.TrackingId = id;
 
@@ -333,11 +333,11 @@ namespace EvviNo.Hub.Win32Agent.Workflow.Scheduler
 
                     // For future ones create timers accordingly
                     trackingId = this.timerTask.SubscribeAsyncFromTime(
-                        key: EventKey.WorkFlowSchedular,
-                        startTime: nextRunTime,
-                        dueTime: interval,
+                        eventKey: EventKey.WorkFlowSchedular,
+                        dateTime: nextRunTime,
+                        recurrenceInterval: interval,
                         recurrence: Recurrence.OnceInSeconds,
-                        method: () => this.OnMessageReceivedAsync(scheduleMessage.WorkflowUuid, scheduleMessage.StepName, scheduleMessageTypeName));
+                        actionMethod: () => this.OnMessageReceivedAsync(scheduleMessage.WorkflowUuid, scheduleMessage.StepName, scheduleMessageTypeName));
                     scheduleWrapper = new()
                     {
                         TrackingId = trackingId,

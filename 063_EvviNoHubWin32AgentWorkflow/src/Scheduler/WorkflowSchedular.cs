@@ -60,11 +60,11 @@ namespace EvviNo.Hub.Win32Agent.Workflow.Scheduler
                     try
                     {
                         this.timerId = this.timerTask.SubscribeAsyncFromRandomInterval(
-                            key: TimerEvent.WorkFlowSchedular,
-                            value: schedulerIntervalInHours,
+                            eventKey: TimerEvent.WorkFlowSchedular,
+                            recurrenceInterval: schedulerIntervalInHours,
                             recurrence: Recurrence.OnceInHour,
-                            method: this.WorkflowExecutorAsync,
-                            skewInSeconds: 3600);
+                            actionMethod: this.WorkflowExecutorAsync,
+                            randomInterval: 3600);
 
                         this.logger.LogDebug("Scheduling a new syncworkflow");
                     }

@@ -39,7 +39,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.ScriptExecutionProvider
                 {
                     return new ScriptExecutionResponse
                     {
-                        ExecutionStatus = AssignmentStatus.Ended,
+                        ExecutionStatus = AssignmentStatus.Failure,
                         Errors = "Script workflow map save failed. Please check device logs.",
                         ScriptErrorCode = ScriptErrorCode.ScriptMapSave_Failed,
                     };
@@ -49,7 +49,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.ScriptExecutionProvider
                                                                                       .ConfigureAwait(false);
                 Enforce.NotNull(scriptExecutionResult, nameof(scriptExecutionResult));
 
-                if (scriptExecutionResult.ExecutionStatus == AssignmentStatus.Ended)
+                if (scriptExecutionResult.ExecutionStatus == AssignmentStatus.Failure)
                     logger.LogError("The script execution failed for {scriptUuid} , due to reason : {Reason}", scriptUuid, scriptExecutionResult.Errors);
                 else if(scriptExecutionResult.ExecutionStatus == AssignmentStatus.Blocked)
                     logger.LogError("The script execution blocked for {scriptUuid} , due to reason : {Reason}", scriptUuid, scriptExecutionResult.Errors);
@@ -61,7 +61,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.ScriptExecutionProvider
                 logger.LogError(ex, "Script Execution failed {scriptUuid}.", scriptUuid);
                 return new ScriptExecutionResponse
                 {
-                    ExecutionStatus = AssignmentStatus.Ended,
+                    ExecutionStatus = AssignmentStatus.Failure,
                     Errors = ex.Message,
                     ScriptErrorCode = ScriptErrorCode.ScriptMapSave_Failed,
                 };

@@ -14,7 +14,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StatusCode
             switch (scriptErrorCode)
             {
                 case ScriptErrorCode.None:
-                    return WorkflowStepStatusCode.None;
+                    return WorkflowStepStatusCode.NO_ERROR;
                 case ScriptErrorCode.SignatureMismatch:
                     return WorkflowStepStatusCode.Script_File_Signature_check_Failed;
                 case ScriptErrorCode.FailedToStartProcess:
@@ -84,17 +84,17 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StatusCode
                 case AppErrorCode.CopyToCacheFailed:
                     return WorkflowStepStatusCode.Copy_To_Cache_Failed;
                 case AppErrorCode.AppDownloadFailed:
-                    return WorkflowStepStatusCode.App_Download_Failed;
+                    return WorkflowStepStatusCode.DOWNLOAD_FAILED;
                 case AppErrorCode.AppHashValidationFailed:
                     return WorkflowStepStatusCode.App_Hash_Validation_Failed;
                 case AppErrorCode.AppDependencyInstallationFailed:
                     return WorkflowStepStatusCode.App_Dependency_Installation_Failed;
                 case AppErrorCode.AppUninstallFailed:
-                    return WorkflowStepStatusCode.App_Uninstall_Failed;
+                    return WorkflowStepStatusCode.APP_UNINSTALL_FAILED;
                 case AppErrorCode.InsufficientDiskSpace:
                     return WorkflowStepStatusCode.Insufficient_Disk_Space;
                 default:
-                    return WorkflowStepStatusCode.Unknown_Status_Code;
+                    return WorkflowStepStatusCode.UNKNOWN_ERROR;
             }
         }
 
@@ -103,7 +103,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StatusCode
             switch (profileErrorCode)
             {
                 case ProfileErrorCode.Success:
-                    return WorkflowStepStatusCode.Unknown_Status_Code;
+                    return WorkflowStepStatusCode.UNKNOWN_ERROR;
                 case ProfileErrorCode.CommandShellExecutionError:
                     return WorkflowStepStatusCode.Command_shell_execution_failed;
                 case ProfileErrorCode.MdmEnrollmentError:
@@ -121,7 +121,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StatusCode
                 case ProfileErrorCode.ApplyProfileExecutionError:
                     return WorkflowStepStatusCode.ProfileCallBackFailed;
                 default:
-                    return WorkflowStepStatusCode.Unknown_Status_Code;
+                    return WorkflowStepStatusCode.UNKNOWN_ERROR;
             }
         }
         #endregion

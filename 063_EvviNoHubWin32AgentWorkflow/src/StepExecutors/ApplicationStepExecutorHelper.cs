@@ -15,11 +15,8 @@ using Newtonsoft.Json.Linq;
 using EvviNo.Hub.DeviceManagementResources.Apps;
 using EvviNo.Hub.DeviceManagementResources.Apps.DmApplications;
 using EvviNo.Hub.DeviceManagementResources.Apps.Entities;
-using EvviNo.Hub.Win32Agent.Business.WorkflowManager.Models;
 using EvviNo.Hub.Win32Agent.Workflow.ApplicationProvider;
 using EvviNo.Hub.Win32Agent.Workflow.EventHandlers.Application;
-using EvviNo.Hub.Win32Agent.Workflow.Models;
-using EvviNo.Hub.Win32Agent.Workflow.Utils;
 using LanvaRen.UEM.DesiredStateManagement.Entity.Overrides;
 using LanvaRen.UEM.DesiredStateManagement.Messaging.Contracts.Enums;
 using EvviNo.Hub.Win32Agent.Workflow.Entities;
@@ -43,12 +40,12 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StepExecutors
         private readonly Dictionary<ApplicationStatusReason, WorkflowStepStatusCode> applicationStatusToWorkflowStatusCodeMap =
             new Dictionary<ApplicationStatusReason, WorkflowStepStatusCode>
             {
-                { ApplicationStatusReason.REASON_37, WorkflowStepStatusCode.AppInstallOfflineForceShutdownFailed },
-                { ApplicationStatusReason.REASON_39, WorkflowStepStatusCode.AppInstallOfflineProxyUpdateFailed },
-                { ApplicationStatusReason.REASON_26, WorkflowStepStatusCode.AppInstallOfflinePowerCheckFailed },
-                { ApplicationStatusReason.REASON_38, WorkflowStepStatusCode.AppInstallOfflineFileCopyFailed },
-                { ApplicationStatusReason.REASON_36, WorkflowStepStatusCode.AppInstallOfflineIdleCheckFailed },
-                { ApplicationStatusReason.REASON_10, WorkflowStepStatusCode.InstallerCmdDefinedFailure }
+                { ApplicationStatusReason.DeviceEligibilityCheckFailed, WorkflowStepStatusCode.AppInstallOfflineForceShutdownFailed },
+                { ApplicationStatusReason.DependentAppValidationFailed, WorkflowStepStatusCode.AppInstallOfflineProxyUpdateFailed },
+                { ApplicationStatusReason.DownloadFailed, WorkflowStepStatusCode.AppInstallOfflinePowerCheckFailed },
+                { ApplicationStatusReason.ExecutionFailed, WorkflowStepStatusCode.AppInstallOfflineFileCopyFailed },
+                { ApplicationStatusReason.FinalDetectionFailed, WorkflowStepStatusCode.AppInstallOfflineIdleCheckFailed },
+                { ApplicationStatusReason.Failed, WorkflowStepStatusCode.InstallerCmdDefinedFailure }
             };
 
         protected ApplicationStepExecutorHelper(
@@ -122,12 +119,12 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StepExecutors
             bool isConflictResolved, string version)
         {
             if (isConflictResolved && (workflowFeedbackEntity.ActionStatus == ActionStatus.Postponed ||
-                                       workflowFeedbackEntity.ActionStatus == ActionStatus.Success))
+                                       workflowFeedbackEntity.ActionStatus == ActionStatus.SUCCESS))
             {
                 return await this.handleConflictResolutionStatus.GenerateStepExecutionInfoAsync(workflowFeedbackEntity, version).ConfigureAwait(false);
             }
 
-            if (workflowFeedbackEntity.ActionStatus == ActionStatus.Blocked && workflowFeedbackEntity.Description == "Blocked by Compliance")
+            if (workflowFeedbackEntity.ActionStatus == ActionStatus.BLOCKED && workflowFeedbackEntity.Description == "Blocked by Compliance")
             {
                 var overrideInfo = new Dictionary<string, string>();
                 var stepExecutionInfo = new StepExecutionInfo()
@@ -179,7 +176,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StepExecutors
 
             switch (workflowFeedbackEntity.ActionStatus)
             {
-                case ActionStatus.Blocked:
+                case ActionStatus.BLOCKED:
                     {
                         this.logger.LogError("Application {ProductCode} in step {StepName} of workflow {WorkflowUuid} is blocked due to '{Reason}'",
                             productCode, workflowFeedbackEntity.StepName, workflowFeedbackEntity.WorkflowUuid, workflowFeedbackEntity.Description);
@@ -189,7 +186,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StepExecutors
                         result = WorkflowStepExecutionResult.Block(stepExecutionInfo, null);
                         break;
                     }
-                case ActionStatus.Success:
+                case ActionStatus.SUCCESS:
                     {
                         if (isConflictResolved)
                         {
@@ -212,7 +209,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StepExecutors
                         result = WorkflowStepExecutionResult.Next();
                         break;
                     }
-                case ActionStatus.Fail:
+                case ActionStatus.FAILED:
                     {
                         if (isConflictResolved)
                         {
@@ -365,11 +362,11 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StepExecutors
         }
 
         private bool RemoveAppStatusReason(ApplicationStatusReason reason) =>
-            reason == ApplicationStatusReason.REASON_26 ||
-            reason == ApplicationStatusReason.REASON_31 ||
-            reason == ApplicationStatusReason.REASON_36 ||
-            reason == ApplicationStatusReason.REASON_37 ||
-            reason == ApplicationStatusReason.REASON_38;
+            reason == ApplicationStatusReason.DownloadFailed ||
+            reason == ApplicationStatusReason.RemoveApplicationFailed ||
+            reason == ApplicationStatusReason.FinalDetectionFailed ||
+            reason == ApplicationStatusReason.DeviceEligibilityCheckFailed ||
+            reason == ApplicationStatusReason.ExecutionFailed;
 
         private async Task<WorkflowStepExecutionResult> GetInstallApplicationStatusAsync(
             ApplicationDetail applicationDetail,
@@ -414,15 +411,15 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StepExecutors
                 return await FailWorkflowStepAsync(applicationDetail, message).ConfigureAwait(false);
             }
 
-            if (!applicationDetail.IsInstalled && applicationDetail.StatusReason == ApplicationStatusReason.REASON_43)
+            if (!applicationDetail.IsInstalled && applicationDetail.StatusReason == ApplicationStatusReason.AppInstallDeferred)
             {
                 this.logger.LogInformation("Step {StepName} of workflow {WorkflowUuid} blocked with {Reason}", message.StepName, message.WorkflowUuid,
-                    ApplicationStatusReason.REASON_43.ToString());
+                    ApplicationStatusReason.AppInstallDeferred.ToString());
                 var stepExecutionInfo = new StepExecutionInfo
                 {
                     StatusInfo = new StatusInfo
                     {
-                        Code = WorkflowStepStatusCode.AppInstallDefered.GetValue(),
+                        Code = WorkflowStepStatusCode.DEFERRED_INSTALL.GetValue(),
                         Message = "Application install deferred"
                     }
                 };
@@ -465,7 +462,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StepExecutors
                     stepExecutionInfo,
                     message.CorrelationId,
                     ExecutionErrorCode.TaskFailed)).ConfigureAwait(false);
-            return WorkflowStepExecutionResult.Failed(stepExecutionInfo, executionErrorCode: ExecutionErrorCode.TaskFailed);
+            return WorkflowStepExecutionResult.Failed(stepExecutionInfo, stepExecutionErrorCode: ExecutionErrorCode.TaskFailed);
         }
 
         public StepExecutionInfo MapAppResultToWorkflowStepResult(AppResultDescription appResultDescription)

@@ -13,8 +13,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StepExecutors
     using Core.Provider;
     using Microsoft.Extensions.Logging;
     using Newtonsoft.Json;
-    using ClientPlatformConstants = Core.Constant.Constants;
-    using DesiredStateConstants = LanvaRen.UEM.DesiredStateManagement.Entity.Constants;
+    using DesiredStateConstants = LanvaRen.UEM.DesiredStateManagement.Utilities.Constants.Common;
     using DesiredStateEntity = LanvaRen.UEM.DesiredStateManagement.Entity.ConflictResolution;
 
     /// <inheritdoc/>
@@ -46,7 +45,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StepExecutors
             Dictionary<string, string> statusInfoData;
             StepExecutionInfo stepExecution = new StepExecutionInfo
             {
-                StatusInfo = new StatusInfo { Code = WorkflowStepStatusCode.Success.GetValue() }
+                StatusInfo = new StatusInfo { Code = WorkflowStepStatusCode.NO_ERROR.GetValue() }
             };
 
             try
@@ -66,7 +65,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StepExecutors
                         var appName = appMetadata?.Name;
                         appName = string.IsNullOrWhiteSpace(appName) ? DefaultAppName : appName;
                         statusInfoData.Add("appName", appName);
-                        var chosenSource = resource?.ResolvedSources?.FirstOrDefault(x => x.Source.Type == ClientPlatformConstants.WorkflowSubresource || x.Source.Type == DesiredStateConstants.Workflow);
+                        var chosenSource = resource?.ResolvedSources?.FirstOrDefault(x => x.Source.Type == DesiredStateConstants.WORKFLOWSUBRESOURCE || x.Source.Type == DesiredStateConstants.WORKFLOW);
                         if (chosenSource != null)
                         {
                             var details = await this.GetWorkflowDetails(chosenSource, statusInfoData, version, feedbackEntity.ResourceUuid).ConfigureAwait(false);
@@ -94,7 +93,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StepExecutors
         {
             StepExecutionInfo stepExecution = new StepExecutionInfo
             {
-                StatusInfo = new StatusInfo { Code = WorkflowStepStatusCode.ConflictResolvedByWorkflow.GetValue() }
+                StatusInfo = new StatusInfo { Code = WorkflowStepStatusCode.VERSION_CONFLICT_RESOLVED_BY_WORKFLOW.GetValue() }
             };
             var workflowName = DefaultWorkflowName;
             var stepName = string.Empty;

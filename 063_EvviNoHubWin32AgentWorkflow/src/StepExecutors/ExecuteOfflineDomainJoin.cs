@@ -92,19 +92,19 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StepExecutors
 
             switch (workflowFeedbackEntity.ActionStatus)
             {
-                case ActionStatus.Completed:
+                case ActionStatus.COMPLETED:
                     logger.LogInformation("Step {StepName} of workflow {WorkflowUuid} completed moving on to next step", workflowFeedbackEntity.StepName, workflowFeedbackEntity.WorkflowUuid);
                     mesage = new WorkflowStepSuccessEvent(workflowFeedbackEntity.StepName, workflowFeedbackEntity.WorkflowUuid, workflowFeedbackEntity.ContextIdentifier, workflowFeedbackEntity.CorrelationId);
                     result = WorkflowStepExecutionResult.Next();
                     break;
 
-                case ActionStatus.Failed:
+                case ActionStatus.FAILED:
                     logger.LogError("Domain Join step {StepName} of workflow {WorkflowUuid} failed ", workflowFeedbackEntity.StepName, workflowFeedbackEntity.WorkflowUuid);
                     mesage = new WorkflowStepFailureEvent(workflowFeedbackEntity.StepName, workflowFeedbackEntity.WorkflowUuid, workflowFeedbackEntity.ContextIdentifier, stepExecutonInfo, workflowFeedbackEntity.CorrelationId, ExecutionErrorCode.TaskFailed);
                     result = WorkflowStepExecutionResult.Failed(stepExecutonInfo, ExecutionErrorCode.TaskFailed);
                     break;
 
-                case ActionStatus.Blocked:
+                case ActionStatus.BLOCKED:
                     logger.LogError("Domain Join step {StepName} of workflow {WorkflowUuid} is blocked due to '{Reason}'", workflowFeedbackEntity.StepName, workflowFeedbackEntity.WorkflowUuid, workflowFeedbackEntity.Description);
                     mesage = new WorkflowStepBlockedEvent(workflowFeedbackEntity.StepName, workflowFeedbackEntity.WorkflowUuid, workflowFeedbackEntity.ContextIdentifier, stepExecutonInfo, workflowFeedbackEntity.CorrelationId);
                     result = WorkflowStepExecutionResult.Block(stepExecutonInfo);

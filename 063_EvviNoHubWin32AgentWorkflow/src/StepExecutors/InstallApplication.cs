@@ -14,6 +14,7 @@ using Polly.Retry;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
+using Task = System.Threading.Tasks.Task;
 using EvviNo.Hub.DeviceManagementResources.Apps;
 using EvviNo.Hub.DeviceManagementResources.Apps.Entities;
 using EvviNo.Hub.DeviceManagementResources.Entities;
@@ -88,7 +89,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StepExecutors
                 this.applicationTrackingManager.AddForTracking(applicationSchedule);
             }
 
-            if (await this.featureHelper.IsFeatureEnabledAsync("AppDeliveryAtScale").ConfigureAwait(false) && this.featureHelper.IsSupportedTypeOnDsm(ResourceType.Application))
+            if (await this.featureHelper.IsFeatureEnabledAsync("AppDeliveryAtScale").ConfigureAwait(false) && this.featureHelper.IsSupportedTypeOnDsm(LanvaRen.UEM.DesiredStateManagement.Entity.ResourceType.APPS))
             {
                 return WorkflowStepExecutionResult.WaitForEvent("Install Request queued for DSM.");
             }
@@ -100,7 +101,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StepExecutors
                 {
                     return await this.applicationInstaller.InstallApplicationAsync(
                         this.CreateApplicationRequest(this.Parameter, workflowFeedbackEntity.WorkflowUuid),
-                        AssignmentType.Required,
+                        AssignmentType.WorkFlowAssigned,
                         userUuid);
                 }).ConfigureAwait(false);
 
@@ -164,11 +165,11 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StepExecutors
                     return ActionStatus.WaitForIdleThenInstall;
                 case ValidationStatusCode.IncompatibleDevice:
                 case ValidationStatusCode.OverAppCountLimit:
-                    return ActionStatus.Fail;
+                    return ActionStatus.FAILED;
                 case ValidationStatusCode.DeviceIsQuarantined:
                     return ActionStatus.Retry;
                 default:
-                    return ActionStatus.Success;
+                    return ActionStatus.SUCCESS;
             }
         }
 

@@ -106,7 +106,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StepExecutors
             return new Entities.WorkflowFeedbackEntity
             {
                 ResourceUuid = Parameter.ProfileUuid,
-                ActionStatus = profileResult == null ? ActionStatus.Pending : GetActionStatus(profileResult.Status),
+                ActionStatus = profileResult == null ? ActionStatus.PENDING : GetActionStatus(profileResult.Status),
                 ContextIdentifier = contextIdentifier,
                 CorrelationId = correlationId,
                 Description = profileResult?.Description,
@@ -125,7 +125,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StepExecutors
             switch (statusCode)
             {
                 case DeviceManagementResources.Entities.ProfileValidationStatusCode.Success:
-                    status = ActionStatus.Success;
+                    status = ActionStatus.SUCCESS;
                     break;
 
                 case DeviceManagementResources.Entities.ProfileValidationStatusCode.FailedInstall:
@@ -133,7 +133,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StepExecutors
                     break;
 
                 case DeviceManagementResources.Entities.ProfileValidationStatusCode.FailedNotEnforced:
-                    status = ActionStatus.Blocked;
+                    status = ActionStatus.BLOCKED;
                     break;
 
                 case DeviceManagementResources.Entities.ProfileValidationStatusCode.FailedPrerequisites:
@@ -141,7 +141,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StepExecutors
                     break;
 
                 default:
-                    status = ActionStatus.Pending;
+                    status = ActionStatus.PENDING;
                     break;
             }
 
@@ -255,7 +255,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StepExecutors
                 {
                     StatusInfo = new LanvaRen.UEM.WorkflowEngine.Models.StatusInfo
                     {
-                        Code = WorkflowStepStatusCode.ProfileContextUserNotLoggedIn.GetValue()
+                        Code = WorkflowStepStatusCode.PROFILE_USER_CONTEXT_ABSENT.GetValue()
                     }
                 };
 

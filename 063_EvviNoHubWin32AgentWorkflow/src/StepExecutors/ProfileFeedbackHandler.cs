@@ -117,7 +117,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StepExecutors
 
             switch (workflowFeedbackEntity.ActionStatus)
             {
-                case ActionStatus.Completed:
+                case ActionStatus.COMPLETED:
                 case ActionStatus.Processing:
                     if (isUninstallAction)
                     {
@@ -193,7 +193,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StepExecutors
 
                     break;
 
-                case ActionStatus.Blocked:
+                case ActionStatus.BLOCKED:
                     logger.LogError("Installation of profile {ProfileUuid} in step {StepName} of workflow {WorkflowUuid} is blocked due to the reason : {Reason}", profileUuid, stepName, workflowUuid, actionStatus);
                     stepEvent = new WorkflowStepBlockedEvent(workflowFeedbackEntity.StepName, workflowFeedbackEntity.WorkflowUuid, workflowFeedbackEntity.ContextIdentifier, stepExecutionInfo, correlationId);
                     workflowStepExecutionResult = WorkflowStepExecutionResult.Block(stepExecutionInfo);

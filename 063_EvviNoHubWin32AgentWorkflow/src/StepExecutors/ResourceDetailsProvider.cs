@@ -71,7 +71,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StepExecutors
         private static ResourceTagDetails AppResourceTagDetails() =>
             new ResourceTagDetails
             {
-                ResourceType = LanvaRen.UEM.DesiredStateManagement.Entity.ResourceType.Application,
+                ResourceType = LanvaRen.UEM.DesiredStateManagement.Entity.ResourceType.APPS,
                 WorkflowResourceViaDsmOverrideFlag = "AppDeliveryAtScale",
                 ResourceDetailsFromInstallParam = PopulateResourceForApps,
             };
@@ -79,14 +79,14 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StepExecutors
         private static ResourceTagDetails ProfileResourceTagDetails() =>
             new ResourceTagDetails
             {
-                ResourceType = LanvaRen.UEM.DesiredStateManagement.Entity.ResourceType.Profile,
+                ResourceType = LanvaRen.UEM.DesiredStateManagement.Entity.ResourceType.PROFILES,
                 WorkflowResourceViaDsmOverrideFlag = "ProfileDeliveryAtScale",
                 ResourceDetailsFromInstallParam = PopulateResourceForProfiles,
             };
 
         private static ResourceTagDetails DomainJoinResourceTagDetails() => new ResourceTagDetails
         {
-            ResourceType = LanvaRen.UEM.DesiredStateManagement.Entity.ResourceType.OfflineDomainJoin,
+            ResourceType = LanvaRen.UEM.DesiredStateManagement.Entity.ResourceType.DOMAIN_JOIN_CONFIG,
             WorkflowResourceViaDsmOverrideFlag = "OfflineDomainJoinEnhancementFlag",
             ResourceDetailsFromInstallParam = PopulateResourceForODJ,
         };
@@ -94,7 +94,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StepExecutors
         private static ResourceTagDetails ScriptsResourceTagDetails() =>
             new ResourceTagDetails
             {
-                ResourceType = LanvaRen.UEM.DesiredStateManagement.Entity.ResourceType.Script,
+                ResourceType = LanvaRen.UEM.DesiredStateManagement.Entity.ResourceType.SCRIPTS,
                 WorkflowResourceViaDsmOverrideFlag = "WorkflowScriptResourceViaDsmOverrideFlag",
                 ResourceDetailsFromInstallParam = PopulateResourceForScripts,
             };
@@ -102,7 +102,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StepExecutors
         private static ResourceTagDetails SensorsResourceTagDetails() =>
             new ResourceTagDetails
             {
-                ResourceType = LanvaRen.UEM.DesiredStateManagement.Entity.ResourceType.Sensor,
+                ResourceType = LanvaRen.UEM.DesiredStateManagement.Entity.ResourceType.SENSORS,
                 WorkflowResourceViaDsmOverrideFlag = "WorkflowSensorResourceViaDsmOverrideFlag",
                 ResourceDetailsFromInstallParam = PopulateResourceForSensors,
             };
@@ -113,7 +113,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StepExecutors
 
             return new ResourceDetails
             {
-                ResourceType = ResourceType.Application,
+                ResourceType = ResourceType.APPS,
                 ResourceUuid = installAppParams.ApplicationUuid,
                 Version = installAppParams.Version,
                 Target = "com.lanvaren.appdeployment",
@@ -135,7 +135,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StepExecutors
 
             return new ResourceDetails
             {
-                ResourceType = ResourceType.Profile,
+                ResourceType = ResourceType.PROFILES,
                 ResourceUuid = installProfileParams.ProfileUuid,
                 Version = installProfileParams.ProfileVersion,
                 Target = installProfileParams.TargetType.ToString(),
@@ -154,9 +154,9 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StepExecutors
 
             return new ResourceDetails
             {
-                ResourceType = ResourceType.OfflineDomainJoin,
+                ResourceType = ResourceType.DOMAIN_JOIN_CONFIG,
                 ResourceUuid = installODJParams.DomainConfigUUID,
-                OverrideBehavior = OverrideBehavior.Default,
+                OverrideBehavior = OverrideBehavior.Feedback,
                 Metadata = new Dictionary<string, string>
                 {
                     { "organization_unit", installODJParams.DomainOrganizationUnit.ToString() }
@@ -170,7 +170,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StepExecutors
 
             return new ResourceDetails
             {
-                ResourceType = ResourceType.Script,
+                ResourceType = ResourceType.SCRIPTS,
                 ResourceUuid = scriptParams.ScriptUuid,
                 Version = scriptParams.VersionUuid.ToString(),
                 Metadata = new Dictionary<string, string> { { "version", scriptParams.VersionUuid.ToString() } },
@@ -183,7 +183,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StepExecutors
 
             return new ResourceDetails
             {
-                ResourceType = ResourceType.Sensor,
+                ResourceType = ResourceType.SENSORS,
                 ResourceUuid = sensorParams.SensorUUid,
                 Version = sensorParams.VersionUUid.ToString(),
                 Metadata = new Dictionary<string, string>
@@ -236,7 +236,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StepExecutors
 
             resourceDetails.Metadata.Add("IsLocalOverride", isLocalOverride(actionType));
 
-            if (resourceDetails.ResourceType == ResourceType.OfflineDomainJoin)
+            if (resourceDetails.ResourceType == ResourceType.DOMAIN_JOIN_CONFIG)
             {
                 Result<DomainJoinConfig> configRes = await offlineDomainJoinConfigRequest.RequestDomainJoinConfig(resourceDetails.ResourceUuid).ConfigureAwait(false);
                 if (configRes.IsFailure)

@@ -74,7 +74,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StepExecutors
                 applicationTrackingManager.AddForTracking(removeApplicationScheduleMessage);
             }
 
-            if (await featureHelper.IsFeatureEnabledAsync("AppDeliveryAtScale").ConfigureAwait(false) && featureHelper.IsSupportedTypeOnDsm(LanvaRen.UEM.DesiredStateManagement.Entity.ResourceType.Application))
+            if (await featureHelper.IsFeatureEnabledAsync("AppDeliveryAtScale").ConfigureAwait(false) && featureHelper.IsSupportedTypeOnDsm(LanvaRen.UEM.DesiredStateManagement.Entity.ResourceType.APPS))
             {
                 logger.LogDebug("UnInstall application request queued for DSM");
                 return WorkflowStepExecutionResult.WaitForEvent("UnInstall Application Request queued for DSM.");

@@ -65,7 +65,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StepExecutors
         public async Task<WorkflowStepExecutionResult> ExecuteAsync(StepExecutionContext context)
         {
             if (await this.featureHelper.IsFeatureEnabledAsync("ProfileDeliveryAtScale").ConfigureAwait(false)
-                && this.featureHelper.IsSupportedTypeOnDsm(global::LanvaRen.UEM.DesiredStateManagement.Entity.ResourceType.Profile))
+                && this.featureHelper.IsSupportedTypeOnDsm(global::LanvaRen.UEM.DesiredStateManagement.Entity.ResourceType.PROFILES))
             {
                 return WorkflowStepExecutionResult.WaitForEvent("Uninstall a profile");
             }
@@ -141,8 +141,8 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StepExecutors
         private LanvaRen.UEM.DesiredStateManagement.Messaging.Contracts.Enums.ActionStatus Transform(ExecutionStatus status)
         {
             return status == ExecutionStatus.Failed
-                       ? LanvaRen.UEM.DesiredStateManagement.Messaging.Contracts.Enums.ActionStatus.Failed
-                       : LanvaRen.UEM.DesiredStateManagement.Messaging.Contracts.Enums.ActionStatus.Completed;
+                       ? LanvaRen.UEM.DesiredStateManagement.Messaging.Contracts.Enums.ActionStatus.FAILED
+                       : LanvaRen.UEM.DesiredStateManagement.Messaging.Contracts.Enums.ActionStatus.COMPLETED;
         }
     }
 }

@@ -14,6 +14,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StepExecutors
     using global::LanvaRen.UEM.WorkflowEngine.Extensions;
     using global::LanvaRen.UEM.WorkflowEngine.Interfaces;
     using global::EvviNo.Hub.Win32Agent.Workflow.Entities;
+    using WorkflowStep = global::LanvaRen.UEM.WorkflowEngine.WorkflowStep;
 
     using Microsoft.Extensions.Logging;
 
@@ -169,7 +170,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StepExecutors
             if (workflowStep is not null && workflowStep.Status == WorkflowStepStatus.Completed)
             {
                 int? code = workflowStep.StepExecutionInfo?.StatusInfo?.Code;
-                return code == WorkflowStepStatusCode.InstallDeferred.GetValue();
+                return code == WorkflowStepStatusCode.DEFERRED_INSTALL.GetValue();
             }
 
             return false;

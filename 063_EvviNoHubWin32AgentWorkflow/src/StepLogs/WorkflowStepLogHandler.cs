@@ -50,7 +50,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StepLogs
         /// </summary>
         /// <param name="statuses">The workflow statuses.</param>
         /// <returns>The operation result</returns>
-        public async Task<bool> SendWorkflowStepLogAsync(IReadOnlyCollection<WorkflowStatus> statuses)
+        public async Task<bool> SendWorkflowStepLogAsync(IReadOnlyCollection<Entities.WorkflowStatus> statuses)
         {
             try
             {

@@ -513,7 +513,7 @@ namespace EvviNo.Hub.Win32Agent.Reassignment.UserReassignment
         private async Task<string> GetADUniqueIdentifierAsync()
         {
             string uniqueUserAttributeValue = string.Empty;
-            var uniqueUserAttributeName = await this.agentSettingBusiness.GetSettingAsync("ADUserUniqueAttribute").ConfigureAwait(false);
+            var uniqueUserAttributeName = await this.agentSettingBusiness.GetSettingAsync("ADUserUniqueAttribute", string.Empty).ConfigureAwait(false);
 
             if (string.IsNullOrWhiteSpace(uniqueUserAttributeName))
             {

@@ -67,7 +67,7 @@ namespace EvviNo.Hub.Win32Agent.Reassignment.Workflow
 
                         // Remove the ConflictResolutionState
                         await workflowResourceActionHelper.ProcessAsync(workflowUuid).ConfigureAwait(false);
-                        var conflictResolutionStateList = (await conflictStateRepository.GetStateAsync(null, ResourceType.Workflow, CancellationToken.None).ConfigureAwait(false))
+                        var conflictResolutionStateList = (await conflictStateRepository.GetStateAsync(null, ResourceType.WORKFLOWS, CancellationToken.None).ConfigureAwait(false))
                             .Where(c => c.Sources.Any(s => s.Type == "Workflow" && Guid.Parse(s.SourceInfo.Identifier) == workflowUuid));
                         await conflictStateRepository.DeleteStateAsync(conflictResolutionStateList, CancellationToken.None).ConfigureAwait(false);
                     }

@@ -1,5 +1,4 @@
 using LanvaRen.UEM.DesiredStateManagement.Entity;
-using LanvaRen.UEM.DesiredStateManagement.SchemaRegistry;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -10,11 +9,9 @@ using EvviNo.Hub.Win32Agent.Common;
 using EvviNo.Hub.Win32Agent.Common.Polly;
 using System.Data;
 using VELVEREN.Win32.Unified.Rest;
-using Ensure.That;
 using Polly.Retry;
 using Polly;
 using System.Linq;
-using EvviNo.Hub.Win32Agent.DSM.ExceptionConstants;
 using Microsoft.Extensions.Logging;
 using EvviNo.Hub.Device.Management.Models;
 using System.Security;
@@ -62,7 +59,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionStore
                 {
                     ActionStatuses = actionResults.Select(x => new Entities.ActionStatusEntity
                     {
-                        Status = x.IsSuccessful ? ActionStatus.Complete.ToString() : ActionStatus.Error.ToString(),
+                        Status = x.IsSuccessful ? ActionStatus.PROCESSED.ToString() : ActionStatus.FAILED.ToString(),
                         Action = x.ResourceAction.Action,
                         ResourceUuid = x.ResourceAction.ResourceUuid.ToString(),
                         Version = x.ResourceAction.Properties.TryGetValue("version", out string version) ? version : null,

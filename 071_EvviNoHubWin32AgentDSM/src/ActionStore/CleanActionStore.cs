@@ -46,7 +46,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionStore
                 };
 
                 var deviceState =  await this.deviceStateProvider.GetManyDevicesAsync(
-                                    new List<Guid> { Guid.Parse(deviceSettings.DeviceId) }, DeviceContext.Device, segments.ToArray());
+                                    new List<Guid> { Guid.Parse(deviceSettings.DeviceId) }, DeviceContext.DeviceOnly, segments.ToArray());
                 var serializationSettings = new JsonSerializerSettings
                 {
                     ContractResolver = new DeviceStateContractResolver()
@@ -80,22 +80,22 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionStore
 
                 var actionsToBeRemoved = new List<long>();
 
-                if (actionDictionary.ContainsKey(ResourceType.Workflow))
+                if (actionDictionary.ContainsKey(ResourceType.WORKFLOWS))
                 {
-                    actionsToBeRemoved.AddRange(GetRemovalsForWorkflows(actionDictionary[ResourceType.Workflow], deviceStateEntity));
+                    actionsToBeRemoved.AddRange(GetRemovalsForWorkflows(actionDictionary[ResourceType.WORKFLOWS], deviceStateEntity));
                 }
 
-                if (actionDictionary.ContainsKey(ResourceType.Application))
+                if (actionDictionary.ContainsKey(ResourceType.APPS))
                 {
-                    actionsToBeRemoved.AddRange(await GetRemovalsForAppsAsync(actionDictionary[ResourceType.Application], deviceStateEntity).ConfigureAwait(false));
+                    actionsToBeRemoved.AddRange(await GetRemovalsForAppsAsync(actionDictionary[ResourceType.APPS], deviceStateEntity).ConfigureAwait(false));
                 }
 
-                if (actionDictionary.ContainsKey(ResourceType.Profile))
+                if (actionDictionary.ContainsKey(ResourceType.PROFILES))
                 {
-                    actionsToBeRemoved.AddRange(GetRemovalsForProfiles(actionDictionary[ResourceType.Profile], deviceStateEntity));
+                    actionsToBeRemoved.AddRange(GetRemovalsForProfiles(actionDictionary[ResourceType.PROFILES], deviceStateEntity));
                 }
 
-                var failedOrProcessedActions = actions.Where(x => x.ActionStatus.Status == ActionStatus.Failed);
+                var failedOrProcessedActions = actions.Where(x => x.ActionStatus.Status == ActionStatus.FAILED);
 
                 if (failedOrProcessedActions.Any())
                 {

@@ -7,7 +7,6 @@ using LanvaRen.UEM.DesiredStateManagement.Messaging.Contracts.Action;
 using LanvaRen.UEM.DesiredStateManagement.Messaging.Contracts.Onboarding;
 using LanvaRen.UEM.DesiredStateManagement.Messaging.Contracts.Overrides;
 using LanvaRen.UEM.DesiredStateManagement.Messaging.Contracts.Sync;
-using LanvaRen.UEM.DesiredStateManagement.Polly;
 using LanvaRen.UEM.DesiredStateManagement.Provider.ResourceValidation;
 using LanvaRen.UEM.DesiredStateManagement.Repository;
 using LanvaRen.UEM.DesiredStateManagement.Scheduler;
@@ -19,7 +18,6 @@ using LanvaRen.UEM.DesiredStateManagement.Services.DesiredState.DriftActionProce
 using LanvaRen.UEM.DesiredStateManagement.Services.DesiredState.DriftActionProcessors.ProcessorExecutionPolicies;
 using LanvaRen.UEM.DesiredStateManagement.Services.Entitlements;
 using LanvaRen.UEM.DesiredStateManagement.Services.EventLog;
-using LanvaRen.UEM.DesiredStateManagement.Services.OperationalLogging;
 using LanvaRen.UEM.DesiredStateManagement.Services.Overrides;
 using LanvaRen.UEM.DesiredStateManagement.Services.OverrideSync;
 using LanvaRen.UEM.DesiredStateManagement.Services.UserGroup;
@@ -36,19 +34,13 @@ using Core.Provider;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
 using Microsoft.Extensions.Logging;
-using EvviNo.Hub.Device.Management.Win.Interop;
 using EvviNo.Hub.DeviceManagementResources.Apps.DmApplications;
 using EvviNo.Hub.DeviceManagementResources.OsUpdate;
 using EvviNo.Hub.DeviceManagementResources.ResourceStatus;
 using EvviNo.Hub.DeviceManagementResources.Updates;
-using EvviNo.Hub.HubApi.AwMessage;
 using EvviNo.Hub.Logging;
-using EvviNo.Hub.Sdk.ClientPlatform.Api.Actions;
-using EvviNo.Hub.Sdk.ClientPlatform.Api.Overrides;
-using EvviNo.Hub.Sdk.ClientPlatform.Client.Core.Http;
 using EvviNo.Hub.Win32Agent.Business.HubHandlers;
 using EvviNo.Hub.Win32Agent.Business.Utilities;
-using EvviNo.Hub.Win32Agent.Common.Configuration;
 using EvviNo.Hub.Win32Agent.DSM.ActionAdapters.ApplicationAdapters;
 using EvviNo.Hub.Win32Agent.DSM.ActionAdapters.Factory;
 using EvviNo.Hub.Win32Agent.DSM.ActionAdapters.OsUpdateAdapter;
@@ -74,7 +66,6 @@ using EvviNo.Hub.Win32Agent.DSM.ResourceValidation;
 using EvviNo.Hub.Win32Agent.DSM.Scheduler;
 using EvviNo.Hub.Win32Agent.DSM.Scheduler.ConflictResolution;
 using EvviNo.Hub.Win32Agent.DSM.StatusFlusher;
-using EvviNo.Hub.Win32Agent.TimeWindow.Migration;
 using EvviNo.Hub.Win32Agent.Workflow.DesiredStateConfigurator;
 using EvviNo.Hub.Win32Agent.Workflow.StepExecutors;
 using ResourceType = LanvaRen.UEM.DesiredStateManagement.Entity.ResourceType;
@@ -110,30 +101,30 @@ public static class DsmServiceCollectionExtensions
 
 		// Register Action Adapters
 		serviceCollection.AddTransient<IResourceAdapter, ApplicationAdapter>(
-			$"{ResourceType.Application}");
+			$"{ResourceType.APPS}");
 		serviceCollection.AddTransient<IResourceActionExecutor, InstallApplicationExecutor>(
-			$"{ResourceType.Application}:INSTALL");
+			$"{ResourceType.APPS}:INSTALL");
 		serviceCollection.AddTransient<IResourceActionExecutor, UninstallApplicationExecutor>(
-			$"{ResourceType.Application}:REMOVE");
+			$"{ResourceType.APPS}:REMOVE");
 
 
 		serviceCollection.AddTransient<IResourceAdapter, WorkflowAdapter>(
-			$"{ResourceType.Workflow}");
+			$"{ResourceType.WORKFLOWS}");
 		serviceCollection.AddTransient<IResourceActionExecutor, WorkflowInstallAdapter>(
-			$"{ResourceType.Workflow}:INSTALL");
+			$"{ResourceType.WORKFLOWS}:INSTALL");
 		serviceCollection.AddTransient<IResourceActionExecutor, WorkflowInstallAdapter>(
-			$"{ResourceType.Workflow}:RE_INSTALL");
+			$"{ResourceType.WORKFLOWS}:RE_INSTALL");
 		serviceCollection.AddTransient<IResourceActionExecutor, WorkflowRemoveAdapter>(
-			$"{ResourceType.Workflow}:REMOVE");
+			$"{ResourceType.WORKFLOWS}:REMOVE");
 		serviceCollection.AddTransient<IResourceActionExecutor, WorkflowUpgradeAdapter>(
-			$"{ResourceType.Workflow}:UPGRADE");
+			$"{ResourceType.WORKFLOWS}:UPGRADE");
 
 		serviceCollection.AddTransient<IResourceAdapter, ProfileAdapter>(
-			$"{ResourceType.Profile}");
+			$"{ResourceType.PROFILES}");
 		serviceCollection.AddTransient<IResourceActionExecutor, InstallProfileExecutor>(
-			$"{ResourceType.Profile}:INSTALL");
+			$"{ResourceType.PROFILES}:INSTALL");
 		serviceCollection.AddTransient<IResourceActionExecutor, UninstallProfileExecutor>(
-			$"{ResourceType.Profile}:REMOVE");
+			$"{ResourceType.PROFILES}:REMOVE");
 
 		serviceCollection.AddTransient<ITlmHealthInterop, TlmHealthInterop>();
 		serviceCollection.TryAddSingleton<IDeemPolicyStore, DeemPolicyStore>();
@@ -145,26 +136,26 @@ public static class DsmServiceCollectionExtensions
 		serviceCollection.AddTransient<IInstallProfileSubTypeHandler, InstallProfileSubTypeHandler>();
 
 		serviceCollection.AddTransient<IResourceAdapter, ScriptAdapter>(
-			$"{ResourceType.Script}");
+			$"{ResourceType.SCRIPTS}");
 		serviceCollection.AddTransient<IResourceActionExecutor, ScriptActionExecutor>(
-			$"{ResourceType.Script}:INSTALL");
+			$"{ResourceType.SCRIPTS}:INSTALL");
 
 		serviceCollection.AddTransient<IResourceAdapter, SensorAdapter>(
-			$"{ResourceType.Sensor}");
+			$"{ResourceType.SENSORS}");
 		serviceCollection.AddTransient<IResourceActionExecutor, SensorActionExecutor>(
-			$"{ResourceType.Sensor}:INSTALL");
+			$"{ResourceType.SENSORS}:INSTALL");
 
 		serviceCollection.AddTransient<IResourceAdapter, OsUpdateApprovalAdapter>(
-			$"{ResourceType.OperatingSystemUpdate}");
+			$"{ResourceType.OSUPDATE}");
 		serviceCollection.AddTransient<IResourceActionExecutor, OsUpdateApprovalExecutor>(
-			$"{ResourceType.OperatingSystemUpdate}:INSTALL");
+			$"{ResourceType.OSUPDATE}:INSTALL");
 
 		serviceCollection.AddTransient<IResourceAdapter, TargetedSystemUpdateAdapter>(
-			$"{ResourceType.TargetedSystemUpdate}");
+			$"{ResourceType.TARGETED_SYSTEM_UPDATE}");
 		serviceCollection.AddTransient<IResourceActionExecutor, InstallTargetedSystemUpdateExecutor>(
-			$"{ResourceType.TargetedSystemUpdate}:INSTALL");
+			$"{ResourceType.TARGETED_SYSTEM_UPDATE}:INSTALL");
 		serviceCollection.AddTransient<IResourceActionExecutor, StopTrackingTargetedSystemUpdateExecutor>(
-			$"{ResourceType.TargetedSystemUpdate}:STOP_TRACKING");
+			$"{ResourceType.TARGETED_SYSTEM_UPDATE}:STOP_TRACKING");
 
 		serviceCollection.AddTransient<IDeploymentStatusReporter, DeploymentStatusReporter>();
 
@@ -178,7 +169,7 @@ public static class DsmServiceCollectionExtensions
 
 		// Register TimeWindow adapter
 		serviceCollection.AddTransient<IResourceAdapter, TimeWindowAdapter>(
-			$"{ResourceType.MaintenanceWindow}");
+			$"{ResourceType.TIME_WINDOW}");
 
 		// Register Policies
 		serviceCollection.AddScoped<IDriftActionProcessorExecutionPolicy, PermanentBlockProcessorPolicy>();
@@ -212,7 +203,7 @@ public static class DsmServiceCollectionExtensions
 
 		// Register Sensor Action Executor
 		serviceCollection.AddTransient<IResourceActionExecutor, SensorActionExecutor>(
-			$"{ResourceType.Sensor}:INSTALL");
+			$"{ResourceType.SENSORS}:INSTALL");
 
 		serviceCollection.AddTransient<IResolveActionExecutor, ResourceActionExecutorFactory>();
 
@@ -458,13 +449,13 @@ public static class DsmServiceCollectionExtensions
 			{
 				return (resourceType, action) => resourceType switch
 				{
-					ContractsResourceType.Application => action.ToLowerInvariant() switch
+					ContractsResourceType.APPS => action.ToLowerInvariant() switch
 					{
 						"install" => sp.GetRequiredService<InstallApplication>(),
 						"remove" => sp.GetRequiredService<UnInstallApplication>(),
 						_ => null
 					},
-					ContractsResourceType.Profile => action.ToLowerInvariant() switch
+					ContractsResourceType.PROFILES => action.ToLowerInvariant() switch
 					{
 						"install" => sp.GetRequiredService<InstallProfile>(),
 						"remove" => sp.GetRequiredService<UnInstallProfile>(),

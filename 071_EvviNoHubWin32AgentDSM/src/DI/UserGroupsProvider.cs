@@ -13,7 +13,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.DI
             return Task.FromResult(
                    Result<IList<System.Guid>>.Fail(
                        null,
-                       new ErrorInformation(ResultErrorCode.InvalidRequest, "Not implemented")
+                       new ErrorInformation(ResultErrorCode.BadRequest, "Not implemented")
                    )
                );
         }

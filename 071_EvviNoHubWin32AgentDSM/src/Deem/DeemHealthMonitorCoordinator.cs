@@ -19,6 +19,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using EvviNo.Hub.Win32Agent.DSM.Interop;
 using EvviNo.Hub.Win32Agent.DSM.Providers;
+using ProfileExecutionContext = VELVEREN.Win32.Agent.Entity.ProfileExecutionContext;
 
 namespace EvviNo.Hub.Win32Agent.DSM.Deem
 {

@@ -37,7 +37,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.Deem
 
             switch (agentContext.Event)
             {
-                case Win32AgentEvent.HubStartup:
+                case Win32AgentEvent.Startup:
                     // The monitor is only started for enrolled devices.
                     if (!agentContext.Enrolled)
                     {
@@ -66,7 +66,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.Deem
                     this.monitorCoordinator.EnsureMonitorStarted();
                     break;
 
-                case Win32AgentEvent.HubShutdown:
+                case Win32AgentEvent.Service_Stopping:
                     await this.monitorCoordinator.StopMonitorAsync().ConfigureAwait(false);
                     break;
             }

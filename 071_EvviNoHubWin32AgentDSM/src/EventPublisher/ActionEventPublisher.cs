@@ -18,7 +18,6 @@ namespace EvviNo.Hub.Win32Agent.DSM.EventPublisher
     using LanvaRen.UEM.DesiredStateManagement.APIClient.Model.V1.Events;
     using LanvaRen.UEM.DesiredStateManagement.Entity.Action;
     using LanvaRen.UEM.DesiredStateManagement.Entity.DeviceState;
-    using LanvaRen.UEM.DesiredStateManagement.Exceptions;
     using LanvaRen.UEM.DesiredStateManagement.Result;
     using LanvaRen.UEM.DesiredStateManagement.Services.Actions;
     using EvviNo.Hub.Win32Agent.DSM.Entities;

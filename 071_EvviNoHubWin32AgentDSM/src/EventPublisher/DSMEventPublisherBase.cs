@@ -77,7 +77,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.EventPublisher
                 return;
             }
 
-            if (agentContext.Event == Win32AgentEvent.HubStart)
+            if (agentContext.Event == Win32AgentEvent.Startup)
             {
                 await this.ScheduleEventsReportingAsync().ConfigureAwait(false);
             }

@@ -143,7 +143,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.EventPublisher
                 );
 
                 var response = await HubRetryPolicy.GetTransientAndTooManyRequestsRetryPolicyWrap(
-                    onRetryAsync: (result, timespan, retryAttempt, context) =>
+                    onRetry: (result, timespan, retryAttempt, context) =>
                     {
                         logger.LogWarning("Sending desired resource list event with resource count {DRLCount} failed with status '{StatusCode}' for url '{Url}'. Delaying for {Delay}ms, then making retry {RetryAttempt}.",
                             deviceEventRequest.DesiredResources.Count, result?.Result?.StatusCode, url, timespan.TotalMilliseconds, retryAttempt);
@@ -211,10 +211,10 @@ namespace EvviNo.Hub.Win32Agent.DSM.EventPublisher
 
                     timerId = timerTask.SubscribeAsyncFromTime(
                         eventKey: EventKey.DesiredStateEventReporting,
-                        firstOccurrenceTime: DateTimeOffset.Now.AddSeconds(newReportingInterval),
-                        intervalInSeconds: newReportingInterval,
+                        dateTime: DateTimeOffset.Now.AddSeconds(newReportingInterval),
+                        recurrenceInterval: newReportingInterval,
                         recurrence: Recurrence.RecurrenceRelativeInSeconds,
-                        action: SendDRLEventAsync);
+                        actionMethod: SendDRLEventAsync);
 
                     existingReportingInterval = newReportingInterval;
                     logger.LogDebug("Successfully rescheduled DRL event reporting for every {interval} seconds", newReportingInterval);
@@ -243,10 +243,10 @@ namespace EvviNo.Hub.Win32Agent.DSM.EventPublisher
                 {
                     timerId = timerTask.SubscribeAsyncFromTime(
                         eventKey: EventKey.DesiredStateEventReporting,
-                        firstOccurrenceTime: DateTimeOffset.Now.AddSeconds(scheduleInterval),
-                        intervalInSeconds: scheduleInterval,
+                        dateTime: DateTimeOffset.Now.AddSeconds(scheduleInterval),
+                        recurrenceInterval: scheduleInterval,
                         recurrence: Recurrence.RecurrenceRelativeInSeconds,
-                        action: SendDRLEventAsync);
+                        actionMethod: SendDRLEventAsync);
                     existingReportingInterval = scheduleInterval;
 
                     logger.LogDebug("Successfully scheduled DRL event reporting for every {interval} seconds", scheduleInterval);

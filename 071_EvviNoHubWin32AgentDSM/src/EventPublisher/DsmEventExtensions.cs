@@ -57,19 +57,19 @@ namespace EvviNo.Hub.Win32Agent.DSM.EventPublisher
             return resourceType switch
             {
                 LanvaRen.UEM.DesiredStateManagement.Entity.ResourceType.Tunnel => ResourceType.Vpn_profile,
-                LanvaRen.UEM.DesiredStateManagement.Entity.ResourceType.ConfigurationProfile => ResourceType.Config_profile,
-                LanvaRen.UEM.DesiredStateManagement.Entity.ResourceType.Application => ResourceType.App,
+                LanvaRen.UEM.DesiredStateManagement.Entity.ResourceType.PROFILES => ResourceType.Config_profile,
+                LanvaRen.UEM.DesiredStateManagement.Entity.ResourceType.APPS => ResourceType.App,
                 LanvaRen.UEM.DesiredStateManagement.Entity.ResourceType.Apn => ResourceType.Apn,
                 LanvaRen.UEM.DesiredStateManagement.Entity.ResourceType.Wifi => ResourceType.Wifi,
                 LanvaRen.UEM.DesiredStateManagement.Entity.ResourceType.SecurityPolicy => ResourceType.Sec_policy,
                 LanvaRen.UEM.DesiredStateManagement.Entity.ResourceType.Certificate => ResourceType.Cert,
                 LanvaRen.UEM.DesiredStateManagement.Entity.ResourceType.Policy => ResourceType.Policy,
-                LanvaRen.UEM.DesiredStateManagement.Entity.ResourceType.ProductProvisioning => ResourceType.Product,
+                LanvaRen.UEM.DesiredStateManagement.Entity.ResourceType.PROVISIONING_PRODUCT => ResourceType.Product,
                 LanvaRen.UEM.DesiredStateManagement.Entity.ResourceType.Schedule => ResourceType.Schedule,
                 LanvaRen.UEM.DesiredStateManagement.Entity.ResourceType.Custom => ResourceType.Custom,
                 LanvaRen.UEM.DesiredStateManagement.Entity.ResourceType.Thresholds => ResourceType.Thresholds,
                 LanvaRen.UEM.DesiredStateManagement.Entity.ResourceType.AppResource => ResourceType.App_resource,
-                LanvaRen.UEM.DesiredStateManagement.Entity.ResourceType.Unknown => ResourceType.Unknown,
+                LanvaRen.UEM.DesiredStateManagement.Entity.ResourceType.UNKNOWN => ResourceType.Unknown,
                 _ => throw new ArgumentOutOfRangeException(nameof(resourceType), resourceType, "Incorrect resource type")
             };
         }
@@ -78,12 +78,12 @@ namespace EvviNo.Hub.Win32Agent.DSM.EventPublisher
         {
             return status switch
             {
-                ActionStatus.InProgress => DeviceActionStatus.Action_initiated,
-                ActionStatus.Failed => DeviceActionStatus.Action_failed,
-                ActionStatus.Completed => DeviceActionStatus.Action_completed,
-                ActionStatus.Canceled => DeviceActionStatus.Action_canceled,
-                ActionStatus.NotStarted => DeviceActionStatus.Action_requested,
-                ActionStatus.CommandSent => DeviceActionStatus.Action_sent,
+                ActionStatus.IN_PROGRESS => DeviceActionStatus.Action_initiated,
+                ActionStatus.FAILED => DeviceActionStatus.Action_failed,
+                ActionStatus.PROCESSED => DeviceActionStatus.Action_completed,
+                ActionStatus.ACTION_REMOVED => DeviceActionStatus.Action_canceled,
+                ActionStatus.INITIALIZED => DeviceActionStatus.Action_requested,
+                ActionStatus.DEVICE_STATE_CONFIRMED => DeviceActionStatus.Action_sent,
                 _ => throw new ArgumentOutOfRangeException(nameof(status), status, "Incorrect action status")
             };
         }

@@ -17,7 +17,6 @@ using EvviNo.Hub.HubApi;
 using EvviNo.Hub.Sdk.ClientPlatform.Api;
 using EvviNo.Hub.Sdk.ClientPlatform.Client;
 using EvviNo.Hub.Win32Agent.DSM.Entities;
-using EvviNo.Hub.Win32Agent.DSM.Interfaces;
 
 namespace EvviNo.Hub.Win32Agent.DSM.Handlers
 {
@@ -80,12 +79,12 @@ namespace EvviNo.Hub.Win32Agent.DSM.Handlers
                     }
 
                     var autoResourceList = resources
-                        .Where(x => (x.Type == ResourceType.APPLICATION || x.Type == ResourceType.PROFILE) &&
+                        .Where(x => (x.Type == ResourceType.APPS || x.Type == ResourceType.PROFILES) &&
                         x.Properties.TryGetValue("deployment_mode", out var deploymentMode) &&
                         "AUTO".Equals(deploymentMode, StringComparison.OrdinalIgnoreCase));
 
-                    response.AppsCount = autoResourceList.Count(x => x.Type == ResourceType.APPLICATION);
-                    response.ProfilesCount = autoResourceList.Count(x => x.Type == ResourceType.PROFILE);
+                    response.AppsCount = autoResourceList.Count(x => x.Type == ResourceType.APPS);
+                    response.ProfilesCount = autoResourceList.Count(x => x.Type == ResourceType.PROFILES);
 
                     response.EntityData.Add(await GetEntitiesAsync(autoResourceList.ToList()).ConfigureAwait(false));
                 }
@@ -103,7 +102,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.Handlers
         private async Task<IList<EntityData>> GetEntitiesAsync(IList<Resource> autoResourceList)
         {
             var actions = await actionRepository.LoadAllAsync(p =>
-                (p.ResourceType == ResourceType.APPLICATION || p.ResourceType == ResourceType.PROFILE)).ConfigureAwait(false);
+                (p.ResourceType == ResourceType.APPS || p.ResourceType == ResourceType.PROFILES), System.Threading.CancellationToken.None).ConfigureAwait(false);
 
             ApplicationList appList = null;
             ProfileList profileList = null;
@@ -136,12 +135,12 @@ namespace EvviNo.Hub.Win32Agent.DSM.Handlers
                 if (profileList?.InstalledProfiles?.Any(p => p.ProfileUuid.ToString() == entity.ResourceUdid && p.Version == entity.Version) == true
                     || appList?.ManagedApps?.Any(p => p.BundleIdentifier == entity.ResourceUdid) == true)
                 {
-                    entity.ActionStatus = EntityActionStatus.Installed;
+                    entity.ActionStatus = EntityActionStatus.Processed;
                     logger.LogDebug("Entitlement is installed, Entity name: {entityName}", entity.DisplayName);
                 }
                 else
                 {
-                    entity.ActionStatus = action?.ActionStatus?.Status != null ? GetActionStatus(action.ActionStatus.Status) : EntityActionStatus.NotInstalled;
+                    entity.ActionStatus = action?.ActionStatus?.Status != null ? GetActionStatus(action.ActionStatus.Status) : EntityActionStatus.Initialized;
                 }
 
                 entityList.Add(entity);
@@ -169,7 +168,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.Handlers
                 {
                     var segments = new[] { "application", "profile" };
 
-                    var deviceState = await deviceStateProvider.GetManyDevicesAsync(new List<Guid> { deviceId }, DeviceContext.Device, segments).ConfigureAwait(false);
+                    var deviceState = await deviceStateProvider.GetManyDevicesAsync(new List<Guid> { deviceId }, DeviceContext.DeviceOnly, segments).ConfigureAwait(false);
 
                     var contractResolver = new DeviceStateContractResolver();
 
@@ -196,12 +195,12 @@ namespace EvviNo.Hub.Win32Agent.DSM.Handlers
             {
                 case ActionStatus.FAILED:
                     return EntityActionStatus.Failed;
-                case ActionStatus.PENDING:
-                    return EntityActionStatus.Pending;
-                case ActionStatus.SUCCESS:
-                    return EntityActionStatus.Success;
+                case ActionStatus.INITIALIZED:
+                    return EntityActionStatus.InProgress;
+                case ActionStatus.PROCESSED:
+                    return EntityActionStatus.Processed;
                 default:
-                    return EntityActionStatus.NotInstalled;
+                    return EntityActionStatus.Initialized;
             }
         }
     }

@@ -13,8 +13,6 @@ using EvviNo.Hub.Sdk.ClientPlatform.Api;
 using EvviNo.Hub.Sdk.ClientPlatform.Client;
 using EvviNo.Hub.Win32Agent.ClientCommunication.Client;
 using EvviNo.Hub.Win32Agent.DSM.Entities;
-using EvviNo.Hub.Win32Agent.DSM.Provider.Client;
-using EvviNo.Hub.Win32Agent.DSM.Provider.Server;
 using EvviNo.Hub.HubApi;
 
 namespace EvviNo.Hub.Win32Agent.DSM.Handlers
@@ -190,7 +188,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.Handlers
                 return null;
             }
 
-            return resourcesResponse.Resources.Any(resource => resource.Type == ResourceType.Workflow
+            return resourcesResponse.Resources.Any(resource => resource.Type == ResourceType.WORKFLOWS
                 && resource.AssignmentStatus == AssignmentStatus.Published
                 && resource.Properties != null
                 && resource.Properties.TryGetValue("deployment_mode", out var mode)

@@ -11,16 +11,16 @@ public class OverrideTypeV2ValueConverter : IValueConverter<OverrideTypeV2, Over
     {
         switch (sourceMember)
         {
-            case OverrideTypeV2.Unknown:
-                return OverrideType.Unknown;
-            case OverrideTypeV2.Default:
-                return OverrideType.Default;
-            case OverrideTypeV2.Required:
-                return OverrideType.Required;
-            case OverrideTypeV2.Forced:
-                return OverrideType.Forced;
-            case OverrideTypeV2.Optional:
-                return OverrideType.Optional;
+            case OverrideTypeV2.UNKNOWN:
+                return OverrideType.UNKNOWN;
+            case OverrideTypeV2.ONETIME:
+                return OverrideType.ONE_TIME;
+            case OverrideTypeV2.PERMANENT:
+                return OverrideType.PERMANENT;
+            case OverrideTypeV2.ONETIMEPERSISTABLE:
+                return OverrideType.ONETIME_PERSISTABLE;
+            case OverrideTypeV2.RULE:
+                return OverrideType.RULE;
             default:
                 throw new ArgumentException($"Cannot convert {sourceMember} to {nameof(OverrideType)}");
         }

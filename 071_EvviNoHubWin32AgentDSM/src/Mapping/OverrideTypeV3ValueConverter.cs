@@ -11,18 +11,18 @@ public class OverrideTypeV3ValueConverter : IValueConverter<OverrideTypeV3, Over
     {
         switch (sourceMember)
         {
-            case OverrideTypeV3.Unknown:
-                return OverrideType.Unknown;
-            case OverrideTypeV3.Default:
-                return OverrideType.Default;
-            case OverrideTypeV3.Required:
-                return OverrideType.Required;
-            case OverrideTypeV3.Forced:
-                return OverrideType.Forced;
-            case OverrideTypeV3.Optional:
-                return OverrideType.Optional;
-            case OverrideTypeV3.Denied:
-                return OverrideType.Denied;
+            case OverrideTypeV3.UNKNOWN:
+                return OverrideType.UNKNOWN;
+            case OverrideTypeV3.ONETIME:
+                return OverrideType.ONE_TIME;
+            case OverrideTypeV3.PERMANENT:
+                return OverrideType.PERMANENT;
+            case OverrideTypeV3.ONETIMEPERSISTABLE:
+                return OverrideType.ONETIME_PERSISTABLE;
+            case OverrideTypeV3.RULE:
+                return OverrideType.RULE;
+            case OverrideTypeV3.PERMANENTBLOCK:
+                return OverrideType.PERMANENT_BLOCK;
             default:
                 throw new ArgumentException($"Cannot convert {sourceMember} to {nameof(OverrideType)}");
         }

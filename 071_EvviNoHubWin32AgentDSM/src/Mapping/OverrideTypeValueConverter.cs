@@ -11,12 +11,12 @@ public class OverrideTypeValueConverter : IValueConverter<OverrideTypeV1, Overri
     {
         switch (sourceMember)
         {
-            case OverrideTypeV1.Default:
-                return OverrideType.Default;
-            case OverrideTypeV1.Required:
-                return OverrideType.Required;
-            case OverrideTypeV1.Forced:
-                return OverrideType.Forced;
+            case OverrideTypeV1.ONETIME:
+                return OverrideType.ONE_TIME;
+            case OverrideTypeV1.PERMANENT:
+                return OverrideType.PERMANENT;
+            case OverrideTypeV1.ONETIMEPERSISTABLE:
+                return OverrideType.ONETIME_PERSISTABLE;
             default:
                 throw new ArgumentException($"Cannot convert {sourceMember} to {nameof(OverrideType)}");
         }

@@ -4,6 +4,7 @@ using LanvaRen.UEM.DesiredStateManagement.Entity;
 using LanvaRen.UEM.DesiredStateManagement.Entity.GlobalOverride;
 using LanvaRen.UEM.DesiredStateManagement.Entity.Overrides;
 using Newtonsoft.Json;
+using ResourceType = LanvaRen.UEM.DesiredStateManagement.Entity.ResourceType;
 
 namespace EvviNo.Hub.Win32Agent.DSM.Mapping
 {
@@ -63,6 +64,8 @@ namespace EvviNo.Hub.Win32Agent.DSM.Mapping
                 .ForMember(x => x.TimeOutInSeconds, opt => opt.MapFrom(y => y.Timeout));
 
             CreateMap<ResourceTypeV2, ResourceType>().ConvertUsing(new ResourceTypeV2ValueConverter());
+
+            CreateMap<ResourceIdentifierV2, ResourceIdentifier>();
         }
     }
 }

@@ -20,7 +20,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.Mapping
                     x => x.MapFrom(y => y.ResourceActions));
 
             CreateMap<ResourceOverrideV2ResponseV3Model, LanvaRen.UEM.DesiredStateManagement.Entity.Overrides.OverridesV2Model>()
-                .ForMember(dest => dest.ResourceType, opt => opt.ConvertUsing(new ResourceTypeV2ValueConverter()))
+                .ForMember(dest => dest.ResourceType, opt => opt.MapFrom(src => src.ResourceType))
                 .ForMember(dest => dest.ResourceIdentifierMetadata, opt => opt.MapFrom(src => src.ResourceIdentifierMetadata))
                 .ForMember(dest => dest.ActionType, opt => opt.MapFrom((src, dest) => Enum.Parse(typeof(LanvaRen.UEM.DesiredStateManagement.Entity.Action.ResourceActionType), src.ActionType)))
                 .ForMember(dest => dest.OverrideType, opt => opt.ConvertUsing(new OverrideTypeV3ValueConverter(), src => src.OverrideType))

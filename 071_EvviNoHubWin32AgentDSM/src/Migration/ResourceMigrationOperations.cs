@@ -6,7 +6,7 @@ using Microsoft.Win32;
 using System;
 using System.Globalization;
 using System.Threading.Tasks;
-using EvviNo.Hub.Win32Agent.Core.Business;
+using Core.Business;
 
 namespace EvviNo.Hub.Win32Agent.DSM.Migration
 {

@@ -69,7 +69,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.Providers
             {
                 using var response = await polly.ExecuteAsync(() =>
                 {
-                    return restClient.GetAsync(url, requestHeaders: RequestHeaders);
+                    return restClient.GetAsync(url, headers: RequestHeaders);
                 }).ConfigureAwait(false);
 
                 if (response == null)

@@ -48,7 +48,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.ResourceValidation
             {
                 logger.LogError(e, "Validation response failed for request {@ValidationRequest} : ", resourceValidationRequest);
             }
-            return Result<List<ResourceValidationResponse>>.Fail(new List<ResourceValidationResponse>(), new ErrorInformation(ResultErrorCode.InternalError, "Exception occured while fetching resource validation information"));
+            return Result<List<ResourceValidationResponse>>.Fail(new List<ResourceValidationResponse>(), new ErrorInformation(ResultErrorCode.InternalServerError, "Exception occured while fetching resource validation information"));
         }
 
         private async Task<List<ResourceValidationResponse>> PostArpStatusRequestAsync(string hostName, Guid deviceUuid, List<ResourceValidationRequest> resourceValidationRequest)
@@ -75,7 +75,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.ResourceValidation
                     {
                         { "Accept", "application/json" }
                     };
-                    return this.restClient.PostAsJsonAsync(url, resourceValidationRequest, requestHeaders: requestHeaders);
+                    return this.restClient.PostAsJsonAsync(url, resourceValidationRequest, headers: requestHeaders);
                 }).ConfigureAwait(false);
 
 
@@ -88,7 +88,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.ResourceValidation
 
                     return statusResponse;
                 }
-                else if (response.StatusCode == HttpStatusCode.MultiStatus)
+                else if (response.StatusCode == (HttpStatusCode)207)
                 {
                     var statusResponse = await HandleMultiStatusResponseAsync(url, response).ConfigureAwait(false);
                     return statusResponse;
@@ -102,7 +102,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.ResourceValidation
                         if (obj != null && obj.errorCode == 5138)
                         {
                             logger.LogInformation("ARP is disabled for flows via DSM. Proceeding to uninstall the applications.");
-                            return resourceValidationRequest.Select(r => new ResourceValidationResponse() { Action = ResourceValidationAction.DeleteResource, ResourceUuid = r.ResourceUuid }).ToList();
+                            return resourceValidationRequest.Select(r => new ResourceValidationResponse() { Action = ResourceValidationAction.NOT_ALLOWED, ResourceUuid = r.ResourceUuid }).ToList();
                         }
 
                         logger.LogError("ARP is forbidden with status '{@StatusCode}' and content '{@Content}'.", response.StatusCode, content);
@@ -128,9 +128,9 @@ namespace EvviNo.Hub.Win32Agent.DSM.ResourceValidation
             foreach (var faultItem in statusResponse.Faults)
             {
                 if (faultItem.ErrorCode == 5232)
-                    responses.Add(new ResourceValidationResponse() { Action = ResourceValidationAction.DeleteResource, ResourceUuid = faultItem.RequestItem });
+                    responses.Add(new ResourceValidationResponse() { Action = ResourceValidationAction.NOT_ALLOWED, ResourceUuid = faultItem.RequestItem });
                 else
-                    responses.Add(new ResourceValidationResponse() { Action = ResourceValidationAction.DoNothing, ResourceUuid = faultItem.RequestItem });
+                    responses.Add(new ResourceValidationResponse() { Action = ResourceValidationAction.ALLOWED, ResourceUuid = faultItem.RequestItem });
             }
             return responses;
         }

@@ -11,7 +11,6 @@ namespace EvviNo.Hub.Win32Agent.DSM.Scheduler
     using LanvaRen.UEM.DesiredStateManagement.Entity;
     using LanvaRen.UEM.DesiredStateManagement.Entity.Scheduler;
     using LanvaRen.UEM.DesiredStateManagement.Scheduler;
-    using LanvaRen.UEM.DesiredStateManagement.Services.Resources;
     using LanvaRen.UEM.Logging;
     using VELVEREN.Win32.Agent.Entity.TimerThread;
     using VELVEREN.Win32.Utilities;
@@ -142,7 +141,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.Scheduler
                     ScheduleId = scheduleMessage.ScheduleMetadata.ScheduleId,
                     ActionContext = JsonConvert.SerializeObject(scheduleWrapper),
                     IntervalInMins = scheduleInterval,
-                    State = Core.Model.DsmTaskSchedulerState.Started,
+                    State = Core.Model.DsmTaskSchedulerState.Running,
                     NextRunTime = scheduleTime,
                     ScheduleMessageTypeName = scheduleMessageTypeName
                 };

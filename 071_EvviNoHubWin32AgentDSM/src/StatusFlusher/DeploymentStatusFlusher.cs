@@ -31,8 +31,8 @@ namespace EvviNo.Hub.Win32Agent.DSM.StatusFlusher
             switch (agentContext.Event)
             {
                 case Win32AgentEvent.Startup:
-                case Win32AgentEvent.Logoff:
-                case Win32AgentEvent.Unlock:
+                case Win32AgentEvent.SessionChange_Logoff:
+                case Win32AgentEvent.MachineSessionUnlocked:
                     try
                     {
                         this.logger.LogInformation(

@@ -378,6 +378,13 @@ namespace VELVEREN.Win32.Utilities
         TimeZoneChanged = 35,
         DSMLogonScript = 36,
         AgentUpdated = 37,
-        SfdPosteval = 38
+        SfdPosteval = 38,
+        // The events the device reassignment handles (next free numbers: the code does not settle them).
+        Reassignment = 39,
+        UserReassignmentCancellation = 40,
+        EvviNoHubUiLaunchedEvent = 41,
+        ReassignDevice = 42,
+        OnLogOnRegisteredUserEvent = 43,
+        OnUserTerminateEvent = 44
     }
 }

@@ -47,11 +47,11 @@ namespace EvviNo.Hub.Win32Agent.Enrollment.Business.EnrollmentResilience
             {
                 switch (agentContext.Event)
                 {
-                    case Win32AgentEvent.SessionLogon:
+                    case Win32AgentEvent.SessionChange_Logon:
                         this.logger.LogInformation("Handling: {Event}", agentContext.Event);
                         this.enrollmentResilienceBusiness.InsertEventToEventManager(EventType.StartUp);
                         break;
-                    case Win32AgentEvent.NetworkAvailabilityChanged or Win32AgentEvent.NetworkAddressChanged:
+                    case Win32AgentEvent.NetworkChange_InternetAvailable:
                         this.logger.LogInformation("Handling: {Event}", agentContext.Event);
                         this.enrollmentResilienceBusiness.InsertEventToEventManager(EventType.NetworkChangeImmediate);
                         break;
@@ -59,7 +59,7 @@ namespace EvviNo.Hub.Win32Agent.Enrollment.Business.EnrollmentResilience
             }
 
             // Saving the UDID upon upgrade, and updating the UDID if the agent is uninstalled from .NET Agent and reinstalled with LORDADEX Agent.
-            if (agentContext.Enrolled && agentContext.Event == Win32AgentEvent.SessionUnlocked)
+            if (agentContext.Enrolled && agentContext.Event == Win32AgentEvent.MachineSessionUnlocked)
             {
                 if (string.IsNullOrWhiteSpace(await this.enrollmentStatusManager.GetAgentDeviceUdidAsync().ConfigureAwait(false)))
                 {

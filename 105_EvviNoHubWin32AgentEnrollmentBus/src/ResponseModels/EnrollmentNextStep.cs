@@ -1,6 +1,7 @@
 namespace EvviNo.Hub.Win32Agent.Enrollment.Business.ResponseModels
 {
     using EvviNo.Hub.Win32Agent.Enrollment.Business.Entity;
+    using LanvaRen.UEM.DesiredStateManagement.Entity;
     using System.Collections.Generic;
     using Newtonsoft.Json;
 

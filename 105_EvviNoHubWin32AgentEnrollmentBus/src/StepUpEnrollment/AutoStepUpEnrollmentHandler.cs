@@ -240,7 +240,7 @@ namespace EvviNo.Hub.Win32Agent.Enrollment.Business.StepUpEnrollment
             cancellationToken.ThrowIfCancellationRequested();
 
             using HttpResponseMessage response = await restClient
-                .GetAsync(otaUri, authorizationType: AuthenticationLevel.AdminApiToken)
+                .GetAsync(otaUri, authenticationLevel: AuthenticationLevel.AdminApiToken)
                 .ConfigureAwait(false);
 
             if (response == null)

@@ -29,8 +29,8 @@ namespace EvviNo.Hub.Win32Agent.Enrollment.Business.StepUpEnrollment
             {
                 switch (agentContext.Event)
                 {
-                    case Win32AgentEvent.BootCompleted when agentContext.Enrolled:
-                    case Win32AgentEvent.DeviceLogon when agentContext.Enrolled:
+                    case Win32AgentEvent.Initialize_EnrolledStartup when agentContext.Enrolled:
+                    case Win32AgentEvent.SessionChange_Logon when agentContext.Enrolled:
                         logger.LogInformation(
                             "AutoStepUp: {Event} on enrolled device, isReassigned{Reassignment}, triggering auto step-up.",
                             agentContext.Event,

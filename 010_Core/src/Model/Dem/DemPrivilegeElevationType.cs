@@ -10,6 +10,7 @@ namespace Core.Model.Dem
         Hash,
         Publisher,
         Arguments,
-        PathUserInstalled
+        PathUserInstalled,
+        UserInterfaceAccess
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Runtime.Serialization;
 
 namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Model.V1
@@ -13,5 +14,14 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Model.V1
 
         [DataMember(Name = "seeded_resources", EmitDefaultValue = false)]
         public ResourcesMetaDataResponseV1ModelSeededResources SeededResources { get; set; }
+
+        [DataMember(Name = "resources", EmitDefaultValue = false)]
+        public List<ResourceMetadataV1Model> Resources { get; set; }
+
+        [DataMember(Name = "actions", EmitDefaultValue = false)]
+        public List<ResourceActionV1Model> Actions { get; set; }
+
+        [DataMember(Name = "overrides", EmitDefaultValue = false)]
+        public List<ResourceOverrideResponseV1Model> Overrides { get; set; }
     }
 }

@@ -17,5 +17,8 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Model.V2
 
         [DataMember(Name = "action_type", EmitDefaultValue = false)]
         public string ActionType { get; set; }
+
+        [DataMember(Name = "properties", EmitDefaultValue = false)]
+        public System.Collections.Generic.Dictionary<string, string> Properties { get; set; }
     }
 }

@@ -31,5 +31,8 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Model.V2
 
         [DataMember(Name = "source", EmitDefaultValue = false)]
         public SourceV2 Source { get; set; }
+
+        [DataMember(Name = "resource_identifier", EmitDefaultValue = false)]
+        public ResourceIdentifierV2 ResourceIdentifier { get; set; }
     }
 }

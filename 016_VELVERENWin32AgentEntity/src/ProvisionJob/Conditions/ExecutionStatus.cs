@@ -24,6 +24,7 @@ namespace VELVEREN.Win32.Agent.Entity.ProvisionJob.Conditions
         Enforced,
         RestartRequired,
         ProcessCommandLineInValid,
+        Reverted,
         // Names the callers use for the members above.
         Succeed = Success,
         Succeeded = Success,

@@ -137,15 +137,15 @@ namespace EvviNo.Hub.DeviceManagementResources.Apps.DmApplications
                 // Each request becomes a device-level INSTALL override for an APPLICATION
                 // resource, sourced from HUB, that carries the request's version, target and
                 // metadata unchanged.
-                var overrideList = applicationInstallRequests.Select(x => new Override
+                var overrideList = applicationInstallRequests.Select(x => new DeviceManagementResources.Entities.Override
                 {
-                    Action = ActionType.INSTALL.ToString(),
+                    Action = "INSTALL",
                     ResourceUuid = x.Uuid.ToString(),
-                    OverrideType = OverrideType.Device.ToString(),
-                    ResourceType = ResourceType.APPLICATION.ToString(),
+                    OverrideType = "Device",
+                    ResourceType = "APPLICATION",
                     Version = x.Version,
                     Target = x.Target,
-                    Source = nameof(SourceType.HUB),
+                    Source = "HUB",
                     MetaData = x.MetaData
                 }).ToList();
 
@@ -153,7 +153,7 @@ namespace EvviNo.Hub.DeviceManagementResources.Apps.DmApplications
                 // With Polly's WrapAsync the transient policy is the outer one, so every transient
                 // attempt runs the too-many-requests policy and its own retries inside it. The
                 // response checked below is the one left after both policies give up or succeed.
-                var response = await asyncPolicy.WrapAsync(tooManyRequestRetryPolicy).ExecuteAsync(() => restClient.PostAsJsonAsync(url: url, content: requestBody)).ConfigureAwait(false);
+                var response = await asyncPolicy.WrapAsync(tooManyRequestRetryPolicy).ExecuteAsync(() => restClient.PostAsJsonAsync(url, requestBody)).ConfigureAwait(false);
 
                 // Only 200, 202 and 204 count as success. Any other final status, including one
                 // still failing after all retries, falls to the failure branch.

@@ -27,6 +27,7 @@ using EvviNo.Hub.DeviceManagementResources.ResourceStatus;
 using EvviNo.Hub.DeviceManagementResources.ResourceStatus.Entities;
 using EvviNo.Hub.Win32Agent.Common;
 using EvviNo.Hub.Win32Agent.Common.Polly;
+using EvviNo.Hub.Win32Agent.Common.Rest;
 
 namespace EvviNo.Hub.DeviceManagementResources.Apps.DmApplications
 {
@@ -165,12 +166,12 @@ namespace EvviNo.Hub.DeviceManagementResources.Apps.DmApplications
                 // source values.
                 var requestBody = new DsmOverrideRequest
                 {
-                    Overrides = applicationProcessingRequests.Select(x => new Override
+                    Overrides = applicationProcessingRequests.Select(x => new DeviceManagementResources.Entities.Override
                     {
                         Action = "REMOVE",
                         ResourceUuid = x.Uuid.ToString(),
-                        OverrideType = OverrideType.Allow.ToString(),
-                        ResourceType = ResourceType.App.ToString(),
+                        OverrideType = "Allow",
+                        ResourceType = "App",
                         Version = x.Version,
                         Target = "com.lanvaren.winrtdm",
                         Source = "HUB"

@@ -21,5 +21,23 @@ public enum AppErrorCode
     ErrorFromSfd = 14,
     AppPendingDueToBlockingApp = 15,
     AppUserContextAbsent = 16,
-    UninstallErrorFromSfd = 17
+    UninstallErrorFromSfd = 17,
+
+    // Named by the workflow's status code mapping; numbered after the highest value.
+    FileManifestDuplicateFileError = 18,
+    FileManifestMissingFileError = 19,
+    FileManifestFilePathNotFoundFileError = 20,
+    CommandExecutionError = 21,
+    CreateProcessCommandError = 22,
+    CommandExecutionInputError = 23,
+    AppLockInstanceAlreadyRunning = 24,
+    FileManifestMissingDecryptionKey = 25,
+    AppExecutionUnhandledException = 26,
+    AppExecutionTimedOutError = 27,
+    CopyToCacheFailed = 28,
+    AppDownloadFailed = 29,
+    AppHashValidationFailed = 30,
+    AppDependencyInstallationFailed = 31,
+    AppUninstallFailed = 32,
+    InsufficientDiskSpace = 33
 }

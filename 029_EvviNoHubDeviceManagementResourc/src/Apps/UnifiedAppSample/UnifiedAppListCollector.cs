@@ -181,7 +181,7 @@ namespace EvviNo.Hub.DeviceManagementResources.Apps.UnifiedAppSample
                     foreach (var app in managedApps)
                     {
                         if (string.Equals(app.Status, ApplicationStatus.Installed.ToString(), StringComparison.OrdinalIgnoreCase)
-                            && app.Type == ApplicationDetails.ReportedType.Exe)
+                            && app.Type == VELVEREN.Win32.Agent.Entity.ApplicationDetails.ReportedType.Exe)
                         {
                             app.P2PCacheStatistics = _branchCacheDataHandler.GetP2PStatistics(app.ProductCode);
                         }

@@ -124,10 +124,10 @@ namespace EvviNo.Hub.DeviceManagementResources.Apps.UnifiedAppSample
             foreach (var app in applicationDatas)
             {
                 // Architecture is mapped by enum name: any ArchitectureType whose name has no
-                // matching ApplicationArchitecture member becomes None.
+                // matching ApplicationArchitecture member becomes Unknown.
                 var sampleModel = new ApplicationSampleV1Model
                 {
-                    ApplicationArchitecture = Enum.TryParse<ApplicationArchitecture>(app.ArchitectureType.ToString(), out var appArchitecture) ? appArchitecture : ApplicationArchitecture.None,
+                    ApplicationArchitecture = Enum.TryParse<ApplicationArchitecture>(app.ArchitectureType.ToString(), out var appArchitecture) ? appArchitecture : ApplicationArchitecture.Unknown,
                     BundleIdentifier = app.BundleIdentifier ?? string.Empty,
                     DistributorIdentifier = app.DistributorId ?? string.Empty,
                     DynamicSize = app.AppSize,
@@ -141,7 +141,7 @@ namespace EvviNo.Hub.DeviceManagementResources.Apps.UnifiedAppSample
                     ReportedName = app.Name ?? string.Empty,
                     ReportedPublisher = app.ReportedPublisher ?? string.Empty,
                     ReportedVersion = app.Version ?? string.Empty,
-                    ReportedType = app.Type,
+                    ReportedType = (ApplicationReportedType)app.Type,
                     UninstallString = app.UnInstallString ?? string.Empty,
                     Version = app.Version ?? string.Empty,
                     VersionIdentifier = app.BuildVersion ?? string.Empty,
@@ -191,7 +191,7 @@ namespace EvviNo.Hub.DeviceManagementResources.Apps.UnifiedAppSample
                 {
                     DeploymentVersionUuid = Guid.TryParse(app.AppDeploymentVersionUuid, out Guid deploymentUuid) ? ByteString.CopyFrom(deploymentUuid.ToByteArray()) : ByteString.Empty,
                     IsManaged = true,
-                    Status = Enum.TryParse(app.Status, ignoreCase: true, out ApplicationStatus status) ? status : ApplicationStatus.Normal
+                    Status = Enum.TryParse(app.Status, ignoreCase: true, out ApplicationStatus status) ? status : ApplicationStatus.Unknown
                 }
             };
 
@@ -228,7 +228,7 @@ namespace EvviNo.Hub.DeviceManagementResources.Apps.UnifiedAppSample
             {
                 DeploymentVersionUuid = Guid.TryParse(app.AppDeploymentVersionUuid, out Guid deploymentUuid) ? ByteString.CopyFrom(deploymentUuid.ToByteArray()) : ByteString.Empty,
                 IsManaged = true,
-                Status = Enum.TryParse(app.Status, ignoreCase: true, out ApplicationStatus status) ? status : ApplicationStatus.Normal
+                Status = Enum.TryParse(app.Status, ignoreCase: true, out ApplicationStatus status) ? status : ApplicationStatus.Unknown
             };
 
             if (app.P2PCacheStatistics != null)

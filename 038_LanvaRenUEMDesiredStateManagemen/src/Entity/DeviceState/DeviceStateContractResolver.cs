@@ -1,3 +1,4 @@
+using EvviNo.Hub.DeviceState;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 using System;

@@ -8,5 +8,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Entity.Overrides
         public const string REMOVE = "REMOVE";
         public const string BLOCK_OR_REMOVE = "BLOCK_OR_REMOVE";
         public const string NO_OP = "NO_OP";
+        // The OS update approval override (029).
+        public const string INSTALL = "INSTALL";
     }
 }

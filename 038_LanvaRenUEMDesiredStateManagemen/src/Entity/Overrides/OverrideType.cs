@@ -35,5 +35,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Entity.Overrides
         /// Named by the LiteDB override store (the type it purges); numbered after the highest value.
         /// </summary>
         Uem = 5,
+        // The OS update approval override (029) sends it by name; next free number.
+        GENERIC = 6,
     }
 }

@@ -9,6 +9,7 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using EvviNo.Hub.Win32Agent.Common;
 using EvviNo.Hub.Win32Agent.Common.Util;
+using EvviNo.Hub.Win32Agent.Common.Rest;
 
 namespace VELVEREN.Win32.NortaRia.CommandHandlers.Helpers
 {

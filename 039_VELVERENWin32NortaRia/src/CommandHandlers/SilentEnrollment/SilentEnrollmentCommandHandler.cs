@@ -49,7 +49,7 @@ namespace VELVEREN.Win32.NortaRia.CommandHandlers.SilentEnrollment
 
         public async Task<ExecutionResult> ProcessCommandAsync(ProcessCommandEntity commandDetails)
         {
-            if (commandDetails.CommandType != CommandType.SilentEnrollmentCommand)
+            if (commandDetails.CommandType != DeviceQueueCommandType.SilentEnrollmentCommand)
             {
                 this.logger.LogError("Invalid command type {commandType}.", commandDetails.CommandType);
                 return new ExecutionResult { ExecutionStatus = ExecutionStatus.Failed };
@@ -101,7 +101,7 @@ namespace VELVEREN.Win32.NortaRia.CommandHandlers.SilentEnrollment
                 }
 
                 // stop the hubui before enroll
-                await this.manageHubUiUwpApp.StopHubUiAsync(checkForUserSession: true).ConfigureAwait(false);
+                await this.manageHubUiUwpApp.StopHubUiAsync(showMessage: false).ConfigureAwait(false);
 
                 var isEnrollSuccessful = await this.HandleSilentEnrollAsync(arguments).ConfigureAwait(false);
                 if (!isEnrollSuccessful)

@@ -9,7 +9,6 @@ using VELVEREN.Win32.Utilities.DeviceEventPublisher;
 using VELVEREN.Win32.Utilities.DeviceEventPublisherContract;
 using VELVEREN.Win32.NortaRia.Dem.Reporter;
 using EvviNo.Hub.Storage.LiteDB.Repositories.Dem;
-using LanvaRen.UEM.DesiredStateManagement.Windows.Providers.FromLiteDB.Dem;
 
 namespace VELVEREN.Win32.NortaRia.Dem.DI
 {

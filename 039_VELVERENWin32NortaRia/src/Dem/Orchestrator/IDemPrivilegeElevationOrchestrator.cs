@@ -1,7 +1,5 @@
-using VELVEREN.Win32.NortaRia.Profiles.WinRT.Handlers.ExecutableConfigService;
 using VELVEREN.Win32.Agent.Entity.ProvisionJob.Conditions;
 using VELVEREN.Win32.Utilities.GenericHelper;
-using Core.Helpers;
 using Core.Model.Dem;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;

@@ -95,10 +95,10 @@ namespace VELVEREN.Win32.NortaRia.Dem.Parser
                     elevateChildProcess = cp;
                 }
 
-                ParseJsonRules(dictionary, "PathRules", DemPrivilegeElevationType.FilePath, profile.AppPolicies, elevateChildProcess);
-                ParseJsonRules(dictionary, "HashRules", DemPrivilegeElevationType.FileHash, profile.AppPolicies, elevateChildProcess);
-                ParseJsonRules(dictionary, "PublisherRules", DemPrivilegeElevationType.PublisherName, profile.AppPolicies, elevateChildProcess);
-                ParseJsonRules(dictionary, "ArgumentRules", DemPrivilegeElevationType.ArgumentRule, profile.AppPolicies, elevateChildProcess);
+                ParseJsonRules(dictionary, "PathRules", DemPrivilegeElevationType.Path, profile.AppPolicies, elevateChildProcess);
+                ParseJsonRules(dictionary, "HashRules", DemPrivilegeElevationType.Hash, profile.AppPolicies, elevateChildProcess);
+                ParseJsonRules(dictionary, "PublisherRules", DemPrivilegeElevationType.Publisher, profile.AppPolicies, elevateChildProcess);
+                ParseJsonRules(dictionary, "ArgumentRules", DemPrivilegeElevationType.Arguments, profile.AppPolicies, elevateChildProcess);
             }
             catch (Exception ex)
             {
@@ -113,23 +113,23 @@ namespace VELVEREN.Win32.NortaRia.Dem.Parser
             var item = new DemPrivilegeElevationPolicyItem() { PEType = type, ElevateChildProcess = elevateChildProcess };
             switch (type)
             {
-                case DemPrivilegeElevationType.FilePath:
+                case DemPrivilegeElevationType.Path:
                     {
                         item.FilePath = rule[0]?.ToString();
                         break;
                     }
-                case DemPrivilegeElevationType.PublisherName:
+                case DemPrivilegeElevationType.Publisher:
                     {
                         item.PublisherName = rule[0]?.ToString();
                         break;
                     }
-                case DemPrivilegeElevationType.FileHash:
+                case DemPrivilegeElevationType.Hash:
                     {
                         item.FilePath = rule[0]?.ToString();
                         item.Sha256Hash = rule.Count > 1 ? rule[1]?.ToString() : null;
                         break;
                     }
-                case DemPrivilegeElevationType.ArgumentRule:
+                case DemPrivilegeElevationType.Arguments:
                     {
                         item.ExecutableName = rule[0]?.ToString();
                         item.ArgumentsCaseSensitive = string.Equals(rule[1]?.ToString(), "Y", StringComparison.OrdinalIgnoreCase);

@@ -178,7 +178,7 @@ namespace VELVEREN.Win32.NortaRia.Dem.Reporter
             }
 
             string version = null;
-            if (msiUtility.TryGetInstalledProductVersionByUpgradeCode("{205A19F0-B194-43A2-A3DE-B635379738EB}", ref version))
+            if (msiUtility.TryGetInstalledProductVersionByUpgradeCode("{205A19F0-B194-43A2-A3DE-B635379738EB}", out version))
             {
                 installedVersion = version ?? string.Empty;
             }

@@ -300,20 +300,20 @@ namespace VELVEREN.Win32.NortaRia.Dem.Writer
                 // Build pipe-separated lists per type
                 switch (peType)
                 {
-                    case DemPrivilegeElevationType.ApplicationFilePath:
+                    case DemPrivilegeElevationType.Path:
                     case DemPrivilegeElevationType.UserInterfaceAccess:
                         setting.SetAttributeValue(SubTypeAttributeName, "path");
                         setting.SetAttributeValue(ElevateAttributeName, string.Join("|", items.Where(i => !string.IsNullOrWhiteSpace(i.FilePath)).Select(i => i.FilePath)));
                         break;
-                    case DemPrivilegeElevationType.SHA256Hash:
+                    case DemPrivilegeElevationType.Hash:
                         setting.SetAttributeValue(SubTypeAttributeName, "hash");
                         setting.SetAttributeValue(ElevateAttributeName, string.Join("|", items.Where(i => !string.IsNullOrWhiteSpace(i.Sha256Hash)).Select(i => i.Sha256Hash)));
                         break;
-                    case DemPrivilegeElevationType.PublisherName:
+                    case DemPrivilegeElevationType.Publisher:
                         setting.SetAttributeValue(SubTypeAttributeName, "publisher");
                         setting.SetAttributeValue(ElevateAttributeName, string.Join("|", items.Where(i => !string.IsNullOrWhiteSpace(i.PublisherName)).Select(i => i.PublisherName)));
                         break;
-                    case DemPrivilegeElevationType.PathArguments:
+                    case DemPrivilegeElevationType.Arguments:
                         setting.SetAttributeValue(SubTypeAttributeName, "patharguments");
                         setting.SetAttributeValue(ElevateAttributeName, string.Join("|", items.Select(EncodeArguments)));
                         break;

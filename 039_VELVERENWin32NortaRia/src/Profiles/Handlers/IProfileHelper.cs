@@ -1,9 +1,5 @@
 using VELVEREN.Win32.Agent.Entity.ProvisionJob.Conditions;
-using Core.CredentialManager;
-using Core.Helpers;
 using Core.Model;
-using Core.OMA_DM;
-using Core.Storage;
 using Microsoft.Extensions.DependencyInjection;
 using System.Collections.Generic;
 using System.Threading.Tasks;

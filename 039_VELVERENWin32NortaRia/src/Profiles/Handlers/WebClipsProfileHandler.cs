@@ -1,3 +1,4 @@
+using VELVEREN.Win32.Agent.Entity.Ipc;
 using VELVEREN.Win32.Agent.Entity.Profiles;
 using VELVEREN.Win32.NortaRia.ProfileEntity;
 using VELVEREN.Win32.Utilities.GenericHelper;
@@ -88,6 +89,10 @@ namespace VELVEREN.Win32.NortaRia.Profiles.Handlers
                 return Task.FromResult(new ExecutionResult());
             }
         }
+
+        public Task<ExecutionResult> InstallProfileUsersProcessAsync(IpcEntity ipcProfileEntity) => throw new NotSupportedException();
+
+        public ExecutionResult UninstallProfileUsersProcess(IpcEntity ipcProfileEntity) => throw new NotSupportedException();
 
         public async Task<ExecutionResult> UnInstallProfileAsync(string profileGroupId)
         {

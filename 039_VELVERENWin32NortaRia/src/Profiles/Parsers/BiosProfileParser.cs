@@ -59,7 +59,7 @@ namespace VELVEREN.Win32.NortaRia.Profiles.Parsers
                     .GetProperty(key);
                 if (property is not null && value is not null)
                 {
-                    object propertyValue = value.ConvertTo(property.PropertyType);
+                    object propertyValue = GenericExtension.ConvertTo(value, property.PropertyType);
                     property.SetValue(groupPolicyProfileEntity, propertyValue);
                 }
             }

@@ -2,7 +2,6 @@ using VELVEREN.Win32.Utilities;
 using VELVEREN.Win32.Utilities.Hub;
 using VELVEREN.Win32.Utilities.Wrapper.Abstract;
 using Core.Business;
-using Core.Logger;
 using Core.Provider;
 using Google.Protobuf;
 using Microsoft.Extensions.Logging;

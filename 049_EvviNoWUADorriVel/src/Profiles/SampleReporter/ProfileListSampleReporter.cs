@@ -6,7 +6,6 @@ using LanvaRen.UEM.DeviceSampling.Models.V2;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
-using EvviNo.WUA.DorriVel.Profiles.Interfaces;
 using EvviNo.Hub.Device.Management.Models;
 using VELVEREN.Win32.Unified.Rest;
 using VELVEREN.Win32.Unified.Profiles;

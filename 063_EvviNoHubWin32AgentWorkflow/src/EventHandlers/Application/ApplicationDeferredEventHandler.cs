@@ -47,12 +47,12 @@ namespace EvviNo.Hub.Win32Agent.Workflow.EventHandlers.Application
             
             switch (deploymentQueryExecDeferralStatus.State)
             {
-                case QueryExecDeferralState.Dispatched:
+                case QueryExecDeferralState.Install:
                     await AttemptToClearStepStatusInfoForDeferredWorkflowStepAsync(deploymentOperation).ConfigureAwait(false);
                     break;
 
-                case QueryExecDeferralState.Pending:
-                case QueryExecDeferralState.DispatchFailed:
+                case QueryExecDeferralState.Defer:
+                case QueryExecDeferralState.Cancel:
                 default:
                     logger.LogWarning("Deployment query execution status: {State} is not handled currently.", deploymentQueryExecDeferralStatus.State);
                     break;

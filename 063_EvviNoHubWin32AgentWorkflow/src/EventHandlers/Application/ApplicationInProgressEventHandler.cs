@@ -27,21 +27,10 @@ namespace EvviNo.Hub.Win32Agent.Workflow.EventHandlers.Application
         private readonly IDeviceSettingsProvider deviceSettingsProvider;
         private static readonly IReadOnlyDictionary<ExReasonCode, WorkflowStepStatusCode> ReasonToStatusCodeMap = new Dictionary<ExReasonCode, WorkflowStepStatusCode>
         {
-            { ExReasonCode.ExecForQuery, WorkflowStepStatusCode.IN_PROGRESS_EXEC_FOR_QUERY },
-            { ExReasonCode.SessionPending, WorkflowStepStatusCode.APP_INSTALLATION_PENDING_FOR_SERVICE_TO_UI_HANDOVER },
-            { ExReasonCode.NoSlots, WorkflowStepStatusCode.APP_INSTALLATION_PENDING_FOR_SERVICE_TO_UI_HANDOVER },
-            { ExReasonCode.Pending, WorkflowStepStatusCode.APP_INSTALLATION_PENDING_FOR_SERVICE_TO_UI_HANDOVER },
-            { ExReasonCode.DependencyFail, WorkflowStepStatusCode.APP_INSTALLATION_PREREQUISITES_NOT_INSTALLED },
-            { ExReasonCode.InstallerFileNotFound, WorkflowStepStatusCode.APP_INSTALLER_FILENOTFOUND },
-            { ExReasonCode.MsiError, WorkflowStepStatusCode.APP_INSTALLATION_NO_CHANGE_OR_MSI_FAILURE },
-            { ExReasonCode.UknownError, WorkflowStepStatusCode.APP_INSTALLATION_NO_CHANGE_OR_MSI_FAILURE },
-            { ExReasonCode.ExecError, WorkflowStepStatusCode.APP_INSTALLATION_NO_CHANGE_OR_MSI_FAILURE },
-            { ExReasonCode.InstallerCorrupt, WorkflowStepStatusCode.APP_INSTALLATION_NO_CHANGE_OR_MSI_FAILURE },
-            { ExReasonCode.BadPath, WorkflowStepStatusCode.APP_INSTALLATION_NO_CHANGE_OR_MSI_FAILURE },
-            { ExReasonCode.UserNotAllowed, WorkflowStepStatusCode.APP_INSTALLATION_CLIENT_RESTRAINT_PROHIBITS },
-            { ExReasonCode.UserAttendedNotAllowed, WorkflowStepStatusCode.APP_INSTALLATION_PENDING_AS_LOGGED_USER_REQUIRED },
-            { ExReasonCode.DeviceAccountAUAssignmentMismatch, WorkflowStepStatusCode.APP_INSTALLATION_PENDING_AS_LOGGED_USER_REQUIRED },
-            { ExReasonCode.ADAccountAUAssignmentMismatch, WorkflowStepStatusCode.APP_INSTALLATION_PENDING_AS_LOGGED_USER_REQUIRED }
+            { ExReasonCode.ExecUemDeferred, WorkflowStepStatusCode.IN_PROGRESS_EXEC_FOR_QUERY },
+            { ExReasonCode.ExecDeferred, WorkflowStepStatusCode.APP_INSTALLATION_PENDING_FOR_SERVICE_TO_UI_HANDOVER },
+            { ExReasonCode.ExecMsiAlreadyRun, WorkflowStepStatusCode.APP_INSTALLATION_NO_CHANGE_OR_MSI_FAILURE },
+            { ExReasonCode.ExecOtherError, WorkflowStepStatusCode.APP_INSTALLATION_NO_CHANGE_OR_MSI_FAILURE },
         };
 
         /// <summary>

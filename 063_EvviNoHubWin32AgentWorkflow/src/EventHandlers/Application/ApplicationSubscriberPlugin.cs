@@ -91,16 +91,16 @@ namespace EvviNo.Hub.Win32Agent.Workflow.EventHandlers.Application
                 }
 
                 // handling the intermediate states of application
-                if (data.ExecutionState != ExExecutionState.Completed)
+                if (data.ExecutionState != ExExecutionState.End)
                 {
                     logger.LogDebug("Handling the intermediate states for application installation from ExAppStatus event. Message: {MessageId}, DataName: {DataName}, AppStatus: {AppStatus}, ProductCode:{ProductCode}", messageId, dataName, appStatus, data.ProductCode);
-                    await applicationInProgressEventHandler.HandleAsync(data.ReasonCode, applicationSchedulesDictionary: appSchedules.Select(kvp => kvp.Value))
+                    await applicationInProgressEventHandler.HandleAsync(data.ReasonCode, baseApplicationSchedules: appSchedules.Select(kvp => kvp.Value))
                         .ConfigureAwait(false);
                     return;
                 }
 
                 // Restarts
-                if (appStatus == AppStatus.WaitingForRestart)
+                if (appStatus == AppStatus.PENDING_REBOOT)
                 {
                     logger.LogDebug("Device needs restart to complete application installation. Waiting for pending reboot. Message: {MessageId}, DataName: {DataName}, AppStatus: {AppStatus}, ProductCode:{ProductCode}", messageId, dataName, appStatus, data.ProductCode);
                     return;

@@ -51,10 +51,10 @@ namespace EvviNo.Hub.Win32Agent.Workflow.EventHandlers.Audit
 
             switch (eventType)
             {
-                case AuditEventType.WorkflowStepEvent:
+                case AuditEventType.WorkflowStep:
                     await HandleWorkflowStepEvent(message as IWorkflowStepEventMessage).ConfigureAwait(false);
                     break;
-                case AuditEventType.WorkflowEvent:
+                case AuditEventType.Workflow:
                     await HandleWorkflowEvent(message as IWorkflowEventMessage).ConfigureAwait(false);
                     break;
                 default:
@@ -119,7 +119,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.EventHandlers.Audit
                 stepStatus = stepStatuses[0];
 
                 HubAudit hubAudit = new HubAudit();
-                hubAudit.EventSource = EventSource.WorkflowEngine;
+                hubAudit.EventSource = EventSource.EvtWf;
                 hubAudit.CorrelationId = workflowStepEventMessage.CorrelationId.ToString();
                 hubAudit.EventTime = DateTimeOffset.UtcNow.ToString(DateTimeFormat, CultureInfo.InvariantCulture);
                 hubAudit.WorkflowStepStatus = new WorkflowStepStatus
@@ -212,7 +212,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.EventHandlers.Audit
                 var deploymentMode = workflowEventHelper.GetDeploymentMode(workflowStatus.WorkflowUuid);
 
                 var hubAudit = new HubAudit();
-                hubAudit.EventSource = EventSource.WorkflowEngine;
+                hubAudit.EventSource = EventSource.EvtWf;
                 hubAudit.CorrelationId = workflowEventMessage.CorrelationId.ToString();
                 hubAudit.EventTime = DateTimeOffset.UtcNow.ToString(DateTimeFormat, CultureInfo.InvariantCulture);
                 hubAudit.WorkflowStatus = new WorkflowStatus

@@ -72,7 +72,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.EventHandlers.Audit
                     // add parent hub audit record
                     var workflowStatus = new HubAudit()
                     {
-                        EventSource = EventSource.Agent,
+                        EventSource = EventSource.EvtHub,
                         CorrelationId = Guid.NewGuid().ToString(),
                         EventTime = DateTimeOffset.UtcNow.ToString(DateTimeFormat, CultureInfo.InvariantCulture),
                         WorkflowStatus = new Audits.Workflows.WorkflowStatus()
@@ -96,7 +96,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.EventHandlers.Audit
                     {
                         consolidatedResourceList.Add(new HubAudit()
                         {
-                            EventSource = EventSource.Agent,
+                            EventSource = EventSource.EvtHub,
                             CorrelationId = Guid.NewGuid().ToString(),
                             EventTime = DateTimeOffset.UtcNow.ToString(DateTimeFormat, CultureInfo.InvariantCulture),
                             WorkflowStepStatus = new Audits.Workflows.WorkflowStepStatus()

@@ -36,8 +36,8 @@ namespace EvviNo.Hub.Win32Agent.Workflow.EventHandlers.Audit
             {
                 if (workflowUuid != Guid.Empty && entitlementCacheManager.TryGetCachedEntitlements(out var resourcesResponse))
                 {
-                    var workflow = resourcesResponse?.Resources?.FirstOrDefault(x => x.Type == ResourceType.Workflow && x.Uuid == workflowUuid);
-                    if (workflow?.Properties?.TryGetValue(WorkflowConstants.DeploymentModeKey, out var deploymentMode) == true)
+                    var workflow = resourcesResponse?.Resources?.FirstOrDefault(x => x.Type == ResourceType.WORKFLOWS && x.Uuid == workflowUuid);
+                    if (workflow?.Properties?.TryGetValue(LanvaRen.UEM.DesiredStateManagement.Utilities.Constants.Workflow.DEPLOYMENT_MODE, out var deploymentMode) == true)
                     {
                         if (workflow.IsOnboardingDeploymentMode())
                         {

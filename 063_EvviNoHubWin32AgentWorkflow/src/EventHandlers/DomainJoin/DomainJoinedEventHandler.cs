@@ -2,11 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
+using Task = System.Threading.Tasks.Task;
 using EvviNo.Hub.Win32Agent.ClientCommunication.Client;
 using EvviNo.Hub.Sdk.ClientPlatform.Client;
 using System.Diagnostics.CodeAnalysis;
 using VELVEREN.Win32.Utilities.OfflineDomainJoin;
-using EvviNo.Hub.Win32Agent.Common.Agent;
 using LanvaRen.UEM.WorkflowEngine.Entity;
 using LanvaRen.UEM.WorkflowEngine.EventHandler.Messages.Steps;
 using LanvaRen.UEM.WorkflowEngine.EventHandler.Messages.Steps.Schedule;
@@ -72,13 +72,13 @@ namespace EvviNo.Hub.Win32Agent.Workflow.EventHandlers.DomainJoin
         {
             logger.LogInformation("Received domain join hub cache event, DomainJoinStatus:{DomainJoinStatus}, messageId:{MessageId}, cacheName:{CacheName}, dataHash:{DataHash}", data, messageid, cacheName, dataHash);
 
-            if (data == DomainJoinStatus.Joining || data == DomainJoinStatus.Joined)
+            if (data == DomainJoinStatus.Started || data == DomainJoinStatus.AlreadyJoined)
             {
                 return;
             }
-            if (data == DomainJoinStatus.JoinFailed || data == DomainJoinStatus.JoinCompleted || data == DomainJoinStatus.JoinedWithRebootRequired)
+            if (data == DomainJoinStatus.Error || data == DomainJoinStatus.Completed || data == DomainJoinStatus.CompletedPendingReboot)
             {
-                if(data == DomainJoinStatus.JoinCompleted)
+                if(data == DomainJoinStatus.Completed)
                 {
                     int boot = await agentSettingBusiness.GetSettingAsync
                         ("WorkflowOfflineDomainJoinStepCompletionDelay", 60000).ConfigureAwait(false);

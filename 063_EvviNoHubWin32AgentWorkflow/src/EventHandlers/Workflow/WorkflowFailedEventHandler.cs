@@ -1,7 +1,7 @@
 using Microsoft.Extensions.Logging;
 using System.Threading.Tasks;
 using EvviNo.Hub.Win32Agent.Workflow.EventHandlers.Workflow.Publishers;
-using static LanvaRen.UEM.WorkflowEngine.EventHandler.Messages.Workflow;
+using LanvaRen.UEM.WorkflowEngine.EventHandler.Messages.Workflow;
 using LanvaRen.UEM.WorkflowEngine;
 using LanvaRen.UEM.WorkflowEngine.Interfaces;
 

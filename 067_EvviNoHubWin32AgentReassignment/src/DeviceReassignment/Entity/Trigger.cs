@@ -15,6 +15,9 @@ namespace EvviNo.Hub.Win32Agent.Reassignment.DeviceReassignment.Entity
         ToastToUser,
         AssignToLoggedInUser,
         NDJTriggered,
-        HubUiLaunched
+        HubUiLaunched,
+        CheckoutUser,
+        MessageReceived,
+        HmacSync
     }
 }

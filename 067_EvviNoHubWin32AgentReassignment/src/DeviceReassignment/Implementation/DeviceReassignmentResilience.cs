@@ -194,17 +194,17 @@ namespace EvviNo.Hub.Win32Agent.Reassignment.DeviceReassignment.Implementation
             {
                 switch (agentContext.Event)
                 {
-                    case Win32AgentEvent.OnUserLogonEvent:
+                    case Win32AgentEvent.SessionChange_Logon:
                     case Win32AgentEvent.OnLogOnRegisteredUserEvent:
                         await userProvider.GetUserUuidAsync().ConfigureAwait(false);
                         await StartReassignmentAttemptsAsync(Trigger.UserLogon, TaskScheduler.Cancellation).ConfigureAwait(false);
                         break;
-                    case Win32AgentEvent.OnUserLogoffEvent:
-                    case Win32AgentEvent.OnUserLockEvent:
+                    case Win32AgentEvent.SessionChange_Logoff:
+                    case Win32AgentEvent.SessionChange_Lock:
                     case Win32AgentEvent.OnUserTerminateEvent:
                         CancelReassignmentAttempts();
                         break;
-                    case Win32AgentEvent.OnWindowsNetworkChangeEvent:
+                    case Win32AgentEvent.NetworkChange_InternetAvailable:
                         {
                             if (nextNetworkChangeAttempt > DateTime.UtcNow)
                             {

@@ -46,7 +46,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.ApplicationAdapters
             {
                 try
                 {
-                    var resourceActionExecutor = actionExecutorResolver.GetResourceActionExecutor(ResourceType.App, resourceAction.Key);
+                    var resourceActionExecutor = actionExecutorResolver.GetResourceActionExecutor(ResourceType.APPS, resourceAction.Key);
                     var result = await resourceActionExecutor.ExecuteAsync(resourceAction.Value.ToList().AsReadOnly(), deviceUuid, userUuid, resourceMetadata);
                     resourceActionResults.AddRange(result);
                 }
@@ -71,9 +71,9 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.ApplicationAdapters
                 {
                     Action = app.ResourceAction.Action.ToEnum<ResourceActionType>(),
                     Name = displayName,
-                    Type = SupportedResourceType.Applications,
+                    Type = SupportedResourceType.APPS,
                     ResourceUuid = app.ResourceAction.ResourceUuid,
-                    ResourceActionStatus = app.IsSuccessful ? ResourceActionStatus.Succeeded : ResourceActionStatus.Failed
+                    ResourceActionStatus = app.IsSuccessful ? ResourceActionStatus.COMPLETED : ResourceActionStatus.FAILED
                 };
             }).ToList();
             if (removeResourceActions.TryGetValue("REMOVE", out var removeResourceAction))
@@ -87,9 +87,9 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.ApplicationAdapters
                     {
                         Action = app.Action.ToEnum<ResourceActionType>(),
                         Name = displayName,
-                        Type = SupportedResourceType.Applications,
+                        Type = SupportedResourceType.APPS,
                         ResourceUuid = app.ResourceUuid,
-                        ResourceActionStatus = ResourceActionStatus.Unknown
+                        ResourceActionStatus = ResourceActionStatus.UNKNOWN
                     };
                 }).ToList());
             }             

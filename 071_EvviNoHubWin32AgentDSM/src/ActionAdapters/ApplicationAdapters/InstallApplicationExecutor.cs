@@ -15,6 +15,7 @@ using EvviNo.Hub.DeviceManagementResources.ResourceStatus.Entities;
 using EvviNo.Hub.DeviceManagementResources.ResourceValidation.Entities;
 using EvviNo.Hub.Win32Agent.DSM;
 using EvviNo.Hub.DeviceManagementResources.Extensions;
+using ResourceActionStatus = LanvaRen.UEM.DesiredStateManagement.Entity.ResourceActionStatus;
 
 namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.ApplicationAdapters
 {
@@ -69,7 +70,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.ApplicationAdapters
                 {
                     logger.LogError("Failed to obtain product code for the app {ApplicationUuid}. Resources - {@resource}", actionResult.ResourceAction.ResourceUuid, actionResult);
                     actionResult.IsSuccessful = false;
-                    actionResult.ActionStatus = ResourceActionStatus.Error;
+                    actionResult.ActionStatus = ResourceActionStatus.FAILED;
                     await PersistDeploymentStatusAsync(actionResult).ConfigureAwait(false);
                     continue;
                 }
@@ -128,10 +129,10 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.ApplicationAdapters
                 .GetSfdInstallRetryPolicy(OnRetryAsync)
                 .ExecuteAsync(async () =>
                 {
-                    return await sfdApplicationInstaller.InstallApplicationAsync(appInstallRequests.Where(x => x.Target == "com.lanvaren.appdeployment"), AssignmentType.User, userUuid).ConfigureAwait(false);
+                    return await sfdApplicationInstaller.InstallApplicationAsync(appInstallRequests.Where(x => x.Target == "com.lanvaren.appdeployment"), AssignmentType.Default, userUuid).ConfigureAwait(false);
                 });
 
-            var dmInstallTask = dmApplicationInstaller.InstallApplicationAsync(appInstallRequests.Where(x => x.Target == "com.lanvaren.winrtdm"), AssignmentType.User, userUuid);
+            var dmInstallTask = dmApplicationInstaller.InstallApplicationAsync(appInstallRequests.Where(x => x.Target == "com.lanvaren.winrtdm"), AssignmentType.Default, userUuid);
 
             var tasks = await Task.WhenAll(sfdInstallTask, dmInstallTask).ConfigureAwait(false);
 
@@ -149,21 +150,21 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.ApplicationAdapters
                     return;
                 }
 
-                if (x.Status == ValidationStatusCode.Downloaded || x.Status == ValidationStatusCode.ValidInstalled)
+                if (x.Status == ValidationStatusCode.ApplicationQueueForInstall || x.Status == ValidationStatusCode.ApplicationInstalled)
                 {
                     resourceActionResult.IsSuccessful = true;
-                    resourceActionResult.ActionStatus = ResourceActionStatus.Applied;
+                    resourceActionResult.ActionStatus = ResourceActionStatus.SUCCESS;
                 }
-                else if (x.Status == ValidationStatusCode.FailureValidInstalled)
+                else if (x.Status == ValidationStatusCode.ApplicationQueueForInstallFailed)
                 {
-                    resourceActionResult.ActionStatus = ResourceActionStatus.Failed;
+                    resourceActionResult.ActionStatus = ResourceActionStatus.FAILED;
                     resourceActionResult.IsSuccessful = false;
                     resourceActionResult.ErrorMessage = x.Description;
                 }
                 else
                 {
                     resourceActionResult.IsSuccessful = false;
-                    resourceActionResult.ActionStatus = ResourceActionStatus.Error;
+                    resourceActionResult.ActionStatus = ResourceActionStatus.FAILED;
                     resourceActionResult.ErrorMessage = string.IsNullOrWhiteSpace(x.Description) ? x.Status.ToString() : x.Description;
                 }
 
@@ -185,7 +186,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.ApplicationAdapters
             string appName = null;
             actionResult.ResourceAction.Properties?.TryGetValue("display_name", out appName);
 
-            return writeAheadHelper.PersistAppsStatusAsync(actionResult.ResourceAction.ResourceUuid, appName ?? string.Empty, ResourceActionType.Install, ValidationStatusCode.Unknown.ToResourceActionStatusForInstall());
+            return writeAheadHelper.PersistAppsStatusAsync(actionResult.ResourceAction.ResourceUuid, appName ?? string.Empty, ResourceActionType.INSTALL, ValidationStatusCode.ApplicationQueueForInstallFailed.ToResourceActionStatusForInstall());
         }
     }
 }

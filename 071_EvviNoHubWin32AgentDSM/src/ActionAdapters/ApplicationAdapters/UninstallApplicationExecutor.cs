@@ -15,6 +15,7 @@ using EvviNo.Hub.DeviceManagementResources.Extensions;
 using EvviNo.Hub.DeviceManagementResources.ResourceStatus;
 using EvviNo.Hub.DeviceManagementResources.ResourceStatus.Entities;
 using EvviNo.Hub.DeviceManagementResources.ResourceValidation.Entities;
+using ResourceActionStatus = LanvaRen.UEM.DesiredStateManagement.Entity.ResourceActionStatus;
 
 namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.ApplicationAdapters
 {
@@ -65,7 +66,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.ApplicationAdapters
                 if (string.IsNullOrWhiteSpace(packageId))
                 {
                     logger.LogError("Failed to uninstall application because the package identifier was not provided. Resource Action : {@ResourceAction}", resourceAction);
-                    var uninstallResult = new ResourceActionResult() { IsSuccessful = false, ActionStatus = ResourceActionStatus.Error, ResourceAction = resourceAction };
+                    var uninstallResult = new ResourceActionResult() { IsSuccessful = false, ActionStatus = ResourceActionStatus.FAILED, ResourceAction = resourceAction };
                     result.Add(uninstallResult);
                     await PersistDeploymentStatusAsync(uninstallResult).ConfigureAwait(false);
                     continue;
@@ -120,14 +121,14 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.ApplicationAdapters
 
             result.AddRange(sfdUninstallResult.Select(s => new ResourceActionResult()
             {
-                IsSuccessful = s.Status == ValidationStatusCode.ValidUninstalled || s.Status == ValidationStatusCode.FailureValidUninstalled,
+                IsSuccessful = s.Status == ValidationStatusCode.ApplicationUninstalled || s.Status == ValidationStatusCode.ApplicationQueueForUnInstallSuccessful,
                 ActionStatus = GetActionStatus(s.Status),
                 ResourceAction = resourceActions.FirstOrDefault(ra => CheckIfMatchingResourceAction(ra, s, actionProductCodeMap))
             }));
 
             result.AddRange(dmUnInstallRequestResult.Select(s => new ResourceActionResult()
             {
-                IsSuccessful = s.Status == ValidationStatusCode.ValidUninstalled || s.Status == ValidationStatusCode.FailureValidUninstalled,
+                IsSuccessful = s.Status == ValidationStatusCode.ApplicationUninstalled || s.Status == ValidationStatusCode.ApplicationQueueForUnInstallSuccessful,
                 ActionStatus = GetActionStatus(s.Status),
                 ResourceAction = resourceActions.FirstOrDefault(ra => CheckIfMatchingResourceAction(ra, s, actionProductCodeMap))
             }));
@@ -139,19 +140,19 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.ApplicationAdapters
         {
             switch (statusCode)
             {
-                case ValidationStatusCode.ValidUninstalled:
-                case ValidationStatusCode.FailureValidUninstalled:
-                    return ResourceActionStatus.Applied;
+                case ValidationStatusCode.ApplicationUninstalled:
+                case ValidationStatusCode.ApplicationQueueForUnInstallSuccessful:
+                    return ResourceActionStatus.SUCCESS;
 
-                case ValidationStatusCode.Failure:
-                case ValidationStatusCode.CreateCommandFailed:
-                    return ResourceActionStatus.Error;
+                case ValidationStatusCode.ApplicationQueueForUnInstallFailed:
+                case ValidationStatusCode.ApplicationMetadataFailed:
+                    return ResourceActionStatus.FAILED;
 
-                case ValidationStatusCode.FailureValidInstalled:
-                    return ResourceActionStatus.Failed;
+                case ValidationStatusCode.ApplicationInstalled:
+                    return ResourceActionStatus.FAILED;
 
                 default:
-                    return ResourceActionStatus.Unknown;
+                    return ResourceActionStatus.UNKNOWN;
             }
         }
 
@@ -167,7 +168,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.ApplicationAdapters
             string appName = null;
             actionResult.ResourceAction?.Properties?.TryGetValue("display_name", out appName);
 
-            return writeAheadHelper.PersistAppsStatusAsync(actionResult.ResourceAction.ResourceUuid, appName ?? string.Empty, ResourceActionType.Uninstall, ValidationStatusCode.Failure.ToResourceActionStatusForUninstall());
+            return writeAheadHelper.PersistAppsStatusAsync(actionResult.ResourceAction.ResourceUuid, appName ?? string.Empty, ResourceActionType.REMOVE, ValidationStatusCode.ApplicationQueueForUnInstallFailed.ToResourceActionStatusForUninstall());
         }
     }
 }

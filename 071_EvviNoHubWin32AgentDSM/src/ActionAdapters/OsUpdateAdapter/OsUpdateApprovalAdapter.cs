@@ -33,7 +33,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.OsUpdateAdapter
                 {
                     try
                     {
-                        var actionExecutor = this.actionExecutorResolver.GetResourceActionExecutor(ResourceType.OsUpdate, resourceAction.Key);
+                        var actionExecutor = this.actionExecutorResolver.GetResourceActionExecutor(ResourceType.OSUPDATE, resourceAction.Key);
                         result.AddRange(await actionExecutor.ExecuteAsync(resourceAction.Value.ToList().AsReadOnly(), deviceUuid, userUuid, resourceMetadata));
                     }
                     catch (Exception ex)

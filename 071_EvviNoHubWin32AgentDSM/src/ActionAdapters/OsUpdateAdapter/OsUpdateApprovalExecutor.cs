@@ -76,15 +76,15 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.OsUpdateAdapter
                     return;
                 }
 
-                if (x.Status == OsUpdateApprovalValidationStatusCode.Success)
+                if (x.Status == OsUpdateApprovalValidationStatusCode.OsUpdateQueueForApproval)
                 {
                     targetUpdate.IsSuccessful = true;
-                    targetUpdate.ActionStatus = ResourceActionStatus.Succeeded;
+                    targetUpdate.ActionStatus = ResourceActionStatus.SUCCESS;
                 }
                 else
                 {
                     targetUpdate.IsSuccessful = false;
-                    targetUpdate.ActionStatus = ResourceActionStatus.Failed;
+                    targetUpdate.ActionStatus = ResourceActionStatus.FAILED;
                     targetUpdate.ErrorMessage = String.IsNullOrWhiteSpace(x.Description) ? x.Status.ToString() : x.Description;
                 }
 

@@ -7,13 +7,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using LanvaRen.UEM.DesiredStateManagement.Messaging;
-using LanvaRen.UEM.DesiredStateManagement.Messaging.Contracts.Profile;
 using VELVEREN.Win32.Agent.Entity;
 using VELVEREN.Win32.Agent.Entity.Profiles;
 using VELVEREN.Win32.AgentHandler.Interrogator;
 using VELVEREN.Win32.AgentHandler.Interrogator.Sender;
 using VELVEREN.Win32.NortaRia.CommandHandlers;
-using VELVEREN.Win32.NortaRia.Models;
 using VELVEREN.Win32.NortaRia.Profiles;
 using VELVEREN.Win32.Unified.Handlers;
 using VELVEREN.Win32.Utilities;
@@ -21,8 +19,6 @@ using VELVEREN.Win32.Utilities.Extensions;
 using VELVEREN.Win32.Utilities.FeatureHelper;
 using VELVEREN.Win32.Utilities.GenericHelper;
 using VELVEREN.Win32.Utilities.UserInfo;
-using Ensure.That;
-using AgentHandler.Interrogator;
 using Core.Business;
 using Microsoft.Extensions.Logging;
 using EvviNo.Hub.DeviceManagementResources.Entities;
@@ -114,7 +110,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.ProfileAdapters
                             ResourceAction = resourceAction,
                             IsSuccessful = false,
                             Target = "com.lanvaren.windowsprotectionagent",
-                            ActionStatus = ResourceActionStatus.Failure
+                            ActionStatus = ResourceActionStatus.FAILED
                         });
                     }
                     logger.LogWarning("Fetching profile payload failed.");
@@ -199,8 +195,8 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.ProfileAdapters
             var profileResult = await profileInstaller.ActivateProfile(profilesToBeActivated);
 
             var actionStatusResult = profileResult.Status == ProfileValidationStatusCode.Pending
-                ? ResourceActionStatus.InProgress
-                : ResourceActionStatus.Failure;
+                ? ResourceActionStatus.IN_PROGRESS
+                : ResourceActionStatus.FAILED;
 
             var isSuccessful = profileResult.Status == ProfileValidationStatusCode.Pending;
             logger.LogInformation(
@@ -245,7 +241,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.ProfileAdapters
                     ResourceAction = resourceActions.First(x => x.ResourceUuid == profileResult.ProfileUuid),
                     IsSuccessful = isSuccessful,
                     Target = "com.lanvaren.windowsprotectionagent",
-                    ActionStatus = profileResult.Status == ProfileValidationStatusCode.Success ? ResourceActionStatus.Success : ResourceActionStatus.Failure
+                    ActionStatus = profileResult.Status == ProfileValidationStatusCode.Success ? ResourceActionStatus.SUCCESS : ResourceActionStatus.FAILED
                 });
             }
 
@@ -274,7 +270,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.ProfileAdapters
                         ResourceAction = resourceActions.First(x => x.ResourceUuid == payloadResult.ProfileUuid),
                         IsSuccessful = isSuccessful,
                         Target = "com.lanvaren.windowsprotectionagent",
-                        ActionStatus = isSuccessful ? ResourceActionStatus.Success : ResourceActionStatus.Failure
+                        ActionStatus = isSuccessful ? ResourceActionStatus.SUCCESS : ResourceActionStatus.FAILED
                     });
                 }
 
@@ -307,7 +303,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.ProfileAdapters
             {
                 ResourceAction = resourceActions.First(a => a.ResourceUuid == x.Uuid),
                 IsSuccessful = false,
-                ActionStatus = ResourceActionStatus.Blocked,
+                ActionStatus = ResourceActionStatus.BLOCKED,
                 ErrorMessage = "Profile Installation is blocked by compliance rule.",
             }));
 
@@ -325,7 +321,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.ProfileAdapters
                 {
                     ResourceAction = resourceActions.First(a => a.ResourceUuid == x.Uuid),
                     IsSuccessful = false,
-                    ActionStatus = ResourceActionStatus.Blocked,
+                    ActionStatus = ResourceActionStatus.BLOCKED,
                     ErrorMessage = "User session is unavailable or invalid.",
                 }));
                 blockedProfiles.AddRange(userProfiles);
@@ -390,7 +386,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.ProfileAdapters
                 {
                     ResourceAction = resourceActions.First(a => a.ResourceUuid == profileUuid),
                     IsSuccessful = false,
-                    ActionStatus = ResourceActionStatus.Failure,
+                    ActionStatus = ResourceActionStatus.FAILED,
                     ErrorMessage = pdr
                 });
             }

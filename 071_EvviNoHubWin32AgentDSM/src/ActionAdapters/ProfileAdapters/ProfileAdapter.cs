@@ -39,7 +39,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.ProfileAdapters
                 {
                     try
                     {
-                        var actionExecutor = this.actionExecutorResolver.GetResourceActionExecutor(ResourceType.DeviceProfile, resourceAction.Key);
+                        var actionExecutor = this.actionExecutorResolver.GetResourceActionExecutor(ResourceType.PROFILES, resourceAction.Key);
                         result.AddRange(await actionExecutor.ExecuteAsync(resourceAction.Value.ToList().AsReadOnly(), deviceUuid, userUuid, resourceMetadata));
                     }
                     catch (Exception ex)

@@ -65,23 +65,23 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.ProfileAdapters
             {
                 switch (ProfileTargetType)
                 {
-                    case ProfileTargetType.AgentNative:
+                    case ProfileTargetType.Agent:
                         var agentUninstallCommandStatus = await this.profileUninstaller.UninstallAgentProfileAsync(profileUuid, currentUserSid);
                         actionResults.Add(new ResourceActionResult
                         {
                             ResourceAction = resourceActions.First(x => x.ResourceUuid == profileUuid),
                             IsSuccessful = agentUninstallCommandStatus,
-                            ActionStatus = agentUninstallCommandStatus ? ResourceActionStatus.Success : ResourceActionStatus.Failed,
+                            ActionStatus = agentUninstallCommandStatus ? ResourceActionStatus.SUCCESS : ResourceActionStatus.FAILED,
                             Target = "com.lanvaren.windowsprotectionagent",
                         });
                         break;
-                    case ProfileTargetType.AgentNativeToNativeMigration:
+                    case ProfileTargetType.Both:
                         var hybridProfileAgentUninstallCommandStatus = await this.profileUninstaller.UninstallAgentProfileAsync(profileUuid, currentUserSid);
                         hybridProfileActionResults.Add(new ResourceActionResult
                         {
                             ResourceAction = resourceActions.First(x => x.ResourceUuid == profileUuid),
                             IsSuccessful = hybridProfileAgentUninstallCommandStatus,
-                            ActionStatus = hybridProfileAgentUninstallCommandStatus ? ResourceActionStatus.Success : ResourceActionStatus.Failed,
+                            ActionStatus = hybridProfileAgentUninstallCommandStatus ? ResourceActionStatus.SUCCESS : ResourceActionStatus.FAILED,
                             Target = "com.lanvaren.windowsprotectionagent",
                         });
 
@@ -92,16 +92,16 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.ProfileAdapters
 
                         break;
 
-                    case ProfileTargetType.NativeToNative:
+                    case ProfileTargetType.NativeClient:
                         profilesWithNativePayloads.Add(profileUuid);
                         break;
-                    case ProfileTargetType.Unknown:
+                    case ProfileTargetType.None:
                         var resourceAction = resourceActions.First(x => x.ResourceUuid == profileUuid);
                         actionResults.Add(new ResourceActionResult
                         {
                             ResourceAction = resourceAction,
                             IsSuccessful = true,
-                            ActionStatus = ResourceActionStatus.Success,
+                            ActionStatus = ResourceActionStatus.SUCCESS,
                             Target = resourceAction.Properties.GetPropertyValueOrDefault(TargetPropertyKey, "com.lanvaren.windowsprotectionagent"),
                         });
                         break;
@@ -117,7 +117,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.ProfileAdapters
                     {
                         ResourceAction = resourceActions.First(y => y.ResourceUuid == x),
                         IsSuccessful = isProfileRemovalSuccessful,
-                        ActionStatus = isProfileRemovalSuccessful ? ResourceActionStatus.Success : ResourceActionStatus.Failed,
+                        ActionStatus = isProfileRemovalSuccessful ? ResourceActionStatus.SUCCESS : ResourceActionStatus.FAILED,
                         Target = "com.lanvaren.winrtdm",
                     });
                 });

@@ -46,22 +46,22 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.ScriptAdapters
                     case ExecutionStatus.ExecutionBlocked:
                         logger.LogError("Execution of script {ScriptUuid} is blocked due to the reason : {Reason}", resourceAction.ResourceUuid, result.Errors);
                         actionResult.IsSuccessful = false;
-                        actionResult.ActionStatus = ResourceActionStatus.NoActionTaken;
+                        actionResult.ActionStatus = ResourceActionStatus.BLOCKED;
                         break;
                     case ExecutionStatus.Unknown:
                         logger.LogError("Execution of script {ScriptUuid} failed due to the reason : {Reason}", resourceAction.ResourceUuid, result.Errors);
                         actionResult.IsSuccessful = false;
-                        actionResult.ActionStatus = ResourceActionStatus.Failed;
+                        actionResult.ActionStatus = ResourceActionStatus.FAILED;
                         break;
                     case ExecutionStatus.Success:
                         logger.LogInformation("Execution of script {ScriptUuid} completed with message : {Reason}", resourceAction.ResourceUuid, result.ExecutionStatus.ToString());
                         actionResult.IsSuccessful = true;
-                        actionResult.ActionStatus = ResourceActionStatus.Succeeded;
+                        actionResult.ActionStatus = ResourceActionStatus.SUCCESS;
                         break;
                     default:
                         logger.LogError("Execution of script {ScriptUuid} failed due to the reason : {Reason}", resourceAction.ResourceUuid, "Unknown error occurred");
                         actionResult.IsSuccessful = false;
-                        actionResult.ActionStatus = ResourceActionStatus.Failed;
+                        actionResult.ActionStatus = ResourceActionStatus.FAILED;
                         break;
                 }
 

@@ -34,7 +34,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.ScriptAdapters
             {
                 try
                 {
-                    var actionExecutor = this.actionExecutorResolver.GetResourceActionExecutor(ResourceType.Script, resourceAction.Key);
+                    var actionExecutor = this.actionExecutorResolver.GetResourceActionExecutor(ResourceType.SCRIPTS, resourceAction.Key);
                     resourceActionResults.AddRange(await actionExecutor.ExecuteAsync(resourceAction.Value.ToList().AsReadOnly(), deviceUuid, userUuid, resourceMetadata));
                 }
                 catch (Exception ex)

@@ -42,17 +42,17 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.SensorAdapters
                         case ExecutionStatus.Unknown:
                             logger.LogError("Execution of sensor {SensorUuid} failed due to the reason : {Reason}", resourceAction.ResourceUuid, result.Reason);
                             actionResult.IsSuccessful = false;
-                            actionResult.ActionStatus = ResourceActionStatus.Failed;
+                            actionResult.ActionStatus = ResourceActionStatus.FAILED;
                             break;
                         case ExecutionStatus.Success:
                             logger.LogInformation("Execution of sensor {SensorUuid} completed with message : {Reason}", resourceAction.ResourceUuid, result.Status.ToString());
                             actionResult.IsSuccessful = true;
-                            actionResult.ActionStatus = ResourceActionStatus.Succeeded;
+                            actionResult.ActionStatus = ResourceActionStatus.SUCCESS;
                             break;
                         default:
                             logger.LogError("Execution of sensor {SensorUuid} failed due to the reason : {Reason}", resourceAction.ResourceUuid, "Unknown error occurred");
                             actionResult.IsSuccessful = false;
-                            actionResult.ActionStatus = ResourceActionStatus.Failed;
+                            actionResult.ActionStatus = ResourceActionStatus.FAILED;
                             break;
                     }
                 }

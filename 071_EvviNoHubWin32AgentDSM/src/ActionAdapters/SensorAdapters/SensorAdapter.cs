@@ -35,7 +35,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.SensorAdapters
             {
                 try
                 {
-                    var actionExecutor = this.actionExecutorResolver.GetResourceActionExecutor(ResourceType.Sensor, resourceAction.Key);
+                    var actionExecutor = this.actionExecutorResolver.GetResourceActionExecutor(ResourceType.SENSORS, resourceAction.Key);
                     resourceActionResults.AddRange(await actionExecutor.ExecuteAsync(resourceAction.Value.ToList().AsReadOnly(), deviceUuid, userUuid, resourceMetadata));
                 }
                 catch (Exception ex)

@@ -85,7 +85,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.TargetedSystemUpdateAdapters
                             return;
                         }
 
-                        x.UpdateResourceActionResultStatus(TargetedSystemUpdateValidationStatusCode.Success,
+                        x.UpdateResourceActionResultStatus(TargetedSystemUpdateValidationStatusCode.TargetedSystemUpdateQueuedForInstall,
                             resourceActionResult);
                         this.logger.LogInformation(
                             "Result from installing targeted system update {UpdateIdentifier} is {Status}",

@@ -88,7 +88,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.TargetedSystemUpdateAdapters
                             return;
                         }
 
-                        x.UpdateResourceActionResultStatus(TargetedSystemUpdateValidationStatusCode.Untracked, resourceActionResult);
+                        x.UpdateResourceActionResultStatus(TargetedSystemUpdateValidationStatusCode.TargetedSystemUpdateStopTrackingSucceeded, resourceActionResult);
                         this.logger.LogInformation(
                             "Result from stopping tracking of targeted system update {UpdateIdentifier} is {Status}",
                             x.Uuid, x.Status);

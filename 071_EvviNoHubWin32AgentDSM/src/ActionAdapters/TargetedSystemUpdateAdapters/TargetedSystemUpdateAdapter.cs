@@ -55,7 +55,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.TargetedSystemUpdateAdapters
             {
                 try
                 {
-                    var resourceActionExecutor = this.actionExecutorResolver.GetResourceActionExecutor(ResourceType.TargetedSystemUpdate, resourceAction.Key);
+                    var resourceActionExecutor = this.actionExecutorResolver.GetResourceActionExecutor(ResourceType.TARGETED_SYSTEM_UPDATE, resourceAction.Key);
                     result.AddRange(
                         await resourceActionExecutor.ExecuteAsync(
                             resourceAction.Value.ToList().AsReadOnly(),

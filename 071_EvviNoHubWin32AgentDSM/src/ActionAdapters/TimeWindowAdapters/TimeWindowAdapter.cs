@@ -67,8 +67,8 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.TimeWindowAdapters
                 await timeWindowHandler.DeleteTimeWindowAsync(deleteResourceUuids);
             }
             var actionResults = new List<ResourceActionResult>();
-            actionResults.AddRange(installActions.Select(x => new ResourceActionResult { IsSuccessful = true, ActionStatus = ResourceActionStatus.DONE, ResourceAction = x }));
-            actionResults.AddRange(deleteActions.Select(x => new ResourceActionResult { IsSuccessful = true, ActionStatus = ResourceActionStatus.DONE, ResourceAction = x }));
+            actionResults.AddRange(installActions.Select(x => new ResourceActionResult { IsSuccessful = true, ActionStatus = ResourceActionStatus.SUCCESS, ResourceAction = x }));
+            actionResults.AddRange(deleteActions.Select(x => new ResourceActionResult { IsSuccessful = true, ActionStatus = ResourceActionStatus.SUCCESS, ResourceAction = x }));
             return actionResults;
         }
     }

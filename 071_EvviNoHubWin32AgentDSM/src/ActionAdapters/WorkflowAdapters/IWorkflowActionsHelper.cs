@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 using EvviNo.Hub.Device.Management.Models;
 using EvviNo.Hub.Win32Agent.Workflow.Entities;
+using EvviNo.Hub.Win32Agent.Workflow;
 
 namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.WorkflowAdapters
 {

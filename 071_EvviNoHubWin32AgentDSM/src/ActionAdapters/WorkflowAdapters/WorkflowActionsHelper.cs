@@ -11,6 +11,8 @@ using EvviNo.Hub.Win32Agent.Workflow;
 using EvviNo.Hub.Win32Agent.Workflow.DesiredStateConfigurator;
 using EvviNo.Hub.Win32Agent.Workflow.Entities;
 using EvviNo.Hub.Win32Agent.Workflow.EventHandlers.Workflow.Publishers;
+using Task = System.Threading.Tasks.Task;
+using WorkflowDefinition = EvviNo.Hub.Win32Agent.Workflow.WorkflowDefinition;
 
 namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.WorkflowAdapters
 {
@@ -78,9 +80,9 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.WorkflowAdapters
                                                          Type = definition.Type
                                                      }).ConfigureAwait(false);
                         
-                        if (!wfConfig.Triggers.Any(x => x.TriggerType == TriggerType.TimeBased || x.TriggerType == TriggerType.TimeAndEventBased))
+                        if (!wfConfig.Triggers.Any(x => x.TriggerType == TriggerType.Schedule || x.TriggerType == TriggerType.ScheduleAndEvent))
                         {
-                            if (wfConfig.Triggers.Any(a => (a.TriggerType == TriggerType.EventBased || a.TriggerType == TriggerType.TimeAndEventBased)
+                            if (wfConfig.Triggers.Any(a => (a.TriggerType == TriggerType.Event || a.TriggerType == TriggerType.ScheduleAndEvent)
                                                            && a.TriggerEventValue == TriggerEvent.RunImmediately))
                             {
                                 this.logger.LogInformation("RunImmediately configured for workflow with Events, Trigger workflow execution - {WorkflowUuid}", definition.WorkflowUuid);
@@ -180,7 +182,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.WorkflowAdapters
                 if (result)
                 {
                     await this.workflowEventPublisher.PublishWorkflowEventAsync(
-                                  new WorkflowEvent { EventType = WorkflowEventType.WorkflowDeleted, WorkflowUuid = workflowUuid }).ConfigureAwait(false);
+                                  new WorkflowEvent { EventType = WorkflowEventType.Delete, WorkflowUuid = workflowUuid }).ConfigureAwait(false);
 
                     this.logger.LogDebug("Deleted workflow {WorkflowUuid}", workflowUuid);
                 }

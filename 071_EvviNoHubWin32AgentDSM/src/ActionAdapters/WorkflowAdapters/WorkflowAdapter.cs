@@ -33,7 +33,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.WorkflowAdapters
 
             foreach (var groupedActions in actionGroups)
             {
-                var actionExecutor = this.actionExecutorResolver.GetResourceActionExecutor(ResourceType.Workflow, groupedActions.Key);
+                var actionExecutor = this.actionExecutorResolver.GetResourceActionExecutor(ResourceType.WORKFLOWS, groupedActions.Key);
                 result.AddRange(await actionExecutor.ExecuteAsync(groupedActions.Value.ToList().AsReadOnly(), deviceUuid, userUuid, resourceMetadata));
             }
 

@@ -10,6 +10,8 @@ using Microsoft.Extensions.Logging;
 using EvviNo.Hub.Win32Agent.Workflow;
 using EvviNo.Hub.Win32Agent.Workflow.DesiredStateConfigurator;
 using EvviNo.Hub.Win32Agent.Workflow.Entities;
+using WorkflowResource = EvviNo.Hub.Win32Agent.Workflow.Entities.WorkflowResource;
+using WorkflowStatus = LanvaRen.UEM.WorkflowEngine.WorkflowStatus;
 
 namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.WorkflowAdapters
 {
@@ -119,7 +121,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.WorkflowAdapters
             {
                 this.logger.LogError("Failed to retrieve the definitions for workflows '{WorkflowUuids}'", workflowResources.Select(w => w.ResourceId));
                 return resourceActions.Select(
-                        x => new ResourceActionResult { IsSuccessful = false, ActionStatus = ResourceActionStatus.Failed, ResourceAction = x })
+                        x => new ResourceActionResult { IsSuccessful = false, ActionStatus = ResourceActionStatus.FAILED, ResourceAction = x })
                     .ToList();
             }
 
@@ -135,7 +137,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.WorkflowAdapters
                     new ResourceActionResult
                     {
                         IsSuccessful = isSuccess,
-                        ActionStatus = isSuccess ? ResourceActionStatus.Completed : ResourceActionStatus.Failed,
+                        ActionStatus = isSuccess ? ResourceActionStatus.SUCCESS : ResourceActionStatus.FAILED,
                         ResourceAction = action
                     });
             }

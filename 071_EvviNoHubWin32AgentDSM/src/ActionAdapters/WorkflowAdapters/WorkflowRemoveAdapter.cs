@@ -53,7 +53,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.WorkflowAdapters
                     UserUuid = userUuid,
                     DeviceUuid = deviceUuid,
                     TenantUuid = EvviNo.Hub.Common.Constants.TenantUuid
-                }, ResourceType.Profile, CancellationToken.None).ConfigureAwait(false))
+                }, ResourceType.PROFILES, CancellationToken.None).ConfigureAwait(false))
                 .Where(c => c.Sources.Any(s => s.Type == "Workflow" && Guid.Parse(s.SourceInfo.Identifier) == action.ResourceUuid));
 
                 await conflictStateRepository.DeleteStateAsync(conflictStatesToDelete, CancellationToken.None).ConfigureAwait(false);
@@ -62,7 +62,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.WorkflowAdapters
                 {
                     ResourceAction = action,
                     IsSuccessful = isSuccessful,
-                    ActionStatus = isSuccessful ? ResourceActionStatus.Success : ResourceActionStatus.Failed,
+                    ActionStatus = isSuccessful ? ResourceActionStatus.SUCCESS : ResourceActionStatus.FAILED,
                 });
             }
 

@@ -11,6 +11,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using EvviNo.Hub.Win32Agent.Workflow.DesiredStateConfigurator;
 using EvviNo.Hub.Win32Agent.Workflow.Entities;
+using EvviNo.Hub.Win32Agent.Workflow;
+using WorkflowResource = EvviNo.Hub.Win32Agent.Workflow.Entities.WorkflowResource;
 
 namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.WorkflowAdapters
 {
@@ -74,7 +76,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.WorkflowAdapters
                     UserUuid = userUuid,
                     DeviceUuid = deviceUuid,
                     TenantUuid = EvviNo.Hub.Common.Constants.TenantUuid
-                }, ResourceType.Profile, CancellationToken.None).ConfigureAwait(false))
+                }, ResourceType.PROFILES, CancellationToken.None).ConfigureAwait(false))
                .Where(c => c.Sources.Any(s => s.Type == "Workflow" && Guid.Parse(s.SourceInfo.Identifier) == wf.WorkflowUuid));
 
                 await conflictStateRepository.DeleteStateAsync(conflictStatesToDelete, CancellationToken.None).ConfigureAwait(false);
@@ -112,7 +114,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.WorkflowAdapters
                     result.Add(new ResourceActionResult
                     {
                         IsSuccessful = false,
-                        ActionStatus = ResourceActionStatus.Failed,
+                        ActionStatus = ResourceActionStatus.FAILED,
                         ResourceAction = action
                     });
                 }
@@ -125,7 +127,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.WorkflowAdapters
                     result.Add(new ResourceActionResult
                     {
                         IsSuccessful = isSuccessful,
-                        ActionStatus = isSuccessful ? ResourceActionStatus.Success : ResourceActionStatus.Failed,
+                        ActionStatus = isSuccessful ? ResourceActionStatus.SUCCESS : ResourceActionStatus.FAILED,
                         ResourceAction = action
                     });
                 }

@@ -3,7 +3,6 @@ namespace EvviNo.Hub.Win32Agent.DSM.Handlers.DeviceReassignment
     using Microsoft.Extensions.Logging;
     using System;
     using EvviNo.Hub.Win32Agent.Common.FuncResult;
-    using EvviNo.Hub.Win32Agent.DSM.Provider.Client;
     using LanvaRen.UEM.DesiredStateManagement.Entity;
     using VELVEREN.Win32.Utilities.RegistryManager;
 

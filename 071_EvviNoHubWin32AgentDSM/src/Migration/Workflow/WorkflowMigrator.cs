@@ -38,12 +38,12 @@ namespace EvviNo.Hub.Win32Agent.DSM.Migration.Workflow
 
             if (!flags.Apps && this.featureHelper.GetFeatureKeyValue("AppDeliveryAtScale", false))
             {
-                resourceTypes.Add(ResourceType.App);
+                resourceTypes.Add(ResourceType.APPS);
             }
 
             if (!flags.Profiles && this.featureHelper.GetFeatureKeyValue("ProfileDeliveryAtScale", false))
             {
-                resourceTypes.Add(ResourceType.Profile);
+                resourceTypes.Add(ResourceType.PROFILES);
             }
 
             return resourceTypes;
@@ -70,13 +70,13 @@ namespace EvviNo.Hub.Win32Agent.DSM.Migration.Workflow
                             var currentSubKey = registryManager.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
                             var registryKey = registryManager.CreateSubKey(currentSubKey, @"SOFTWARE\LANVAREN\DSM\WorkflowMigration", true);
 
-                            if (resourcesToMigrate.Contains(ResourceType.App))
+                            if (resourcesToMigrate.Contains(ResourceType.APPS))
                             {
                                 registryManager.SetValue(registryKey, "AppsMigrationStatus", "true");
 
                                 registryManager.SetValue(registryKey, "AppsMigrationStatusUpdatedAt", DateTime.UtcNow.ToString("o", CultureInfo.InvariantCulture));
                             }
-                            if (resourcesToMigrate.Contains(ResourceType.Profile))
+                            if (resourcesToMigrate.Contains(ResourceType.PROFILES))
                             {
                                 registryManager.SetValue(registryKey, "ProfilesMigrationStatus", "true");
 

@@ -14,6 +14,7 @@ using System.Threading.Tasks;
 using EvviNo.Hub.Common;
 using EvviNo.Hub.Device.Management.Models;
 using EvviNo.Hub.Win32Agent.DSM.Migration.Workflow.Model;
+using OverrideModel = LanvaRen.UEM.DesiredStateManagement.Entity.Overrides.OverrideModel;
 
 namespace EvviNo.Hub.Win32Agent.DSM.Migration.Workflow;
 
@@ -27,8 +28,8 @@ public class WorkflowResourceMigrator : IWorkflowResourceMigrator
 
     private static readonly IDictionary<ResourceType, string> ResourceTypeToResourceTagMap = new Dictionary<ResourceType, string>()
     {
-        { ResourceType.Application, "Windows10.InstallApplication" },
-        { ResourceType.Profile, "Windows10.InstallProfile" }
+        { ResourceType.APPS, "Windows10.InstallApplication" },
+        { ResourceType.PROFILES, "Windows10.InstallProfile" }
     };
 
     public WorkflowResourceMigrator(IOverrideProcessor overrideProcessor, IOverrideService overrideService, IWorkflowProvider workflowProvider,
@@ -66,14 +67,14 @@ public class WorkflowResourceMigrator : IWorkflowResourceMigrator
                 // Get existing overrides to avoid duplicates
                 var resourceTypeTobeMigrated = workflowInstalledResources.Select(r => r.Type).Distinct().ToList();
                 var overrideModels = await this.overrideService.GetOverridesAsync(userUuid, deviceUuid,
-                    Constants.TenantUuid, resourceTypeTobeMigrated).ConfigureAwait(false);
+                    Constants.TenantUuid, resourceTypeTobeMigrated, System.Threading.CancellationToken.None).ConfigureAwait(false);
 
                 // Filter override to be saved to DSM DB
                 var overridesToSave = this.FilterExistingOverrides(overridesFromResources, overrideModels);
 
                 var overrideRequest = this.GetOverrideRequest(overridesToSave, deviceUuid, userUuid);
 
-                var response = await this.overrideProcessor.ProcessOverridesAsync(overrideRequest).ConfigureAwait(false);
+                var response = await this.overrideProcessor.ProcessOverridesAsync(overrideRequest, 4 * 60 * 60, System.Threading.CancellationToken.None).ConfigureAwait(false);
                 if (response.Faults.Any())
                 {
                     this.logger.LogError("The override creation for workflow installed resources failed with faults {@Overrides} : {@Faults}", overrideRequest, response.Faults);
@@ -99,7 +100,7 @@ public class WorkflowResourceMigrator : IWorkflowResourceMigrator
         var deviceUuid = Guid.Parse(deviceSettings.DeviceId);
         var userUuid = Guid.Parse(deviceSettings.UserUuid);
 
-        var overridesInDsm = await this.overrideService.GetOverridesAsync(userUuid, deviceUuid, Constants.TenantUuid, resourceTypeToMigrate.ToList()).ConfigureAwait(false);
+        var overridesInDsm = await this.overrideService.GetOverridesAsync(userUuid, deviceUuid, Constants.TenantUuid, resourceTypeToMigrate.ToList(), System.Threading.CancellationToken.None).ConfigureAwait(false);
 
         var validationResult = (await this.workflowProvider.GetWorkflowStepsWithStatusForResourceTypesAsync(resourceTypeToMigrate.Select(r => ResourceTypeToResourceTagMap[r]))
             .ConfigureAwait(false))
@@ -113,7 +114,7 @@ public class WorkflowResourceMigrator : IWorkflowResourceMigrator
                         {
                             if (o.Source.SourceInfo.Identifier?.Equals(ws.WorkflowUuid, StringComparison.OrdinalIgnoreCase) ?? false)
                             {
-                                return (o.OverrideType == OverrideType.Forced);
+                                return (o.OverrideType == OverrideType.PERMANENT);
                             }
                         }
                     }
@@ -143,8 +144,8 @@ public class WorkflowResourceMigrator : IWorkflowResourceMigrator
                     UserUuid = userUuid,
                     TenantUuid = Constants.TenantUuid,
                     ActionType = "INSTALL",
-                    OverrideType = OverrideType.Forced,
-                    Status = OverrideStatus.Active,
+                    OverrideType = OverrideType.PERMANENT,
+                    Status = OverrideStatus.PENDING,
                     Target = resource.Properties.GetValueOrEmpty("target"),
                     Version = resource.Properties.GetValueOrEmpty("version"),
                     MetaData = resource.Properties,
@@ -174,8 +175,8 @@ public class WorkflowResourceMigrator : IWorkflowResourceMigrator
                             UserUuid = userUuid,
                             TenantUuid = Constants.TenantUuid,
                             ActionType = "INSTALL",
-                            OverrideType = OverrideType.Forced,
-                            Status = OverrideStatus.Active,
+                            OverrideType = OverrideType.PERMANENT,
+                            Status = OverrideStatus.PENDING,
                             Target = resource.Properties.GetValueOrEmpty("target"),
                             Version = resource.Properties.GetValueOrEmpty("version"),
                             MetaData = resource.Properties,

@@ -113,7 +113,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.Scheduler.ConflictResolution
                         await this.conflictResolutionStateManager.ClearCRStateAsync(Guid.Parse(deviceSettings.UserUuid),
                             Guid.Parse(deviceSettings.DeviceId),
                             Constants.TenantUuid,
-                            cachedResourceResponse.SupportedTypes).ConfigureAwait(false);
+                            cachedResourceResponse.SupportedTypes, CancellationToken.None).ConfigureAwait(false);
 
                         SetCRClearDate();
                     }

@@ -6,5 +6,9 @@ namespace VELVEREN.Win32.Unified.Helper
     public class ManagedAppDetails
     {
         public string BuildPackageVersion { get; set; }
+
+        public string Name { get; set; }
+
+        public string PushMode { get; set; }
     }
 }

@@ -8,6 +8,10 @@ namespace VELVEREN.Win32.Utilities.OfflineDomainJoin
         AlreadyJoined,
         Completed,
         TimeOut,
-        Error
+        Error,
+
+        // Named by the workflow's domain join event handler; numbered after the highest value.
+        JoinCancelled,
+        JoinFailedNeedReboot
     }
 }

@@ -5,7 +5,6 @@ using VELVEREN.Win32.Utilities.EnrollmentStatusManager;
 using Microsoft.Extensions.Logging;
 using EvviNo.Hub.Common.Enums;
 using EvviNo.Hub.Win32Agent.Common.Const;
-using EvviNo.Hub.Win32Agent.Common.Enum;
 using EvviNo.Hub.Win32Agent.Common.Error;
 using EvviNo.Hub.Win32Agent.Common.FuncResult;
 using EvviNo.Hub.Win32Agent.Common.Serializer;
@@ -14,6 +13,7 @@ using EvviNo.Hub.Win32Agent.Enrollment.Business.DataFeeder.Abstract;
 using EvviNo.Hub.Win32Agent.Enrollment.Business.Entity;
 using EvviNo.Hub.Win32Agent.Enrollment.Business.Entity.ServerData;
 using EvviNo.Hub.Win32Agent.Enrollment.Business.ResponseModels;
+using EnrollmentResponse = EvviNo.Hub.Win32Agent.Enrollment.Business.ResponseModels.EnrollmentResponse;
 
 namespace EvviNo.Hub.Win32Agent.Enrollment.Business.Execution.Abstract
 {

@@ -17,11 +17,12 @@ using EvviNo.Hub.Win32Agent.ClientCommunication;
 using EvviNo.Hub.Win32Agent.Common;
 using EvviNo.Hub.Win32Agent.Common.Error;
 using EvviNo.Hub.Win32Agent.Common.Error.CustomException;
-using EvviNo.Hub.Win32Agent.Common.Notifier;
 using EvviNo.Hub.Win32Agent.Common.Serializer;
 using EvviNo.Hub.Win32Agent.Enrollment.Business.Entity;
 using EvviNo.Hub.Win32Agent.Enrollment.Business.Execution.Abstract;
 using EvviNo.Hub.Win32Agent.Enrollment.Business.ResponseModels;
+using EnrollmentResponse = EvviNo.Hub.Win32Agent.Enrollment.Business.ResponseModels.EnrollmentResponse;
+using EnrollmentStatus = EvviNo.Hub.Win32Agent.Enrollment.Business.ResponseModels.EnrollmentStatus;
 using HubEnrollment = EvviNo.Hub.HubApi.Enrollment;
 
 namespace EvviNo.Hub.Win32Agent.Enrollment.Business.Execution.Implementation
@@ -61,7 +62,7 @@ namespace EvviNo.Hub.Win32Agent.Enrollment.Business.Execution.Implementation
             this.logger = logger;
         }
 
-        public override async Task<FuncResult.Result> Execute()
+        public override async Task<Common.FuncResult.Result> Execute()
         {
             var agentSideLoadStep = EnrollmentStep.AgentSideLoad.GetName();
             logger.LogInformation("{stepName}: STARTED Executing", agentSideLoadStep);
@@ -97,7 +98,7 @@ namespace EvviNo.Hub.Win32Agent.Enrollment.Business.Execution.Implementation
                 }
                 
                 var otaUrl = dmEnrollmentHandler.GetOTA(dmEnrollmentHandler.GetEnrollmentCertificateSubject());
-                if (await hmacHelper.GetHmacAsync(fetchHmacMethod: HmacRetrievalMethod.AutoRecoveryToken, step: EnrollmentStep.AgentSideLoad.ToString(), ota: otaUrl).ConfigureAwait(false))
+                if (await hmacHelper.GetHmacAsync(username: null, password: null, hmacRetrievalMethod: HmacRetrievalMethod.AutoRecoveryToken, location: EnrollmentStep.AgentSideLoad.ToString(), ota: otaUrl).ConfigureAwait(false))
                 {
                     return await MoveToNextStepAsync().ConfigureAwait(false);
                 }
@@ -122,7 +123,7 @@ namespace EvviNo.Hub.Win32Agent.Enrollment.Business.Execution.Implementation
                 var error = HubErrorResponse.Wrap(ex, agentSideLoadStep);
                 logger.LogError(ex, "Agent Side Load: {Error}", error.ToString());
                 handlePostEnrollmentUi.PublishEventAsync(IPCMessageDefinition.CloseApp).Forget();
-                return FuncResult.Result.Fail(error);
+                return Common.FuncResult.Result.Fail(error);
             }
             catch (Exception ex)
             {
@@ -134,7 +135,7 @@ namespace EvviNo.Hub.Win32Agent.Enrollment.Business.Execution.Implementation
             }
         }
 
-        private Task<FuncResult.Result> MoveToNextStepAsync()
+        private Task<Common.FuncResult.Result> MoveToNextStepAsync()
         {
             var enrollmentResponse = new EnrollmentResponse
             {
@@ -166,7 +167,7 @@ namespace EvviNo.Hub.Win32Agent.Enrollment.Business.Execution.Implementation
             {
                 var username = await this.agentSettingBusiness.GetSettingsAsync("silentenrollment.username").ConfigureAwait(false);
                 var password = await this.agentSettingBusiness.GetSettingsAsync("silentenrollment.password").ConfigureAwait(false);
-                return username != null && password != null && await this.hmacHelper.GetHmacAsync(username: username.Value, password: password.Value, fetchHmacMethod: HmacRetrievalMethod.BCAAuthentication, step: EnrollmentStep.AgentSideLoad.ToString()).ConfigureAwait(false);
+                return username != null && password != null && await this.hmacHelper.GetHmacAsync(username: username.Value, password: password.Value, hmacRetrievalMethod: HmacRetrievalMethod.BCAAuthentication, location: EnrollmentStep.AgentSideLoad.ToString(), ota: null).ConfigureAwait(false);
             }
 
             return false;
@@ -175,7 +176,7 @@ namespace EvviNo.Hub.Win32Agent.Enrollment.Business.Execution.Implementation
         private async Task GetHmacWithFallbackUserPromptAsync()
         {
             var errorCode = 0;
-            await uiInitializationHandler.LaunchHubUiAsync().ConfigureAwait(false);
+            await uiInitializationHandler.LaunchHubUiAsync(new LaunchParameters()).ConfigureAwait(false);
 
             var noResponseTimer = new Stopwatch();
             noResponseTimer.Start();
@@ -210,7 +211,7 @@ namespace EvviNo.Hub.Win32Agent.Enrollment.Business.Execution.Implementation
                 var userResponse = await waitForUiTask;
                 var username = userResponse?.GetDataFromResponse(HubEnrollment.EnrollmentField.Username);
                 var password = userResponse?.GetDataFromResponse(HubEnrollment.EnrollmentField.Password);
-                if (username != null && await this.hmacHelper.GetHmacAsync(username: username, password: password, fetchHmacMethod: HmacRetrievalMethod.Interactive, step: EnrollmentStep.AgentSideLoad.ToString()).ConfigureAwait(false))
+                if (username != null && await this.hmacHelper.GetHmacAsync(username: username, password: password, hmacRetrievalMethod: HmacRetrievalMethod.Interactive, location: EnrollmentStep.AgentSideLoad.ToString(), ota: null).ConfigureAwait(false))
                 {
                     await Task.WhenAll(
                                     this.handlePostEnrollmentUi.PublishEventAsync(IPCMessageDefinition.Sync),

@@ -13,6 +13,7 @@ using VELVEREN.Win32.Utilities.EnrollmentStatusManager;
 using VELVEREN.Win32.Utilities.FeatureHelper;
 using VELVEREN.Win32.Utilities.GenericHelper;
 using Core.Business;
+using Core.Model;
 using Microsoft.Extensions.Logging;
 using EvviNo.Hub.Device.Management.Providers;
 using EvviNo.Hub.Win32Agent.Common;
@@ -25,6 +26,7 @@ using EvviNo.Hub.Win32Agent.Enrollment.Business.Entity;
 using EvviNo.Hub.Win32Agent.Enrollment.Business.Execution.Abstract;
 using EvviNo.Hub.Win32Agent.Enrollment.Business.RequestModels;
 using EvviNo.Hub.Win32Agent.Enrollment.Business.ResponseModels;
+using EnrollmentResponse = EvviNo.Hub.Win32Agent.Enrollment.Business.ResponseModels.EnrollmentResponse;
 
 namespace EvviNo.Hub.Win32Agent.Enrollment.Business.Execution.Implementation
 {
@@ -88,7 +90,7 @@ namespace EvviNo.Hub.Win32Agent.Enrollment.Business.Execution.Implementation
                     ? "HOLOLENS"
                     : "DESKTOP";
                 if (this.featureHelper.GetFeatureKeyValue("ServerManagement",
-                    isDefaultFeatureEnable: false))
+                    defaultValue: false))
                 {
                     var isServerOs = this.helper.IsWindowsServer();
                     if (isServerOs)
@@ -230,7 +232,7 @@ namespace EvviNo.Hub.Win32Agent.Enrollment.Business.Execution.Implementation
             if (hubOnlyNoUserSession)
             {
                 var agentBehaviourSetting = await this.agentSettingBusiness
-                .GetSettingAsync(AgentSettingsConstants.AgentBehaviour)
+                .GetSettingAsync(AgentSettingsConstants.AgentBehaviour, (string)null)
                 .ConfigureAwait(false);
 
                 hubOnlyNoUserSession = agentBehaviourSetting.ToEnum<AgentBehaviourType>() == AgentBehaviourType.HubOnly;
@@ -295,7 +297,7 @@ namespace EvviNo.Hub.Win32Agent.Enrollment.Business.Execution.Implementation
                     return HubErrorResponse.Create(ErrorCode.Server_Enrollment_Not_Enabled.GetVal(),
                         ErrorCode.Server_Enrollment_Not_Enabled.ToString(),
                         stepName,
-                        hubErrorResponse.ErrorResponse);
+                        hubErrorResponse.Details);
                 }
 
                 if (string.Equals(failureReasonCodeValue,
@@ -304,7 +306,7 @@ namespace EvviNo.Hub.Win32Agent.Enrollment.Business.Execution.Implementation
                     return HubErrorResponse.Create(ErrorCode.Server_Enrollment_Not_Licensed.GetVal(),
                         ErrorCode.Server_Enrollment_Not_Licensed.ToString(),
                         stepName,
-                        hubErrorResponse.ErrorResponse);
+                        hubErrorResponse.Details);
                 }
             }
 

@@ -60,7 +60,7 @@ namespace EvviNo.Hub.Win32Agent.Enrollment.Business.Execution.Implementation
                 var hostname = dmEnrollmentHandler.GetHostName(certSubject);                  
                 Enforce.NotNull(udidKey, nameof(udidKey));
                 Enforce.NotNull(hostname, nameof(hostname));
-                ServerStepData ??= new ServerStepData { ServerUrl = Common.Util.UrlHelper.GetBaseUrl(hostname, true) };               
+                ServerStepData ??= new ServerStepData { ServerUrl = Common.Util.UrlHelper.GetBaseUrl(hostname, true).TrimEnd('/') };               
                 dmEnrollmentHandler.UpdateServerNameRegistry(new Uri(ServerStepData.ServerUrl).Authority);
                 var groupid = string.Empty;
                 var deviceDMUdid = dmEnrollmentHandler.GetUdidFromRegistry();

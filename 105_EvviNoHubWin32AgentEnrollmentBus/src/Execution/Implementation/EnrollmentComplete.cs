@@ -49,7 +49,7 @@ namespace EvviNo.Hub.Win32Agent.Enrollment.Business.Execution.Implementation
                 await EnrollmentInputHandler.GetEnrollmentInputAsync(EnrollmentStep.EnrollmentComplete, this.ServerStepData)
                 .ConfigureAwait(false);
 
-                await autoLaunchHubHandler.LaunchHubAsync(autoLaunchAfterUpdate:true).ConfigureAwait(false);
+                await autoLaunchHubHandler.LaunchHubAsync().ConfigureAwait(false);
                 await autoLaunchHubHandler.RefreshHubAsync().ConfigureAwait(false);
                 diagnosisHandler.GenerateDeviceStatusReport();
             }

@@ -15,6 +15,7 @@ using EvviNo.Hub.Win32Agent.Enrollment.Business.Execution.Abstract;
 using EvviNo.Hub.Win32Agent.Enrollment.Business.ResponseModels;
 using EvviNo.Hub.Win32Agent.Business.RootOfTrust;
 using VELVEREN.Win32.Utilities.EnrollmentStatusManager;
+using VELVEREN.Win32.Utilities.OfflineDomainJoin;
 
 namespace EvviNo.Hub.Win32Agent.Enrollment.Business.Execution.Implementation
 {

@@ -1,10 +1,8 @@
 using System.Threading.Tasks;
 using Core.Business;
-using Core.Constants;
 using Core.Model;
 using Core.Provider;
 using Microsoft.Extensions.Logging;
-using VELVEREN.Win32.Utilities.Constants;
 using VELVEREN.Win32.Utilities.Extensions;
 using VELVEREN.Win32.Utilities.RegistrationStatus;
 using EvviNo.Hub.Win32Agent.Common.Error;

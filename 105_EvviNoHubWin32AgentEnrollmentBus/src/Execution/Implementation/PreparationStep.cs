@@ -9,18 +9,17 @@ using VELVEREN.Win32.Utilities.SID;
 using VELVEREN.Win32.Utilities.UDID;
 using Core.Business;
 using Microsoft.Extensions.Logging;
-using EvviNo.Hub.Common.Const;
 using EvviNo.Hub.Common.Enums;
 using EvviNo.Hub.Device.Management.Models;
 using EvviNo.Hub.Device.Management.Providers;
-using EvviNo.Hub.HubCommon.Enums;
 using EvviNo.Hub.Win32Agent.Common;
 using EvviNo.Hub.Win32Agent.Common.Const;
 using EvviNo.Hub.Win32Agent.Common.Error;
 using EvviNo.Hub.Win32Agent.Common.FuncResult;
 using EvviNo.Hub.Win32Agent.Common.Serializer;
+using EvviNo.Hub.Win32Agent.Common.Rest;
 using EvviNo.Hub.Win32Agent.Common.Util;
-using EvviNo.Hub.Win32Agent.Enrollment.Business.Common;
+using Util = EvviNo.Hub.Win32Agent.Common.Util;
 using EvviNo.Hub.Win32Agent.Enrollment.Business.DataFeeder.Implementation;
 using EvviNo.Hub.Win32Agent.Enrollment.Business.Entity;
 using EvviNo.Hub.Win32Agent.Enrollment.Business.Entity.ServerData;
@@ -167,7 +166,7 @@ namespace EvviNo.Hub.Win32Agent.Enrollment.Business.Execution.Implementation
                         {
                             ServerStepData = new ServerStepData()
                             {
-                                ServerUrl = UrlHelper.GetBaseUrl(deviceServicesUrl, true),
+                                ServerUrl = UrlHelper.GetBaseUrl(deviceServicesUrl, true).TrimEnd('/'),
                                 GroupId = (await agentSettingBusiness.GetSettingsAsync("silentenrollment.lgname").ConfigureAwait(false))?.Value
                             };
                         }

@@ -24,6 +24,8 @@ using EvviNo.Hub.Win32Agent.Enrollment.Business.Entity;
 using EvviNo.Hub.Win32Agent.Enrollment.Business.Execution.Abstract;
 using EvviNo.Hub.Win32Agent.Enrollment.Business.RequestModels;
 using EvviNo.Hub.Win32Agent.Enrollment.Business.ResponseModels;
+using EnrollmentResponse = EvviNo.Hub.Win32Agent.Enrollment.Business.ResponseModels.EnrollmentResponse;
+using EnrollmentStatus = EvviNo.Hub.Win32Agent.Enrollment.Business.ResponseModels.EnrollmentStatus;
 
 namespace EvviNo.Hub.Win32Agent.Enrollment.Business.Execution.Implementation
 {
@@ -89,7 +91,7 @@ namespace EvviNo.Hub.Win32Agent.Enrollment.Business.Execution.Implementation
                     await this.agentSettingBusiness.SaveAgentSettingAsync(new List<Core.Model.AgentSettingModel>
                     {
                         new Core.Model.AgentSettingModel() { Key = "isStagingEnabled", Value = "true" },
-                        new Core.Model.AgentSettingModel() { Key = "StagingMode", Value = ((int)StagingMode.AutoStaging).ToString() },
+                        new Core.Model.AgentSettingModel() { Key = "StagingMode", Value = ((int)EnrollmentStagingMode.AutoStaging).ToString() },
                         new Core.Model.AgentSettingModel() { Key = "isEnrollmentUserIdentified", Value = "false" },
                     }).ConfigureAwait(false);
                 }
@@ -107,9 +109,9 @@ namespace EvviNo.Hub.Win32Agent.Enrollment.Business.Execution.Implementation
                                 "staging@enrollment.example",
                                 this.ServerStepData.SessionId,
                                 this.ServerStepData.ServerUrl + "/deviceservices/Discovery.svc");
-                        if (statusCode == DmEnrollmentCode.Success || statusCode == DmEnrollmentCode.IsThirdPartyManaged)
+                        if (statusCode == DmEnrollmentCode.Success || statusCode == DmEnrollmentCode.MenrollEDeviceAlreadyEnrolled)
                         {
-                            if (statusCode == DmEnrollmentCode.IsThirdPartyManaged)
+                            if (statusCode == DmEnrollmentCode.MenrollEDeviceAlreadyEnrolled)
                             {
                                 string enrollmentGuid = this.dmEnrollmentHandler.GetEnrollmentGuid();
                                 if (this.dmEnrollmentHandler.IsDeviceThirdPartyManaged(enrollmentGuid))

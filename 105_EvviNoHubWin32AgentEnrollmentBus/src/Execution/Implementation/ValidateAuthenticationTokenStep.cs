@@ -2,7 +2,6 @@ using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
 using System;
 using System.Threading.Tasks;
-using EvviNo.Hub.ShellEnrollment.Business.Execution.Implementation;
 using EvviNo.Hub.Win32Agent.Common;
 using EvviNo.Hub.Win32Agent.Common.FuncResult;
 using EvviNo.Hub.Win32Agent.Common.Rest;
@@ -47,7 +46,7 @@ namespace EvviNo.Hub.Win32Agent.Enrollment.Business.Execution.Implementation
                 var request = TokenAuthRequest.PrepareRequest(EnrollmentContext.DeviceData.Identifier, ServerStepData.SessionId, validateAuthTokenInput.Token, validateAuthTokenInput.CaptchaValue, validateAuthTokenInput.DeviceModel);
 
                 var response = await restClient.PostAsJsonAsync($"{ServerStepData.ServerUrl}/deviceservices/enrollment/lanvarenenroll.aws/validateauthenticationtoken",
-                    request, authLevel: AuthenticationLevel.One).ConfigureAwait(false);
+                    request, authenticationLevel: AuthenticationLevel.One).ConfigureAwait(false);
                 if (response.IsSuccessStatusCode)
                 {
                     var serverResponse = await response.Content.ReadAsStringAsync().ConfigureAwait(false);

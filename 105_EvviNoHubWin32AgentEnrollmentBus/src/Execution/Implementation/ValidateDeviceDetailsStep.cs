@@ -2,7 +2,6 @@ using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
 using System;
 using System.Threading.Tasks;
-using EvviNo.Hub.ShellEnrollment.Business.Execution.Implementation;
 using EvviNo.Hub.Win32Agent.Common;
 using EvviNo.Hub.Win32Agent.Common.FuncResult;
 using EvviNo.Hub.Win32Agent.Common.Rest;
@@ -48,7 +47,7 @@ namespace EvviNo.Hub.Win32Agent.Enrollment.Business.Execution.Implementation
                     ServerStepData.SessionId, validateDeviceDetailsInput.OwnerId, validateDeviceDetailsInput.AssetTag, validateDeviceDetailsInput.DeviceModel);
 
                 var response = await restClient.PostAsJsonAsync($"{ServerStepData.ServerUrl}/deviceservices/enrollment/lanvarenenroll.aws/validatedevicedetails",
-                request, authLevel: AuthenticationLevel.One).ConfigureAwait(false);
+                request, authenticationLevel: AuthenticationLevel.One).ConfigureAwait(false);
                 if (response.IsSuccessStatusCode)
                 {
                     var serverResponse = await response.Content.ReadAsStringAsync().ConfigureAwait(false);

@@ -2,7 +2,6 @@ using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
 using System;
 using System.Threading.Tasks;
-using EvviNo.Hub.ShellEnrollment.Business.Execution.Implementation;
 using EvviNo.Hub.Win32Agent.Common;
 using EvviNo.Hub.Win32Agent.Common.FuncResult;
 using EvviNo.Hub.Win32Agent.Common.Rest;
@@ -16,7 +15,6 @@ using EvviNo.Hub.Win32Agent.Enrollment.Business.Entity;
 using System.Net.Http;
 using VELVEREN.Win32.Utilities.EnrollmentStatusManager;
 using EvviNo.Hub.Win32Agent.Enrollment.Business.ResponseModels;
-using EvviNo.Hub.Win32Agent.Common.UserSession;
 using EvviNo.Hub.Win32Agent.Common.Error.CustomException;
 
 namespace EvviNo.Hub.Win32Agent.Enrollment.Business.Execution.Implementation
@@ -59,7 +57,7 @@ namespace EvviNo.Hub.Win32Agent.Enrollment.Business.Execution.Implementation
                     true);
 
                 var response = await restClient.PostAsJsonAsync($"{ServerStepData.ServerUrl}/deviceservices/enrollment/lanvarenenroll.aws/validateeulaacceptance",
-                request, authLevel: AuthenticationLevel.One).ConfigureAwait(false);
+                request, authenticationLevel: AuthenticationLevel.One).ConfigureAwait(false);
                 if (response.IsSuccessStatusCode)
                 {
                     var serverResponse = await response.Content.ReadAsStringAsync().ConfigureAwait(false);

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using VELVEREN.Win32.Utilities.EnrollmentStatusManager;
 using Microsoft.Extensions.Logging;
 using EvviNo.Hub.Win32Agent.Common.Const;
-using EvviNo.Hub.Win32Agent.Common.Enum;
 using EvviNo.Hub.Win32Agent.Common.Error;
 using EvviNo.Hub.Win32Agent.Common.FuncResult;
 using EvviNo.Hub.Win32Agent.Common.Serializer;

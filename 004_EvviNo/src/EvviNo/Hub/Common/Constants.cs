@@ -413,6 +413,9 @@ namespace EvviNo.Hub.Common
             CruiseControl = 13,
             SignInMissingPoll = 14,
             SyncFlow = 15,
+            // The sources of the pending reboot and logout updates (next free numbers: the code does not settle them).
+            ApplyBaselinesPendingReboot = 16,
+            ApplyBaselinesPendingLogout = 17,
         }
 
         /// <summary>

@@ -14,6 +14,7 @@ using System;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading.Tasks;
+using CertificateStore = VELVEREN.Win32.NortaRia.ProfileEntity.WinRT.CertificateStore;
 
 namespace VELVEREN.Win32.NortaRia.Profiles.WinRT.Handlers
 {

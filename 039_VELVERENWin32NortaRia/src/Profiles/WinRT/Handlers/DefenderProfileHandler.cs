@@ -66,6 +66,8 @@ namespace VELVEREN.Win32.NortaRia.Profiles.WinRT.Handlers
             return Task.FromResult(new ExecutionResult() { ExecutionStatus = ExecutionStatus.Success });
         }
 
+        public ExecutionResult UninstallProfileUsersProcess(IpcEntity ipcProfileEntity) => throw new NotSupportedException();
+
         public Task<ExecutionResult> UnInstallProfileAsync(string profileGroupId)
         {
             if (UninstallDefenderProfile())

@@ -6,7 +6,7 @@ using VELVEREN.Win32.Agent.Entity.Profiles;
 using VELVEREN.Win32.NortaRia.ProfileEntity.WinRT;
 using VELVEREN.Win32.NortaRia.Profiles.Handlers;
 using VELVEREN.Windows.SystemAndSecurity.Firewall;
-using VELVEREN.Windows.SystemAndSecurity.Firewall.FirewallConfiguration;
+using static VELVEREN.Windows.SystemAndSecurity.Firewall.FirewallConfiguration;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
 using FirewallProfileType = VELVEREN.Windows.SystemAndSecurity.Firewall.FirewallProfileType;
@@ -88,7 +88,7 @@ namespace VELVEREN.Win32.NortaRia.Profiles.WinRT.Handlers
     {
       logger.LogDebug($"Installing Firewall Profile from Entity.");
       INetFwMgr fwMgr = new NetFwMgr();
-      var firewallUtil = new FirewallUtil();
+      var firewallUtil = FirewallUtil.Create();
 
       if (bool.TryParse(firewallProfileEntity.EnableFirewallForPrivateNetwork.ToLowerInvariant(), out var enableFirewallSetting))
       {

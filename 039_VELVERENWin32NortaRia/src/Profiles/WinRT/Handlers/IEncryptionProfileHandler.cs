@@ -2,7 +2,6 @@ using VELVEREN.Win32.Agent.Entity.ProvisionJob.Conditions;
 using VELVEREN.Win32.Utilities.GenericHelper;
 using Microsoft.Extensions.Logging;
 using System.Threading.Tasks;
-using EvviNo.Hub.Device.Management.Win;
 using EvviNo.Hub.Win32Agent.Common.Util;
 
 namespace VELVEREN.Win32.NortaRia.Profiles.WinRT.Handlers

@@ -1,3 +1,4 @@
+using VELVEREN.Win32.Agent.Entity.Ipc;
 using System;
 using System.Text.Json;
 using System.Threading.Tasks;
@@ -5,7 +6,6 @@ using VELVEREN.Win32.Agent.Entity.ProvisionJob.Conditions;
 using VELVEREN.Win32.Agent.Entity.Profiles;
 using VELVEREN.Win32.NortaRia.ProfileEntity.WinRT;
 using VELVEREN.Win32.Utilities.GenericHelper;
-using EvviNo.Hub.Common.Logging;
 using Core.Business;
 using Microsoft.Extensions.Logging;
 using EvviNo.Hub.Win32Agent.Common.Util;
@@ -76,6 +76,19 @@ namespace VELVEREN.Win32.NortaRia.Profiles.WinRT.Handlers
         {
             return await UninstallProfileAsync().ConfigureAwait(false);
         }
+
+        public async Task<ExecutionResult> InstallProfileAsync(string profileGroupId, bool isLocalEnforcement = false)
+        {
+            // Provisioning needs the credentials of the server payload; a stored group was provisioned when it came.
+            return new ExecutionResult
+            {
+                ExecutionStatus = await CheckIfProfileExistInDatabaseAsync().ConfigureAwait(false) ? ExecutionStatus.Succeeded : ExecutionStatus.Failed
+            };
+        }
+
+        public Task<ExecutionResult> InstallProfileUsersProcessAsync(IpcEntity ipcProfileEntity) => throw new NotSupportedException();
+
+        public ExecutionResult UninstallProfileUsersProcess(IpcEntity ipcProfileEntity) => throw new NotSupportedException();
 
         public async Task<ExecutionResult> UnInstallProfileAsync(string profileGroupId)
         {

@@ -1,3 +1,4 @@
+using VELVEREN.Win32.Agent.Entity.Ipc;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,7 +10,6 @@ using VELVEREN.Win32.Agent.Entity.Profiles;
 using VELVEREN.Win32.Utilities.Powershell;
 using VELVEREN.Win32.NortaRia.Profiles.Handlers;
 using VELVEREN.Win32.NortaRia.ProfileEntity.WinRT;
-using EvviNo.Hub.Common.Logging;
 using Microsoft.Extensions.Logging;
 
 namespace VELVEREN.Win32.NortaRia.Profiles.WinRT.Handlers
@@ -89,6 +89,10 @@ namespace VELVEREN.Win32.NortaRia.Profiles.WinRT.Handlers
                 ExecutionStatus = ExecutionStatus.Failed
             });
         }
+
+        public Task<ExecutionResult> InstallProfileUsersProcessAsync(IpcEntity ipcProfileEntity) => throw new NotSupportedException();
+
+        public ExecutionResult UninstallProfileUsersProcess(IpcEntity ipcProfileEntity) => throw new NotSupportedException();
 
         /// <summary>
         /// Uninstalls the P2P Branch cache profile with the given profile Id.

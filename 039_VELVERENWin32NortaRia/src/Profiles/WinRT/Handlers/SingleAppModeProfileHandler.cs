@@ -1,4 +1,3 @@
-using LanvaRen.UEM.ClientDataModels.Notification;
 using VELVEREN.Win32.Agent.Entity;
 using VELVEREN.Win32.Agent.Entity.Ipc;
 using VELVEREN.Win32.Agent.Entity.ProvisionJob.Conditions;
@@ -6,9 +5,7 @@ using VELVEREN.Win32.Agent.Entity.Profiles;
 using VELVEREN.Win32.Agent.Entity.SingleAppMode;
 using VELVEREN.Win32.NortaRia.ProfileEntity.WinRT;
 using VELVEREN.Win32.NortaRia.Profiles.Handlers;
-using VELVEREN.Win32.NortaRia.Profiles.Utils;
 using VELVEREN.Win32.ProjectResources;
-using VELVEREN.Win32.ProjectResources.PowerShell;
 using VELVEREN.Win32.Utilities.GenericHelper;
 using VELVEREN.Win32.Utilities.Platforms.Windows.Wrapper.Implementation;
 using VELVEREN.Win32.Utilities.ProcessStartHelper;

@@ -1,3 +1,4 @@
+using VELVEREN.Win32.Agent.Entity.Ipc;
 using System;
 using System.Threading.Tasks;
 using VELVEREN.Win32.Agent.Entity;
@@ -94,6 +95,10 @@ namespace VELVEREN.Win32.NortaRia.Profiles.WinRT.Handlers
 
 			return new ExecutionResult { ExecutionStatus = ExecutionStatus.FAILED };
 		}
+
+		public Task<ExecutionResult> InstallProfileUsersProcessAsync(IpcEntity ipcProfileEntity) => throw new NotSupportedException();
+
+		public ExecutionResult UninstallProfileUsersProcess(IpcEntity ipcProfileEntity) => throw new NotSupportedException();
 
 		public async Task<ExecutionResult> UnInstallProfileAsync(string profileGroupId)
 		{

@@ -1,16 +1,9 @@
-using LanvaRen.UEM.ClientDataModels.Common;
 using VELVEREN.Win32.Agent.Entity;
-using VELVEREN.Win32.Agent.Entity.Common;
-using VELVEREN.Win32.Agent.Entity.DesiredState.ComplianceResources;
-using VELVEREN.Win32.Agent.Entity.DesiredState.DesiredStateConfiguration;
-using VELVEREN.Win32.Agent.Entity.DesiredState.OperationalResources;
 using VELVEREN.Win32.Agent.Entity.Ipc;
 using VELVEREN.Win32.Agent.Entity.ProvisionJob.Conditions;
 using VELVEREN.Win32.Agent.Entity.Profiles;
-using VELVEREN.Win32.NortaRia.Constants.DesiredState;
 using VELVEREN.Win32.NortaRia.ProfileEntity.WinRT;
 using VELVEREN.Win32.NortaRia.Profiles.Handlers;
-using VELVEREN.Win32.NortaRia.Profiles.Utils;
 using VELVEREN.Win32.ProjectResources;
 using VELVEREN.Win32.Utilities;
 using VELVEREN.Win32.Utilities.AgentSettingsTracker;

@@ -16,14 +16,12 @@ namespace VELVEREN.Win32.NortaRia.Profiles.WinRT.Handlers
     using System;
     using System.Linq;
     using System.Threading.Tasks;
-    using LanvaRen.UEM.ClientDataModels.Common;
     using VELVEREN.Win32.Agent.Entity;
     using VELVEREN.Win32.Agent.Entity.Ipc;
     using VELVEREN.Win32.Agent.Entity.ProvisionJob.Conditions;
     using VELVEREN.Win32.Agent.Entity.Profiles;
     using VELVEREN.Win32.NortaRia.ProfileEntity.WinRT;
     using VELVEREN.Win32.NortaRia.Profiles.Handlers;
-    using VELVEREN.Win32.NortaRia.Profiles.Utils;
     using VELVEREN.Win32.ProjectResources;
     using VELVEREN.Win32.Utilities;
     using VELVEREN.Win32.Utilities.AgentSettingsTracker;

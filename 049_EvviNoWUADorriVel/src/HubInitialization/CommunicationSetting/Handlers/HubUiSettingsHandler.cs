@@ -1,6 +1,5 @@
 using VELVEREN.Win32.Agent.Entity.Ipc;
 using VELVEREN.Win32.Utilities;
-using Core.Logger;
 using Google.Protobuf;
 using Microsoft.Extensions.Logging;
 using EvviNo.Hub.Sdk.ClientPlatform.Api;

@@ -1,6 +1,5 @@
 using VELVEREN.Win32.Utilities;
 using VELVEREN.Win32.Utilities.Hub;
-using VELVEREN.Win32.Utilities.HubUtility;
 using VELVEREN.Win32.Utilities.RegistryManager;
 using VELVEREN.Win32.Utilities.Samples;
 using VELVEREN.Win32.Utilities.Wrapper.Abstract;
@@ -8,8 +7,6 @@ using Provider;
 using EvviNo.Hub.Sdk.ClientPlatform.Api;
 using FileInfo = EvviNo.Hub.Sdk.ClientPlatform.Api.FileInfo;
 using EvviNo.Hub.Win32Agent.Common.Util;
-using EvviNo.Hub.Win32Agent.Communication;
-using EvviNo.Hub.Win32Agent.Entities.Utility;
 using LanvaRen.UEM.Microsoft.DependencyInjection.Extensions;
 using Microsoft.Extensions.Logging;
 

@@ -5,7 +5,6 @@ using VELVEREN.Win32.Utilities.Samples;
 using VELVEREN.Win32.Utilities.Wrapper.Abstract;
 using Provider;
 using EvviNo.Hub.Common;
-using EvviNo.Hub.Win32Agent.Kernel.Wrapper;
 using Microsoft.Extensions.Logging;
 
 namespace EvviNo.WUA.DorriVel.HubInitialization.CommunicationSetting.Handlers

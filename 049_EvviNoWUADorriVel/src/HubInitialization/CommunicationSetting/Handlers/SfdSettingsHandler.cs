@@ -3,7 +3,6 @@ using VELVEREN.Win32.Utilities;
 using VELVEREN.Win32.Utilities.Extensions;
 using VELVEREN.Win32.Utilities.FeatureHelper;
 using VELVEREN.Win32.Utilities.Hub;
-using VELVEREN.Win32.Utilities.HubUtility;
 using VELVEREN.Win32.Utilities.RegistryManager;
 using VELVEREN.Win32.Utilities.Samples;
 using VELVEREN.Win32.Utilities.Wrapper.Abstract;
@@ -13,8 +12,6 @@ using EvviNo.Hub.Sdk.ClientPlatform.Api;
 using File = System.IO.File;
 using FileInfo = EvviNo.Hub.Sdk.ClientPlatform.Api.FileInfo;
 using EvviNo.Hub.Win32Agent.Common.Util;
-using EvviNo.Hub.Win32Agent.Communication.LanvaRenMdmAdmxWrapper;
-using EvviNo.Hub.Win32Agent.Entities.Utility;
 using Interop.LanvaRenMDM;
 using Microsoft.Extensions.Logging;
 
@@ -148,7 +145,7 @@ namespace EvviNo.WUA.DorriVel.HubInitialization.CommunicationSetting.Handlers
 
                 // A response is accepted only while a request id is pending. It must match
                 // exactly, so late, repeated or unrelated responses are ignored.
-                var pendingRequestId = this.featureHelper.GetSfdFeatureKeyValue<string>(HubSettingsRequestId);
+                var pendingRequestId = this.featureHelper.GetSfdFeatureKeyValue<string>(HubSettingsRequestId, null);
                 if (string.IsNullOrEmpty(pendingRequestId))
                 {
                     logger.LogWarning("No current pending request for incoming response id: {requestId}", settingsResponse.RequestId);

@@ -1,17 +1,16 @@
 using VELVEREN.Win32.Utilities;
-using VELVEREN.Win32.Utilities.HubUtility;
 using VELVEREN.Win32.Utilities.RegistryManager;
 using VELVEREN.Win32.Utilities.Wrapper.Abstract;
 using EvviNo.Hub.Device.Management;
 using EvviNo.Hub.Device.Management.Models;
 using EvviNo.Hub.Device.Management.Providers;
 using EvviNo.Hub.Sdk.ClientPlatform.Api;
+using Google.Protobuf;
 using EvviNo.Hub.Sdk.Communication.Security;
 using VELVEREN.Win32.Utilities.CertificateWrapper;
 using Microsoft.Win32;
 using EvviNo.Hub.Win32Agent.Common.Util;
 using Microsoft.Extensions.Logging;
-using IDevice = EvviNo.Hub.Device.Management.Models.IDevice;
 using System;
 
 namespace EvviNo.WUA.DorriVel.HubInitialization.CommunicationSetting.Handlers

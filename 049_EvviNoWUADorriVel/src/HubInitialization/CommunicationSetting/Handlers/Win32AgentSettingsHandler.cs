@@ -1,5 +1,4 @@
 using VELVEREN.Win32.Utilities.Hub;
-using VELVEREN.Win32.Utilities.HubUtility;
 using EvviNo.Hub.Sdk.ClientPlatform.Api;
 
 namespace EvviNo.WUA.DorriVel.HubInitialization.CommunicationSetting.Handlers

@@ -42,7 +42,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.EventHandlers.Workflow.Publishers
             return true;
         }
 
-        public Task<bool> PublishWorkflowProgressEventAsync(Guid contextIdentifier, Guid workflowUuid, WorkflowStatus workflowStatus)
+        public Task<bool> PublishWorkflowProgressEventAsync(Guid contextIdentifier, Guid workflowUuid, LanvaRen.UEM.WorkflowEngine.WorkflowStatus workflowStatus)
         {
             var workflowEvent = new WorkflowEvent() { EventType = WorkflowEventType.Progress, ContextIdentifier = contextIdentifier, WorkflowUuid = workflowUuid, WorkflowStatus = workflowStatus };
             return PublishWorkflowEventAsync(workflowEvent);

@@ -55,13 +55,13 @@ namespace EvviNo.Hub.Win32Agent.Reassignment.DeviceReassignment.Implementation.P
 
                 switch (context.Attribute)
                 {
-                    case UserAttribute.UserName:
-                    case UserAttribute.EmailAddress:
+                    case UserAttribute.AccessAuth:
+                    case UserAttribute.Credentials:
                         context.FallbackAttribute = UserAttribute.None;
                         break;
 
                     default:
-                        context.FallbackAttribute = vidmConfigured ? UserAttribute.UserName : UserAttribute.EmailAddress;
+                        context.FallbackAttribute = vidmConfigured ? UserAttribute.AccessAuth : UserAttribute.Credentials;
                         break;
                 }
 

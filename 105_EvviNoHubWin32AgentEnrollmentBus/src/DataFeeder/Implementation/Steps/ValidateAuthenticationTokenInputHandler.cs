@@ -12,7 +12,6 @@ using EvviNo.Hub.Win32Agent.Enrollment.Business.Entity;
 using EvviNo.Hub.Win32Agent.Enrollment.Business.Entity.InputEntity;
 using EvviNo.Hub.Win32Agent.Enrollment.Business.Entity.ServerData;
 using EvviNo.Hub.Win32Agent.Enrollment.Business.ResponseModels;
-using EvviNo.Hub.Win32Agent.Enrollment.Business.ResponseModels.Base;
 using EnrollmentStep = EvviNo.Hub.HubApi.Enrollment.EnrollmentStep;
 
 namespace EvviNo.Hub.Win32Agent.Enrollment.Business.DataFeeder.Implementation.Steps

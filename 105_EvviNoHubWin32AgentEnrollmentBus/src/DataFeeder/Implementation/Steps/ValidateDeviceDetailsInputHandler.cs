@@ -20,7 +20,6 @@ using EvviNo.Hub.Win32Agent.Enrollment.Business.Entity;
 using EvviNo.Hub.Win32Agent.Enrollment.Business.Entity.InputEntity;
 using EvviNo.Hub.Win32Agent.Enrollment.Business.Entity.ServerData;
 using EvviNo.Hub.Win32Agent.Enrollment.Business.ResponseModels;
-using EvviNo.Hub.Win32Agent.Enrollment.Business.ResponseModels.Base;
 using EnrollmentResponse = EvviNo.Hub.Win32Agent.Enrollment.Business.ResponseModels.EnrollmentResponse;
 using EnrollmentStep = EvviNo.Hub.HubApi.Enrollment.EnrollmentStep;
 using Logging = EvviNo.Hub.Logging;

@@ -57,6 +57,7 @@ using EvviNo.Hub.Win32Agent.ClientCommunication;
 using EvviNo.Hub.Win32Agent.ClientCommunication.Events.Hmac;
 using EvviNo.Hub.Win32Agent.IntelCloudIntegration.DI;
 using EvviNo.WUA.Diagnostic.Business.LogProcessor;
+using IProvisionHandler = VELVEREN.Win32.NortaRia.ProvisionHandlers.IProvisionHandler;
 
 namespace EvviNo.Hub.Win32Agent.DI
 {

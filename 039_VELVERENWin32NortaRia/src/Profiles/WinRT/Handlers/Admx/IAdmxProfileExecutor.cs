@@ -1,10 +1,6 @@
 using VELVEREN.Win32.Agent.Entity.Profiles;
 using VELVEREN.Win32.Agent.Entity.ProvisionJob.Conditions;
-using Core.Constants;
-using Core.Constants.CommandStatus;
-using Core.Logger;
 using Core.Model;
-using Core.Storage;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

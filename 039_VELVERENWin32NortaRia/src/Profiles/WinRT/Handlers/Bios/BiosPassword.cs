@@ -160,7 +160,7 @@ namespace VELVEREN.Win32.NortaRia.Profiles.WinRT.Handlers.Bios
                 foreach (var methodParams in configurationMethods)
                 {
                     object setResultValue = null;
-                    this.wmiHelper.Invoke(@"\\localhost\ROOT\dcim\sysman", "DCIM_BIOSService", null, "SetBIOSAttributes", methodParams, "SetResult", ref setResultValue);
+                    this.wmiHelper.Invoke(@"\\localhost\ROOT\dcim\sysman", "DCIM_BIOSService", null, "SetBIOSAttributes", methodParams, "SetResult", out setResultValue);
                     if (setResultValue == null)
                     {
                         continue;

@@ -241,15 +241,15 @@ namespace VELVEREN.Win32.NortaRia.Profiles.WinRT.Handlers.Bios
             if (biosProfileEntity.TrustedExecution == false || biosProfileEntity.CpuVirtualization == false
                 || biosProfileEntity.VirtualizationIo == false || biosProfileEntity.TpmChip == false)
             {
-                await this.dcimCache.SetBIOSAttributeAsync(te.GetSet, "2", biosProfileEntity.BiosPassword).ConfigureAwait(false);
+                await this.dcimCache.SetBIOSAttributeAsync(te.GetSet, "2", biosProfileEntity.BiosPassword, false).ConfigureAwait(false);
             }
             else if (biosProfileEntity.TrustedExecution == true)
             {
-                await this.dcimCache.SetBIOSAttributeAsync(tpm.GetSet, tpm.ValueForTrue.ToString(), biosProfileEntity.BiosPassword).ConfigureAwait(false);
-                await this.dcimCache.SetBIOSAttributeAsync(TpmActivation, "2", biosProfileEntity.BiosPassword).ConfigureAwait(false);
-                await this.dcimCache.SetBIOSAttributeAsync(cpu.GetSet, cpu.ValueForTrue.ToString(), biosProfileEntity.BiosPassword).ConfigureAwait(false);
-                await this.dcimCache.SetBIOSAttributeAsync(vi.GetSet, vi.ValueForTrue.ToString(), biosProfileEntity.BiosPassword).ConfigureAwait(false);
-                isOk &= await this.dcimCache.SetBIOSAttributeAsync(te.GetSet, teValue, biosProfileEntity.BiosPassword).ConfigureAwait(false);
+                await this.dcimCache.SetBIOSAttributeAsync(tpm.GetSet, tpm.ValueForTrue.ToString(), biosProfileEntity.BiosPassword, false).ConfigureAwait(false);
+                await this.dcimCache.SetBIOSAttributeAsync(TpmActivation, "2", biosProfileEntity.BiosPassword, false).ConfigureAwait(false);
+                await this.dcimCache.SetBIOSAttributeAsync(cpu.GetSet, cpu.ValueForTrue.ToString(), biosProfileEntity.BiosPassword, false).ConfigureAwait(false);
+                await this.dcimCache.SetBIOSAttributeAsync(vi.GetSet, vi.ValueForTrue.ToString(), biosProfileEntity.BiosPassword, false).ConfigureAwait(false);
+                isOk &= await this.dcimCache.SetBIOSAttributeAsync(te.GetSet, teValue, biosProfileEntity.BiosPassword, false).ConfigureAwait(false);
                 return isOk;
             }
 
@@ -275,24 +275,24 @@ namespace VELVEREN.Win32.NortaRia.Profiles.WinRT.Handlers.Bios
 
             if (biosProfileEntity.CpuVirtualization != null)
             {
-                isOk &= await this.dcimCache.SetBIOSAttributeAsync(cpu.GetSet, cpuValue, biosProfileEntity.BiosPassword).ConfigureAwait(false);
+                isOk &= await this.dcimCache.SetBIOSAttributeAsync(cpu.GetSet, cpuValue, biosProfileEntity.BiosPassword, false).ConfigureAwait(false);
             }
 
             if (biosProfileEntity.VirtualizationIo != null)
             {
-                isOk &= await this.dcimCache.SetBIOSAttributeAsync(vi.GetSet, viValue, biosProfileEntity.BiosPassword).ConfigureAwait(false);
+                isOk &= await this.dcimCache.SetBIOSAttributeAsync(vi.GetSet, viValue, biosProfileEntity.BiosPassword, false).ConfigureAwait(false);
             }
 
             if (biosProfileEntity.TpmChip != null)
             {
                 if (biosProfileEntity.TpmChip.Value)
                 {
-                    isOk &= await this.dcimCache.SetBIOSAttributeAsync(tpm.GetSet, tpmValue, biosProfileEntity.BiosPassword).ConfigureAwait(false);
-                    await this.dcimCache.SetBIOSAttributeAsync(TpmActivation, "2", biosProfileEntity.BiosPassword).ConfigureAwait(false);
+                    isOk &= await this.dcimCache.SetBIOSAttributeAsync(tpm.GetSet, tpmValue, biosProfileEntity.BiosPassword, false).ConfigureAwait(false);
+                    await this.dcimCache.SetBIOSAttributeAsync(TpmActivation, "2", biosProfileEntity.BiosPassword, false).ConfigureAwait(false);
                 }
                 else
                 {
-                    isOk &= await this.dcimCache.SetBIOSAttributeAsync(tpm.GetSet, tpmValue, biosProfileEntity.BiosPassword).ConfigureAwait(false);
+                    isOk &= await this.dcimCache.SetBIOSAttributeAsync(tpm.GetSet, tpmValue, biosProfileEntity.BiosPassword, false).ConfigureAwait(false);
                 }
             }
 
@@ -428,14 +428,14 @@ namespace VELVEREN.Win32.NortaRia.Profiles.WinRT.Handlers.Bios
                     continue;
                 }
 
-                isOk &= await this.dcimCache.SetBIOSAttributeAsync(dcmAttribute.GetSet, value, biosProfileEntity.BiosPassword).ConfigureAwait(false);
+                isOk &= await this.dcimCache.SetBIOSAttributeAsync(dcmAttribute.GetSet, value, biosProfileEntity.BiosPassword, false).ConfigureAwait(false);
             }
 
             if (biosProfileEntity.SecureBoot == true)
             {
                 var secureBootProperty = biosProfileEntity.GetType().GetProperty("SecureBoot");
                 var dcmAttributeSecureBoot = secureBootProperty.GetCustomAttribute(typeof(DCMAttribute)) as DCMAttribute;
-                if (!await this.dcimCache.SetBIOSAttributeAsync(dcmAttributeSecureBoot.GetSet, dcmAttributeSecureBoot.ValueForTrue.ToString(), biosProfileEntity.BiosPassword).ConfigureAwait(false))
+                if (!await this.dcimCache.SetBIOSAttributeAsync(dcmAttributeSecureBoot.GetSet, dcmAttributeSecureBoot.ValueForTrue.ToString(), biosProfileEntity.BiosPassword, false).ConfigureAwait(false))
                 {
                     return false;
                 }
@@ -487,19 +487,19 @@ namespace VELVEREN.Win32.NortaRia.Profiles.WinRT.Handlers.Bios
             var dcmAttribute = peakShiftProperty.GetCustomAttribute(typeof(DCMAttribute)) as DCMAttribute;
             if (biosProfileEntity.PeakShift.Value)
             {
-                isOk &= await this.dcimCache.SetBIOSAttributeAsync(dcmAttribute.GetSet, dcmAttribute.ValueForTrue.ToString(), biosProfileEntity.BiosPassword).ConfigureAwait(false);
+                isOk &= await this.dcimCache.SetBIOSAttributeAsync(dcmAttribute.GetSet, dcmAttribute.ValueForTrue.ToString(), biosProfileEntity.BiosPassword, false).ConfigureAwait(false);
                 if (biosProfileEntity.PeakShiftBatteryThreshold != null)
                 {
                     var peakShiftBatteryThresholdProperty = biosProfileEntity.GetType().GetProperty("PeakShiftBatteryThreshold");
                     var dcmAttribute2 = peakShiftBatteryThresholdProperty.GetCustomAttribute(typeof(DCMAttribute)) as DCMAttribute;
-                    isOk &= await this.dcimCache.SetBIOSAttributeAsync(dcmAttribute2.GetSet, biosProfileEntity.PeakShiftBatteryThreshold.Value.ToString(), biosProfileEntity.BiosPassword).ConfigureAwait(false);
+                    isOk &= await this.dcimCache.SetBIOSAttributeAsync(dcmAttribute2.GetSet, biosProfileEntity.PeakShiftBatteryThreshold.Value.ToString(), biosProfileEntity.BiosPassword, false).ConfigureAwait(false);
                 }
 
                 isOk &= await this.SetPeakShiftScheduleAsync(biosProfileEntity).ConfigureAwait(false);
             }
             else
             {
-                isOk &= await this.dcimCache.SetBIOSAttributeAsync(dcmAttribute.GetSet, "1", biosProfileEntity.BiosPassword).ConfigureAwait(false);
+                isOk &= await this.dcimCache.SetBIOSAttributeAsync(dcmAttribute.GetSet, "1", biosProfileEntity.BiosPassword, false).ConfigureAwait(false);
             }
 
             return isOk;
@@ -520,7 +520,7 @@ namespace VELVEREN.Win32.NortaRia.Profiles.WinRT.Handlers.Bios
                     var biosAttributeValue = attributeList[1];
                     if (!string.IsNullOrEmpty(biosAttributeValue))
                     {
-                        isOk &= await this.dcimCache.SetBIOSAttributeAsync(biosWmiName, biosAttributeValue, password).ConfigureAwait(false);
+                        isOk &= await this.dcimCache.SetBIOSAttributeAsync(biosWmiName, biosAttributeValue, password, false).ConfigureAwait(false);
                     }
                 }
             }

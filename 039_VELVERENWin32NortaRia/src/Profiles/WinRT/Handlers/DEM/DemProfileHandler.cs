@@ -1,3 +1,4 @@
+using VELVEREN.Win32.Agent.Entity.Ipc;
 using System;
 using System.Globalization;
 using System.IO;
@@ -103,6 +104,10 @@ namespace VELVEREN.Win32.NortaRia.Profiles.WinRT.Handlers.DEM
                 return Task.FromResult(new ExecutionResult { ExecutionStatus = ExecutionStatus.Failed });
             }
         }
+
+        public Task<ExecutionResult> InstallProfileUsersProcessAsync(IpcEntity ipcProfileEntity) => throw new NotSupportedException();
+
+        public ExecutionResult UninstallProfileUsersProcess(IpcEntity ipcProfileEntity) => throw new NotSupportedException();
 
         public async Task<ExecutionResult> UnInstallProfileAsync(string profileGroupId)
         {

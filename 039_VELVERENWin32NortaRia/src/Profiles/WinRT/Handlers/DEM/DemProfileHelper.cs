@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Net;
 
-using VELVEREN.Win32.Utilities.ErrorReporter;
 
 using Microsoft.Extensions.Logging;
 

@@ -238,7 +238,7 @@ namespace VELVEREN.Win32.NortaRia.Profiles.WinRT.Handlers.OemUpdate
 
             switch (profileEntity.ScheduledFrequency)
             {
-                case (int)ScheduledFrequency.Manual:
+                case (int)ScheduledFrequency.Never:
                     CreateValueNode(XmlDoc, scheduleModeNode, "ManualUpdates");
                     break;
                 case (int)ScheduledFrequency.Weekly:

@@ -208,14 +208,11 @@ namespace VELVEREN.Win32.NortaRia.Profiles.WinRT.Handlers.OemUpdate
                     fileName,
                     dcuInstallPath,
                     argument,
-                    redirectOutput: false,
-                    redirectError: true,
-                    waitForExit: true,
-                    readExitCode: true,
-                    useForegroundProcess: false,
-                    ProcessWindowStyle.Hidden,
-                    timeout: Timeout,
-                    verb)
+                    redirectStandardOutput: false,
+                    redirectStandardError: true,
+                    windowStyle: ProcessWindowStyle.Hidden,
+                    timeOut: Timeout,
+                    verb: verb)
                     ;
 
                 ProcessResult result = await ProcessWrapper.StartProcessAsync(psi).ConfigureAwait(false);

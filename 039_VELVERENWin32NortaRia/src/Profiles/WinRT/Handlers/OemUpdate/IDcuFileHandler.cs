@@ -1,5 +1,4 @@
 using VELVEREN.Win32.NortaRia.ProfileEntity.WinRT;
-using VELVEREN.Win32.ProjectResources.ConstantResources;
 using VELVEREN.Win32.Utilities.GenericHelper;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;

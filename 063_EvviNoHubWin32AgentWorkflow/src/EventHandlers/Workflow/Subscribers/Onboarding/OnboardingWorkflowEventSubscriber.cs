@@ -8,6 +8,7 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using EvviNo.Hub.Win32Agent.Workflow.Entities;
+using WorkflowStatus = LanvaRen.UEM.WorkflowEngine.WorkflowStatus;
 
 namespace EvviNo.Hub.Win32Agent.Workflow.EventHandlers.Workflow.Subscribers.Onboarding
 {
@@ -55,7 +56,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.EventHandlers.Workflow.Subscribers.Onbo
             var onboardingDetail = onboardingDetailProvider.GetOnboardingDetail();
 
             if (onboardingDetail != null &&
-                onboardingDetail.Status == LanvaRen.UEM.DesiredStateManagement.Messaging.Contracts.Onboarding.OnboardingStatus.InProgress &&
+                onboardingDetail.Status == LanvaRen.UEM.DesiredStateManagement.Messaging.Contracts.Onboarding.OnboardingStatus.IN_PROGRESS &&
                 onboardingDetail.Resources != null &&
                 onboardingDetail.Resources.Any(r => r.Uuid == message.WorkflowUuid))
             {

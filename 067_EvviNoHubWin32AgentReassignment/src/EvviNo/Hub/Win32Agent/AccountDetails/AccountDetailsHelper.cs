@@ -177,7 +177,7 @@ namespace EvviNo.Hub.Win32Agent.AccountDetails
 
                 this.logger.LogInformation("requesting user details for id {UserId}", userId);
 
-                if (userId.IsNotNull())
+                if (userId != null)
                 {
                     await this.GetUserDataFromServerAsync(hostname, userData, userId).ConfigureAwait(false);
                 }

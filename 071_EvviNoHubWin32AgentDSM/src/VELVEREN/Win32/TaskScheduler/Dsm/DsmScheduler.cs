@@ -1,12 +1,11 @@
 using VELVEREN.Win32.Agent.Entity.TimerThread;
-using VELVEREN.Win32.Core.Business;
-using VELVEREN.Win32.Entity.Common;
 using VELVEREN.Win32.TaskScheduler.Dsm;
 using VELVEREN.Win32.Utilities;
 using VELVEREN.Win32.Utilities.DeviceSettingsProvider;
 using VELVEREN.Win32.Utilities.FeatureHelper;
 using Core.Model;
 using Core.Provider;
+using Core.Business;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using System;

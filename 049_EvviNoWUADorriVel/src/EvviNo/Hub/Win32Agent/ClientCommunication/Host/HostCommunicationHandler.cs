@@ -23,6 +23,7 @@ using EvviNo.Hub.Sdk.ClientPlatform.Host;
 using EvviNo.Hub.Sdk.ClientPlatform.Host.DataCache;
 using EvviNo.Hub.Sdk.ClientPlatform.LiteDbCache;
 using EvviNo.Hub.Win32Agent.Common;
+using Util = EvviNo.Hub.Win32Agent.Common.Util;
 
 namespace EvviNo.Hub.Win32Agent.ClientCommunication.Host
 {
@@ -439,7 +440,7 @@ namespace EvviNo.Hub.Win32Agent.ClientCommunication.Host
                         await StartClientPlatformHostAsync(clientCacheDbFile, key).ConfigureAwait(false);
 
                         break;
-                    case Win32AgentEvent.Stop:
+                    case Win32AgentEvent.Service_Stopping:
                         tasks.Add(StopAsync());
                         break;
                 }

@@ -1,4 +1,3 @@
-using Core.Enum;
 using Microsoft.Extensions.Logging;
 using System.Threading.Tasks;
 using EvviNo.Hub.HubApi;

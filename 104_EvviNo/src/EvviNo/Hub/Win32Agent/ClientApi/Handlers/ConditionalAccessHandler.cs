@@ -1,6 +1,5 @@
 using VELVEREN.Win32.Unified.GoogleEv;
 using Core.Business;
-using Core.Enum;
 using Core.Model;
 using Core.Provider;
 using Microsoft.Extensions.Logging;

@@ -1,6 +1,5 @@
 using VELVEREN.Win32.Utilities.Extensions;
 using Core.Business;
-using Core.Helper;
 using Core.Provider;
 using Microsoft.Extensions.Logging;
 using System;

@@ -48,7 +48,7 @@ namespace EvteTo.WUA.Service.Business.HubInitialization.Upgrade
 
         private async Task PerformAppDependencySyncAsync()
         {
-            var appDependencySyncStatus = await agentSettingBusiness.GetSettingsAsync(Core.Constants.AgentKeys.ApplicationDependencySyncStatus).ConfigureAwait(false);
+            var appDependencySyncStatus = await agentSettingBusiness.GetSettingsAsync(VELVEREN.Win32.Agent.Entity.AgentSettingKeys.ApplicationDependencySyncStatus).ConfigureAwait(false);
 
             // A missing setting counts as not synced. A value that is not "True" or "False" makes
             // bool.Parse throw outside the try, so that error is not logged here.
@@ -75,7 +75,7 @@ namespace EvteTo.WUA.Service.Business.HubInitialization.Upgrade
         {
             return new Core.Model.AgentSettingModel
             {
-                Key = Core.Constants.AgentKeys.ApplicationDependencySyncStatus,
+                Key = VELVEREN.Win32.Agent.Entity.AgentSettingKeys.ApplicationDependencySyncStatus,
                 Value = "True"
             };
         }

@@ -29,7 +29,7 @@ namespace EvviNo.Hub.Win32Agent.ClientApi.Handlers.Application
             logger.LogInformation("Received Application Catalog Request, Id: {messageId}", messageId);
             var managedApps = await unifiedHelper.GetManagedAppCatalogAsync().ConfigureAwait(false);
             var response = new Applications();
-            response.Applications_.AddRange(managedApps.Select(a => new Application
+            response.Applications_.AddRange(managedApps.Select(a => new HubApi.AppCatalog.Application
             {
                 ProductCode = a.BuildPackageVersion,
                 Name = a.Name,

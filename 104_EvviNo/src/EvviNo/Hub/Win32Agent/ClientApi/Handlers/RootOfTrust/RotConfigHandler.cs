@@ -1,4 +1,3 @@
-using Core.Enum;
 using Microsoft.Extensions.Logging;
 using System;
 using System.Threading.Tasks;

@@ -3,7 +3,6 @@ using System.IdentityModel.Tokens.Jwt;
 using System.Security.Claims;
 using System.Text;
 using System.Threading.Tasks;
-using Core.Enum;
 using Core.Model;
 using Microsoft.Extensions.Logging;
 using Microsoft.IdentityModel.Tokens;

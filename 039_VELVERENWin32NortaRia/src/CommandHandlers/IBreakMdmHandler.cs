@@ -1,0 +1,6 @@
+namespace VELVEREN.Win32.NortaRia.CommandHandlers
+{
+    public interface IBreakMdmHandler : ICommandHandler
+    {
+    }
+}

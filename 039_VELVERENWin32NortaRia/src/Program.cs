@@ -1,0 +1,57 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.DependencyInjection.Extensions;
+using Microsoft.Extensions.Logging;
+using EvviNo.Hub.Device.Management.WinMock.Extensions;
+using EvviNo.Hub.Logging;
+using EvviNo.Hub.Win32Agent.AppXBusiness.DI;
+using EvviNo.Hub.Win32Agent.DI;
+
+namespace VELVEREN.Win32.NortaRia
+{
+    /// <summary>
+    /// The command processor (AWProcessCommands): with no arguments it works through the command queue;
+    /// "enroll"/"unenroll" followed by key=value arguments, "sync", "repair" or "logs &lt;folder&gt;" select the other runs.
+    /// </summary>
+    public class Program
+    {
+        public static async Task<int> Main(string[] args)
+        {
+            var serviceCollection = new ServiceCollection();
+            serviceCollection.ConfigureLogger();
+            serviceCollection.AddProvider().AddWin32Utilities().AddDeviceManagement().AddDiagnosticBusiness().AddCommandProcessorServicesToCollection();
+            serviceCollection.TryAddSingleton<INortaRiaRunnerHelper, NortaRiaRunnerHelper>();
+            serviceCollection.TryAddSingleton<INortaRia, NortaRiaRunner>();
+            using var serviceProvider = serviceCollection.BuildServiceProvider();
+            var logger = serviceProvider.GetRequiredService<ILogger<Program>>();
+            try
+            {
+                int result = await serviceProvider.GetRequiredService<INortaRia>().ExecuteAsync(CreateContext(args)).ConfigureAwait(false);
+                logger.LogInformation("Command processor finished with {Result}.", result);
+                return result;
+            }
+            catch (Exception exception)
+            {
+                logger.LogCritical(exception, "Command processor failed.");
+                return -1;
+            }
+        }
+
+        internal static NortaRiaContext CreateContext(string[] args)
+        {
+            string mode = args.FirstOrDefault()?.TrimStart('/', '-').ToLowerInvariant();
+            Dictionary<string, string> arguments = args.Skip(1).Select(a => a.Split(new[] { '=' }, 2)).Where(p => p.Length == 2).ToDictionary(p => p[0], p => p[1]);
+            return new NortaRiaContext
+            {
+                Synch = mode == "sync",
+                RepairDeem = mode == "repair",
+                LogCollectionPath = mode == "logs" ? args.ElementAtOrDefault(1) : null,
+                EnrollmentArguments = mode == "enroll" ? arguments : null,
+                UnEnrollmentArguments = mode == "unenroll" ? arguments : null
+            };
+        }
+    }
+}
