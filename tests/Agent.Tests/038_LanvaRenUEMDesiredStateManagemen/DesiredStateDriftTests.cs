@@ -6,6 +6,8 @@ using System.Threading.Tasks;
 using EvviNo.Hub.DeviceState;
 using LanvaRen.UEM.DesiredStateManagement.Entity;
 using LanvaRen.UEM.DesiredStateManagement.Entity.DeviceState;
+using DeviceSegmentEntity = LanvaRen.UEM.DesiredStateManagement.Entity.DeviceState.DeviceSegmentEntity;
+using DeviceStateEntity = LanvaRen.UEM.DesiredStateManagement.Entity.DeviceState.DeviceStateEntity;
 using GlobalOverrideEntity = LanvaRen.UEM.DesiredStateManagement.Entity.GlobalOverride.GlobalOverrideEntity;
 using LanvaRen.UEM.DesiredStateManagement.Entity.Overrides;
 using LanvaRen.UEM.DesiredStateManagement.Services.DesiredState;

@@ -255,7 +255,7 @@ namespace EvviNo.Hub.Win32Agent.DI
             serviceCollection.TryAddTransient<IBaselineHelper, BaselineHelper>();
             serviceCollection.TryAddTransient<ICompression, Compression>();
             serviceCollection.TryAddTransient<IBaselineClient, BaselineClient>();
-            serviceCollection.AddBaselineGPOServiceCollectionExtensions();
+            serviceCollection.AddBaselineGPOCollectionExtensions();
             serviceCollection.AddComplianceTrackers();
 
             serviceCollection.TryAddTransient<ISampleClient>((provider =>
