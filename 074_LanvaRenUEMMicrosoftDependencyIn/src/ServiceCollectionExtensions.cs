@@ -340,7 +340,18 @@ namespace LanvaRen.UEM.Microsoft.DependencyInjection.Extensions
                     continue;
                 }
 
-                if (serviceType.IsAssignableFrom(impType))
+                bool assignable;
+                try
+                {
+                    assignable = serviceType.IsAssignableFrom(impType);
+                }
+                catch (TypeLoadException) when (skipOnError)
+                {
+                    // Mono loads a class's field types here: a class whose fields name an assembly that isn't there is skipped.
+                    continue;
+                }
+
+                if (assignable)
                 {
                     services.Add(new ServiceDescriptor(serviceType, impType, lifetime));
                     continue;

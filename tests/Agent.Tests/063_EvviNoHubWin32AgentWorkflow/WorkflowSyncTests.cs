@@ -170,7 +170,7 @@ namespace Agent.Tests.Win32AgentWorkflow
             Assert.Equal(new[] { "Install" }, Ran.ToArray());
         }
 
-        private IServiceProvider Agent => provider ??= new ServiceCollection()
+        private IServiceProvider Agent => provider ??= WithoutOtherTestsGenericHandlers(new ServiceCollection()
             .AddLogging()
             .AddSingleton<IEnvironmentWrapper>(new CommonDataIn(commonData))
             .AddSingleton((IDeviceManagementProvider)new Unused(typeof(IDeviceManagementProvider)).GetTransparentProxy())
@@ -183,8 +183,17 @@ namespace Agent.Tests.Win32AgentWorkflow
             .AddSingleton((IDeviceSettingsProvider)new EnrolledDevice(device).GetTransparentProxy())
             .AddSingleton((IHandleCommunication)new HubApp().GetTransparentProxy())
             .AddSingleton<Journal>()
-            .AddTransient<IStepExecutor, RecordingExecutor>("Test.Record")
+            .AddTransient<IStepExecutor, RecordingExecutor>("Test.Record"))
             .BuildServiceProvider();
+
+        // The workflow DI scans every assembly that uses the engine, this test assembly too: the generic
+        // handlers other test folders keep here are not the agent's.
+        private static IServiceCollection WithoutOtherTestsGenericHandlers(IServiceCollection services)
+        {
+            foreach (var descriptor in services.Where(d => d.ImplementationType?.IsGenericTypeDefinition == true && d.ImplementationType.Assembly == typeof(WorkflowSyncTests).Assembly).ToList())
+                services.Remove(descriptor);
+            return services;
+        }
 
         private ISyncWorkflow Sync() => Agent.GetRequiredService<ISyncWorkflow>();
 
