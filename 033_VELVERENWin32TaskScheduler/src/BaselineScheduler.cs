@@ -57,7 +57,7 @@ namespace VELVEREN.Win32.TaskScheduler
             bool result = true;
             try
             {
-                this.timerTask.Subscribe(TimerEventKey.LgpoCheck, this.lgpoInterval, ScheduleRecurrence.Day, this.CheckLgpoAsync);
+                this.timerTask.Subscribe(TimerEventKey.Lgpo, this.lgpoInterval, ScheduleRecurrence.Day, this.CheckLgpoAsync);
             }
             catch (Exception exception)
             {
@@ -110,7 +110,7 @@ namespace VELVEREN.Win32.TaskScheduler
         {
             switch (agentContext.Event)
             {
-                case Utilities.Win32AgentEvent.StartupDelayed:
+                case Utilities.Win32AgentEvent.Initialize_StartupDelayed:
                     return this.HandleStartupDelayedAsync();
 
                 case Utilities.Win32AgentEvent.UserSessionStarted:
@@ -140,7 +140,7 @@ namespace VELVEREN.Win32.TaskScheduler
                 if (this.timerId == 0)
                 {
                     var sampleInterval = await this.baselineSchedulerBusiness.GetDataSampleIntervalAsync().ConfigureAwait(false);
-                    this.timerId = this.timerTask.SubscribeAsyncFromRandomInterval(TimerEventKey.BaselineScheduler, sampleInterval * 60, ScheduleRecurrence.Day, this.ExecuteBaselineAsync, 3600);
+                    this.timerId = this.timerTask.SubscribeAsyncFromRandomInterval(TimerEventKey.Baseline, sampleInterval * 60, ScheduleRecurrence.Day, this.ExecuteBaselineAsync, 3600);
                 }
             }
             catch (Exception exception)
@@ -190,7 +190,7 @@ namespace VELVEREN.Win32.TaskScheduler
                     {
                         this.timerTask.Unsubscribe(this.timerId);
                         this.timerTask.UnsubscribeAllEvents(TimerEventKey.ReapplyBaseline);
-                        this.timerTask.UnsubscribeAllEvents(TimerEventKey.LgpoCheck);
+                        this.timerTask.UnsubscribeAllEvents(TimerEventKey.Lgpo);
                         this.timerId = 0;
                         this.lgpoInterval = 900;
                     }
@@ -257,11 +257,11 @@ namespace VELVEREN.Win32.TaskScheduler
                 {
                     if (this.lgpoInterval >= 14400)
                     {
-                        this.timerTask.UnsubscribeAllEvents(TimerEventKey.LgpoCheck);
+                        this.timerTask.UnsubscribeAllEvents(TimerEventKey.Lgpo);
                         return;
                     }
 
-                    this.timerTask.UpdateEventTimeInterval(TimerEventKey.LgpoCheck, this.lgpoInterval);
+                    this.timerTask.UpdateEventTimeInterval(TimerEventKey.Lgpo, this.lgpoInterval);
                     this.lgpoInterval += this.lgpoInterval;
 
                     if (isBaselineExist)
@@ -278,7 +278,7 @@ namespace VELVEREN.Win32.TaskScheduler
                     }
                     else
                     {
-                        this.timerTask.UnsubscribeAllEvents(TimerEventKey.LgpoCheck);
+                        this.timerTask.UnsubscribeAllEvents(TimerEventKey.Lgpo);
                     }
                 }
             }

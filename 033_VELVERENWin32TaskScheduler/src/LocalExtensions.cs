@@ -16,7 +16,7 @@ namespace VELVEREN.Win32.TaskScheduler
         /// <param name="type">Type parameter.</param>
         public static void Add(this List<(Type type, Win32AgentEvent agentEvent, bool inProgress)> list, Type type)
         {
-            list.Add((type, Win32AgentEvent.AgentStarted, false));
+            list.Add((type, Win32AgentEvent.Initialize_PreSetup, false));
         }
 
         /// <summary>

@@ -46,6 +46,7 @@ using EvviNo.WUA.DorriVel.HubInitialization.CommunicationSetting;
 using VELVEREN.Win32.Utilities.EventManager;
 using Core.Provider;
 using Core.Model;
+using SampleType = VELVEREN.Win32.Agent.Entity.SampleType;
 using VELVEREN.Win32.Utilities.MonitorTPMStatus;
 
 using EvviNo.WUA.DorriVel.SampleScheduler.Interfaces;
@@ -309,7 +310,7 @@ namespace VELVEREN.Win32.TaskScheduler
                 case IpcTypes.StartReassignmentAttempts:
                 {
                     Logger.LogDebug("Received {ipcType}. Triggering user checkout", IpcTypes.StartReassignmentAttempts);
-                    deviceReassignmentHandler.StartReassignmentAttemptsAsync(Trigger.UserCheckout, CancellationSource.Token).Forget();
+                    deviceReassignmentHandler.StartReassignmentAttemptsAsync(Trigger.CheckoutUser, CancellationSource.Token).Forget();
                     break;
                 }
                 case IpcTypes.SyncSensors:

@@ -5,15 +5,12 @@ using VELVEREN.Win32.NortaRia.LocalEnforcement;
 using VELVEREN.Win32.TaskScheduler.ActionQueue;
 using VELVEREN.Win32.TaskScheduler.EnrollmentResilienceScheduler.Interfaces;
 using VELVEREN.Win32.TaskScheduler.ExternalApps;
-using VELVEREN.Win32.TaskScheduler.ExternalApps.Apps.SFD;
 using VELVEREN.Win32.TaskScheduler.Interfaces;
+using VELVEREN.Win32.TaskScheduler.ExternalApps.Apps.SFD;
 using VELVEREN.Win32.TaskScheduler.Onboarding;
 using VELVEREN.Win32.TaskScheduler.Orchestrator;
-using VELVEREN.Win32.TaskScheduler.ProductStatusSynchronizer;
 using VELVEREN.Win32.TaskScheduler.ProfileMigrationScheduler;
-using VELVEREN.Win32.TaskScheduler.ShareResourcesFeatures;
 using VELVEREN.Win32.TaskScheduler.UserMigrationScheduler;
-using VELVEREN.Win32.TaskScheduler.UserOptionsController;
 using VELVEREN.Win32.TaskScheduler.Workflow.Triggers;
 using VELVEREN.Win32.Unified.GoogleEv;
 using VELVEREN.Win32.Unified.Handlers;
@@ -24,8 +21,6 @@ using VELVEREN.Win32.Utilities.EventManager;
 using VELVEREN.Win32.Utilities.Extensions;
 using VELVEREN.Win32.Utilities.FeatureHelper;
 using VELVEREN.Win32.Utilities.GenericHelper;
-using VELVEREN.Win32.Utilities.GenericHelper.Abstract;
-using VELVEREN.Win32.Utilities.GenericHelper.Interface;
 using VELVEREN.Win32.Utilities.Helper;
 using VELVEREN.Win32.Utilities.Hmac;
 using VELVEREN.Win32.Utilities.NetworkHelper;
@@ -42,6 +37,7 @@ using VELVEREN.Win32.Utilities.Time;
 using VELVEREN.Win32.Utilities.UserInterface;
 using VELVEREN.Win32.Utilities.Wrapper;
 using VELVEREN.Win32.Utilities.Wrapper.Abstract;
+using VELVEREN.Win32.Utilities.OfflineDomainJoin;
 using Microsoft.Extensions.Logging;
 using Microsoft.Win32;
 using System.Collections.Generic;
@@ -57,7 +53,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using VELVEREN.Win32.Unified.Profiles;
 using VELVEREN.Win32.Utilities.AgentSettingsTracker;
-using VELVEREN.Win32.Utilities.Converters;
 using Core.Business;
 using Core.Model;
 using Microsoft.Extensions.DependencyInjection;
@@ -67,79 +62,39 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Security;
-using LanvaRen.UEM.DesiredStateManagement.Business;
-using LanvaRen.UEM.DesiredStateManagement.Contexts;
 using LanvaRen.UEM.DesiredStateManagement.Messaging;
-using LanvaRen.UEM.DesiredStateManagement.Messaging.Contracts.UseCases;
-using LanvaRen.UEM.DesiredStateManagement.Repositories;
 using LanvaRen.UEM.DesiredStateManagement.Services.EventLog;
 using LanvaRen.UEM.Microsoft.DependencyInjection.Extensions;
 using LanvaRen.UEM.WorkflowEngine;
 using VELVEREN.Win32.AgentHandler.Interrogator.Sender;
 using VELVEREN.Win32.TaskScheduler.AgentSettingsChanged;
-using VELVEREN.Win32.TaskScheduler.ExternalApps.Common.Interfaces;
-using VELVEREN.Win32.TaskScheduler.ExternalApps.Common.Models;
-using VELVEREN.Win32.TaskScheduler.ExternalApps.External_Apps;
-using VELVEREN.Win32.TaskScheduler.Interfaces.ActionQueue;
-using VELVEREN.Win32.TaskScheduler.Interfaces.ShareResourcesFeatures;
-using VELVEREN.Win32.Unified.BitLockerModule;
-using VELVEREN.Win32.Unified.Core.Model;
-using VELVEREN.Win32.Unified.External.Api;
-using VELVEREN.Win32.Unified.GoogleEv.Providers;
-using VELVEREN.Win32.Unified.Helper.Interfaces;
 using VELVEREN.Win32.Unified.MultiUser;
-using VELVEREN.Win32.Utilities.Bios;
-using VELVEREN.Win32.Utilities.ClientMessages;
-using VELVEREN.Win32.Utilities.DataProvider;
-using VELVEREN.Win32.Utilities.Drop.Interfaces;
-using VELVEREN.Win32.Utilities.Helper.OnBoarding;
-using VELVEREN.Win32.Utilities.Message;
-using VELVEREN.Win32.Utilities.Notifications;
-using VELVEREN.Win32.Utilities.Security;
-using VELVEREN.Win32.Utilities.WindowsApiIntegration;
-using VELVEREN.Win32.Utilities.WindowsImportsUnsafeNative;
-using VELVEREN.Win32.WorkflowEngine.Business.StepHandler;
 using EvviNo.Hub.Common;
 using EvviNo.Hub.Common.Enums;
 using EvviNo.Hub.Common.Extensions;
 using EvviNo.Hub.DeviceManagementResources;
-using EvviNo.Hub.Device.Management.Win.BIOS;
 using EvviNo.Hub.Logging;
 using EvviNo.Hub.Sdk.ClientPlatform.CommonUtilities;
-using EvviNo.Hub.Sdk.ClientPlatform.MicrosoftPluginResolver;
 using EvviNo.Hub.UpdateManager;
 using EvviNo.Hub.Win32Agent.Bitlocker.Business.Helper;
 using EvviNo.Hub.Win32Agent.Bitlocker.Business.Managers.Sample;
-using EvviNo.Hub.Win32Agent.Business.Helper.Interface;
 using EvviNo.Hub.Win32Agent.ClientApi;
 using EvviNo.Hub.Win32Agent.ClientCommunication.Client;
-using EvviNo.Hub.Win32Agent.CommandHandler.Bll.Interface;
+using EvviNo.Hub.Win32Agent;
 using EvviNo.Hub.Win32Agent.Common;
-using EvviNo.Hub.Win32Agent.Common.Handler;
 using EvviNo.Hub.Win32Agent.Common.Util;
 using EvviNo.Hub.Win32Agent.DSM;
-using EvviNo.Hub.Win32Agent.DSM.Business.Interface;
 using EvviNo.Hub.Win32Agent.DSM.Deem;
-using EvviNo.Hub.Win32Agent.DSM.Enums;
-using EvviNo.Hub.Win32Agent.DSM.Exceptions;
-using EvviNo.Hub.Win32Agent.DSM.Helper;
-using EvviNo.Hub.Win32Agent.DSM.Messages;
 using EvviNo.Hub.Win32Agent.DSM.Migration;
-using EvviNo.Hub.Win32Agent.DSM.Object;
-using EvviNo.Hub.Win32Agent.DSM.Reader;
 using EvviNo.Hub.Win32Agent.DSM.StatusFlusher;
 using EvviNo.Hub.Win32Agent.Enrollment.Business;
 using EvviNo.Hub.Win32Agent.Enrollment.Business.Entity;
 using EvviNo.Hub.Win32Agent.Enrollment.Business.EnrollmentResilience;
-using EvviNo.Hub.Win32Agent.Enrollment.Business.HelperManager;
 using EvviNo.Hub.Win32Agent.Enrollment.Business.PcRefresh;
 using EvviNo.Hub.Win32Agent.Enrollment.Business.StepUpEnrollment;
 using EvviNo.Hub.Win32Agent.IntelCloudIntegration;
 using EvviNo.Hub.Win32Agent.Reassignment;
 using EvviNo.Hub.Win32Agent.Reassignment.DeviceReassignment.Interface;
-using EvviNo.Hub.Win32Agent.Reassignment.Util;
-using EvviNo.Hub.Win32Agent.ScheduledBitLocker.Handler.Interface;
-using EvviNo.Hub.Win32Agent.SelfServicePortal.Interface;
 using EvviNo.Hub.Win32Agent.TimeWindow;
 using EvviNo.WUA.DorriVel.BaselineScheduler.Interfaces;
 using EvviNo.WUA.DorriVel.BitsAdminProxy;
@@ -325,7 +280,7 @@ namespace VELVEREN.Win32.TaskScheduler
                 logger.LogInformation("Aborting productProvisioningScheduler.");
                 productProvisioningScheduler?.Abort();
 
-                stopEventTask = UpdateAgentContextAsync(Win32AgentEvent.ServiceStop);
+                stopEventTask = UpdateAgentContextAsync(Win32AgentEvent.Service_Stopping);
                 logger.LogInformation("Setting TaskScheduler cancelation token.");
                 cancellation.Cancel();
 
@@ -541,7 +496,7 @@ namespace VELVEREN.Win32.TaskScheduler
             }
             finally
             {
-                proxyAsync?.Dispose();
+                (proxyAsync as IDisposable)?.Dispose();
             }
         }
 
@@ -661,21 +616,21 @@ namespace VELVEREN.Win32.TaskScheduler
 
             autoLoadServices.Add(typeof(IProfileStatusMigrationScheduler));
 
-            autoLoadServices.Add(typeof(ExternalAppsScheduler), Win32AgentEvent.PostEnrollment);
+            autoLoadServices.Add(typeof(ExternalAppsScheduler), Win32AgentEvent.Initialize_EnrolledStartup);
 
-            autoLoadServices.Add(typeof(OnboardingSampleReportingScheduler), Win32AgentEvent.PostEnrollment);
+            autoLoadServices.Add(typeof(OnboardingSampleReportingScheduler), Win32AgentEvent.Initialize_EnrolledStartup);
 
             autoLoadServices.Add(typeof(UserStatusMigrationScheduler));
 
-            autoLoadServices.Add(typeof(IDsmOrchestrator), Win32AgentEvent.PostEnrollment);
+            autoLoadServices.Add(typeof(IDsmOrchestrator), Win32AgentEvent.Initialize_EnrolledStartup);
 
             //EventLog Publisher
             autoLoadServices.Add(typeof(IEventLogPublisher));
 
             // IpcHelper is dependent on HostCommunicationHandler which IpcMessageHandler is dependent on
-            autoLoadServices.Add(typeof(IHostCommunicationHandler), Win32AgentEvent.ServiceStart);
-            autoLoadServices.Add(typeof(IIpcMessageProvider), Win32AgentEvent.ServiceStart);
-            autoLoadServices.Add(typeof(IIpcSecureMessageProvider), Win32AgentEvent.ServiceStart);
+            autoLoadServices.Add(typeof(IHostCommunicationHandler), Win32AgentEvent.Initialize_Setup);
+            autoLoadServices.Add(typeof(IIpcMessageProvider), Win32AgentEvent.Initialize_Setup);
+            autoLoadServices.Add(typeof(IIpcSecureMessageProvider), Win32AgentEvent.Initialize_Setup);
 
             autoLoadServices.Add(typeof(ISampleSchedulerBusiness));
 
@@ -695,24 +650,24 @@ namespace VELVEREN.Win32.TaskScheduler
             
             autoLoadServices.Add(typeof(IHandleReassignment));
             
-            autoLoadServices.Add(typeof(BitsAdminProxyConfigurationStartup), Win32AgentEvent.ServiceStart);
+            autoLoadServices.Add(typeof(BitsAdminProxyConfigurationStartup), Win32AgentEvent.Initialize_Setup);
 
             autoLoadServices.Add(typeof(DeviceSensorFacadeStartup));
             autoLoadServices.Add(typeof(BiosPasswordFacadeStartup));
             autoLoadServices.Add(typeof(LocalEnforcementHandlerStartup));
             autoLoadServices.Add(typeof(SampleSchedulerBusinessStartup));
             autoLoadServices.Add(typeof(UpdateManagerStartup));
-            autoLoadServices.Add(typeof(ReassignmentHandlerStartup), Win32AgentEvent.PostEnrollment);
+            autoLoadServices.Add(typeof(ReassignmentHandlerStartup), Win32AgentEvent.Initialize_EnrolledStartup);
 
-            autoLoadServices.Add(typeof(IReassignmentResilienceHandler), Win32AgentEvent.PostEnrollment);
-            autoLoadServices.Add(typeof(PostDeviceReassignmentActions), Win32AgentEvent.PostDeviceReassignment);
+            autoLoadServices.Add(typeof(IReassignmentResilienceHandler), Win32AgentEvent.Initialize_EnrolledStartup);
+            autoLoadServices.Add(typeof(PostDeviceReassignmentActions), Win32AgentEvent.EnrollmentStateSuccessReassignment);
             autoLoadServices.Add(typeof(AutoStepUpEnrollmentStartup));
             autoLoadServices.Add(typeof(EnrollmentResilienceBusinessStartup));
 
             autoLoadServices.Add(typeof(EvaluateRebootStartup));
-            autoLoadServices.Add(typeof(ClientCommunicationHandlerStartup), Win32AgentEvent.PreEnrollment);
+            autoLoadServices.Add(typeof(ClientCommunicationHandlerStartup), Win32AgentEvent.Initialize_SetupComplete);
 
-            autoLoadServices.Add(typeof(ResourceMigrationOperations), Win32AgentEvent.ServiceStart);
+            autoLoadServices.Add(typeof(ResourceMigrationOperations), Win32AgentEvent.Initialize_Setup);
             autoLoadServices.Add(typeof(PendingAgentSettingsMonitor));
 
             // SFD migration and cleanup service
@@ -721,7 +676,7 @@ namespace VELVEREN.Win32.TaskScheduler
             autoLoadServices.Add(typeof(LogsMigrationStartUp));
 
             //Sfd app status sample boardcast for Win32 agent
-            autoLoadServices.Add(typeof(SfdAgentSampleReportingScheduler), Win32AgentEvent.PostEnrollment);
+            autoLoadServices.Add(typeof(SfdAgentSampleReportingScheduler), Win32AgentEvent.Initialize_EnrolledStartup);
 
             if (FeatureHelper.GetFeatureKeyValue("HeadlessUi", defaultValue: false))
             {
@@ -1064,7 +1019,7 @@ namespace VELVEREN.Win32.TaskScheduler
                     triggerQueuedJobs = queueActionHelper.StartJobQueueListenerAsync(cancellation.Token);
                 }
 
-                tasks.Add(UpdateAgentContextAsync(Win32AgentEvent.ServiceStartAfterEnrollment, reassignment));
+                tasks.Add(UpdateAgentContextAsync(Win32AgentEvent.Initialize_StartBusinessThreads, reassignment));
 
                 var isAdminMode = !reassignment;
                 if (!isAdminMode)
@@ -1173,7 +1128,7 @@ namespace VELVEREN.Win32.TaskScheduler
                     }
 
                     logger.LogInformation("Resuming.");
-                    tasks.Add(UpdateAgentContextAsync(Win32AgentEvent.ServiceStartAfterCompliance, reassignment: reassignment));
+                    tasks.Add(UpdateAgentContextAsync(Win32AgentEvent.Initialize_StartupDelayed, reassignment: reassignment));
                     tasks.Add(CheckForCommandsAsync());
                     await Task.WhenAll(tasks).ConfigureAwait(false);
                 }
@@ -1213,7 +1168,7 @@ namespace VELVEREN.Win32.TaskScheduler
                 for (var i = 0; i < autoLoadServices.Count; i++)
                 {
                     (var type, var triggerEvent, var isLoaded) = autoLoadServices[i];
-                    if (newContext.Event <= Win32AgentEvent.ServiceStartAfterEnrollment && newContext.Event != triggerEvent)
+                    if (newContext.Event <= Win32AgentEvent.Initialize_StartBusinessThreads && newContext.Event != triggerEvent)
                     {
                         continue;
                     }
@@ -1339,22 +1294,22 @@ namespace VELVEREN.Win32.TaskScheduler
             switch (reason)
             {
                 case SessionChangeReason.SessionLogon:
-                    sessionEvent = Win32AgentEvent.SessionLogon;
+                    sessionEvent = Win32AgentEvent.SessionChange_Logon;
                     break;
                 case SessionChangeReason.SessionLogoff:
-                    sessionEvent = Win32AgentEvent.SessionLogoff;
+                    sessionEvent = Win32AgentEvent.SessionChange_Logoff;
                     break;
                 case SessionChangeReason.ConsoleConnect:
-                    sessionEvent = Win32AgentEvent.SessionConsoleConnect;
+                    sessionEvent = Win32AgentEvent.SessionChange_ConsoleConnect;
                     break;
                 case SessionChangeReason.ConsoleDisconnect:
-                    sessionEvent = Win32AgentEvent.SessionConsoleDisconnect;
+                    sessionEvent = Win32AgentEvent.SessionChange_ConsoleDisconnect;
                     break;
                 case SessionChangeReason.RemoteConnect:
-                    sessionEvent = Win32AgentEvent.SessionRemoteConnect;
+                    sessionEvent = Win32AgentEvent.SessionChange_RemoteConnect;
                     break;
                 case SessionChangeReason.RemoteDisconnect:
-                    sessionEvent = Win32AgentEvent.SessionRemoteDisconnect;
+                    sessionEvent = Win32AgentEvent.SessionChange_RemoteDisconnect;
                     break;
                 default:
                     logger.LogInformation("Not Handling Session change {reason}", reason);
@@ -1382,7 +1337,7 @@ namespace VELVEREN.Win32.TaskScheduler
                     });
         }
 
-        private async Task<bool> SendSamplesAsync(SampleType sampleType = SampleType.NormalSample)
+        private async Task<bool> SendSamplesAsync(VELVEREN.Win32.Agent.Entity.SampleType sampleType = VELVEREN.Win32.Agent.Entity.SampleType.NormalSample)
         {
             var sampleSender = serviceProvider.GetService<ISampleSender>();
             var toReturn = await sampleSender.SendSampleAsync(sampleType).ConfigureAwait(false);
@@ -1479,7 +1434,7 @@ namespace VELVEREN.Win32.TaskScheduler
             }
 
             //Added code block to handle the changes required for configuration change through win32-agent settings(agent settings).
-            await UpdateAgentContextAsync(Win32AgentEvent.NetworkSwitched).ConfigureAwait(false);
+            await UpdateAgentContextAsync(Win32AgentEvent.NetworkChange_InternetAvailable).ConfigureAwait(false);
         }
 
         /// <summary>

@@ -197,7 +197,7 @@ namespace VELVEREN.Win32.TaskScheduler
                 case Utilities.Win32AgentEvent.Startup:
                     Start();
                     break;
-                case Utilities.Win32AgentEvent.Shutdown:
+                case Utilities.Win32AgentEvent.Service_Stopping:
                     CancellationSource?.Cancel();
                     break;
             }

@@ -5,6 +5,7 @@ using VELVEREN.Win32.Utilities.DI;
 using VELVEREN.Win32.Utilities.OverrideConfig;
 using Core.Business;
 using Core.Model;
+using SampleType = VELVEREN.Win32.Agent.Entity.SampleType;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using System;

@@ -83,7 +83,7 @@ namespace VELVEREN.Win32.TaskScheduler.AgentSettingsChanged
                 {
                     this.subscriptionId = this.timerTask.Subscribe(
                             EventKey.Execute_Pending_Agent_Settings_Monitor,
-                            reminderStep: 0,
+                            recurrenceInterval: 0,
                             recurrence: Recurrence.EveryTimeSpan,
                             this.ExecuteAsync);
                 }
@@ -137,7 +137,7 @@ namespace VELVEREN.Win32.TaskScheduler.AgentSettingsChanged
                         this.subscriptionId = this.timerTask.SubscribeAsyncFromTime(
                             EventKey.Execute_Pending_Agent_Settings_Monitor,
                             this.GetNextAttemptTime(this.attemptsLeft),
-                            reminderStep: 0,
+                            recurrenceInterval: 0,
                             recurrence: Recurrence.EveryTimeSpan,
                             this.ExecuteAsync);
                     }

@@ -32,7 +32,7 @@ namespace VELVEREN.Win32.TaskScheduler.AgentSettingsChanged
             {
                 switch (settingChangedArgs.ChangeAction)
                 {
-                    case AgentSettingsChangedArgs.AgentSettingsAction.Set:
+                    case AgentSettingsChangedArgs.AgentSettingsAction.Add:
                         isRequired = true;
                         break;
                     case AgentSettingsChangedArgs.AgentSettingsAction.Update:

@@ -51,7 +51,7 @@ namespace VELVEREN.Win32.TaskScheduler.AgentSettingsChanged
                     RandomValueRangeEnd = 1 * 60 * 4 // 240 minutes
                 };
             }
-            if (settingChangedArgs.ChangeAction == AgentSettingsChangedArgs.AgentSettingsAction.Set)
+            if (settingChangedArgs.ChangeAction == AgentSettingsChangedArgs.AgentSettingsAction.Add)
             {
                 var configureTimerConfiguration = rescheduleTimerConfiguration ?? scheduleTimerConfiguration;
                 await workflowStepStatusReportingScheduler.ScheduleWorkflowStepStatusAsync(configureTimerConfiguration, null).ConfigureAwait(false);

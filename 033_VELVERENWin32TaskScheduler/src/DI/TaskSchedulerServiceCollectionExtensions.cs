@@ -172,8 +172,8 @@ namespace VELVEREN.Win32.TaskScheduler.DI
             // register workflows to the collection
             serviceCollection.AddWin32AgentWorkflow();
             // Register IAgentSettingsChangedHandler implementations
-            serviceCollection.AddTransient<IAgentSettingsChangedHandler, WorkflowStepStatusScheduleChangedHandler>(typeof(WorkflowStepStatusScheduleChangedHandler).Name, throwIfDuplicate: true);
-            serviceCollection.AddTransient<IAgentSettingsChangedHandler, DsmSyncScheduleChangedHandler>(typeof(DsmSyncScheduleChangedHandler).Name, throwIfDuplicate: true);
+            serviceCollection.AddTransient<IAgentSettingsChangedHandler, WorkflowStepStatusScheduleChangedHandler>(typeof(WorkflowStepStatusScheduleChangedHandler).Name, overwriteExistingMapping: false);
+            serviceCollection.AddTransient<IAgentSettingsChangedHandler, DsmSyncScheduleChangedHandler>(typeof(DsmSyncScheduleChangedHandler).Name, overwriteExistingMapping: false);
 
             // Register WES services
             serviceCollection.AddDeviceManagementResources();

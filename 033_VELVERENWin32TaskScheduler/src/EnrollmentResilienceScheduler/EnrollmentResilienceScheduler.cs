@@ -44,9 +44,9 @@ namespace VELVEREN.Win32.TaskScheduler.EnrollmentResilienceScheduler
                 {
                     timerTask.SubscribeFromTime(EventKey.ENROLLMENT_RESILIENCE, 
                         lastExecutionTime.Value.AddSeconds(triggerInterval), 
-                        relatedThreadId: 0, 
+                        recurrenceInterval: 0, 
                         Recurrence.ONCE,
-                        callback: () => enrollmentResilienceBusiness.InsertEventToEventManager(eventType));
+                        actionMethod: () => enrollmentResilienceBusiness.InsertEventToEventManager(eventType));
                     logger.LogInformation(
                         "Enrollment resilience is scheduled at {lastExecutionTime}",
                         lastExecutionTime.Value.AddSeconds(triggerInterval));
@@ -86,9 +86,9 @@ namespace VELVEREN.Win32.TaskScheduler.EnrollmentResilienceScheduler
                             }
                             timerTask.SubscribeFromTime(EventKey.ENROLLMENT_RESILIENCE,
                                 lastExecutionTime.Value.AddSeconds(triggerInterval),
-                                relatedThreadId: 0,
+                                recurrenceInterval: 0,
                                 Recurrence.ONCE,
-                                callback: () => enrollmentResilienceBusiness.InsertEventToEventManager(eventType));
+                                actionMethod: () => enrollmentResilienceBusiness.InsertEventToEventManager(eventType));
                             logger.LogInformation(
                                 "Enrollment resilience is scheduled at {lastExecutionTime}",
                                 lastExecutionTime.Value.AddSeconds(triggerInterval));

@@ -57,7 +57,7 @@ namespace VELVEREN.Win32.TaskScheduler.Onboarding
                 this.logger.LogInformation("Scheduling Onboarding Sample Reporting");
                 if (this.timerId == 0)
                 {
-                    this.timerId = this.timerTask.SubscribeAsyncFromTime(EventKey.OnboardingSampleReportingScheduleKey, DateTimeOffset.UtcNow, period: 48, Recurrence.Hours, action: this.ReportOnboardingSampleAsync);
+                    this.timerId = this.timerTask.SubscribeAsyncFromTime(EventKey.OnboardingSampleReportingScheduleKey, DateTimeOffset.UtcNow, recurrenceInterval: 48, Recurrence.Hours, actionMethod: this.ReportOnboardingSampleAsync);
                 }
             }
             catch (Exception exception)

@@ -109,7 +109,7 @@ namespace VELVEREN.Win32.TaskScheduler.Orchestrator
                 if (onboardingEnabled)
                 {
                     var onboardingDetail = this.onboardingDetailProvider.GetOnboardingDetail();
-                    if (onboardingDetail.Status != OnboardingStatus.Completed && onboardingDetail.Status != OnboardingStatus.Failed)
+                    if (onboardingDetail.Status != OnboardingStatus.COMPLETED && onboardingDetail.Status != OnboardingStatus.FAILED)
                     {
                         logger.LogInformation($"Onboarding feature enabled and onboarding is not complete. Subscribing onboarding status change observer.");
                         this.onboardingStatusChangeObserver.Subscribe();
@@ -216,7 +216,7 @@ namespace VELVEREN.Win32.TaskScheduler.Orchestrator
 
                     break;
 
-                case Win32AgentEvent.DeviceLogOn:
+                case Win32AgentEvent.LoggedOn:
                     this.InsertWorkflowEventForTrigger(EventType.LOGIN);
                     this.logonSubscription = this.StartDSMAndWorkflowsAsync(TimeSpan.FromSeconds(15)).ToObservable().Subscribe(x =>
                     {
@@ -229,7 +229,7 @@ namespace VELVEREN.Win32.TaskScheduler.Orchestrator
 
                     break;
 
-                case Win32AgentEvent.DeviceUnlock:
+                case Win32AgentEvent.MachineSessionUnlocked:
                     this.InsertWorkflowEventForTrigger(EventType.UNLOCK);
                     break;
 
@@ -244,7 +244,7 @@ namespace VELVEREN.Win32.TaskScheduler.Orchestrator
                     this.InsertWorkflowEventForTrigger(EventType.ENROLLMENT);
                     break;
 
-                case Win32AgentEvent.ServiceShutDown:
+                case Win32AgentEvent.Service_Stopping:
                     this.StopWorkflowAndDsmSchedules();
                     break;
 

@@ -25,6 +25,16 @@ namespace VELVEREN.Win32.TaskScheduler.TasksHandler
             this.logger = logger;
         }
 
+        /// <summary>
+        /// Called once the client has connected: keeps the client and lets the derived plugin register its handlers.
+        /// </summary>
+        public async Task OnStartup(IClient client)
+        {
+            Client = client;
+            logger.LogInformation("{name} started.", GetType().Name);
+            await OnStartupDerrivedAsync(client).ConfigureAwait(false);
+        }
+
         protected virtual Task OnStartupDerrivedAsync(IClient client)
         {
             return Task.CompletedTask;

@@ -7,6 +7,6 @@ namespace VELVEREN.Win32.TaskScheduler.ExternalApps.Apps
     {
         EventKey EventKey { get; }
         Task InstallAsync();
-        Task<(Recurrence, int)> GetRecurrenceIntervalAsync();
+        Task<(Recurrence recurrence, int interval)> GetRecurrenceIntervalAsync();
     }
 }

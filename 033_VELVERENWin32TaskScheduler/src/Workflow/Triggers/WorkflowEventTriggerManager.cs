@@ -16,6 +16,7 @@ using EvviNo.Hub.Win32Agent.Common;
 using EvviNo.Hub.Win32Agent.DSM;
 using EvviNo.Hub.Win32Agent.DSM.ActionAdapters.Factory;
 using EventType = VELVEREN.Win32.Agent.Entity.EventType;
+using Task = System.Threading.Tasks.Task;
 
 namespace VELVEREN.Win32.TaskScheduler.Workflow.Triggers
 {
@@ -39,9 +40,9 @@ namespace VELVEREN.Win32.TaskScheduler.Workflow.Triggers
         /// </summary>
         private readonly Dictionary<EventType, TriggerEvent> eventTriggerMap = new Dictionary<EventType, TriggerEvent>()
         {
-            {EventType.Logon, TriggerEvent.DeviceLogon},
+            {EventType.Logon, TriggerEvent.Login},
             {EventType.NetworkChange, TriggerEvent.NetworkChange},
-            {EventType.LogOff, TriggerEvent.UserLogoff}
+            {EventType.LogOff, TriggerEvent.Logout}
         };
 
         ///<inheritdoc cref="WorkflowEventTriggerManager"/>

@@ -1,4 +1,5 @@
 using LanvaRen.UEM.WorkflowEngine.Entity;
+using Task = System.Threading.Tasks.Task;
 using LanvaRen.UEM.WorkflowEngine.Interfaces;
 using VELVEREN.Win32.Agent.Entity.TimerThread;
 using VELVEREN.Win32.Utilities;
@@ -52,7 +53,7 @@ namespace VELVEREN.Win32.TaskScheduler.Workflow.Triggers
                 logger.LogDebug("Configs from DB {@Config}", configs);
                 foreach (WorkflowConfig workflowConfig in configs)
                 {
-                    IEnumerable<WorkflowTrigger> scheduleTriggers = workflowConfig.Triggers.Where(x => x.TriggerType == TriggerType.OnEvent || x.TriggerType == TriggerType.Scheduled);
+                    IEnumerable<WorkflowTrigger> scheduleTriggers = workflowConfig.Triggers.Where(x => x.TriggerType == TriggerType.Event || x.TriggerType == TriggerType.Schedule);
                     if (scheduleTriggers.Any())
                     {
                         await triggerLockObject.WaitAsync().ConfigureAwait(false);
@@ -110,7 +111,7 @@ namespace VELVEREN.Win32.TaskScheduler.Workflow.Triggers
                         foreach (WorkflowTrigger startupTrigger in startupAsync)
                         {
                             logger.LogDebug("Triggering workflow {WorkflowUuid} for the event {TriggerEventValue}", workflowConfig.WorkflowUuid, startupTrigger.TriggerEventValue);
-                            workflowEngine.StartWorkflowAsync(workflowConfig.WorkflowUuid, deviceUuid, TriggerSource.StartUpTrigger).Forget();
+                            workflowEngine.StartWorkflowAsync(workflowConfig.WorkflowUuid, deviceUuid, TriggerSource.STARTUP).Forget();
                         }
                     }
                 }
@@ -137,14 +138,14 @@ namespace VELVEREN.Win32.TaskScheduler.Workflow.Triggers
                 DeviceSettings deviceSettings = await deviceSettingsProvider.ProvideDeviceSettingsAsync().ConfigureAwait(false);
                 Guid deviceUuid = Guid.Parse(deviceSettings.DeviceId);
                 IEnumerable<WorkflowTriggerSchedulerModel> lastTriggerTimes = await workflowTriggerSchedulerProvider.LoadAllAsync().ConfigureAwait(false);
-                foreach (WorkflowTrigger trigger in workflowConfig.Triggers.Where(x => x.TriggerType == TriggerType.OnEvent || x.TriggerType == TriggerType.Scheduled).ToList())
+                foreach (WorkflowTrigger trigger in workflowConfig.Triggers.Where(x => x.TriggerType == TriggerType.Event || x.TriggerType == TriggerType.Schedule).ToList())
                 {
                     if (trigger.ScheduleTriggerValueInMins != 0)
                     {
                         logger.LogDebug("Scheduling trigger for workflow {WorkflowUuid} with interval {ScheduleTriggerValueInMins} minutes", workflowConfig.WorkflowUuid, trigger.ScheduleTriggerValueInMins);
                         WorkflowTriggerSchedulerModel lastTriggerTime = lastTriggerTimes.FirstOrDefault(x => x.WorkflowTriggerId == trigger.TriggerId);
                         int schedulerId = timerTask.SubscribeAsyncFromTime(EventKey.ScheduledTriggerWorkflowTask, lastTriggerTime == null ? DateTime.Now : lastTriggerTime.LastTriggerTime.AddMinutes(trigger.ScheduleTriggerValueInMins), (int)trigger.ScheduleTriggerValueInMins * 60,
-                            Recurrence.FrequencyInterval, () => SaveTriggerTimeAndExecuteWorkflowAsync(workflowConfig.WorkflowUuid, deviceUuid, trigger.TriggerId, TriggerSource.ScheduledTrigger));
+                            Recurrence.FrequencyInterval, () => SaveTriggerTimeAndExecuteWorkflowAsync(workflowConfig.WorkflowUuid, deviceUuid, trigger.TriggerId, TriggerSource.SCHEDULE));
                         scheduleMap.Add(trigger.TriggerId, schedulerId);
                     }
                     else
@@ -175,7 +176,7 @@ namespace VELVEREN.Win32.TaskScheduler.Workflow.Triggers
                     return;
                 }
 
-                foreach (WorkflowTrigger trigger in workflowConfig.Triggers.Where(x => x.TriggerType == TriggerType.OnEvent || x.TriggerType == TriggerType.Scheduled).ToList())
+                foreach (WorkflowTrigger trigger in workflowConfig.Triggers.Where(x => x.TriggerType == TriggerType.Event || x.TriggerType == TriggerType.Schedule).ToList())
                 {
                     if (scheduleMap.TryGetValue(trigger.TriggerId, out int schedulerId))
                     {
@@ -209,7 +210,7 @@ namespace VELVEREN.Win32.TaskScheduler.Workflow.Triggers
                 bool triggerUpdated = false;
                 foreach (WorkflowTrigger trigger in workflowConfig.Triggers)
                 {
-                    if (trigger.TriggerType == TriggerType.OnEvent || trigger.TriggerType == TriggerType.Scheduled)
+                    if (trigger.TriggerType == TriggerType.Event || trigger.TriggerType == TriggerType.Schedule)
                     {
                         if (!trigger.IsPaused)
                         {
@@ -261,7 +262,7 @@ namespace VELVEREN.Win32.TaskScheduler.Workflow.Triggers
                 bool triggerUpdated = false;
                 foreach (WorkflowTrigger trigger in workflowConfig.Triggers)
                 {
-                    if (trigger.TriggerType == TriggerType.OnEvent || trigger.TriggerType == TriggerType.Scheduled)
+                    if (trigger.TriggerType == TriggerType.Event || trigger.TriggerType == TriggerType.Schedule)
                     {
                         if (trigger.IsPaused)
                         {
@@ -342,7 +343,7 @@ namespace VELVEREN.Win32.TaskScheduler.Workflow.Triggers
                 }
                 logger.LogDebug("Scheduling trigger for workflow {WorkflowUuid} with interval {ScheduleTriggerValueInMins} minutes.", workflowUuid, trigger.ScheduleTriggerValueInMins);
                 int schedulerId = timer.SubscribeAsyncFromTime(EventKey.ScheduledTriggerWorkflowTask, lastTriggerTime == null ? DateTime.Now : lastTriggerTime.LastTriggerTime.AddMinutes(trigger.ScheduleTriggerValueInMins), (int)trigger.ScheduleTriggerValueInMins * 60,
-                    Recurrence.FrequencyInterval, () => SaveTriggerTimeAndExecuteWorkflowAsync(workflowUuid, deviceUuid, trigger.TriggerId, TriggerSource.ScheduledTrigger));
+                    Recurrence.FrequencyInterval, () => SaveTriggerTimeAndExecuteWorkflowAsync(workflowUuid, deviceUuid, trigger.TriggerId, TriggerSource.SCHEDULE));
                 scheduleMap.Add(trigger.TriggerId, schedulerId);
             }
             finally

@@ -18,6 +18,10 @@ namespace EvviNo.Hub.Win32Agent.Reassignment.DeviceReassignment.Entity
         HubUiLaunched,
         CheckoutUser,
         MessageReceived,
-        HmacSync
+        HmacSync,
+        // The service's start-up and its reassignment sync-and-sample request (033) start attempts too
+        // (next free numbers: the code does not settle them).
+        SystemStartup,
+        ReassignmentSyncAndSample
     }
 }

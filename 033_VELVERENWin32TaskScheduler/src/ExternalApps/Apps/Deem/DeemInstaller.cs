@@ -1,4 +1,5 @@
 using System;
+using EvviNo.Hub.Shared;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
@@ -115,7 +116,7 @@ namespace VELVEREN.Win32.TaskScheduler.ExternalApps.Apps.Deem
         public override EventKey EventKey => EventKey.UpdateDeemInstallation;
 
         /// <inheritdoc/>
-        public override Task<(Recurrence recurrence, int recurrenceInterval)> GetRecurrenceIntervalAsync()
+        public override Task<(Recurrence recurrence, int interval)> GetRecurrenceIntervalAsync()
         {
             return Task.FromResult((Recurrence.Hourly, RetryInterval));
         }

@@ -1,7 +1,6 @@
 using VELVEREN.Win32.Utilities.Dem;
 using Microsoft.Extensions.Logging;
 using System.Threading.Tasks;
-using EvviNo.Hub.Win32Agent.Common.Constant;
 using EvviNo.Hub.Win32Agent.Common.Util;
 
 namespace VELVEREN.Win32.TaskScheduler.ExternalApps.Apps.Dem

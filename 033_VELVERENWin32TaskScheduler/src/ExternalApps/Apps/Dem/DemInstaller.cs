@@ -1,4 +1,5 @@
 using System;
+using EvviNo.Hub.Shared;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -100,7 +101,7 @@ namespace VELVEREN.Win32.TaskScheduler.ExternalApps.Apps.Dem
         /// <summary>
         /// Returns the recurrence interval for this scheduled external action.
         /// </summary>
-        public override Task<(Recurrence Recurrence, int Interval)> GetRecurrenceIntervalAsync()
+        public override Task<(Recurrence recurrence, int interval)> GetRecurrenceIntervalAsync()
         {
             return Task.FromResult((Recurrence.Minutes, InstallRetryIntervalMinutes));
         }

@@ -1,9 +1,8 @@
 using System;
+using EvviNo.Hub.Shared;
 using System.IO;
 using System.Threading.Tasks;
 using VELVEREN.Win32.Agent.Entity.TimerThread;
-using VELVEREN.Win32.TaskScheduler.Impl;
-using VELVEREN.Win32.TaskScheduler.Impl.TimerManager.TimerType;
 using VELVEREN.Win32.Utilities;
 using VELVEREN.Win32.Utilities.Extensions;
 using VELVEREN.Win32.Utilities.FeatureHelper;
@@ -63,7 +62,7 @@ namespace VELVEREN.Win32.TaskScheduler.ExternalApps.Apps.Sfd
             this.logger = logger;
         }
 
-        public override async Task<(Recurrence type, int interval)> GetRecurrenceIntervalAsync()
+        public override async Task<(Recurrence recurrence, int interval)> GetRecurrenceIntervalAsync()
         {
             try
             {

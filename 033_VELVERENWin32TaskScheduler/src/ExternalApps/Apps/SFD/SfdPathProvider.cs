@@ -1,10 +1,8 @@
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
-using VELVEREN.Win32.TaskScheduler.ExternalApps.Apps.Afw;
 using VELVEREN.Win32.Utilities.GenericHelper;
 using VELVEREN.Win32.Utilities.MSI;
-using VELVEREN.Win32.Utilities.Settings;
 using VELVEREN.Win32.Utilities.Wrapper.Abstract;
 using Core;
 using Microsoft.Extensions.Logging;
