@@ -124,9 +124,10 @@ namespace NomadReference
             }
 
             job.Cancellation.CancelAfter(TimeSpan.FromSeconds(timeoutSeconds));
-            job.Task = Task.Run(() => Download(job, urls, urlCount, files, filesCount, cacheFolder));
+            // The job is listed before it runs: a quick download's completion event asks for its progress.
             jobId = Guid.NewGuid();
             jobs[jobId] = job;
+            job.Task = Task.Run(() => Download(job, urls, urlCount, files, filesCount, cacheFolder));
         }
 
         public void PkgProgress(uint sessionId, string contentId, out uint prgNotif, out ulong bytesComplete, out ulong bytesTotal, out ulong bytesCdn,

@@ -6,6 +6,7 @@ using Core.Provider.Onboarding;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
 using Microsoft.Extensions.Logging;
+using EvviNo.Hub.Logging;
 using System;
 using System.Diagnostics;
 using System.Reflection;
@@ -49,7 +50,11 @@ namespace JalsaTro
         }
 
         var serviceCollection = new ServiceCollection();
-        RegisterServices(serviceCollection, new PluginResolver(Assembly.GetAssembly(typeof(Program))));
+        serviceCollection.ConfigureLogger();
+        // The tray is the IJalsaTro plugin: its plugin registrations go into this collection, as the service's do.
+        var pluginResolver = new PluginResolver(Assembly.GetAssembly(typeof(Program)));
+        pluginResolver.AddServiceCollection(nameof(IJalsaTro), serviceCollection);
+        RegisterServices(serviceCollection, pluginResolver);
 
         await using (var serviceProvider = serviceCollection.BuildServiceProvider())
         {

@@ -79,8 +79,8 @@ public static class UserProcessServiceCollectionExtensions
         serviceCollection.TryAddSingleton<IManageAppX, AppXManager>();
         serviceCollection.TryAddSingleton<IManageHubUiUwpApp>(sp => { 
             return sp.GetService<IHelper>().HubWinUiAvailable ? 
-                (IManageHubUiUwpApp)sp.GetService<IManageUwpApp>("DormeLio.EvviNoIntelligentHubWinUI") : 
-                (IManageHubUiUwpApp)sp.GetService<IManageUwpApp>("DormeLio.EvviNoIntelligentHub");
+                (IManageHubUiUwpApp)sp.GetService<IManageUwpApp>("LanvaRenLLC.EvviNoIntelligentHubWinUI") : 
+                (IManageHubUiUwpApp)sp.GetService<IManageUwpApp>("LanvaRenLLC.EvviNoIntelligentHub");
         });
         serviceCollection.TryAddSingleton<IHubUiInstallHandler, HubUiInstallHandler>();
         serviceCollection.AddSingleton<IIpcHandlerAsync, HubUiInstallHandler>(
@@ -88,7 +88,7 @@ public static class UserProcessServiceCollectionExtensions
 
         serviceCollection.AddTransient<IIpcHandlerAsync, 
             Ws1StoreAppRemovalHandler>(IpcTypes.WS1StoreAppRemoval.ToString(), sp => {
-            var uwpApp = sp.GetService<IManageUwpApp>("DormeLio.EvteToEvviNo");
+            var uwpApp = sp.GetService<IManageUwpApp>("LanvaRenLLC.EvteToEvviNo");
             return new Ws1StoreAppRemovalHandler(uwpApp);
         });
 
