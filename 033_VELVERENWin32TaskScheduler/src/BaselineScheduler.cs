@@ -113,7 +113,7 @@ namespace VELVEREN.Win32.TaskScheduler
                 case Utilities.Win32AgentEvent.Initialize_StartupDelayed:
                     return this.HandleStartupDelayedAsync();
 
-                case Utilities.Win32AgentEvent.UserSessionStarted:
+                case Utilities.Win32AgentEvent.SessionChange_Logon:
                     return this.HandleUserSessionStartedAsync();
 
                 default:

@@ -154,7 +154,7 @@ namespace VELVEREN.Win32.TaskScheduler
                     if (!FeatureHelper.GetFeatureKeyValue("UpdateRefreshTokenFeatureFlag", true))
                     {
                         return await ServiceProvider.GetService<ITelemetryCredentialsIpcHandler>()
-                            .GetIpcResponseAsync().ConfigureAwait(false);
+                            .GetIpcResponseAsync(null).ConfigureAwait(false);
                     }
 
                     var isMutexAcquired = false;
@@ -177,7 +177,7 @@ namespace VELVEREN.Win32.TaskScheduler
                                 updateRefreshToken = tcRequest?.UpdateRefreshToken ?? false;
                             }
 
-                            return await telemetry.GetIpcResponseAsync(updateRefreshToken: updateRefreshToken).ConfigureAwait(false);
+                            return await telemetry.GetIpcResponseAsync(null, updateRefreshToken).ConfigureAwait(false);
                         }
                     }
                     catch (Exception ex)
@@ -534,7 +534,7 @@ namespace VELVEREN.Win32.TaskScheduler
 
         private Task SyncGoogleEvResourceIdsAsync()
         {
-            return ServiceProvider.GetService<IHandleGoogleEvIntegration>().SyncGoogleEvResourceIdsAsync(useCachedId: true);
+            return ServiceProvider.GetService<IHandleGoogleEvIntegration>().SyncGoogleEvResourceIdsAsync(forceSync: false);
         }
 
         /// <summary>

@@ -252,11 +252,11 @@ namespace VELVEREN.Win32.TaskScheduler
             {
                 Win32Diagnostic.HandlingCondition(new List<Type> { typeof(IIpcHelper) });
                 logger.LogInformation("OnSessionChange Reason {reason} ", changeDescription.Reason);
-                IpcHelper.SetupIpcForSession(changeDescription.Reason, changeDescription.SessionId);
+                IpcHelper.CheckAndStartIpcAsync().Forget();
                 HandleWin32ContextForSessionChange(changeDescription.Reason);
                 if (changeDescription.Reason == SessionChangeReason.SessionLogon)
                 {
-                    localEnforcementHandler.SetAgentActiveAfter();
+                    localEnforcementHandler.RunLocalPolicyComplianceCheckAsync().Forget();
                 }
             }
             catch (Exception ex)
@@ -454,7 +454,8 @@ namespace VELVEREN.Win32.TaskScheduler
 
                 SetupCertificateValidationForDsm();
 
-                proxyAsync = await ProxyHandler.SetIEProxySettingAsync().ConfigureAwait(false);
+                proxyAsync = serviceProvider.GetService<IWebProxyAsync>();
+                await (proxyAsync?.InitializeAsync() ?? Task.CompletedTask).ConfigureAwait(false);
 
                 InstantiateDatabaseObjects();
 

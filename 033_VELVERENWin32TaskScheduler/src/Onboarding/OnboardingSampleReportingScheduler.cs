@@ -49,7 +49,7 @@ namespace VELVEREN.Win32.TaskScheduler.Onboarding
             try
             {
                 await this.semaphoreSlim.WaitAsync().ConfigureAwait(false);
-                if (agentContext.Event != Win32AgentEvent.DeviceStartup)
+                if (agentContext.Event != Win32AgentEvent.Initialize_EnrolledStartup)
                 {
                     return;
                 }

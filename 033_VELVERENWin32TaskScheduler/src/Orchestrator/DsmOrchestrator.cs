@@ -201,7 +201,7 @@ namespace VELVEREN.Win32.TaskScheduler.Orchestrator
             }
             switch (agentContext.Event)
             {
-                case Win32AgentEvent.EnrollmentCompleted:
+                case Win32AgentEvent.EnrollmentStateComplete:
                     if (agentContext.Reassignment)
                     {
                         this.startBusinessThreadsSubscription = this.ResetDsmAndWorkflowAsync().ToObservable().Subscribe(x =>
@@ -233,7 +233,7 @@ namespace VELVEREN.Win32.TaskScheduler.Orchestrator
                     this.InsertWorkflowEventForTrigger(EventType.UNLOCK);
                     break;
 
-                case Win32AgentEvent.AgentStartup:
+                case Win32AgentEvent.Initialize_StartupDelayed:
                     this.startupDelayedSubscription = this.StartDSMAndWorkflowsAsync(TimeSpan.FromSeconds(15)).ToObservable().Subscribe(x =>
                     {
                         logger.LogInformation($"Started DSM and workflows");
@@ -248,7 +248,7 @@ namespace VELVEREN.Win32.TaskScheduler.Orchestrator
                     this.StopWorkflowAndDsmSchedules();
                     break;
 
-                case Win32AgentEvent.DeviceStartup:
+                case Win32AgentEvent.Initialize_EnrolledStartup:
                     await this.dsmScheduler.SchedulePostEnrollmentAsync().ConfigureAwait(false);
                     break;
 

@@ -39,7 +39,7 @@ namespace VELVEREN.Win32.TaskScheduler.ProfileMigrationScheduler
 
         protected override async Task OnWin32AgentEventAsync(Win32AgentContext agentContext)
         {
-            if (agentContext.Event != Win32AgentEvent.AgentStartup || timerId > 0)
+            if (agentContext.Event != Win32AgentEvent.Initialize_StartupDelayed || timerId > 0)
             {
                 return;
             }

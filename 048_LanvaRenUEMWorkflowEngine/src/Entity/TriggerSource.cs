@@ -8,6 +8,8 @@ namespace LanvaRen.UEM.WorkflowEngine.Entity
         LOGOUT = 3,
         STARTUP = 4,
         NETWORKCHANGE = 5,
-        CLIENTTRIGGER = 6
+        CLIENTTRIGGER = 6,
+        // Device state change trigger (next free number: the code does not settle it).
+        Device = 7
     }
 }

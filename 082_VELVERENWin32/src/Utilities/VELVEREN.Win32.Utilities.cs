@@ -385,6 +385,13 @@ namespace VELVEREN.Win32.Utilities
         EvviNoHubUiLaunchedEvent = 41,
         ReassignDevice = 42,
         OnLogOnRegisteredUserEvent = 43,
-        OnUserTerminateEvent = 44
+        OnUserTerminateEvent = 44,
+        // The events the task scheduler's DSM orchestrator, migration schedulers, external apps,
+        // pending settings monitor and UI startup wait for (next free numbers: the code does not settle them).
+        EnrollmentPackageUpdated = 45,
+        CheckinInProgress = 46,
+        WmiEvent = 47,
+        ConfigurationChangedEvent = 48,
+        UiHostChanged = 49
     }
 }

@@ -35,14 +35,14 @@ namespace VELVEREN.Win32.TaskScheduler.ExternalApps.Apps.SFD
         /// <inheritdoc />
         protected override async Task OnWin32AgentEventAsync(Win32AgentContext agentContext)
         {
-            if (await this.sfdDetailsHandler.GetSfdDetailsAsync().ConfigureAwait(false))
+            if (await this.unifiedAppSampleUtility.IsUnifiedAppSamplingEnabledAsync().ConfigureAwait(false))
             {
                 this.timerTask.SubscribeAsyncFromTime(
                     EventKey.SFDVantageAppSampleCollection,
-                    dueTime: DateTimeOffset.UtcNow.AddSeconds(60),
-                    interval: 60,
+                    dateTime: DateTimeOffset.UtcNow.AddSeconds(60),
+                    recurrenceInterval: 60,
                     recurrence: Recurrence.Daily,
-                    this.unifiedAppSampleUtility.CollectAppSamplesAsync);
+                    this.sfdDetailsHandler.SendInstalledSfdDetailsAsync);
             }
         }
     }

@@ -8,5 +8,7 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.SfdDetails
     public interface ISfdDetailsHandler
     {
         Task SendSfdDetailsAsync(string sfdVersion);
+
+        Task SendInstalledSfdDetailsAsync();
     }
 }
