@@ -51,10 +51,7 @@ namespace JalsaTro
 
         var serviceCollection = new ServiceCollection();
         serviceCollection.ConfigureLogger();
-        // The tray is the IJalsaTro plugin: its plugin registrations go into this collection, as the service's do.
-        var pluginResolver = new PluginResolver(Assembly.GetAssembly(typeof(Program)));
-        pluginResolver.AddServiceCollection(nameof(IJalsaTro), serviceCollection);
-        RegisterServices(serviceCollection, pluginResolver);
+        RegisterServices(serviceCollection, new PluginResolver(Assembly.GetAssembly(typeof(Program))));
 
         await using (var serviceProvider = serviceCollection.BuildServiceProvider())
         {
@@ -104,6 +101,8 @@ namespace JalsaTro
 
     public static IServiceCollection RegisterServices(IServiceCollection serviceCollection, PluginResolver pluginResolver)
     {
+      // The tray is the IJalsaTro plugin: its plugin registrations go into this collection, as the service's do.
+      pluginResolver.AddServiceCollection(nameof(IJalsaTro), serviceCollection);
       serviceCollection.AddProvider();
       serviceCollection.AddCommonWin32Utilities();
       serviceCollection.AddDeviceManagement();

@@ -43,6 +43,9 @@ namespace Agent.Tests.NortaRia
 
         private readonly ServiceProvider services;
 
+        // The runner makes the agent's proxy the process-wide default: other tests in this process get theirs back.
+        private readonly System.Net.IWebProxy processProxy = System.Net.WebRequest.DefaultWebProxy;
+
         public CommandProcessorTests()
         {
             var collection = new ServiceCollection().AddLogging();
@@ -59,6 +62,7 @@ namespace Agent.Tests.NortaRia
 
         public void Dispose()
         {
+            System.Net.WebRequest.DefaultWebProxy = processProxy;
             services.Dispose();
             if (Directory.Exists(commonData))
             {
