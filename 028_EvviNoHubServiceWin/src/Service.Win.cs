@@ -1,7 +1,6 @@
 using VELVEREN.Win32.TaskScheduler.Logging;
 using VELVEREN.Win32.Utilities;
 using VELVEREN.Win32.Utilities.DI;
-using VELVEREN.Win32.Utilities.Interfaces;
 using VELVEREN.Win32.Utilities.Wrapper;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
@@ -162,7 +161,14 @@ namespace EvviNo.Hub.Service.Win
         /// <param name="args"></param>
         protected override void OnStart(string[] args)
         {
-            base.RequestAdditionalTime((int)TimeSpan.FromMinutes(2).TotalMilliseconds);
+            try
+            {
+                base.RequestAdditionalTime((int)TimeSpan.FromMinutes(2).TotalMilliseconds);
+            }
+            catch (NotImplementedException)
+            {
+                /* Mono's service host has no start wait hint: the service starts without it */
+            }
             StartAsync(CancellationToken.None).Forget();
         }
 

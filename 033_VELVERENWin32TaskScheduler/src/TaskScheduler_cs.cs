@@ -444,9 +444,9 @@ namespace VELVEREN.Win32.TaskScheduler
             {
                 Win32Diagnostic.HandlingCondition(new List<Type> { typeof(IArgumentHelper), typeof(IEnrollmentStatusManager) });
 
-                await ProcessStartupArgumentAsync(args).ConfigureAwait(false);
-
                 InstantiateCoreServiceObjectsPhase1();
+
+                await ProcessStartupArgumentAsync(args).ConfigureAwait(false);
 
                 logger.LogInformation("TaskScheduler - running from account: {WindowsIdentity}", WindowsIdentity.GetCurrent()?.Name);
 

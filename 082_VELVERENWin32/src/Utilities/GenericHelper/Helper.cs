@@ -1741,6 +1741,69 @@ namespace VELVEREN.Win32.Utilities.GenericHelper
             return string.Empty;
         }
 
+        /// <summary>
+        /// Windows keeps each user identity's profile under ProfileList by its SID. When it can't load one it leaves the
+        /// key as "SID.bak" and signs the user on with a temporary profile under a new "SID" key: that key is the bad one.
+        /// Moves each bad key aside as "SID.bad" and the ".bak" key back into its place.
+        /// </summary>
+        public Task MoveBadIdentityRegistryKeyAsync()
+        {
+            const string ProfileListKeyPath = @"SOFTWARE\Microsoft\Windows NT\CurrentVersion\ProfileList";
+            try
+            {
+                using (var localKey = registryManager.OpenBaseKey())
+                using (var profileList = registryManager.OpenSubKey(localKey, ProfileListKeyPath, true))
+                {
+                    var names = profileList == null ? new string[0] : registryManager.GetSubKeyNames(profileList);
+                    foreach (var backup in names)
+                    {
+                        if (!backup.EndsWith(".bak", StringComparison.OrdinalIgnoreCase))
+                        {
+                            continue;
+                        }
+
+                        var sid = backup.Substring(0, backup.Length - ".bak".Length);
+                        if (names.Contains(sid, StringComparer.OrdinalIgnoreCase))
+                        {
+                            MoveRegistryKey(profileList, sid, sid + ".bad");
+                        }
+
+                        MoveRegistryKey(profileList, backup, sid);
+                        logger.LogInformation("Moved the profile key of {Sid} back from {Backup}.", sid, backup);
+                    }
+                }
+            }
+            catch (Exception e)
+            {
+                logger.LogError(e, "Failed to move the bad identity registry keys.");
+            }
+
+            return Task.CompletedTask;
+        }
+
+        private void MoveRegistryKey(RegistryKey parent, string from, string to)
+        {
+            CopyRegistryKey(parent, from, parent, to);
+            registryManager.DeleteSubKeyTree(parent, from);
+        }
+
+        private void CopyRegistryKey(RegistryKey fromParent, string from, RegistryKey toParent, string to)
+        {
+            using (var source = registryManager.OpenSubKey(fromParent, from))
+            using (var target = registryManager.CreateSubKey(toParent, to, true))
+            {
+                foreach (var name in registryManager.GetValueNames(source))
+                {
+                    registryManager.SetValue(target, name, registryManager.GetValue(source, name, null, RegistryValueOptions.DoNotExpandEnvironmentNames), registryManager.GetValueKind(source, name));
+                }
+
+                foreach (var name in registryManager.GetSubKeyNames(source))
+                {
+                    CopyRegistryKey(source, name, target, name);
+                }
+            }
+        }
+
         public void CreateRegistryKeyForProxy()
         {
             try

@@ -41,6 +41,7 @@ namespace VELVEREN.Win32.Utilities.GenericHelper
         Task<bool> IsEnrolledConsoleServerCompatibleAsync(string requiredServerVersion);
         string ParseBitLockerRecoveryKey(string bitLockerKeyFromServer);
         void CreateRegistryKeyForProxy();
+        Task MoveBadIdentityRegistryKeyAsync();
         string GetWin32ApplicationUninstallRegistrySettingValue(string applicationDisplayName, string settingName);
     }
 }
