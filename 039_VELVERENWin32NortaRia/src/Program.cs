@@ -8,7 +8,9 @@ using Microsoft.Extensions.Logging;
 using EvviNo.Hub.Device.Management.WinMock.Extensions;
 using EvviNo.Hub.Logging;
 using EvviNo.Hub.Win32Agent.AppXBusiness.DI;
+using EvviNo.Hub.Sdk.ClientPlatform.MicrosoftPluginResolver;
 using EvviNo.Hub.Win32Agent.DI;
+using VELVEREN.Win32.NortaRia.Hub;
 
 namespace VELVEREN.Win32.NortaRia
 {
@@ -20,12 +22,11 @@ namespace VELVEREN.Win32.NortaRia
     {
         public static async Task<int> Main(string[] args)
         {
-            var serviceCollection = new ServiceCollection();
+            var pluginResolver = new PluginResolver();
+            var serviceCollection = (IServiceCollection)pluginResolver.GetOrAddServiceCollection(nameof(IAWProcessCommands));
             serviceCollection.ConfigureLogger();
-            serviceCollection.AddProvider().AddWin32Utilities().AddDeviceManagement().AddDiagnosticBusiness().AddCommandProcessorServicesToCollection();
-            serviceCollection.TryAddSingleton<INortaRiaRunnerHelper, NortaRiaRunnerHelper>();
-            serviceCollection.TryAddSingleton<INortaRia, NortaRiaRunner>();
-            using var serviceProvider = serviceCollection.BuildServiceProvider();
+            RegisterServices(serviceCollection, pluginResolver);
+            await using var serviceProvider = serviceCollection.BuildServiceProvider();
             var logger = serviceProvider.GetRequiredService<ILogger<Program>>();
             try
             {
@@ -38,6 +39,18 @@ namespace VELVEREN.Win32.NortaRia
                 logger.LogCritical(exception, "Command processor failed.");
                 return -1;
             }
+        }
+
+        /// <summary>
+        /// The command processor's services; it talks to the Hub through client communication as its IAWProcessCommands plugin.
+        /// </summary>
+        public static IServiceCollection RegisterServices(IServiceCollection serviceCollection, PluginResolver pluginResolver)
+        {
+            serviceCollection.AddProvider().AddWin32Utilities().AddDeviceManagement().AddDiagnosticBusiness().AddCommandProcessorServicesToCollection()
+                .AddClientCommunicationToCollection<IAWProcessCommands>(pluginResolver);
+            serviceCollection.TryAddSingleton<INortaRiaRunnerHelper, NortaRiaRunnerHelper>();
+            serviceCollection.TryAddSingleton<INortaRia, NortaRiaRunner>();
+            return serviceCollection;
         }
 
         internal static NortaRiaContext CreateContext(string[] args)

@@ -174,7 +174,7 @@ namespace VELVEREN.Win32.Utilities
 
         public bool IsBypassed(Uri host)
         {
-            return false;
+            return GetProxy(host) == null;
         }
 
         public ICredentials Credentials

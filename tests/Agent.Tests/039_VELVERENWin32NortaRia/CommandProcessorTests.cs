@@ -130,6 +130,17 @@ namespace Agent.Tests.NortaRia
         }
 
         [Fact]
+        public async Task MainsServices_GiveTheRequestHandlerThatFetchesTheQueue()
+        {
+            var collection = new ServiceCollection().AddLogging();
+            VELVEREN.Win32.NortaRia.Program.RegisterServices(collection, new EvviNo.Hub.Sdk.ClientPlatform.MicrosoftPluginResolver.PluginResolver());
+
+            var provider = collection.BuildServiceProvider();
+            Assert.IsType<RequestHandler>(provider.GetRequiredService<INortaRiaRequestHandler>());
+            await provider.DisposeAsync();
+        }
+
+        [Fact]
         public async Task UnknownCommands_FallToTheUnknownHandler_AndUnregisteredGenericCommandsFail()
         {
             var factory = services.GetRequiredService<ICommandHandlerFactory>();
