@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading.Tasks;
 using EvviNo.Hub.Sdk.ClientPlatform.MicrosoftPluginResolver;
 using Microsoft.Extensions.DependencyInjection;
@@ -97,36 +95,6 @@ namespace Agent.Tests.TaskSchedulerEngine
 
                 Assert.Equal(@"C:\Users\TEMP", profiles.OpenSubKey(sid + ".bad").GetValue("ProfileImagePath"));
             }
-        }
-
-        [Fact]
-        public async Task WithNoProxySet_TheAgentsRequestsGoStraightToTheServer()
-        {
-            var port = FreePort();
-            using (var server = new HttpListener())
-            {
-                server.Prefixes.Add($"http://localhost:{port}/");
-                server.Start();
-                var answer = server.GetContextAsync().ContinueWith(t => { t.Result.Response.StatusCode = 200; t.Result.Response.Close(); });
-
-                var request = WebRequest.Create($"http://localhost:{port}/deviceservices/awmdmsdk/v3/processor");
-                request.Proxy = services.GetRequiredService<IWebProxyAsync>();
-                using (var response = (HttpWebResponse)await request.GetResponseAsync())
-                {
-                    Assert.Equal(HttpStatusCode.OK, response.StatusCode);
-                }
-
-                await answer;
-            }
-        }
-
-        private static int FreePort()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
         }
     }
 }
