@@ -80,7 +80,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.Services
 
                     // Only the message text is passed as content; the other builder inputs are
                     // null and activation brings the app to the foreground.
-                    var toast = this.NotificationBuilder.BuildToastNotification(parameters, null, new List<string> { rawNotification.Message }, null, null, CommunityToolkit.WinUI.Notifications.ToastActivationType.Foreground);
+                    var toast = this.NotificationBuilder.BuildToastNotification(parameters, null, new List<string> { rawNotification.Message }, null, null, Microsoft.Toolkit.Uwp.Notifications.ToastActivationType.Foreground);
 
                     HubToastNotificationService.ShowToastNotification(toast);
                 }

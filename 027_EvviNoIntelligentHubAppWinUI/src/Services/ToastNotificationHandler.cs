@@ -1,4 +1,4 @@
-using CommunityToolkit.WinUI.Notifications;
+using Microsoft.Toolkit.Uwp.Notifications;
 using Microsoft.Extensions.Logging;
 using System;
 using System.Collections.Generic;
@@ -83,11 +83,9 @@ namespace EvviNo.IntelligentHub.App.WinUI.Services
             // tag.
             ToastNotification notification = NotificationBuilder.BuildToastNotification(
                         toastParameters: parameters,
-                        titleMessage: null,
-                        toastMessages: new List<string>() { message },
-                        imageUri: null,
-                        image: null,
-                        type: ToastActivationType.Foreground);
+                        toastHeader: null,
+                        toastBody: new List<string>() { message },
+                        toastActivationType: ToastActivationType.Foreground);
 
             // Display the toast notification
             HubToastNotificationService.ShowToastNotification(notification);

@@ -1,6 +1,6 @@
 namespace EvviNo.IntelligentHub.App.WinUI.ToastNotificationServices
 {
-    using CommunityToolkit.WinUI.Notifications;
+    using Microsoft.Toolkit.Uwp.Notifications;
     using Microsoft.Extensions.Logging;
     using System;
     using System.Collections.Generic;

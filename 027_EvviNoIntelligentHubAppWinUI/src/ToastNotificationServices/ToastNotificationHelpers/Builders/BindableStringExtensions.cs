@@ -1,6 +1,6 @@
 namespace EvviNo.IntelligentHub.App.WinUI.ToastNotificationServices.ToastNotificationHelpers.Builders
 {
-    using CommunityToolkit.WinUI.Notifications;
+    using Microsoft.Toolkit.Uwp.Notifications;
 
     public static class BindableStringExtensions
     {

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
-using CommunityToolkit.WinUI.Notifications;
-using EvviNo.Hub.HubApi;
+using Microsoft.Toolkit.Uwp.Notifications;
+using HubToastNotification = EvviNo.Hub.HubApi.HubToastNotification;
 
 namespace EvviNo.IntelligentHub.App.WinUI.ToastNotificationServices.ToastNotificationHelpers.Builders
 {

@@ -1,6 +1,6 @@
 using System;
-using CommunityToolkit.WinUI.Notifications;
-using EvviNo.Hub.HubApi;
+using Microsoft.Toolkit.Uwp.Notifications;
+using HubToastNotification = EvviNo.Hub.HubApi.HubToastNotification;
 
 namespace EvviNo.IntelligentHub.App.WinUI.ToastNotificationServices.ToastNotificationHelpers.Builders
 {
