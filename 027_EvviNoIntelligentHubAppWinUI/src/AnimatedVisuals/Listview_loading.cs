@@ -13,7 +13,6 @@ namespace AnimatedVisuals
     using global::Microsoft.UI.Xaml.Controls;
     using global::Microsoft.UI.Xaml.Shapes;
     using global::Microsoft.UI.Composition;
-    using global::Microsoft.Graphics.Canvas.UI.Xaml;
     using global::Microsoft.UI.Xaml.Hosting;
     using global::Microsoft.Graphics.Canvas.Geometry;
     using global::AnimatedVisuals;
