@@ -38,7 +38,9 @@ namespace EvviNo.IntelligentHub.App.Logic.Enums
     {
         None,
         IndividualAppInstall,
-        ConsolidatedInstallProgress
+        ConsolidatedInstallProgress,
+        AppInstallationSuccessful,
+        AppInstallationFailed
     }
 
     public enum NativeAppLaunchType

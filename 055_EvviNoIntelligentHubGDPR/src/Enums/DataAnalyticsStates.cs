@@ -6,6 +6,9 @@ namespace EvviNo.IntelligentHub.GDPR.Enums
     public enum DataAnalyticsStates
     {
         Disabled,
-        Enabled
+        Enabled,
+        // The data analytics page's answers: agreeing enables the sharing, "not now" leaves it off.
+        Optin = Enabled,
+        NotNow = Disabled
     };
 }

@@ -9,7 +9,10 @@ namespace EvviNo.IntelligentHub.GDPR.Events
     {
         DataCollection,
         AppPermissions,
-        PolicyUrl
+        PolicyUrl,
+        DCDisclosure,
+        // Another spelling of DataCollection, used by the callers.
+        DataCollected = DataCollection
     }
 
     public class ShowInfoPageEvent : ValueChangedMessage<InfoPageType>

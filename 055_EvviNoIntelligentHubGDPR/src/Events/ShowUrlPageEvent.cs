@@ -8,7 +8,13 @@ namespace EvviNo.IntelligentHub.GDPR.Events
     public enum PageSource
     {
         Privacy,
-        DataAnalytics
+        DataAnalytics,
+        // The callers name the source by the link opened: from the privacy page or from the data
+        // analytics page.
+        PrivacyNotice = Privacy,
+        EmployerPrivacyPolicyPage = Privacy,
+        RenvivanTrustCenter = DataAnalytics,
+        PrivacyTrackingPage = DataAnalytics
     }
 
     public class ShowUrlPageEvent : ValueChangedMessage<ShowUrlParameters>

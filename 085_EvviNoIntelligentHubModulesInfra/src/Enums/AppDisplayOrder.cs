@@ -18,6 +18,11 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Contract.Enums
         /// <summary>
         /// Grid
         /// </summary>
-        Grid = 2
+        Grid = 2,
+
+        /// <summary>
+        /// The grid's name in the callers: the grid shows the apps in alphabetical order.
+        /// </summary>
+        Alphabetical = Grid
     }
 }

@@ -64,5 +64,10 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Contract.Enums
         /// AccountsPage page type.
         /// </summary>
         AccountsPage = 11,
+
+        /// <summary>
+        /// The page shown while Greenbox is disabled.
+        /// </summary>
+        GreenboxDisabledPage = 12,
     }
 }

@@ -34,5 +34,12 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Contract.Enums
         /// Custom sort order.
         /// </summary>
         Custom,
+
+        // Other spellings of the orders above, used by the callers.
+        SortAscending = Ascending,
+        SortDescending = Descending,
+        SortBySize = Size,
+        SortByDateAdded = RecentlyAdded,
+        SortCustom = Custom,
     }
 }

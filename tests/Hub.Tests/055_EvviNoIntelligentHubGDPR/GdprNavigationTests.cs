@@ -75,6 +75,33 @@ namespace Hub.Tests.Gdpr
         }
 
         [Fact]
+        public void AgreeingOnTheDataAnalyticsPage_IsReportedAsAnalyticsEnabled()
+        {
+            using var host = Host();
+            Request("r3", showPrivacy: false, showAnalytics: true, employerPolicy: string.Empty);
+            var page = new Experience(typeof(GdprViewConfig), host.Get<IGdprNavigationService>());
+            Experience.ExperienceManager = new ExperienceManager();
+            Experience.ExperienceManager.RegisterExperience(page);
+            try
+            {
+                host.Get<IGdprNavigationService>().NavigateToNextPage(page, new NavigationParameters { { "REQUEST_ID", "r3" } });
+
+                // What the page's Agree does when there is no cover page.
+                host.Get<IPrivacySettings>().DataAnalyticsPreference = DataAnalyticsStates.Optin;
+                host.Get<IMessenger>().Send(new NavigateOutOfGdprEvent());
+
+                var analytics = responses["r3"].DataField[1];
+                Assert.Equal(EnrollmentField.IntelAnalyticsEnabled, analytics.Field);
+                Assert.Equal("True", analytics.FieldValue);
+            }
+            finally
+            {
+                Experience.CurrentPage = null;
+                Experience.ExperienceManager = null;
+            }
+        }
+
+        [Fact]
         public void ConfigurationHash_FollowsTheEmployerPolicy()
         {
             using var host = Host();

@@ -75,9 +75,39 @@ namespace EvviNo.IntelligentHub.Storage.Contract.Enums
 		NOT_ACTIVATED,
 		INSTALL_PENDING,
 		INSTALL_REQUESTED,
+		// Statuses the app's converters name, read by name or number; 66 is the agent's None
+		// (ApplicationDeploymentStatus), so these start at 67.
+		Deploying = 67,
+		Registering,
+		PatchDownloading,
+		PatchInstalling,
+		Needed,
+		InstallCompleted,
+		UpdateAvailable,
+		AppRemoved,
+		Acknowledged,
+		Verified,
+		Verifying,
+		Unavailable,
+		Successful,
+		OpenAuth,
+		Failed,
+		PresenceFailed,
+		VerificationFailed,
+		Reboot,
+		Gate,
+		Available,
+		Success,
+		NoLongerManaged,
+		DependentAppError,
+		Expired,
+		EmbargoScheduled,
+		EmbargoInProgress,
+		RestoreToPreviousVersion,
 		// Other spellings of the statuses above, used by the callers.
 		FailedToInstall = InstallFailed,
 		FailedToUnInstall = UninstallFailed,
-		PendingReBoot = PendingReboot
+		PendingReBoot = PendingReboot,
+		Canceled = Cancelled
 	}
 }
