@@ -127,6 +127,9 @@ namespace EvviNo.Hub.Win32Agent.DI
             serviceCollection.AddTransient<IHubMessageHandler, HubLogCollectionHandler>("Evteto.Hub.CollectLogs", true);
             serviceCollection.AddTransient<IHubMessageHandler, PushLogToConsoleHandler>("LORDADEX.Hub.SendHubLogs", true);
             serviceCollection.AddTransient<IHubMessageHandler, PushLogToConsoleHandler>("LORDADEX.Hub.SendAdditionalLogs", true);
+            serviceCollection.AddTransient<IHubMessageHandler, EmailLogToSupportHandler>("LORDADEX.Hub.EmailLogs", true);
+            serviceCollection.TryAddTransient<IEmailProviderSelector, EmailProviderSelector>();
+            serviceCollection.TryAddTransient<IEmailProvider, MailtoEmailProvider>();
             serviceCollection.AddSingleton<IHubMessageHandler, HubAuditHandler>("LORDADEX.Hub.Audit", true);
             serviceCollection.AddTransient<IHubMessageHandler, HmacRecoveryMessageHandler>("LORDADEX.Hub.Hmac.Recovery", true);
 

@@ -131,6 +131,7 @@ namespace EvviNo.Hub.Win32Agent.ClientCommunication.Client
                 client.RegisterEventHandlerAsync(this, "LORDADEX.Hub.DSM.Sync", HandleHubEventsAsync),
                 client.RegisterEventHandlerAsync(this, "LORDADEX.Hub.SendHubLogs", HandleHubEventsAsync),
                 client.RegisterEventHandlerAsync(this, "LORDADEX.Hub.SendAdditionalLogs", HandleHubEventsAsync),
+                client.RegisterEventHandlerAsync(this, "LORDADEX.Hub.EmailLogs", HandleHubEventsAsync),
                 client.RegisterEventHandlerAsync(this, "LORDADEX.Hub.Audit", HandleHubEventsAsync),
                 client.RegisterEventHandlerAsync(this, "LORDADEX.Hub.Hmac.Recovery", HandleHubEventsAsync),
                 client.RegisterEventHandlerAsync<HubApi.Apps.DownloadProgress>(this, "AppDownload", HandleDownloadProgress),

@@ -34,7 +34,7 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.LogCollection
         }
 
         /// <inheritdoc/>
-        public string ClientName => "mailto";
+        public string ClientName => "Default Mail Client (mailto)";
 
         /// <inheritdoc/>
         public long MaxAttachmentSizeBytes => 26214400; // 25 MB - standard email attachment limit
