@@ -154,6 +154,7 @@ namespace EvviNo.Hub.SfdAgent.Schemas
     [XmlType(Namespace = "http://www.deploymanifest.example/schemas/DeploymentManifest/1")]
     public class DirectoryQuery
     {
+        [XmlElement("FileQuery")]
         public FileQuery Item { get; set; }
 
         [XmlAttribute]

@@ -714,7 +714,7 @@ namespace LanvaRen.UEM.SyncML.Generator.SyncML
             // Null only when the comparison flag is off. In that case CheckEquals is not written.
             if (checkEquals.HasValue)
             {
-                fileQuery.CheckEquals = checkEquals.ToString();
+                fileQuery.CheckEquals = checkEquals.ToString().ToLowerInvariant();
             }
             return new DirectoryQuery
                 {
@@ -750,7 +750,7 @@ namespace LanvaRen.UEM.SyncML.Generator.SyncML
             }
             if (checkEquals.HasValue)
             {
-                msiQuery.CheckEquals = checkEquals.ToString();
+                msiQuery.CheckEquals = checkEquals.ToString().ToLowerInvariant();
             }
             return msiQuery;
         }

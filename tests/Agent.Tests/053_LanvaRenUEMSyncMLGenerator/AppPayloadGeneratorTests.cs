@@ -115,7 +115,7 @@ namespace Agent.Tests.SyncMLGenerator
             Assert.Equal(@"C:\App", ((string)file.Attribute("Path")).Replace('/', '\\'));
             Assert.Equal("a.exe", (string)file.Element(Dm + "FileQuery").Attribute("Name"));
             Assert.Equal("2.0.0.0", (string)file.Element(Dm + "FileQuery").Attribute("MinVersion"));
-            Assert.Equal("False", (string)file.Element(Dm + "FileQuery").Attribute("CheckEquals"));
+            Assert.Equal("false", (string)file.Element(Dm + "FileQuery").Attribute("CheckEquals"));
             var registry = manifest.Descendants(Dm + "RegistryQuery").ToList();
             Assert.Equal(new[] { "HKLM", "HKLM" }, registry.Select(r => (string)r.Attribute("Key")));
             Assert.Equal("REG_SZ", (string)registry[1].Attribute("ValueType"));

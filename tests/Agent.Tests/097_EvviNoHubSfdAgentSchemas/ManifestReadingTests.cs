@@ -89,6 +89,26 @@ namespace Agent.Tests.Schemas
         }
 
         [Fact]
+        public void ManifestWithVersionCriteriaIsParsedAsDeployCmdAddsIt()
+        {
+            var app = Msi(Guid.NewGuid(), "app.msi");
+            app.DeploymentOptions.UseAdditionalCriteria = true;
+            app.DeploymentOptions.IdentifyApplicationBy = (int)IdentifyAppBy.DefiningCriteria;
+            app.DeploymentOptions.AppIdentificationCriteria = new List<MsiDeploymentOptionsCriteria>
+            {
+                new MsiDeploymentOptionsCriteria { CriteriaType = CriteriaType.FileExists, FilePath = @"C:\App\a.exe", MajorVersion = 2, CriteriaOperator = (byte)LogicalOperator.GreaterThan },
+            };
+            var body = XElement.Parse("<SyncBody>" + new SfdSyncMLGenerator(new FeatureFlags(true)).GeneratePayload(app, null, new PayloadExtendedProperties()) + "</SyncBody>");
+            var xml = body.Descendants("LocURI").Single(l => l.Value.EndsWith("DeploymentManifest/Manifest")).Parent.Parent.Element("Data").Value;
+
+            var manifest = new EvviNo.Hub.SfdAgent.Deployment.DeploymentStore(NullLogger<EvviNo.Hub.SfdAgent.Deployment.DeploymentStore>.Instance, null, null, null, null, null, null).ParseDeploymentManifest(xml);
+
+            var file = manifest.GetProperty<DirectoryQuery>("Property1").Item;
+            Assert.True(file.CheckEqualsSpecified);
+            Assert.False(file.CheckEquals);
+        }
+
+        [Fact]
         public void SystemUpdateManifestIsAPatchKeyedByItsExternalId()
         {
             var externalId = Guid.NewGuid();

@@ -193,7 +193,7 @@ namespace LanvaRen.UEM.SyncML.Generator.Model.Api.Hub
                             var msiProductQuery = new MSIQuery {ProductCode = msiQueryDetails.ProductCode,
                                 MinVersion = msiQueryDetails.MinVersion,
                                 MaxVersion = msiQueryDetails.MaxVersion,
-                                CheckEquals = msiQueryDetails.CheckEquals == null ? null : msiQueryDetails.CheckEquals.ToString()
+                                CheckEquals = msiQueryDetails.CheckEquals == null ? null : msiQueryDetails.CheckEquals.ToString().ToLowerInvariant()
                             };
                             var deploymentManifestMsiProductCodeQueryProperty = new DeploymentManifestProperty { Id = msiQueryDetails.Id, Item = msiProductQuery };
                             deploymentManifestProperties.Add(deploymentManifestMsiProductCodeQueryProperty);
@@ -203,7 +203,7 @@ namespace LanvaRen.UEM.SyncML.Generator.Model.Api.Hub
                             var msiUpgradeQuery = new MSIQuery {UpgradeCode = msiQueryDetails.UpgradeCode,
                                 MinVersion = msiQueryDetails.MinVersion,
                                 MaxVersion = msiQueryDetails.MaxVersion,
-                                CheckEquals = msiQueryDetails.CheckEquals == null ? null : msiQueryDetails.CheckEquals.ToString()
+                                CheckEquals = msiQueryDetails.CheckEquals == null ? null : msiQueryDetails.CheckEquals.ToString().ToLowerInvariant()
                             };
                             var deploymentManifestProperty1 = new DeploymentManifestProperty {Id = msiQueryDetails.Id, Item = msiUpgradeQuery};
                             deploymentManifestProperties.Add(deploymentManifestProperty1);
@@ -264,7 +264,7 @@ namespace LanvaRen.UEM.SyncML.Generator.Model.Api.Hub
                         MinDate = registryQueryDetails.DirectoryQuery.FileQuery.MinDate,
                         MinSize = registryQueryDetails.DirectoryQuery.FileQuery.MinSize.ToString(),
                         MinVersion = registryQueryDetails.DirectoryQuery.FileQuery.MinVersion,
-                        CheckEquals = registryQueryDetails.DirectoryQuery.FileQuery.CheckEquals == null ? null : registryQueryDetails.DirectoryQuery.FileQuery.CheckEquals.ToString()
+                        CheckEquals = registryQueryDetails.DirectoryQuery.FileQuery.CheckEquals == null ? null : registryQueryDetails.DirectoryQuery.FileQuery.CheckEquals.ToString().ToLowerInvariant()
                     };
                     directoryQuery.Item = fileQuery;
                 }
@@ -288,7 +288,7 @@ namespace LanvaRen.UEM.SyncML.Generator.Model.Api.Hub
                 MinDate = directoryQueryDetails.FileQuery.MinDate,
                 MinDateSpecified = directoryQueryDetails.FileQuery.MinDate != DateTime.MinValue,
                 MinVersion = directoryQueryDetails.FileQuery.MinVersion,
-                CheckEquals = directoryQueryDetails.FileQuery.CheckEquals == null ? null : directoryQueryDetails.FileQuery.CheckEquals.ToString()
+                CheckEquals = directoryQueryDetails.FileQuery.CheckEquals == null ? null : directoryQueryDetails.FileQuery.CheckEquals.ToString().ToLowerInvariant()
             };
 
             // Zero or negative sizes are left unset so they are not emitted as limits.
