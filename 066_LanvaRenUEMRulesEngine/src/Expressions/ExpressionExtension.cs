@@ -354,8 +354,7 @@ namespace LanvaRen.UEM.RulesEngine.Expressions
 					return lambda.Invoke(jToken);
 				};
 
-			// The node is wrapped in a fresh array, so the outer All runs over that single
-			// wrapper.
+			// An array node is walked item by item; any other node counts as one item.
 			TArray jarray = this.CreateArray(jsonVariables);
 			Boolean actual = jarray.All(boolean);
 			return actual;

@@ -14,9 +14,9 @@ namespace LanvaRen.UEM.RulesEngine.Expressions
 		protected override T ChangeType<T>(JToken node) => (T)Convert.ChangeType(node, typeof(T));
 
 		/// <summary>
-		/// The JArray constructor wraps the given token as its content.
+		/// An array is taken as it is; any other token is wrapped as the content of a new array.
 		/// </summary>
-		protected override JArray CreateArray(JToken node) => new JArray(node);
+		protected override JArray CreateArray(JToken node) => node as JArray ?? new JArray(node);
 
 		/// <summary>
 		/// Only an explicit JSON null counts; a missing token is a C# null instead.

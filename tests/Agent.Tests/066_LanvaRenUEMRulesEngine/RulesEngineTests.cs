@@ -21,7 +21,8 @@ namespace Agent.Tests.RulesEngine
         private static readonly JToken Device = JToken.Parse(@"{ ""device"": {
             ""name"": ""LAPTOP-42"", ""ram"": 16, ""cpu_load"": 0.75, ""encrypted"": true,
             ""uuid"": ""5b3c1f0e-2a4d-4c8e-9f10-1234567890ab"", ""os_version"": ""10.0.19045"",
-            ""enrolled_on"": ""2024-01-05T10:30:00+00:00"", ""ip"": ""10.0.0.7"", ""tags"": [""finance"", ""emea""] } }");
+            ""enrolled_on"": ""2024-01-05T10:30:00+00:00"", ""ip"": ""10.0.0.7"", ""tags"": [""finance"", ""emea""],
+            ""disks"": [{ ""size"": 256 }, { ""size"": 512 }] } }");
 
         private static Result<CompiledRule<Key, Func<JToken, IDictionary<string, object>, IEvaluationDebugLogger, bool>>> Compile(
             IRulesEngine<Func<JToken, IDictionary<string, object>, IEvaluationDebugLogger, bool>, JToken, bool> engine, string expression)
@@ -57,6 +58,8 @@ namespace Agent.Tests.RulesEngine
                 ["device.ram == 16 OR device.ram == 8 AND device.encrypted == false"] = true,
                 ["(device.ram == 16 OR device.ram == 8) AND device.encrypted == false"] = false,
                 ["device.ram >= 8 AND !(device.name == \"DESK-1\")"] = true,
+                ["device.disks ANY (size > 300)"] = true,
+                ["device.disks ALL (size > 300)"] = false,
             };
 
             foreach (var rule in expected)
