@@ -1,21 +1,23 @@
 using System;
-using Microsoft.Win32;
+using VELVEREN.Win32.Agent.Entity.BitsAdminProxy.Enum;
 using VELVEREN.Win32.Agent.Entity.Ipc;
+using VELVEREN.Win32.Utilities.Bitsadmin;
 using Microsoft.Extensions.Logging;
 
 namespace EvviNo.Hub.Win32Agent.UserProcess.Business.Handlers
 {
     /// <summary>
-    /// Reads the logged-in user's Internet proxy from the registry (GetInetProxy): the proxy server
-    /// when the proxy is switched on, else an empty string.
+    /// Reads the logged-in user's Internet proxy from the registry (GetInetProxy) for the proxy usage
+    /// asked: auto-detect, auto-script or manual; without a usage, the bypass list.
     /// </summary>
     public class GetInetProxyHandler : IIpcHandler
     {
-        private const string InternetSettingsKey = @"Software\Microsoft\Windows\CurrentVersion\Internet Settings";
+        private readonly IGetInetProxyConfig inetProxyConfig;
         private readonly ILogger<GetInetProxyHandler> logger;
 
-        public GetInetProxyHandler(ILogger<GetInetProxyHandler> logger)
+        public GetInetProxyHandler(IGetInetProxyConfig inetProxyConfig, ILogger<GetInetProxyHandler> logger)
         {
+            this.inetProxyConfig = inetProxyConfig;
             this.logger = logger;
         }
 
@@ -23,10 +25,17 @@ namespace EvviNo.Hub.Win32Agent.UserProcess.Business.Handlers
         {
             try
             {
-                using (var key = Registry.CurrentUser.OpenSubKey(InternetSettingsKey))
+                Enum.TryParse(ipcEntity.RequestObject?.ToString(), out ProxyUsage usage);
+                switch (usage)
                 {
-                    var enabled = Convert.ToInt32(key?.GetValue("ProxyEnable") ?? 0) == 1;
-                    return new IpcResponse { Response = enabled ? Convert.ToString(key.GetValue("ProxyServer")) : string.Empty };
+                    case ProxyUsage.AUTODETECT:
+                        return new IpcResponse { Response = inetProxyConfig.GetAutoDetectProxyFromHkcu() };
+                    case ProxyUsage.AUTOSCRIPT:
+                        return new IpcResponse { Response = inetProxyConfig.GetAutoScriptProxyFromHkcu() };
+                    case ProxyUsage.MANUAL:
+                        return new IpcResponse { Response = inetProxyConfig.GetManualProxyFromHkcu() };
+                    default:
+                        return new IpcResponse { Response = inetProxyConfig.GetProxyBypassFromHkcu() };
                 }
             }
             catch (Exception ex)

@@ -1,5 +1,8 @@
 using System;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using System.Threading.Tasks;
+using EvviNo.Hub.Sdk.ClientPlatform.MicrosoftPluginResolver;
 using EvviNo.Hub.Win32Agent.DI;
 using EvviNo.Hub.Win32Agent.UserProcess.Business;
 using EvviNo.Hub.Win32Agent.UserProcess.Business.Handlers;
@@ -10,6 +13,8 @@ using Microsoft.Win32;
 using Newtonsoft.Json;
 using VELVEREN.Win32.Agent.Entity.Ipc;
 using VELVEREN.Win32.Agent.Entity.ProvisionJob.Conditions;
+using VELVEREN.Win32.Utilities;
+using VELVEREN.Win32.Utilities.Bitsadmin;
 using VELVEREN.Win32.Utilities.Pipes;
 using Xunit;
 
@@ -85,20 +90,61 @@ namespace Agent.Tests.UserProcess
         }
 
         [Fact]
-        public void ProxyIsAnsweredOnlyWhenSwitchedOn()
+        public void InetProxyRequestsOfTheServiceAreAnsweredPerProxyUsageFromTheUsersSettings()
         {
             const string settings = @"Software\Microsoft\Windows\CurrentVersion\Internet Settings";
-            var handler = factory.GetHandler(IpcTypes.GetInetProxy);
+            var services = new ServiceCollection();
+            services.AddLogging();
+            // The tray runs in the signed-in user's session (as root, Mono counts the process as the system).
+            services.AddSingleton((IDllImports)new UserSession().GetTransparentProxy());
+            JalsaTro.Program.RegisterServices(services, new PluginResolver(typeof(JalsaTro.Program).Assembly));
+            using (var tray = services.BuildServiceProvider())
             using (var key = Registry.CurrentUser.CreateSubKey(settings))
             {
-                key.SetValue("ProxyServer", "proxy:8080");
-                key.SetValue("ProxyEnable", 0, RegistryValueKind.DWord);
-                Assert.Equal(string.Empty, handler.ProcessRequest(new IpcEntity()).Response);
                 key.SetValue("ProxyEnable", 1, RegistryValueKind.DWord);
-                Assert.Equal("proxy:8080", handler.ProcessRequest(new IpcEntity()).Response);
+                key.SetValue("ProxyServer", "proxy:8080");
+                key.SetValue("AutoConfigURL", "http://wpad/proxy.pac");
+                key.SetValue("ProxyOverride", "localhost;*.corp");
+                key.CreateSubKey("Connections").SetValue("DefaultConnectionSettings", new byte[] { 0x46, 0, 0, 0, 0, 0, 0, 0, 0x0F }, RegistryValueKind.Binary);
+                var service = new InetProxyConfigHandler((IIpcHelper)new Pipe(tray.GetRequiredService<IResolveIpcHandler>()).GetTransparentProxy(), null, null, NullLogger<InetProxyConfigHandler>.Instance);
+
+                Assert.True(service.GetAutoDetectProxy());
+                Assert.Equal("http://wpad/proxy.pac", service.GetAutoScriptProxy());
+                Assert.Equal("proxy:8080", service.GetManualProxy());
+                Assert.Equal(new[] { "localhost", "*.corp" }, service.GetProxyBypass());
             }
 
             Registry.CurrentUser.DeleteSubKeyTree(settings, false);
+        }
+
+        /// <summary>The service's request and the tray's answer cross the pipe as JSON; the tray picks the handler as its user task handler does.</summary>
+        private sealed class Pipe : RealProxy
+        {
+            private readonly IResolveIpcHandler tray;
+
+            public Pipe(IResolveIpcHandler tray) : base(typeof(IIpcHelper)) => this.tray = tray;
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                var request = JsonConvert.DeserializeObject<IpcEntity>(JsonConvert.SerializeObject(call.Args[0]));
+                var response = tray.GetAsyncHandler(request.IpcTypes)?.ProcessRequestAsync(request).Result ?? tray.GetHandler(request.IpcTypes).ProcessRequest(request);
+                return new ReturnMessage(JsonConvert.DeserializeObject<IpcResponse>(JsonConvert.SerializeObject(response)), null, 0, call.LogicalCallContext, call);
+            }
+        }
+
+        private sealed class UserSession : RealProxy
+        {
+            public UserSession() : base(typeof(IDllImports))
+            {
+            }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                Assert.Equal("get_" + nameof(IDllImports.IsSystemContext), call.MethodName);
+                return new ReturnMessage(false, null, 0, call.LogicalCallContext, call);
+            }
         }
 
         [Fact]
