@@ -1,15 +1,28 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using System.Threading.Tasks;
 using EvviNo.Hub.Common;
 using EvviNo.Hub.Device.Management.WinMock.Extensions;
 using EvviNo.Hub.Win32Agent.DI;
+using EvviNo.Hub.Win32Agent.UserProcess.Business.Handlers;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
+using Microsoft.Extensions.Logging.Abstractions;
+using Microsoft.Win32.SafeHandles;
+using Newtonsoft.Json;
+using VELVEREN.Win32.Agent.Entity.Ipc;
 using VELVEREN.Win32.Agent.Entity.ProvisionJob.Conditions;
 using VELVEREN.Win32.AppManagerBusiness.DI;
+using VELVEREN.Win32.AppManagerBusiness.Handlers;
 using VELVEREN.Win32.AppManagerBusiness.Helpers;
 using VELVEREN.Win32.AppManagerBusiness.ProvisionEntity;
+using VELVEREN.Win32.Utilities;
+using VELVEREN.Win32.Utilities.GenericHelper;
+using VELVEREN.Win32.Utilities.Platforms.Windows.Wrapper.Implementation;
+using VELVEREN.Win32.Utilities.Wrapper.Abstract;
 using Xunit;
 
 namespace Agent.Tests.AppManagerBusiness
@@ -69,6 +82,68 @@ namespace Agent.Tests.AppManagerBusiness
 
             Assert.Equal(ConditionResultStatus.Success, (await conditions.CreateObject(ConditionsEnum.Recurrence).ProcessConditionAsync(Schedule(DateTime.UtcNow.AddHours(-1)))).ConditionStatus);
             Assert.Equal(ConditionResultStatus.Failed, (await conditions.CreateObject(ConditionsEnum.Recurrence).ProcessConditionAsync(Schedule(DateTime.UtcNow.AddDays(2)))).ConditionStatus);
+        }
+
+        [Fact]
+        public async Task RunCommandInTheUsersSessionThatWaits_EndsAfterTheCommand()
+        {
+            var marker = Path.Combine(root, "ran");
+            var handler = new RunCommandHandler((IHelper)new SignedInUser().GetTransparentProxy(), (IIpcHelper)new Tray().GetTransparentProxy(),
+                provider.GetService<IFilePathHandler>(), provider.GetService<IFileSystemWrapper>(), provider.GetService<IFileExecutionFactory>(),
+                (ICreateProcessAsUserWrapper)new UserSessionLauncher().GetTransparentProxy(), NullLogger<RunCommandHandler>.Instance);
+
+            var response = await handler.ProcessCommandAsync(new RunCommandEntity { Command = $"/bin/sh -c \"sleep 1; touch '{marker}'\"", Context = ProvisionJobExecutionContext.CurrentUser, Wait = true });
+
+            Assert.True(response.Success, response.Description);
+            Assert.True(File.Exists(marker));
+        }
+
+        /// <summary>A user is signed on: the helper hands out the user's token.</summary>
+        private sealed class SignedInUser : RealProxy
+        {
+            public SignedInUser() : base(typeof(IHelper))
+            {
+            }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                Assert.Equal(nameof(IHelper.GetLoggedInUserToken), call.MethodName);
+                return new ReturnMessage(new SafeAccessTokenHandle(new IntPtr(1)), null, 0, call.LogicalCallContext, call);
+            }
+        }
+
+        /// <summary>Starts the command in the user's session and returns once it has started.</summary>
+        private sealed class UserSessionLauncher : RealProxy
+        {
+            public UserSessionLauncher() : base(typeof(ICreateProcessAsUserWrapper))
+            {
+            }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                Process.Start((string)call.Args[0], (string)call.Args[2]);
+                return new ReturnMessage(true, null, 0, call.LogicalCallContext, call);
+            }
+        }
+
+        /// <summary>The request crosses the pipe as JSON to the user's process, which runs it with the handler it registers for it.</summary>
+        private sealed class Tray : RealProxy
+        {
+            public Tray() : base(typeof(IIpcHelper))
+            {
+            }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                var request = JsonConvert.DeserializeObject<IpcEntity>(JsonConvert.SerializeObject(call.Args[0]));
+                Assert.Equal(IpcTypes.ProcessLaunch, request.IpcTypes);
+                var response = new ProcessLaunchHandler(NullLogger<ProcessLaunchHandler>.Instance).ProcessRequestAsync(request)
+                    .ContinueWith(t => JsonConvert.DeserializeObject<IpcResponse>(JsonConvert.SerializeObject(t.Result)));
+                return new ReturnMessage(response, null, 0, call.LogicalCallContext, call);
+            }
         }
 
         private static BaseCondition Schedule(DateTime at) => new BaseCondition

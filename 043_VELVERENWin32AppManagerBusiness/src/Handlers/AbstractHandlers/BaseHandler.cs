@@ -4,6 +4,9 @@ using System.IO;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using Microsoft.Win32.SafeHandles;
+using Newtonsoft.Json;
+using VELVEREN.Win32.Agent.Entity.Ipc;
+using VELVEREN.Win32.Agent.Entity.ProvisionJob.Conditions;
 using VELVEREN.Win32.AppManagerBusiness.Helpers;
 using VELVEREN.Win32.AppManagerBusiness.ProvisionEntity;
 using VELVEREN.Win32.ProjectResources;
@@ -95,17 +98,24 @@ namespace VELVEREN.Win32.AppManagerBusiness.Handlers.AbstractHandlers
         protected Task ExecuteAsync(string[] input, bool wait) => ExecuteInContextAsync(input[0], input[1] ?? string.Empty, wait);
 
         /// <summary>
-        /// Starts the command in the signed-in user's session (no waiting there).
+        /// Starts the command in the signed-in user's session; to wait for it to end, the user's
+        /// process starts it and answers when it has ended.
         /// </summary>
-        protected Task ExecuteCommandAsync(string command, string arguments, bool wait)
+        protected async Task ExecuteCommandAsync(string command, string arguments, bool wait)
         {
             logger.LogDebug("Starting {command} in the user's session (wait: {wait}).", command, wait);
-            if (!createProcessAsUserWrapper.ExecuteCommand(command, Path.GetDirectoryName(command), arguments))
+            if (wait)
+            {
+                var response = await IpcHelper.DelegateToIpcAsync(new IpcEntity { IpcTypes = IpcTypes.StartProcess, RequestObject = new IpcUiDetails { PathToExe = command, CommandString = arguments, WaitForExit = true } }).ConfigureAwait(false);
+                if (JsonConvert.DeserializeObject<ExecutionResult>(response?.Response?.ToString() ?? "null")?.ExecutionStatus != ExecutionStatus.Success)
+                {
+                    throw new InvalidOperationException($"Unable to run {command} in the user's session.");
+                }
+            }
+            else if (!createProcessAsUserWrapper.ExecuteCommand(command, Path.GetDirectoryName(command), arguments))
             {
                 throw new InvalidOperationException($"Unable to start {command} in the user's session.");
             }
-
-            return Task.CompletedTask;
         }
 
         /// <summary>
