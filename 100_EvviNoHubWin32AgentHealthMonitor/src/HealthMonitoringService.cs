@@ -28,7 +28,14 @@ namespace EvviNo.Hub.Win32Agent.HealthMonitoringService
         public static IHealthMonitoringBusiness HealthAndRecoveryBusiness { get; set; }
         protected override void OnStart(string[] args)
         {
-            RequestAdditionalTime(120000);
+            try
+            {
+                RequestAdditionalTime(120000);
+            }
+            catch (NotImplementedException)
+            {
+                /* Mono's service host has no start wait hint: the service starts without it */
+            }
             setUpThread = new Thread(SetUpThread);
             setUpThread.Start();
             logger.LogInformation("Main Thread started");
