@@ -1,6 +1,6 @@
 // Stand-in for the AppX deployment host (Windows.Management.Deployment.PackageManager): the package
-// (.appx/.msix, a zip) is read for its AppxManifest.xml identity (a bundle for its bundle manifest's) and kept in this process's list
-// of installed packages; nothing is installed on the machine.
+// (.appx/.msix, a zip) is read for its AppxManifest.xml identity (a bundle for its bundle manifest's) and kept in a list of
+// installed packages in a file beside the agent's data, so that later runs see it; nothing is installed on the machine.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -61,7 +61,9 @@ namespace Windows.Management.Deployment
 
     public class PackageManager
     {
-        private static readonly List<Package> Installed = new List<Package>();
+        private static readonly object Installed = new object();
+
+        private static readonly string InstalledFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "LanvaRen", "UnifiedAgent", "AppxPackages.txt");
 
         public IAsyncOperationWithProgress<DeploymentResult, DeploymentProgress> AddPackageAsync(Uri packageUri, IEnumerable<Uri> dependencyPackageUris, DeploymentOptions deploymentOptions)
         {
@@ -83,10 +85,13 @@ namespace Windows.Management.Deployment
             {
                 lock (Installed)
                 {
-                    if (Installed.RemoveAll(p => p.Id.FullName == packageFullName) == 0)
+                    var installed = Load();
+                    if (installed.RemoveAll(p => p.Id.FullName == packageFullName) == 0)
                     {
                         throw new InvalidOperationException($"Package {packageFullName} is not installed.");
                     }
+
+                    Save(installed);
                 }
             });
         }
@@ -108,7 +113,7 @@ namespace Windows.Management.Deployment
         {
             lock (Installed)
             {
-                return Installed.ToList();
+                return Load();
             }
         }
 
@@ -138,10 +143,35 @@ namespace Windows.Management.Deployment
         {
             lock (Installed)
             {
-                Installed.RemoveAll(p => p.Id.FamilyName == package.Id.FamilyName);
-                Installed.Add(package);
+                var installed = Load();
+                installed.RemoveAll(p => p.Id.FamilyName == package.Id.FamilyName);
+                installed.Add(package);
+                Save(installed);
             }
         }
+
+        private static List<Package> Load() => !File.Exists(InstalledFile) ? new List<Package>() : File.ReadAllLines(InstalledFile).Select(line => line.Split('\t')).Select(f => new Package
+        {
+            Id = NewId(f[0], global::System.Version.Parse(f[1]), f[2]),
+            DisplayName = f[3],
+            IsFramework = bool.Parse(f[4]),
+            InstalledDate = DateTimeOffset.Parse(f[5]),
+            InstalledPath = f[6],
+        }).ToList();
+
+        private static void Save(List<Package> installed)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(InstalledFile));
+            File.WriteAllLines(InstalledFile, installed.Select(p => string.Join("\t", p.Id.Name, $"{p.Id.Version.Major}.{p.Id.Version.Minor}.{p.Id.Version.Build}.{p.Id.Version.Revision}", p.Id.Publisher, p.DisplayName, p.IsFramework, p.InstalledDate.ToString("o"), p.InstalledPath)));
+        }
+
+        private static PackageId NewId(string name, global::System.Version version, string publisher) => new PackageId
+        {
+            Name = name,
+            Publisher = publisher,
+            PublisherId = PublisherId(publisher),
+            Version = new PackageVersion { Major = (ushort)version.Major, Minor = (ushort)version.Minor, Build = (ushort)Math.Max(version.Build, 0), Revision = (ushort)Math.Max(version.Revision, 0) },
+        };
 
         private static Package ReadPackage(Uri packageUri)
         {
@@ -156,17 +186,10 @@ namespace Windows.Management.Deployment
 
                 var identity = manifest.Descendants().First(e => e.Name.LocalName == "Identity");
                 var version = global::System.Version.Parse((string)identity.Attribute("Version"));
-                var publisher = (string)identity.Attribute("Publisher");
                 var properties = manifest.Descendants().FirstOrDefault(e => e.Name.LocalName == "Properties");
                 return new Package
                 {
-                    Id = new PackageId
-                    {
-                        Name = (string)identity.Attribute("Name"),
-                        Publisher = publisher,
-                        PublisherId = PublisherId(publisher),
-                        Version = new PackageVersion { Major = (ushort)version.Major, Minor = (ushort)version.Minor, Build = (ushort)Math.Max(version.Build, 0), Revision = (ushort)Math.Max(version.Revision, 0) },
-                    },
+                    Id = NewId((string)identity.Attribute("Name"), version, (string)identity.Attribute("Publisher")),
                     DisplayName = properties?.Elements().FirstOrDefault(e => e.Name.LocalName == "DisplayName")?.Value,
                     IsFramework = string.Equals(properties?.Elements().FirstOrDefault(e => e.Name.LocalName == "Framework")?.Value, "true", StringComparison.OrdinalIgnoreCase),
                     InstalledDate = DateTimeOffset.Now,

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -10,9 +11,8 @@ using Xunit;
 namespace Agent.Tests.AppXInstaller
 {
     /// <summary>
-    /// The program as the agent starts it. Its package operations go to the stand-in package manager
-    /// (stubs/Windows), which keeps the installed packages in this process; the program cancels its
-    /// operations when it ends, so it runs once per test process.
+    /// The program as the agent starts it, in a process of its own. Its package operations go to the
+    /// stand-in package manager (stubs/Windows), which keeps the installed packages beside the agent's data.
     /// </summary>
     public class AppXInstallerTests : IDisposable
     {
@@ -21,7 +21,7 @@ namespace Agent.Tests.AppXInstaller
         public void Dispose() => Directory.Delete(folder, true);
 
         [Fact]
-        public async Task Install_InstallsTheHubUiBundleOfTheFolder()
+        public async Task Install_InstallsTheHubUiBundleOfTheFolderForLaterRuns()
         {
             Directory.CreateDirectory(folder);
             using (var bundle = ZipFile.Open(Path.Combine(folder, "Hub.msixbundle"), ZipArchiveMode.Create))
@@ -34,10 +34,15 @@ namespace Agent.Tests.AppXInstaller
                 bundle.CreateEntry("EvviNo.IntelligentHub.App.WinUI%20(Package)_24.1.0.0_x64.msix");
             }
 
-            await Program.Main(new[] { "Install", "/quiet", folder });
+            using (var run = Process.Start(new ProcessStartInfo("mono", $"\"{new Uri(typeof(Program).Assembly.CodeBase).LocalPath}\" Install /quiet \"{folder}\"") { UseShellExecute = false }))
+            {
+                run.WaitForExit();
+            }
 
-            var hub = new PackageManager().FindPackages().Single(p => p.Id.Name == "LanvaRenLLC.EvviNoIntelligentHubWinUI");
+            var packages = new PackageManager();
+            var hub = packages.FindPackages().Single(p => p.Id.Name == "LanvaRenLLC.EvviNoIntelligentHubWinUI");
             Assert.Equal((24, 1), (hub.Id.Version.Major, hub.Id.Version.Minor));
+            await packages.RemovePackageAsync(hub.Id.FullName, RemovalOptions.None);
         }
     }
 }
