@@ -112,6 +112,12 @@ namespace EvviNo.Hub.SfdAgent.Security
                     return sid != null;
                 }
             }
+            catch (NotImplementedException)
+            {
+                /* Mono has no Windows process token: the process is taken for the system, as the agent runs */
+                sid = Sids.System;
+                return true;
+            }
             catch (Exception e)
             {
                 Logger.TraceSource.Error(e);

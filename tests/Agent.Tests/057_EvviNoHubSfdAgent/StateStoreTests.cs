@@ -78,6 +78,17 @@ namespace Agent.Tests.SfdAgentInterop
         }
 
         [Fact]
+        public void StoreOpensForWritingAsTheProcessItRunsIn()
+        {
+            var advApi32 = new AdvApi32Wrapper();
+            StateStore.SetFirstRun(true);
+            var processStore = new StateStore(new AccessControl(advApi32), advApi32, new EvviNo.Hub.SfdAgent.Security.WindowsIdentity(advApi32, new NTDllWrapper()));
+
+            Assert.True(processStore.OpenOrCreateRecord("Tests", "App", out var record));
+            record.Dispose();
+        }
+
+        [Fact]
         public void RecordsKeepTypedValuesAndChildren()
         {
             Assert.False(store.OpenRecord("Tests", "Missing", true, out _));
