@@ -49,7 +49,7 @@ namespace VELVEREN.Win32.Utilities.Bitsadmin
                 string autoDetectValue = ipcHelper.DelegateToIpc(
                                                       new IpcEntity()
                                                       {
-                                                          IpcTypes = IpcTypes.GetInetProxy,
+                                                          IpcTypes = IpcTypes.ProxyConfiguration,
                                                           RequestObject = ProxyUsage.AUTODETECT
                                                       })
                                                  ?.Response?.ToString();
@@ -77,7 +77,7 @@ namespace VELVEREN.Win32.Utilities.Bitsadmin
                 return ipcHelper.DelegateToIpc(
                                             new IpcEntity()
                                             {
-                                                IpcTypes = IpcTypes.GetInetProxy,
+                                                IpcTypes = IpcTypes.ProxyConfiguration,
                                                 RequestObject = ProxyUsage.AUTOSCRIPT
                                             })
                                         ?.Response?.ToString();
@@ -101,7 +101,7 @@ namespace VELVEREN.Win32.Utilities.Bitsadmin
                 return ipcHelper.DelegateToIpc(
                                             new IpcEntity()
                                             {
-                                                IpcTypes = IpcTypes.GetInetProxy,
+                                                IpcTypes = IpcTypes.ProxyConfiguration,
                                                 RequestObject = ProxyUsage.MANUAL
                                             })
                                         ?.Response?.ToString();
@@ -125,7 +125,7 @@ namespace VELVEREN.Win32.Utilities.Bitsadmin
                 var bypassResponse = ipcHelper.DelegateToIpc(
                     new IpcEntity()
                     {
-                        IpcTypes = IpcTypes.GetInetProxy
+                        IpcTypes = IpcTypes.ProxyConfiguration
                     });
 
                 if (bypassResponse?.Response != null)

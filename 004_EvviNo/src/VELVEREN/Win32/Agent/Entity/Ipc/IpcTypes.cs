@@ -111,7 +111,7 @@ namespace VELVEREN.Win32.Agent.Entity.Ipc
         ProvisionJobFilesExecution = ProvisionJobFileExecution,
         FileExecution = ProvisionJobFileExecution,
         ProxyInformation = ProxyHelper,
-        ProxyConfiguration = ProxyHelper,
+        ProxyConfiguration = GetInetProxyFromRegistry,
         StopUserProcessTrigger = ShutDownIpc,
         ShutdownWindowIPC = ShutDownIpc,
         GetFeatureScopeStatus = FeatureFlag,
