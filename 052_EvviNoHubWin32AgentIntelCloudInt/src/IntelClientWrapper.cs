@@ -51,7 +51,8 @@ namespace EvviNo.Hub.Win32Agent.IntelCloudIntegration
                     ClientId = parameter.ClientId,
                     UserName = parameter.UserName,
                     Password = parameter.Password,
-                    DeviceId = parameter.DeviceId
+                    DeviceId = parameter.DeviceId,
+                    ApiUrl = parameter.ApiUrl
                 };
                 return await this.client.ProvisionAsync(provisioningParameters).ConfigureAwait(false);
             }

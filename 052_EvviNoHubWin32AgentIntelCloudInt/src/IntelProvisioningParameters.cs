@@ -1,7 +1,7 @@
 namespace EvviNo.Hub.Win32Agent.IntelCloudIntegration
 {
     /// <summary>
-    /// The device's credentials in the Intel cloud, from the chip-to-cloud profile.
+    /// The device's credentials in the Intel cloud and the cloud's address, from the chip-to-cloud profile.
     /// </summary>
     public class IntelProvisioningParameters
     {
@@ -12,5 +12,7 @@ namespace EvviNo.Hub.Win32Agent.IntelCloudIntegration
         public string Password { get; set; }
 
         public string DeviceId { get; set; }
+
+        public string ApiUrl { get; set; }
     }
 }

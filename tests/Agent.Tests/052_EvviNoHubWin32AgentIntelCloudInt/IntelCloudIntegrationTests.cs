@@ -65,6 +65,19 @@ namespace Agent.Tests.IntelCloudIntegration
         }
 
         [Fact]
+        public async Task RealDevice_ProvisionsAgainstTheCloudTheParametersName()
+        {
+            using (var cloud = new IntelCcsCloud.IntelCcsCloudStandIn("hub-client", "device-user", "s3cret"))
+            using (var services = Services(mockDeviceManagement: false))
+            {
+                var wrapper = services.GetRequiredService<IIntelClientWrapperFactory>().CreateIntelClientWrapper();
+
+                Assert.True(await wrapper.ProvisionAsync(new IntelProvisioningParameters { ClientId = "hub-client", UserName = "device-user", Password = "s3cret", DeviceId = "tenant.device.001", ApiUrl = cloud.BaseUrl }));
+                Assert.True(await wrapper.UnprovisionAsync());
+            }
+        }
+
+        [Fact]
         public async Task DiscoveryCheck_KeepsTheDiscoveryJson_OnlyWhenThereIsOne()
         {
             var wrapper = new RecordingWrapper { DiscoveryJson = string.Empty };

@@ -186,6 +186,7 @@ namespace VELVEREN.Win32.NortaRia.Profiles.WinRT.Handlers
                 UserName = entity.UserName,
                 Password = entity.Password,
                 DeviceId = entity.DeviceId,
+                ApiUrl = entity.IntelCloudUrl,
             };
 
             bool provisioningResult = await intelClientWrapper.ProvisionAsync(intelProvisioningParameters)
