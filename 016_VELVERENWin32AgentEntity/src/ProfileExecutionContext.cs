@@ -6,8 +6,8 @@ namespace VELVEREN.Win32.Agent.Entity
         User = 1, 
         Device = 2,
         Logon = 3,
-        SystemProvisioning = 4,
         // Names the callers use for the members above.
+        SystemProvisioning = Device,
         System = Device,
         SYSTEM = Device,
         Undefined = Unknown,

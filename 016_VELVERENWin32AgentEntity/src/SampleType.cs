@@ -81,7 +81,6 @@ namespace VELVEREN.Win32.Agent.Entity
         BaselineV2Sample = 33,
         [SampleCategory(SampleBucket.Device)]
         TargetedSystemUpdateSample = 34,
-        WindowsLegacyDolSample = 35,
         OemUpdate = 36,
         OemCommand = 37,
         trusted_platform_poll = 38,
@@ -112,7 +111,7 @@ namespace VELVEREN.Win32.Agent.Entity
         [SampleCategory(SampleBucket.Device)]
         BitlockerRecoverySample = BitLockerRecoveryKey,
         [SampleCategory(SampleBucket.Mixed)]
-        Agent = ProtectionAgent,
+        Agent = BaselineReportSample,
         [SampleCategory(SampleBucket.Mixed)]
         ApplicationList = AppList,
         [SampleCategory(SampleBucket.Mixed)]
@@ -187,6 +186,8 @@ namespace VELVEREN.Win32.Agent.Entity
         TargetedSystemUpdates = TargetedSystemUpdateSample,
         [SampleCategory(SampleBucket.Unknown)]
         Comprehensive = All,
+        [SampleCategory(SampleBucket.Unknown)]
+        WindowsLegacyDolSample = All,
         [SampleCategory(SampleBucket.Device)]
         Oem = OemUpate,
         [SampleCategory(SampleBucket.Mixed)]
@@ -211,36 +212,61 @@ namespace VELVEREN.Win32.Agent.Entity
         CustomSamples = CustomSampleForEnrollmentModeFetch,
         [SampleCategory(SampleBucket.Device)]
         Memory = CustomAttributeSample,
-        // The samples the sample scheduler sends on its timers (next free numbers: the numbers its
-        // comments give are taken here by other samples), and its name for the device information sample.
-        AGENTSETTINGS = 50,
-        APPINFO = 51,
-        NETWORKDEVICE = 52,
-        NETWORKSETTING = 53,
-        SERVICEPROTECTIONSPAYLOAD = 54,
-        WINDOWSINTEGRATION = 55,
-        WINDOWSCLOUDMANAGEMENT = 56,
-        CERTPROFILEV2 = 57,
-        CHECKINDEVICEMANAGEMENTAPI = 58,
-        ENGINECOMPLIANCE = 59,
-        GEOLOCATION = 60,
-        HARDWARE = 61,
-        ALERTQUERY = 62,
-        GETMSIXAPPS = 63,
-        DEVICEERRORSCOLLECTOR = 64,
-        POLICYMANAGEMENTV2 = 65,
-        DEVICESENSORSAMPLE = 66,
-        ENROLLMENTSTATUS = 67,
-        HOSTREQUEST = 68,
-        COMPLIANCEPOLICY = 69,
-        PROMPTCREDENTIAL = 70,
-        WINDOWSFIREWALLSTATUS = 71,
-        WINDOWSADMXPOLICIES = 72,
-        STAGINGWIFIPROVISIONING = 73,
-        VPNCERTSTATE = 74,
-        IFWFINAL = 75,
-        PRODUCTPROVISIONING = 76,
+        // The sample scheduler's names for the samples it sends on its timers (the numbers its comments give).
+        [SampleCategory(SampleBucket.Device)]
+        AGENTSETTINGS = OemUpate,
+        [SampleCategory(SampleBucket.Device)]
+        APPINFO = Bios,
+        [SampleCategory(SampleBucket.Device)]
+        NETWORKDEVICE = DeviceCapabilitySample,
+        [SampleCategory(SampleBucket.Device)]
+        NETWORKSETTING = CustomAttributeSample,
+        [SampleCategory(SampleBucket.Device)]
+        SERVICEPROTECTIONSPAYLOAD = BitLockerRecoveryKey,
+        [SampleCategory(SampleBucket.Device)]
+        WINDOWSINTEGRATION = WindowsSecurityInformationSample,
+        [SampleCategory(SampleBucket.Mixed)]
+        WINDOWSCLOUDMANAGEMENT = BaselineReportSample,
+        [SampleCategory(SampleBucket.Device)]
+        CERTPROFILEV2 = ProvisionJob,
+        [SampleCategory(SampleBucket.Device)]
+        CHECKINDEVICEMANAGEMENTAPI = WindowsDeviceStatusSample,
         [SampleCategory(SampleBucket.Device)]
         DEVICEINFORMATION = DeviceInformationSample,
+        [SampleCategory(SampleBucket.Mixed)]
+        ENGINECOMPLIANCE = CertificateListSample,
+        [SampleCategory(SampleBucket.Device)]
+        GEOLOCATION = TimeWindowSample,
+        [SampleCategory(SampleBucket.Device)]
+        HARDWARE = IntelEmaSample,
+        [SampleCategory(SampleBucket.Device)]
+        ALERTQUERY = CustomQuerySample,
+        GETMSIXAPPS = SensorSync,
+        [SampleCategory(SampleBucket.Device)]
+        DEVICEERRORSCOLLECTOR = Workflow,
+        [SampleCategory(SampleBucket.Device)]
+        POLICYMANAGEMENTV2 = SelectiveProfile,
+        [SampleCategory(SampleBucket.Internal)]
+        DEVICESENSORSAMPLE = CustomSampleForEnrollmentModeFetch,
+        [SampleCategory(SampleBucket.Internal)]
+        ENROLLMENTSTATUS = LookUpValueFetch,
+        [SampleCategory(SampleBucket.Device)]
+        HOSTREQUEST = ScriptSample,
+        [SampleCategory(SampleBucket.Device)]
+        COMPLIANCEPOLICY = WindowsUpdate,
+        [SampleCategory(SampleBucket.Mixed)]
+        PROMPTCREDENTIAL = ProfilesList,
+        [SampleCategory(SampleBucket.Device)]
+        WINDOWSFIREWALLSTATUS = WindowsInformationSample,
+        [SampleCategory(SampleBucket.Device)]
+        WINDOWSADMXPOLICIES = WindowsServerFeaturesSample,
+        [SampleCategory(SampleBucket.Device)]
+        STAGINGWIFIPROVISIONING = WindowsServicesSample,
+        [SampleCategory(SampleBucket.Mixed)]
+        VPNCERTSTATE = BaselineV2Sample,
+        [SampleCategory(SampleBucket.Mixed)]
+        IFWFINAL = AppList,
+        [SampleCategory(SampleBucket.Device)]
+        PRODUCTPROVISIONING = TargetedSystemUpdateSample,
     }
 }

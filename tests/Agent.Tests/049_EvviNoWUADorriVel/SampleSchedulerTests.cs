@@ -97,7 +97,8 @@ namespace Agent.Tests.DorriVel
             sendSucceeds = false;
             await Business.SendAndSaveSampleScheduleAsync(SampleType.HARDWARE);
 
-            Assert.Equal(new[] { ("AGENTSETTINGS", "hash:AGENTSETTINGS"), ("ALERTQUERY", ""), ("HARDWARE", "") }, saved.Select(s => (s.SampleType, s.SampleHash)));
+            var (agentSettings, alertQuery, hardware) = (SampleType.AGENTSETTINGS.ToString(), SampleType.ALERTQUERY.ToString(), SampleType.HARDWARE.ToString());
+            Assert.Equal(new[] { (agentSettings, "hash:" + agentSettings), (alertQuery, ""), (hardware, "") }, saved.Select(s => (s.SampleType, s.SampleHash)));
             Assert.Equal(4, sent.Count);
             var at = DateTimeOffset.ParseExact(saved[0].LastSentTime, "yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal);
             Assert.InRange(DateTimeOffset.UtcNow - at, TimeSpan.Zero, TimeSpan.FromMinutes(1));
