@@ -5,11 +5,16 @@ using System.Threading.Tasks;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
 using Microsoft.Extensions.Logging;
+using EvviNo.Hub.Common;
 using EvviNo.Hub.Device.Management.WinMock.Extensions;
 using EvviNo.Hub.Logging;
 using EvviNo.Hub.Win32Agent.AppXBusiness.DI;
 using EvviNo.Hub.Sdk.ClientPlatform.MicrosoftPluginResolver;
+using EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.AppListSample;
 using EvviNo.Hub.Win32Agent.DI;
+using EvviNo.WUA.DeviceSensor.Business.DI;
+using VELVEREN.Win32.AppManagerBusiness.DI;
+using VELVEREN.Win32.Utilities.DI;
 using VELVEREN.Win32.NortaRia.Hub;
 
 namespace VELVEREN.Win32.NortaRia
@@ -27,6 +32,7 @@ namespace VELVEREN.Win32.NortaRia
             serviceCollection.ConfigureLogger();
             RegisterServices(serviceCollection, pluginResolver);
             await using var serviceProvider = serviceCollection.BuildServiceProvider();
+            ServiceProviderHandle.ServiceProvider = serviceProvider;
             var logger = serviceProvider.GetRequiredService<ILogger<Program>>();
             try
             {
@@ -46,8 +52,14 @@ namespace VELVEREN.Win32.NortaRia
         /// </summary>
         public static IServiceCollection RegisterServices(IServiceCollection serviceCollection, PluginResolver pluginResolver)
         {
-            serviceCollection.AddProvider().AddWin32Utilities().AddDeviceManagement().AddDiagnosticBusiness().AddCommandProcessorServicesToCollection()
-                .AddClientCommunicationToCollection<IAWProcessCommands>(pluginResolver);
+            serviceCollection.AddProvider().AddWin32Utilities().AddDeviceManagement().AddDiagnosticBusiness().AddInterrogatorToCollection()
+                .AddBitLockerServicesToCollection().AddWin32AgentAppx().AddDeviceSensorServiceBusinessToCollection().AddAppManagerProvisionHandlers()
+                .AddCommandProcessorServicesToCollection().AddClientCommunicationToCollection<IAWProcessCommands>(pluginResolver);
+            // The device-management resources (029) build on this assembly, so their registration is found by name beside it.
+            Type.GetType("EvviNo.Hub.DeviceManagementResources.DI.DeviceManagementResourceServiceCollectionExtensions, EvviNo.Hub.DeviceManagementResources")
+                ?.GetMethod("AddDeviceManagementResources").Invoke(null, new object[] { serviceCollection });
+            serviceCollection.TryAddSingleton<IProcessCancellationProvider>(new CancellationWrapper());
+            serviceCollection.TryAddSingleton<IHandleBranchCacheData, BranchCacheDataHandler>();
             serviceCollection.TryAddSingleton<INortaRiaRunnerHelper, NortaRiaRunnerHelper>();
             serviceCollection.TryAddSingleton<INortaRia, NortaRiaRunner>();
             return serviceCollection;

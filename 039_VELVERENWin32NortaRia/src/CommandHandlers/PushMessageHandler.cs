@@ -5,6 +5,7 @@ using Microsoft.Extensions.Logging;
 using System;
 using System.Runtime.InteropServices;
 using System.Threading.Tasks;
+using System.Xml.Linq;
 
 namespace VELVEREN.Win32.NortaRia.CommandHandlers
 {
@@ -24,7 +25,7 @@ namespace VELVEREN.Win32.NortaRia.CommandHandlers
         {
             try
             {
-                SendPushMessage(commandDetails.CommandPayload);
+                SendPushMessage(XDocument.Parse(commandDetails.CommandPayload).Element("cmd")?.Element("parms")?.Value);
             }
             catch (Exception ex)
             {

@@ -89,7 +89,7 @@ namespace VELVEREN.Win32.NortaRia.ProvisionHandlers
 
             if (fileNodes != null && fileNodes.Count() > 0)
             {
-                var parser = this.provisionParserFactory.CreateObject(ProvisionEnum.FileAction);
+                var parser = this.provisionParserFactory.CreateObject(ProvisionEnum.Download);
 
                 foreach (var fileNode in fileNodes)
                 {
@@ -123,7 +123,7 @@ namespace VELVEREN.Win32.NortaRia.ProvisionHandlers
                     fileEntity.IsFileUpdated = this.IsFileUpdated(fileEntity, previousFilesAndActions?.Payload, product.ForceReprocess);
 
                     var response = await this.appManagerProvisionHandlerFactory
-                        .CreateObject(ProvisionEnum.FileAction)
+                        .CreateObject(ProvisionEnum.Download)
                         .ProcessCommandAsync(fileEntity)
                         .ConfigureAwait(false);
 

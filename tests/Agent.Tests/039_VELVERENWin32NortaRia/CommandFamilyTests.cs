@@ -1,0 +1,304 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Security.Cryptography.X509Certificates;
+using System.Threading.Tasks;
+using Agent.Tests.DorriVel;
+using Core.Business;
+using Core.Model;
+using EvviNo.Hub.Sdk.ClientPlatform.MicrosoftPluginResolver;
+using EvviNo.Hub.Win32Agent.Common.Rest;
+using EvviNo.Hub.Win32Agent.IntelCloudIntegration;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Win32;
+using Newtonsoft.Json;
+using VELVEREN.Win32.Agent.Entity;
+using VELVEREN.Win32.Agent.Entity.Ipc;
+using VELVEREN.Win32.Agent.Entity.ProvisionJob.Conditions;
+using VELVEREN.Win32.NortaRia;
+using VELVEREN.Win32.AppManagerBusiness.Handlers;
+using VELVEREN.Win32.NortaRia.CommandHandlers;
+using VELVEREN.Win32.NortaRia.ProvisionHandlers;
+using VELVEREN.Win32.Unified.Rest;
+using VELVEREN.Win32.Utilities;
+using VELVEREN.Win32.Utilities.DI;
+using VELVEREN.Win32.Utilities.Platforms.Windows.Environment;
+using Xunit;
+using SampleType = VELVEREN.Win32.Agent.Entity.SampleType;
+
+namespace Agent.Tests.NortaRia
+{
+    /// <summary>
+    /// The command processor's command families through the services its Main registers (Program.RegisterServices):
+    /// the server (its HTTP clients) and the IPC to the service and the user's process are recorders; the registry,
+    /// the agent's database and the device (108's registry-backed mock) are real.
+    /// </summary>
+    public class CommandFamilyTests : IDisposable
+    {
+        private const string LanvaRen = @"SOFTWARE\LANVAREN";
+        private const string UserSid = "S-1-5-21-1000";
+
+        private readonly string commonData = Path.Combine(Path.GetTempPath(), "families_" + Guid.NewGuid().ToString("N"));
+        private readonly string registryKey = @"SOFTWARE\I20Test\" + Guid.NewGuid().ToString("N");
+        private readonly List<(string Method, string Uri, object Body)> sent = new List<(string, string, object)>();
+        private readonly List<IpcEntity> ipc = new List<IpcEntity>();
+        private readonly System.Net.IWebProxy processProxy = WebRequest.DefaultWebProxy;
+        private readonly ServiceProvider services;
+
+        public CommandFamilyTests()
+        {
+            SetValues(LanvaRen + @"\Feature", ("Feature.MockDeviceManagement", "true"));
+            SetValues(LanvaRen + @"\EnrollmentStatus", ("AgentBehaviour", "Windows10WithoutOMADM"));
+            SetValues(LanvaRen + @"\Mocks\ComputerSystem", ("Manufacturer", "Contoso"));
+            SetValues(LanvaRen + @"\Mocks\ComputerSystemProduct\0", ("Name", "Demo 1"));
+            SetValues(LanvaRen + @"\Mocks\Bios", ("SerialNumber", "SN-1"));
+            SetValues(LanvaRen + @"\Mocks\OperatingSystem", ("Caption", "Windows 11 Pro"));
+            SetValues(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion", ("ProductName", "Windows 11 Pro"), ("DisplayVersion", "24H2"));
+            SetValues(@"HARDWARE\DESCRIPTION\System\BIOS", ("SystemProductName", "Demo 1"));
+
+            var collection = new ServiceCollection().AddLogging();
+            Program.RegisterServices(collection, new PluginResolver());
+            var server = StandIn<IUemSecureRestClient>.Of((name, args) =>
+            {
+                sent.Add((name, args.OfType<string>().FirstOrDefault(), args.Length > 1 ? args[1] : null));
+                return new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent("{\"profiles\":[]}") };
+            });
+            collection.AddSingleton(server);
+            collection.AddSingleton<IRestClient>(server);
+            collection.AddSingleton(StandIn<IIpcHelper>.Of((name, args) =>
+            {
+                ipc.AddRange(args.OfType<IpcEntity>());
+                return null;
+            }));
+            collection.AddSingleton<IEnvironmentWrapper>(new CommonDataIn(commonData));
+            services = collection.BuildServiceProvider();
+            ServiceProviderHandle.ServiceProvider = services;
+        }
+
+        public void Dispose()
+        {
+            WebRequest.DefaultWebProxy = processProxy;
+            services.DisposeAsync().AsTask().Wait();
+            Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\I20Test", false);
+            Registry.LocalMachine.DeleteSubKeyTree(LanvaRen + @"\Mocks", false);
+            Registry.LocalMachine.DeleteSubKeyTree(LanvaRen + @"\DSM", false);
+            Registry.LocalMachine.DeleteSubKeyTree(LanvaRen + @"\ProfilesMigration", false);
+            using (var key = Registry.LocalMachine.CreateSubKey(LanvaRen + @"\EnrollmentStatus"))
+            {
+                key.DeleteValue("AgentBehaviour", false);
+                key.DeleteValue("AgentHostType", false);
+            }
+
+            using (var key = Registry.LocalMachine.CreateSubKey(LanvaRen + @"\Feature"))
+            {
+                key.DeleteValue("DSM", false);
+            }
+
+            if (Directory.Exists(commonData))
+            {
+                Directory.Delete(commonData, true);
+            }
+        }
+
+        [Fact]
+        public async Task ProfileCommands_InstallAProfile_ListAndRemoveIt_AndFailAMalformedOne()
+        {
+            await SignedInBeforeAsync();
+            SetValues(LanvaRen + @"\Feature", ("DSM", "true"));
+            SetValues(LanvaRen + @"\DSM", ("DsmSupportedTypes", "[\"PROFILES\"]"), ("DsmServerSupportedTypes", "[\"PROFILES\"]"));
+            var registryProfile = Guid.NewGuid().ToString();
+
+            var installed = await RunAsync(DeviceQueueCommandType.InstallProfile, Profile(registryProfile, "com.lanvaren.winrt.registryoperation",
+                $"<parm RegistryPath=\"HKLM\\{registryKey}\" Action=\"Replace\"><Value Name=\"Color\" Data=\"blue\" Type=\"String\"/></parm>"));
+            var settingsInstalled = await RunAsync(DeviceQueueCommandType.InstallProfile, Profile(Guid.NewGuid().ToString(), "com.lanvaren.winrt.agent.settings",
+                "<parm name=\"Win32DataSampleInterval\" value=\"120\"/>"));
+
+            Assert.Equal(ExecutionStatus.Success, installed);
+            Assert.Equal("blue", Registry.LocalMachine.OpenSubKey(registryKey)?.GetValue("Color"));
+            Assert.Equal(ExecutionStatus.Success, settingsInstalled);
+            Assert.Equal("120", (await services.GetRequiredService<IAgentSettingBusiness>().GetSettingsAsync("Win32DataSampleInterval")).Value);
+            Assert.Contains(ipc, e => e.IpcTypes == IpcTypes.SaveAgentSettings);
+
+            Assert.Equal(ExecutionStatus.Completed, await RunAsync(DeviceQueueCommandType.ProfileList, string.Empty));
+            var list = Assert.Single(sent, s => s.Uri.EndsWith("/profiles/status"));
+            Assert.Contains(registryProfile, JsonConvert.SerializeObject(list.Body));
+
+            Assert.Equal(ExecutionStatus.Completed, await RunAsync(DeviceQueueCommandType.RemoveProfile, $"<profileUid value=\"{registryProfile}\"/>"));
+            Assert.Null(Registry.LocalMachine.OpenSubKey(registryKey)?.GetValue("Color"));
+
+            Assert.Equal(ExecutionStatus.Failure, await RunAsync(DeviceQueueCommandType.InstallProfile, "<wap-provisioningdoc><characteristic/></wap-provisioningdoc>"));
+        }
+
+        [Fact]
+        public async Task QueryCommands_SendTheirSamplesToTheServer()
+        {
+            await SignedInBeforeAsync();
+            await services.GetRequiredService<IAgentSettingBusiness>().SaveAgentSettingAsync(new AgentSettingModel { Key = "EnabledFeatureFlags", Value = "RegisteredMode" });
+            using (var certificate = new X509Certificate2(Convert.FromBase64String(CertificateData)))
+            using (var store = new X509Store(StoreName.My, StoreLocation.CurrentUser))
+            {
+                await UserCertificateProfileAsync(certificate);
+                store.Open(OpenFlags.ReadWrite);
+                store.Add(certificate);
+                try
+                {
+                    foreach (var query in new[] { DeviceQueueCommandType.DeviceInformation, DeviceQueueCommandType.CertificateListSample, DeviceQueueCommandType.AppListSample, DeviceQueueCommandType.AgentCheckIn })
+                    {
+                        await RunAsync(query, string.Empty);
+                    }
+                }
+                finally
+                {
+                    store.Remove(certificate);
+                }
+            }
+
+            var samples = sent.Where(s => s.Uri.EndsWith("/DeviceServices/Interrogator/InterrogatorHandler.ashx")).Select(s => (int)BitConverter.ToInt16((byte[])s.Body, 16));
+            Assert.Equal(new[] { SampleType.DeviceInformationSample, SampleType.CertificateListSample, SampleType.AppList, SampleType.All, SampleType.AppList }.Cast<int>(), samples);
+        }
+
+        [Fact]
+        public async Task FileActions_FetchTheirFilesThroughTheDownloadHandler()
+        {
+            var product = new ProvisionProduct
+            {
+                ProductType = ProvisionProductEnum.InstallFileDirectory,
+                ProductId = Guid.NewGuid().ToString(),
+                ExecuteDetached = true,
+                Payload = "<parms><product><files><file src=\"http://localhost/app.msi\" dst=\"Q:\\Apps\\app.msi\" fileversion=\"1\"/></files></product></parms>"
+            };
+
+            var result = await services.GetRequiredService<IProvisionHandlerFactory>().CreateObject(ProvisionProductEnum.InstallFileDirectory).ProcessCommandAsync(product);
+
+            // The download handler takes the file step: here it refuses the target drive, which the machine lacks.
+            Assert.Equal(DownloadFileHandler.RM.GetString("DownloadFileCommand") + " : " + DownloadFileHandler.RM.GetString("TargetDriveNotExist"), result.Logs);
+        }
+
+        [Fact]
+        public async Task HostType_IsReadAsEnrollmentStoredIt()
+        {
+            SetValues(LanvaRen + @"\EnrollmentStatus", ("AgentHostType", "Server"));
+
+            Assert.Equal(AgentHostType.Server, await services.GetRequiredService<VELVEREN.Win32.Utilities.EnrollmentStatusManager.IEnrollmentStatusManager>().GetAgentHostTypeAsync());
+        }
+
+        [Fact]
+        public async Task DeviceLock_ReachesTheUserProcessThroughTheServicesMainGivesItsHelpers()
+        {
+            ServiceProviderHandle.ServiceProvider = null;
+            using (var key = Registry.LocalMachine.CreateSubKey(LanvaRen))
+            {
+                key.DeleteValue("awsecureV2", false);
+            }
+
+            Assert.Equal(0, await Program.Main(new string[0]));
+
+            Assert.NotNull(ServiceProviderHandle.ServiceProvider);
+        }
+
+        [Fact]
+        public async Task IntelProfile_ProvisionsAgainstTheCloudTheProfileNames()
+        {
+            var intel = new IntelRecorder();
+            var collection = new ServiceCollection().AddLogging();
+            Program.RegisterServices(collection, new PluginResolver());
+            collection.AddSingleton<IIntelClientWrapperFactory>(intel);
+            collection.AddSingleton<IEnvironmentWrapper>(new CommonDataIn(commonData));
+            using (var provider = collection.BuildServiceProvider())
+            {
+                await provider.GetRequiredService<ICommandHandlerFactory>().CreateObject(DeviceQueueCommandType.InstallProfile).ProcessCommandAsync(Command(7, Profile(Guid.NewGuid().ToString(), "com.lanvaren.winrt.intelcloud",
+                    "<parm name=\"ClientId\" value=\"hub-client\"/><parm name=\"UserName\" value=\"device-user\"/><parm name=\"Password\" value=\"s3cret\"/><parm name=\"DeviceId\" value=\"tenant.device.001\"/><parm name=\"IntelCloudUrl\" value=\"https://intel-cloud.example/tenant\"/>")));
+                await provider.DisposeAsync();
+            }
+
+            Assert.Equal("https://intel-cloud.example/tenant", Assert.Single(intel.Provisioned).ApiUrl);
+        }
+
+        private static string Profile(string id, string type, string parms) =>
+            $"<wap-provisioningdoc id=\"{id}\" profile-uuid=\"{id}\" name=\"Demo\" version=\"1\"><characteristic type=\"{type}\" uuid=\"{Guid.NewGuid()}\">{parms}</characteristic></wap-provisioningdoc>";
+
+        private static ProcessCommandEntity Command(int type, string parms) => new ProcessCommandEntity
+        {
+            CommandType = (DeviceQueueCommandType)type,
+            CommandUdid = Guid.NewGuid().ToString(),
+            CommandPayload = $"<cmd><id>{Guid.NewGuid()}</id><type>{type}</type><parms>{parms}</parms></cmd>"
+        };
+
+        private static void SetValues(string path, params (string Name, string Value)[] values)
+        {
+            using (var key = Registry.LocalMachine.CreateSubKey(path))
+            {
+                foreach (var (name, value) in values)
+                {
+                    key.SetValue(name, value);
+                }
+            }
+        }
+
+        private async Task<ExecutionStatus> RunAsync(DeviceQueueCommandType type, string parms) =>
+            (await services.GetRequiredService<ICommandHandlerFactory>().CreateObject(type).ProcessCommandAsync(Command((int)type, parms))).ExecutionStatus;
+
+        /// <summary>The user the device was enrolled for, signed on before (the samples go to the server for them).</summary>
+        private Task SignedInBeforeAsync() => services.GetRequiredService<IUserMapBusiness>().SaveUserMappingAsync(new UserMapModel
+        {
+            UserId = "1",
+            UserSid = UserSid,
+            UserUuid = Guid.NewGuid().ToString(),
+            Status = UserState.Active
+        });
+
+        /// <summary>A credential profile the signed-on user got earlier, its certificate in the user's store.</summary>
+        private async Task UserCertificateProfileAsync(X509Certificate2 certificate)
+        {
+            var profile = new ProfilexModel { Name = "Certificate", UniqueId = Guid.NewGuid().ToString(), Status = "Success", ProfileContext = "USER", Version = "1" };
+            profile.SetUserSidIfUserContextProfileOrDefault(UserSid);
+            var group = new ProfileGroupModel { Id = Guid.NewGuid().ToString(), Name = "Certificate", Type = "com.lanvaren.winrt.certificate", ProfileId = profile.CompositeKey, ProfileExecutionContext = ProfileExecutionContext.User };
+            await services.GetRequiredService<IProfilexBusiness>().SaveProfilexBusinessAsync(profile);
+            await services.GetRequiredService<IProfileGroupBusiness>().SaveProfileGroupBusinessAsync(group);
+            foreach (var (name, value) in new[] { ("CertificateThumbprint", certificate.Thumbprint), ("CertificateStore", "MY"), ("StoreLocation", "1"), ("CertificateData", CertificateData) })
+            {
+                await services.GetRequiredService<IProfileGroupSettingBusiness>().SaveProfileGroupSettingsBusinessAsync(
+                    new ProfileGroupSettingModel { Id = Guid.NewGuid().ToString(), ProfileGroupId = group.Id, Name = name, Value = value });
+            }
+        }
+
+        private const string CertificateData =
+            "MIICAjCCAWugAwIBAgIUIsRfokUgnSe0O9mc0nQB46XvzE4wDQYJKoZIhvcNAQELBQAwEzERMA8GA1UEAwwIaTIwIGRlbW8wHhcNMjYxMjE5MDgzNzA1WhcNMzYxMjE2MDgzNzA1WjATMREwDwYDVQQDDAhpMjAgZGVtbzCBnzANBgkqhkiG9w0BAQEFAAOBjQAwgYkCgYEAv1gJxuRON3e7y7+hftxcWS0vEoZJ7owupMeyQRNK3cWvHWiv51C1P7+b282iTuY55xGstVQlB/tEcM3gfv/0Rf/wSiPlao40gIB3HQ840bYBQWmCc9sPBydnLgj6uYldsuPoTTaJAgZUPGCfgwFEJr0ukJWg2nbf5gQ6lE/3EbUCAwEAAaNTMFEwHQYDVR0OBBYEFJIMyeJaScZidZ+spuwt+Rv6MZm0MB8GA1UdIwQYMBaAFJIMyeJaScZidZ+spuwt+Rv6MZm0MA8GA1UdEwEB/wQFMAMBAf8wDQYJKoZIhvcNAQELBQADgYEAR2Z1B21PzY+uLXuUZXRVY1HPTziXeRw5bf0GD/n51N9QeJGa/bqzkwBjSpnVyETCobdiUtp+vewIx0rlNNYb20FtI14Bz6kI+WBWYruN8yj7cDgW2hjQzSYeoBwfu/LqcyyITTbEHRcBQRWKEBoCIXpev2ECXXe/ngqB0o+C8n0=";
+
+        /// <summary>The machine's common application data folder (where the agent keeps its database), moved to a folder of the test's own.</summary>
+        private sealed class CommonDataIn : IEnvironmentWrapper
+        {
+            private readonly string folder;
+
+            public CommonDataIn(string folder) => this.folder = folder;
+
+            public string GetFolderPath(Environment.SpecialFolder specialFolder) =>
+                specialFolder == Environment.SpecialFolder.CommonApplicationData ? folder : Environment.GetFolderPath(specialFolder);
+        }
+
+        /// <summary>The Intel client: the device meets the manageability requirements; provisioning is refused after it is recorded.</summary>
+        private sealed class IntelRecorder : IIntelClientWrapperFactory, IIntelClientWrapper
+        {
+            public List<IntelProvisioningParameters> Provisioned { get; } = new List<IntelProvisioningParameters>();
+
+            public IIntelClientWrapper CreateIntelClientWrapper() => this;
+
+            public Task<IntelExecutionResult> ExecuteAsync() => Task.FromResult<IntelExecutionResult>(null);
+
+            public Task<IntelExecutionResult> ExecuteAsync(Intel.Ccs.Client.Modules.ExecuteParameters executeParameters) => Task.FromResult<IntelExecutionResult>(null);
+
+            public Task<string> GetJsonAsync() => Task.FromResult("{\"Amt\":{\"AMTEnabled\":true,\"StdManageability\":true}}");
+
+            public Task<bool> ProvisionAsync(IntelProvisioningParameters parameter)
+            {
+                Provisioned.Add(parameter);
+                return Task.FromResult(false);
+            }
+
+            public Task<bool> UnprovisionAsync() => Task.FromResult(true);
+        }
+    }
+}
