@@ -17,7 +17,7 @@ namespace VELVEREN.Win32.TaskScheduler
             : base(taskScheduler, pipeServer, helper, ipcHelper, logger)
         { }
 
-        protected override string PipeName => "d53f5389-95e0-4ebf-ab09-a0d0228d227b";
+        public override string PipeName => "d53f5389-95e0-4ebf-ab09-a0d0228d227b";
 
         protected override ProcessContextEnum ProcessContext => ProcessContextEnum.System;
 

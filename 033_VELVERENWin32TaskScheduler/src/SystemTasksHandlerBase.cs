@@ -51,7 +51,7 @@ namespace VELVEREN.Win32.TaskScheduler
             TimerTask = timerTask;
         }
 
-        protected override string PipeName => "TaskSchedulerIpcProcessor";
+        public override string PipeName => "TaskSchedulerIpcProcessor";
         protected override ProcessContextEnum ProcessContext => ProcessContextEnum.Core;
 
         protected override async Task<IpcResponse> ProcessRequestCommonAsync(IpcEntity inputEntity)

@@ -89,21 +89,9 @@ namespace VELVEREN.Win32.TaskScheduler
         }
 
         /// <summary>
-        /// Once the agent is enrolled (registered with the hub), raises the enrolled start-up and tells the modules
-        /// (the update manager starts on it); starts the BitLocker monitoring.
+        /// Starts the BitLocker monitoring.
         /// </summary>
-        private void ExecuteBusinessHandlers()
-        {
-            Task.Run(async () =>
-            {
-                if (await AgentEnrolledEvent.WaitOneAsync(cancellation.Token).ConfigureAwait(false))
-                {
-                    await UpdateAgentContextAsync(Win32AgentEvent.Initialize_EnrolledStartup).ConfigureAwait(false);
-                    await UpdateAgentContextAsync(Win32AgentEvent.ModuleRegistered).ConfigureAwait(false);
-                }
-            }, cancellation.Token).Forget();
-            Task.Run(RunBitLockerMonitoringAsync, cancellation.Token).Forget();
-        }
+        private void ExecuteBusinessHandlers() => Task.Run(RunBitLockerMonitoringAsync, cancellation.Token).Forget();
 
         /// <summary>
         /// Retries a BIOS password reset left failed (offline) by an earlier run, which clears its status.

@@ -974,10 +974,13 @@ namespace VELVEREN.Win32.TaskScheduler
         }
 
         /// <summary>
-        ///     Agent Enrolled Async.
+        ///     Agent Enrolled Async: the enrolled start-up and the modules (the update manager starts on it) come before
+        ///     the business threads, which the services they load wait for.
         /// </summary>
         private async Task OnAgentEnrolledAsync()
         {
+            await UpdateAgentContextAsync(Win32AgentEvent.Initialize_EnrolledStartup).ConfigureAwait(false);
+            await UpdateAgentContextAsync(Win32AgentEvent.ModuleRegistered).ConfigureAwait(false);
             await StartBusinessThreadsAsync(reassignment: false).ConfigureAwait(false);
         }
 

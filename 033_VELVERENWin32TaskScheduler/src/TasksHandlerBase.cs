@@ -28,7 +28,7 @@ namespace VELVEREN.Win32.TaskScheduler
             Logger = logger;
         }
 
-        protected abstract string PipeName { get; }
+        public abstract string PipeName { get; }
         protected abstract ProcessContextEnum ProcessContext { get; }
         public CancellationTokenSource CancellationSource { get; set; }
         public event Func<IpcEntity ,CancellationToken, Task<IpcResponse>> OnMessageAsync;

@@ -26,12 +26,15 @@ namespace VELVEREN.Win32.TaskScheduler.TasksHandler
         }
 
         /// <summary>
-        /// Called once the client has connected: keeps the client and lets the derived plugin register its handlers.
+        /// Called once the client has connected: keeps the client, takes the provider's requests that come over the Hub
+        /// under its pipe's name and lets the derived plugin register its handlers.
         /// </summary>
         public async Task OnStartup(IClient client)
         {
             Client = client;
             logger.LogInformation("{name} started.", GetType().Name);
+            await client.RegisterHandlerAsync(new MessageRegistration<HubRequestHandler>((IClientPlugin)this, messageProvider.PipeName,
+                messageProvider.HandleHubIpcRequestAsync, adminHandler: adminHandler, adminPublisher: adminPublisher)).ConfigureAwait(false);
             await OnStartupDerrivedAsync(client).ConfigureAwait(false);
         }
 

@@ -13,6 +13,7 @@ using VELVEREN.Win32.Utilities.Platforms.Windows.Wrapper.Implementation;
 using VELVEREN.Win32.Utilities.ProcessStartHelper;
 using Microsoft.Extensions.Logging;
 using Microsoft.Win32.SafeHandles;
+using EvviNo.Hub.Sdk.ClientPlatform.CommonUtilities.Security;
 
 namespace VELVEREN.Win32.Utilities
 {
@@ -203,6 +204,12 @@ namespace VELVEREN.Win32.Utilities
         /// <returns>The path of the executeable.</returns>
         public string GetExecuteablePath(uint processId)
         {
+            if (!RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
+            {
+                // No kernel32 off Windows: the program a process runs, as the pipe host tells its clients.
+                return PipeAuthentication.GetExecutablePath((int)processId);
+            }
+
             var nChars = 1024;
             var buffer = new System.Text.StringBuilder(nChars);
 

@@ -351,7 +351,9 @@ namespace VELVEREN.Win32.Utilities
         LoggingOff = SessionChange_Logoff,
         MachineSessionLocked = SessionChange_Lock,
         MachineSessionUnlocked = SessionChange_Lock + 1,
-        Post_Uninstallation = 18,
+        // The start-up steps under the names their services use: the client communication start-up
+        // is loaded at setup complete and starts the hub client on it.
+        Post_Uninstallation = Initialize_SetupComplete,
 
         // Raised once the Hub module has been registered; the update manager starts on it (next
         // free number: the code does not settle one).
@@ -360,19 +362,23 @@ namespace VELVEREN.Win32.Utilities
         Installation = 20,
         Upgrading = 21,
         Deregister = 22,
-        // The events the BitLocker startup handles (next free numbers: the code does not settle them).
+        // The events the BitLocker startup handles (next free numbers: the code does not settle them);
+        // its start-up tasks run with the delayed start-up.
         DeviceMonitorChecks = 23,
         CamstoreDevicePollingStarted = 24,
-        StartupTaskCompleted = 25,
-        // The events the service business (sample scheduler, communication host, BITS proxy, logs
-        // and SFD migrations, reassignment actions) handles (next free numbers: the code does not settle them).
-        Startup = 26,
-        ProcessCommence = 27,
-        AgentInitialized = 28,
-        WindowsServiceStarted = 29,
-        EnrollmentStateComplete = 30,
-        EnrollmentStateSuccessReassignment = 31,
-        DeviceAssignment = 32,
+        StartupTaskCompleted = Initialize_StartupDelayed,
+        // The service's pipes, its communication host and the migrations loaded at setup start on setup,
+        // before enrollment; "agent initialized" is the enrolled start-up; the business threads start
+        // once enrolled, again after a reassignment (with its flag).
+        Startup = Initialize_Setup,
+        ProcessCommence = Initialize_Setup,
+        AgentInitialized = Initialize_EnrolledStartup,
+        WindowsServiceStarted = Initialize_StartBusinessThreads,
+        EnrollmentStateComplete = Initialize_StartBusinessThreads,
+        EnrollmentStateSuccessReassignment = Initialize_StartBusinessThreads,
+        DeviceAssignment = Initialize_StartBusinessThreads,
+        // The events the service business (BITS proxy, logs and SFD migrations, agent upgrade) handles
+        // (next free numbers: the code does not settle them).
         HubCommunicationSettingsUpdate = 33,
         UserSwitch = 34,
         TimeZoneChanged = 35,
@@ -386,12 +392,14 @@ namespace VELVEREN.Win32.Utilities
         ReassignDevice = 42,
         OnLogOnRegisteredUserEvent = 43,
         OnUserTerminateEvent = 44,
-        // The events the task scheduler's DSM orchestrator, migration schedulers, external apps,
-        // pending settings monitor and UI startup wait for (next free numbers: the code does not settle them).
+        // The DSM orchestrator's enrollment package trigger and the UI startup's load event (next free
+        // numbers: the code does not settle them). The user status migration starts with the delayed
+        // start-up as the profile status one does, the external apps with the enrolled start-up they are
+        // loaded on, the pending settings monitor on the network change the engine raises for settings.
         EnrollmentPackageUpdated = 45,
-        CheckinInProgress = 46,
-        WmiEvent = 47,
-        ConfigurationChangedEvent = 48,
+        CheckinInProgress = Initialize_StartupDelayed,
+        WmiEvent = Initialize_EnrolledStartup,
+        ConfigurationChangedEvent = NetworkChange_InternetAvailable,
         UiHostChanged = 49
     }
 }

@@ -28,13 +28,11 @@ namespace EvviNo.Hub.Sdk.ClientPlatform.CommonUtilities.Security
                 if (pipeHandle == null || pipeHandle.IsInvalid || pipeHandle.IsClosed)
                     return string.Empty;
 
-                var processId = RuntimeInformation.IsOSPlatform(OSPlatform.Windows) ? GetWindowsClientProcessId(pipeHandle) : GetUnixClientProcessId(pipeHandle);
+                var processId = GetClientProcessId(pipeHandle);
                 if (processId <= 0)
                     return string.Empty;
 
-                return RuntimeInformation.IsOSPlatform(OSPlatform.Windows)
-                    ? Process.GetProcessById(processId).MainModule?.FileName ?? string.Empty
-                    : GetUnixExecutablePath(processId);
+                return GetExecutablePath(processId);
             }
             catch (Exception ex)
             {
@@ -42,6 +40,20 @@ namespace EvviNo.Hub.Sdk.ClientPlatform.CommonUtilities.Security
                 return string.Empty;
             }
         }
+
+        /// <summary>
+        /// Id of the process at the other end of a pipe; 0 when it cannot be told.
+        /// </summary>
+        public static int GetClientProcessId(SafePipeHandle pipeHandle) =>
+            RuntimeInformation.IsOSPlatform(OSPlatform.Windows) ? GetWindowsClientProcessId(pipeHandle) : GetUnixClientProcessId(pipeHandle);
+
+        /// <summary>
+        /// Full path of the executable of a process; off Windows, of the assembly a runtime host (mono, dotnet) runs.
+        /// </summary>
+        public static string GetExecutablePath(int processId) =>
+            RuntimeInformation.IsOSPlatform(OSPlatform.Windows)
+                ? Process.GetProcessById(processId).MainModule?.FileName ?? string.Empty
+                : GetUnixExecutablePath(processId);
 
         private static int GetWindowsClientProcessId(SafePipeHandle pipeHandle) =>
             GetNamedPipeClientProcessId(pipeHandle, out var processId) ? (int)processId : 0;
@@ -62,7 +74,9 @@ namespace EvviNo.Hub.Sdk.ClientPlatform.CommonUtilities.Security
                 return executable;
 
             var arguments = File.ReadAllText($"/proc/{processId}/cmdline").Split('\0');
-            var assembly = arguments.Skip(1).FirstOrDefault(a => a.EndsWith(".exe", StringComparison.OrdinalIgnoreCase) || a.EndsWith(".dll", StringComparison.OrdinalIgnoreCase));
+            // mono-service.exe is itself a host: the service is the assembly it runs.
+            var assembly = arguments.Skip(1).FirstOrDefault(a => (a.EndsWith(".exe", StringComparison.OrdinalIgnoreCase) || a.EndsWith(".dll", StringComparison.OrdinalIgnoreCase))
+                && !Path.GetFileName(a).Equals("mono-service.exe", StringComparison.OrdinalIgnoreCase));
             return assembly == null ? executable : Path.GetFullPath(Path.Combine(ReadLink($"/proc/{processId}/cwd"), assembly));
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.IO.Pipes;
 using System.Text;
 using System.Threading;
@@ -38,9 +39,16 @@ namespace EvviNo.Hub.HubApi.Common
                 await pipe.WriteAsync(requestBytes, 0, requestBytes.Length, cancellation).ConfigureAwait(false);
                 await pipe.FlushAsync(cancellation).ConfigureAwait(false);
 
+                // The agent writes its answer and closes the pipe: read until then, however the answer is split.
+                var message = new MemoryStream();
                 var buffer = new byte[BufferSize];
-                var read = await pipe.ReadAsync(buffer, 0, buffer.Length, cancellation).ConfigureAwait(false);
-                var response = Encoding.ASCII.GetString(buffer, 0, read);
+                int read;
+                while ((read = await pipe.ReadAsync(buffer, 0, buffer.Length, cancellation).ConfigureAwait(false)) > 0)
+                {
+                    message.Write(buffer, 0, read);
+                }
+
+                var response = Encoding.ASCII.GetString(message.ToArray());
                 if (logResponse)
                 {
                     logger.LogInformation("Ipc response on {PipeName}: {Response}", pipeName, response);

@@ -117,6 +117,29 @@ namespace Agent.Tests.Win32Utilities.PipeIpc
         }
 
         [Fact]
+        public async Task HubAppClient_ReadsALongAnswerWhole()
+        {
+            var big = new string('x', 200_000);
+            var hubClient = new HubApi.IpcHelperLite(new HubApi.ProtectedDataWrapper(), NullLogger<HubApi.IpcHelperLite>.Instance);
+
+            var response = await WithServerAsync(
+                request => new IpcResponse { Response = big },
+                pipe => hubClient.SendIpcMessageAsync<HubApi.IpcResponse>(pipe, new HubApi.IpcEntity(), CancellationToken.None));
+
+            Assert.Equal(big, response.Response);
+        }
+
+        [Fact]
+        public async Task AFailedAnswer_ArrivesFailed()
+        {
+            var response = await WithServerAsync(
+                request => new IpcResponse(true),
+                pipe => NewClient().SendIpcMessageAsync<IpcResponse>(pipe, new IpcEntity(), CancellationToken.None));
+
+            Assert.True(response.IsFailed);
+        }
+
+        [Fact]
         public void Reader_StopsAtTheEndOfTheJsonValue_IgnoringBracesAndQuotesInStrings()
         {
             var json = "{\"a\":\"} ] \\\" {\",\"b\":[1,{\"c\":\"\\\\\"}]}";

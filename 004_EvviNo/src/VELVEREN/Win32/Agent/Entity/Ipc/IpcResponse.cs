@@ -12,10 +12,6 @@ namespace VELVEREN.Win32.Agent.Entity.Ipc
         {
         }
 
-        /// <summary>
-        /// The only way to set IsFailed; it has no setter, so after construction the flag cannot
-        /// change.
-        /// </summary>
         public IpcResponse(bool isFailed, object response = null)
         {
             IsFailed = isFailed;
@@ -23,9 +19,9 @@ namespace VELVEREN.Win32.Agent.Entity.Ipc
         }
 
         /// <summary>
-        /// Left false by the parameterless constructor.
+        /// Left false by the parameterless constructor; set back from the JSON an answer comes in.
         /// </summary>
-        public bool IsFailed { get; }
+        public bool IsFailed { get; set; }
 
         /// <summary>
         /// Separate from IsFailed, so a response can be cancelled without being marked failed.

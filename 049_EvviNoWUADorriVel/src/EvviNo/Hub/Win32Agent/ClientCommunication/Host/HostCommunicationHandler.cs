@@ -360,6 +360,16 @@ namespace EvviNo.Hub.Win32Agent.ClientCommunication.Host
                     }
                 },
                 {
+                    "Win32AgentIPC",
+                    new ClientSecurity // Win32AgentIPC.exe, started by the agent
+                    {
+                        RemoteAssemblyInfo = new Sdk.ClientPlatform.Api.FileInfo
+                        {
+                            Path = hubCurrentDir
+                        }
+                    }
+                },
+                {
                     "NativeEnrollment",
                     new ClientSecurity
                     {

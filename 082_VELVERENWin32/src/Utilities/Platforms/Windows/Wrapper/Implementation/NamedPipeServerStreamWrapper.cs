@@ -1,8 +1,7 @@
 using System.IO.Pipes;
-using System.Runtime.InteropServices;
 using System.Threading;
 using System.Threading.Tasks;
-using Microsoft.Win32.SafeHandles;
+using EvviNo.Hub.Sdk.ClientPlatform.CommonUtilities.Security;
 using VELVEREN.Win32.Utilities.Platforms.Windows.Wrapper.Abstract;
 
 namespace VELVEREN.Win32.Utilities.Platforms.Windows.Wrapper.Implementation
@@ -25,19 +24,16 @@ namespace VELVEREN.Win32.Utilities.Platforms.Windows.Wrapper.Implementation
         }
 
         /// <summary>
-        /// Process id of the connected client, 0 when Windows cannot tell it.
+        /// Process id of the connected client, 0 when it cannot be told.
         /// </summary>
         public uint GetNamedPipeClientProcessId()
         {
-            return GetNamedPipeClientProcessId(ServerStream.SafePipeHandle, out var processId) ? processId : 0;
+            return (uint)PipeAuthentication.GetClientProcessId(ServerStream.SafePipeHandle);
         }
 
         public void Close()
         {
             ServerStream.Close();
         }
-
-        [DllImport("kernel32.dll", SetLastError = true)]
-        private static extern bool GetNamedPipeClientProcessId(SafePipeHandle pipe, out uint clientProcessId);
     }
 }
