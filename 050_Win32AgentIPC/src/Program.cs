@@ -12,7 +12,9 @@ using Microsoft.Win32;
 using System.Net;
 using EvviNo.Hub.Common;
 using EvviNo.Hub.Device.Management.WinMock.Extensions;
+using EvviNo.Hub.Sdk.ClientPlatform.MicrosoftPluginResolver;
 using EvviNo.Hub.Logging;
+using EvviNo.Hub.Win32Agent.AppXBusiness.DI;
 using EvviNo.Hub.Win32Agent.CbLauncherIntegration.Settings;
 using EvviNo.Hub.Win32Agent.DI;
 using Win32AgentIPC.ProvisionFileExecution;
@@ -21,7 +23,7 @@ using Win32AgentIPC.CarbonBlackSensor;
 
 namespace Win32AgentIPC
 {
-    internal class Program
+    public class Program
     {
         private static readonly CancellationWrapper CancellationWrapper = new CancellationWrapper();
         private static ILogger<Program> logger = null;
@@ -40,18 +42,14 @@ namespace Win32AgentIPC
             AppDomain.CurrentDomain.UnhandledException += CurrentDomain_UnhandledException;
 
             #region Step 1 - collect service references
-            IServiceCollection services = new ServiceCollection();
+            var pluginResolver = new PluginResolver();
+            var services = (IServiceCollection)pluginResolver.GetOrAddServiceCollection(nameof(IWin32AgentIPC));
             services.ConfigureLogger(writeToConsole: true);
             logger = Log.CreateLogger<Program>();
             Log.LogAssemblyInfo(logger, args);
 
             services.TryAddSingleton<IProcessCancellationProvider>(CancellationWrapper);
-            services.AddProvider();
-            services.AddCommonWin32Utilities();
-            services.AddDeviceManagement();
-            services.AddFileExecutionHandlers();
-            services.AddTransient<ExecuteProvisionJobs>();
-            services.AddTransient<ProcessCbSensorUrlSettings>();
+            RegisterServices(services, pluginResolver);
 
 
             #endregion
@@ -131,6 +129,22 @@ namespace Win32AgentIPC
                 }
             }
             #endregion        
+        }
+
+        /// <summary>
+        /// This program's services, with the CbLauncher settings; it talks to the Hub through client communication as
+        /// its IWin32AgentIPC plugin.
+        /// </summary>
+        public static IServiceCollection RegisterServices(IServiceCollection services, PluginResolver pluginResolver)
+        {
+            services.AddProvider();
+            services.AddCommonWin32Utilities();
+            services.AddDeviceManagement();
+            services.AddFileExecutionHandlers();
+            services.AddTransient<ExecuteProvisionJobs>();
+            services.AddTransient<ProcessCbSensorUrlSettings>();
+            services.AddCbLauncherIntegration();
+            return services.AddClientCommunicationToCollection<IWin32AgentIPC>(pluginResolver);
         }
 
         private static void CurrentDomain_UnhandledException(object sender, UnhandledExceptionEventArgs e)

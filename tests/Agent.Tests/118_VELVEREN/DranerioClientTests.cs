@@ -9,6 +9,8 @@ using System.Text;
 using System.Threading.Tasks;
 using Core.Business;
 using Core.Model;
+using EvviNo.Hub.Sdk.ClientPlatform.MicrosoftPluginResolver;
+using EvviNo.Hub.Win32Agent.ClientCommunication.Client;
 using EvviNo.Hub.Win32Agent.Common.Rest;
 using Microsoft.Extensions.DependencyInjection;
 using VELVEREN.Win32.Agent.Entity.Ipc;
@@ -98,6 +100,15 @@ namespace Agent.Tests.AwacmClient
 
             Assert.Equal(3, delegated.Count);
             Assert.Single(answers);
+        }
+
+        [Fact]
+        public async Task MainsServices_ReachTheServiceThroughTheHubClient()
+        {
+            var provider = Program.RegisterServices(new ServiceCollection().AddLogging(), new PluginResolver()).BuildServiceProvider();
+
+            Assert.IsType<ClientCommunicationHandler<IAWACMClient>>(provider.GetRequiredService<IHandleCommunication>());
+            await provider.DisposeAsync();
         }
 
         /// <summary>

@@ -10,6 +10,7 @@ using Microsoft.Win32;
 using EvviNo.Hub.Common;
 using EvviNo.Hub.Device.Management.WinMock.Extensions;
 using EvviNo.Hub.Logging;
+using EvviNo.Hub.Sdk.ClientPlatform.MicrosoftPluginResolver;
 using EvviNo.Hub.Win32Agent.Common.Rest;
 using EvviNo.Hub.Win32Agent.DI;
 using Serilog;
@@ -34,18 +35,15 @@ namespace VELVEREN.Win32.AWACMClient
                 EvviNo.Hub.Logging.Log.Logger.LogInformation("DRANERIO Client is already running.");
                 return;
             }
-            ServiceCollection services = new ServiceCollection();
+            var pluginResolver = new PluginResolver();
+            var services = (IServiceCollection)pluginResolver.GetOrAddServiceCollection(nameof(IAWACMClient));
             services.ConfigureLogger();
 
 
             services.TryAddSingleton<IProcessCancellationProvider>(CancellationWrapper);
-            services.TryAddTransient<IRestClient, RestClient>();
-            services.AddProvider();
-            services.AddWin32UtilitiesMinimum();
-            services.AddDeviceManagement();
-            services.AddTransient<DranerioClientHandler>();
+            RegisterServices(services, pluginResolver);
 
-            using (var serviceProvider = services.BuildServiceProvider())
+            await using (var serviceProvider = services.BuildServiceProvider())
             {
                 ServiceProviderHandle.ServiceProvider = serviceProvider;
 
@@ -83,6 +81,19 @@ namespace VELVEREN.Win32.AWACMClient
                     Serilog.Log.CloseAndFlush();
                 }
             }
+        }
+
+        /// <summary>
+        /// This program's services; it talks to the Hub through client communication as its IAWACMClient plugin.
+        /// </summary>
+        public static IServiceCollection RegisterServices(IServiceCollection services, PluginResolver pluginResolver)
+        {
+            services.TryAddTransient<IRestClient, RestClient>();
+            services.AddProvider();
+            services.AddWin32UtilitiesMinimum();
+            services.AddDeviceManagement();
+            services.AddTransient<DranerioClientHandler>();
+            return services.AddClientCommunicationToCollection<IAWACMClient>(pluginResolver);
         }
 
         private static void CurrentDomain_UnhandledException(object sender, UnhandledExceptionEventArgs e)
