@@ -33,6 +33,9 @@ namespace Agent.Tests.TaskSchedulerEngine
 
         public ServicePipeTests(Service service) => this.service = service;
 
+        // Under Mono a pipe that failed to listen can still take a connection that no one answers.
+        private static CancellationToken Timeout() => new CancellationTokenSource(10000).Token;
+
         /// <summary>
         /// The handler, started once for the class: under Mono a pipe's wait for a client does not end on cancellation.
         /// </summary>
@@ -75,7 +78,7 @@ namespace Agent.Tests.TaskSchedulerEngine
         public async Task ThePipeListens_OnceTheEngineRaisesItsSetupEvent()
         {
             var client = new IpcHelperLite(NullLogger<IpcHelperLite>.Instance, new StreamStringFactory(new DebugProtectedDataWrapper()));
-            var response = await client.SendIpcMessageAsync<IpcResponse>(PipeName, new IpcEntity { IpcTypes = IpcTypes.None }, CancellationToken.None, 5000);
+            var response = await client.SendIpcMessageAsync<IpcResponse>(PipeName, new IpcEntity { IpcTypes = IpcTypes.None }, Timeout(), 5000);
 
             Assert.Equal("Success", response.Response);
         }
@@ -87,7 +90,7 @@ namespace Agent.Tests.TaskSchedulerEngine
 
             // The request as the Hub app's client communication pre-requisite (112) sends it.
             var request = new HubApi.IpcEntity { IpcTypes = HubApi.IpcTypes.ClientSettings | HubApi.IpcTypes.EventTrigger, RequestObject = "settings" };
-            var response = await hubClient.SendIpcMessageAsync<HubApi.IpcResponse>(PipeName, request, CancellationToken.None, 5000);
+            var response = await hubClient.SendIpcMessageAsync<HubApi.IpcResponse>(PipeName, request, Timeout(), 5000);
 
             Assert.Equal(true, response.Response);
             Assert.Equal(IpcTypes.UpdateHubCommunicationSetting, Assert.Single(service.SettingsRequests).IpcTypes);
