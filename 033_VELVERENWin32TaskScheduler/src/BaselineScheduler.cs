@@ -57,7 +57,7 @@ namespace VELVEREN.Win32.TaskScheduler
             bool result = true;
             try
             {
-                this.timerTask.Subscribe(TimerEventKey.Lgpo, this.lgpoInterval, ScheduleRecurrence.Day, this.CheckLgpoAsync);
+                this.timerTask.Subscribe(TimerEventKey.Lgpo, this.lgpoInterval, ScheduleRecurrence.Seconds, this.CheckLgpoAsync);
             }
             catch (Exception exception)
             {
@@ -140,7 +140,7 @@ namespace VELVEREN.Win32.TaskScheduler
                 if (this.timerId == 0)
                 {
                     var sampleInterval = await this.baselineSchedulerBusiness.GetDataSampleIntervalAsync().ConfigureAwait(false);
-                    this.timerId = this.timerTask.SubscribeAsyncFromRandomInterval(TimerEventKey.Baseline, sampleInterval * 60, ScheduleRecurrence.Day, this.ExecuteBaselineAsync, 3600);
+                    this.timerId = this.timerTask.SubscribeAsyncFromRandomInterval(TimerEventKey.Baseline, sampleInterval * 60, ScheduleRecurrence.Seconds, this.ExecuteBaselineAsync, 3600);
                 }
             }
             catch (Exception exception)

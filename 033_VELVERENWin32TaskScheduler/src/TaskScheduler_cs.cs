@@ -1185,7 +1185,15 @@ namespace VELVEREN.Win32.TaskScheduler
                     logger.LogInformation("Context Event: {Event}, Instantiating service: {Name}", newContext.Event, type.Name);
                     autoLoadServices.RemoveAt(i);
                     autoLoadServices.Insert(i, new(type, triggerEvent, true));
-                    serviceProvider.GetService(type);
+                    try
+                    {
+                        serviceProvider.GetService(type);
+                    }
+                    catch (TypeLoadException e)
+                    {
+                        // Mono loads a class's field types here: a service whose fields name an assembly that isn't there is left out.
+                        logger.LogError(e, "Context Event: {Event}, Could not instantiate service: {Name}", newContext.Event, type.Name);
+                    }
                 }
 
                 var tasks = new List<Task>();

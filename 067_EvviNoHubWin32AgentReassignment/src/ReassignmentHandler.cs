@@ -89,7 +89,7 @@ namespace EvviNo.Hub.Win32Agent.Reassignment
 
             switch (agentContext.Event)
             {
-                case Win32AgentEvent.Startup:
+                case Win32AgentEvent.Initialize_EnrolledStartup:
                     var isDeviceFullyEnrolled = agentContext.AgentBehaviour.IsWindows10Behavior() && await unifiedHelper.GetStagingModeAsync().ConfigureAwait(false) == EnrollmentStagingMode.Device;
                     if (isDeviceFullyEnrolled && await unifiedHelper.IsEnrollmentUserIdentifiedAsync().ConfigureAwait(false) == false)
                     {

@@ -54,16 +54,17 @@ namespace VELVEREN.Win32.Agent.Entity.TimerThread
         /// Ad-hoc call based on system design.
         /// </summary>
         None,
-        EveryTimeSpan,
-        FrequencyInterval,
-        NumberOfRepeats,
-        OnceInSeconds,
-        CustomSchduleFromTime,
-        // Names the callers use for the members above.
+        // Names the callers use for the members above, as the interval each caller passes reads (a one-time run
+        // at a time, a period in seconds, minutes or hours).
+        EveryTimeSpan = None,
+        FrequencyInterval = Seconds,
+        NumberOfRepeats = Hour,
+        OnceInSeconds = Seconds,
+        CustomSchduleFromTime = None,
         Milliseconds = MilliSeconds,
         Minute = Minutes,
         Minutely = Minutes,
-        EveryMin = Minutes,
+        EveryMin = Seconds,
         EveryMinute = Minutes,
         Hours = Hour,
         Hourly = Hour,
@@ -71,9 +72,9 @@ namespace VELVEREN.Win32.Agent.Entity.TimerThread
         OnceInHour = Hour,
         Days = Day,
         Daily = Day,
-        DAILY = Day,
-        EveryDay = Day,
-        RECURRENCETYPE_DAILY = Day,
+        DAILY = Minutes,
+        EveryDay = None,
+        RECURRENCETYPE_DAILY = Seconds,
         Weekly = Week,
         WeeklySelectedDays = Week,
         Months = Month,

@@ -46,7 +46,7 @@ namespace EvviNo.WUA.DorriVel.LogsMigration
 
                 switch (agentContext.Event)
                 {
-                    case Win32AgentEvent.Startup:
+                    case Win32AgentEvent.Initialize_StartupDelayed:
                     case Win32AgentEvent.SessionChange_Logon:
                     case Win32AgentEvent.MachineSessionUnlocked:
                     case Win32AgentEvent.DSMLogonScript:

@@ -37,7 +37,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.Deem
 
             switch (agentContext.Event)
             {
-                case Win32AgentEvent.Startup:
+                case Win32AgentEvent.Initialize_StartupDelayed:
                     // The monitor is only started for enrolled devices.
                     if (!agentContext.Enrolled)
                     {

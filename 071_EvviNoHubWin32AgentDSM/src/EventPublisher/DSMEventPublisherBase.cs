@@ -77,7 +77,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.EventPublisher
                 return;
             }
 
-            if (agentContext.Event == Win32AgentEvent.Startup)
+            if (agentContext.Event == Win32AgentEvent.Initialize_StartupDelayed)
             {
                 await this.ScheduleEventsReportingAsync().ConfigureAwait(false);
             }

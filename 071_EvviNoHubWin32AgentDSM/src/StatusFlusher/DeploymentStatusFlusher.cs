@@ -30,7 +30,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.StatusFlusher
 
             switch (agentContext.Event)
             {
-                case Win32AgentEvent.Startup:
+                case Win32AgentEvent.Initialize_StartupDelayed:
                 case Win32AgentEvent.SessionChange_Logoff:
                 case Win32AgentEvent.MachineSessionUnlocked:
                     try

@@ -1,10 +1,16 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
+using Agent.Tests.DorriVel;
 using EvviNo.Hub.Sdk.ClientPlatform.MicrosoftPluginResolver;
+using EvviNo.Hub.UpdateManager;
+using EvviNo.Hub.Win32Agent.Bitlocker.Business.Helper;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
 using Microsoft.Win32;
+using VELVEREN.Win32.Unified.Helper;
 using VELVEREN.Win32.Utilities;
 using TaskScheduler = VELVEREN.Win32.TaskScheduler.TaskScheduler;
 using VELVEREN.Win32.TaskScheduler.DI;
@@ -61,6 +67,29 @@ namespace Agent.Tests.TaskSchedulerEngine
             Assert.Same(wrapper, services.GetRequiredService<IWin32TaskScheduler>());
             Assert.NotNull(services.GetRequiredService<PluginResolver>());
             Assert.False(wrapper.ServiceCancellation.IsCancellationRequested);
+        }
+
+        [Fact]
+        public async Task AServiceWhoseFieldsDoNotLoad_LeavesTheServicesAfterItAndTheEventToTheirRound()
+        {
+            var engine = services.GetRequiredService<TaskScheduler>();
+            var received = new List<Win32AgentEvent>();
+            engine.AgentContext.Subscribe(context => received.Add(context.Event));
+
+            // Under Mono the BitLocker start-up does not load (its event listener holds a WMI CimSession); the engine lists
+            // the update manager's start-up after it, both without an event of their own.
+            Assert.Throws<TypeLoadException>(() => services.GetService<EncryptHelperStartup>());
+            var loading = (List<(Type, Win32AgentEvent, bool)>)typeof(TaskScheduler).GetField("autoLoadServices", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(engine);
+            loading.Add((typeof(EncryptHelperStartup), Win32AgentEvent.Initialize_PreSetup, false));
+            loading.Add((typeof(UpdateManagerStartup), Win32AgentEvent.Initialize_PreSetup, false));
+            engine.UnifiedHelper = StandIn<IUnifiedHelper>.Of((name, args) => null);
+
+            await (Task)typeof(TaskScheduler).GetMethod("UpdateAgentContextAsync", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(Win32AgentEvent), typeof(bool) }, null)
+                .Invoke(engine, new object[] { Win32AgentEvent.Initialize_PreSetup, false });
+
+            Assert.Equal(Win32AgentEvent.Initialize_PreSetup, Assert.Single(received));
+            var onEvent = (Delegate)typeof(TaskScheduler).GetField(nameof(TaskScheduler.OnWin32AgentEvent), BindingFlags.Instance | BindingFlags.NonPublic).GetValue(engine);
+            Assert.Contains(onEvent.GetInvocationList(), handler => handler.Target is UpdateManagerStartup);
         }
 
         [Fact]

@@ -5,6 +5,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using Core.Business;
 using Core.Model;
+using Agent.Tests.TaskSchedulerEngine;
+using EvviNo.Hub.Win32Agent.Reassignment;
 using EvviNo.Hub.Win32Agent.Common.Error;
 using EvviNo.Hub.Win32Agent.Reassignment.DeviceReassignment.DI;
 using EvviNo.Hub.Win32Agent.Reassignment.DeviceReassignment.Entity;
@@ -12,6 +14,7 @@ using EvviNo.Hub.Win32Agent.Reassignment.DeviceReassignment.Implementation.Error
 using EvviNo.Hub.Win32Agent.Reassignment.DeviceReassignment.Interface;
 using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json;
+using VELVEREN.Win32.Agent.Entity;
 using Xunit;
 
 namespace Agent.Tests.Reassignment
@@ -75,6 +78,27 @@ namespace Agent.Tests.Reassignment
             await PreCheck("PopulateUseFallbackAttribute", new Settings()).RunAsync(context, CancellationToken.None);
 
             Assert.Equal(useFallback, context.UseFallbackAttribute);
+        }
+
+        [Fact]
+        public async Task TheReassignmentMonitor_StartsOnTheEnrolledStartupItsStartupIsLoadedFor()
+        {
+            var calls = new List<string>();
+            using (var start = new EnrolledStart { AgentBehaviour = AgentBehaviourType.Windows10 })
+            {
+                // A device staged to the device, its user not yet identified.
+                var handler = EnrolledStart.Build<ReassignmentHandler>((name, args) =>
+                {
+                    calls.Add(name);
+                    return name == "GetStagingModeAsync" ? (object)EnrollmentStagingMode.Device : null;
+                });
+                new ReassignmentHandlerStartup(handler, start);
+
+                await start.Raise(EnrolledStart.FromTheEnrolledStartup);
+            }
+
+            // The monitor's first look for a reassignment job.
+            Assert.Equal(1, calls.Count(c => c == "GetAllJobFromEventManger"));
         }
 
         /// <summary>A pre-check as the part registers it, built with the given agent settings.</summary>

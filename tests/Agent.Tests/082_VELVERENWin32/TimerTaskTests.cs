@@ -27,6 +27,9 @@ namespace Agent.Tests.Win32Utilities
 
         private static TimerTask NewTimerTask() => new TimerTask(NullLogger<TimerTask>.Instance, new NoPowerEvents());
 
+        // The recurrence under the name a caller uses.
+        private static Recurrence Named(string name) => (Recurrence)Enum.Parse(typeof(Recurrence), name);
+
         [Fact]
         public async Task Subscription_RunsEveryInterval_UntilUnsubscribed()
         {
@@ -44,6 +47,41 @@ namespace Agent.Tests.Win32Utilities
                 var afterStop = runs;
                 await Task.Delay(300);
                 Assert.Equal(afterStop, runs);
+                Assert.Null(timerTask.GetEventInfoBySubscriptionId(id));
+            }
+        }
+
+        [Theory]
+        [InlineData("DAILY", 360, 360 * 60)]           // the CB launcher check, every sample interval (minutes)
+        [InlineData("EveryMin", 120, 120)]             // DSM tasks, every IntervalInMins * 60
+        [InlineData("FrequencyInterval", 120, 120)]    // workflow schedule triggers, every ScheduleTriggerValueInMins * 60
+        [InlineData("OnceInSeconds", 120, 120)]        // workflow steps, "every {Interval} seconds until it is finished"
+        [InlineData("NumberOfRepeats", 1, 3600)]       // the user status migration, retried as the profile status one (hours)
+        public void ACallersPeriod_IsInTheUnitOfTheIntervalItPasses(string recurrence, int interval, int seconds)
+        {
+            using (var timerTask = NewTimerTask())
+            {
+                // From a past time the next run comes one period from now.
+                var id = timerTask.SubscribeFromExactTime(EventKey.General, DateTimeOffset.UtcNow.AddMinutes(-1), interval, Named(recurrence), () => { });
+
+                var next = timerTask.GetEventInfoBySubscriptionId(id).DateTime - DateTimeOffset.UtcNow;
+                Assert.InRange(next.TotalSeconds, seconds - 5, seconds);
+            }
+        }
+
+        [Theory]
+        [InlineData("EveryTimeSpan")]          // the pending agent settings' next attempt
+        [InlineData("CustomSchduleFromTime")]  // a BitLocker custom suspend window's start and end
+        [InlineData("EveryDay")]               // a workflow step's sync message, five minutes on
+        public async Task ACallersRunAtATime_RunsOnce(string recurrence)
+        {
+            using (var timerTask = NewTimerTask())
+            {
+                var runs = 0;
+                var id = timerTask.SubscribeAsyncFromTime(EventKey.General, DateTimeOffset.UtcNow.AddMilliseconds(100), 0, Named(recurrence), () => Task.FromResult(Interlocked.Increment(ref runs)));
+
+                await Task.Delay(600);
+                Assert.Equal(1, runs);
                 Assert.Null(timerTask.GetEventInfoBySubscriptionId(id));
             }
         }
