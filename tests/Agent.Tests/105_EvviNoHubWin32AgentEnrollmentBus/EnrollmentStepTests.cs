@@ -8,27 +8,43 @@ using System.Reflection;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using Core.Business;
 using Core.Model;
 using EvviNo.Hub.Common.Enums;
+using EvviNo.Hub.Device.Management.Models;
+using EvviNo.Hub.Device.Management.Providers;
+using EvviNo.Hub.Sdk.ClientPlatform.Client;
 using EvviNo.Hub.HubApi.Enrollment;
 using EvviNo.Hub.Win32Agent.ClientCommunication;
 using EvviNo.Hub.Win32Agent.Common.Error;
 using EvviNo.Hub.Win32Agent.Common.Rest;
 using EvviNo.Hub.Win32Agent.Common.Serializer;
 using EvviNo.Hub.Win32Agent.DI;
+using EvviNo.Hub.Win32Agent.Enrollment.Business;
 using EvviNo.Hub.Win32Agent.Enrollment.Business.DataFeeder.Implementation;
 using EvviNo.Hub.Win32Agent.Enrollment.Business.Entity.ServerData;
 using EvviNo.Hub.Win32Agent.Enrollment.Business.Execution.Abstract;
 using EvviNo.Hub.Win32Agent.Enrollment.Business.Execution.Implementation;
 using EvviNo.Hub.Win32Agent.Enrollment.Business.StepUpEnrollment;
+using EvviNo.WUA.DorriVel.SilentEnrollment;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging.Abstractions;
 using Newtonsoft.Json.Linq;
 using VELVEREN.Win32.Agent.Entity;
 using VELVEREN.Win32.Unified.Handlers;
 using VELVEREN.Win32.Unified.Helper;
 using VELVEREN.Win32.Unified.Hmac;
+using VELVEREN.Win32.Unified.Rest;
+using VELVEREN.Win32.Utilities;
+using VELVEREN.Win32.Utilities.Cellular;
+using VELVEREN.Win32.Utilities.FeatureHelper;
+using VELVEREN.Win32.Utilities.GenericHelper;
+using VELVEREN.Win32.Utilities.Platforms.Windows.GenericHelper;
+using VELVEREN.Win32.Utilities.RegistrationStatus;
+using VELVEREN.Win32.Utilities.SID;
+using VELVEREN.Win32.Utilities.UDID;
 using VELVEREN.Win32.Utilities.Hmac;
 using VELVEREN.Win32.Utilities.MDMRegistration;
 using VELVEREN.Win32.Utilities.UserInterface;
@@ -36,6 +52,7 @@ using VELVEREN.Win32.Utilities.DeviceCapability;
 using VELVEREN.Win32.Utilities.EnrollmentStatusManager;
 using Xunit;
 using EnrollmentResponse = EvviNo.Hub.HubApi.Enrollment.EnrollmentResponse;
+using SilentEnrollmentRequest = EvviNo.Hub.HubApi.SilentEnrollmentRequest;
 using Step = EvviNo.Hub.Win32Agent.Enrollment.Business.Entity.EnrollmentStep;
 
 namespace Agent.Tests.Enrollment
@@ -78,6 +95,14 @@ namespace Agent.Tests.Enrollment
                     ("GetEnrollmentCertificateSubject", "CN=enrollment"), ("DecodeUdidKey", "key"), ("GetHostName", "uem.example"),
                     ("GetUdidFromRegistry", "DMUDID"), ("GetEnrollmentToken", "dm-token")))
                 .AddSingleton(Fake<IUnifiedHandler>.Create())
+                .AddSingleton(Fake<IDeviceManagementProvider>.Create(("GetBios", Fake<IBios>.Create(("get_SerialNumber", "SERIAL1")))))
+                .AddSingleton(Fake<IHandleRegistrationStatus>.Create())
+                .AddSingleton(Fake<IUnifiedHelper>.Create())
+                .AddSingleton(Fake<IManageMbn>.Create())
+                .AddSingleton(Fake<IHelper>.Create())
+                .AddSingleton(Fake<IAWDeviceID>.Create())
+                .AddSingleton(Fake<IDeviceSidExtractor>.Create())
+                .AddSingleton(Fake<IUemSecureRestClient>.Create())
                 .AddSingleton(Fake<IInitializeUserInterface>.Create())
                 .AddSingleton(Fake<IFetchEnrollmentStatus>.Create())
                 .AddSingleton(Fake<IFetchAndSaveHmac>.Create())
@@ -144,6 +169,22 @@ namespace Agent.Tests.Enrollment
             Assert.Equal("GROUP1", (string)requests[0].Body["GroupId"]);
             Assert.Equal((int)WindowsDeviceEnrollmentType.SilentEnrollment, (int)requests[0].Body["WindowsDeviceEnrollmentType"]);
             Assert.Equal("session-1", groupStep.NextStepHandler.NextStepHandler.ServerStepData.SessionId);
+        }
+
+        [Fact]
+        public async Task SilentPreparationReadsTheServerTheEnrollmentRequestStored()
+        {
+            var preparation = provider.GetRequiredService<IEnrollmentStepFactory>().GetEnrollmentStepHandler(Step.PreparationStep);
+            preparation.EnrollmentInputHandler = provider.GetRequiredService<SilentEnrollmentInputHandler>();
+            var enrollment = Fake<IHandleEnrollment>.Create(("HandleFreshEnrollmentAsync", (Func<object>)(() => preparation.Execute().ContinueWith(run => run.Result.IsSuccess))));
+            var handler = new SilentEnrollmentRequestHandler(enrollment, new ArgumentHelper(settings, NullLogger<ArgumentHelper>.Instance), settings,
+                Fake<IWin32TaskScheduler>.Create(("get_AgentEnrolledEvent", new ManualResetEvent(false))), NullLogger<SilentEnrollmentRequestHandler>.Instance, Fake<IFeatureHelper>.Create());
+
+            var (_, response) = await handler.HandlerAsync("m1", new SilentEnrollmentRequest { Server = "uem.example", LgName = "GROUP1", Username = "user", Password = "secret" }, new CorrelationId("c1"));
+
+            Assert.True(response.IsOperationSuccessful);
+            Assert.Equal("https://uem.example", preparation.NextStepHandler.ServerStepData.ServerUrl);
+            Assert.Equal("GROUP1", preparation.NextStepHandler.ServerStepData.GroupId);
         }
 
         [Fact]
@@ -333,7 +374,7 @@ namespace Agent.Tests.Enrollment
             {
                 var call = (IMethodCallMessage)message;
                 var returnType = ((MethodInfo)call.MethodBase).ReturnType;
-                var result = answers.TryGetValue(call.MethodName, out var answer) ? answer
+                var result = answers.TryGetValue(call.MethodName, out var answer) ? (answer is Func<object> func ? func() : answer)
                     : returnType == typeof(Task) ? Task.CompletedTask
                     : returnType.IsGenericType && returnType.GetGenericTypeDefinition() == typeof(Task<>)
                         ? typeof(Task).GetMethod(nameof(Task.FromResult)).MakeGenericMethod(returnType.GetGenericArguments()[0]).Invoke(null, new object[] { null })

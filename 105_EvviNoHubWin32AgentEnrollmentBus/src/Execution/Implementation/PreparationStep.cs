@@ -147,7 +147,7 @@ namespace EvviNo.Hub.Win32Agent.Enrollment.Business.Execution.Implementation
                     if (enrollmentType == WindowsDeviceEnrollmentType.SilentEnrollment)
                     {
                         var serverName = await agentSettingBusiness
-                                   .GetSettingsAsync("silentenrollment.hostname")
+                                   .GetSettingsAsync("silentenrollment.server")
                                    .ConfigureAwait(false);
 
                         if (string.IsNullOrWhiteSpace(serverName?.Value))
