@@ -64,7 +64,7 @@ namespace ManagementServer
         {
             // Enrollment and authentication
             new("beacon-probe", "GET", "/DeviceServices/LanvaRenBeacon.svc", NoBody),
-            new("settings", "GET", "/deviceservices/SettingsEndpoint.aspx", NoBody, Key: "uid,configtypeid"),
+            new("settings", "GET", "/deviceservices/SettingsEndpoint.aspx", "<settings />", Key: "uid,configtypeid"),
             new("pcrefresh", "POST", "/deviceservices/pcrefresh", NoBody),
             new("hmac", "POST", "/deviceservices/AuthenticationEndpoint.aws", "{\"Status\":\"OK\",\"AWHMACKey\":\"{token}\",\"AWAuthenticationToken\":\"{token}\"}"),
             new("device-ota", "GET", "/deviceservices/AuthorizationTokens/DeviceOta", "{\"token\":\"{token}\"}"),
@@ -88,6 +88,8 @@ namespace ManagementServer
             new("secure-beacon", "POST", "/deviceservices/SecureBeacon", "{\"AgentSenttingPayload\":\"\"}"),
             new("reset-bios-password", "POST", "/DeviceServices/Devices/{device}/ResetBiosPassword", NoBody),
             new("bios-passwords", "POST", "/devicesgateway/devices/{device}/bios/passwords", NoBody),
+            new("discovery", "GET", "/deviceservices/Discovery.svc", NoBody),
+            new("discovery", "POST", "/deviceservices/Discovery.svc", null),
 
             // Samples, keys, statuses
             new("interrogator", "POST", "/DeviceServices/Interrogator/InterrogatorHandler.ashx", NoBody),
@@ -180,6 +182,8 @@ namespace ManagementServer
 
             app.MapPost("/deviceservices/awmdmsdk/v3/processor", context => ProcessorAsync(context, dataDir));
             app.MapPost("/deviceservices/windowspc/Processor.aspx", context => ProcessorAsync(context, dataDir));
+            app.MapPost("/deviceservices/enrollment/{**step}", context => EnrollmentStepAsync(context, dataDir));
+            app.MapPost("/dranerio", context => DranerioAsync(context, dataDir));
             app.MapPost("/devicesgateway/devices/{device}/log-transaction", context => StartLogTransactionAsync(context, dataDir));
             app.MapPut("/devicesgateway/devices/{device}/log-transaction/{transaction}/chunk/{chunk:int}", context => LogChunkAsync(context, dataDir));
             app.MapPost("/devicesgateway/devices/{device}/logs", context => MergeLogAsync(context, dataDir));
@@ -189,6 +193,7 @@ namespace ManagementServer
             }
 
             app.MapPost("/admin/devices/{device}/commands", context => QueueCommandAsync(context, dataDir));
+            app.MapPost("/admin/devices/{device}/wakeups", context => QueueWakeUpAsync(context, dataDir));
             app.MapPut("/admin/published/{**path}", async context =>
             {
                 var file = PublishedFile(dataDir, "/" + (string)context.Request.RouteValues["path"]);
@@ -203,10 +208,7 @@ namespace ManagementServer
         {
             var body = await ReadBodyAsync(context).ConfigureAwait(false);
             var request = context.Request;
-            if (request.Method != "GET" || (route.Empty == NoBody && route.EmptyStatus == 200))
-            {
-                Record(dataDir, route.Name, DeviceOf(request), body.Length > 0 ? body : Encoding.UTF8.GetBytes(request.Path + request.QueryString));
-            }
+            Record(dataDir, route.Name, DeviceOf(request), body.Length > 0 ? body : Encoding.UTF8.GetBytes(request.Path + request.QueryString));
 
             var key = request.Path.Value;
             foreach (var name in (route.Key ?? string.Empty).Split(',', StringSplitOptions.RemoveEmptyEntries))
@@ -308,6 +310,126 @@ namespace ManagementServer
             await WriteAsync(context, 200, Encoding.UTF8.GetBytes(command.ToString())).ConfigureAwait(false);
         }
 
+        /// <summary>
+        /// An enrollment step the agent posts (lanvarenenroll.aws/{step}, and the install and enroll URLs the
+        /// steps name), kept in order under received/enrollment/{device}/ with the step's name. The answer is the
+        /// one published for the path; else the step a silent enrollment needs next: the login credentials after
+        /// the group (or welcome, user name), then the MDM install URL, whose answer names this server's install
+        /// URL in container mode (the Windows MDM client is not there under Mono); the install URL gives the enroll
+        /// URL, where the challenge call is answered with no body and the second call with the device's settings
+        /// (a new authentication token, the UDID the agent sent).
+        /// </summary>
+        private static async Task EnrollmentStepAsync(HttpContext context, string dataDir)
+        {
+            var body = await ReadBodyAsync(context).ConfigureAwait(false);
+            var request = context.Request;
+            var step = request.Path.Value.Split('/').Last().ToLowerInvariant();
+            var text = Encoding.UTF8.GetString(body);
+            var plist = text.TrimStart().StartsWith("<") ? XElement.Parse(text) : null;
+            var json = plist == null && text.Length > 0 ? JsonNode.Parse(text) : null;
+            string PlistValue(string key) => plist.Descendants("key").FirstOrDefault(k => k.Value == key)?.ElementsAfterSelf().FirstOrDefault()?.Value;
+            var device = plist != null ? PlistValue("UDID") : (string)json?["Device"]?["Identifier"];
+            Record(dataDir, "enrollment", Safe(device), body, step);
+
+            var published = PublishedFile(dataDir, request.Path);
+            if (File.Exists(published))
+            {
+                await WriteAsync(context, 200, await File.ReadAllBytesAsync(published).ConfigureAwait(false)).ConfigureAwait(false);
+                return;
+            }
+
+            var urls = $"https://{request.Host}/deviceservices/enrollment/";
+            string answer;
+            if (plist != null)
+            {
+                answer = !string.IsNullOrEmpty(PlistValue("CHALLENGE")) ? NoBody : new XElement("settings",
+                    new XElement("parm", new XAttribute("name", "AuthenticationToken"), new XAttribute("value", Guid.NewGuid().ToString("N"))),
+                    new XElement("parm", new XAttribute("name", "UDID"), new XAttribute("value", device ?? string.Empty))).ToString();
+            }
+            else if (step == "mdminstall")
+            {
+                answer = new JsonObject { ["EnrollUrl"] = urls + "enroll" }.ToJsonString();
+            }
+            else
+            {
+                var next = step switch
+                {
+                    "validategroupidentifier" or "validategroupselector" or "displaywelcomemessage" or "validateusername" => "ValidateLoginCredentials",
+                    "createmdminstallurl" => "RedirectToMdmInstallUrl",
+                    _ => "CreateMdmInstallUrl",
+                };
+                var session = (string)json?["Header"]?["SessionId"];
+                var nextStep = new JsonObject { ["Type"] = next };
+                if (next == "RedirectToMdmInstallUrl")
+                {
+                    nextStep["InstallUrl"] = urls + "mdminstall";
+                    nextStep["IsContainerModeEnabled"] = true;
+                }
+
+                answer = new JsonObject
+                {
+                    ["Header"] = new JsonObject { ["SessionId"] = string.IsNullOrEmpty(session) ? Guid.NewGuid().ToString("N") : session },
+                    ["Status"] = new JsonObject { ["Code"] = 0 },
+                    ["NextStep"] = nextStep,
+                }.ToJsonString();
+            }
+
+            await WriteAsync(context, 200, Encoding.UTF8.GetBytes(answer)).ConfigureAwait(false);
+        }
+
+        /// <summary>
+        /// The notification server the agent's AWACMClient polls (?awcmsessionid=..., its device id as SenderType
+        /// of the JSON body; Synchronous, so the request is held up to 25 seconds until a wake-up is queued):
+        /// answers the wake-ups queued for that device as Messages, oldest first, and drops them; no body when
+        /// none came.
+        /// </summary>
+        private static async Task DranerioAsync(HttpContext context, string dataDir)
+        {
+            var body = await ReadBodyAsync(context).ConfigureAwait(false);
+            var queue = Path.Combine(dataDir, "wakeups", Safe((string)JsonNode.Parse(body)["SenderType"]));
+            var messages = new JsonArray();
+            for (var waited = 0; messages.Count == 0 && waited < 25000 && !context.RequestAborted.IsCancellationRequested; waited += 250)
+            {
+                lock (Sync)
+                {
+                    foreach (var file in Directory.Exists(queue) ? Directory.GetFiles(queue).OrderBy(f => f, StringComparer.Ordinal) : Enumerable.Empty<string>())
+                    {
+                        messages.Add(JsonNode.Parse(File.ReadAllText(file)));
+                        File.Delete(file);
+                    }
+                }
+
+                await Task.Delay(messages.Count == 0 ? 250 : 0).ConfigureAwait(false);
+            }
+
+            await WriteAsync(context, 200, messages.Count == 0 ? Array.Empty<byte>() : Encoding.UTF8.GetBytes(new JsonObject { ["Messages"] = messages }.ToJsonString())).ConfigureAwait(false);
+        }
+
+        private static async Task QueueWakeUpAsync(HttpContext context, string dataDir)
+        {
+            var data = Encoding.UTF8.GetString(await ReadBodyAsync(context).ConfigureAwait(false));
+            var command = (string)context.Request.Query["command"];
+            if (string.IsNullOrWhiteSpace(command))
+            {
+                context.Response.StatusCode = 400;
+                return;
+            }
+
+            var message = new JsonObject
+            {
+                ["Payload"] = new JsonObject { ["Command"] = command, ["AdditionalNotificationData"] = data },
+                ["ReceiveDate"] = DateTimeOffset.UtcNow,
+            };
+            var queue = Path.Combine(dataDir, "wakeups", Safe((string)context.Request.RouteValues["device"]));
+            lock (Sync)
+            {
+                Directory.CreateDirectory(queue);
+                File.WriteAllText(Path.Combine(queue, $"{DateTime.UtcNow:yyyyMMddHHmmssfff}{Interlocked.Increment(ref sequence):D6}.json"), message.ToJsonString());
+            }
+
+            await WriteAsync(context, 200, Encoding.UTF8.GetBytes(message.ToJsonString())).ConfigureAwait(false);
+        }
+
         private static async Task StartLogTransactionAsync(HttpContext context, string dataDir)
         {
             var device = DeviceOf(context.Request);
@@ -384,13 +506,13 @@ namespace ManagementServer
             return Safe(device);
         }
 
-        private static void Record(string dataDir, string name, string device, byte[] body)
+        private static void Record(string dataDir, string name, string device, byte[] body, string label = null)
         {
             var first = body.Select(b => (char)b).FirstOrDefault(c => !char.IsWhiteSpace(c));
             var extension = first == '<' ? "xml" : first == '{' || first == '[' ? "json" : "bin";
             var folder = Path.Combine(dataDir, "received", name, device);
             Directory.CreateDirectory(folder);
-            File.WriteAllBytes(Path.Combine(folder, $"{DateTime.UtcNow:yyyyMMddHHmmssfff}-{Interlocked.Increment(ref sequence):D6}.{extension}"), body);
+            File.WriteAllBytes(Path.Combine(folder, $"{DateTime.UtcNow:yyyyMMddHHmmssfff}-{Interlocked.Increment(ref sequence):D6}{(label == null ? null : "-" + Safe(label))}.{extension}"), body);
         }
 
         private static string PublishedFile(string dataDir, string path)

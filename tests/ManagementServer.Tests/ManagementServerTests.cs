@@ -74,6 +74,52 @@ namespace Hub.Tests.ManagementServer
         }
 
         [Fact]
+        public async Task EnrollmentStepsLeadToTheDeviceSettingsAndAreKeptInOrder()
+        {
+            async Task<JsonNode> PostStepAsync(string url, string session) =>
+                JsonNode.Parse(await (await client.PostAsync(url, new StringContent($"{{\"Header\":{{\"SessionId\":{(session == null ? "null" : $"\"{session}\"")}}},\"Device\":{{\"Identifier\":\"DEV-1\"}}}}"))).Content.ReadAsStringAsync());
+            string Plist(string challenge) => $"<plist version=\"1.0\"><dict><key>UDID</key><string>DEV-1</string><key>CHALLENGE</key><string>{challenge}</string></dict></plist>";
+            const string Steps = "/deviceservices/enrollment/lanvarenenroll.aws/";
+
+            var group = await PostStepAsync(Steps + "validategroupidentifier", null);
+            var session = (string)group["Header"]["SessionId"];
+            var credentials = await PostStepAsync(Steps + "validatelogincredentials", session);
+            var redirect = await PostStepAsync(Steps + "createmdminstallurl", session);
+            var install = await PostStepAsync((string)redirect["NextStep"]["InstallUrl"], session);
+            var enrollUrl = (string)install["EnrollUrl"];
+            var challenge = await client.PostAsync(enrollUrl, new StringContent(Plist(session)));
+            var settings = XDocument.Parse(await (await client.PostAsync(enrollUrl, new StringContent(Plist(string.Empty)))).Content.ReadAsStringAsync());
+            await client.PutAsync("/admin/published/deviceservices/enrollment/lanvarenenroll.aws/createmdminstallurl", new StringContent("{\"Status\":{\"Code\":1}}"));
+            var published = await PostStepAsync(Steps + "createmdminstallurl", session);
+
+            Assert.Equal("ValidateLoginCredentials", (string)group["NextStep"]["Type"]);
+            Assert.False(string.IsNullOrEmpty(session));
+            Assert.Equal("CreateMdmInstallUrl", (string)credentials["NextStep"]["Type"]);
+            Assert.Equal(session, (string)credentials["Header"]["SessionId"]);
+            Assert.Equal("RedirectToMdmInstallUrl", (string)redirect["NextStep"]["Type"]);
+            Assert.True((bool)redirect["NextStep"]["IsContainerModeEnabled"]);
+            Assert.Equal(HttpStatusCode.OK, challenge.StatusCode);
+            var parms = settings.Descendants("parm").ToDictionary(p => p.Attribute("name").Value, p => p.Attribute("value").Value);
+            Assert.Equal("DEV-1", parms["UDID"]);
+            Assert.False(string.IsNullOrEmpty(parms["AuthenticationToken"]));
+            Assert.Equal(1, (int)published["Status"]["Code"]);
+            var kept = Directory.GetFiles(Path.Combine(dataDir, "received", "enrollment", "DEV-1")).OrderBy(f => f, StringComparer.Ordinal).Select(f => Path.GetFileNameWithoutExtension(f).Split('-').Last());
+            Assert.Equal(new[] { "validategroupidentifier", "validatelogincredentials", "createmdminstallurl", "mdminstall", "enroll", "enroll", "createmdminstallurl" }, kept);
+        }
+
+        [Fact]
+        public async Task QueuedWakeUpIsAnsweredToTheDevicesPoll()
+        {
+            (await client.PostAsync("/admin/devices/DEV-1/wakeups?command=SYNC", new StringContent(string.Empty))).EnsureSuccessStatusCode();
+
+            var poll = await client.PostAsync("/dranerio?awcmsessionid=0A1B", new StringContent("{\"Id\":\"1\",\"Version\":1,\"SenderType\":\"DEV-1\",\"Synchronous\":true}"));
+
+            var message = Assert.Single(JsonNode.Parse(await poll.Content.ReadAsStringAsync())["Messages"].AsArray());
+            Assert.Equal("SYNC", (string)message["Payload"]["Command"]);
+            Assert.Empty(Directory.GetFiles(Path.Combine(dataDir, "wakeups", "DEV-1")));
+        }
+
+        [Fact]
         public async Task LogChunksAreJoinedOnMergeAndAMissingChunkFailsIt()
         {
             var start = await client.PostAsync("/devicesgateway/devices/D-2/log-transaction", new StringContent("{\"total_blob_size\":6,\"file_extension\":\"zip\"}"));
