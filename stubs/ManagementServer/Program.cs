@@ -15,7 +15,8 @@
  *       received; a bodyless notification keeps its path and query). <name> is the route name in the
  *       table below, <device> the device id of the path (or of the uid/udid query value), "_" if none.
  *       Command acknowledgements go to received/command-acks/<udid>/; uploaded log files are joined from
- *       their chunks into received/logs/<device>/<file name>.
+ *       their chunks into received/logs/<device>/<file name>; enrollment steps go to
+ *       received/enrollment/<device>/<time>-<n>-<step>.<ext>, in the order the agent sent them.
  *   commands/<udid>/<n>-<id>.xml  queued commands, oldest first: "<cmd><id/><type/><parms/></cmd>".
  *       The command processor hands out the oldest; the agent's acknowledgement (cmdId) removes it.
  *   published/<path>/answer  the answer a person published for that request path (lower case, without
@@ -30,6 +31,8 @@
  *   PUT  /admin/published/{path}   publish the body as the answer for {path}, e.g. the desired-state
  *       resources devicesgateway/users/{user}/devices/{device}/resources or the workflow definitions
  *       devicesgateway/devices/{device}/workflows/query.
+ *   POST /admin/devices/{udid}/wakeups?command=SYNC   queue a wake-up (SYNC, DSM_SYNC, DM_SYNC, SENSOR_SYNC;
+ *       body: its AdditionalNotificationData) for the device's next /dranerio poll.
  */
 using System;
 using System.Collections.Generic;
@@ -317,7 +320,8 @@ namespace ManagementServer
         /// the group (or welcome, user name), then the MDM install URL, whose answer names this server's install
         /// URL in container mode (the Windows MDM client is not there under Mono); the install URL gives the enroll
         /// URL, where the challenge call is answered with no body and the second call with the device's settings
-        /// (a new authentication token, the UDID the agent sent).
+        /// (a new authentication token, the UDID the agent sent, the server's version, this server as the
+        /// notification server AWACMClient polls).
         /// </summary>
         private static async Task EnrollmentStepAsync(HttpContext context, string dataDir)
         {
@@ -344,7 +348,10 @@ namespace ManagementServer
             {
                 answer = !string.IsNullOrEmpty(PlistValue("CHALLENGE")) ? NoBody : new XElement("settings",
                     new XElement("parm", new XAttribute("name", "AuthenticationToken"), new XAttribute("value", Guid.NewGuid().ToString("N"))),
-                    new XElement("parm", new XAttribute("name", "UDID"), new XAttribute("value", device ?? string.Empty))).ToString();
+                    new XElement("parm", new XAttribute("name", "UDID"), new XAttribute("value", device ?? string.Empty)),
+                    new XElement("parm", new XAttribute("name", "ServerVersion"), new XAttribute("value", "24.10.0.0")),
+                    new XElement("parm", new XAttribute("name", "DRANERIOClient.ACMServer"), new XAttribute("value", request.Host.Host)),
+                    new XElement("parm", new XAttribute("name", "DRANERIOClient.ACMPort"), new XAttribute("value", request.Host.Port ?? 443))).ToString();
             }
             else if (step == "mdminstall")
             {

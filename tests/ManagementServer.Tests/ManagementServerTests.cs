@@ -102,6 +102,7 @@ namespace Hub.Tests.ManagementServer
             var parms = settings.Descendants("parm").ToDictionary(p => p.Attribute("name").Value, p => p.Attribute("value").Value);
             Assert.Equal("DEV-1", parms["UDID"]);
             Assert.False(string.IsNullOrEmpty(parms["AuthenticationToken"]));
+            Assert.True(Version.TryParse(parms["ServerVersion"], out _));
             Assert.Equal(1, (int)published["Status"]["Code"]);
             var kept = Directory.GetFiles(Path.Combine(dataDir, "received", "enrollment", "DEV-1")).OrderBy(f => f, StringComparer.Ordinal).Select(f => Path.GetFileNameWithoutExtension(f).Split('-').Last());
             Assert.Equal(new[] { "validategroupidentifier", "validatelogincredentials", "createmdminstallurl", "mdminstall", "enroll", "enroll", "createmdminstallurl" }, kept);
