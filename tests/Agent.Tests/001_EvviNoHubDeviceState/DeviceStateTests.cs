@@ -122,6 +122,8 @@ namespace Agent.Tests.DeviceState
         [Fact]
         public void Onboarding_detail_is_kept_and_an_older_one_ignored()
         {
+            // A detail a run before this one kept (as newer) stays out of the way.
+            Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\LanvaRen\Onboarding", false);
             var store = new World().Services().GetRequiredService<IOnboardingDetailProvider>();
             var now = DateTimeOffset.UtcNow;
             store.SetOnboardingDetail(new OnboardingDetail { Status = OnboardingStatus.IN_PROGRESS, StartedAt = now, UpdatedAt = now });

@@ -9,7 +9,7 @@ namespace VELVEREN.Win32.Utilities.RegistrationStatus
     /// </summary>
     public class RegistrationStatusHandler : IHandleRegistrationStatus
     {
-        private const string AgentInitializedKey = "AgentInitialized";
+        private const string AgentInitializedKey = "InitializationStatus";
         private const string StagingUserKey = "IsStagingUser";
 
         private readonly IAgentSettingBusiness agentSettingBusiness;

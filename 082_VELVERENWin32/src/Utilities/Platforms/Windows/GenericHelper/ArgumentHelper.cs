@@ -66,7 +66,13 @@ namespace VELVEREN.Win32.Utilities.Platforms.Windows.GenericHelper
 
         public Dictionary<string, string> ProcessCommandLineArguments(string jsonArguments)
         {
-            var parsed = JsonConvert.DeserializeObject<Dictionary<string, string>>(jsonArguments) ?? new Dictionary<string, string>();
+            var token = Newtonsoft.Json.Linq.JToken.Parse(jsonArguments);
+            if (token is Newtonsoft.Json.Linq.JArray)
+            {
+                return ProcessCommandLineArguments(token.ToObject<string[]>());
+            }
+
+            var parsed = token.ToObject<Dictionary<string, string>>() ?? new Dictionary<string, string>();
             return parsed.ToDictionary(x => x.Key.ToLowerInvariant(), x => x.Value);
         }
 
