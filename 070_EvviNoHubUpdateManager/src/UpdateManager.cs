@@ -290,7 +290,7 @@ namespace EvviNo.Hub.UpdateManager
                     VELVEREN.Win32.Agent.Entity.TimerThread.EventKey.UpdateLanvarenAgent,
                     dateTimeProvider.NowOffset.Add(delay),
                     0,
-                    VELVEREN.Win32.Agent.Entity.TimerThread.Recurrence.Daily,
+                    VELVEREN.Win32.Agent.Entity.TimerThread.Recurrence.Once,
                     () => OnUpdateTimerAsync(cancellation));
             }
         }

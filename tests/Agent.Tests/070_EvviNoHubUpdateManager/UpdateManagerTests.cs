@@ -150,6 +150,19 @@ namespace Agent.Tests.UpdateManagement
         }
 
         [Fact]
+        public void Reschedule_OnTheAgentsTimerThread_SubscribesTheNextCheckOnce()
+        {
+            using (var timerTask = new TimerTask(Microsoft.Extensions.Logging.Abstractions.NullLogger<TimerTask>.Instance, StandIn<ISuspendResumeNotificationWrapper>.Of((name, args) => null)))
+            {
+                var manager = ActivatorUtilities.CreateInstance<UpdateManager>(services, timerTask);
+
+                manager.HandleReschedule(new UpdateContext(), CancellationToken.None);
+
+                Assert.Equal(Recurrence.Once, timerTask.GetEventInfoBySubscriptionId(1).Recurrence);
+            }
+        }
+
+        [Fact]
         public async Task RemoteCheck_BeforeTheNextDownloadTime_IsDeferred()
         {
             var handlers = (UpdaterHandlers)services.GetRequiredService<IUpdaterHandlers>();
