@@ -109,7 +109,7 @@ namespace VELVEREN.Win32.TaskScheduler.Orchestrator
                 if (onboardingEnabled)
                 {
                     var onboardingDetail = this.onboardingDetailProvider.GetOnboardingDetail();
-                    if (onboardingDetail.Status != OnboardingStatus.COMPLETED && onboardingDetail.Status != OnboardingStatus.FAILED)
+                    if (onboardingDetail?.Status != OnboardingStatus.COMPLETED && onboardingDetail?.Status != OnboardingStatus.FAILED)
                     {
                         logger.LogInformation($"Onboarding feature enabled and onboarding is not complete. Subscribing onboarding status change observer.");
                         this.onboardingStatusChangeObserver.Subscribe();
