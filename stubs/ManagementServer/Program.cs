@@ -14,7 +14,8 @@
  *   received/<name>/<device>/<time>-<n>.<json|xml|bin>  one file per request the agent sent (body as
  *       received; a bodyless notification keeps its path and query). <name> is the route name in the
  *       table below, <device> the device id of the path (or of the uid/udid query value), "_" if none.
- *       Command acknowledgements go to received/command-acks/<udid>/; uploaded log files are joined from
+ *       Command acknowledgements go to received/command-acks/<udid>/, the processor's other posts (the
+ *       device's check-ins for its commands) to received/check-ins/<udid>/; uploaded log files are joined from
  *       their chunks into received/logs/<device>/<file name>; enrollment steps go to
  *       received/enrollment/<device>/<time>-<n>-<step>.<ext>, in the order the agent sent them.
  *   commands/<udid>/<n>-<id>.xml  queued commands, oldest first: "<cmd><id/><type/><parms/></cmd>".
@@ -260,9 +261,10 @@ namespace ManagementServer
             string next = null;
             lock (Sync)
             {
+                // A post without cmdId is the device's check-in for its commands.
+                Record(dataDir, string.IsNullOrEmpty(commandId) ? "check-ins" : "command-acks", udid, body);
                 if (!string.IsNullOrEmpty(commandId))
                 {
-                    Record(dataDir, "command-acks", udid, body);
                     foreach (var done in Directory.Exists(queue) ? Directory.GetFiles(queue, "*-" + Safe(commandId) + ".xml") : Array.Empty<string>())
                     {
                         File.Delete(done);
