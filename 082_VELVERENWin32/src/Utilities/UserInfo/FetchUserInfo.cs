@@ -118,7 +118,7 @@ namespace VELVEREN.Win32.Utilities.UserInfo
                 var isCurrentUserPending = false;
                 if (string.IsNullOrWhiteSpace(currentUserSid))
                 {
-                    if (agentBehaviour == AgentBehaviourType.ZwtMdm)
+                    if (agentBehaviour == AgentBehaviourType.HubOnly)
                     {
                         currentUserSid = string.Empty;
                         isCurrentUserPending = true;
