@@ -155,6 +155,16 @@ namespace Agent.Tests.Win32AgentWorkflow
         }
 
         [Fact]
+        public async Task Workflows_the_server_leaves_to_DSM_tell_the_DSM_scheduler_to_switch_to_DSM()
+        {
+            server.DsmFlag = true;
+
+            var result = await Sync().SyncWorkflowAsync(device);
+
+            Assert.Equal(EvviNo.Hub.Win32Agent.Common.FuncResult.ResultErrorCode.SwitchToDsm, result.ErrorInfo.ErrorCode);
+        }
+
+        [Fact]
         public async Task Definitions_the_server_cannot_give_leave_the_workflow_unregistered_until_the_next_sync()
         {
             var workflowUuid = Guid.NewGuid();
