@@ -23,7 +23,8 @@
  *   published/<path>/answer  the answer a person published for that request path (lower case, without
  *       query). SettingsEndpoint.aspx adds /<uid>/<configtypeid>, windowsagentupdate /<uid>,
  *       VIdmConfigDetailsEndpoint /<id>. Without one, a route gives its empty answer (an empty list, no
- *       resources, no body) or 404 where the code expects a single item.
+ *       resources, no body, one enrollment user for every device's .../user) or 404 where the code expects a
+ *       single item.
  *
  * Admin endpoints (same port):
  *   POST /admin/devices/{udid}/commands?type=N   queue a command; body (optional) is the XML placed
@@ -77,7 +78,7 @@ namespace ManagementServer
             new("vidm-config", "GET", "/deviceservices/VIdmConfigDetailsEndpoint", null, Key: "id"),
             new("enrollment-status", "GET", "/deviceservices/awmdmsdk/v6/platform/{platform}/uid/{device}/status/enrollmentstatus", null),
             new("group-code", "GET", "/deviceservices/awmdmsdk/v6/platform/{platform}/uid/{device}/status/groupcode", null),
-            new("user", "GET", "/deviceservices/awmdmsdk/v2/platform/{platform}/uid/{device}/user", null),
+            new("user", "GET", "/deviceservices/awmdmsdk/v2/platform/{platform}/uid/{device}/user", "{\"UserUuid\":\"5e2d1c4a-0000-4000-8000-000000000001\"}"),
             new("user", "POST", "/deviceservices/awmdmsdk/v2/platform/{platform}/uid/{device}/user", null),
             new("unenroll", "GET", "/deviceservices/awmdmsdk/v1/platform/{platform}/uid/{device}/command/unenroll", NoBody),
             new("compliance", "POST", "/deviceservices/awmdmsdk/v6/platform/{platform}/uid/{device}/compliance", EmptyList),
@@ -322,8 +323,8 @@ namespace ManagementServer
         /// the group (or welcome, user name), then the MDM install URL, whose answer names this server's install
         /// URL in container mode (the Windows MDM client is not there under Mono); the install URL gives the enroll
         /// URL, where the challenge call is answered with no body and the second call with the device's settings
-        /// (a new authentication token, the UDID the agent sent, the server's version, this server as the
-        /// notification server AWACMClient polls).
+        /// (a new authentication token, the UDID the agent sent, a new device UUID the agent names itself by
+        /// on the devices gateway, the server's version, this server as the notification server AWACMClient polls).
         /// </summary>
         private static async Task EnrollmentStepAsync(HttpContext context, string dataDir)
         {
@@ -351,6 +352,7 @@ namespace ManagementServer
                 answer = !string.IsNullOrEmpty(PlistValue("CHALLENGE")) ? NoBody : new XElement("settings",
                     new XElement("parm", new XAttribute("name", "AuthenticationToken"), new XAttribute("value", Guid.NewGuid().ToString("N"))),
                     new XElement("parm", new XAttribute("name", "UDID"), new XAttribute("value", device ?? string.Empty)),
+                    new XElement("parm", new XAttribute("name", "DeviceUuid"), new XAttribute("value", Guid.NewGuid())),
                     new XElement("parm", new XAttribute("name", "ServerVersion"), new XAttribute("value", "24.10.0.0")),
                     new XElement("parm", new XAttribute("name", "DRANERIOClient.ACMServer"), new XAttribute("value", request.Host.Host)),
                     new XElement("parm", new XAttribute("name", "DRANERIOClient.ACMPort"), new XAttribute("value", request.Host.Port ?? 443))).ToString();

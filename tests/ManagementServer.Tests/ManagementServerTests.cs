@@ -103,6 +103,7 @@ namespace Hub.Tests.ManagementServer
             Assert.Equal("DEV-1", parms["UDID"]);
             Assert.False(string.IsNullOrEmpty(parms["AuthenticationToken"]));
             Assert.True(Version.TryParse(parms["ServerVersion"], out _));
+            Assert.True(Guid.TryParse(parms["DeviceUuid"], out _));
             Assert.Equal(1, (int)published["Status"]["Code"]);
             var kept = Directory.GetFiles(Path.Combine(dataDir, "received", "enrollment", "DEV-1")).OrderBy(f => f, StringComparer.Ordinal).Select(f => Path.GetFileNameWithoutExtension(f).Split('-').Last());
             Assert.Equal(new[] { "validategroupidentifier", "validatelogincredentials", "createmdminstallurl", "mdminstall", "enroll", "enroll", "createmdminstallurl" }, kept);
