@@ -121,7 +121,7 @@ namespace ManagementServer
 
             // Desired state
             new("resources", "GET", "/devicesgateway/users/{user}/devices/{device}/resources", "{\"resources\":[],\"resource_actions\":[],\"token\":\"{token}\"}"),
-            new("actions-status", "POST", "/devicesgateway/users/{user}/devices/{device}/resources/actions-status", NoBody),
+            new("actions-status", "POST", "/devicesgateway/users/{user}/devices/{device}/resources/actions-status", NoBody, 204),
             new("overrides", "POST", "/devicesgateway/users/{user}/devices/{device}/resources/overrides", NoBody),
             new("device-actions", "POST", "/devicesgateway/users/{user}/devices/{device}/device-actions", EmptyList),
             new("lookups", "GET", "/devicesgateway/users/{user}/devices/{device}/lookups", EmptyList),
