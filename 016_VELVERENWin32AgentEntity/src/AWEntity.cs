@@ -66,7 +66,6 @@ namespace VELVEREN.Win32.Agent.Entity
         StorageSave = 24,
         Win32Protection = 25,
         WindowsLaptopDevice = 28,
-        ZwtMdm = 32,
         // Names the callers use for the members above: the behaviour is stored as one of these three (AgentBehaviour).
         Unknown = UnKnown,
         Undefined = UnKnown,
@@ -84,6 +83,7 @@ namespace VELVEREN.Win32.Agent.Entity
         Win10AgentWithoutOMADM = Windows10WithoutOMADM,
         Windows10HeadLink = Windows10WithoutOMADM,
         HubOnly = Windows10WithoutOMADM,
+        ZwtMdm = Windows10WithoutOMADM,
         OnlyHub = Windows10WithoutOMADM,
         SINGLE_MODE_MDM_ONLY = Windows10WithoutOMADM,
         Registered = Windows10WithoutOMADM,

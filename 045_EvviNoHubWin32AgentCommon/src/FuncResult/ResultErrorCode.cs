@@ -17,12 +17,14 @@ namespace EvviNo.Hub.Win32Agent.Common.FuncResult
         Blocked,
         EmptyResource,
         MarkToSkip,
-        FeatureDisabled,
         UserSetting,
         DsmFeatureIsDisabledOnServer,
         DsmWsDeviceInWf,
-        SwitchToDsm,
         NotifyTrayAppSessionIdNullError,
         UnableToUpdateTrayAppError,
+        // Names the callers use for the server's answer that the device is managed through DSM (the workflow
+        // entitlements answer it, the DSM scheduler and the system tasks switch to DSM on it).
+        FeatureDisabled = MarkToSkip,
+        SwitchToDsm = MarkToSkip,
     }
 }

@@ -54,7 +54,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.DesiredStateConfigurator
                     if(resources != null && resources.IsDsmFeatureFlagEnabled)
                     {
                         logger.LogInformation("Dsm feature flag is enabled:  {Url}", url);
-                        return Result.Fail(new Resources(), new ErrorInformation(ResultErrorCode.SwitchToDsm, "Dsm feature flag is enabled"));
+                        return Result.Fail(new Resources(), new ErrorInformation(ResultErrorCode.MarkToSkip, "Dsm feature flag is enabled"));
                     }
 
                     return Result.Ok(resources);

@@ -118,7 +118,7 @@ namespace VELVEREN.Win32.Utilities.UserInfo
                 var isCurrentUserPending = false;
                 if (string.IsNullOrWhiteSpace(currentUserSid))
                 {
-                    if (agentBehaviour == AgentBehaviourType.HubOnly)
+                    if (agentBehaviour == AgentBehaviourType.ZwtMdm)
                     {
                         currentUserSid = string.Empty;
                         isCurrentUserPending = true;
