@@ -66,16 +66,16 @@ namespace Agent.Tests.AgentHandler
                 SampleType.WINDOWSADMXPOLICIES, SampleType.STAGINGWIFIPROVISIONING, SampleType.VPNCERTSTATE, SampleType.IFWFINAL, SampleType.PRODUCTPROVISIONING
             }, sample => Assert.NotNull(samples.GetSampleInstance(sample)));
         }
+    }
 
-        /// <summary>The machine's common application data folder (where the agent keeps its database), moved to a folder of the test's own.</summary>
-        private sealed class CommonDataIn : IEnvironmentWrapper
-        {
-            private readonly string folder;
+    /// <summary>The machine's common application data folder (where the agent keeps its database), moved to a folder of the test's own.</summary>
+    internal sealed class CommonDataIn : IEnvironmentWrapper
+    {
+        private readonly string folder;
 
-            public CommonDataIn(string folder) => this.folder = folder;
+        public CommonDataIn(string folder) => this.folder = folder;
 
-            public string GetFolderPath(Environment.SpecialFolder specialFolder) =>
-                specialFolder == Environment.SpecialFolder.CommonApplicationData ? folder : Environment.GetFolderPath(specialFolder);
-        }
+        public string GetFolderPath(Environment.SpecialFolder specialFolder) =>
+            specialFolder == Environment.SpecialFolder.CommonApplicationData ? folder : Environment.GetFolderPath(specialFolder);
     }
 }

@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.Http;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading.Tasks;
+using Agent.Tests.AgentHandler;
 using Agent.Tests.DorriVel;
 using Core.Business;
 using Core.Model;
@@ -267,17 +268,6 @@ namespace Agent.Tests.NortaRia
 
         private const string CertificateData =
             "MIICAjCCAWugAwIBAgIUIsRfokUgnSe0O9mc0nQB46XvzE4wDQYJKoZIhvcNAQELBQAwEzERMA8GA1UEAwwIaTIwIGRlbW8wHhcNMjYxMjE5MDgzNzA1WhcNMzYxMjE2MDgzNzA1WjATMREwDwYDVQQDDAhpMjAgZGVtbzCBnzANBgkqhkiG9w0BAQEFAAOBjQAwgYkCgYEAv1gJxuRON3e7y7+hftxcWS0vEoZJ7owupMeyQRNK3cWvHWiv51C1P7+b282iTuY55xGstVQlB/tEcM3gfv/0Rf/wSiPlao40gIB3HQ840bYBQWmCc9sPBydnLgj6uYldsuPoTTaJAgZUPGCfgwFEJr0ukJWg2nbf5gQ6lE/3EbUCAwEAAaNTMFEwHQYDVR0OBBYEFJIMyeJaScZidZ+spuwt+Rv6MZm0MB8GA1UdIwQYMBaAFJIMyeJaScZidZ+spuwt+Rv6MZm0MA8GA1UdEwEB/wQFMAMBAf8wDQYJKoZIhvcNAQELBQADgYEAR2Z1B21PzY+uLXuUZXRVY1HPTziXeRw5bf0GD/n51N9QeJGa/bqzkwBjSpnVyETCobdiUtp+vewIx0rlNNYb20FtI14Bz6kI+WBWYruN8yj7cDgW2hjQzSYeoBwfu/LqcyyITTbEHRcBQRWKEBoCIXpev2ECXXe/ngqB0o+C8n0=";
-
-        /// <summary>The machine's common application data folder (where the agent keeps its database), moved to a folder of the test's own.</summary>
-        private sealed class CommonDataIn : IEnvironmentWrapper
-        {
-            private readonly string folder;
-
-            public CommonDataIn(string folder) => this.folder = folder;
-
-            public string GetFolderPath(Environment.SpecialFolder specialFolder) =>
-                specialFolder == Environment.SpecialFolder.CommonApplicationData ? folder : Environment.GetFolderPath(specialFolder);
-        }
 
         /// <summary>The Intel client: the device meets the manageability requirements; provisioning is refused after it is recorded.</summary>
         private sealed class IntelRecorder : IIntelClientWrapperFactory, IIntelClientWrapper

@@ -2,9 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
 using System.Threading.Tasks;
+using Agent.Tests.DorriVel;
 using Core.Business;
 using Core.Model;
 using Microsoft.Extensions.Logging.Abstractions;
@@ -26,16 +25,16 @@ namespace Agent.Tests.Win32Utilities
             var userUuid = Guid.NewGuid().ToString();
             var saved = new List<UserMapModel>();
             string asked = null;
-            var rest = Fake<IUemSecureRestClient>((name, args) =>
+            var rest = StandIn<IUemSecureRestClient>.Of((name, args) =>
             {
                 asked = (string)args[0];
                 return Task.FromResult(new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent($"{{\"UserUuid\":\"{userUuid}\",\"DeviceStagingType\":0}}") });
             });
-            var helper = Fake<IHelper>((name, args) => name == nameof(IHelper.GetServerName) ? "uem.test" : (object)Task.FromResult(string.Empty));
-            var device = Fake<IUnifiedHandler>((name, args) => name == nameof(IUnifiedHandler.FetchDeviceUdidAsync)
+            var helper = StandIn<IHelper>.Of((name, args) => name == nameof(IHelper.GetServerName) ? "uem.test" : (object)Task.FromResult(string.Empty));
+            var device = StandIn<IUnifiedHandler>.Of((name, args) => name == nameof(IUnifiedHandler.FetchDeviceUdidAsync)
                 ? Task.FromResult("DEV-1")
                 : (object)Task.FromResult(AgentBehaviourType.HubOnly));
-            var users = Fake<IUserMapBusiness>((name, args) =>
+            var users = StandIn<IUserMapBusiness>.Of((name, args) =>
             {
                 if (name == nameof(IUserMapBusiness.SaveUserMappingAsync))
                 {
@@ -45,30 +44,14 @@ namespace Agent.Tests.Win32Utilities
 
                 return Task.FromResult<UserMapModel>(null);
             });
-            var settings = Fake<IAgentSettingBusiness>((name, args) => Task.FromResult(true));
+            var settings = StandIn<IAgentSettingBusiness>.Of((name, args) => Task.FromResult(true));
 
-            await new FetchUserInfo(rest, helper, device, users, settings, Fake<IDmEnrollmentHandler>((name, args) => null), NullLogger<FetchUserInfo>.Instance)
+            await new FetchUserInfo(rest, helper, device, users, settings, StandIn<IDmEnrollmentHandler>.Of((name, args) => null), NullLogger<FetchUserInfo>.Instance)
                 .UpdateEnrollmentUserAsync();
 
             Assert.Equal("https://uem.test/deviceservices/awmdmsdk/v2/platform/12/uid/DEV-1/user", asked);
             var user = Assert.Single(saved);
             Assert.Equal((userUuid, UserState.Active, string.Empty), (user.UserUuid, user.Status, user.UserSid));
-        }
-
-        private static T Fake<T>(Func<string, object[], object> answer) => (T)new Proxy(typeof(T), answer).GetTransparentProxy();
-
-        private sealed class Proxy : RealProxy
-        {
-            private readonly Func<string, object[], object> answer;
-
-            public Proxy(Type type, Func<string, object[], object> answer)
-                : base(type) => this.answer = answer;
-
-            public override IMessage Invoke(IMessage msg)
-            {
-                var call = (IMethodCallMessage)msg;
-                return new ReturnMessage(answer(call.MethodName, call.Args), null, 0, call.LogicalCallContext, call);
-            }
         }
     }
 }

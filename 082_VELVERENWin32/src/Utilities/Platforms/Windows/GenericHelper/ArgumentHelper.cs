@@ -8,7 +8,7 @@ using VELVEREN.Win32.Agent.Entity.SilentEnrollment;
 using Core.Business;
 using Core.Model;
 using Microsoft.Extensions.Logging;
-using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace VELVEREN.Win32.Utilities.Platforms.Windows.GenericHelper
 {
@@ -66,8 +66,8 @@ namespace VELVEREN.Win32.Utilities.Platforms.Windows.GenericHelper
 
         public Dictionary<string, string> ProcessCommandLineArguments(string jsonArguments)
         {
-            var token = Newtonsoft.Json.Linq.JToken.Parse(jsonArguments);
-            if (token is Newtonsoft.Json.Linq.JArray)
+            var token = JToken.Parse(jsonArguments);
+            if (token is JArray)
             {
                 return ProcessCommandLineArguments(token.ToObject<string[]>());
             }
