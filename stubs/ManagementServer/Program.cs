@@ -20,6 +20,8 @@
  *       received/enrollment/<device>/<time>-<n>-<step>.<ext>, in the order the agent sent them.
  *   commands/<udid>/<n>-<id>.xml  queued commands, oldest first: "<cmd><id/><type/><parms/></cmd>".
  *       The command processor hands out the oldest; the agent's acknowledgement (cmdId) removes it.
+ *   received/published/<path>/<time>-<n>.<ext>  what the agent posted to a published path no route names (the
+ *       application manager's acknowledgement); a GET of such a path gets its published answer.
  *   published/<path>/answer  the answer a person published for that request path (lower case, without
  *       query). SettingsEndpoint.aspx adds /<uid>/<configtypeid>, windowsagentupdate /<uid>,
  *       VIdmConfigDetailsEndpoint /<id>. Without one, a route gives its empty answer (an empty list, no
@@ -206,7 +208,34 @@ namespace ManagementServer
                 await File.WriteAllBytesAsync(file, await ReadBodyAsync(context)).ConfigureAwait(false);
                 context.Response.StatusCode = 204;
             });
+
+            // Any other path a person published (e.g. the application manager's URL): a GET gets the answer, a POST is kept.
+            app.MapMethods("/{**path}", new[] { "GET", "POST" }, context => PublishedPathAsync(context, dataDir));
             return app;
+        }
+
+        /// <summary>
+        /// A path no route names, answered only when a person published it: a GET gets the published answer (the
+        /// application manager's product manifest), a POST (its acknowledgement) is kept in received/published/{path}/.
+        /// </summary>
+        private static async Task PublishedPathAsync(HttpContext context, string dataDir)
+        {
+            var published = PublishedFile(dataDir, context.Request.Path.Value);
+            if (!File.Exists(published))
+            {
+                context.Response.StatusCode = 404;
+                return;
+            }
+
+            if (HttpMethods.IsGet(context.Request.Method))
+            {
+                await WriteAsync(context, 200, await File.ReadAllBytesAsync(published).ConfigureAwait(false)).ConfigureAwait(false);
+                return;
+            }
+
+            var path = Path.GetRelativePath(Path.Combine(dataDir, "published"), Path.GetDirectoryName(published));
+            Record(dataDir, "published", path, await ReadBodyAsync(context).ConfigureAwait(false));
+            context.Response.StatusCode = 200;
         }
 
         private static async Task AnswerAsync(HttpContext context, Route route, string dataDir)
