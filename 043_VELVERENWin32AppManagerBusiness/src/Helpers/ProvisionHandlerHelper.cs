@@ -77,7 +77,7 @@ namespace VELVEREN.Win32.AppManagerBusiness.Helpers
                         this.logger.LogDebug("Updating the database.");
                         // Saved after every product, failed or not, so the stored status reflects
                         // this run.
-                        this.UpdatePackageDb(productProvisionEntity);
+                        await this.UpdatePackageDbAsync(productProvisionEntity).ConfigureAwait(false);
                     }
                 }
             }
@@ -149,7 +149,7 @@ namespace VELVEREN.Win32.AppManagerBusiness.Helpers
             productProvisionEntity.FailureDescription = failureDescriptionBuilder.ToString();
         }
 
-        private void UpdatePackageDb(ProductProvisionEntity productProvisionEntity)
+        private async Task UpdatePackageDbAsync(ProductProvisionEntity productProvisionEntity)
         {
             try
             {
@@ -167,9 +167,7 @@ namespace VELVEREN.Win32.AppManagerBusiness.Helpers
                     Priority = productProvisionEntity.Priority,
                 };
 
-                // The save is not awaited, so its exceptions are not caught here and the loop goes
-                // on before it ends.
-                this.productProvisionBusiness.SaveProductProvisionPackageAsync(productProvisionModel).ConfigureAwait(false);
+                await this.productProvisionBusiness.SaveProductProvisionPackageAsync(productProvisionModel).ConfigureAwait(false);
             }
             catch (Exception ex)
             {
