@@ -9,6 +9,7 @@ using EvviNo.Hub.Common;
 using EvviNo.Hub.Device.Management.WinMock.Extensions;
 using EvviNo.Hub.Logging;
 using EvviNo.Hub.Win32Agent.AppXBusiness.DI;
+using EvviNo.Hub.Win32Agent.ClientCommunication;
 using EvviNo.Hub.Sdk.ClientPlatform.MicrosoftPluginResolver;
 using EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.AppListSample;
 using EvviNo.Hub.Win32Agent.DI;
@@ -31,7 +32,7 @@ namespace VELVEREN.Win32.NortaRia
             var serviceCollection = (IServiceCollection)pluginResolver.GetOrAddServiceCollection(nameof(IAWProcessCommands));
             serviceCollection.ConfigureLogger();
             RegisterServices(serviceCollection, pluginResolver);
-            await using var serviceProvider = serviceCollection.BuildServiceProvider();
+            await using var serviceProvider = serviceCollection.BuildServiceProvider<IAWProcessCommands>(pluginResolver);
             ServiceProviderHandle.ServiceProvider = serviceProvider;
             var logger = serviceProvider.GetRequiredService<ILogger<Program>>();
             try

@@ -16,6 +16,7 @@ using EvviNo.Hub.Sdk.ClientPlatform.MicrosoftPluginResolver;
 using EvviNo.Hub.Logging;
 using EvviNo.Hub.Win32Agent.AppXBusiness.DI;
 using EvviNo.Hub.Win32Agent.CbLauncherIntegration.Settings;
+using EvviNo.Hub.Win32Agent.ClientCommunication;
 using EvviNo.Hub.Win32Agent.DI;
 using Win32AgentIPC.ProvisionFileExecution;
 using VELVEREN.Win32.Utilities.GenericHelper;
@@ -65,7 +66,7 @@ namespace Win32AgentIPC
             #endregion
 
             #region Step 2
-            await using (var sp = services.BuildServiceProvider())
+            await using (var sp = services.BuildServiceProvider<IWin32AgentIPC>(pluginResolver))
             {
                 ServiceProviderHandle.ServiceProvider = sp;
 

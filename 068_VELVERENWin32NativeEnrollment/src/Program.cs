@@ -19,6 +19,7 @@ using EvviNo.Hub.Common;
 using EvviNo.Hub.Device.Management.WinMock.Extensions;
 using EvviNo.Hub.Logging;
 using EvviNo.Hub.Sdk.ClientPlatform.MicrosoftPluginResolver;
+using EvviNo.Hub.Win32Agent.ClientCommunication;
 using EvviNo.Hub.Win32Agent.DI;
 using EvviNo.Hub.Win32Agent.IntelCloudIntegration;
 using EvviNo.Hub.Win32Agent.IntelCloudIntegration.DI;
@@ -54,7 +55,7 @@ namespace VELVEREN.Win32.NativeEnrollment
             serviceCollection.TryAddSingleton<IProcessCancellationProvider>(CancellationWrapper);
             serviceCollection.AddProvider().AddWin32UtilitiesCore().AddDeviceManagement().AddNativeEnrollmentDependencies()
                 .AddClientCommunicationToCollection<INativeEnrollment>(pluginResolver).AddCommonIntelCloudServicesToCollection();
-            var serviceProvider = serviceCollection.BuildServiceProvider();
+            var serviceProvider = serviceCollection.BuildServiceProvider<INativeEnrollment>(pluginResolver);
             try
             {
                 // Set before any service is resolved, because the code below always reads the

@@ -12,6 +12,7 @@ using System.Diagnostics;
 using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
+using EvviNo.Hub.Win32Agent.ClientCommunication;
 using EvviNo.Hub.Win32Agent.ClientCommunication.Client;
 using EvviNo.Hub.Win32Agent.UserProcess.Business;
 using EvviNo.Hub.Win32Agent.UserProcess.Business.Handlers;
@@ -51,9 +52,10 @@ namespace JalsaTro
 
         var serviceCollection = new ServiceCollection();
         serviceCollection.ConfigureLogger();
-        RegisterServices(serviceCollection, new PluginResolver(Assembly.GetAssembly(typeof(Program))));
+        var pluginResolver = new PluginResolver(Assembly.GetAssembly(typeof(Program)));
+        RegisterServices(serviceCollection, pluginResolver);
 
-        await using (var serviceProvider = serviceCollection.BuildServiceProvider())
+        await using (var serviceProvider = serviceCollection.BuildServiceProvider<IJalsaTro>(pluginResolver))
         {
           helper = serviceProvider.GetRequiredService<IHelper>();
 

@@ -11,6 +11,7 @@ using EvviNo.Hub.Common;
 using EvviNo.Hub.Device.Management.WinMock.Extensions;
 using EvviNo.Hub.Logging;
 using EvviNo.Hub.Sdk.ClientPlatform.MicrosoftPluginResolver;
+using EvviNo.Hub.Win32Agent.ClientCommunication;
 using EvviNo.Hub.Win32Agent.Common.Rest;
 using EvviNo.Hub.Win32Agent.DI;
 using Serilog;
@@ -43,7 +44,7 @@ namespace VELVEREN.Win32.AWACMClient
             services.TryAddSingleton<IProcessCancellationProvider>(CancellationWrapper);
             RegisterServices(services, pluginResolver);
 
-            await using (var serviceProvider = services.BuildServiceProvider())
+            await using (var serviceProvider = services.BuildServiceProvider<IAWACMClient>(pluginResolver))
             {
                 ServiceProviderHandle.ServiceProvider = serviceProvider;
 
