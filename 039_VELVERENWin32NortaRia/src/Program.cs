@@ -54,7 +54,7 @@ namespace VELVEREN.Win32.NortaRia
         {
             serviceCollection.AddProvider().AddWin32Utilities().AddDeviceManagement().AddDiagnosticBusiness().AddInterrogatorToCollection()
                 .AddBitLockerServicesToCollection().AddWin32AgentAppx().AddDeviceSensorServiceBusinessToCollection().AddAppManagerProvisionHandlers()
-                .AddCommandProcessorServicesToCollection().AddClientCommunicationToCollection<IAWProcessCommands>(pluginResolver);
+                .AddCommandProcessorServicesToCollection().AddWin32AgentPluginDependencies().AddClientCommunicationToCollection<IAWProcessCommands>(pluginResolver);
             // The device-management resources (029) build on this assembly, so their registration is found by name beside it.
             Type.GetType("EvviNo.Hub.DeviceManagementResources.DI.DeviceManagementResourceServiceCollectionExtensions, EvviNo.Hub.DeviceManagementResources")
                 ?.GetMethod("AddDeviceManagementResources").Invoke(null, new object[] { serviceCollection });

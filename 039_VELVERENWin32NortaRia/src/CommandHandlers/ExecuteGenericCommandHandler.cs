@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using System.Xml.Linq;
 using VELVEREN.Win32.Agent.Entity;
 using VELVEREN.Win32.Agent.Entity.ProvisionJob.Conditions;
 using EvviNo.Hub.DeviceCommands.Interfaces;
@@ -10,7 +11,7 @@ using Newtonsoft.Json;
 namespace VELVEREN.Win32.NortaRia.CommandHandlers
 {
     /// <summary>
-    /// Handles the generic command: its payload is a device command context, run by the device command dispatcher.
+    /// Handles the generic command: its parms carry a device command context (JSON), run by the device command dispatcher.
     /// </summary>
     public class ExecuteGenericCommandHandler : ICommandHandler
     {
@@ -27,7 +28,7 @@ namespace VELVEREN.Win32.NortaRia.CommandHandlers
         {
             try
             {
-                var commandContext = JsonConvert.DeserializeObject<CommandContext>(commandDetails.CommandPayload);
+                var commandContext = JsonConvert.DeserializeObject<CommandContext>(XElement.Parse(commandDetails.CommandPayload).Element("parms")?.Value);
                 CommandResult commandResult = await commandDispatcher.ExecuteAsync(commandContext).ConfigureAwait(false);
                 logger.LogInformation("Generic command {CommandUdid} finished in state {State}", commandDetails.CommandUdid, commandResult.State);
                 return new ExecutionResult { ExecutionStatus = commandResult.Success ? ExecutionStatus.Success : ExecutionStatus.Failure };

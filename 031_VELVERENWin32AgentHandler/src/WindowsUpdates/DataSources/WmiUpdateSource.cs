@@ -25,7 +25,7 @@ namespace VELVEREN.Win32.AgentHandler.WindowsUpdates.DataSources
         {
             get
             {
-                return WindowsUpdateSource.HistoryInformation;
+                return WindowsUpdateSource.WSUS;
             }
         }
 

@@ -23,7 +23,7 @@ namespace VELVEREN.Win32.AgentHandler.WindowsUpdates.DataSources
             this.logger = logger;
         }
 
-        public WindowsUpdateSource UpdateSource => WindowsUpdateSource.WindowsUpdate;
+        public WindowsUpdateSource UpdateSource => WindowsUpdateSource.API;
 
         /// <summary>
         /// Runs synchronously and wraps the result, so callers awaiting it do not free the calling

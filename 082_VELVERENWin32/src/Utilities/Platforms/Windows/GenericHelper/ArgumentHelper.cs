@@ -4,6 +4,7 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading.Tasks;
+using System.Xml.Linq;
 using VELVEREN.Win32.Agent.Entity.SilentEnrollment;
 using Core.Business;
 using Core.Model;
@@ -64,9 +65,12 @@ namespace VELVEREN.Win32.Utilities.Platforms.Windows.GenericHelper
             return arguments;
         }
 
+        /// <summary>
+        /// Arguments as a JSON list of KEY=VALUE or a JSON object; a server command hands its whole &lt;cmd&gt; element, whose parms carry that JSON.
+        /// </summary>
         public Dictionary<string, string> ProcessCommandLineArguments(string jsonArguments)
         {
-            var token = JToken.Parse(jsonArguments);
+            var token = JToken.Parse(jsonArguments.TrimStart().StartsWith("<") ? XElement.Parse(jsonArguments).Element("parms")?.Value : jsonArguments);
             if (token is JArray)
             {
                 return ProcessCommandLineArguments(token.ToObject<string[]>());
