@@ -29,7 +29,7 @@ namespace Agent.Tests.AgentHandler
         public ScheduledSamplesTests()
         {
             var collection = new ServiceCollection().AddLogging();
-            VELVEREN.Win32.NortaRia.Program.RegisterServices(collection, new PluginResolver()).AddServiceBusinessToCollection().AddWin32AgentPluginDependencies();
+            VELVEREN.Win32.NortaRia.Program.RegisterServices(collection, new PluginResolver()).AddServiceBusinessToCollection();
             collection.AddSingleton<IEnvironmentWrapper>(new CommonDataIn(commonData));
             services = collection.BuildServiceProvider();
             services.GetRequiredService<IFeatureHelperInternal>().SetFeatureKeyValue("Feature.MockDeviceManagement", true);

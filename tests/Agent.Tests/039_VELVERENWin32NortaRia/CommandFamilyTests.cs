@@ -9,6 +9,8 @@ using System.Threading.Tasks;
 using Agent.Tests.AgentHandler;
 using Agent.Tests.DorriVel;
 using Core.Business;
+using EvviNo.Hub.HubApi;
+using EvviNo.Hub.Win32Agent.ClientCommunication.Client;
 using Core.Model;
 using EvviNo.Hub.Sdk.ClientPlatform.MicrosoftPluginResolver;
 using EvviNo.Hub.Win32Agent.Common.Rest;
@@ -26,6 +28,8 @@ using VELVEREN.Win32.NortaRia.ProvisionHandlers;
 using VELVEREN.Win32.Unified.Rest;
 using VELVEREN.Win32.Utilities;
 using VELVEREN.Win32.Utilities.DI;
+using VELVEREN.Win32.Utilities.EventDiagnostics;
+using VELVEREN.Win32.Utilities.Powershell;
 using VELVEREN.Win32.Utilities.Platforms.Windows.Environment;
 using Xunit;
 using SampleType = VELVEREN.Win32.Agent.Entity.SampleType;
@@ -60,6 +64,13 @@ namespace Agent.Tests.NortaRia
             SetValues(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion", ("ProductName", "Windows 11 Pro"), ("DisplayVersion", "24H2"));
             SetValues(@"HARDWARE\DESCRIPTION\System\BIOS", ("SystemProductName", "Demo 1"));
 
+            services = Collection().BuildServiceProvider();
+            ServiceProviderHandle.ServiceProvider = services;
+        }
+
+        /// <summary>The services Main registers, the server and the IPC recorded, the agent's database in the test's folder.</summary>
+        private IServiceCollection Collection()
+        {
             var collection = new ServiceCollection().AddLogging();
             Program.RegisterServices(collection, new PluginResolver());
             var server = StandIn<IUemSecureRestClient>.Of((name, args) =>
@@ -75,8 +86,7 @@ namespace Agent.Tests.NortaRia
                 return null;
             }));
             collection.AddSingleton<IEnvironmentWrapper>(new CommonDataIn(commonData));
-            services = collection.BuildServiceProvider();
-            ServiceProviderHandle.ServiceProvider = services;
+            return collection;
         }
 
         public void Dispose()
@@ -216,6 +226,78 @@ namespace Agent.Tests.NortaRia
             }
 
             Assert.Equal("https://intel-cloud.example/tenant", Assert.Single(intel.Provisioned).ApiUrl);
+        }
+
+        [Fact]
+        public async Task BitLockerCommands_SuspendAndResumeTheSystemDrive()
+        {
+            SetValues(LanvaRen + @"\Mocks\EncryptableVolume\0", ("DriveLetter", "C:"), ("VolumeType", "0"), ("ProtectionStatus", "1"));
+            await services.GetRequiredService<IProfileGroupBusiness>().SaveProfileGroupBusinessAsync(
+                new ProfileGroupModel { Id = Guid.NewGuid().ToString(), Name = "Encryption", Type = "com.lanvaren.winrt.encryption", ProfileId = "encryption" });
+
+            // The event log and volume watcher's types (Windows event log, CIM) don't load under Mono; these commands don't call it.
+            using (var provider = Collection().AddSingleton<IEventListener>(_ => null).BuildServiceProvider())
+            {
+                var factory = provider.GetRequiredService<ICommandHandlerFactory>();
+                await factory.CreateObject(DeviceQueueCommandType.SuspendBitLocker).ProcessCommandAsync(Command(163, "<rebootCount value=\"2\"/>"));
+                Assert.Equal("2", $"{Registry.LocalMachine.OpenSubKey(LanvaRen + @"\Mocks\EncryptableVolume\0").GetValue("DisableKeyProtectors")}");
+
+                await factory.CreateObject(DeviceQueueCommandType.ResumeBitLocker).ProcessCommandAsync(Command(164, string.Empty));
+                Assert.Equal("True", $"{Registry.LocalMachine.OpenSubKey(LanvaRen + @"\Mocks\EncryptableVolume\0").GetValue("EnableKeyProtectors")}");
+                await provider.DisposeAsync();
+            }
+        }
+
+        [Fact]
+        public async Task RequestLog_IsTakenByTheLogCollection()
+        {
+            // No Diagnostics.xml beside the test: the collection finds nothing to gather and says so (PASS, not done).
+            Assert.Equal(ExecutionStatus.Pass, await RunAsync(DeviceQueueCommandType.RequestLog, "<LogLevel value=\"BASIC\"/><LogAction value=\"Start\"/><LogType value=\"Agents\"/>"));
+        }
+
+        [Fact]
+        public async Task SilentEnroll_HandsTheArgumentsItsParmsCarryToTheService()
+        {
+            var requests = new List<SilentEnrollmentRequest>();
+            var service = StandIn<IHandleCommunication>.Of((name, args) =>
+            {
+                requests.AddRange(args.OfType<SilentEnrollmentRequest>());
+                return name == nameof(IHandleCommunication.PublishRequestAsync) ? new SilentEnrollmentResponse { IsOperationSuccessful = true } : null;
+            });
+            using (var provider = Collection().AddSingleton(service).BuildServiceProvider())
+            {
+                await provider.GetRequiredService<ICommandHandlerFactory>().CreateObject(DeviceQueueCommandType.SilentEnroll).ProcessCommandAsync(
+                    Command(174, "{\"server\":\"https://localhost:26001\",\"lgname\":\"GROUP1\",\"username\":\"user1\",\"password\":\"secret1\"}"));
+                await provider.DisposeAsync();
+            }
+
+            var request = Assert.Single(requests);
+            Assert.Equal("https://localhost:26001 GROUP1 user1 secret1", $"{request.Server} {request.LgName} {request.Username} {request.Password}");
+        }
+
+        [Fact]
+        public async Task QueryWindowsUpdateSample_SendsTheUpdatesItsSourcesFind()
+        {
+            await services.GetRequiredService<IAgentSettingBusiness>().SaveAgentSettingAsync(new AgentSettingModel { Key = "EnabledFeatureFlags", Value = "CipherWindowsUpdateSampleFeatureFlag" });
+            // Package servicing (DISM) knows one installed update; PowerShell itself is not there under Mono.
+            var package = new Dictionary<string, object>
+            {
+                ["PackageName"] = "Package_for_RollupFix~31bf3856ad364e35~amd64~~KB5030219.1.6", ["ReleaseType"] = "SecurityUpdate",
+                ["DisplayName"] = "Security Update", ["PackageState"] = "Installed", ["InstallTime"] = "2026-12-01 10:00:00"
+            };
+            var powershell = StandIn<IPowershellExecutionHelper>.Of((name, args) => new PowershellExecutionResult
+            {
+                ExecutionStatus = ((string)args[0]).StartsWith("Get-WindowsPackage") ? ExecutionStatus.Pass : ExecutionStatus.Failure,
+                PsObjects = { new System.Management.Automation.PSObject(package) }
+            });
+            using (var provider = Collection().AddSingleton(powershell).BuildServiceProvider())
+            {
+                await provider.GetRequiredService<ICommandHandlerFactory>().CreateObject(DeviceQueueCommandType.QueryWindowsUpdateSample).ProcessCommandAsync(Command(169, string.Empty));
+                await provider.DisposeAsync();
+            }
+
+            var sample = Assert.Single(sent, s => s.Uri.Contains("/devicesgateway/device-samples/v1/devices/"));
+            Assert.Contains("KB5030219", System.Text.Encoding.UTF8.GetString((byte[])sample.Body));
         }
 
         private static string Profile(string id, string type, string parms) =>

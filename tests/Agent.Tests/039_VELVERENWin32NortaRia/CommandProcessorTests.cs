@@ -156,14 +156,14 @@ namespace Agent.Tests.NortaRia
         {
             CommandType = DeviceQueueCommandType.ExecuteGenericCommand,
             CommandUdid = Guid.NewGuid().ToString(),
-            CommandPayload = JsonConvert.SerializeObject(new
+            CommandPayload = new System.Xml.Linq.XElement("cmd", new System.Xml.Linq.XElement("type", 183), new System.Xml.Linq.XElement("parms", JsonConvert.SerializeObject(new
             {
                 CommandId = Guid.NewGuid(),
                 CommandIdentifierString = identifier,
                 Name = identifier,
                 IssuedAt = DateTimeOffset.UtcNow,
                 Data = JsonConvert.DeserializeObject(data)
-            })
+            }))).ToString()
         };
 
         /// <summary>The server's command queue: hands out the queued commands, each run through the command handler factory.</summary>
