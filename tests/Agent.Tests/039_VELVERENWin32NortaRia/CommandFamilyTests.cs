@@ -249,10 +249,16 @@ namespace Agent.Tests.NortaRia
         }
 
         [Fact]
-        public async Task RequestLog_IsTakenByTheLogCollection()
+        public async Task RequestLog_UploadsThePackagesDiagnosticsXmlNames()
         {
-            // No Diagnostics.xml beside the test: the collection finds nothing to gather and says so (PASS, not done).
-            Assert.Equal(ExecutionStatus.Pass, await RunAsync(DeviceQueueCommandType.RequestLog, "<LogLevel value=\"BASIC\"/><LogAction value=\"Start\"/><LogType value=\"Agents\"/>"));
+            // The agent's folder is the test's own (no install folder stored), where the build puts Diagnostics.xml.
+            using (var key = Registry.LocalMachine.CreateSubKey(LanvaRen))
+            {
+                key.DeleteValue("INSTALLDIR", false);
+            }
+
+            Assert.Equal(ExecutionStatus.Completed, await RunAsync(DeviceQueueCommandType.RequestLog, "<LogLevel value=\"BASIC\"/><LogAction value=\"Start\"/><LogType value=\"Agents\"/>"));
+            Assert.Contains(sent, s => s.Uri.Contains("/deviceservices/Logging.aspx?UDID="));
         }
 
         [Fact]
