@@ -65,7 +65,7 @@ namespace VELVEREN.Win32.Agent.Entity.TimerThread
         Minute = Minutes,
         Minutely = Minutes,
         EveryMin = Seconds,
-        EveryMinute = Minutes,
+        EveryMinute = None,
         Hours = Hour,
         Hourly = Hour,
         EveryHour = Hour,

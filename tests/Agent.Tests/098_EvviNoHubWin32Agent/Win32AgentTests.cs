@@ -2,10 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Agent.Tests.TaskSchedulerEngine;
 using EvviNo.Hub.HubApi.Apps;
 using EvviNo.Hub.Sdk.ClientPlatform.Api;
+using EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations;
 using EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.Enums;
 using EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.Extension;
+using EvviNo.Hub.Win32Agent.Business.Events.DownloadProgress;
 using EvviNo.Hub.Win32Agent.Business.HubHandlers;
 using EvviNo.Hub.Win32Agent.Business.RootOfTrust;
 using EvviNo.Hub.Win32Agent.ClientCommunication.Events.AppDeploymentOperations.Enums;
@@ -74,6 +77,21 @@ namespace Agent.Tests.Win32Agent
             Assert.True(config.ResourceSigningEnabled);
             Assert.Equal(new[] { ResourceSigningSignedResourceType.Application, ResourceSigningSignedResourceType.Script }, config.SignedResourceTypes);
             Assert.Equal("Application,Script", string.Join(",", config.SignedResourceTypes));
+        }
+
+        [Fact]
+        public async Task DownloadProgressAndAppAlert_AreEachScheduledOnTheTimerThread()
+        {
+            Func<string, object[], object> answer = (name, args) => null;
+            using (var timerTask = EnrolledStart.Build<TimerTask>(answer))
+            {
+                await EnrolledStart.Build<DownloadProgressHandler>(answer, timerTask).HandleDownloadProgress(new DownloadProgress { ProductCode = "p1", State = DownloadState.Downloading });
+                await EnrolledStart.Build<AppAlertChangeCoordinator>(answer, timerTask).EnqueueApplicationDataAlertAsync(new ApplicationData { ProductCode = "p1" });
+
+                // The download progress five minutes on, the batched app alerts one minute on.
+                Assert.InRange((timerTask.GetEventInfoBySubscriptionId(1).DateTime - DateTimeOffset.UtcNow).TotalMinutes, 4.9, 5);
+                Assert.InRange((timerTask.GetEventInfoBySubscriptionId(2).DateTime - DateTimeOffset.UtcNow).TotalMinutes, 0.9, 1);
+            }
         }
 
         private sealed class RecordingIpcHelper : IIpcHelper

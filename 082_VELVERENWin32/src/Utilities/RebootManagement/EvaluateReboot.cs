@@ -180,7 +180,7 @@ namespace VELVEREN.Win32.Utilities.RebootManagement
             try
             {
                 // Evaluate the reboot after 5 minutes.
-                timerTask.SubscribeAsyncFromTime(EventKey.EvaluateReboot, DateTimeOffset.Now.AddMinutes(5), 0, Recurrence.Daily, EvaluateAsync);
+                timerTask.SubscribeAsyncFromTime(EventKey.EvaluateReboot, DateTimeOffset.Now.AddMinutes(5), 0, Recurrence.Once, EvaluateAsync);
 
                 // Re-evaluate the reboot later to check if it is time to initiate notification.
                 timerTask.SubscribeAsyncFromTime(EventKey.EvaluateReboot, DateTime.Now.AddDays(1), 1, Recurrence.Hourly, EvaluateAsync);
@@ -249,12 +249,12 @@ namespace VELVEREN.Win32.Utilities.RebootManagement
                 if (DateTime.UtcNow < dateTimeForTwoDays)
                 {
                     // Fire initial notification
-                    timerTask.SubscribeAsyncFromTime(EventKey.RebootNotification, snoozeDateTime, 0, Recurrence.Daily, () => this.rebootNotificationManager.AlertRebootNotificationAsync(RebootNotificationTypeEnum.Initial, deadLineDateTime.LocalDateTime));
+                    timerTask.SubscribeAsyncFromTime(EventKey.RebootNotification, snoozeDateTime, 0, Recurrence.Once, () => this.rebootNotificationManager.AlertRebootNotificationAsync(RebootNotificationTypeEnum.Initial, deadLineDateTime.LocalDateTime));
                 }
                 else
                 {
                     // Fire two days notification
-                    timerTask.SubscribeAsyncFromTime(EventKey.RebootNotification, snoozeDateTime, 0, Recurrence.Daily, () => this.rebootNotificationManager.AlertRebootNotificationAsync(RebootNotificationTypeEnum.TwoDays, deadLineDateTime.LocalDateTime));
+                    timerTask.SubscribeAsyncFromTime(EventKey.RebootNotification, snoozeDateTime, 0, Recurrence.Once, () => this.rebootNotificationManager.AlertRebootNotificationAsync(RebootNotificationTypeEnum.TwoDays, deadLineDateTime.LocalDateTime));
                 }
             }
         }
@@ -270,7 +270,7 @@ namespace VELVEREN.Win32.Utilities.RebootManagement
         private void HandleRebootNotification(DateTimeOffset deadLineDateTime, DateTimeOffset dateTimeForTimeout, DateTimeOffset dateTimeForTwoDays, DateTimeOffset dateTimeForFifteenMinutes, int timeout)
         {
             // Subscribe to reboot notification.
-            timerTask.SubscribeAsyncFromTime(EventKey.RebootNotification, dateTimeForTimeout, 0, Recurrence.Daily, () => this.InitiateRebootAsync(timeout));
+            timerTask.SubscribeAsyncFromTime(EventKey.RebootNotification, dateTimeForTimeout, 0, Recurrence.Once, () => this.InitiateRebootAsync(timeout));
 
             if (DateTime.UtcNow < dateTimeForTimeout)
             {
@@ -278,12 +278,12 @@ namespace VELVEREN.Win32.Utilities.RebootManagement
                 if (DateTime.Now <= dateTimeForFifteenMinutes)
                 {
                     // Fire fifteen minutes notification
-                    timerTask.SubscribeAsyncFromTime(EventKey.RebootNotification, dateTimeForFifteenMinutes, 0, Recurrence.Daily, () => this.rebootNotificationManager.AlertRebootNotificationAsync(RebootNotificationTypeEnum.FifteenMinutes, deadLineDateTime.LocalDateTime));
+                    timerTask.SubscribeAsyncFromTime(EventKey.RebootNotification, dateTimeForFifteenMinutes, 0, Recurrence.Once, () => this.rebootNotificationManager.AlertRebootNotificationAsync(RebootNotificationTypeEnum.FifteenMinutes, deadLineDateTime.LocalDateTime));
 
                     // Fire two days notification
                     if (DateTime.UtcNow <= dateTimeForTwoDays)
                     {
-                        timerTask.SubscribeAsyncFromTime(EventKey.RebootNotification, dateTimeForTwoDays, 0, Recurrence.Daily, () => this.rebootNotificationManager.AlertRebootNotificationAsync(RebootNotificationTypeEnum.TwoDays, deadLineDateTime.LocalDateTime));
+                        timerTask.SubscribeAsyncFromTime(EventKey.RebootNotification, dateTimeForTwoDays, 0, Recurrence.Once, () => this.rebootNotificationManager.AlertRebootNotificationAsync(RebootNotificationTypeEnum.TwoDays, deadLineDateTime.LocalDateTime));
                     }
                 }
             }

@@ -57,7 +57,7 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations
                     EventKey.DeployAppLock,
                     DateTime.Now,
                     0,
-                    Recurrence.Hourly,
+                    Recurrence.Once,
                     appAlertProcessor.ProcessAlertDataAsync);
                 return;
             }
@@ -68,7 +68,7 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations
                     EventKey.DeployAppLock,
                     DateTime.Now.AddMinutes(1),
                     0,
-                    Recurrence.Hourly,
+                    Recurrence.Once,
                     appAlertProcessor.ProcessAlertDataAsync);
                 appAlertProcessor.IsSubscribedToAlertEvent = true;
             }

@@ -73,7 +73,7 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.DownloadProgress
             if (!isSubscribedToDownloadProgress)
             {
                 timerTask.SubscribeAsyncFromTime(EventKey.DeviceCompliance,
-                    DateTime.Now.AddMinutes(5), 0, Recurrence.Hourly, PublishDownloadInProgressAsync);
+                    DateTime.Now.AddMinutes(5), 0, Recurrence.Once, PublishDownloadInProgressAsync);
                 isSubscribedToDownloadProgress = true;
             }
         }
