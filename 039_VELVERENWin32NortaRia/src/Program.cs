@@ -33,7 +33,6 @@ namespace VELVEREN.Win32.NortaRia
             serviceCollection.ConfigureLogger();
             RegisterServices(serviceCollection, pluginResolver);
             await using var serviceProvider = serviceCollection.BuildServiceProvider<IAWProcessCommands>(pluginResolver);
-            ServiceProviderHandle.ServiceProvider = serviceProvider;
             var logger = serviceProvider.GetRequiredService<ILogger<Program>>();
             try
             {
