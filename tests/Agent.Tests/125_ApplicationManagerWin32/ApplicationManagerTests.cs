@@ -50,6 +50,8 @@ namespace Agent.Tests.ApplicationManager
                 key.SetValue("UpdateURL", $"http://localhost:{port}/appmanager/{{DEVICE_ID}}");
             }
 
+            // Other tests remove the agent's database key (awsecureV2): a database an earlier run left would not open.
+            File.Delete(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "LanvaRen", "UnifiedAgent", "Data", "hubagent.litedb"));
             var acknowledgement = ServeAsync(manifest);
             await ApplicationManagerWin32.Program.Main(new[] { "hidden" });
 
