@@ -25,6 +25,7 @@ using EvviNo.IntelligentHub.App.WinUI.TypeRegistration;
 using EvviNo.IntelligentHub.App.WinUI.ViewModels;
 using EvviNo.IntelligentHub.App.WinUI.Views;
 using EvviNo.IntelligentHub.Modules.HubClientCommunicationPlatform.Logic.DI;
+using EvviNo.IntelligentHub.Modules.Infra.Contract.Events;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Navigation;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Navigation.Extensions;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Resources;
@@ -81,6 +82,8 @@ namespace EvviNo.IntelligentHub.App.WinUI
 
             var messenger = provider.GetService<IMessenger>();
             messenger.Register<App, LoggingLevelEvent>(this, (app, @event) => app.ApplyLoggingLevel(provider.GetService<ILocalSettingsService>()));
+            // The agent's service asks the app to close (Evteto.Hub.CloseApp); the message comes on the pipe's thread.
+            messenger.Register<App, InvokeCloseAppEvent>(this, (app, @event) => RunOnUiThread(app.Exit));
 
             // The controller subscribes to the launch events in its constructor, so it must exist
             // before the launch is announced.

@@ -52,6 +52,11 @@ namespace EvviNo.IntelligentHub.App.WinUI.Views
             ViewModel.Messenger?.TryRegister<AppShellPageViewModel, InfoBarNotifyEvent>(  
                 ViewModel,  
                 (_, @event) => AddInfoBar(@event.Value.msg, @event.Value.shouldShow));  
+
+            // Register for theme change event to apply the theme the preferences stored
+            ViewModel.Messenger?.TryRegister<AppShellPageViewModel, ChangeThemeEvent>(
+                ViewModel,
+                (_, @event) => ApplyStoredTheme());
     
             // Content is drawn into the title bar area and AppTitleBar becomes the drag region;
             // the caption buttons are then coloured to blend with the theme.
@@ -73,6 +78,12 @@ namespace EvviNo.IntelligentHub.App.WinUI.Views
             // setup dialog helper instance
             dialogHelper.Element = ContentFrame;
 
+        }
+
+        private void ApplyStoredTheme()
+        {
+            ((FrameworkElement)Content).RequestedTheme = global::EvviNo.IntelligentHub.App.Logic.Utils.Helper.IsCurrentThemeDark() ? ElementTheme.Dark : ElementTheme.Light;
+            SetThemeTitleBarColors();
         }
 
         private void SetThemeTitleBarColors()
