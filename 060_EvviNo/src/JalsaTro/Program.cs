@@ -76,16 +76,19 @@ namespace JalsaTro
           var handleCommunication = serviceProvider.GetRequiredService<IHandleCommunication>();
           var userTaskHandler = serviceProvider.GetRequiredService<IUserTaskHandler>();
           {
-            await Task.Run(async () =>
-            {
-              logger.LogInformation($"JalsaTro starting Hub client communications.");
-              var badgeCount = await handleCommunication.GetDataAsync<int>("HubConfigurations", "BadgeCount").ConfigureAwait(false);
-              processIcon.DisplayIcon(badgeCount > 0);
+            logger.LogInformation($"JalsaTro starting Hub client communications.");
+            var badgeCount = Task.Run(() => handleCommunication.GetDataAsync<int>("HubConfigurations", "BadgeCount")).GetAwaiter().GetResult();
+            // The icon's window is made on the thread that first shows it: Main's, which runs its message loop below.
+            processIcon.DisplayIcon(badgeCount > 0);
 
+            var work = Task.Run(async () =>
+            {
               logger.LogInformation($"JalsaTro starting User Task Handler.");
               await userTaskHandler.StartAsync(CancellationWrapper.CancellationSource).ConfigureAwait(false);
               Application.Exit();
-            }).ConfigureAwait(false);
+            });
+            Application.Run();
+            work.GetAwaiter().GetResult();
           }
         }
       }
