@@ -87,6 +87,8 @@ namespace JalsaTro
               await userTaskHandler.StartAsync(CancellationWrapper.CancellationSource).ConfigureAwait(false);
               Application.Exit();
             });
+            // A fault in the work ends the loop too, and is then logged below as before.
+            work.ContinueWith(_ => Application.Exit(), TaskContinuationOptions.OnlyOnFaulted);
             Application.Run();
             work.GetAwaiter().GetResult();
           }
