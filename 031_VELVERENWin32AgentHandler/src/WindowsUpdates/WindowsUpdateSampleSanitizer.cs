@@ -139,13 +139,13 @@ public class WindowsUpdateSampleSanitizer : IWindowsUpdateSampleSanitizer
     }
 
     /// <summary>
-    /// API entries keep whatever identifier they already have.
+    /// Windows Update entries keep whatever identifier they already have.
     /// </summary>
     private void AssignUpdateIdentifier(SystemUpdateEntry[] systemUpdateEntries)
     {
         foreach (SystemUpdateEntry? systemUpdateEntry in systemUpdateEntries)
         {
-            if (systemUpdateEntry.Source == WindowsUpdateSource.API.ToString())
+            if (systemUpdateEntry.Source == WindowsUpdateSource.WindowsUpdate.ToString())
             {
                 continue;
             }

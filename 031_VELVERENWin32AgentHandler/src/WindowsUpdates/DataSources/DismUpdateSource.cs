@@ -45,7 +45,7 @@ public class DismUpdateSource : IWindowsUpdateSource
                 .ExecutePowershellAsync(getPackageCommand)
                 .ConfigureAwait(false);
 
-            if (getPackageOutput.ExecutionStatus == ExecutionStatus.Pass)
+            if (getPackageOutput.ExecutionStatus == ExecutionStatus.Success)
             {
                 foreach (var packageName in getPackageOutput.PsObjects.Select(packageInfo =>
                              packageInfo?.Members["PackageName"]?.Value.ToString()))
@@ -66,7 +66,7 @@ public class DismUpdateSource : IWindowsUpdateSource
 
                     // A separate query per package is needed to read the release type, display
                     // name, state and install time.
-                    if (windowsPackage?.ExecutionStatus == ExecutionStatus.Pass &&
+                    if (windowsPackage?.ExecutionStatus == ExecutionStatus.Success &&
                         windowsPackage.PsObjects?.Count > 0)
                     {
                         var psObject = windowsPackage.PsObjects[0];

@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using LanvaRen.UEM.DeviceSampling.Models.V2;
 using VELVEREN.Win32.Utilities.Powershell;
 using Microsoft.Extensions.Logging;
+using Newtonsoft.Json.Linq;
 using VELVEREN.Win32.Agent.Entity.ProvisionJob.Conditions;
 using VELVEREN.Win32.Agent.Entity.WindowsUpdates.Enum;
 
@@ -45,10 +46,10 @@ namespace VELVEREN.Win32.AgentHandler.WindowsUpdates.DataSources
                 {
                     foreach (var psObject in powerShellExecutionResult.PsObjects)
                     {
-                        // Hotfix fields are read from the wrapped WMI property collection; objects
-                        // without one are skipped without a log entry.
-                        var wmiObject = psObject?.Properties["Properties"]?.Value;
-                        if (wmiObject is System.Management.PropertyDataCollection properties)
+                        // Hotfix fields are read from the object's own properties; a null object is
+                        // skipped without a log entry.
+                        var properties = psObject?.Properties;
+                        if (properties != null)
                         {
                             // Trimmed once here, so Category and Title use the same value.
                             var category = properties["Description"]?.Value?.ToString()?.Trim();
@@ -60,7 +61,8 @@ namespace VELVEREN.Win32.AgentHandler.WindowsUpdates.DataSources
                                 Status = UpdateStatus.Installed.ToString(),
                                 Category = category,
                                 Title = string.IsNullOrEmpty(category) ? "Update for Microsoft Windows" : category + " for Microsoft Windows",
-                                InstalledAt = DateTime.TryParse(properties["InstalledOn"]?.Value?.ToString(), out var installedAt) ? new DateTimeOffset?(installedAt) : null
+                                // Windows PowerShell writes the date as an object whose "value" holds it.
+                                InstalledAt = DateTime.TryParse(((properties["InstalledOn"]?.Value as JObject)?["value"] ?? properties["InstalledOn"]?.Value)?.ToString(), out var installedAt) ? new DateTimeOffset?(installedAt) : null
                             });
                         }
                     }
