@@ -113,6 +113,7 @@ namespace VELVEREN.Win32.Utilities.Powershell
                         }
                     }
 
+                    process.WaitForExit();
                     result.ExecutionStatus = process.ExitCode == 0 ? ExecutionStatus.Success : ExecutionStatus.Failure;
                 }
             }
