@@ -29,7 +29,6 @@ using VELVEREN.Win32.Unified.Rest;
 using VELVEREN.Win32.Utilities;
 using VELVEREN.Win32.Utilities.DI;
 using VELVEREN.Win32.Utilities.EventDiagnostics;
-using VELVEREN.Win32.Utilities.Powershell;
 using VELVEREN.Win32.Utilities.Platforms.Windows.Environment;
 using Xunit;
 using SampleType = VELVEREN.Win32.Agent.Entity.SampleType;
@@ -282,28 +281,37 @@ namespace Agent.Tests.NortaRia
         }
 
         [Fact]
-        public async Task QueryWindowsUpdateSample_SendsTheUpdatesItsSourcesFind()
+        public async Task QueryWindowsUpdateSample_SendsTheUpdatesItsSourcesReadFromPowerShell()
         {
             await services.GetRequiredService<IAgentSettingBusiness>().SaveAgentSettingAsync(new AgentSettingModel { Key = "EnabledFeatureFlags", Value = "CipherWindowsUpdateSampleFeatureFlag" });
-            // Package servicing (DISM) knows one installed update; PowerShell itself is not there under Mono.
-            var package = new Dictionary<string, object>
+            // PowerShell, absent under Mono, stands where the helper starts it: Mono runs System32/WindowsPowerShell/v1.0/powershell.exe
+            // in the working folder once the backslashed name stands there too (made by ln: Mono's file calls read the backslashes
+            // as folders). It answers as Windows PowerShell's ConvertTo-Json writes: package servicing (DISM) knows one update, the
+            // hotfix list another.
+            var standIn = Path.Combine(Directory.CreateDirectory(Path.Combine(commonData, "System32", "WindowsPowerShell", "v1.0")).FullName, "powershell.exe");
+            File.WriteAllText(standIn, @"#!/bin/sh
+case ""$(echo $6 | base64 -d | tr -d '\0')"" in
+*PackageName*) printf %s '{""PackageName"":""Package_for_RollupFix~31bf3856ad364e35~amd64~~KB5030219.1.6"",""DisplayName"":""Security Update"",""PackageState"":4,""InstallTime"":""\/Date(1764583200000)\/""}' ;;
+*Get-WindowsPackage*) printf %s '{""PackageName"":""Package_for_RollupFix~31bf3856ad364e35~amd64~~KB5030219.1.6""}' ;;
+*Get-Hotfix*) printf %s '{""HotFixID"":""KB5031354"",""Description"":""Update"",""InstalledOn"":{""value"":""\/Date(1764547200000)\/""}}' ;;
+esac
+");
+            System.Diagnostics.Process.Start("chmod", "+x " + standIn).WaitForExit();
+            System.Diagnostics.Process.Start("ln", $@"-s {standIn} '{commonData}/System32\WindowsPowerShell\v1.0\powershell.exe'").WaitForExit();
+            var workingFolder = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = commonData;
+            try
             {
-                ["PackageName"] = "Package_for_RollupFix~31bf3856ad364e35~amd64~~KB5030219.1.6", ["ReleaseType"] = "SecurityUpdate",
-                ["DisplayName"] = "Security Update", ["PackageState"] = "Installed", ["InstallTime"] = "2026-12-01 10:00:00"
-            };
-            var powershell = StandIn<IPowershellExecutionHelper>.Of((name, args) => new PowershellExecutionResult
+                await RunAsync(DeviceQueueCommandType.QueryWindowsUpdateSample, string.Empty);
+            }
+            finally
             {
-                ExecutionStatus = ((string)args[0]).StartsWith("Get-WindowsPackage") ? ExecutionStatus.Pass : ExecutionStatus.Failure,
-                PsObjects = { new System.Management.Automation.PSObject(package) }
-            });
-            using (var provider = Collection().AddSingleton(powershell).BuildServiceProvider())
-            {
-                await provider.GetRequiredService<ICommandHandlerFactory>().CreateObject(DeviceQueueCommandType.QueryWindowsUpdateSample).ProcessCommandAsync(Command(169, string.Empty));
-                await provider.DisposeAsync();
+                Environment.CurrentDirectory = workingFolder;
             }
 
-            var sample = Assert.Single(sent, s => s.Uri.Contains("/devicesgateway/device-samples/v1/devices/"));
-            Assert.Contains("KB5030219", System.Text.Encoding.UTF8.GetString((byte[])sample.Body));
+            var sample = System.Text.Encoding.UTF8.GetString((byte[])Assert.Single(sent, s => s.Uri.Contains("/devicesgateway/device-samples/v1/devices/")).Body);
+            Assert.Contains("KB5030219", sample);
+            Assert.Contains("KB5031354", sample);
         }
 
         private static string Profile(string id, string type, string parms) =>
