@@ -53,6 +53,8 @@ namespace VELVEREN.Win32.AgentHandler.WindowsUpdates.DataSources
                         {
                             // Trimmed once here, so Category and Title use the same value.
                             var category = properties["Description"]?.Value?.ToString()?.Trim();
+                            // Windows PowerShell writes the date as an object whose "value" holds it.
+                            var installedOn = properties["InstalledOn"]?.Value;
                             systemUpdateEntries.Add(new SystemUpdateEntry
                             {
                                 Platform = "WIN_RT",
@@ -61,8 +63,7 @@ namespace VELVEREN.Win32.AgentHandler.WindowsUpdates.DataSources
                                 Status = UpdateStatus.Installed.ToString(),
                                 Category = category,
                                 Title = string.IsNullOrEmpty(category) ? "Update for Microsoft Windows" : category + " for Microsoft Windows",
-                                // Windows PowerShell writes the date as an object whose "value" holds it.
-                                InstalledAt = DateTime.TryParse(((properties["InstalledOn"]?.Value as JObject)?["value"] ?? properties["InstalledOn"]?.Value)?.ToString(), out var installedAt) ? new DateTimeOffset?(installedAt) : null
+                                InstalledAt = DateTime.TryParse(((installedOn as JObject)?["value"] ?? installedOn)?.ToString(), out var installedAt) ? new DateTimeOffset?(installedAt) : null
                             });
                         }
                     }
