@@ -13,11 +13,11 @@ namespace VELVEREN.Win32.Agent.Entity.DeviceSensors
         AUTO = 8,
         CurrentProcessArchitecture = 9,
         Is64BitProcess = 10,
+        Both = 11,
         // Names the callers use for the members above.
         Bit32 = Only32Bit,
         Bit64 = Only64Bit,
         x64 = Only64Bit,
-        Both = Either64Or32Bit,
         AnyArchitecture = Either64Or32Bit,
     }
 }

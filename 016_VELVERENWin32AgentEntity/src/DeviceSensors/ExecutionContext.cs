@@ -11,10 +11,10 @@ namespace VELVEREN.Win32.Agent.Entity.DeviceSensors
         PerUserLoggedInOnly = 6,
         SystemWithoutUi = 7,
         UserLoggedIn = 8,
-        UserLoggedInAndSystem = 9,
         // Names the callers use for the members above.
         System = SYSTEM,
         User = USER,
         LocalSystem = SYSTEM,
+        UserLoggedInAndSystem = SYSTEM,
     }
 }

@@ -314,6 +314,92 @@ esac
             Assert.Contains("KB5031354", sample);
         }
 
+        [Fact]
+        public async Task PowershellCommandProfile_TakesTheExecutorsSystemPath()
+        {
+            // Any architecture passes on a 64-bit OS; the system path then waits for a signed-on user, whom Mono does not have.
+            Assert.Equal(ExecutionStatus.Completed, await RunAsync(DeviceQueueCommandType.InstallProfile, Profile(Guid.NewGuid().ToString(), "com.lanvaren.winrt.powershellcommand",
+                "<parm name=\"PowershellCommand\" value=\"Write-Output 1\"/>")));
+        }
+
+        [Fact]
+        public async Task CustomQueryProfile_InTheSystemContext_TakesTheExecutorsSystemPath()
+        {
+            Assert.Equal(ExecutionStatus.Completed, await RunAsync(DeviceQueueCommandType.InstallProfile, Profile(Guid.NewGuid().ToString(), "com.lanvaren.windowsdesktop.customquery",
+                "<parm name=\"Id\" value=\"1\"/><parm name=\"MaxLength\" value=\"255\"/><parm name=\"Timeout\" value=\"60\"/><parm name=\"CommandDefinition\" value=\"Write-Output 1\"/><parm name=\"ExecutionContext\" value=\"UserLoggedInAndSystem\"/>")));
+        }
+
+        [Fact]
+        public async Task OutlookProfile_WritesThePrfFromTheShippedTemplate()
+        {
+            // The agent's folder is the test's own (no install folder stored), where the build puts the template.
+            using (var key = Registry.LocalMachine.CreateSubKey(LanvaRen))
+            {
+                key.DeleteValue("INSTALLDIR", false);
+            }
+
+            var prf = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ProfileTemplate.prf");
+            try
+            {
+                Assert.Equal(ExecutionStatus.Completed, await RunAsync(DeviceQueueCommandType.InstallProfile, Profile(Guid.NewGuid().ToString(), "com.lanvaren.windows.exchangewebservices",
+                    "<parm name=\"EmailAddress\" value=\"user1@contoso.com\"/><parm name=\"MailServer\" value=\"mail.contoso.com\"/>")));
+                var text = File.ReadAllText(prf);
+                Assert.Contains("ProfileName=DefaultServer\r\n", text);
+                Assert.Contains("[ServiceEGS1]\r\nMailboxName=user1@contoso.com\r\nHomeServer=mail.contoso.com\r\n", text);
+            }
+            finally
+            {
+                File.Delete(prf);
+            }
+        }
+
+        [Fact]
+        public async Task DemProfile_UnpacksItsPackage_AndDeletesTheDownload()
+        {
+            // The download goes to the fixed C:\ProgramData\Lanvaren\, under MONO_IOMAP the folder C:/ProgramData/Lanvaren of the working
+            // folder. Mono maps that path only where it opens a file and deletes the file of the backslashed name: a link there lets
+            // the download land in the file the handler deletes.
+            var downloads = Directory.CreateDirectory(Path.Combine(commonData, "C:", "ProgramData", "Lanvaren")).FullName;
+            System.Diagnostics.Process.Start("ln", $@"-s '../../../C:\ProgramData\Lanvaren\demo.DEMConfig' {downloads}/demo.DEMConfig").WaitForExit();
+            var package = Path.Combine(commonData, "package.zip");
+            using (var zip = System.IO.Compression.ZipFile.Open(package, System.IO.Compression.ZipArchiveMode.Create))
+            using (var writer = new StreamWriter(zip.CreateEntry("settings.xml").Open()))
+            {
+                writer.Write("<settings/>");
+            }
+
+            var hash = BitConverter.ToString(System.Security.Cryptography.SHA256.Create().ComputeHash(File.ReadAllBytes(package))).Replace("-", string.Empty);
+            var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            using (var server = new HttpListener())
+            {
+                server.Prefixes.Add($"http://localhost:{port}/");
+                server.Start();
+                _ = server.GetContextAsync().ContinueWith(t =>
+                {
+                    var bytes = File.ReadAllBytes(package);
+                    t.Result.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                    t.Result.Response.Close();
+                });
+                var workingFolder = Environment.CurrentDirectory;
+                Environment.CurrentDirectory = commonData;
+                try
+                {
+                    Assert.Equal(ExecutionStatus.Completed, await RunAsync(DeviceQueueCommandType.InstallProfile, Profile(Guid.NewGuid().ToString(), "com.lanvaren.windowsdesktop.dem",
+                        $"<parm name=\"Source\" value=\"http://localhost:{port}/demo.DEMConfig\"/><parm name=\"Destination\" value=\"{commonData}/dem\"/><parm name=\"FileHash\" value=\"{hash}\"/>")));
+                }
+                finally
+                {
+                    Environment.CurrentDirectory = workingFolder;
+                }
+            }
+
+            Assert.True(File.Exists(Path.Combine(commonData, "dem", "settings.xml")));
+            Assert.DoesNotContain(Directory.GetFiles(commonData), file => file.EndsWith("demo.DEMConfig"));
+        }
+
         private static string Profile(string id, string type, string parms) =>
             $"<wap-provisioningdoc id=\"{id}\" profile-uuid=\"{id}\" name=\"Demo\" version=\"1\"><characteristic type=\"{type}\" uuid=\"{Guid.NewGuid()}\">{parms}</characteristic></wap-provisioningdoc>";
 

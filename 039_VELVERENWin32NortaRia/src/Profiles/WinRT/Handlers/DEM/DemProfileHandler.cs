@@ -146,7 +146,7 @@ namespace VELVEREN.Win32.NortaRia.Profiles.WinRT.Handlers.DEM
 
                         var isUnPackingSuccess = UnPackTheFile(fileName, demProfileEntity.Destination);
                         logger.LogInformation("Unzipping of downloaded file is {isUnPackingSuccess}", isUnPackingSuccess);
-                        fileSystemWrapper.DeleteFile(fileName);
+                        fileSystemWrapper.DeleteFile(Destination, fileName);
                         logger.LogInformation("Succesfully deleted zip file");
                         return new ExecutionResult { ExecutionStatus = isUnPackingSuccess ? ExecutionStatus.Success : ExecutionStatus.Failed };
                     }
