@@ -63,6 +63,9 @@ namespace ManagementServer
         private const string EmptyList = "[]";
         private const string NoBody = "";
 
+        /// <summary>The one enrollment user every device's user details request (GET or POST .../user) gets.</summary>
+        private const string EnrollmentUser = "{\"UserId\":\"1\",\"UserName\":\"user1\",\"AccountType\":\"Local\",\"LocationGroup\":\"GROUP1\",\"UserUuid\":\"5e2d1c4a-0000-4000-8000-000000000001\"}";
+
         /// <summary>Empty: answer when nothing is published ("{token}" is replaced by a new token; null
         /// means 404). Key: query values that take part in the published path.</summary>
         private sealed record Route(string Name, string Method, string Template, string Empty, int EmptyStatus = 200, string Key = null);
@@ -80,8 +83,8 @@ namespace ManagementServer
             new("vidm-config", "GET", "/deviceservices/VIdmConfigDetailsEndpoint", null, Key: "id"),
             new("enrollment-status", "GET", "/deviceservices/awmdmsdk/v6/platform/{platform}/uid/{device}/status/enrollmentstatus", null),
             new("group-code", "GET", "/deviceservices/awmdmsdk/v6/platform/{platform}/uid/{device}/status/groupcode", null),
-            new("user", "GET", "/deviceservices/awmdmsdk/v2/platform/{platform}/uid/{device}/user", "{\"UserUuid\":\"5e2d1c4a-0000-4000-8000-000000000001\"}"),
-            new("user", "POST", "/deviceservices/awmdmsdk/v2/platform/{platform}/uid/{device}/user", null),
+            new("user", "GET", "/deviceservices/awmdmsdk/v2/platform/{platform}/uid/{device}/user", EnrollmentUser),
+            new("user", "POST", "/deviceservices/awmdmsdk/v2/platform/{platform}/uid/{device}/user", EnrollmentUser),
             new("unenroll", "GET", "/deviceservices/awmdmsdk/v1/platform/{platform}/uid/{device}/command/unenroll", NoBody),
             new("compliance", "POST", "/deviceservices/awmdmsdk/v6/platform/{platform}/uid/{device}/compliance", EmptyList),
             new("app-catalog", "GET", "/deviceservices/awmdmsdk/v3/appcatalog", EmptyList),

@@ -133,7 +133,7 @@ namespace JalsaTro
       serviceCollection.TryAddTransient<NotifyEventManager>();
       serviceCollection.TryAddTransient<INotifyEventManager, NotifyEventManager>();
       serviceCollection.TryAddSingleton<IToastNotificationHandler, ToastNotificationHandler>();
-      serviceCollection.AddTransient<IIpcHandlerAsync, LogCollectionHandler>(nameof(IpcTypes.GenerateLogs), overwriteExistingMapping: true);
+      serviceCollection.AddTransient<IIpcHandlerAsync, LogCollectionHandler>(IpcTypes.GenerateLogs.ToString(), overwriteExistingMapping: true);
       serviceCollection.AddTransient<IIpcHandlerAsync, PushLogNotificationHandler>(nameof(IpcTypes.PushLogNotification), overwriteExistingMapping: true);
 
       serviceCollection.TryAddSingleton<IProcessCancellationProvider>(CancellationWrapper);

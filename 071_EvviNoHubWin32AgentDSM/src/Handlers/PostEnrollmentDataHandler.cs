@@ -16,11 +16,12 @@ using System.Threading.Tasks;
 using EvviNo.Hub.HubApi;
 using EvviNo.Hub.Sdk.ClientPlatform.Api;
 using EvviNo.Hub.Sdk.ClientPlatform.Client;
+using EvviNo.Hub.Win32Agent.ClientCommunication.Client;
 using EvviNo.Hub.Win32Agent.DSM.Entities;
 
 namespace EvviNo.Hub.Win32Agent.DSM.Handlers
 {
-    public class PostEnrollmentDataHandler : RequestHandler<PostEnrollmentData>
+    public class PostEnrollmentDataHandler : RequestHandler<PostEnrollmentData>, IWin32Agent
     {
         private readonly IActionRepository actionRepository;
         private readonly IManageEntitlementCache entitlementCacheManager;

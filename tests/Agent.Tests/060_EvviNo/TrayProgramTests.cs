@@ -1,11 +1,25 @@
+using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using System.Threading.Tasks;
+using EvviNo.Hub.Sdk.ClientPlatform.Api;
 using EvviNo.Hub.Sdk.ClientPlatform.MicrosoftPluginResolver;
 using EvviNo.Hub.Win32Agent.AppXBusiness.HubUI;
 using EvviNo.Hub.Win32Agent.ClientCommunication;
+using EvviNo.Hub.Win32Agent.ClientCommunication.Client;
 using EvviNo.Hub.Win32Agent.UserProcess.Business;
 using EvviNo.Hub.Win32Agent.UserProcess.Business.Handlers;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
+using Microsoft.Win32;
+using VELVEREN.Win32.Agent.Entity.Ipc;
+using VELVEREN.Win32.Utilities.ProcessStartHelper;
 using Xunit;
 
 namespace Agent.Tests.TrayProgram
@@ -44,6 +58,98 @@ namespace Agent.Tests.TrayProgram
             // What the Hub client's StartPluginsAsync asks the resolver for, under the plugin type's name.
             var plugins = pluginResolver.GetServiceProvider(nameof(IJalsaTro)).GetRequiredService<IEnumerable<IJalsaTro>>();
             Assert.Same(provider.GetRequiredService<IUserTaskHandler>(), Assert.Single(plugins));
+        }
+
+        [Fact]
+        public async Task TheTraysSendLogsItemsPublishTheEventsTheServiceRegisters()
+        {
+            var published = new List<string>();
+            var services = new ServiceCollection().AddLogging();
+            JalsaTro.Program.RegisterServices(services, new PluginResolver(typeof(JalsaTro.Program).Assembly));
+            services.Replace(ServiceDescriptor.Singleton(StandIn<IHandleCommunication>.Of((name, args) =>
+            {
+                lock (published)
+                {
+                    published.Add(name + " " + args[0]);
+                }
+
+                return Task.CompletedTask;
+            })));
+            var manager = services.BuildServiceProvider().GetRequiredService<NotifyEventManager>();
+
+            // The menu items' click handlers (the menu itself needs an X display).
+            foreach (var click in new[] { "SendHubLogs_Click", "SendAdditionalLogs_Click" })
+            {
+                typeof(NotifyEventManager).GetMethod(click, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(manager, new object[] { null, EventArgs.Empty });
+            }
+
+            for (var i = 0; i < 100 && published.Count < 2; i++)
+            {
+                await Task.Delay(50);
+            }
+
+            Assert.Equal(new[] { "PublishEventAsync LORDADEX.Hub.SendAdditionalLogs", "PublishEventAsync LORDADEX.Hub.SendHubLogs" }, published.OrderBy(p => p));
+        }
+
+        [Fact]
+        public async Task TheTrayAnswersTheServicesLogCollectionRequestWithAZipOfTheAgentsLogs()
+        {
+            // The agent's folder is the test's own (no install folder stored), where the build puts Diagnostics.xml.
+            using (var key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\LANVAREN"))
+            {
+                key.DeleteValue("INSTALLDIR", false);
+            }
+
+            var programData = Environment.GetEnvironmentVariable("ProgramData");
+            var folder = Path.Combine(Path.GetTempPath(), "tray-logs-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(folder, "LanvaRen", "UnifiedAgent", "Logs"));
+            File.WriteAllText(Path.Combine(folder, "LanvaRen", "UnifiedAgent", "Logs", "Agent-1.log"), "agent log");
+            var started = new List<ProcessStartInfo>();
+            var services = new ServiceCollection().AddLogging();
+            var pluginResolver = new PluginResolver(typeof(JalsaTro.Program).Assembly);
+            JalsaTro.Program.RegisterServices(services, pluginResolver);
+            services.Replace(ServiceDescriptor.Singleton<IProcessIcon, NoIcon>());
+            services.Replace(ServiceDescriptor.Singleton(StandIn<IAwProcess>.Of((name, args) => { started.AddRange(args.OfType<ProcessStartInfo>()); return true; })));
+            try
+            {
+                Environment.SetEnvironmentVariable("ProgramData", folder);
+                var handler = (UserTaskHandler)services.BuildServiceProvider<IJalsaTro>(pluginResolver).GetRequiredService<IUserTaskHandler>();
+
+                var response = await handler.HandleHubIpcRequestAsync(new HubMessage { Name = "JalsaTroProcessor", Content = new IpcEntity { IpcTypes = IpcTypes.GenerateLogs }.ToHubData() });
+
+                Assert.Equal(MessageStatus.Ok, response.Status);
+                Assert.Equal(bool.TrueString, response.Content.ExtractValue<IpcResponse>().Response);
+                var zip = started.Single().Arguments.Split('"')[1];
+                using (var archive = ZipFile.OpenRead(zip))
+                {
+                    Assert.Contains(archive.Entries, e => e.FullName.Replace('\\', '/').EndsWith("/HubLogs/Agent-1.log"));
+                }
+
+                File.Delete(zip);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("ProgramData", programData);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        /// <summary>
+        /// Answers an interface's calls by member name (a value type's default where the answer is null).
+        /// </summary>
+        private sealed class StandIn<T> : RealProxy
+        {
+            private readonly Func<string, object[], object> answer;
+
+            private StandIn(Func<string, object[], object> answer) : base(typeof(T)) => this.answer = answer;
+
+            public static T Of(Func<string, object[], object> answer) => (T)new StandIn<T>(answer).GetTransparentProxy();
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                return new ReturnMessage(answer(call.MethodName, call.Args), null, 0, call.LogicalCallContext, call);
+            }
         }
 
         private sealed class NoIcon : IProcessIcon

@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
+using System.Net;
+using System.Net.Http;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Text.RegularExpressions;
@@ -13,12 +16,17 @@ using EvviNo.Hub.Device.Management.WinMock.Extensions;
 using EvviNo.Hub.Sdk.ClientPlatform.Api;
 using EvviNo.Hub.Win32Agent.AppXBusiness.DI;
 using EvviNo.Hub.Win32Agent.Business.HubHandlers;
+using EvviNo.Hub.Win32Agent.Common.Rest;
 using EvviNo.Hub.Win32Agent.DI;
 using Microsoft.Extensions.DependencyInjection;
 using VELVEREN.Win32.Agent.Entity;
 using VELVEREN.Win32.Agent.Entity.DeviceSensors;
+using VELVEREN.Win32.Agent.Entity.Ipc;
 using VELVEREN.Win32.Agent.Entity.ProvisionJob.Conditions;
 using VELVEREN.Win32.Unified.Handlers;
+using VELVEREN.Win32.Unified.Rest;
+using VELVEREN.Win32.Utilities;
+using VELVEREN.Win32.Utilities.DI;
 using VELVEREN.Win32.Utilities.GenericHelper;
 using VELVEREN.Win32.Utilities.Powershell;
 using Xunit;
@@ -27,30 +35,72 @@ using ExecutionContext = VELVEREN.Win32.Agent.Entity.DeviceSensors.ExecutionCont
 namespace Agent.Tests.Win32Agent
 {
     /// <summary>
-    /// The Hub app's "Email logs" (LORDADEX.Hub.EmailLogs) as the service's message handlers take it.
+    /// The Hub app's log jobs (LORDADEX.Hub.EmailLogs, LORDADEX.Hub.SendHubLogs) as the service's message handlers take
+    /// them, with the settings the agent ships beside itself (Diagnostics.xml, Events/LogCollection/logConfig.xml: the
+    /// build puts them in the test's folder) and the agent's logs under %ProgramData%.
     /// </summary>
     public class EmailLogsTests : IDisposable
     {
         private readonly string folder = Path.Combine(Path.GetTempPath(), "email-logs-" + Guid.NewGuid().ToString("N"));
+        private readonly string programData = Environment.GetEnvironmentVariable("ProgramData");
 
-        public void Dispose() => Directory.Delete(folder, true);
+        public EmailLogsTests()
+        {
+            Directory.CreateDirectory(Path.Combine(folder, "LanvaRen", "UnifiedAgent", "Logs"));
+            File.WriteAllText(Path.Combine(folder, "LanvaRen", "UnifiedAgent", "Logs", "Agent-1.log"), "agent log");
+            Environment.SetEnvironmentVariable("ProgramData", folder);
+        }
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("ProgramData", programData);
+            Directory.Delete(folder, true);
+        }
+
+        private static IServiceCollection Services() => new ServiceCollection()
+            .AddLogging()
+            .AddWin32UtilitiesCore()
+            .AddDeviceManagement()
+            .AddSingleton(StandIn<IHelper>.Of((name, args) => name == "get_AgentBinaryPath" ? AppDomain.CurrentDomain.BaseDirectory
+                : name == "GetServerName" ? "server.test" : name == "IsEnrolledConsoleServerCompatibleAsync" ? Task.FromResult(false) : (object)false))
+            .AddSingleton(StandIn<IAgentSettingBusiness>.Of((name, args) => Task.FromResult(new AgentSettingModel { Value = "help@support.test" })))
+            .AddSingleton(StandIn<IUnifiedHandler>.Of((name, args) => name.EndsWith("Async") ? Task.FromResult("UDID-1") : null))
+            .AddSingleton(StandIn<IIpcHelper>.Of((name, args) => Task.FromResult<IpcResponse>(null)))
+            .AddDiagnosticBusiness()
+            .AddWin32AgentMessageHandlerDependencies();
+
+        [Fact]
+        public async Task SendHubLogs_UploadsAZipOfTheAgentsLogs()
+        {
+            var uploads = new List<(string Uri, string[] Entries)>();
+            var server = StandIn<IUemSecureRestClient>.Of((name, args) =>
+            {
+                using (var zip = ZipFile.OpenRead(((IEnumerable<string>)args[1]).Single()))
+                {
+                    uploads.Add(((string)args[0], zip.Entries.Select(e => e.FullName.Replace('\\', '/')).ToArray()));
+                }
+
+                return Task.FromResult(new HttpResponseMessage(HttpStatusCode.OK));
+            });
+
+            // The log helper and its log processors as the service registers them.
+            using (var provider = Services().AddWin32AgentPluginDependencies().AddCommandProcessorServicesToTaskServiceCollection().AddSingleton(server).BuildServiceProvider())
+            {
+                ServiceProviderHandle.ServiceProvider = provider;
+                var handler = provider.GetRequiredService<IHubMessageHandlerFactory>().GetHandler("LORDADEX.Hub.SendHubLogs");
+                await handler.HandleMessageAsync(new HubMessage { Name = "LORDADEX.Hub.SendHubLogs" });
+            }
+
+            var upload = Assert.Single(uploads);
+            Assert.StartsWith("https://server.test/deviceservices/Logging.aspx?UDID=UDID-1", upload.Uri);
+            Assert.Contains(upload.Entries, e => e.EndsWith("/HubLogs/Agent-1.log"));
+        }
 
         [Fact]
         public async Task EmailLogs_ZipsTheHubLogs_AndOpensAMailToSupportWithThem()
         {
-            Directory.CreateDirectory(folder);
-            File.WriteAllText(Path.Combine(folder, "Diagnostics.xml"), "<Diagnostics><Package Type=\"Diagnostic\"><PackageItem Name=\"HubLogs\" Id=\"1\" /></Package></Diagnostics>");
             var powershell = new PowershellRecorder();
-            var services = new ServiceCollection()
-                .AddLogging()
-                .AddWin32UtilitiesCore()
-                .AddDeviceManagement()
-                .AddSingleton(StandIn<IHelper>.Of((name, args) => name == "get_AgentBinaryPath" ? folder : name == "GetServerName" ? "server.test" : (object)false))
-                .AddSingleton<IPowershellExecutionHelper>(powershell)
-                .AddSingleton(StandIn<IAgentSettingBusiness>.Of((name, args) => Task.FromResult(new AgentSettingModel { Value = "help@support.test" })))
-                .AddSingleton(StandIn<IUnifiedHandler>.Of((name, args) => Task.FromResult("UDID-1")))
-                .AddDiagnosticBusiness()
-                .AddWin32AgentMessageHandlerDependencies();
+            var services = Services().AddSingleton<IPowershellExecutionHelper>(powershell);
 
             using (var provider = services.BuildServiceProvider())
             {
@@ -63,7 +113,11 @@ namespace Agent.Tests.Win32Agent
             var explorer = Assert.Single(powershell.Commands, c => c.StartsWith("Start-Process 'explorer.exe'"));
             var zip = Regex.Match(explorer, "/select,\"(.*)\"").Groups[1].Value;
             Assert.EndsWith(".zip", zip);
-            Assert.True(File.Exists(zip));
+            using (var archive = ZipFile.OpenRead(zip))
+            {
+                Assert.Contains(archive.Entries, e => e.FullName.Replace('\\', '/') == "HubLogs/Agent-1.log");
+            }
+
             Directory.Delete(Path.GetDirectoryName(zip), true);
         }
 
@@ -102,7 +156,9 @@ namespace Agent.Tests.Win32Agent
             public override IMessage Invoke(IMessage msg)
             {
                 var call = (IMethodCallMessage)msg;
-                return new ReturnMessage(answer(call.MethodName, call.Args), null, 0, call.LogicalCallContext, call);
+                var returnType = ((System.Reflection.MethodInfo)call.MethodBase).ReturnType;
+                var value = answer(call.MethodName, call.Args) ?? (returnType.IsValueType && returnType != typeof(void) ? Activator.CreateInstance(returnType) : null);
+                return new ReturnMessage(value, null, 0, call.LogicalCallContext, call);
             }
         }
     }

@@ -185,7 +185,7 @@ namespace EvviNo.Hub.Win32Agent.UserProcess.Business
             try
             {
                 Task.Run(() => this.handleCommunication.
-                        PublishRequestAsync(new HubMessage() { Name = "LORDADEX.Hub.SendHubLogs" })).Forget();
+                        PublishEventAsync("LORDADEX.Hub.SendHubLogs")).Forget();
             }
             catch (Exception ex)
             {
@@ -199,7 +199,7 @@ namespace EvviNo.Hub.Win32Agent.UserProcess.Business
             try
             {
                 Task.Run(() => this.handleCommunication.
-                        PublishRequestAsync(new HubMessage() { Name = "LORDADEX.Hub.SendAdditionalLogs" })).Forget();
+                        PublishEventAsync("LORDADEX.Hub.SendAdditionalLogs")).Forget();
             }
             catch (Exception ex)
             {
