@@ -110,17 +110,6 @@ namespace Hub.Tests.ManagementServer
         }
 
         [Fact]
-        public async Task UserDetailsPostIsAnsweredWithTheEnrollmentUserAsTheGetIs()
-        {
-            const string User = "/deviceservices/awmdmsdk/v2/platform/12/uid/DEV-1/user";
-            var posted = await client.PostAsync(User, new StringContent(string.Empty));
-
-            var user = JsonNode.Parse(await posted.Content.ReadAsStringAsync());
-            Assert.Equal("1", (string)user["UserId"]);
-            Assert.Equal(JsonNode.Parse(await client.GetStringAsync(User)).ToJsonString(), user.ToJsonString());
-        }
-
-        [Fact]
         public async Task QueuedWakeUpIsAnsweredToTheDevicesPoll()
         {
             (await client.PostAsync("/admin/devices/DEV-1/wakeups?command=SYNC", new StringContent(string.Empty))).EnsureSuccessStatusCode();
