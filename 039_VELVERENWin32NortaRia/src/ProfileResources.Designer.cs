@@ -51,22 +51,8 @@ namespace VELVEREN.Win32.NortaRia {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Set-ExecutionPolicy Unrestricted -Scope CurrentUser;Add-Type -AssemblyName System.Web
-        ///
-        ///$gpResults = gpresult.exe /r /scope COMPUTER
-        ///if ($gpResults -like &apos;*Preferred Cache Host To Use For Hash Publication: Default Value of type REG_SZ%%a data is &quot;None&quot;*&apos;) {
-        ///    Write-Host &quot;Not A Branch Cache Host&quot;
-        ///} elseif ($gpResults -like &apos; *Preferred Cache Host To Use For Hash Publication: Preferred Cache Host To use for Hash Publication: is set to value of type REG_SZ data is &quot;*&apos;) {
-        ///    $gpResults -like &quot;*Preferred Cache Host To Use For Hash Publication: Preferred Cache Host To use for Hash Publication: is set to value of type REG_SZ data is &quot;*&quot; -match &apos;(?i)(.&apos; + &quot;*&quot; + &apos;).*[\]\s*([0-9]+)&apos;
-        ///    $metaKey = &quot;Windows&quot;
-        ///    $metaBranchKey = &quot;Windows&quot;
-        ///    $windowsvalue = [System.Text.Encoding]::Unicode.GetString(Invoke-Expression [System.Web.HttpUtility]::UrlDecode(($Matches.1))).Trim()
-        ///    [regex]::Replace($ResultText, $pat1, &quot;3&quot;)
-        ///    Write-Host &quot;Registry&quot;
-        ///    Write-Host [regex]::Replace($ResultText, $pat1, &quot;4&quot;)
-        ///    Write-Host &quot;======&quot;
-        ///    Write-Host &quot;Registry  3&quot;$RegistryKeyPath&quot;  4&quot;$ApplicationKey&quot;      &quot;$windowsvalue
-        ///}.
+        ///   Looks up a localized string similar to $ErrorActionPreference = &apos;Stop&apos;
+        ///{bc_command}.
         /// </summary>
         internal static string BranchCacheScript {
             get {
@@ -75,16 +61,10 @@ namespace VELVEREN.Win32.NortaRia {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to $RegistryKeyPath = &quot;HKLM:\SOFTWARE\Microsoft\Windows\CurrentVersion\BranchCache\Client&quot;
-        ///$metaKey = &quot;Windows&quot;
-        ///$metaBranchKey = &quot;Windows&quot;
-        ///$windowsKeys = Get-Item -LiteralPath $RegistryKeyPath
-        ///$windowsProperties = New-Object &apos;System.Collections.Generic.Dictionary[string,System.Object]&apos;
-        ///foreach ($valueName in $windowsKeys.GetValueNames()) {
-        ///    $windowsProperties.Add($valueName, $windowsKeys.GetValue($valueName))
-        ///}
-        ///$windowsvalue = $windowsProperties[&quot;BCDiscoveryCount&quot;]
-        ///Write-Host $windowsvalue.
+        ///   Looks up a localized string similar to $ErrorActionPreference = &apos;Stop&apos;
+        ///if (-not (Get-Module -ListAvailable -Name BranchCache)) { Install-WindowsFeature -Name BranchCache }
+        ///Import-Module BranchCache
+        ///{bc_command}.
         /// </summary>
         internal static string FallbackBranchCacheScript {
             get {

@@ -284,34 +284,51 @@ namespace Agent.Tests.NortaRia
         public async Task QueryWindowsUpdateSample_SendsTheUpdatesItsSourcesReadFromPowerShell()
         {
             await services.GetRequiredService<IAgentSettingBusiness>().SaveAgentSettingAsync(new AgentSettingModel { Key = "EnabledFeatureFlags", Value = "CipherWindowsUpdateSampleFeatureFlag" });
-            // PowerShell, absent under Mono, stands where the helper starts it: Mono runs System32/WindowsPowerShell/v1.0/powershell.exe
-            // in the working folder once the backslashed name stands there too (made by ln: Mono's file calls read the backslashes
-            // as folders). It answers as Windows PowerShell's ConvertTo-Json writes: package servicing (DISM) knows one update, the
-            // hotfix list another.
-            var standIn = Path.Combine(Directory.CreateDirectory(Path.Combine(commonData, "System32", "WindowsPowerShell", "v1.0")).FullName, "powershell.exe");
-            File.WriteAllText(standIn, @"#!/bin/sh
-case ""$(echo $6 | base64 -d | tr -d '\0')"" in
-*PackageName*) printf %s '{""PackageName"":""Package_for_RollupFix~31bf3856ad364e35~amd64~~KB5030219.1.6"",""DisplayName"":""Security Update"",""PackageState"":4,""InstallTime"":""\/Date(1764583200000)\/""}' ;;
+            // It answers as Windows PowerShell writes the helper's output: package servicing (DISM) knows one update, the hotfix list another.
+            await RunWithPowerShellAsync(@"case ""$(echo $6 | base64 -d | tr -d '\0')"" in
+*PackageName*) printf %s '{""PackageName"":""Package_for_RollupFix~31bf3856ad364e35~amd64~~KB5030219.1.6"",""DisplayName"":""Security Update"",""PackageState"":""Installed"",""ReleaseType"":""SecurityUpdate"",""InstallTime"":""\/Date(1764583200000)\/""}' ;;
 *Get-WindowsPackage*) printf %s '{""PackageName"":""Package_for_RollupFix~31bf3856ad364e35~amd64~~KB5030219.1.6""}' ;;
 *Get-Hotfix*) printf %s '{""HotFixID"":""KB5031354"",""Description"":""Update"",""InstalledOn"":{""value"":""\/Date(1764547200000)\/""}}' ;;
-esac
-");
+esac", DeviceQueueCommandType.QueryWindowsUpdateSample, string.Empty);
+
+            var sample = System.Text.Encoding.UTF8.GetString((byte[])Assert.Single(sent, s => s.Uri.Contains("/devicesgateway/device-samples/v1/devices/")).Body);
+            Assert.Contains("KB5030219", sample);
+            Assert.Contains("KB5031354", sample);
+            Assert.Contains($"\"installed_at\":\"{DateTimeOffset.FromUnixTimeMilliseconds(1764583200000).ToLocalTime():yyyy-MM-dd'T'HH:mm:sszzz}\"", sample);
+        }
+
+        [Fact]
+        public async Task BranchCacheProfile_RunsItsCommandThroughPowerShell()
+        {
+            // PowerShell writes a warning, no JSON, and succeeds.
+            var status = await RunWithPowerShellAsync($"echo $6 | base64 -d | tr -d '\\0' > {commonData}/script.txt; echo 'WARNING: BranchCache is configured.'", DeviceQueueCommandType.InstallProfile,
+                Profile(Guid.NewGuid().ToString(), "com.lanvaren.windowsdesktop.p2p.branchcache", "<parm name=\"Mode\" value=\"1\"/><parm name=\"CacheAgeDays\" value=\"30\"/>"));
+
+            Assert.Equal(ExecutionStatus.Success, status);
+            Assert.Matches(@"'Stop'\s+Enable-BCDistributed -Force\s+Set-BCDataCacheEntryMaxAge -TimeDays 30", File.ReadAllText(Path.Combine(commonData, "script.txt")));
+        }
+
+        /// <summary>
+        /// Runs the command with PowerShell, absent under Mono, standing where the helper starts it: Mono runs
+        /// System32/WindowsPowerShell/v1.0/powershell.exe in the working folder once the backslashed name stands there too (made
+        /// by ln: Mono's file calls read the backslashes as folders).
+        /// </summary>
+        private async Task<ExecutionStatus> RunWithPowerShellAsync(string answers, DeviceQueueCommandType type, string parms)
+        {
+            var standIn = Path.Combine(Directory.CreateDirectory(Path.Combine(commonData, "System32", "WindowsPowerShell", "v1.0")).FullName, "powershell.exe");
+            File.WriteAllText(standIn, "#!/bin/sh\n" + answers + "\n");
             System.Diagnostics.Process.Start("chmod", "+x " + standIn).WaitForExit();
             System.Diagnostics.Process.Start("ln", $@"-s {standIn} '{commonData}/System32\WindowsPowerShell\v1.0\powershell.exe'").WaitForExit();
             var workingFolder = Environment.CurrentDirectory;
             Environment.CurrentDirectory = commonData;
             try
             {
-                await RunAsync(DeviceQueueCommandType.QueryWindowsUpdateSample, string.Empty);
+                return await RunAsync(type, parms);
             }
             finally
             {
                 Environment.CurrentDirectory = workingFolder;
             }
-
-            var sample = System.Text.Encoding.UTF8.GetString((byte[])Assert.Single(sent, s => s.Uri.Contains("/devicesgateway/device-samples/v1/devices/")).Body);
-            Assert.Contains("KB5030219", sample);
-            Assert.Contains("KB5031354", sample);
         }
 
         private static string Profile(string id, string type, string parms) =>

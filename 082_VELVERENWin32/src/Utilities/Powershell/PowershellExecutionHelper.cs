@@ -10,6 +10,7 @@ using VELVEREN.Win32.Agent.Entity.ProvisionJob.Conditions;
 using VELVEREN.Win32.Utilities.GenericHelper;
 using EvviNo.Hub.Common;
 using Microsoft.Extensions.Logging;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace VELVEREN.Win32.Utilities.Powershell
@@ -83,7 +84,8 @@ namespace VELVEREN.Win32.Utilities.Powershell
             var result = new PowershellExecutionResult { ExecutionStatus = ExecutionStatus.Failure };
             try
             {
-                var script = "& { " + powershellCommand + " } | ConvertTo-Json -Depth 2 -Compress";
+                // Windows PowerShell's ConvertTo-Json writes an enumeration as its number: enumeration-typed properties go as their names.
+                var script = "& { " + powershellCommand + " } | ForEach-Object { if ($_.PSObject.Properties | Where-Object { $_.Value -is [enum] }) { $h = [ordered]@{}; foreach ($p in $_.PSObject.Properties) { $h[$p.Name] = $p.Value; if ($p.Value -is [enum]) { $h[$p.Name] = $p.Value.ToString() } }; [pscustomobject]$h } else { $_ } } | ConvertTo-Json -Depth 2 -Compress";
                 var startInfo = new ProcessStartInfo
                 {
                     FileName = helper.WindowsPowershellExecutorDefaultPath,
@@ -106,10 +108,18 @@ namespace VELVEREN.Win32.Utilities.Powershell
                     var json = (await output.ConfigureAwait(false)).Trim();
                     if (json.Length > 0)
                     {
-                        var token = JToken.Parse(json);
-                        foreach (var item in token is JArray array ? (IEnumerable<JToken>)array : new[] { token })
+                        try
                         {
-                            result.PsObjects.Add(new PSObject(item is JObject obj ? (object)obj.ToObject<Dictionary<string, object>>() : ((JValue)item).Value));
+                            // PowerShell's objects hold local times; "\/Date(ms)\/" would otherwise be read as UTC.
+                            var token = JsonConvert.DeserializeObject<JToken>(json, new JsonSerializerSettings { DateTimeZoneHandling = DateTimeZoneHandling.Local });
+                            foreach (var item in token is JArray array ? (IEnumerable<JToken>)array : new[] { token })
+                            {
+                                result.PsObjects.Add(new PSObject(item is JObject obj ? (object)obj.ToObject<Dictionary<string, object>>() : ((JValue)item).Value));
+                            }
+                        }
+                        catch (JsonReaderException ex)
+                        {
+                            logger.LogWarning(ex, "PowerShell output is not JSON; no objects are read from it");
                         }
                     }
 
