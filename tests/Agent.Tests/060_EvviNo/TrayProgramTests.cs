@@ -1,11 +1,15 @@
 using System.Collections.Generic;
+using System.IO;
 using EvviNo.Hub.Sdk.ClientPlatform.MicrosoftPluginResolver;
 using EvviNo.Hub.Win32Agent.AppXBusiness.HubUI;
 using EvviNo.Hub.Win32Agent.ClientCommunication;
 using EvviNo.Hub.Win32Agent.UserProcess.Business;
 using EvviNo.Hub.Win32Agent.UserProcess.Business.Handlers;
+using EvviNo.Hub.Win32Agent.UserProcess.Business.Utilities;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
+using Microsoft.Win32;
+using VELVEREN.Win32.Utilities.FeatureHelper;
 using Xunit;
 
 namespace Agent.Tests.TrayProgram
@@ -44,6 +48,43 @@ namespace Agent.Tests.TrayProgram
             // What the Hub client's StartPluginsAsync asks the resolver for, under the plugin type's name.
             var plugins = pluginResolver.GetServiceProvider(nameof(IJalsaTro)).GetRequiredService<IEnumerable<IJalsaTro>>();
             Assert.Same(provider.GetRequiredService<IUserTaskHandler>(), Assert.Single(plugins));
+        }
+
+        [Fact]
+        public void TheTraysHubStatusReportListsTheAgentsServicesWithTheirState()
+        {
+            var baseKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
+            using (var service = baseKey.CreateSubKey(@"SOFTWARE\LANVAREN\Mocks\Service\LanvarenService"))
+            {
+                service.SetValue("Name", "LanvarenService");
+                service.SetValue("State", "Running");
+                service.SetValue("StartMode", "Auto");
+            }
+
+            var services = new ServiceCollection().AddLogging();
+            var pluginResolver = new PluginResolver(typeof(JalsaTro.Program).Assembly);
+            JalsaTro.Program.RegisterServices(services, pluginResolver);
+            var provider = services.BuildServiceProvider<IJalsaTro>(pluginResolver);
+            provider.GetRequiredService<IFeatureHelperInternal>().SetFeatureKeyValue("Feature.MockDeviceManagement", true);
+            try
+            {
+                // What Troubleshoot > "Hub status" runs.
+                var report = provider.GetRequiredService<ITroubleshoot>().GenerateHubStatusReport();
+
+                var html = File.ReadAllText(report);
+                File.Delete(report);
+                Assert.Contains("<h2>Services</h2>", html);
+                Assert.Contains("<tr><th>LanvarenService</th><td>State: Running<br/>Start mode: Auto</td></tr>", html);
+                Assert.Contains("<tr><th>ws1etlm</th><td>Not installed</td></tr>", html);
+            }
+            finally
+            {
+                baseKey.DeleteSubKeyTree(@"SOFTWARE\LANVAREN\Mocks", false);
+                using (var feature = baseKey.OpenSubKey(FeatureHelperInternal.FeatureBaseRegKey, true))
+                {
+                    feature?.DeleteValue("Feature.MockDeviceManagement", false);
+                }
+            }
         }
 
         private sealed class NoIcon : IProcessIcon
