@@ -115,7 +115,10 @@ namespace Agent.Tests.TrayProgram
             try
             {
                 Environment.SetEnvironmentVariable("ProgramData", folder);
-                var handler = (UserTaskHandler)services.BuildServiceProvider<IJalsaTro>(pluginResolver).GetRequiredService<IUserTaskHandler>();
+                var provider = services.BuildServiceProvider<IJalsaTro>(pluginResolver);
+                // The collection's device status report reads the services from 108's mock (no CIM under Mono).
+                provider.GetRequiredService<IFeatureHelperInternal>().SetFeatureKeyValue("Feature.MockDeviceManagement", true);
+                var handler = (UserTaskHandler)provider.GetRequiredService<IUserTaskHandler>();
 
                 var response = await handler.HandleHubIpcRequestAsync(new HubMessage { Name = "JalsaTroProcessor", Content = new IpcEntity { IpcTypes = IpcTypes.GenerateLogs }.ToHubData() });
 
@@ -133,6 +136,10 @@ namespace Agent.Tests.TrayProgram
             {
                 Environment.SetEnvironmentVariable("ProgramData", programData);
                 Directory.Delete(folder, true);
+                using (var feature = Registry.LocalMachine.OpenSubKey(FeatureHelperInternal.FeatureBaseRegKey, true))
+                {
+                    feature?.DeleteValue("Feature.MockDeviceManagement", false);
+                }
             }
         }
 
