@@ -5,9 +5,8 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
 using System.Threading.Tasks;
+using Agent.Tests.DorriVel;
 using EvviNo.Hub.Sdk.ClientPlatform.Api;
 using EvviNo.Hub.Sdk.ClientPlatform.MicrosoftPluginResolver;
 using EvviNo.Hub.Win32Agent.AppXBusiness.HubUI;
@@ -177,24 +176,6 @@ namespace Agent.Tests.TrayProgram
                 {
                     feature?.DeleteValue("Feature.MockDeviceManagement", false);
                 }
-            }
-        }
-
-        /// <summary>
-        /// Answers an interface's calls by member name (a value type's default where the answer is null).
-        /// </summary>
-        private sealed class StandIn<T> : RealProxy
-        {
-            private readonly Func<string, object[], object> answer;
-
-            private StandIn(Func<string, object[], object> answer) : base(typeof(T)) => this.answer = answer;
-
-            public static T Of(Func<string, object[], object> answer) => (T)new StandIn<T>(answer).GetTransparentProxy();
-
-            public override IMessage Invoke(IMessage msg)
-            {
-                var call = (IMethodCallMessage)msg;
-                return new ReturnMessage(answer(call.MethodName, call.Args), null, 0, call.LogicalCallContext, call);
             }
         }
 
