@@ -85,7 +85,7 @@ namespace VELVEREN.Win32.Utilities.Powershell
             try
             {
                 // Windows PowerShell's ConvertTo-Json writes an enumeration as its number: enumeration-typed properties go as their names.
-                var script = "& { " + powershellCommand + " } | ForEach-Object { if ($_.PSObject.Properties | Where-Object { $_.Value -is [enum] }) { $h = [ordered]@{}; foreach ($p in $_.PSObject.Properties) { $h[$p.Name] = $p.Value; if ($p.Value -is [enum]) { $h[$p.Name] = $p.Value.ToString() } }; [pscustomobject]$h } else { $_ } } | ConvertTo-Json -Depth 2 -Compress";
+                var script = "& { " + powershellCommand + " } | ForEach-Object { if ($_.PSObject.Properties | Where-Object { $_.Value -is [enum] }) { $h = [ordered]@{}; foreach ($p in $_.PSObject.Properties) { $h[$p.Name] = if ($p.Value -is [enum]) { $p.Value.ToString() } else { $p.Value } }; [pscustomobject]$h } else { $_ } } | ConvertTo-Json -Depth 2 -Compress";
                 var startInfo = new ProcessStartInfo
                 {
                     FileName = helper.WindowsPowershellExecutorDefaultPath,
