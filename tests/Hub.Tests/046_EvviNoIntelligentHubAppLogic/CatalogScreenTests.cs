@@ -6,6 +6,7 @@ using EvviNo.IntelligentHub.App.Logic.Apis;
 using EvviNo.IntelligentHub.App.Logic.Interfaces;
 using EvviNo.IntelligentHub.App.Logic.Models.Catalog;
 using EvviNo.IntelligentHub.App.Logic.ViewModels.Native;
+using EvviNo.IntelligentHub.Modules.Infra.Contract.DataContract;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.DataContract.WebLinkBookmark;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Enums;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.HubClientPlatformCommunication;
@@ -96,6 +97,21 @@ namespace Hub.Tests.AppLogic
 
             var launched = Assert.Single(launcher.CallsTo(nameof(ILauncherService.LaunchUriAsync)));
             Assert.Equal(new Uri("https://apps.test/open?id=7"), launched[0]);
+        }
+
+        [Fact]
+        public async Task PromotedCategories_FillTheCategoryBanner_NotTheAppTiles()
+        {
+            var entitlements = Fake<IEntitlementService>.Create()
+                .On(nameof(IEntitlementService.PromotionType), _ => PromotionType.Categories)
+                .On(nameof(IEntitlementService.GetHubPromotionsAsync), _ => (IEnumerable<string>)new[] { "Tools" })
+                .On(nameof(IEntitlementService.GetHubCategoriesAsync), _ => (IEnumerable<HubLandingV4.Category>)new[] { new HubLandingV4.Category { name = "Games" }, new HubLandingV4.Category { name = "Tools" } });
+            var page = new AppLogicHost(entitlements).Get<AppCatalogPageViewModel>();
+
+            await page.PopulatePromotionBanner();
+
+            Assert.Equal("Tools", ((HubLandingV4.Category)Assert.Single(page.PromotionCategories)).name);
+            Assert.Empty(page.PromotionTiles);
         }
     }
 }

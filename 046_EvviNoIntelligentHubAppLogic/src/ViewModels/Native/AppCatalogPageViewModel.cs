@@ -36,6 +36,7 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
         private bool isHubLandingErrorState;
         private bool isEmptyState;
         private ObservableCollection<object> promotionTiles = new ObservableCollection<object>();
+        private ObservableCollection<object> promotionCategories = new ObservableCollection<object>();
 
         public ObservableCollection<Category> Categories
         {
@@ -83,6 +84,12 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
         {
             get => promotionTiles;
             set => UiDispatcher.SafeAction(() => SetProperty(ref promotionTiles, value));
+        }
+
+        public ObservableCollection<object> PromotionCategories
+        {
+            get => promotionCategories;
+            set => UiDispatcher.SafeAction(() => SetProperty(ref promotionCategories, value));
         }
 
         public AppCatalogPageViewModel(
@@ -216,6 +223,7 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
                 UiDispatcher.SafeAction(() =>
                 {
                     PromotionTiles.Clear();
+                    PromotionCategories.Clear();
                 });
                 return;
             }
@@ -386,7 +394,7 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
                     case PromotionType.Categories:
                         // Categories are matched by name and keep the order of hubCategories, not
                         // the promotion order. Names with no matching category are dropped.
-                        PromotionTiles =
+                        PromotionCategories =
                             new ObservableCollection<object>(hubCategories.Where(category => promotionItems.Contains(category.name)));
                         break;
                 }
