@@ -97,11 +97,13 @@ namespace Hub.Tests.App
 
                 var fits = named.ContainsKey("Converter") ? null : Fits.GetValueOrDefault(a.Name.LocalName);
                 var fault = CheckPath(source, path, fits);
-                if (fault != null && !isXBind && source is Type { IsInterface: true } face)
+                if (fault != null && !isXBind && (source is Type { IsInterface: true } || source is SrcType))
                 {
-                    // A view model resolved by name under an interface: the DataContext is one of its implementations,
-                    // each showing the inputs it prompts for; the path must name a member of one of them.
-                    fault = loaded.Values.Any(c => c.IsClass && face.IsAssignableFrom(c) && CheckPath(c, path, fits) == null) ? null : fault;
+                    // A view model resolved by name under an interface or a base class of 027: the DataContext is one of
+                    // its implementations, each showing the inputs it prompts for; the path must name a member of one of them.
+                    var derived = source is Type face ? loaded.Values.Where(c => c.IsClass && face.IsAssignableFrom(c))
+                        : src.Values.Where(d => d.Bases.Any(b => Resolve(b.Type, b.Ctx) == source)).Cast<object>();
+                    fault = derived.Any(d => CheckPath(d, path, fits) == null) ? null : fault;
                 }
 
                 if (fault != null)
