@@ -102,6 +102,7 @@ namespace Agent.Tests.TrayProgram
             }
 
             var programData = Environment.GetEnvironmentVariable("ProgramData");
+            var tmp = Environment.GetEnvironmentVariable("TMP");
             var folder = Path.Combine(Path.GetTempPath(), "tray-logs-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(folder, "LanvaRen", "UnifiedAgent", "Logs"));
             File.WriteAllText(Path.Combine(folder, "LanvaRen", "UnifiedAgent", "Logs", "Agent-1.log"), "agent log");
@@ -114,6 +115,8 @@ namespace Agent.Tests.TrayProgram
             try
             {
                 Environment.SetEnvironmentVariable("ProgramData", folder);
+                // The device status report goes to the temporary folder, which the package names as %TMP%.
+                Environment.SetEnvironmentVariable("TMP", Path.GetTempPath());
                 var provider = services.BuildServiceProvider<IJalsaTro>(pluginResolver);
                 // The collection's device status report reads the services from 108's mock (no CIM under Mono).
                 provider.GetRequiredService<IFeatureHelperInternal>().SetFeatureKeyValue("Feature.MockDeviceManagement", true);
@@ -127,6 +130,7 @@ namespace Agent.Tests.TrayProgram
                 using (var archive = ZipFile.OpenRead(zip))
                 {
                     Assert.Contains(archive.Entries, e => e.FullName.Replace('\\', '/').EndsWith("/HubLogs/Agent-1.log"));
+                    Assert.Contains(archive.Entries, e => e.FullName.Replace('\\', '/').EndsWith("/HubLogs/HubStatus.html"));
                 }
 
                 File.Delete(zip);
@@ -134,6 +138,7 @@ namespace Agent.Tests.TrayProgram
             finally
             {
                 Environment.SetEnvironmentVariable("ProgramData", programData);
+                Environment.SetEnvironmentVariable("TMP", tmp);
                 Directory.Delete(folder, true);
                 using (var feature = Registry.LocalMachine.OpenSubKey(FeatureHelperInternal.FeatureBaseRegKey, true))
                 {
