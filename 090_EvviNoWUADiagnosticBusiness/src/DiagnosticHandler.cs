@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using VELVEREN.Win32.Agent.Entity.Diagnostic.Request;
 using VELVEREN.Win32.Agent.Entity.Diagnostic.Response;
 using VELVEREN.Win32.Utilities.DI;
@@ -27,9 +28,10 @@ namespace EvviNo.WUA.Diagnostic.Business
         public string StartDeviceDiagnosis(DiagnosticsOption diagnosticsOption)
         {
             var aggregator = ServiceProviderHandle.ServiceProvider.GetService<IAggregator>();
-            // The status report is written before log aggregation, which lets it be included in
+            // The status report is written before log aggregation, into a folder of its own under the
+            // temporary folder (%TMP%\HubStatusReport in Diagnostics.xml), which lets it be included in
             // the aggregated output.
-            CreateDeviceStatusReport("HubStatus.html");
+            CreateDeviceStatusReport("HubStatus.html", Path.Combine(Path.GetTempPath(), "HubStatusReport"));
 
             // Aggregate logs
             return aggregator.AggregateLogs(diagnosticsOption, true);

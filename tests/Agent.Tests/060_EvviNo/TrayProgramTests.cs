@@ -106,6 +106,9 @@ namespace Agent.Tests.TrayProgram
             var folder = Path.Combine(Path.GetTempPath(), "tray-logs-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(folder, "LanvaRen", "UnifiedAgent", "Logs"));
             File.WriteAllText(Path.Combine(folder, "LanvaRen", "UnifiedAgent", "Logs", "Agent-1.log"), "agent log");
+            // An older report in a subfolder of the temporary folder, as Windows leaves one when a file is opened from a zip.
+            Directory.CreateDirectory(Path.Combine(folder, "Temp1_old.zip", "Agents", "HubLogs"));
+            File.WriteAllText(Path.Combine(folder, "Temp1_old.zip", "Agents", "HubLogs", "HubStatus.html"), "older report");
             var started = new List<ProcessStartInfo>();
             var services = new ServiceCollection().AddLogging();
             var pluginResolver = new PluginResolver(typeof(JalsaTro.Program).Assembly);
@@ -115,7 +118,7 @@ namespace Agent.Tests.TrayProgram
             try
             {
                 Environment.SetEnvironmentVariable("ProgramData", folder);
-                // The device status report goes to the temporary folder, which the package names as %TMP%.
+                // The device status report goes to its folder under the temporary folder, which the package names from %TMP%.
                 Environment.SetEnvironmentVariable("TMP", Path.GetTempPath());
                 var provider = services.BuildServiceProvider<IJalsaTro>(pluginResolver);
                 // The collection's device status report reads the services from 108's mock (no CIM under Mono).
@@ -130,7 +133,11 @@ namespace Agent.Tests.TrayProgram
                 using (var archive = ZipFile.OpenRead(zip))
                 {
                     Assert.Contains(archive.Entries, e => e.FullName.Replace('\\', '/').EndsWith("/HubLogs/Agent-1.log"));
-                    Assert.Contains(archive.Entries, e => e.FullName.Replace('\\', '/').EndsWith("/HubLogs/HubStatus.html"));
+                    var report = Assert.Single(archive.Entries, e => e.FullName.Replace('\\', '/').EndsWith("/HubLogs/HubStatus.html"));
+                    using (var reader = new StreamReader(report.Open()))
+                    {
+                        Assert.Contains("<h2>Services</h2>", reader.ReadToEnd());
+                    }
                 }
 
                 File.Delete(zip);
