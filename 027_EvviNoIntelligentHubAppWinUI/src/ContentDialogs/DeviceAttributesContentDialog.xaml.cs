@@ -1,10 +1,12 @@
 using System;
 using System.Threading.Tasks;
 using CommunityToolkit.WinUI.UI;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.UI.Xaml.Controls;
 using EvviNo.IntelligentHub.App.Logic.Models.Support;
 using EvviNo.IntelligentHub.App.Logic.ViewModels.Native;
 using EvviNo.IntelligentHub.App.WinUI.Resolver;
+using EvviNo.IntelligentHub.Modules.Infra.Contract.Resources;
 
 namespace EvviNo.IntelligentHub.App.WinUI.ContentDialogs;
 
@@ -32,6 +34,8 @@ public sealed partial class DeviceAttributesContentDialog : ContentDialog
     public DeviceAttributesContentDialog(DeviceDetailAttributes deviceDetailInfo)
     {
         this.InitializeComponent();
+        // The built-in close button shows only with a caption; it runs the bound CloseCommand.
+        this.CloseButtonText = ViewModelResolver.ServiceProvider.GetService<IResourceLoader>().GetString("Close/Content");
 
         this.viewModel = ViewModelResolver.AutowireViewModel<IDeviceAttributesContentDialogViewModel>(this);
         // The handler stays attached for the dialog's lifetime; it is never removed here.
