@@ -16,6 +16,8 @@ namespace EvviNo.IntelligentHub.App.WinUI.ContentDialogs
         {
             this.InitializeComponent();
             viewModel = ViewModelResolver.AutowireViewModel<AccountsDialogViewModel>(this);
+            // The built-in close button shows only with a caption; it runs the bound CloseCommand.
+            this.CloseButtonText = viewModel.ResourceLoader.GetString("Close/Content");
             // The handler is removed in CloseDialog, so it only fires for the first close request.
             viewModel.OnCloseDialog += CloseDialog;
         }

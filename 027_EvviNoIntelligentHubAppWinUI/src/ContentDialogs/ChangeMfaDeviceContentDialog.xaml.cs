@@ -2,10 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using CommunityToolkit.WinUI.UI;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
 using EvviNo.IntelligentHub.App.Logic.ViewModels.Native;
 using EvviNo.IntelligentHub.App.WinUI.Resolver;
+using EvviNo.IntelligentHub.Modules.Infra.Contract.Resources;
 
 namespace EvviNo.IntelligentHub.App.WinUI.ContentDialogs;
 
@@ -35,6 +37,8 @@ public sealed partial class ChangeMfaDeviceContentDialog : ContentDialog
     public ChangeMfaDeviceContentDialog(IEnumerable<Modules.Infra.Contract.DataContract.MyMfaDevice> myMfaDevices)
     {
         InitializeComponent();
+        // The built-in close button shows only with a caption; it runs the bound CloseCommand.
+        CloseButtonText = ViewModelResolver.ServiceProvider.GetService<IResourceLoader>().GetString("Close/Content");
         this.viewModel = ViewModelResolver.AutowireViewModel<ChangeMfaDeviceContentDialogViewModel>(this);
         // SetData runs before the close handler is attached, so a close raised during SetData is
         // not seen here.

@@ -1,6 +1,8 @@
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
 using EvviNo.IntelligentHub.App.WinUI.Resolver;
+using EvviNo.IntelligentHub.Modules.Infra.Contract.Resources;
 using EvviNo.IntelligentHub.Storage.Contract.Models;
 using System;
 
@@ -11,6 +13,10 @@ namespace EvviNo.IntelligentHub.App.WinUI.ContentDialogs
         public LaunchPasswordContentDialog(Entitlement entitlement, string launchClient)
         {
             this.InitializeComponent();
+            // The built-in buttons show only with a caption; they run the bound SignInCommand and CloseCommand.
+            var resourceLoader = ViewModelResolver.ServiceProvider.GetService<IResourceLoader>();
+            this.PrimaryButtonText = resourceLoader.GetString("UEMLogin");
+            this.CloseButtonText = resourceLoader.GetString("Cancel/Content");
             // The view model must exist before the close handler is attached and the data is set
             // below.
             ViewModel = ViewModelResolver.AutowireViewModel<Logic.ViewModels.Native.ILaunchPasswordContentDialogViewModel>(this);

@@ -1,9 +1,11 @@
 using System;
 using System.Threading.Tasks;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.UI.Xaml.Navigation;
 using EvviNo.IntelligentHub.App.Logic.Models.Catalog;
 using EvviNo.IntelligentHub.App.Logic.ViewModels.Native;
 using EvviNo.IntelligentHub.App.WinUI.Resolver;
+using EvviNo.IntelligentHub.Modules.Infra.Contract.Resources;
 using EvviNo.IntelligentHub.Storage.Contract.Models;
 
 namespace EvviNo.IntelligentHub.App.WinUI.ContentDialogs
@@ -38,6 +40,10 @@ namespace EvviNo.IntelligentHub.App.WinUI.ContentDialogs
         public ThinappPackageContentDialog(Entitlement entitlement)
         {
             this.InitializeComponent();
+            // The built-in buttons show only with a caption; they run the bound FavoriteAllCommand and CloseCommand.
+            var resourceLoader = ViewModelResolver.ServiceProvider.GetService<IResourceLoader>();
+            this.PrimaryButtonText = string.Format(resourceLoader.GetString("AddToFavoritesWithAppName/Text"), entitlement.Name);
+            this.CloseButtonText = resourceLoader.GetString("Close/Content");
             viewModel = ViewModelResolver.AutowireViewModel<IThinappPackageContentDialogViewModel>(this);
             // Subscribed before SetEntitlement and before the Loaded handler, so a close raised by
             // the view model during setup or loading still reaches this dialog.

@@ -1,10 +1,12 @@
 using System;
 using System.Threading.Tasks;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.UI.Xaml.Navigation;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Extensions;
 using EvviNo.IntelligentHub.App.Logic.ViewModels.Native;
 using EvviNo.IntelligentHub.App.WinUI.Helper;
 using EvviNo.IntelligentHub.App.WinUI.Resolver;
+using EvviNo.IntelligentHub.Modules.Infra.Contract.Resources;
 
 namespace EvviNo.IntelligentHub.App.WinUI.ContentDialogs
 {
@@ -45,6 +47,8 @@ namespace EvviNo.IntelligentHub.App.WinUI.ContentDialogs
             // The UDID is kept so the Loaded handler can pass it to the load call.
             this.deviceUdid = deviceUdid;
             this.InitializeComponent();
+            // The built-in close button shows only with a caption; it runs the bound CloseCommand.
+            this.CloseButtonText = ViewModelResolver.ServiceProvider.GetService<IResourceLoader>().GetString("Close/Content");
             viewModel = ViewModelResolver.AutowireViewModel<ViewRecoveryKeyContentDialogViewModel>(this);
             this.Loaded += Root_Loaded;
             // SetData runs in the constructor, before Loaded starts the security details load.

@@ -286,5 +286,33 @@ namespace Hub.Tests.App
             public readonly Dictionary<string, (string Type, Ctx Ctx)> Members = new Dictionary<string, (string, Ctx)>();
             public readonly List<(string Type, Ctx Ctx)> Bases = new List<(string, Ctx)>();
         }
+
+        /// <summary>A ContentDialog shows a built-in button only with a caption: a bound button command needs its text in the markup, under the dialog's x:Uid in Resources.resw, or set in its code-behind.</summary>
+        [Fact]
+        public void EveryBoundContentDialogButtonHasACaption()
+        {
+            var root = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(root, "Program.sln")))
+            {
+                root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
+            }
+
+            var app = Path.Combine(root, "027_EvviNoIntelligentHubAppWinUI");
+            keys = XDocument.Load(Path.Combine(app, "Strings", "en-US", "Resources.resw")).Root.Elements("data").Select(d => (string)d.Attribute("name")).ToHashSet();
+            foreach (var xaml in Directory.GetFiles(Path.Combine(app, "src"), "*.xaml", SearchOption.AllDirectories).OrderBy(f => f))
+            {
+                var dialog = XDocument.Load(xaml).Root;
+                var code = File.Exists(xaml + ".cs") ? File.ReadAllText(xaml + ".cs") : "";
+                foreach (var text in new[] { "Primary", "Secondary", "Close" }.Where(b => dialog.Name.LocalName == "ContentDialog" && dialog.Attribute(b + "ButtonCommand") != null).Select(b => b + "ButtonText"))
+                {
+                    if (dialog.Attribute(text) == null && !keys.Contains(dialog.Attribute(X + "Uid")?.Value + "." + text) && !Regex.IsMatch(code, $@"\b{text}\s*="))
+                    {
+                        offenders.Add($"{Path.GetRelativePath(app, xaml)}: a bound {text.Replace("Text", "Command")} without {text}");
+                    }
+                }
+            }
+
+            Assert.True(offenders.Count == 0, "Dialog buttons that never show:\n" + string.Join("\n", offenders));
+        }
     }
 }
