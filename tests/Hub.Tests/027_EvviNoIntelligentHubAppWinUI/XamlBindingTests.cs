@@ -34,6 +34,7 @@ namespace Hub.Tests.App
         {
             "MenuViewModel.NavigateToPageCommand", // the shell navigates through the menu's SelectedItem, whose setter calls the same handler
             "PriorityNotificationContentDialogViewModel.CompletedCommand", // no state of the dialog asks the user to confirm a done action: each action path marks and closes by itself
+            "ViewActivity.xaml: PageViewModelBase.ReviewEulaCommand", // the activity page shows only the enrollment EULA banner; its view model never checks the apps' EULAs
         };
 
         private static readonly Regex Declaration = new Regex(@"^(?:(?:public|private|protected|internal|static|readonly|new|override|virtual|async|abstract|sealed|partial|const|event|required)\s+)*([\w.:<>,?\[\]\s]+?)\s+@?(\w+)\s*(=>|=|\(|<|;|\{)");
@@ -106,7 +107,7 @@ namespace Hub.Tests.App
                     // The markup's bindings with those of the user controls it places, and the class's code (without comments and strings).
                     var markup = string.Join(" ", new[] { doc }.Concat(doc.Descendants().Select(e => e.Name.NamespaceName.StartsWith("using:") ? byClass.GetValueOrDefault(e.Name.NamespaceName.Substring(6) + "." + e.Name.LocalName) : null).Where(d => d != null))
                         .SelectMany(d => d.Descendants().Attributes()).Where(a => a.Value.StartsWith("{")).Select(a => a.Value));
-                    foreach (var command in held.Where(h => h != null).SelectMany(Commands).Distinct().Where(c => !Unreached.Contains(c)))
+                    foreach (var command in held.Where(h => h != null).SelectMany(Commands).Distinct().Where(c => !Unreached.Contains(c) && !Unreached.Contains($"{Path.GetFileName(file)}: {c}")))
                     {
                         if (!Regex.IsMatch(markup + " " + page.Code, $@"\b{command.Split('.')[1]}\b"))
                         {
