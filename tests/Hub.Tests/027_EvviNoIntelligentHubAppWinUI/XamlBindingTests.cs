@@ -70,7 +70,8 @@ namespace Hub.Tests.App
         }
 
         /// <summary>Reads 027's sources and walks every .xaml: bindings, lists, and the commands of the view models each view holds.</summary>
-        private void Read()
+        /// <summary>The app's folder (027) in the checkout that holds this test's build.</summary>
+        private static string AppFolder()
         {
             var root = AppContext.BaseDirectory;
             while (!File.Exists(Path.Combine(root, "Program.sln")))
@@ -78,7 +79,12 @@ namespace Hub.Tests.App
                 root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
             }
 
-            var app = Path.Combine(root, "027_EvviNoIntelligentHubAppWinUI");
+            return Path.Combine(root, "027_EvviNoIntelligentHubAppWinUI");
+        }
+
+        private void Read()
+        {
+            var app = AppFolder();
             foreach (var source in Directory.GetFiles(Path.Combine(app, "src"), "*.cs", SearchOption.AllDirectories))
             {
                 ReadSource(File.ReadAllText(source));
@@ -383,13 +389,7 @@ namespace Hub.Tests.App
         [Fact]
         public void EveryBoundContentDialogButtonHasACaption()
         {
-            var root = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(root, "Program.sln")))
-            {
-                root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
-            }
-
-            var app = Path.Combine(root, "027_EvviNoIntelligentHubAppWinUI");
+            var app = AppFolder();
             keys = XDocument.Load(Path.Combine(app, "Strings", "en-US", "Resources.resw")).Root.Elements("data").Select(d => (string)d.Attribute("name")).ToHashSet();
             foreach (var xaml in Directory.GetFiles(Path.Combine(app, "src"), "*.xaml", SearchOption.AllDirectories).OrderBy(f => f))
             {
