@@ -34,8 +34,6 @@ public sealed partial class DeviceActionConfirmationContentDialog : ContentDialo
         InitializeComponent();
 
         this.viewModel = ViewModelResolver.AutowireViewModel<DeviceActionConfirmationContentDialogViewModel>(this);
-        // The built-in close button shows only with a caption; it runs the bound CloseCommand.
-        CloseButtonText = this.viewModel.ResourceLoader.GetString("Close/Content");
         // The close handler is attached before SetData, so a close requested during SetData still
         // hides the dialog.
         this.viewModel.OnCloseDialog += OnCloseDialog;

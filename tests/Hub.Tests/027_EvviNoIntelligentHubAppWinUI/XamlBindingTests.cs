@@ -385,7 +385,7 @@ namespace Hub.Tests.App
             public readonly List<(string Type, Ctx Ctx)> Bases = new List<(string, Ctx)>();
         }
 
-        /// <summary>A ContentDialog shows a built-in button only with a caption: a bound button command needs its text in the markup, under the dialog's x:Uid in Resources.resw, or set in its code-behind.</summary>
+        /// <summary>A ContentDialog shows a built-in button only with a caption: a bound button command needs its text in the markup, under the dialog's x:Uid in Resources.resw, or set in its code-behind; and a built-in button that runs the command of a button of the dialog's own shows that button twice.</summary>
         [Fact]
         public void EveryBoundContentDialogButtonHasACaption()
         {
@@ -397,6 +397,11 @@ namespace Hub.Tests.App
                 var code = File.Exists(xaml + ".cs") ? File.ReadAllText(xaml + ".cs") : "";
                 foreach (var text in new[] { "Primary", "Secondary", "Close" }.Where(b => dialog.Name.LocalName == "ContentDialog" && dialog.Attribute(b + "ButtonCommand") != null).Select(b => b + "ButtonText"))
                 {
+                    if (dialog.Descendants().Any(e => e.Name.LocalName.EndsWith("Button") && (string)e.Attribute("Command") == dialog.Attribute(text.Replace("Text", "Command")).Value))
+                    {
+                        offenders.Add($"{Path.GetRelativePath(app, xaml)}: the built-in {text.Replace("Text", "")} repeats a button of its own");
+                    }
+
                     if (dialog.Attribute(text) == null && !keys.Contains(dialog.Attribute(X + "Uid")?.Value + "." + text) && !Regex.IsMatch(code, $@"\b{text}\s*="))
                     {
                         offenders.Add($"{Path.GetRelativePath(app, xaml)}: a bound {text.Replace("Text", "Command")} without {text}");
@@ -404,7 +409,7 @@ namespace Hub.Tests.App
                 }
             }
 
-            Assert.True(offenders.Count == 0, "Dialog buttons that never show:\n" + string.Join("\n", offenders));
+            Assert.True(offenders.Count == 0, "Dialog buttons that never show or show twice:\n" + string.Join("\n", offenders));
         }
     }
 }
