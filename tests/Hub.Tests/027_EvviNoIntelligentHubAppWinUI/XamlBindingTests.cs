@@ -69,7 +69,6 @@ namespace Hub.Tests.App
             Assert.True(unreached.Count == 0, "Commands of a view model its page, dialog or control holds that neither its markup nor its code-behind reaches:\n" + string.Join("\n", unreached));
         }
 
-        /// <summary>Reads 027's sources and walks every .xaml: bindings, lists, and the commands of the view models each view holds.</summary>
         /// <summary>The app's folder (027) in the checkout that holds this test's build.</summary>
         private static string AppFolder()
         {
@@ -82,6 +81,11 @@ namespace Hub.Tests.App
             return Path.Combine(root, "027_EvviNoIntelligentHubAppWinUI");
         }
 
+        /// <summary>The keys of the app's Strings/en-US/Resources.resw.</summary>
+        private static HashSet<string> ResourceKeys(string app) =>
+            XDocument.Load(Path.Combine(app, "Strings", "en-US", "Resources.resw")).Root.Elements("data").Select(d => (string)d.Attribute("name")).ToHashSet();
+
+        /// <summary>Reads 027's sources and walks every .xaml: bindings, lists, and the commands of the view models each view holds.</summary>
         private void Read()
         {
             var app = AppFolder();
@@ -91,7 +95,7 @@ namespace Hub.Tests.App
             }
 
             LoadTypes(typeof(XamlBindingTests).Assembly, new HashSet<string>());
-            keys = XDocument.Load(Path.Combine(app, "Strings", "en-US", "Resources.resw")).Root.Elements("data").Select(d => (string)d.Attribute("name")).ToHashSet();
+            keys = ResourceKeys(app);
             var docs = Directory.GetFiles(Path.Combine(app, "src"), "*.xaml", SearchOption.AllDirectories).OrderBy(f => f).ToDictionary(f => f, XDocument.Load);
             var byClass = docs.Where(d => d.Value.Root.Attribute(X + "Class") != null).ToDictionary(d => (string)d.Value.Root.Attribute(X + "Class"), d => d.Value);
             foreach (var (xaml, doc) in docs)
@@ -390,21 +394,22 @@ namespace Hub.Tests.App
         public void EveryBoundContentDialogButtonHasACaption()
         {
             var app = AppFolder();
-            keys = XDocument.Load(Path.Combine(app, "Strings", "en-US", "Resources.resw")).Root.Elements("data").Select(d => (string)d.Attribute("name")).ToHashSet();
+            keys = ResourceKeys(app);
             foreach (var xaml in Directory.GetFiles(Path.Combine(app, "src"), "*.xaml", SearchOption.AllDirectories).OrderBy(f => f))
             {
                 var dialog = XDocument.Load(xaml).Root;
                 var code = File.Exists(xaml + ".cs") ? File.ReadAllText(xaml + ".cs") : "";
-                foreach (var text in new[] { "Primary", "Secondary", "Close" }.Where(b => dialog.Name.LocalName == "ContentDialog" && dialog.Attribute(b + "ButtonCommand") != null).Select(b => b + "ButtonText"))
+                foreach (var button in new[] { "PrimaryButton", "SecondaryButton", "CloseButton" }.Where(b => dialog.Name.LocalName == "ContentDialog" && dialog.Attribute(b + "Command") != null))
                 {
-                    if (dialog.Descendants().Any(e => e.Name.LocalName.EndsWith("Button") && (string)e.Attribute("Command") == dialog.Attribute(text.Replace("Text", "Command")).Value))
+                    var command = dialog.Attribute(button + "Command").Value;
+                    if (dialog.Descendants().Any(e => e.Name.LocalName.EndsWith("Button") && (string)e.Attribute("Command") == command))
                     {
-                        offenders.Add($"{Path.GetRelativePath(app, xaml)}: the built-in {text.Replace("Text", "")} repeats a button of its own");
+                        offenders.Add($"{Path.GetRelativePath(app, xaml)}: the built-in {button} repeats a button of its own");
                     }
 
-                    if (dialog.Attribute(text) == null && !keys.Contains(dialog.Attribute(X + "Uid")?.Value + "." + text) && !Regex.IsMatch(code, $@"\b{text}\s*="))
+                    if (dialog.Attribute(button + "Text") == null && !keys.Contains(dialog.Attribute(X + "Uid")?.Value + "." + button + "Text") && !Regex.IsMatch(code, $@"\b{button}Text\s*="))
                     {
-                        offenders.Add($"{Path.GetRelativePath(app, xaml)}: a bound {text.Replace("Text", "Command")} without {text}");
+                        offenders.Add($"{Path.GetRelativePath(app, xaml)}: a bound {button}Command without {button}Text");
                     }
                 }
             }
