@@ -188,6 +188,14 @@ namespace EvviNo.Hub.DeviceState
             {
                 return defaultValue;
             }
+            catch (FormatException)
+            {
+                return defaultValue;
+            }
+            catch (OverflowException)
+            {
+                return defaultValue;
+            }
         }
 
         private static T ConvertToEnum<T>(object objectValue, Type enumType, T defaultValue)
