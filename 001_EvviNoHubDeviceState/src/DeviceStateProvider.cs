@@ -2,6 +2,7 @@ namespace EvviNo.Hub.DeviceState
 {
     using System;
     using System.Collections.Generic;
+    using System.Linq;
     using System.Threading.Tasks;
     using LanvaRen.UEM.WorkflowEngine.Enums;
     using LanvaRen.UEM.WorkflowEngine.Interfaces.DeviceState;
@@ -51,7 +52,13 @@ namespace EvviNo.Hub.DeviceState
                                      deviceContext == DeviceContext.DeviceOnly,
                                      segmentNames).ConfigureAwait(false);
 
-            return JToken.FromObject(deviceEntities?[0], new JsonSerializer() { NullValueHandling = NullValueHandling.Ignore });
+            var firstEntity = deviceEntities?.FirstOrDefault();
+            if (firstEntity == null)
+            {
+                return null;
+            }
+
+            return JToken.FromObject(firstEntity, new JsonSerializer() { NullValueHandling = NullValueHandling.Ignore });
         }
     }
 }
