@@ -1,5 +1,6 @@
 namespace EvviNo.Hub.DeviceState.OsUpdate
 {
+    [System.Runtime.Serialization.DataContract]
     public class InstallFailureDetails
     {
         [System.Runtime.Serialization.DataMember(Name = "status", IsRequired = false)]
