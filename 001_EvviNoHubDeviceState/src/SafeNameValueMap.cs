@@ -56,7 +56,7 @@ namespace EvviNo.Hub.DeviceState
 
         private static Action<SafeNameValueMap<TValue>, string, TValue> CreateSetValueAction()
         {
-            if (typeof(TValue).IsValueType && typeof(TValue).GUID != typeof(Nullable<>).GUID)
+            if (typeof(TValue).IsValueType && Nullable.GetUnderlyingType(typeof(TValue)) == null)
             {
                 return static (self, key, value) => self._inner[key] = value;
             }
