@@ -20,7 +20,7 @@ namespace EvviNo.Hub.DeviceState.Utilities
             for (int i = 1; i < camelCaseFormatters.Length; i++)
             {
                 camelCaseFormatters[i] =
-                    CultureInfo.CurrentCulture.TextInfo.ToTitleCase(camelCaseFormatters[i]);
+                    CultureInfo.InvariantCulture.TextInfo.ToTitleCase(camelCaseFormatters[i]);
             }
 
             return string.Join(string.Empty, camelCaseFormatters);
