@@ -176,7 +176,7 @@ namespace Provider.SqlLite
             {
                 using (var awWindowsAgentProviderDbEntities = new awWindowsAgentProviderDbEntities(helper))
                 {
-                    var entity = awWindowsAgentProviderDbEntities.AgentSettings.First(pg => pg.Key.Equals(key, StringComparison.OrdinalIgnoreCase));
+                    var entity = awWindowsAgentProviderDbEntities.AgentSettings.First(pg => pg.Key.ToLower() == key.ToLower());
                     awWindowsAgentProviderDbEntities.AgentSettings.Remove(entity);
                     return awWindowsAgentProviderDbEntities.SaveChanges() > 0;
                 }
@@ -205,7 +205,7 @@ namespace Provider.SqlLite
             {
                 using (var awWindowsAgentProviderDbEntities = new awWindowsAgentProviderDbEntities(helper))
                 {
-                    var entity = awWindowsAgentProviderDbEntities.AgentSettings.First(pg => pg.Key.Equals(key, StringComparison.OrdinalIgnoreCase));
+                    var entity = awWindowsAgentProviderDbEntities.AgentSettings.First(pg => pg.Key.ToLower() == key.ToLower());
                     awWindowsAgentProviderDbEntities.AgentSettings.Remove(entity);
                     return await awWindowsAgentProviderDbEntities.SaveChangesAsync().ConfigureAwait(false) > 0;
                 }
