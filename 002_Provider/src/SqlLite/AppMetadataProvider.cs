@@ -136,7 +136,8 @@ namespace Provider.SqlLite
                     var appMetadataTable = context.AppMetadatas;
                     foreach (var appMetadata in models)
                     {
-                        if (!appMetadataTable.Any(entity => !string.IsNullOrEmpty(entity.ProductCode) ? entity.ProductCode.Equals(appMetadata.ProductCode, StringComparison.OrdinalIgnoreCase) : (entity.ApplicationSourceType.Equals(ExternalApp, StringComparison.OrdinalIgnoreCase) && entity.PackageId.Equals(appMetadata.PackageId, StringComparison.OrdinalIgnoreCase))))
+                        if (!appMetadataTable.Any(entity => !string.IsNullOrEmpty(entity.ProductCode) ? entity.ProductCode.Equals(appMetadata.ProductCode, StringComparison.OrdinalIgnoreCase) : (entity.ApplicationSourceType.Equals(ExternalApp, StringComparison.OrdinalIgnoreCase) && entity.PackageId.Equals(appMetadata.PackageId, StringComparison.OrdinalIgnoreCase)))
+                            && !appMetadataTable.Local.Any(entity => !string.IsNullOrEmpty(entity.ProductCode) ? string.Equals(entity.ProductCode, appMetadata.ProductCode, StringComparison.OrdinalIgnoreCase) : (string.Equals(entity.ApplicationSourceType, ExternalApp, StringComparison.OrdinalIgnoreCase) && string.Equals(entity.PackageId, appMetadata.PackageId, StringComparison.OrdinalIgnoreCase))))
                         {
                             appMetadataTable.Add(appMetadata.ToAppMetaDataEntity());
                         }
