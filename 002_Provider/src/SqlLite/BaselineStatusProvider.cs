@@ -30,7 +30,7 @@ namespace Provider.SqlLite
             {
                 using (var dbEntities = new awWindowsAgentProviderDbEntities(helper))
                 {
-                    var baselineStatus = dbEntities.BaselineStatuses.FirstOrDefault(entity => entity.BaselineId.ToString().Equals(baselineId));
+                    var baselineStatus = dbEntities.BaselineStatuses.ToList().FirstOrDefault(entity => entity.BaselineId.ToString().Equals(baselineId));
                     if (baselineStatus == null)
                     {
                         return false;
