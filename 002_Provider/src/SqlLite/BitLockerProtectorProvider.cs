@@ -98,7 +98,7 @@ namespace Provider.SqlLite
                     var bitLockerProtectors = from pex in dbEntities.BitLockerProtectors select pex;
                     foreach (
                         var bitLockerProtectorEntity in
-                            bitLockerProtectors.Where(
+                            bitLockerProtectors.ToList().Where(
                                 bitLockerProtectorEntity =>
                                     bitLockerProtectorEntity.ProtectorId.Equals(id, StringComparison.OrdinalIgnoreCase)))
                     {
