@@ -125,7 +125,7 @@ namespace Provider.SqlLite
                     // Remove all protectors with the specified volumeIdentifier
                     foreach (
                         var bitLockerProtectorEntity in
-                            bitLockerProtectors.Where(
+                            bitLockerProtectors.ToList().Where(
                                 bitLockerProtectorEntity => bitLockerProtectorEntity.volumeIdentifier.Equals(volumeIdentifier, StringComparison.OrdinalIgnoreCase)))
                     {
                         dbEntities.BitlockerRemovableDrives.Remove(bitLockerProtectorEntity);
