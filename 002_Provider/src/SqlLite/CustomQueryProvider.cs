@@ -66,7 +66,7 @@ namespace Provider.SqlLite
                 {
                     baselineTimestamp = dbEntities.InterrogatorHashes.Where(interrogatorHash => interrogatorHash.TransactionIdentifier == referenceIdentifier).Select(interrogatorHash => interrogatorHash.Timestamp).FirstOrDefault();
 
-                    return dbEntities.InterrogatorHashes.Where(interrogatorHash => String.CompareOrdinal(interrogatorHash.Timestamp, baselineTimestamp) > 0).ToList().Select(interrogatorHash =>
+                    return dbEntities.InterrogatorHashes.ToList().Where(interrogatorHash => IsLaterThan(interrogatorHash.Timestamp, baselineTimestamp)).Select(interrogatorHash =>
                         dbEntities.CustomQuerySampleHashMappings.Where(customQueryHashMapping => customQueryHashMapping.SampleHash == interrogatorHash.TransactionIdentifier).Select(customQueryHashMapping => customQueryHashMapping.DeviceAttributes).FirstOrDefault()).ToList();
                 }
             }
@@ -558,7 +558,7 @@ namespace Provider.SqlLite
                 using (awWindowsAgentProviderDbEntities dbEntities = new awWindowsAgentProviderDbEntities(helper))
                 {
                     var customQueryDetailEntity =
-                        dbEntities.CustomQueryDetails.Where(sensorDetail =>
+                        dbEntities.CustomQueryDetails.AsEnumerable().Where(sensorDetail =>
                                                 sensorDetail.ScriptUuid.Equals(
                                                     sensorUuid.ToString(),
                                                     StringComparison.InvariantCultureIgnoreCase))
@@ -581,7 +581,7 @@ namespace Provider.SqlLite
                 using (awWindowsAgentProviderDbEntities dbEntities = new awWindowsAgentProviderDbEntities(helper))
                 {
                     var customQueryDetailEntity =
-                        dbEntities.CustomQueryDetails.Where(sensorDetail =>
+                        dbEntities.CustomQueryDetails.AsEnumerable().Where(sensorDetail =>
                                                 sensorDetail.Name.Equals(
                                                     name,
                                                     StringComparison.InvariantCultureIgnoreCase))
@@ -604,7 +604,7 @@ namespace Provider.SqlLite
                 using (awWindowsAgentProviderDbEntities dbEntities = new awWindowsAgentProviderDbEntities(helper))
                 {
                     var customQueryDetail =
-                        dbEntities.CustomQueryDetails.Where(sensorDetail => sensorDetail.Name.Equals(sensorName, StringComparison.InvariantCultureIgnoreCase)).FirstOrDefault();
+                        dbEntities.CustomQueryDetails.AsEnumerable().Where(sensorDetail => sensorDetail.Name.Equals(sensorName, StringComparison.InvariantCultureIgnoreCase)).FirstOrDefault();
                     if (customQueryDetail != null)
                     {
                         customQueryDetail.ScriptUuid = sensorUuid;
@@ -639,6 +639,18 @@ namespace Provider.SqlLite
             {
                 Helper.AgentDatabaseSemaphore.Release();
             }
+        }
+
+        private static bool IsLaterThan(string timestamp, string baselineTimestamp)
+        {
+            DateTime current, baseline;
+            if (!DateTime.TryParse(timestamp, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out current) ||
+                !DateTime.TryParse(baselineTimestamp, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out baseline))
+            {
+                return String.CompareOrdinal(timestamp, baselineTimestamp) > 0;
+            }
+
+            return current > baseline;
         }
 
         private CustomQueryDetail MapModelToEntity(CustomQueryDetailModel detailModel)
