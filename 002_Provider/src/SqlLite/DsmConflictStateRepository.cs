@@ -47,6 +47,10 @@ namespace Provider.SqlLite
                                                                                                       d.UserUuid == crStateModel.UserUuid.ToString() &&
                                                                                                       d.ResourceIdentifier == crStateModel.ResourceIdentifier);
 
+                        conflictStates = conflictStates ?? dbEntities.DSMConflictStates.Local.FirstOrDefault(d => d.DeviceUuid == crStateModel.DeviceUuid.ToString() &&
+                                                                                                      d.UserUuid == crStateModel.UserUuid.ToString() &&
+                                                                                                      d.ResourceIdentifier == crStateModel.ResourceIdentifier);
+
                         if (conflictStates == null)
                         {
                             conflictStates = new DSMConflictState
