@@ -140,10 +140,18 @@ namespace Provider.SqlLite
 
         public Core.Model.FileAndActionModel GetFilesAndActionsForProduct(string productId)
         {
-            using (var context = new awWindowsAgentProviderDbEntities(this.helper))
-            {                
-                var query = context.FileAndActions.Where(pex => pex.Id == productId).FirstOrDefault();
-                return this.MapEntitytoPOCO(query);
+            Helper.AgentDatabaseSemaphore.Wait();
+            try
+            {
+                using (var context = new awWindowsAgentProviderDbEntities(this.helper))
+                {                
+                    var query = context.FileAndActions.Where(pex => pex.Id == productId).FirstOrDefault();
+                    return this.MapEntitytoPOCO(query);
+                }
+            }
+            finally
+            {
+                Helper.AgentDatabaseSemaphore.Release();
             }
         }
         
