@@ -84,7 +84,12 @@ namespace Provider.SqlLite
             {
                 using (var context = new awWindowsAgentProviderDbEntities(this.helper))
                 {
-                    var lookupExists = context.LookUpValues.First(lv => lv.Name.Equals(name, StringComparison.OrdinalIgnoreCase));
+                    var lookupExists = context.LookUpValues.FirstOrDefault(lv => lv.Name.ToLower() == name.ToLower());
+                    if (lookupExists == null)
+                    {
+                        return 0;
+                    }
+
                     context.LookUpValues.Remove(lookupExists);
                     return await context.SaveChangesAsync().ConfigureAwait(false);
                 }
@@ -102,7 +107,7 @@ namespace Provider.SqlLite
             {
                 using (var context = new awWindowsAgentProviderDbEntities(this.helper))
                 {
-                    var lookupPair = await context.LookUpValues.Where(lookUp => string.Equals(lookUp.Name, name, StringComparison.OrdinalIgnoreCase))
+                    var lookupPair = await context.LookUpValues.Where(lookUp => lookUp.Name.ToLower() == name.ToLower())
                                      .Select(lookUp => lookUp.Value).FirstOrDefaultAsync().ConfigureAwait(false);
                     return lookupPair;
                 }
