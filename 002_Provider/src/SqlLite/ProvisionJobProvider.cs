@@ -71,7 +71,7 @@ namespace Provider.SqlLite
             }
             catch (Exception)
             {
-                return null;
+                throw;
             }
             finally
             {
