@@ -91,8 +91,9 @@ namespace Provider.SqlLite
         {
           try
           {
-            var entityItem = await context.Schedulers.FirstOrDefaultAsync(x => x.Uuid == uuid.ToString() && x.StepName.Equals(stepName, System.StringComparison.OrdinalIgnoreCase) &&
-              (stepScheduleMessageTypeName == null || stepScheduleMessageTypeName.Equals(x.StepScheduleMessageTypeName,System.StringComparison.OrdinalIgnoreCase)));
+            var uuidString = uuid.ToString();
+            var entityItem = await context.Schedulers.FirstOrDefaultAsync(x => x.Uuid == uuidString && x.StepName.ToUpper() == stepName.ToUpper() &&
+              (stepScheduleMessageTypeName == null || stepScheduleMessageTypeName.ToUpper() == x.StepScheduleMessageTypeName.ToUpper()));
             if (entityItem != null)
             {
               return MapModel(entityItem);
@@ -132,8 +133,11 @@ namespace Provider.SqlLite
         {
           try
           {
-            var entityItem = context.Schedulers.FirstOrDefault(x => x.Uuid == schedulerModel.Uuid.ToString() && x.StepName.Equals(schedulerModel.StepName,System.StringComparison.OrdinalIgnoreCase) &&
-              (schedulerModel.StepScheduleMessageTypeName == null || schedulerModel.StepScheduleMessageTypeName.Equals(x.StepScheduleMessageTypeName,System.StringComparison.OrdinalIgnoreCase)));
+            var uuidString = schedulerModel.Uuid.ToString();
+            var stepName = schedulerModel.StepName;
+            var stepScheduleMessageTypeName = schedulerModel.StepScheduleMessageTypeName;
+            var entityItem = context.Schedulers.FirstOrDefault(x => x.Uuid == uuidString && x.StepName.ToUpper() == stepName.ToUpper() &&
+              (stepScheduleMessageTypeName == null || stepScheduleMessageTypeName.ToUpper() == x.StepScheduleMessageTypeName.ToUpper()));
             if (entityItem != null)
             {
               // Only save/update interval if there is a meaningful value , since there are a few places this method is called where we do not have the inverval info
@@ -212,8 +216,9 @@ namespace Provider.SqlLite
         {
           try
           {
-            var entityItem = context.Schedulers.FirstOrDefault(x => x.Uuid == uuid.ToString() && x.StepName.Equals(stepName,System.StringComparison.OrdinalIgnoreCase) &&
-              (stepScheduleMessageTypeName == null || stepScheduleMessageTypeName.Equals(x.StepScheduleMessageTypeName,System.StringComparison.OrdinalIgnoreCase)));
+            var uuidString = uuid.ToString();
+            var entityItem = context.Schedulers.FirstOrDefault(x => x.Uuid == uuidString && x.StepName.ToUpper() == stepName.ToUpper() &&
+              (stepScheduleMessageTypeName == null || stepScheduleMessageTypeName.ToUpper() == x.StepScheduleMessageTypeName.ToUpper()));
             if (entityItem == null)
             {
               return true;
@@ -252,7 +257,8 @@ namespace Provider.SqlLite
         {
           try
           {
-            var entityItem = context.Schedulers.Where(x => x.Uuid.Equals(uuid.ToString(), System.StringComparison.OrdinalIgnoreCase));
+            var uuidString = uuid.ToString().ToUpper();
+            var entityItem = context.Schedulers.Where(x => x.Uuid.ToUpper() == uuidString);
             if (entityItem.Any() == false)
             {
               return true;
