@@ -47,7 +47,7 @@ namespace Provider.SqlLite
         Helpers.Helper.AgentDatabaseSemaphore.Release();
       }
 
-      return isSuccess && this.scriptVariableProvider.SaveScriptVariables(script, scriptUuid) > 0;
+      return isSuccess && this.scriptVariableProvider.SaveScriptVariables(script, scriptUuid) >= 0;
     }
 
     /// <summary>
