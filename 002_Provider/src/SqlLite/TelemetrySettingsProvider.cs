@@ -25,7 +25,7 @@ namespace Provider.SqlLite
             }
             if(string.IsNullOrEmpty(telemetrySetting.Key))
             {
-                throw new ArgumentException(nameof(telemetrySetting), "telemetrySetting.Key Cannot be null or Empty");
+                throw new ArgumentException("telemetrySetting.Key Cannot be null or Empty", nameof(telemetrySetting));
             }
             Helper.AgentDatabaseSemaphore.Wait();
             try
