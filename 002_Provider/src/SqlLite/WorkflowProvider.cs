@@ -122,7 +122,7 @@ namespace Provider.SqlLite
             catch(Exception ex)
             {
                 Log.Logger.LogError(ex, "Exception add all.");
-                return 0;
+                throw;
             }
             finally
             {
