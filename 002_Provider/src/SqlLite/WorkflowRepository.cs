@@ -129,8 +129,11 @@ namespace Provider.SqlLite
 
                     context.WorkflowStatuses.RemoveRange(statuses);
 
-                    var workflow = new Workflow { Uuid = workflowUuid.ToString() };
-                    context.Entry(workflow).State = EntityState.Deleted;
+                    var workflow = context.Workflows.SingleOrDefault(w => w.Uuid == workflowUuid.ToString());
+                    if (workflow != null)
+                    {
+                        context.Workflows.Remove(workflow);
+                    }
 
                     return context.SaveChanges() > 0;
                 }
