@@ -167,6 +167,7 @@ namespace Provider.SqlLite
                     catch(Exception ex)
                     {
                         logger.LogError(ex, "Failed to get all resource actions for worflow {workflowUuid}", workflowUuid);
+                        throw;
                     }
                 }
             }
@@ -195,6 +196,7 @@ namespace Provider.SqlLite
                     catch (Exception ex)
                     {
                         logger.LogError(ex, "Failed to get all resource actions for resource {resourceId}", resourceId);
+                        throw;
                     }
                 }
             }
