@@ -166,9 +166,9 @@ namespace Provider.SqlLite
                 using (var context = new awWindowsAgentProviderDbEntities(helper))
                 {
                     var existingEntities = await context.WorkflowStepStatuses.Where(s => stepIds.Contains(s.StepUuid)).ToListAsync().ConfigureAwait(false);
-                    var toBeAddedEntities = deviceWorkflowStepStatuses.Where(ss => existingEntities.All(s => s.StepUuid != ss.StepUuid.ToString()));
+                    var toBeAddedEntities = deviceWorkflowStepStatuses.Where(ss => existingEntities.All(s => s.StepUuid != ss.StepUuid.ToString() || s.ContextIdentifier != ss.DeviceUuid.ToString()));
 
-                    foreach (var step in deviceWorkflowStepStatuses.Where(ss => existingEntities.Any(s => s.StepUuid == ss.StepUuid.ToString())))
+                    foreach (var step in deviceWorkflowStepStatuses.Where(ss => existingEntities.Any(s => s.StepUuid == ss.StepUuid.ToString() && s.ContextIdentifier == ss.DeviceUuid.ToString())))
                     {
                         var currentEntity = existingEntities.Single(e => e.StepUuid == step.StepUuid.ToString() && e.ContextIdentifier == step.DeviceUuid.ToString());
                         step.ToWorkflowStepStatusEntity(currentEntity);
@@ -295,11 +295,11 @@ namespace Provider.SqlLite
 
                     context.WorkflowStepStatuses.RemoveRange(stepStatuses);
 
-                    var statusToBeDeleted = context.WorkflowStatuses.FirstOrDefault(s => s.WorkflowUuid == workflowUuid.ToString());
+                    var statusToBeDeleted = context.WorkflowStatuses.Where(s => s.WorkflowUuid == workflowUuid.ToString()).ToList();
 
                     if (statusToBeDeleted != null)
                     {
-                        context.WorkflowStatuses.Remove(statusToBeDeleted);
+                        context.WorkflowStatuses.RemoveRange(statusToBeDeleted);
                     }
 
                     return context.SaveChanges() > 0;
