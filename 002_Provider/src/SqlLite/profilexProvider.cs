@@ -188,15 +188,22 @@ namespace Provider.SqlLite
     /// <returns>A ProfilexModel object that matches the Id </returns>
     public ProfilexModel SelectProfileGroup(string profilexModelId)
     {
-
-      using (var context = new awWindowsAgentProviderDbEntities(helper))
+      Helpers.Helper.AgentDatabaseSemaphore.Wait();
+      try
       {
-        //Fetch the corresponding Profilex Entity from the db
-        var profilexEntity = context.profilexes
-            .Where(pex => pex.profileId == profilexModelId)
-            .FirstOrDefault();
-        // Map the found profilexEntity to POCO.
-        return MapEntitytoPOCO(profilexEntity);
+        using (var context = new awWindowsAgentProviderDbEntities(helper))
+        {
+          //Fetch the corresponding Profilex Entity from the db
+          var profilexEntity = context.profilexes
+              .Where(pex => pex.profileId == profilexModelId)
+              .FirstOrDefault();
+          // Map the found profilexEntity to POCO.
+          return MapEntitytoPOCO(profilexEntity);
+        }
+      }
+      finally
+      {
+        Provider.Helpers.Helper.AgentDatabaseSemaphore.Release();
       }
     }
 
