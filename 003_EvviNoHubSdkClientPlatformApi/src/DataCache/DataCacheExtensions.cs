@@ -136,7 +136,9 @@ namespace EvviNo.Hub.Sdk.ClientPlatform.Api.DataCache
                     return -1;
                 var itemType = typeof(_RecordType);
                 var field = itemType.GetField(fieldName, BindingFlags.Instance | BindingFlags.Public);
-                field.SetValue(data, value);
+                object boxed = data;
+                field.SetValue(boxed, value);
+                data = (_RecordType)boxed;
                 return await SetDataAsync(o, name, data).ConfigureAwait(false);
             }
             catch (Exception e)
