@@ -2,6 +2,7 @@ using Microsoft.Extensions.Logging;
 using System;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 
 namespace EvviNo.Hub.Common
 {
@@ -49,6 +50,14 @@ namespace EvviNo.Hub.Common
             }
         }
 
+        private string MutexName
+        {
+            get
+            {
+                return "Global\\" + Path.GetFullPath(logFile).ToUpperInvariant().Replace('\\', '_').Replace('/', '_').Replace(':', '_');
+            }
+        }
+
         /// <summary>
         /// Never throws. Any I/O or format failure drops the line silently.
         /// </summary>
@@ -57,6 +66,17 @@ namespace EvviNo.Hub.Common
             try
             {
                 DateTime time = DateTime.UtcNow;
+                Mutex mutex = null;
+                bool owned = false;
+                try
+                {
+                    mutex = new Mutex(false, MutexName);
+                    try { owned = mutex.WaitOne(); }
+                    catch (AbandonedMutexException) { owned = true; }
+                }
+                catch (Exception) { }
+                try
+                {
                 // FileShare.ReadWrite lets other writers keep the file open at the same time.
                 // OpenOrCreate creates the file on first use.
                 using (var stream = new FileStream(logFile, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite,
@@ -73,6 +93,15 @@ namespace EvviNo.Hub.Common
                         string lineToLog = string.Format("{0,-24} {1,-14} {2}", time, logLevel, logMessage);
                         writer.WriteLine(lineToLog);
                     }
+                }
+                }
+                finally
+                {
+                    if (owned)
+                    {
+                        mutex.ReleaseMutex();
+                    }
+                    mutex?.Dispose();
                 }
             }
             catch (Exception) { }
