@@ -153,7 +153,7 @@ namespace EvviNo.Hub.Common.Extensions
                     return true;
                 }
             }
-            catch (TaskCanceledException)
+            catch (OperationCanceledException)
             {
                 return false;
             }
