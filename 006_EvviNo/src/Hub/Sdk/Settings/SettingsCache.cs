@@ -139,6 +139,7 @@ namespace EvviNo.Hub.Sdk.Settings
                             catch (Exception exception)
                             {
                                 this.Logger.LogCritical(exception, "Exception");
+                                return result;
                             }
                         }
                     }
@@ -146,9 +147,10 @@ namespace EvviNo.Hub.Sdk.Settings
             catch (Exception exception)
             {
                 this.Logger.LogCritical(exception, "Exception");
+                return result;
             }
 
-            // Whatever result was reached, including default after a failure or a miss, is cached,
+            // Whatever result was reached, including default after a miss, is cached,
             // so a missing key keeps returning default from memory.
             this.DataCache.AddOrUpdate(key, result, (string keyValue, object oldValue) => result);
             return result;
