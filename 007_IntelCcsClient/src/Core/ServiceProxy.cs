@@ -65,12 +65,15 @@ namespace Intel.Ccs.Client.Core
 
             async Task<T> GetAndDeserializeAsync()
             {
-                var response = await GetAsync(requestUri, cancellationToken);
-                response.EnsureSuccessStatusCode();
+                using (var response = await GetAsync(requestUri, cancellationToken))
+                {
+                    response.EnsureSuccessStatusCode();
 
-                var resultStream = await response.Content.ReadAsStreamAsync();
-
-                return await _jsonSerializer.DeserializeAsync<T>(resultStream, cancellationToken);
+                    using (var resultStream = await response.Content.ReadAsStreamAsync())
+                    {
+                        return await _jsonSerializer.DeserializeAsync<T>(resultStream, cancellationToken);
+                    }
+                }
             }
         }
 
