@@ -313,7 +313,14 @@ namespace Intel.Ccs.Client
                 return failuresCount < results.Count ? new ExecutionResult(ExecutionResultType.PartialSuccess, timeSpan, results) : new ExecutionResult(ExecutionResultType.Failure, timeSpan, results);
             }
 
-            await PostClientLibraryInfo(service, deviceId);
+            try
+            {
+                await PostClientLibraryInfo(service, deviceId);
+            }
+            catch (Exception e)
+            {
+                _logger.LogException("Failed to post client library info.", e, nameof(SetExecutionResult));
+            }
 
             return new ExecutionResult(ExecutionResultType.Success, moduleExecutionSummary.MinNextModuleExecution, results);
         }
