@@ -28,12 +28,12 @@ namespace Intel.Ccs.Client.Modules
         {
             if(moduleId == Guid.Empty)
                 throw new ArgumentNullException(nameof(moduleId));
-            return _executeParameters[moduleId.ToString()];
+            return _executeParameters.TryGetValue(moduleId.ToString(), out var properties) ? properties : null;
         }
 
         public ModuleExecutionProperties GetProperties(string moduleName)
         {
-            return _executeParameters[moduleName];
+            return _executeParameters.TryGetValue(moduleName, out var properties) ? properties : null;
         }
 
         public IEnumerator GetEnumerator()
@@ -69,13 +69,23 @@ namespace Intel.Ccs.Client.Modules
         public ModuleExecutionProperties this[Guid moduleId]
         {
             get => GetProperties(moduleId);
-            set => Add(moduleId, value);
+            set
+            {
+                if (moduleId != Guid.Empty && value != null)
+                    _executeParameters.Remove(moduleId.ToString());
+                Add(moduleId, value);
+            }
         }
 
         public ModuleExecutionProperties this[string moduleName]
         {
             get => GetProperties(moduleName);
-            set => Add(moduleName, value);
+            set
+            {
+                if (!string.IsNullOrEmpty(moduleName) && value != null)
+                    _executeParameters.Remove(moduleName);
+                Add(moduleName, value);
+            }
         }
             
         private readonly Dictionary<string, ModuleExecutionProperties> _executeParameters =
