@@ -34,7 +34,7 @@ namespace Intel.Ccs.Client.Modules
         public string this[string key]
         {
             get => GetValue(key);
-            set => Add(key, value);
+            set => _properties[key] = value;
         }
 
         public IEnumerator GetEnumerator()
