@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using Intel.Ccs.Client.Utils;
 
 namespace Intel.Ccs.Client.Storage
@@ -18,7 +19,14 @@ namespace Intel.Ccs.Client.Storage
         {
             // There is no API to just delete the content from the current working directory
             // We need to delete the directory and recreate it again
-            _directoryHelper.DeleteDirectory(DataDirectory);
+            if (Directory.Exists(DataDirectory))
+            {
+                foreach (var file in Directory.GetFiles(DataDirectory, "*", SearchOption.AllDirectories))
+                {
+                    File.SetAttributes(file, FileAttributes.Normal);
+                }
+                _directoryHelper.DeleteDirectory(DataDirectory);
+            }
             _directoryHelper.CreateDirectory(DataDirectory);
         }
     }
