@@ -1,5 +1,6 @@
 using Intel.Ccs.Client.Wrappers;
 using System;
+using System.IO;
 using System.Reflection;
 
 namespace Intel.Ccs.Client.Utils
@@ -10,7 +11,7 @@ namespace Intel.Ccs.Client.Utils
         {
             if (assemblyInfo == null) throw new ArgumentNullException(nameof(assemblyInfo));
 
-            return new AssemblyWrapper(Assembly.LoadFile(assemblyInfo.FileName));
+            return new AssemblyWrapper(Assembly.LoadFile(Path.GetFullPath(assemblyInfo.FileName)));
         }
     }
 }
