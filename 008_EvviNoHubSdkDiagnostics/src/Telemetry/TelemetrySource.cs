@@ -14,6 +14,7 @@ public class TelemetrySource : EventSource, ITelemetry
 
     public bool AnalyticsEnabled { get; }
 
+    [NonEvent]
     public void Action(ITelemetryAction action)
     {
         EventWrite(action.Name, action.ToString());
@@ -28,11 +29,13 @@ public class TelemetrySource : EventSource, ITelemetry
         EventWrite(tEvent.Name, tEvent.ToString());
     }
 
+    [NonEvent]
     public void Exception(ITelemetryException exception)
     {
         EventWrite(exception.Name, exception.ToString());
     }
 
+    [NonEvent]
     public void Impression(ITelemetryImpression impression)
     {
         EventWrite(impression.Name, impression.ToString());
