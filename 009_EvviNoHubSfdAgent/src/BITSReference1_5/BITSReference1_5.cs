@@ -14,6 +14,8 @@ namespace BITSReference1_5
     public interface IBackgroundCopyJob
     {
 
+        void _VtblGap1_1();
+
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
         void AddFile([In()][MarshalAs(UnmanagedType.LPWStr)] string RemoteUrl, [In()][MarshalAs(UnmanagedType.LPWStr)] string LocalName);
 
@@ -35,8 +37,12 @@ namespace BITSReference1_5
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
         void GetId(out GUID pVal);
 
+        void _VtblGap2_1();
+
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
         void GetProgress(out _BG_JOB_PROGRESS pVal);
+
+        void _VtblGap3_1();
 
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
         void GetState(out BG_JOB_STATE pVal);
@@ -44,17 +50,41 @@ namespace BITSReference1_5
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
         void GetError([MarshalAs(UnmanagedType.Interface)] out IBackgroundCopyError ppError);
 
+        void _VtblGap4_1();
+
+        void _VtblGap5_1();
+
+        void _VtblGap6_1();
+
+        void _VtblGap7_1();
+
+        void _VtblGap8_1();
+
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
         void SetPriority([In()] BG_JOB_PRIORITY Val);
 
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
         void GetPriority(out BG_JOB_PRIORITY pVal);
 
+        void _VtblGap9_1();
+
+        void _VtblGap10_1();
+
+        void _VtblGap11_1();
+
+        void _VtblGap12_1();
+
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
         void SetMinimumRetryDelay([In()] uint Seconds);
 
+        void _VtblGap13_1();
+
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
         void SetNoProgressTimeout([In()] uint Seconds);
+
+        void _VtblGap14_1();
+
+        void _VtblGap15_1();
 
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
         void SetProxySettings([In()] BG_JOB_PROXY_USAGE ProxyUsage, [In()][MarshalAs(UnmanagedType.LPWStr)] string ProxyList, [In()][MarshalAs(UnmanagedType.LPWStr)] string ProxyBypassList);
@@ -83,6 +113,12 @@ namespace BITSReference1_5
 
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
         void Next([In()] uint celt, [MarshalAs(UnmanagedType.Interface)] out IBackgroundCopyFile rgelt, [In()][Out()] ref uint pceltFetched);
+
+        void _VtblGap1_1();
+
+        void _VtblGap2_1();
+
+        void _VtblGap3_1();
 
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
         void GetCount(out uint puCount);
