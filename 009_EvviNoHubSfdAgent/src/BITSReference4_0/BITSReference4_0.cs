@@ -20,6 +20,8 @@ namespace BITSReference4_0 {
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         void GetLocalName([MarshalAs(UnmanagedType.LPWStr)] out string pVal);
         
+        void _VtblGap1_2();
+        
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         void SetRemoteName([MarshalAs(UnmanagedType.LPWStr)] string Val);
     }
@@ -38,6 +40,8 @@ namespace BITSReference4_0 {
     [TypeIdentifier()]
     public interface IBackgroundCopyFile4 : IBackgroundCopyFile3
     {
+        
+        void _VtblGap1_8();
         
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         void IsDownloadedFromPeer(out int pVal);
