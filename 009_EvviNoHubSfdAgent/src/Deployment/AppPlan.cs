@@ -32,11 +32,13 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 return dependencyIndex;
             }
 
-            if(Array.FindIndex(dm.Dependencies, dependencyIndex, dep => dep.AutoInstall || dep.Fatal) == -1)
+            var nextIndex = Array.FindIndex(dm.Dependencies, dependencyIndex, dep => dep.AutoInstall || dep.Fatal);
+            if(nextIndex == -1)
             {
                 return (ushort)dm.GetDependencyCount();
             }
 
+            dependencyIndex = (ushort)nextIndex;
             Logger.TraceSource.Information($"Iterating to next dependency index {dependencyIndex}");
             return dependencyIndex;
         }
