@@ -389,8 +389,11 @@ namespace EvviNo.Hub.SfdAgent.Deployment.Cache
                 {
                     try
                     {
-                        Directory.Delete(path, false);
-                        Logger.TraceSource.Information($"Removed directory '{path}'");
+                        if (!Directory.EnumerateFileSystemEntries(path).Any())
+                        {
+                            Directory.Delete(path, false);
+                            Logger.TraceSource.Information($"Removed directory '{path}'");
+                        }
                     }
                     catch (Exception ex)
                     {
@@ -449,6 +452,12 @@ namespace EvviNo.Hub.SfdAgent.Deployment.Cache
                 {
                     File.Delete(path);
                     Logger.TraceSource.Information($"Removed file '{path}'");
+                    var deletedDir = Path.GetDirectoryName(workingPath);
+                    if (!string.IsNullOrEmpty(deletedDir))
+                    {
+                        context.ValidFilesInDirMap.TryGetValue(deletedDir, out var validCount);
+                        context.ValidFilesInDirMap[deletedDir] = validCount;
+                    }
                 }
                 catch (Exception ex)
                 {
