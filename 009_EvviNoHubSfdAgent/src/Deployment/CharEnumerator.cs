@@ -71,7 +71,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
         }
         public bool IsIndexValid(int index)
         {
-            return this.index < characters.Length - 1;
+            return index >= 0 && index < characters.Length;
         }
 
         public bool PeekNext(out char ch)
@@ -93,7 +93,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
         public bool PeekAt(int index, out char ch)
         {
-            if (index < characters.Length - 1)
+            if (index >= 0 && index < characters.Length)
             {
                 ch = characters[index];
                 return true;
@@ -116,6 +116,8 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
         public string Take(int count)
         {
+            if (index == -1)
+                MoveNext();
             if (IsEndOfString)
             {
                 return string.Empty;
