@@ -126,6 +126,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
         }
         private async Task<(uint exitCode, uint executionStatus, bool rebootRequired)> ExecuteAsync(bool rollback, CancellationToken cancellationToken)
         {
+            string currentDir = null;
             try
             {
                 // one time initialization of fields in ExStatus that need to be populated for each this.StateStore access
@@ -213,7 +214,6 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     this.UpdateIsInstalled(false);
                     return (InternalError, NoExecutionStatus, false);
                 }
-                string currentDir;
                 if (!this.SetCurrentDirectoryAsCache(out currentDir))
                 {
                     Logger.TraceSource.Error("Unable to set directory to cache");
@@ -257,6 +257,12 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             catch (Exception e)
             {
                 Logger.TraceSource.Error(e);
+                if (!String.IsNullOrEmpty(currentDir))
+                {
+                    Logger.TraceSource.Information($"Resetting current directory to: {currentDir}");
+                    Directory.SetCurrentDirectory(currentDir);
+                }
+
                 this.UpdateIsInstalled(false);
                 return (InternalError, NoExecutionStatus, false);
             }
