@@ -269,7 +269,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             {
                 // Since the dependency code clears the InstallCount if the app is reported as not installed, we got a
                 // result we didn't expect, so we re-register for notifications.
-                OnDependencyDetectionStateUpdated(executionPlan, context.ManifestId, false);
+                OnDependencyDetectionStateUpdated(executionPlan, dmId, false);
             }
 
             SetLastDetectionTime(executionPlan, dmId);
