@@ -287,7 +287,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                         return false;
                     }
 
-                    is_patch = DeploymentObjectCache.IsPatch(context.ManifestId);
+                    is_patch = DeploymentObjectCache.IsPatch(dmId);
                     if (!deploymentRecord.SetValue("IsPatch", is_patch))
                     {
                         Logger.TraceSource.Error($"{dmId} {opType} Write IsPatch failed");
