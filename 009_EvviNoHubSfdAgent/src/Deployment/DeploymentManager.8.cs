@@ -71,9 +71,12 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             {
                 foreach (var sidKey in record)
                 {
-                    if (sidKey.Name.StartsWith("S-") && sidKey.HasRecord(productCode))
+                    using (sidKey)
                     {
-                        return sidKey.Name;
+                        if (sidKey.Name.StartsWith("S-") && sidKey.HasRecord(productCode))
+                        {
+                            return sidKey.Name;
+                        }
                     }
                 }
             }
