@@ -32,7 +32,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 old.Dispose();
             }
 
-            cancellationToken.Register(() =>
+            CancellationTokenRegistration registration = cancellationToken.Register(() =>
                 {
                     try
                     {
@@ -75,15 +75,25 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                         Logger.TraceSource.Warning("Context already added for the given executionPlan!");
                     }
 
-                    using (ExecutionEngine engine = new ExecutionEngine())
+                    try
                     {
-                        engine.SetExecutionPlan(executionPlan);
+                        using (ExecutionEngine engine = new ExecutionEngine())
+                        {
+                            engine.SetExecutionPlan(executionPlan);
 
-                        await executionPlan.ResumeAsync().SuppressContextFlow();
-                        await engine.RunAsync().SuppressContextFlow();
+                            await executionPlan.ResumeAsync().SuppressContextFlow();
+                            await engine.RunAsync().SuppressContextFlow();
 
-                        context.ExecutionState = executionPlan.GetState();
-                        context.Save();
+                            context.ExecutionState = executionPlan.GetState();
+                            context.Save();
+                        }
+                    }
+                    catch
+                    {
+                        this.operationContexts.TryRemove(executionPlan, out _);
+                        executionPlan.Dispose();
+                        context.Dispose();
+                        throw;
                     }
 
                     if (!this.operationContexts.TryRemove(executionPlan, out OperationContext result))
@@ -129,6 +139,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             }
             finally
             {
+                registration.Dispose();
                 this.runnerSync.Release();
             }
 
