@@ -120,6 +120,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
         public async override Task<bool> StopAsync()
         {
+            var runnerAcquired = false;
             try
             {
                 Logger.TraceSource.Information($"Stop called.");
@@ -141,7 +142,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     runningtask.Suspend();
                 }
 
-                await runnerWaitTask.ConfigureAwait(false);
+                runnerAcquired = await runnerWaitTask.ConfigureAwait(false);
 
                 cancellation.Cancel();
             }
@@ -151,7 +152,10 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             }
             finally
             {
-                runnerSync.Release();
+                if (runnerAcquired)
+                {
+                    runnerSync.Release();
+                }
                 Logger.TraceSource.Information($"Stop completed.");
             }
             return await Task.FromResult(true);
