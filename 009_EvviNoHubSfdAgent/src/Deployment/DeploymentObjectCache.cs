@@ -128,7 +128,6 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 catch (Exception ex)
                 {
                     Logger.TraceSource.Error("Failed to save ContentManifestXML: " + ex.Message);
-                    return false;
                 }
 
                 ContentManifests.TryAdd(manifestId, contentManifest);
