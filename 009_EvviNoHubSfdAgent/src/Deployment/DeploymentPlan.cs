@@ -32,16 +32,17 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 return false;
             }
 
-            danglingIndex = (ushort)((dependencyIndex == ushort.MaxValue) ? 0 : dependencyIndex + 1);
-
-            if (danglingIndex >= referencedDependencies.Count())
+            for (danglingIndex = (ushort)((dependencyIndex == ushort.MaxValue) ? 0 : dependencyIndex + 1); danglingIndex < referencedDependencies.Count(); danglingIndex++)
             {
-                return false;
+                dependencyDmId = referencedDependencies.ElementAt(danglingIndex);
+
+                if (IsDependencyDangling(dm, dependencyDmId))
+                {
+                    return true;
+                }
             }
 
-            dependencyDmId = referencedDependencies.ElementAt(danglingIndex);
-
-            return IsDependencyDangling(dm, dependencyDmId);
+            return false;
         }
 
         public override async Task EvaluateStateAsync(Guid stateId)
