@@ -162,6 +162,8 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 si.Desktop = @"winsta0\default";
             }
 
+            processToken?.Dispose();
+
             // Create the environment for the child process
             if (!UserEnv.CreateEnvironmentBlock(execInfo.Token, false, out var environment))
             {
@@ -174,12 +176,19 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 .Yield();
 
             var hr = 0U;
+            var hJob = IntPtr.Zero;
+            var hCompletionPort = IntPtr.Zero;
+            var hProcess = IntPtr.Zero;
+            var hThread = IntPtr.Zero;
 
             // Retry loop; leaving it goes on to the clean-up below
             while (true)
             {
+                // Release handles left from a previous attempt
+                ReleaseHandles(ref hThread, ref hProcess, ref hJob, ref hCompletionPort);
+
                 // Create/open job object for this command-line
-                var hJob = Kernel32.CreateJobObject(null, null);
+                hJob = Kernel32.CreateJobObject(null, null);
                 if (hJob == IntPtr.Zero)
                 {
                     Logger.TraceSource.Error($"CreateJobObject failed err={Marshal.GetLastWin32Error()}");
@@ -189,7 +198,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 }
 
                 // Create completion port for this job
-                var hCompletionPort = Kernel32.CreateIoCompletionPort(new IntPtr(-1), IntPtr.Zero, UIntPtr.Zero, 1);
+                hCompletionPort = Kernel32.CreateIoCompletionPort(new IntPtr(-1), IntPtr.Zero, UIntPtr.Zero, 1);
                 if (hCompletionPort == IntPtr.Zero)
                 {
                     Logger.TraceSource.Error($"CreateIoCompletionPort failed err={Marshal.GetLastWin32Error()}");
@@ -277,7 +286,10 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                         si,
                         out var processInfo);
 
-                    token?.Close();
+                    if (!ReferenceEquals(token, execInfo.Token))
+                    {
+                        token?.Close();
+                    }
 
                     if (!created)
                     {
@@ -303,14 +315,16 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     //  setpgrp()		-- AssignProcessToJobObject()
                     //  exec()  		-- ResumeThread()
 
-                    var hProcess = processInfo.ProcessHandle;
-                    var hThread = processInfo.ThreadHandle;
+                    hProcess = processInfo.ProcessHandle;
+                    hThread = processInfo.ThreadHandle;
 
                     // assign process to newly created job object
                     if (!Kernel32.AssignProcessToJobObject(hJob, hProcess))
                     {
+                        hr = unchecked((uint) Marshal.GetHRForLastWin32Error());
                         Logger.TraceSource.Error($"AssignProcessToJobObject failed, err={Marshal.GetLastWin32Error()}");
                         logger.Log(0, $"Exec failed (internal), error {Marshal.GetLastWin32Error()}");
+                        TerminateProcess(hProcess, hr);
                         break;
                     }
 
@@ -521,6 +535,9 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
                 break;
             }
+
+            ReleaseHandles(ref hThread, ref hProcess, ref hJob, ref hCompletionPort);
+            execInfo.Token?.Close();
 
             // Allow reboot, force reboot
             if (ExecutionStatus.Successful.IsIn(status))
@@ -1275,8 +1292,11 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     // User isn't admin, but setup wants to install with elevated privilege
                     Logger.TraceSource.Information($"Deploy in user context for a standard user {execSid} with elevated privileges");
                     execInfo.Flags |= ExecutionFlags.CreateElevatedToken;
+                    currProcessToken?.Dispose();
                     return;
                 }
+
+                currProcessToken?.Dispose();
 
                 // no elevated token available : using target user token
                 string sidValue = null;
@@ -1287,6 +1307,30 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
                 Logger.TraceSource.Information("Deploy in current process context " + sidValue);
             }
+        }
+
+        [DllImport("kernel32.dll", SetLastError = true)]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        private static extern bool CloseHandle(IntPtr handle);
+
+        [DllImport("kernel32.dll", SetLastError = true)]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        private static extern bool TerminateProcess(IntPtr process, uint exitCode);
+
+        /// <summary>
+        ///     Closes the given native handles if set and clears them
+        /// </summary>
+        private static void ReleaseHandles(ref IntPtr hThread, ref IntPtr hProcess, ref IntPtr hJob, ref IntPtr hCompletionPort)
+        {
+            foreach (var handle in new[] { hThread, hProcess, hJob, hCompletionPort })
+            {
+                if (handle != IntPtr.Zero)
+                {
+                    CloseHandle(handle);
+                }
+            }
+
+            hThread = hProcess = hJob = hCompletionPort = IntPtr.Zero;
         }
     }
 }
