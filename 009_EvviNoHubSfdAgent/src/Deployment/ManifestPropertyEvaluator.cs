@@ -100,7 +100,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 if (attrib.HasFlag(FileAttributes.Directory))
                 {
                     Logger.TraceSource.Information($"{filePath} is a directory. Expecting a file.");
-                    result = true;
+                    result = false;
                     return true;
                 }
             }
@@ -303,10 +303,11 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             }
 
             object hkcuValue = null;
+            RegistryKey hive = null;
             try
             {
                 // when current use handle request failed, default to Window's "current user", via RegistryHive
-                RegistryKey hive = currentUserHandle != null
+                hive = currentUserHandle != null
                     ? RegistryKey.FromHandle(currentUserHandle, registryView)
                     : RegistryKey.OpenBaseKey(rootHive, registryView);
 
@@ -354,6 +355,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             }
             finally
             {
+                hive?.Dispose();
                 if (hkcuView && !advApi32Wrapper.RevertToSelf())
                 {
                     Logger.TraceSource.Error($"RevertToSelf failed err={Marshal.GetLastWin32Error()}");
