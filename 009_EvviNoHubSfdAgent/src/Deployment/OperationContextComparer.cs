@@ -95,6 +95,8 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                         result = 1;
                         return true;
                     }
+
+                    return false;
                 }
 
                 if (isWithinTimeWindowOp1 && isWithinTimeWindowOp2)
