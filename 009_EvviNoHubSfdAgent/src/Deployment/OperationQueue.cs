@@ -253,11 +253,14 @@ public abstract class OperationQueue : IExecutionPlanCallback, IOperationQueue, 
     {
         if (GetOperationsRecord(out var record, readOnly))
         {
-            foreach (var context in record.GetRecords(readOnly).Select(OperationContext.FromRecord))
+            using (record)
             {
-                if (!context.ManifestId.IsEmpty())
+                foreach (var context in record.GetRecords(readOnly).Select(OperationContext.FromRecord))
                 {
-                    yield return context;
+                    if (!context.ManifestId.IsEmpty())
+                    {
+                        yield return context;
+                    }
                 }
             }
         }
@@ -508,7 +511,8 @@ public abstract class OperationQueue : IExecutionPlanCallback, IOperationQueue, 
     /// </returns>
     public bool HasSuspendedOperation(PendingState pendingState)
     {
-        foreach (var context in GetOperationContexts(true).ToList())
+        var contexts = GetOperationContexts(true).ToList();
+        foreach (var context in contexts)
         {
             using (context)
             {
@@ -519,6 +523,8 @@ public abstract class OperationQueue : IExecutionPlanCallback, IOperationQueue, 
 
                 Logger.TraceSource.Information(
                     $"Found first operation {context.OperationId} with pending state {pendingState}.");
+                contexts.SkipWhile(item => !ReferenceEquals(item, context)).Skip(1).ToList()
+                    .ForEach(item => item.Dispose());
                 return true;
             }
         }
@@ -553,6 +559,8 @@ public abstract class OperationQueue : IExecutionPlanCallback, IOperationQueue, 
             while (true)
             {
                 GetSyncEvent()?.Reset();
+                context?.Dispose();
+                context = null;
 
                 var shortestWaitTimeMs = -1;
                 int? shortestWaitTime = null;
@@ -583,6 +591,7 @@ public abstract class OperationQueue : IExecutionPlanCallback, IOperationQueue, 
                         }
 
                         queue.Remove(context);
+                        queue.ForEach(item => item.Dispose());
                         Logger.TraceSource.Information(
                             $"Returning next operation. Operation Id = {context.OperationId}, App = {context.ManifestId}");
                         return (true, executionPlan, context);
@@ -605,8 +614,13 @@ public abstract class OperationQueue : IExecutionPlanCallback, IOperationQueue, 
                     Logger.TraceSource.Information(
                         $"Skip operation {context.OperationId} for app {context.ManifestId} that is currently {(context.IsSuspended ? "suspended" : "not ready to run")}.. Continue to next.  WaitTime = {shortestWaitTimeMs}");
                     queue.Remove(context);
+                    if (queue.Count > 0)
+                    {
+                        context.Dispose();
+                    }
                 }
 
+                queue.Where(item => !ReferenceEquals(item, context)).ToList().ForEach(item => item.Dispose());
                 shortestWaitTimeMs = shortestWaitTime ?? -1;
                 // Don't wait for any events. Just return.
                 if ((eventSink != null) &&
@@ -984,6 +998,7 @@ public abstract class OperationQueue : IExecutionPlanCallback, IOperationQueue, 
             if (disposing)
             {
                 quitEvent?.Dispose();
+                syncEvent?.Dispose();
             }
 
             IsDisposed = true;
@@ -1135,6 +1150,7 @@ public abstract class OperationQueue : IExecutionPlanCallback, IOperationQueue, 
                     Logger.TraceSource.Warning(
                         $"Removing queued item due to invalid operation type. OperationId: {context.OperationId}, type: {context.OperationType}");
                     queue.Remove(context);
+                    context.Dispose();
                     changed = true;
                     break;
                 }
@@ -1147,6 +1163,7 @@ public abstract class OperationQueue : IExecutionPlanCallback, IOperationQueue, 
                     Logger.TraceSource.Information(
                         $"Rollback operation {context.RollbackOperationId} in the queue, removing install operation {context.OperationId}.");
                     queue.Remove(context);
+                    context.Dispose();
                     changed = true;
                     break;
                 }
@@ -1208,6 +1225,7 @@ public abstract class OperationQueue : IExecutionPlanCallback, IOperationQueue, 
                     Logger.TraceSource.Information(
                         $"Removing queued item due to completed state. OperationId: {context.OperationId}, state: {context.ExecutionState}");
                     queue.Remove(context);
+                    context.Dispose();
                     changed = true;
                     break;
                 }
@@ -1368,6 +1386,8 @@ public abstract class OperationQueue : IExecutionPlanCallback, IOperationQueue, 
                             Logger.TraceSource.Information(
                                 $"operation is already queued for manifest id {manifestId}");
                             alreadyQueued = true;
+                            contexts.SkipWhile(item => !ReferenceEquals(item, context)).ToList()
+                                .ForEach(item => item.Dispose());
                             return true;
                         }
                     }
