@@ -37,7 +37,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             var cancelEvent = new AutoResetEvent(false);
 
             //Using Register API with the cancellationToken registering a callback to get the notification upon cancel event.
-            cancellationToken.Register(() =>
+            var cancelRegistration = cancellationToken.Register(() =>
             {
                 try
                 {
@@ -52,7 +52,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             });
 
             //The task is required so that our call to _deployMgr-Run method is not on the UI thread. This is require for handling cancellation from the UI.
-            System.Threading.Tasks.Task.Run(async () =>
+            var runTask = System.Threading.Tasks.Task.Run(async () =>
             {
                 try
                 {
@@ -63,6 +63,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 catch (Exception ex)
                 {
                     Logger.TraceSource.Error($"Exception. {ex}");
+                    completedEvent.Set();
                     return false;
                 }
             });
@@ -76,6 +77,10 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             int setEventIndex = await waitHandleArray.WaitAnyAsync().ConfigureAwait(false);
 
             Logger.TraceSource.Information($"Wait satisfied by: {setEventIndex}");
+
+            cancelRegistration.Dispose();
+            cancelEvent.Dispose();
+            runTask.ContinueWith(_ => completedEvent.Dispose());
             
             if (!await this.deployMgr.StopAsync().SuppressContextFlow())
             {
