@@ -278,7 +278,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     {
                         if (installAction)
                         {
-                            InstallCountFlags.ClearRequired(ref refCount1);
+                            InstallCountFlags.SetRequired(ref refCount1);
                         }
                         else
                         {
