@@ -233,6 +233,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             Logger.TraceSource.Information($"{nameof(sid)} : {sid} : {executingDetectionSlot}");
             string storeName = (string.IsNullOrWhiteSpace(sid) ? Sids.GetSystemSid() : sid);
             Logger.TraceSource.Information("Opening State Store: " + storeName);
+            appLatestDeployedVersion = null;
             bool runDetectionJobsEnabled = featureFlags.IsRunDetectionJobsEnabled;
             Logger.TraceSource.Information("Running detection jobs is " + (runDetectionJobsEnabled ? string.Empty : "not ") + "enabled.");
             if (!stateStore.OpenStore(storeName, false, true, out var uiStore))
