@@ -103,7 +103,19 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 return false;
             }
 
-            return Expression(out root) ? true : false;
+            if (!Expression(out root))
+            {
+                return false;
+            }
+
+            if (currentToken.Type != TokenAndNodeType.EndOfLine)
+            {
+                Logger.TraceSource.Error($"Unexpected token in rule string at index = {characters.Index}.");
+                root = null;
+                return false;
+            }
+
+            return true;
         }
 
         /// <summary>
