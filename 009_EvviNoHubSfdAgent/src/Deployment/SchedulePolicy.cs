@@ -37,6 +37,8 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             {
                 schedules = GetSchedulesFromStore();
             }
+
+            (policyRecord as IDisposable)?.Dispose();
         }
 
         /// <summary>
