@@ -147,7 +147,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment.WindowsUpdates
                 return kbInstalled;
             }
 
-            string previousRevision = FindPreviouslyDeployedRevision(kbNumber);
+            string previousRevision = FindPreviouslyDeployedRevision(kbNumber, revision);
             if (!string.IsNullOrEmpty(previousRevision) &&
                 string.Equals(revision, previousRevision, StringComparison.OrdinalIgnoreCase))
             {
@@ -162,15 +162,17 @@ namespace EvviNo.Hub.SfdAgent.Deployment.WindowsUpdates
         /// <summary>
         /// Walks the persisted deployment state records to find a prior patch deployment of the
         /// given KB that the Hub already attempted (success or failure). Returns the manifest
-        /// revision of that prior deployment, or null if no history exists.
+        /// revision of that prior deployment, or null if no history exists. A prior deployment
+        /// whose revision equals <paramref name="revision"/> is preferred.
         /// </summary>
-        private string FindPreviouslyDeployedRevision(string kbNumber)
+        private string FindPreviouslyDeployedRevision(string kbNumber, string revision)
         {
             if (!stateStore.OpenRecord(out IStateRecord recordsRoot))
             {
                 return null;
             }
 
+            string firstRevision = null;
             using (recordsRoot)
             {
                 foreach (IStateRecord channelDirectory in recordsRoot)
@@ -213,8 +215,12 @@ namespace EvviNo.Hub.SfdAgent.Deployment.WindowsUpdates
 
                                 if (!string.IsNullOrWhiteSpace(manifest.Identity?.Version))
                                 {
-                                    TraceSource.Information($"Found previously deployed manifest {deploymentId} for {kbNumber} with revision {manifest.Identity.Version}.");
-                                    return manifest.Identity.Version;
+                                    firstRevision = firstRevision ?? manifest.Identity.Version;
+                                    if (string.Equals(manifest.Identity.Version, revision, StringComparison.OrdinalIgnoreCase))
+                                    {
+                                        TraceSource.Information($"Found previously deployed manifest {deploymentId} for {kbNumber} with revision {manifest.Identity.Version}.");
+                                        return manifest.Identity.Version;
+                                    }
                                 }
                             }
                         }
@@ -222,7 +228,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment.WindowsUpdates
                 }
             }
 
-            return null;
+            return firstRevision;
         }
     }
 }
