@@ -80,7 +80,7 @@ namespace EvviNo.Hub.SfdAgent.Downloader.Adaptiva
                 catch (Exception ex)
                 {
                     Logger.TraceSource.Error(ex);
-                    libraryHandle.Dispose();
+                    libraryHandle?.Dispose();
                     return false;
                 }
             }
