@@ -30,6 +30,7 @@ namespace EvviNo.Hub.SfdAgent.Downloader.Nomad
             this.eventHandler = eventHandler;
             this.eventHandler.ServiceQuitting += delegate
             {
+                sessionId = 0;
                 ReleaseNomadServiceObject();
             };
         }
@@ -101,7 +102,7 @@ namespace EvviNo.Hub.SfdAgent.Downloader.Nomad
             }
             catch (COMException e)
             {
-                Logger.TraceSource.Error($"QueueFileListJob2 HResult: 0x{Marshal.GetLastWin32Error():X} {e}");
+                Logger.TraceSource.Error($"QueueFileListJob2 HResult: 0x{e.HResult:X} {e}");
             }
             catch (Exception e)
             {
@@ -127,7 +128,7 @@ namespace EvviNo.Hub.SfdAgent.Downloader.Nomad
             }
             catch (COMException e)
             {
-                Logger.TraceSource.Error($"CancelJobsForContent(SessionID:{sessionId}, ContentId:{contentId}) HResult: 0x{Marshal.GetLastWin32Error():X} {e}");
+                Logger.TraceSource.Error($"CancelJobsForContent(SessionID:{sessionId}, ContentId:{contentId}) HResult: 0x{e.HResult:X} {e}");
                 return false;
             }
         }
@@ -196,7 +197,7 @@ namespace EvviNo.Hub.SfdAgent.Downloader.Nomad
             }
             catch (COMException e)
             {
-                Logger.TraceSource.Error($"Connect HResult: 0x{Marshal.GetLastWin32Error():X} {e}");
+                Logger.TraceSource.Error($"Connect HResult: 0x{e.HResult:X} {e}");
             }
             catch (Exception e)
             {
@@ -223,7 +224,7 @@ namespace EvviNo.Hub.SfdAgent.Downloader.Nomad
             }
             catch (COMException e)
             {
-                Logger.TraceSource.Error($"Disconnect({sessionId}) HResult: 0x{Marshal.GetLastWin32Error():X} {e}");
+                Logger.TraceSource.Error($"Disconnect({sessionId}) HResult: 0x{e.HResult:X} {e}");
             }
             catch (Exception e)
             {
