@@ -53,13 +53,14 @@ namespace EvviNo.Hub.SfdAgent.Downloader.Nomad
 
         public bool Error { get; private set; }
 
-        public bool Completed => contents?.All(i => completed.Contains(i.Item1.ToUpper())) == true;
+        public bool Completed { get { lock (completed) { return contents?.All(i => completed.Contains(i.Item1.ToUpper())) == true; } } }
 
         public void Reset()
         {
             contents = null;
             cmRecord = null;
             Error = false;
+            lock (completed) { completed.Clear(); }
         }
 
         public async Task<bool> WaitForCompletionAsync(Guid contentManifestId, IEnumerable<(string, string)> contents, IDownloadProgress progressCallback, uint sessionId, INomadBranchService3 nomadBranchService, IStateRecord cmRecord, CancellationToken cancellationToken)
@@ -103,7 +104,7 @@ namespace EvviNo.Hub.SfdAgent.Downloader.Nomad
 
                 case SERVICE_EVENT.AOD_EVENT_FILE_PACKAGE_COMPLETED:
                     cmRecord?.DeleteValue(NomadClient.GetJobIdRegistryName(ContentID));
-                    completed.Add(ContentID.ToUpper());
+                    lock (completed) { completed.Add(ContentID.ToUpper()); }
                     return;
 
                 case SERVICE_EVENT.AOD_EVENT_FILE_PACKAGE_ERROR:
@@ -224,7 +225,7 @@ namespace EvviNo.Hub.SfdAgent.Downloader.Nomad
                 }
                 catch (COMException e)
                 {
-                    Logger.TraceSource.Error($"PkgProgress(SessionId:{sessionId}, contentId:{contentId}) HResult: 0x{Marshal.GetLastWin32Error():X} {e}");
+                    Logger.TraceSource.Error($"PkgProgress(SessionId:{sessionId}, contentId:{contentId}) HResult: 0x{e.ErrorCode:X} {e}");
                     Error = true;
                     break;
                 }
