@@ -120,7 +120,7 @@ namespace EvviNo.Hub.SfdAgent.Mdm
                 OmaDmApi.OmaDmCloseSession(ptr);
             }
 
-            return hr == 0;
+            return hr == 0 && sessionInfo.SessionState == 5;
         }
         public static string GetMaskedMdmAccountIdForLog(string mdmAccount)
         {
