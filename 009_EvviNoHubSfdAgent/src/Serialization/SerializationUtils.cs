@@ -268,6 +268,7 @@ namespace EvviNo.Hub.SfdAgent.Serialization
 				{
 					var s = new DataContractSerializer(type);
 					s.WriteObject(xw, obj);
+					xw.Flush();
 					return sw.ToString();
 				}
 			}
