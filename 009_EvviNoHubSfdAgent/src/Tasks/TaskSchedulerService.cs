@@ -40,7 +40,7 @@ namespace EvviNo.Hub.SfdAgent.Tasks
             try
             {
                 task = GetTask(taskPath);
-                return true;
+                return task != null;
             }
             catch (Exception ex)
             {
