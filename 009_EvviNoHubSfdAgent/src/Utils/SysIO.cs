@@ -46,7 +46,6 @@ namespace EvviNo.Hub.SfdAgent.Utils
                     catch (UnauthorizedAccessException)
                     {
                         Logger.TraceSource.Error($"UnauthorizedAccessException \"{path}\".");
-                        return false;
                     }
                     catch (FileNotFoundException)
                     {
@@ -65,7 +64,13 @@ namespace EvviNo.Hub.SfdAgent.Utils
                     await Task.Delay(20).SuppressContextFlow();
 
                     // Try to remove read-only flags as well.
-                    File.SetAttributes(path, FileAttributes.Normal);
+                    try
+                    {
+                        File.SetAttributes(path, FileAttributes.Normal);
+                    }
+                    catch (FileNotFoundException)
+                    {
+                    }
                 }
             }
             catch (Exception ex)
@@ -230,8 +235,7 @@ namespace EvviNo.Hub.SfdAgent.Utils
                 }
                 else
                 {
-                    DeleteFile(file);
-                    return true;
+                    return DeleteFile(file);
                 }
 
                 return true;
