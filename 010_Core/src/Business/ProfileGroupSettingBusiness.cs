@@ -72,7 +72,7 @@ namespace Core.Business
         /// </returns>
         public async Task<ProfileGroupSettingModel[]> SelectAllProfileGroupSettingsAsync(string profileGroupId)
         {
-            // A null result makes GetProfileSettingsAsync throw when it enumerates.
+            // A null result makes GetProfileSettingsAsync return an empty map.
             return await profileGroupSettingProvider.SelectProfileGroupSettingByPgIdAsync(profileGroupId);
         }
 
@@ -88,6 +88,10 @@ namespace Core.Business
             // Flattens the group settings into a name-to-value map.
             var groupSettings = await SelectAllProfileGroupSettingsAsync(profileGroupId).ConfigureAwait(false);
             var settings = new Dictionary<string, string>();
+            if (groupSettings == null)
+            {
+                return settings;
+            }
 
             foreach (var setting in groupSettings)
             {
