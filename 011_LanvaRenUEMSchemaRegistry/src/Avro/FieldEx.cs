@@ -70,8 +70,9 @@ namespace LanvaRen.UEM.SchemaRegistry.Avro
             // with the same text are judged alike.
             var stringifiedJToken = jToken.ToString();
             // An unknown logical-type name, or one with no CLR type in the map, makes the value
-            // invalid. Note that this result does not include basicTypeValidity.
-            return Enum.TryParse(uemLogicalType, out UemLogicalType logicalType)
+            // invalid. Note that this result also requires basicTypeValidity.
+            return basicTypeValidity
+                   && Enum.TryParse(uemLogicalType, out UemLogicalType logicalType)
                    && TypeMaps.UemLogicalToTypeMap.TryGetValue(logicalType, out var clrtype)
                    && clrtype.CanParse(stringifiedJToken)
                    && logicalType.PassesLogicalTypeValidator(stringifiedJToken);
