@@ -49,10 +49,10 @@ namespace LanvaRen.UEM.SchemaRegistry.Avro
                 return true;
             }
 
-            // The default must also validate against the first branch, and the value itself is
-            // tried only against the remaining branches.
-            return ValidatorFactory.CreateValidator(defaultSchema).IsValid(DefaultValueToken)
-                   && UnionSchemas.Skip(1).Any(schema => ValidatorFactory.CreateValidator(schema).IsValid(jToken));
+            // A default, when present, must also validate against the first branch, and the value
+            // itself is tried against every branch.
+            return (DefaultValueToken.Type == JTokenType.Null || ValidatorFactory.CreateValidator(defaultSchema).IsValid(DefaultValueToken))
+                   && UnionSchemas.Any(schema => ValidatorFactory.CreateValidator(schema).IsValid(jToken));
         }
     }
 }
