@@ -56,7 +56,7 @@ public static class ConvertLogicalType
     {
         return ConvertFromClass<string, DateTimeOffset?>(value, static v =>
         {
-            return DateTimeOffset.Parse(v, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
+            return DateTimeOffset.Parse(v, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal);
         });
     }
 
