@@ -58,7 +58,7 @@ namespace LanvaRen.UEM.SchemaRegistry
             // OverflowException if a part exceeds Int32.MaxValue.
             this.versionPart = Version.Parse(regexMatch.Groups["version"].Value);
             // Eight digits pass the regex but still fail here for impossible dates such as
-            // 20221340, which throws FormatException instead of the documented ArgumentException.
+            // 20221340, which throws FormatException; Parse reports it as ArgumentException.
             this.datePart = DateTime.ParseExact(regexMatch.Groups["date"].Value, "yyyyMMdd", CultureInfo.InvariantCulture);
             // The hash is normalized to lower case so that equality, ordering and hashing ignore
             // case.
@@ -187,12 +187,24 @@ namespace LanvaRen.UEM.SchemaRegistry
                 throw new ArgumentException("Invalid UEM public schema version format. Input: " + publicSchemaVersion, nameof(publicSchemaVersion));
             }
 
-            return new PublicSchemaVersion(regexMatch);
+            try
+            {
+                return new PublicSchemaVersion(regexMatch);
+            }
+            catch (Exception ex) when (ex is FormatException || ex is OverflowException)
+            {
+                throw new ArgumentException("Invalid UEM public schema version format. Input: " + publicSchemaVersion, nameof(publicSchemaVersion), ex);
+            }
         }
 
         /// <inheritdoc />
         public int CompareTo(PublicSchemaVersion other)
         {
+            if (other is null)
+            {
+                return 1;
+            }
+
             // Version
             var result = this.versionPart.CompareTo(other.versionPart);
             // Order is by version first, then date, then hash. For example, 16.0.35 sorts before
