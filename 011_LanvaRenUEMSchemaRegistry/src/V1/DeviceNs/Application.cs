@@ -480,7 +480,7 @@ public sealed class Application :
     var temp = 0;
     // Only the identity hash is consulted, so records with the same bundle, version and id compare
     // as 0 whatever their other fields hold.
-    temp = (!this.ResourceMatchHash.SequenceEqual(other.ResourceMatchHash)) ? +1 : 0;
+    temp = global::System.Collections.StructuralComparisons.StructuralComparer.Compare(this.ResourceMatchHash, other.ResourceMatchHash);
     if (temp != 0) return temp;
     return 0;
   }
