@@ -197,7 +197,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 				return 1;
 			}
 			int result = 0;
-			result = UniqueHash.SequenceEqual(other.UniqueHash) ? 0 : 1;
+			result = StructuralComparisons.StructuralComparer.Compare(UniqueHash, other.UniqueHash);
 			if (result != 0) {
 				return result;
 			}
