@@ -194,7 +194,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
             }
 
             var result = 0;
-            result = !ResourceMatchHash.SequenceEqual(other.ResourceMatchHash) ? 1 : 0;
+            result = StructuralComparisons.StructuralComparer.Compare(ResourceMatchHash, other.ResourceMatchHash);
             if(result != 0)
             {
                 return result;
