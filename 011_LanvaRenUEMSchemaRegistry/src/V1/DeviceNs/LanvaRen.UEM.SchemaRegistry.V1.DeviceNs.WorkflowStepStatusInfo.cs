@@ -110,8 +110,8 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
       return global::LanvaRen.UEM.SchemaRegistry.Validator.ConvertErrorMap<WorkflowStepStatusInfo>(this, groupName: groupName);
     }
     /// <summary>
-    /// Anonymous-type equality compares each member with its default comparer. Data therefore
-    /// matches only when both sides hold the same dictionary instance, not equal contents.
+    /// Anonymous-type equality compares each member with its default comparer. Data is therefore
+    /// wrapped so that it matches by its contents, not by the dictionary instance.
     /// </summary>
     private object GetUniqueKeys()
     {
@@ -120,7 +120,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         Code = this.Code,
         Message = this.Message,
         ExecutionId = this.ExecutionId,
-        Data = this.Data
+        Data = CollectionKey.Of(this.Data)
       };
     }
     private void SetUniqueKeys(dynamic value)
