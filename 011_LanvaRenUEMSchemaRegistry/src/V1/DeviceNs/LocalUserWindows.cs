@@ -223,8 +223,8 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         }
 
         /// <summary>
-        /// This is a get-only auto-property with no initializer, so it is never assigned in this
-        /// class. Any errors reach callers through Validator.ConvertErrorMap in Validate.
+        /// This is a get-only auto-property initialized to an empty map that collects errors
+        /// recorded by the setters. Any errors reach callers through Validator.ConvertErrorMap in Validate.
         /// </summary>
         global::System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap
         {
