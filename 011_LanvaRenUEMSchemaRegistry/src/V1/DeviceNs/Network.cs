@@ -78,7 +78,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 	    {
 		    return new
 		           {
-			           _0 = Adapters, // adapters
+			           _0 = CollectionKey.Of(Adapters), // adapters
 					   _1 = PublicIpAddress, // public_ip_address
 		           };
 	    }
