@@ -82,9 +82,8 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		///</summary>
 		public bool Equals(LanvaRen.UEM.SchemaRegistry.V1.DeviceNs.SecurityPlayIntegrity other)
 		{
-			// The anonymous key object compares its RecognitionVerdict member with the list's own
-			// Equals, so two records holding distinct list instances with the same items are not
-			// equal.
+			// The anonymous key object compares the RecognitionVerdict items, so two records holding
+			// distinct list instances with the same items are equal.
 			return ReferenceEquals(other,null) == false && GetUniqueKeys().Equals(other.GetUniqueKeys());
 		}
 		/// <inheritdoc />
@@ -114,7 +113,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		/// The only key is the verdict list; Equals and GetHashCode both build this object, so
 		/// changing the key set here changes both.
 		/// </summary>
-		private object GetUniqueKeys() { return new { this.RecognitionVerdict }; }
+		private object GetUniqueKeys() { return new { RecognitionVerdict = CollectionKey.Of(this.RecognitionVerdict) }; }
 		/// <summary>
 		/// Assigns through the property so the validator still runs. The dynamic read binds by
 		/// member name, so the passed object must expose a RecognitionVerdict member or the call
