@@ -92,8 +92,8 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         }
         private void SetUniqueKeys(dynamic value)
         {
-            if (this.Windows != null) { this.Windows.Name = value.WindowsName; }
-            if (this.Windows != null) { this.Windows.Path = value.WindowsPath; }
+            if (this.Windows != null) { this.Windows.Name = value.Name; }
+            if (this.Windows != null) { this.Windows.Path = value.Path; }
         }
     }
 
