@@ -17,14 +17,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EntityNs
 
         bool global::System.IEquatable<EntityNotFound>.Equals(EntityNotFound other)
         {
-            return (object)other != null && this.EntitySchemaName == other.EntitySchemaName && this.TenantUuid == other.TenantUuid && this.DictionaryComparator(other.UniqueKeys);
-        }
-
-        private bool DictionaryComparator(global::System.Collections.Generic.IDictionary<string, string> uniqueKeys)
-        {
-            return uniqueKeys != null && this.UniqueKeys.Count == uniqueKeys.Count
-                && !this.UniqueKeys.Except(uniqueKeys).Any()
-                && !uniqueKeys.Except(this.UniqueKeys).Any();
+            return this.Equals(other);
         }
 
         [Alias("entity_schema_name", IsNullable = false)]
@@ -169,7 +162,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EntityNs
         {
             return new
             {
-                EntitySchemaName, UniqueKeys, TenantUuid, CustomerUuid
+                EntitySchemaName, UniqueKeys = CollectionKey.Of(UniqueKeys), TenantUuid, CustomerUuid
             };
         }
         private void SetUniqueKeys(dynamic value)
