@@ -144,7 +144,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EventNs {
         private object GetUniqueKeys() => new {
             this.AttributeReference,
             this.ChangeType,
-            Value = Convert.ToBase64String(this.Value),
+            Value = this.Value is null ? null : Convert.ToBase64String(this.Value),
         };
 
         /// <summary>
