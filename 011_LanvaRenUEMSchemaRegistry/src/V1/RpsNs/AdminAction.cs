@@ -80,7 +80,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.RpsNs
         
         private object GetUniqueKeys()
         {
-            return new { ActionType, NotifyDevice, Payload };
+            return new { ActionType, NotifyDevice, Payload = CollectionKey.Of(Payload) };
         }
 
         private void SetUniqueKeys(dynamic value)
