@@ -193,7 +193,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			{
 				TenantUuid = TenantUuid,
 				ApplicationUuid = ApplicationUuid,
-				Attributes = Attributes,
+				Attributes = CollectionKey.Of(Attributes),
 				SequenceNumber = SequenceNumber,
 				CustomerUuid = CustomerUuid
 			};
