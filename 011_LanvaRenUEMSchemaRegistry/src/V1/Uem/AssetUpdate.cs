@@ -183,7 +183,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             {
                 TenantUuid = TenantUuid,
                 AssetUuid = AssetUuid,
-                Changes = Changes,
+                Changes = CollectionKey.Of(Changes),
                 SequenceNumber = SequenceNumber,
                 CustomerUuid = CustomerUuid,
             };
