@@ -161,7 +161,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             return new {
                 TenantUuid,
                 Uuid,
-                Changes,
+                Changes = CollectionKey.Of(Changes),
                 SequenceNumber,
                 CustomerUuid
             };
