@@ -112,7 +112,7 @@ public sealed class ConfigurationFullState : IFullStateEvent, System.IEquatable<
 	IImmutableDictionary<string, object> IValidatable.Validate(string? groupName) =>
 		Validator.ConvertErrorMap(this, null, groupName);
 
-	object GetUniqueKeys() => new { TenantUuid, OrganizationGroupUuid, Attributes, SequenceNumber, CustomerUuid };
+	object GetUniqueKeys() => new { TenantUuid, OrganizationGroupUuid, Attributes = CollectionKey.Of(Attributes), SequenceNumber, CustomerUuid };
 
 	void SetUniqueKeys(dynamic value)
 	{
