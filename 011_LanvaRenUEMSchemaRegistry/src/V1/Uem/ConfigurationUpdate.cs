@@ -165,7 +165,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
 		}
 		
 		private object GetUniqueKeys() {
-			return (this.TenantUuid, this.OrganizationGroupUuid, this.Changes as object, this.SequenceNumber, this.CustomerUuid);
+			return (this.TenantUuid, this.OrganizationGroupUuid, CollectionKey.Of(this.Changes), this.SequenceNumber, this.CustomerUuid);
 		}
 		
 		private void SetUniqueKeys(object value) {
