@@ -281,6 +281,13 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 
         private void SetUniqueKeys(object value)
         {
+            if (value is ValueTuple<string, string> keys)
+            {
+                this.ApplicationGroupName = keys.Item1;
+                this.Name = keys.Item2;
+                return;
+            }
+
             this.ApplicationGroupName = ((dynamic)value).ApplicationGroupName;
             this.Name = ((dynamic)value).Name;
         }
