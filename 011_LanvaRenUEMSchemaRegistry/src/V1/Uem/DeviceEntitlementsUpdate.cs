@@ -171,15 +171,15 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
 		IImmutableDictionary<string, object?> IValidatable.Validate(string? groupName) => Validator.ConvertErrorMap(this, groupName: groupName);
 
 		/// <summary>
-		/// Anonymous types compare each member with its default equality comparer. Changes is an
-		/// IList, so it is compared by reference: two events whose lists are separate instances
-		/// with equal items are not equal.
+		/// Anonymous types compare each member with its default equality comparer. Changes is
+		/// wrapped so that it is compared item by item: two events whose lists are separate
+		/// instances with equal items are equal.
 		/// </summary>
 		private object GetUniqueKeys() => new {
 			TenantUuid = this.TenantUuid,
 			DeviceUuid = this.DeviceUuid,
 			ChannelUuid = this.ChannelUuid,
-			Changes = this.Changes,
+			Changes = CollectionKey.Of(this.Changes),
 			SequenceNumber = this.SequenceNumber,
 			CustomerUuid = this.CustomerUuid,
 			EvaluatedResourceType = this.EvaluatedResourceType
