@@ -117,7 +117,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			{
 				TenantUuid,
 				FileActionUuid,
-				Attributes,
+				Attributes = CollectionKey.Of(Attributes),
 				SequenceNumber,
 				CustomerUuid
 			}
