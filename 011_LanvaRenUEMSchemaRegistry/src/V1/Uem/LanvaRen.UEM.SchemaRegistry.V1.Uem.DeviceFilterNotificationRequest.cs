@@ -140,7 +140,7 @@ public sealed class DeviceFilterNotificationRequest: IEquatable<DeviceFilterNoti
     }
 
     /// <summary>
-    /// This map has no setter or initializer in this class, so it is fixed at construction.
+    /// This map has no setter and is created by its initializer, so it is fixed at construction.
     /// </summary>
     IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
