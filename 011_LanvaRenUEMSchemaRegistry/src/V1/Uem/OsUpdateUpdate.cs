@@ -88,7 +88,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 
 		System.Collections.Immutable.IImmutableDictionary<string, object> LanvaRen.UEM.SchemaRegistry.IValidatable.Validate(System.String groupName) => Validator.ConvertErrorMap(this, null, groupName);
 
-		private object GetUniqueKeys() => new { TenantUuid, UpdateIdentifier, Changes, SequenceNumber, CustomerUuid };
+		private object GetUniqueKeys() => new { TenantUuid, UpdateIdentifier, Changes = CollectionKey.Of(Changes), SequenceNumber, CustomerUuid };
 
 		private void SetUniqueKeys(dynamic value)
 		{
