@@ -147,7 +147,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 
         System.Collections.Immutable.IImmutableDictionary<string, object> IValidatable.Validate(string groupName) => Validator.ConvertErrorMap<ProfileUpdate>(this, null, groupName);
 
-        private object GetUniqueKeys() => new { TenantUuid = this.TenantUuid, ProfileUuid = this.ProfileUuid, Changes = this.Changes, SequenceNumber = this.SequenceNumber, CustomerUuid = this.CustomerUuid };
+        private object GetUniqueKeys() => new { TenantUuid = this.TenantUuid, ProfileUuid = this.ProfileUuid, Changes = CollectionKey.Of(this.Changes), SequenceNumber = this.SequenceNumber, CustomerUuid = this.CustomerUuid };
 
         private void SetUniqueKeys(dynamic value)
         {
