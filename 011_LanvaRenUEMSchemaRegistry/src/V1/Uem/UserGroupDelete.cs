@@ -102,8 +102,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		}
 		
 		/// <summary>
-		/// Auto-property with a getter only and no initializer, so it holds null unless a
-		/// constructor sets it.
+		/// Auto-property with a getter only, initialized to an empty map so it is never null.
 		/// </summary>
 		System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
