@@ -165,7 +165,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 
         IImmutableDictionary<string, object?> IValidatable.Validate(string? groupName) => Validator.ConvertErrorMap(this, null, groupName);
 
-        private object GetUniqueKeys() => new { TenantUuid, UserGroupUuid, Attributes, SequenceNumber, CustomerUuid };
+        private object GetUniqueKeys() => new { TenantUuid, UserGroupUuid, Attributes = CollectionKey.Of(Attributes), SequenceNumber, CustomerUuid };
 
         private void SetUniqueKeys(dynamic value)
         {
