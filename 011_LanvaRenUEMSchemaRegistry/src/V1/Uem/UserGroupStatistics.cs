@@ -78,7 +78,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		}
 
 		/// <summary>
-		/// Getter-only with no initializer, so it stays null unless a constructor assigns it.
+		/// Getter-only, initialized to an empty map.
 		/// </summary>
 		System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 
