@@ -175,7 +175,7 @@ public sealed class SmartGroupUpdate : IUpdateEvent, IEquatable<SmartGroupUpdate
     {
         TenantUuid,
         SmartGroupUuid,
-        Changes,
+        Changes = CollectionKey.Of(Changes),
         SequenceNumber,
         CustomerUuid
     };
