@@ -259,12 +259,24 @@ namespace LanvaRen.UEM.SchemaRegistry
         public void Add(T item)
         {
             // The key is added before validation, because ValidateAndReturn looks it up by the new
-            // index (Count). If validation throws, the key stays without an item, and the lists
-            // fall out of step.
+            // index (Count). If validation throws, the key is removed again, so the lists stay in
+            // step.
             this.errorKeys.Add(CreateErrorKey());
             // Each initial item is validated in turn. A failing item interrupts construction with
             // the exception.
-            this.target.Add(this.ValidateAndReturn(this.target.Count, item));
+            T validated;
+            try
+            {
+                validated = this.ValidateAndReturn(this.target.Count, item);
+            }
+            catch
+            {
+                this.errorMap.Remove(this.errorKeys[this.target.Count]);
+                this.errorKeys.RemoveAt(this.target.Count);
+                throw;
+            }
+
+            this.target.Add(validated);
         }
 
         /// <inheritdoc />
@@ -305,7 +317,19 @@ namespace LanvaRen.UEM.SchemaRegistry
         {
             // Same order as Add: the key must exist at the index before validation reads it.
             this.errorKeys.Insert(index, CreateErrorKey());
-            this.target.Insert(index, this.ValidateAndReturn(index, item));
+            T validated;
+            try
+            {
+                validated = this.ValidateAndReturn(index, item);
+            }
+            catch
+            {
+                this.errorMap.Remove(this.errorKeys[index]);
+                this.errorKeys.RemoveAt(index);
+                throw;
+            }
+
+            this.target.Insert(index, validated);
         }
 
         /// <inheritdoc />
