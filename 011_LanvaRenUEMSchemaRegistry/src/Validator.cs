@@ -141,7 +141,7 @@ namespace LanvaRen.UEM.SchemaRegistry
             {
                 return string.IsNullOrEmpty(groupName)
                     ? ComplexRules.SelectMany(t => t.Value).ToImmutableArray()
-                    : (IReadOnlyList<ComplexRule>)(ComplexRules.TryGetValue(groupName, out var result) ? result : Array.Empty<ComplexRule>());
+                    : (IReadOnlyList<ComplexRule>)(ComplexRules.TryGetValue(groupName, out var result) ? result.ToArray() : Array.Empty<ComplexRule>());
             }
         }
 
