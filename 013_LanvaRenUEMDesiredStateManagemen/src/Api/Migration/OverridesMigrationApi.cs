@@ -5,7 +5,7 @@
  * factory and a Polly retry policy from GetDefaultPolicy. Each request checks the body, fills
  * RequestOptions with content headers, the optional tenant header and the DsmWrite key, sends it,
  * and hands the response to ExceptionFactory, which decides whether it becomes a thrown exception.
- * The retry policy backs off with jitter on transport failures and on status codes above 500 or
+ * The retry policy backs off with jitter on transport failures and on status codes from 500 up or
  * 408, and can also wait out 429 responses using Retry-After.
  */
 using Microsoft.Extensions.Logging;
@@ -422,12 +422,12 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.Migration
         {
             // Retries on HttpRequestException, on TimeoutRejectedException, and on
             // TaskCanceledException only when its token was not cancelled, so a requested
-            // cancellation ends the call instead of retrying. It also retries responses above 500
-            // or equal to 408: 503 and 501 are retried, while 500, 404 and 429 go back to the
+            // cancellation ends the call instead of retrying. It also retries responses of 500 or
+            // above, or equal to 408: 500, 503 and 501 are retried, while 404 and 429 go back to the
             // caller. Delays come from DecorrelatedJitterBackoffV2 with a 1 s median first delay
             // and 3 retries, seeded from Environment.TickCount, giving up to four attempts.
             AsyncPolicy<HttpResponseMessage> httpResponseMessagePolicy = Policy.Handle<HttpRequestException>().OrInner<TaskCanceledException>(ex => !ex.CancellationToken.IsCancellationRequested)
-                .OrResult<HttpResponseMessage>(response => (int)response.StatusCode > 500 || response.StatusCode == HttpStatusCode.RequestTimeout)
+                .OrResult<HttpResponseMessage>(response => (int)response.StatusCode >= 500 || response.StatusCode == HttpStatusCode.RequestTimeout)
                 .Or<Polly.Timeout.TimeoutRejectedException>()
                 .WaitAndRetryAsync(Backoff.DecorrelatedJitterBackoffV2(TimeSpan.FromSeconds(1), 3, Environment.TickCount, false),
                     (result, timeSpan, retryCount, context) =>
