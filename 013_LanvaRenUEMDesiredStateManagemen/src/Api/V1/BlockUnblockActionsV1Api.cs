@@ -629,7 +629,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1
         {
             var timeoutPolicy = Policy.Handle<HttpRequestException>()
                 .OrInner<TaskCanceledException>(ex => !ex.CancellationToken.IsCancellationRequested)
-                .OrResult<HttpResponseMessage>(response => response.StatusCode > (HttpStatusCode)500 || response.StatusCode == HttpStatusCode.RequestTimeout)
+                .OrResult<HttpResponseMessage>(response => response.StatusCode >= (HttpStatusCode)500 || response.StatusCode == HttpStatusCode.RequestTimeout)
                 .Or<Polly.Timeout.TimeoutRejectedException>()
                 .WaitAndRetryAsync(Backoff.DecorrelatedJitterBackoffV2(TimeSpan.FromSeconds(1), 3, Environment.TickCount), (result, timeSpan, retryCount, context) =>
                 {
