@@ -478,7 +478,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1.EntitledOverrides
             }
 
             // make the HTTP request
-            var response = this.Client.Post<object>("/v1/users/{user-uuid}/devices/{device-uuid}/resources/entitled-overrides'", requestOptions, this.Configuration);
+            var response = this.Client.Post<object>("/v1/users/{user-uuid}/devices/{device-uuid}/resources/entitled-overrides", requestOptions, this.Configuration);
 
             // Same conversion step as the bulk delete, labelled EntitledOverrideResources so the
             // factory can tell the two operations apart.
@@ -558,7 +558,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1.EntitledOverrides
             }
 
             // make the HTTP request
-            var response = await AsynchronousClient.PostAsync<object>("/v1/users/{user-uuid}/devices/{device-uuid}/resources/entitled-overrides'", requestOptions, this.Configuration, cancellationToken).ConfigureAwait(false);
+            var response = await AsynchronousClient.PostAsync<object>("/v1/users/{user-uuid}/devices/{device-uuid}/resources/entitled-overrides", requestOptions, this.Configuration, cancellationToken).ConfigureAwait(false);
 
             // A null result from the factory lets the response, whatever its status, reach the
             // caller.
