@@ -487,7 +487,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1
             var policy = Policy
                 .Handle<HttpRequestException>()
                 .OrInner<TaskCanceledException>(ex => !ex.CancellationToken.IsCancellationRequested)
-                .OrResult<HttpResponseMessage>(response => (int) response.StatusCode > 500 || response.StatusCode == HttpStatusCode.RequestTimeout)
+                .OrResult<HttpResponseMessage>(response => (int) response.StatusCode >= 500 || response.StatusCode == HttpStatusCode.RequestTimeout)
                 .Or<Polly.Timeout.TimeoutRejectedException>()
                 .WaitAndRetryAsync(
                     Backoff.DecorrelatedJitterBackoffV2(
