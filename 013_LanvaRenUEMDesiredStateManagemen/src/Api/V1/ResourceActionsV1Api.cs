@@ -620,7 +620,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1
         {
             var httpRetryPolicy = Policy.Handle<HttpRequestException>()
                 .OrInner<TaskCanceledException>(ex => !ex.CancellationToken.IsCancellationRequested) // Sometime HttpClient throw TimeoutException  but it get wrapped under TaskCanceledException so it is thrown    
-                .OrResult<HttpResponseMessage>(response => (int)response.StatusCode > 500 || response.StatusCode == System.Net.HttpStatusCode.RequestTimeout)
+                .OrResult<HttpResponseMessage>(response => (int)response.StatusCode >= 500 || response.StatusCode == System.Net.HttpStatusCode.RequestTimeout)
                 .Or<Polly.Timeout.TimeoutRejectedException>() // Thrown by Polly when `await` task delay is completed.
                 .WaitAndRetryAsync(Backoff.DecorrelatedJitterBackoffV2(TimeSpan.FromSeconds(1), retryCount: 3, seed: Environment.TickCount), (result, timeSpan, retryCount, context) =>
                 {
