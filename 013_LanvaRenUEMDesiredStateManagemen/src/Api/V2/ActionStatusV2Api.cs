@@ -427,7 +427,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V2
         {
             // Retries on a thrown HttpRequestException, on a TaskCanceledException whose own token
             // was not cancelled, on a Polly timeout rejection, or on a response with status 408 or
-            // strictly above 500. OrInner also matches the exception when it is wrapped inside
+            // 500 and above. OrInner also matches the exception when it is wrapped inside
             // another. Checking the token means a caller's deliberate cancellation is not retried,
             // while timeouts are. DecorrelatedJitterBackoffV2 gives three randomized delays around
             // a one-second median, seeded from Environment.TickCount, so one call makes at most
@@ -435,7 +435,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V2
             var defaultHttpRetryPolicy = Policy
                 .Handle<HttpRequestException>()
                 .OrInner<TaskCanceledException>(ex => !ex.CancellationToken.IsCancellationRequested)
-                .OrResult<HttpResponseMessage>(response => ((int)response.StatusCode) > 500 || response.StatusCode == HttpStatusCode.RequestTimeout)
+                .OrResult<HttpResponseMessage>(response => ((int)response.StatusCode) >= 500 || response.StatusCode == HttpStatusCode.RequestTimeout)
                 .Or<Polly.Timeout.TimeoutRejectedException>()
                 .WaitAndRetryAsync(Polly.Contrib.WaitAndRetry.Backoff.DecorrelatedJitterBackoffV2(TimeSpan.FromSeconds(1), 3, Environment.TickCount),
                 (result, timeSpan, retryCount, context) =>
@@ -451,7 +451,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V2
                 });
 
             // Without this flag, 429 responses are not retried at all, since neither 408 nor the
-            // above-500 rule matches them.
+            // 500-and-above rule matches them.
             if (supportRetryAfterStatus)
             {
                 // Handles a 429 response or a null response, up to three retries. Each delay comes
