@@ -21,5 +21,16 @@ namespace Agent.Tests.SfdAgentDI
             Assert.IsType<DeployExecItem>(factory.GetExecution(null, new ExecutionRecord { ExecutionId = ExecutionGuids.DeployExecution }));
             Assert.Null(factory.GetExecution(null, new ExecutionRecord { ExecutionId = System.Guid.NewGuid() }));
         }
+
+        [Fact]
+        public void TheQueueThePlansAndTheProcessorShareOneDeploymentManager()
+        {
+            using var provider = new ServiceCollection().AddLogging().UseSfdAgent().BuildServiceProvider();
+            var manager = provider.GetRequiredService<DeploymentManager>();
+
+            Assert.Same(manager, provider.GetRequiredService<IDeploymentManager>());
+            Assert.Same(manager, provider.GetRequiredService<IExecutionPlanCallback>());
+            Assert.Same(manager, provider.GetRequiredService<IOperationQueue>());
+        }
     }
 }
