@@ -45,6 +45,17 @@ namespace Agent.Tests.HubSdk
         }
 
         [Fact]
+        public void ReadingAsAnotherType_KeepsTheCachedValue()
+        {
+            var cache = NewCache();
+            cache.Set("Count", 42);
+
+            cache.Get<string>("Count");
+
+            Assert.Equal(42, cache.Get<int>("Count"));
+        }
+
+        [Fact]
         public void DeviceSettings_UdidPrefersTheMdmUdid()
         {
             var settings = new Settings(NewCache()) { DeviceUdid = "device" };
