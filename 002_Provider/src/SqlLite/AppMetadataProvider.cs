@@ -73,7 +73,7 @@ namespace Provider.SqlLite
                 {
                     var appMetadata = context.AppMetadatas.Where(entity => entity.PackageId.Equals(packageId, StringComparison.OrdinalIgnoreCase));
 
-                    if (appMetadata.Any() && appMetadata.All(e => string.Equals(e.ApplicationSourceType, ExternalApp, StringComparison.OrdinalIgnoreCase)))
+                    if (appMetadata.Any() && appMetadata.All(e => e.ApplicationSourceType.Equals(ExternalApp, StringComparison.OrdinalIgnoreCase)))
                     {
                         var bundleInfo = appMetadata.FirstOrDefault();
                         return bundleInfo?.ToAppMetadataModel();
