@@ -68,6 +68,75 @@ namespace Agent.Tests.LegacySqliteProvider
             Assert.Equal(30, step.TimeoutSeconds);
             Assert.Null(await repository.GetWorkflowAsync(Guid.NewGuid()));
         }
+
+        /// <summary>
+        /// The sensor samples taken after a reference sample come back, in time order across a year's end
+        /// (the timestamps are stored month first).
+        /// </summary>
+        [Fact]
+        public void CustomQueriesAfterAReferenceSampleComeBack()
+        {
+            var file = LegacyDatabase.Create(
+                "CREATE TABLE InterrogatorHash (TransactionIdentifier nvarchar PRIMARY KEY, SampleType nvarchar, [Timestamp] nvarchar)",
+                "CREATE TABLE CustomQuerySampleHashMapping (SampleHash nvarchar PRIMARY KEY, DeviceAttributes nvarchar)",
+                "INSERT INTO InterrogatorHash VALUES ('before', 'custom', '12/30/2025 08:00:00'), ('reference', 'custom', '12/31/2025 08:00:00'), ('after', 'custom', '01/02/2026 08:00:00')",
+                "INSERT INTO CustomQuerySampleHashMapping VALUES ('before', 'a'), ('after', 'c')");
+
+            var queries = new CustomQueryProvider(LegacyDatabase.Helper(file)).GetCustomQueriesFromReferencePoint("reference");
+
+            Assert.Equal(new[] { "c" }, queries);
+        }
+
+        /// <summary>
+        /// A look-up value is found by its name.
+        /// </summary>
+        [Fact]
+        public async Task LookUpValueIsFoundByName()
+        {
+            var file = LegacyDatabase.Create(
+                "CREATE TABLE LookUpValue (Id nvarchar PRIMARY KEY NOT NULL, Name nvarchar, Value nvarchar)",
+                "INSERT INTO LookUpValue VALUES ('1', 'DeviceName', 'pc-1')");
+
+            Assert.Equal("pc-1", await new LookUpValueProvider(LegacyDatabase.Helper(file)).GetLookUpValueAsync("DeviceName"));
+        }
+
+        /// <summary>
+        /// A second device's status of a step that another device already reported is stored, and read back by step.
+        /// </summary>
+        [Fact]
+        public async Task StepStatusOfASecondDeviceIsStored()
+        {
+            var file = LegacyDatabase.Create(
+                "CREATE TABLE WorkflowStatus (WorkflowUuid TEXT NOT NULL, ContextIdentifier TEXT NOT NULL, Status TEXT, LastModifiedOn DATETIME NOT NULL, PRIMARY KEY (WorkflowUuid, ContextIdentifier))",
+                "CREATE TABLE WorkflowStepStatus (StepUuid TEXT NOT NULL, ContextIdentifier TEXT NOT NULL, Status TEXT NOT NULL, Reason TEXT, LastModifiedOn DATETIME NOT NULL, Input TEXT, Output TEXT, ExecutionErrorCode TEXT, IsErrorCaught BOOLEAN NOT NULL DEFAULT 0, AttemptedRetryPlan TEXT, PRIMARY KEY (StepUuid, ContextIdentifier))");
+            var repository = new WorkflowStatusRepository(LegacyDatabase.Helper(file));
+            var stepUuid = Guid.NewGuid();
+            var secondDevice = Guid.NewGuid();
+
+            Assert.True(await repository.AddOrUpdateWorkflowStepStatusAsync(new[] { new DeviceWorkflowStep { StepUuid = stepUuid, DeviceUuid = Guid.NewGuid() } }));
+            Assert.True(await repository.AddOrUpdateWorkflowStepStatusAsync(new[] { new DeviceWorkflowStep { StepUuid = stepUuid, DeviceUuid = secondDevice } }));
+
+            var status = Assert.Single(await repository.GetWorkflowStepsStatusesAsync(new[] { stepUuid }, secondDevice));
+            Assert.Equal(stepUuid, status.StepUuid);
+        }
+
+        /// <summary>
+        /// The provision jobs come back with their products (read under the database lock their reader holds).
+        /// </summary>
+        [Fact]
+        public void ProvisionJobsComeBackWithTheirProducts()
+        {
+            var file = LegacyDatabase.Create(
+                "CREATE TABLE productProvisionJob (Id nvarchar PRIMARY KEY NOT NULL, Name nvarchar, Status int NOT NULL, ResultCode int NOT NULL, Logs nvarchar, ConditionsPayload nvarchar, ProcessDateTime datetime, Description nvarchar, Frequency int NOT NULL, InterrrogaterSent bit NOT NULL, PauseResume int NOT NULL, RetryCount int NOT NULL, LogFileHash nvarchar)",
+                "CREATE TABLE FileAndAction (Id nvarchar PRIMARY KEY NOT NULL, Status int NOT NULL, Version int NOT NULL, Payload nvarchar, ProvisionJobId int NOT NULL, Name nvarchar, IsPersistant int NOT NULL)",
+                "INSERT INTO productProvisionJob VALUES ('7', 'job', 0, 0, NULL, NULL, NULL, NULL, 0, 0, 0, 0, NULL)",
+                "INSERT INTO FileAndAction VALUES ('12', 0, 1, NULL, 7, 'files', 0)");
+
+            var read = Task.Run(() => new ProvisionJobProvider(LegacyDatabase.Helper(file)).SelectAllProvisionJobs());
+
+            Assert.True(read.Wait(TimeSpan.FromSeconds(30)), "the read did not end");
+            Assert.Single(Assert.Single(read.Result).Products);
+        }
     }
 
     /// <summary>
