@@ -35,7 +35,7 @@ namespace Intel.Ccs.Client.Clients
                 {
                     var requestUri = "api/v2/devices/" + deviceId + "/client_library_settings";
 
-                    var response = await _service.GetAsync(requestUri, cancellationToken);
+                    using var response = await _service.GetAsync(requestUri, cancellationToken);
 
                     if (!response.IsSuccessStatusCode)
                     {
@@ -82,7 +82,7 @@ namespace Intel.Ccs.Client.Clients
                 {
                     var requestUri = "api/v2/devices/" + deviceId + "/modules/" + moduleId;
 
-                    var response = await _service.GetAsync(requestUri, cancellationToken);
+                    using var response = await _service.GetAsync(requestUri, cancellationToken);
 
                     if (!response.IsSuccessStatusCode)
                     {
