@@ -23,7 +23,7 @@ namespace Intel.Ccs.Client.OAuth
         public async Task<Uri> GetTokenEndpointAsync(CancellationToken cancellationToken)
         {
             var openIdConfigUri = new Uri(_provisioningParameters.AbsoluteApiUri, "/.well-known/openid-configuration");
-            var httpResponseMessage = await _httpClientWrapper.GetAsync( openIdConfigUri, cancellationToken);
+            using var httpResponseMessage = await _httpClientWrapper.GetAsync( openIdConfigUri, cancellationToken);
             if (!httpResponseMessage.IsSuccessStatusCode)
                 throw new InvalidOperationException("An error occurred while trying to obtain the well known document.");
 
