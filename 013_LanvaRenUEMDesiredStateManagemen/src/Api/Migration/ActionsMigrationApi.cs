@@ -6,7 +6,7 @@
  * policy to the ApiClient when one exists. Both request methods build a fresh RequestOptions with
  * JSON content type, problem+json accept, an optional tenant header and the DsmWrite key header.
  * They then send it through the matching client and hand the response to ExceptionFactory. The
- * retry policy covers transport failures, some cancellations, 408 and statuses above 500, and can
+ * retry policy covers transport failures, some cancellations, 408 and statuses of 500 and above, and can
  * optionally wrap an inner policy that waits out 429 responses using Retry-After.
  */
 using LanvaRen.UEM.DesiredStateManagement.APIClient.Client;
@@ -443,15 +443,15 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.Migration
         {
             // The outer policy retries on HttpRequestException, on TaskCanceledException (also
             // when wrapped as an inner exception) whose token reports no cancellation request, on
-            // TimeoutRejectedException, and on responses with status 408 or above 500. Status 500
-            // itself is not retried, while 502, 503 and 504 are. DecorrelatedJitterBackoffV2 gives
+            // TimeoutRejectedException, and on responses with status 408 or of 500 and above, so
+            // 500, 502, 503 and 504 are retried. DecorrelatedJitterBackoffV2 gives
             // three randomized waits around a one-second median, so a call makes at most four
             // attempts. With fastFirst false, even the first retry waits. Seeding from
             // Environment.TickCount varies the jitter between instances.
             var asyncPolicy = Policy
                 .Handle<HttpRequestException>()
                 .OrInner<TaskCanceledException>(ex => ex.CancellationToken.IsCancellationRequested == false)
-                .OrResult<HttpResponseMessage>(response => (int)response.StatusCode > 500 || response.StatusCode == HttpStatusCode.RequestTimeout)
+                .OrResult<HttpResponseMessage>(response => (int)response.StatusCode >= 500 || response.StatusCode == HttpStatusCode.RequestTimeout)
                 .Or<TimeoutRejectedException>()
                 .WaitAndRetryAsync(
                     Backoff.DecorrelatedJitterBackoffV2(
@@ -476,7 +476,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.Migration
                 );
 
             // Without this flag a 429 response is returned to the caller untouched, because 429 is
-            // neither 408 nor above 500.
+            // neither 408 nor 500 or above.
             if (supportRetryAfterStatus)
             {
                 // The inner policy retries up to three times on a 429 or a null response. Each
