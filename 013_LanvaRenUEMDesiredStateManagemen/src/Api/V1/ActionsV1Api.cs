@@ -476,13 +476,13 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1
         {
             // Conditions that trigger a retry: HttpRequestException; a TaskCanceledException
             // anywhere in the exception chain whose token was not cancelled, which is how an
-            // HttpClient timeout shows up; a status code above 500 or 408; and Polly's
-            // TimeoutRejectedException. For example, 502, 503 and 504 are retried, while 500, 429
+            // HttpClient timeout shows up; a status code of 500 or above, or 408; and Polly's
+            // TimeoutRejectedException. For example, 500, 502, 503 and 504 are retried, while 429
             // and other 4xx responses pass straight through.
             var handlerPolicy = Policy.Handle<HttpRequestException>()
                 .OrInner<TaskCanceledException>(ex => ex.CancellationToken.IsCancellationRequested == false
                 /* This exception ensures, that we are intercepting a timeout exception. */)
-                .OrResult<HttpResponseMessage>(response => (int)response.StatusCode > 500 || response.StatusCode == HttpStatusCode.RequestTimeout)
+                .OrResult<HttpResponseMessage>(response => (int)response.StatusCode >= 500 || response.StatusCode == HttpStatusCode.RequestTimeout)
                 .Or<Polly.Timeout.TimeoutRejectedException>();
 
             // DecorrelatedJitterBackoffV2 yields three delays. The first has a median of about one
