@@ -361,7 +361,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1
                     (ex => !ex.CancellationToken.IsCancellationRequested)  // Handling network timeout (as opposed to request timeout)
                 .OrResult<HttpResponseMessage>(response =>
                     {
-                        return ((int)response.StatusCode > 500
+                        return ((int)response.StatusCode >= 500
                         || response.StatusCode == HttpStatusCode.RequestTimeout);
                     })
                 .Or<Polly.Timeout.TimeoutRejectedException>()
