@@ -580,8 +580,8 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1.EntitledOverrides
         {
             // Retries HttpRequestException, a TaskCanceledException (including one found as an
             // inner exception) whose token reports no cancellation request, Polly
-            // TimeoutRejectedException, and responses with status above 500 or 408. For example,
-            // 502 or 503 is retried, while 500 or any other 4xx is returned as is.
+            // TimeoutRejectedException, and responses with status 500 or above, or 408. For example,
+            // 500, 502 or 503 is retried, while any other 4xx is returned as is.
             // DecorrelatedJitterBackoffV2 yields three delays with a one-second median first
             // delay, seeded from Environment.TickCount, giving at most 4 attempts.
             var defaultPolicy =
@@ -589,7 +589,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1.EntitledOverrides
                     .Handle<HttpRequestException>()
                     .OrInner<TaskCanceledException>(ex => !ex.CancellationToken.IsCancellationRequested) // Gateway timeout
                     .OrResult<HttpResponseMessage>(response =>
-                        (int) response.StatusCode > 500 || // Server error
+                        (int) response.StatusCode >= 500 || // Server error
                         response.StatusCode == HttpStatusCode.RequestTimeout) // Request timeout
                     .Or<Polly.Timeout.TimeoutRejectedException>() // Server timeout
                     .WaitAndRetryAsync(Backoff.DecorrelatedJitterBackoffV2(TimeSpan.FromSeconds(1), 3, Environment.TickCount),
