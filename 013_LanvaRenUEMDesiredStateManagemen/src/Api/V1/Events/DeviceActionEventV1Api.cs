@@ -448,15 +448,15 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1.Events
         private static AsyncPolicy<HttpResponseMessage> GetDefaultPolicy(ILogger logger, bool supportRetryAfterStatus = false)
         {
             // Retries network errors, timeouts that did not come from a cancelled token, rejected
-            // timeout policies, 408 responses and any status strictly above 500; for example 502,
-            // 503 and 504 are retried, while 500, 429 and all 4xx other than 408 are returned at
+            // timeout policies, 408 responses and any status of 500 and above; for example 500, 502,
+            // 503 and 504 are retried, while 429 and all 4xx other than 408 are returned at
             // once. Up to three retries follow the first attempt, so at most four calls, with
             // decorrelated jitter delays around a one-second median, seeded from
             // Environment.TickCount.
             var httpRetryPolicy = Policy
                 .Handle<HttpRequestException>()
                 .OrInner<TaskCanceledException>(ex => !ex.CancellationToken.IsCancellationRequested)
-                .OrResult<HttpResponseMessage>(response => (int)response.StatusCode > 500 || response.StatusCode == HttpStatusCode.RequestTimeout)
+                .OrResult<HttpResponseMessage>(response => (int)response.StatusCode >= 500 || response.StatusCode == HttpStatusCode.RequestTimeout)
                 .Or<Polly.Timeout.TimeoutRejectedException>()
                 .WaitAndRetryAsync(Polly.Contrib.WaitAndRetry.Backoff.DecorrelatedJitterBackoffV2(TimeSpan.FromSeconds(1), 3, Environment.TickCount),
                 (result, timeSpan, retryCount, context) =>
