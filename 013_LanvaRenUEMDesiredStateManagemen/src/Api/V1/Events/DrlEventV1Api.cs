@@ -346,13 +346,13 @@ public class DrlEventV1Api : IDisposable, IDrlEventV1Api, IDrlEventV1ApiAsync, C
     {
         // Outer policy: up to 3 retries for HttpRequestException, for a TaskCanceledException
         // whose token was not cancelled (a caller's own cancellation is not retried), for status
-        // codes 501 and above (500 itself is not included), for 408 and for Polly timeouts. Delays
+        // codes 500 and above, for 408 and for Polly timeouts. Delays
         // come from DecorrelatedJitterBackoffV2: three waits that grow roughly exponentially from
         // a one-second median, with jitter seeded from Environment.TickCount.
         AsyncRetryPolicy<HttpResponseMessage> httpRetryPolicy = Policy
             .Handle<HttpRequestException>()
             .OrInner<TaskCanceledException>(ex => !ex.CancellationToken.IsCancellationRequested)
-            .OrResult<HttpResponseMessage>(response => (int)response.StatusCode > 500 || response.StatusCode == HttpStatusCode.RequestTimeout)
+            .OrResult<HttpResponseMessage>(response => (int)response.StatusCode >= 500 || response.StatusCode == HttpStatusCode.RequestTimeout)
             .Or<Polly.Timeout.TimeoutRejectedException>()
             .WaitAndRetryAsync(
                 Backoff.DecorrelatedJitterBackoffV2(medianFirstRetryDelay: TimeSpan.FromSeconds(1), retryCount: 3, Environment.TickCount),
