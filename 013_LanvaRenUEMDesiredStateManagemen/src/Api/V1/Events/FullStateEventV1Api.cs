@@ -425,10 +425,10 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1.Events
                  .OrInner<TaskCanceledException>(ex => !ex.CancellationToken.IsCancellationRequested)
                 .OrResult<HttpResponseMessage>(response => 
                 { 
-                    // Status codes strictly above 500 are retried, plus 408. For example 502 and
-                    // 503 retry, while 500, 404 and 429 go back to the caller unchanged by this
+                    // Status codes of 500 and above are retried, plus 408. For example 500, 502 and
+                    // 503 retry, while 404 and 429 go back to the caller unchanged by this
                     // policy.
-                    return ((int)response.StatusCode) > 500 || response.StatusCode == HttpStatusCode.RequestTimeout; 
+                    return ((int)response.StatusCode) >= 500 || response.StatusCode == HttpStatusCode.RequestTimeout; 
                 })
                 .Or<Polly.Timeout.TimeoutRejectedException>()
                 .WaitAndRetryAsync(Polly.Contrib.WaitAndRetry.Backoff.DecorrelatedJitterBackoffV2(TimeSpan.FromSeconds(1), 3, Environment.TickCount),
