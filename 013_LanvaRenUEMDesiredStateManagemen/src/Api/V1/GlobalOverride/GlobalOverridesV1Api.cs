@@ -553,14 +553,14 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1.GlobalOverride
         {
             // Outer policy. It retries on HttpRequestException, on a TaskCanceledException
             // anywhere in the exception chain whose token reports no cancellation request, on
-            // Polly timeout rejections, and on responses above 500 or equal to 408. For example, a
-            // 503 is retried, while a 500 or a 404 is returned as is. DecorrelatedJitterBackoffV2
+            // Polly timeout rejections, and on responses of 500 and above or equal to 408. For example, a
+            // 500 or 503 is retried, while a 404 is returned as is. DecorrelatedJitterBackoffV2
             // yields three randomized, generally growing delays with a median first delay of one
             // second, so a call makes at most four attempts. Seeding from Environment.TickCount
             // gives instances created at different moments different delay sequences.
             var retryPolicy = Policy.Handle<HttpRequestException>()
                             .OrInner<TaskCanceledException>(ex => !ex.CancellationToken.IsCancellationRequested) // Retry timeout
-                            .OrResult<HttpResponseMessage>(response=> ((int)response.StatusCode > 500 || response.StatusCode == HttpStatusCode.RequestTimeout))
+                            .OrResult<HttpResponseMessage>(response=> ((int)response.StatusCode >= 500 || response.StatusCode == HttpStatusCode.RequestTimeout))
                             .Or<Polly.Timeout.TimeoutRejectedException>()
                             .WaitAndRetryAsync(Backoff.DecorrelatedJitterBackoffV2(medianFirstRetryDelay: TimeSpan.FromSeconds(1), retryCount: 3, seed: Environment.TickCount),
                             (result, timeSpan, retryCount, context) => {
