@@ -436,12 +436,12 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1
         {
           // Retried outcomes are four. HttpRequestException. A TaskCanceledException, top-level or
           // inner, whose own token was not cancelled, as when an HttpClient timeout fires. Any
-          // response above 500, such as 502 or 503, or 408 Request Timeout. And Polly's
+          // response of 500 or above, such as 500, 502 or 503, or 408 Request Timeout. And Polly's
           // TimeoutRejectedException. A 429 or any 4xx other than 408 is returned without retry by
           // this policy.
           AsyncRetryPolicy<HttpResponseMessage> defaultPolicy = Polly.Policy.Handle<HttpRequestException>()
               .OrInner<System.Threading.Tasks.TaskCanceledException>(ex => !ex.CancellationToken.IsCancellationRequested)
-              .OrResult<HttpResponseMessage>(response => (int)response.StatusCode > 500 || response.StatusCode == System.Net.HttpStatusCode.RequestTimeout)
+              .OrResult<HttpResponseMessage>(response => (int)response.StatusCode >= 500 || response.StatusCode == System.Net.HttpStatusCode.RequestTimeout)
               .Or<TimeoutRejectedException>()
               .WaitAndRetryAsync(Backoff.DecorrelatedJitterBackoffV2(TimeSpan.FromSeconds(1), 3, Environment.TickCount, false),
                                 (result, timeSpan, retryCount, context) =>
