@@ -573,7 +573,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1
         {
             var defaultPolicy = Policy.Handle<HttpRequestException>()
             .OrInner<TaskCanceledException>(ex => !ex.CancellationToken.IsCancellationRequested)
-            .OrResult<HttpResponseMessage>(response => ((int)response.StatusCode > (int) HttpStatusCode.InternalServerError) || response.StatusCode == HttpStatusCode.RequestTimeout)
+            .OrResult<HttpResponseMessage>(response => ((int)response.StatusCode >= (int) HttpStatusCode.InternalServerError) || response.StatusCode == HttpStatusCode.RequestTimeout)
             .Or<TimeoutRejectedException>()
             .WaitAndRetryAsync(
                             Backoff.DecorrelatedJitterBackoffV2(TimeSpan.FromSeconds(1), 3, seed: Environment.TickCount, fastFirst: false),
