@@ -321,7 +321,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1
             var retryForeverAPIPolicy = Policy
                 .Handle<HttpRequestException>()
                 .OrInner<TaskCanceledException>(ex => !ex.CancellationToken.IsCancellationRequested) // timeout // HACK: https://stackoverflow.com/a/14220483
-                .OrResult<HttpResponseMessage>(response => (int)response.StatusCode > 500 || response.StatusCode == HttpStatusCode.RequestTimeout)
+                .OrResult<HttpResponseMessage>(response => (int)response.StatusCode >= 500 || response.StatusCode == HttpStatusCode.RequestTimeout)
                 .Or<Polly.Timeout.TimeoutRejectedException>()
                 .WaitAndRetryAsync(
                     Backoff.DecorrelatedJitterBackoffV2(TimeSpan.FromSeconds(1), 3, seed: Environment.TickCount, fastFirst: false), // Exponential back-off plus some jitter
