@@ -626,18 +626,17 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1
             };
 
             // Retries network exceptions, timeouts from TaskCanceledException whose token was not
-            // cancelled (so a caller's own cancellation is not retried), status codes above 500,
-            // 408 and Polly timeout rejections. Since the test is strictly greater than 500, a
-            // plain 500 is returned without a retry. There are 3 retries, so at most 4 attempts,
+            // cancelled (so a caller's own cancellation is not retried), status codes of 500 and
+            // above, 408 and Polly timeout rejections. There are 3 retries, so at most 4 attempts,
             // with decorrelated jitter delays around a 1-second median, seeded from
             // Environment.TickCount, and no immediate first retry.
             var timeoutPolicy = Policy.Handle<HttpRequestException>()
                                       .OrInner<TaskCanceledException>(ex => !ex.CancellationToken.IsCancellationRequested)
-                                      .OrResult<HttpResponseMessage>(response => (int)response.StatusCode > 500 || response.StatusCode == HttpStatusCode.RequestTimeout)
+                                      .OrResult<HttpResponseMessage>(response => (int)response.StatusCode >= 500 || response.StatusCode == HttpStatusCode.RequestTimeout)
                                       .Or<TimeoutRejectedException>()
                                       .WaitAndRetryAsync(Backoff.DecorrelatedJitterBackoffV2(TimeSpan.FromSeconds(1), 3, Environment.TickCount, false), onRetry);
             // Without the flag, 429 responses are not retried at all, because the timeout policy's
-            // result test only covers codes above 500 and 408.
+            // result test only covers codes of 500 and above and 408.
             if (supportRetryAfterStatus)
             {
                 // Handles a null response or a 429, retrying up to 3 times and waiting for the
