@@ -384,7 +384,7 @@ return localVarResponse;
             AsyncRetryPolicy<HttpResponseMessage> retryWith500Delay = Policy
                .Handle<HttpRequestException>()
                .OrInner<TaskCanceledException>(ex => !ex.CancellationToken.IsCancellationRequested)
-               .OrResult<HttpResponseMessage>(response => (int)response.StatusCode > 500 || response.StatusCode == HttpStatusCode.RequestTimeout)  // retry server errors and request timeouts
+               .OrResult<HttpResponseMessage>(response => (int)response.StatusCode >= 500 || response.StatusCode == HttpStatusCode.RequestTimeout)  // retry server errors and request timeouts
                .Or<TimeoutRejectedException>() // thrown by Polly's TimeoutPolicy if the inner execution times out
                .WaitAndRetryAsync(Backoff.DecorrelatedJitterBackoffV2(medianFirstRetryDelay: TimeSpan.FromSeconds(1), retryCount: 3, seed: Environment.TickCount), onRetryAsync: (result, timeSpan, retryCount, context) =>
                {
