@@ -441,13 +441,13 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V2
         {
             // Handles HttpRequestException; a TaskCanceledException, alone or as an inner
             // exception, whose token was not cancelled, so a timeout is retried but a caller's
-            // cancellation is not; TimeoutRejectedException; and responses above 500 or exactly
-            // 408. A plain 500 and other 4xx codes return at once. It waits three times by
+            // cancellation is not; TimeoutRejectedException; and responses of 500 and above or
+            // exactly 408. Other 4xx codes return at once. It waits three times by
             // decorrelated jitter, with a one-second median first delay and growing randomized
             // delays after, seeded from Environment.TickCount, so at most four attempts are made.
             var exponentialRetryPolicy = Policy.Handle<HttpRequestException>()
                 .OrInner<TaskCanceledException>(ex => !ex.CancellationToken.IsCancellationRequested)
-                .OrResult<HttpResponseMessage>(response => (int)response.StatusCode > (int)HttpStatusCode.InternalServerError || response.StatusCode == HttpStatusCode.RequestTimeout)
+                .OrResult<HttpResponseMessage>(response => (int)response.StatusCode >= (int)HttpStatusCode.InternalServerError || response.StatusCode == HttpStatusCode.RequestTimeout)
                 .Or<TimeoutRejectedException>()
                 .WaitAndRetryAsync(
                     Backoff.DecorrelatedJitterBackoffV2(medianFirstRetryDelay: TimeSpan.FromSeconds(1), retryCount: 3, seed: Environment.TickCount, fastFirst: false),
