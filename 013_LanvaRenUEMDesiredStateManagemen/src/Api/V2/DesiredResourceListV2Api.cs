@@ -470,15 +470,15 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V2
         {
             // Retries in these cases: on HttpRequestException; on a TaskCanceledException, thrown
             // directly or nested, only when its token was not cancelled, so a timeout retries but
-            // a caller's cancellation does not; on status codes above 500, so 500 itself is not
-            // retried while 502 or 503 are; on 408; and on a Polly timeout rejection. Decorrelated
+            // a caller's cancellation does not; on status codes of 500 and above, so 500, 502 or
+            // 503 are retried; on 408; and on a Polly timeout rejection. Decorrelated
             // jitter produces three delays around a one-second median that tend to grow. The
             // jitter is seeded from Environment.TickCount, and fastFirst false makes even the
             // first retry wait.
             var retryPolicy = Polly.Policy<System.Net.Http.HttpResponseMessage>
                 .Handle<System.Net.Http.HttpRequestException>()
                 .OrInner<TaskCanceledException>(ex => !ex.CancellationToken.IsCancellationRequested)
-                .OrResult(response => (int)response.StatusCode > 500 || response.StatusCode == System.Net.HttpStatusCode.RequestTimeout)
+                .OrResult(response => (int)response.StatusCode >= 500 || response.StatusCode == System.Net.HttpStatusCode.RequestTimeout)
                 .Or<Polly.Timeout.TimeoutRejectedException>()
                 .WaitAndRetryAsync(
                     Polly.Contrib.WaitAndRetry.Backoff.DecorrelatedJitterBackoffV2(medianFirstRetryDelay: TimeSpan.FromSeconds(1), retryCount: 3, seed: Environment.TickCount, fastFirst: false),
@@ -491,8 +491,8 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V2
                                            result.Result?.StatusCode, timeSpan.Seconds, retryCount);
                     });
 
-            // Without the flag, 429 responses are not retried at all, since 429 is neither above
-            // 500 nor 408.
+            // Without the flag, 429 responses are not retried at all, since 429 is neither 500 or
+            // above nor 408.
             if (!supportRetryAfterStatus)
             {
                 return retryPolicy;
