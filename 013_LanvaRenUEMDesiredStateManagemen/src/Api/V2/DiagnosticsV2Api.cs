@@ -418,13 +418,12 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V2
         {
             // Handled outcomes are HttpRequestException; a TaskCanceledException, directly or as
             // an inner exception, whose own token reports no cancellation, so a cancellation
-            // requested through that token is not retried; status codes above 500 or equal to 408;
-            // and Polly timeout rejections. A 500 reply is not above 500 and comes back without a
-            // retry, while 502, 503 and 504 are retried. Up to three retries follow the first
-            // attempt.
+            // requested through that token is not retried; status codes of 500 and above or equal
+            // to 408; and Polly timeout rejections, so 500, 502, 503 and 504 are retried. Up to
+            // three retries follow the first attempt.
             var policy = Policy.Handle<HttpRequestException>()
                 .OrInner<TaskCanceledException>(ex => !ex.CancellationToken.IsCancellationRequested)
-                .OrResult<HttpResponseMessage>(response => (int)response.StatusCode > 500
+                .OrResult<HttpResponseMessage>(response => (int)response.StatusCode >= 500
                     || response.StatusCode == System.Net.HttpStatusCode.RequestTimeout)
                 .Or<Polly.Timeout.TimeoutRejectedException>()
                 .WaitAndRetryAsync(Polly.Contrib.WaitAndRetry.Backoff.DecorrelatedJitterBackoffV2(
@@ -477,7 +476,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V2
 
                 // WrapAsync places the 429 policy inside the transient one, and each outer attempt
                 // runs the inner policy with its own three retries. A persistent 429 is returned
-                // after four tries, since 429 is not above 500. A later 503 makes the outer policy
+                // after four tries, since 429 is not 500 or above. A later 503 makes the outer policy
                 // start a fresh inner round, so the worst case is 4 outer × 4 inner = 16 requests.
                 return policy.WrapAsync(retryAfterPolicy);
             }
