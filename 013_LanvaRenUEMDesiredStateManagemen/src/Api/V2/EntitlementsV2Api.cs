@@ -538,7 +538,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V2
             // Retry up to 3 times with decorrelated jitter backoff, starting around 1 second.
             var retryPolicy = Policy.Handle<HttpRequestException>().OrInner<TaskCanceledException>(ex => !ex.CancellationToken.IsCancellationRequested)
                                     .OrResult<HttpResponseMessage>(response =>
-                                                                    (int)response.StatusCode > 500 ||
+                                                                    (int)response.StatusCode >= 500 ||
                                                                     response.StatusCode == HttpStatusCode.RequestTimeout)
                                     .Or<Polly.Timeout.TimeoutRejectedException>()
                                     .WaitAndRetryAsync(Backoff.DecorrelatedJitterBackoffV2(TimeSpan.FromSeconds(1), retryCount: 3, seed: Environment.TickCount), onRetryAsync: (result, timeSpan, retryCount, context) =>
