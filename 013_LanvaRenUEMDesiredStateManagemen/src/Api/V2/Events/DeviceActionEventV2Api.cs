@@ -431,11 +431,11 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V2.Events
             // The outer policy treats these as failures: HttpRequestException; a
             // TaskCanceledException, thrown alone or as an inner exception, whose token was not
             // cancelled, which tells an HttpClient timeout apart from cancellation requested
-            // through the token; responses with status above 500, so 500 itself is not retried
-            // while 502 or 503 are; 408 Request Timeout; and Polly's TimeoutRejectedException.
+            // through the token; responses with status 500 and above, so 500, 502 or 503 are
+            // retried; 408 Request Timeout; and Polly's TimeoutRejectedException.
             AsyncRetryPolicy<System.Net.Http.HttpResponseMessage> timeoutPolicy = Policy.Handle<System.Net.Http.HttpRequestException>()
             .OrInner<TaskCanceledException>(ex => ex.CancellationToken.IsCancellationRequested == false)
-            .OrResult<System.Net.Http.HttpResponseMessage>(response => (int)response.StatusCode > 500 || response.StatusCode == System.Net.HttpStatusCode.RequestTimeout)
+            .OrResult<System.Net.Http.HttpResponseMessage>(response => (int)response.StatusCode >= 500 || response.StatusCode == System.Net.HttpStatusCode.RequestTimeout)
             .Or<Polly.Timeout.TimeoutRejectedException>()
 #pragma warning disable CA2000 // Dispose objects before losing scope
             .WaitAndRetryAsync
@@ -481,7 +481,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V2.Events
             // timeoutPolicy.WrapAsync(transientStatusPolicy) makes the jittered policy the outer
             // layer and the 429 policy the inner one, so each outer attempt gets up to four tries
             // against 429s. A 429 that outlasts them reaches the outer layer, which does not
-            // handle 429, and is returned. Exceptions and statuses above 500 pass through the
+            // handle 429, and is returned. Exceptions and statuses of 500 and above pass through the
             // inner layer and are retried outside, for at most 16 sends in all.
             return timeoutPolicy.WrapAsync(transientStatusPolicy);
         }
