@@ -320,11 +320,11 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V2.Events {
 
         private static AsyncPolicy<HttpResponseMessage> GetDefaultPolicy(ILogger logger, bool supportRetryAfterStatus = false) {
             // Retries on HttpRequestException, on TaskCanceledException (itself or inner) whose
-            // token was not cancelled, on TimeoutRejectedException, and on status 408 or above
-            // 500; 500 itself does not match. A caller's cancellation sets the token, so it is not
+            // token was not cancelled, on TimeoutRejectedException, and on status 408 or 500 and
+            // above. A caller's cancellation sets the token, so it is not
             // retried. Three jittered delays grow from a one-second median, seeded by
             // Environment.TickCount.
-            var retryPolicy = Policy.Handle<HttpRequestException>().OrInner<TaskCanceledException>(ex => !ex.CancellationToken.IsCancellationRequested).OrResult<HttpResponseMessage>(response => ((int)response.StatusCode > 500 || response.StatusCode == HttpStatusCode.RequestTimeout)).Or<TimeoutRejectedException>().WaitAndRetryAsync(Backoff.DecorrelatedJitterBackoffV2(medianFirstRetryDelay: TimeSpan.FromSeconds(1),
+            var retryPolicy = Policy.Handle<HttpRequestException>().OrInner<TaskCanceledException>(ex => !ex.CancellationToken.IsCancellationRequested).OrResult<HttpResponseMessage>(response => ((int)response.StatusCode >= 500 || response.StatusCode == HttpStatusCode.RequestTimeout)).Or<TimeoutRejectedException>().WaitAndRetryAsync(Backoff.DecorrelatedJitterBackoffV2(medianFirstRetryDelay: TimeSpan.FromSeconds(1),
                     retryCount: 3, seed: Environment.TickCount), (result, timeSpan, retryCount, context) => {
                         // On exception retries result.Result is null, so the status placeholder
                         // logs empty.
