@@ -867,7 +867,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V2
         {
             var timeoutPolicy = Policy.Handle<HttpRequestException>()
                                      .OrInner<TaskCanceledException>(ex => !ex.CancellationToken.IsCancellationRequested)
-                                     .OrResult<HttpResponseMessage>((response) => (int)response.StatusCode > 500 ||
+                                     .OrResult<HttpResponseMessage>((response) => (int)response.StatusCode >= 500 ||
                                                  response.StatusCode == System.Net.HttpStatusCode.RequestTimeout)
                                      .Or<Polly.Timeout.TimeoutRejectedException>() // thrown by Polly's TimeoutPolicy if the inner execution times out
                                      .WaitAndRetryAsync(
