@@ -404,15 +404,15 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V2 {
         private static AsyncPolicy<HttpResponseMessage> GetDefaultPolicy(ILogger logger, bool supportRetryAfterStatus=false)
         {
             // A TaskCanceledException is retried only when its own token was not cancelled, so an
-            // HttpClient timeout is retried but a caller's cancellation is not. Status codes 501
-            // and above and 408 are retried; 500 and other 4xx replies are returned as they are.
+            // HttpClient timeout is retried but a caller's cancellation is not. Status codes 500
+            // and above and 408 are retried; other 4xx replies are returned as they are.
             // DecorrelatedJitterBackoffV2 gives three randomized delays that grow from a median of
             // about one second, so a call runs at most four times. Seeding from
             // Environment.TickCount makes instances created at different moments produce different
             // delays.
             var timeoutPolicy = Policy.Handle<HttpRequestException>()
                 .OrInner<TaskCanceledException>(ex => !ex.CancellationToken.IsCancellationRequested)
-                .OrResult<HttpResponseMessage>(response => (int)response.StatusCode > 500
+                .OrResult<HttpResponseMessage>(response => (int)response.StatusCode >= 500
                                                           || response.StatusCode == HttpStatusCode.RequestTimeout)
                 .Or<Polly.Timeout.TimeoutRejectedException>()
                .WaitAndRetryAsync(
@@ -428,7 +428,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V2 {
                 );
             // When enabled, the 429 policy sits inside the outer one. A 429 is retried up to three
             // times in the inner layer, and if it persists it passes through the outer layer
-            // untouched, since 429 is not above 500. A 503 passes through the inner layer and
+            // untouched, since 429 is not 500 or above. A 503 passes through the inner layer and
             // makes the outer layer re-run it, so the worst case is 4 outer × 4 inner = 16
             // attempts.
             if(supportRetryAfterStatus)
