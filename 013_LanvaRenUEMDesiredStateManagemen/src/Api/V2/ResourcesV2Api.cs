@@ -528,7 +528,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V2
                 })
                 .OrResult<HttpResponseMessage>(response =>
                 {
-                    return (int)response.StatusCode > 500 || response.StatusCode == System.Net.HttpStatusCode.RequestTimeout;
+                    return (int)response.StatusCode >= 500 || response.StatusCode == System.Net.HttpStatusCode.RequestTimeout;
                 })
                 .Or<Polly.Timeout.TimeoutRejectedException>()
                 .WaitAndRetryAsync(
