@@ -6,7 +6,7 @@
  * ApiClient also attach a Polly retry policy to it. Each call checks the request body, adds
  * content negotiation headers, the tenant header and an optional write key header, then hands the
  * request to the client and maps the response to an exception through ExceptionFactory. The retry
- * policy retries transport failures, 408 and status codes above 500 with jittered backoff, and can
+ * policy retries transport failures, 408 and status codes of 500 and above with jittered backoff, and can
  * wrap an inner policy that waits on 429 replies as the server's Retry-After header directs.
  */
 using System;
@@ -441,8 +441,8 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V3.Events
 
         /// <summary>
         /// Builds the policy assigned to ApiClient.AsyncRetryPolicy. Transport errors, timeouts not
-        /// caused by the caller's token, TimeoutRejectedException, 408 and any status above 500 are
-        /// retried, while 500 itself and 4xx replies other than 408 are returned as they are.
+        /// caused by the caller's token, TimeoutRejectedException, 408 and any status of 500 and
+        /// above are retried, while 4xx replies other than 408 are returned as they are.
         /// DecorrelatedJitterBackoffV2 with a one second median first delay and a count of 3 yields
         /// three waits, so at most four attempts, and it is seeded from Environment.TickCount so
         /// instances spread their retries differently.
@@ -452,7 +452,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V3.Events
             var defaultPolicy = Policy.Handle<HttpRequestException>()
             .OrInner<TaskCanceledException>(ex => !ex.CancellationToken.IsCancellationRequested)
             .OrResult<HttpResponseMessage>(response =>
-                (int)response.StatusCode > 500 ||
+                (int)response.StatusCode >= 500 ||
                 response.StatusCode == HttpStatusCode.RequestTimeout)
                 .Or<Polly.Timeout.TimeoutRejectedException>()
             .WaitAndRetryAsync(Backoff.DecorrelatedJitterBackoffV2(TimeSpan.FromSeconds(1),3,Environment.TickCount),
