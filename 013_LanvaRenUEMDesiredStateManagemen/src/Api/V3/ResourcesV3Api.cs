@@ -558,7 +558,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V3
             AsyncPolicy<HttpResponseMessage> policy = Policy
                 .Handle<HttpRequestException>()
                 .OrInner<TaskCanceledException>((ex) => !ex.CancellationToken.IsCancellationRequested)
-                .OrResult<HttpResponseMessage>(response => (int)response.StatusCode > 500 || response.StatusCode == HttpStatusCode.RequestTimeout)
+                .OrResult<HttpResponseMessage>(response => (int)response.StatusCode >= 500 || response.StatusCode == HttpStatusCode.RequestTimeout)
                 .Or<Polly.Timeout.TimeoutRejectedException>()
                 .WaitAndRetryAsync(Backoff.DecorrelatedJitterBackoffV2(TimeSpan.FromSeconds(1), 3, seed: Environment.TickCount),
                     onRetryAsync: (result, timeSpan, retryCount, context) =>
