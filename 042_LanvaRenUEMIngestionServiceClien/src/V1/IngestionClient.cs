@@ -200,7 +200,7 @@ namespace LanvaRen.UEM.IngestionService.Client.V1
         /// <summary>
         /// A condition to decide whether to do retry policies
         /// 1. For retry count 3 with a fixed wait of one second
-        /// 2. Any status code >500 
+        /// 2. Any status code >=500 
         /// 3. Any status code 429 request throttle
         /// 4. Status code 408 request timeout
         /// </summary>
@@ -208,9 +208,8 @@ namespace LanvaRen.UEM.IngestionService.Client.V1
         /// <returns>Bool.</returns>
         private static bool ShouldRetry(HttpResponseMessage response)
         {
-            // Strictly greater than 500, so 500 itself is not retried; 501 and above, 429 and 408
-            // are.
-            return (int)response.StatusCode > 500 || response.StatusCode == (HttpStatusCode)429 || response.StatusCode == HttpStatusCode.RequestTimeout;
+            // 500 and above, 429 and 408 are retried.
+            return (int)response.StatusCode >= 500 || response.StatusCode == (HttpStatusCode)429 || response.StatusCode == HttpStatusCode.RequestTimeout;
         }
 
         /// <summary>
