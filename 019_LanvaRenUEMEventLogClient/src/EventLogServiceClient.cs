@@ -75,8 +75,8 @@ namespace LanvaRen.UEM.EventLog.Client
         {
             this.createClientFunc = createClientFunc;
 
-            // Retries status codes above 500, plus 429, 408 and 0. A 500 response and other 4xx
-            // codes are returned at once. Up to 3 extra attempts, 1 second apart, so a call takes
+            // Retries status codes of 500 and above, plus 429, 408 and 0. Other 4xx codes are
+            // returned at once. Up to 3 extra attempts, 1 second apart, so a call takes
             // at most four requests and about 3 seconds of waiting.
             this.retryPolicy = Policy.HandleResult<HttpResponseMessage>(response =>
                 {
@@ -84,7 +84,7 @@ namespace LanvaRen.UEM.EventLog.Client
                     var statusCode = (int)response.StatusCode;
 
                     // 408 => RequestTimeout // 429 => TooManyRequests
-                    return statusCode > 500 ||
+                    return statusCode >= 500 ||
                            statusCode == 429 ||
                            response.StatusCode == HttpStatusCode.RequestTimeout ||
                            statusCode == 0;
@@ -99,7 +99,7 @@ namespace LanvaRen.UEM.EventLog.Client
                         var statusCode = (int)response.StatusCode;
 
                         // 408 => RequestTimeout // 429 => TooManyRequests
-                        return statusCode > 500 ||
+                        return statusCode >= 500 ||
                                statusCode == 429 ||
                                response.StatusCode == HttpStatusCode.RequestTimeout ||
                                statusCode == 0;
