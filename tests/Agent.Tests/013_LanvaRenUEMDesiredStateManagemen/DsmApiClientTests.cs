@@ -100,7 +100,7 @@ namespace Agent.Tests.DesiredStateManagementApiClient
         }
 
         [Fact]
-        public async Task ErrorStatus_BecomesApiException_And500IsNotRetried()
+        public async Task ErrorStatus_BecomesApiException_After500IsRetried()
         {
             var handler = new ServerHandler((HttpStatusCode.InternalServerError, "{\"code\":2005}"));
             var api = new ResourcesV2Api(new HttpClient(handler), Config("DsmQuery"));
@@ -110,7 +110,7 @@ namespace Agent.Tests.DesiredStateManagementApiClient
             Assert.Equal(500, ex.ErrorCode);
             Assert.Contains("GetResources", ex.Message);
             Assert.Contains("2005", ex.Message);
-            Assert.Single(handler.Requests);
+            Assert.Equal(4, handler.Requests.Count);
         }
 
         [Fact]
