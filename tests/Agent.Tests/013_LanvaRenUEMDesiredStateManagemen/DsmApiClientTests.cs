@@ -6,9 +6,11 @@ using System.Net.Http;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1.EntitledOverrides;
 using LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1.Events;
 using LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V2;
 using LanvaRen.UEM.DesiredStateManagement.APIClient.Client;
+using LanvaRen.UEM.DesiredStateManagement.APIClient.Model.V1.EntitledOverrides;
 using LanvaRen.UEM.DesiredStateManagement.APIClient.Model.V1.Events;
 using LanvaRen.UEM.DesiredStateManagement.APIClient.Model.V2;
 using Newtonsoft.Json.Linq;
@@ -111,6 +113,18 @@ namespace Agent.Tests.DesiredStateManagementApiClient
             Assert.Contains("GetResources", ex.Message);
             Assert.Contains("2005", ex.Message);
             Assert.Equal(4, handler.Requests.Count);
+        }
+
+        [Fact]
+        public async Task EntitledOverrideResources_PostsToTheEntitledOverridesPath()
+        {
+            var handler = new ServerHandler((HttpStatusCode.NoContent, ""));
+            var api = new EntitledOverridesV1Api(new HttpClient(handler), Config("DsmWrite"));
+
+            api.EntitledOverrideResources(User, Device, Tenant, new EntitledOverridesRequest());
+            await api.EntitledOverrideResourcesAsync(User, Device, Tenant, new EntitledOverridesRequest());
+
+            Assert.All(handler.Requests, r => Assert.Equal("/api/v1/users/" + User + "/devices/" + Device + "/resources/entitled-overrides", r.Request.RequestUri.AbsolutePath));
         }
 
         [Fact]
