@@ -90,7 +90,7 @@ namespace Agent.Tests.IngestionService
         }
 
         [Fact]
-        public async Task PostBulkAsync_FailedStatuses_FailTheWholeBatchWithoutRetry()
+        public async Task PostBulkAsync_FailedStatuses_FailTheWholeBatch_AfterRetryingServerErrors()
         {
             var badRequest = new ServerHandler((HttpStatusCode.BadRequest, "{\"code\":400,\"title\":\"Request Error\",\"errors\":{\"items\":[\"empty\"]}}"));
             var response = await Client(badRequest).PostBulkAsync(Request(), CancellationToken.None);
@@ -101,7 +101,7 @@ namespace Agent.Tests.IngestionService
 
             var serverError = new ServerHandler((HttpStatusCode.InternalServerError, null));
             response = await Client(serverError).PostBulkAsync(Request(), CancellationToken.None);
-            Assert.Single(serverError.Requests);
+            Assert.Equal(4, serverError.Requests.Count);
             Assert.Equal(2, response.FailedCount);
             Assert.Equal(0, response.AcceptedCount);
         }
