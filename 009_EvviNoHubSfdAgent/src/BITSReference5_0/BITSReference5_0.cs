@@ -76,6 +76,8 @@ namespace BITSReference5_0 {
     public interface IBackgroundCopyFile2 : BITSReference1_5.IBackgroundCopyFile
     {
         
+        void _VtblGap1_4();
+        
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         void SetRemoteName([MarshalAs(UnmanagedType.LPWStr)] string Val);
     }
@@ -95,8 +97,12 @@ namespace BITSReference5_0 {
     public interface IBackgroundCopyJob5 : IBackgroundCopyJob4
     {
         
+        void _VtblGap1_18();
+        
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         void SetPriority([In()] BITSReference5_0.BG_JOB_PRIORITY Val);
+        
+        void _VtblGap2_31();
         
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         void SetProperty([In()] BITSReference5_0.BITS_JOB_PROPERTY_ID PropertyId, [In()] BITSReference5_0.BITS_JOB_PROPERTY_VALUE PropertyValue);
