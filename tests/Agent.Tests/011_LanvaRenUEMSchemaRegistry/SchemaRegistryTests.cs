@@ -1,9 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
 using LanvaRen.UEM.SchemaRegistry;
 using LanvaRen.UEM.SchemaRegistry.Avro;
 using LanvaRen.UEM.SchemaRegistry.DependencyInjection;
+using LanvaRen.UEM.SchemaRegistry.V1.EventNs;
+using LanvaRen.UEM.SchemaRegistry.V1.RpsNs;
 using LanvaRen.UEM.SchemaRegistry.V1.Uem;
 using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json;
@@ -44,6 +47,22 @@ namespace Agent.Tests.SchemaRegistry
 
             Assert.True(Resolver.ResolveSchema("avro://uem/device_delete").IsJSonValid(JObject.Parse(json)));
             Assert.Equal(deviceDelete, JsonConvert.DeserializeObject<DeviceDelete>(json));
+        }
+
+        [Fact]
+        public void Events_holding_a_list_or_a_map_read_back_equal()
+        {
+            var update = new SmartGroupUpdate
+            {
+                TenantUuid = Guid.NewGuid(),
+                SmartGroupUuid = Guid.NewGuid(),
+                Changes = new List<AttributeChange> { new AttributeChange { AttributeReference = "name", Value = new byte[] { 1 } } },
+                SequenceNumber = 3
+            };
+            var action = new AdminAction { ActionType = "lock", Payload = new Dictionary<string, string> { ["a"] = "1", ["b"] = "2" } };
+
+            Assert.Equal(update, JsonConvert.DeserializeObject<SmartGroupUpdate>(JsonConvert.SerializeObject(update)));
+            Assert.Equal(action, JsonConvert.DeserializeObject<AdminAction>(JsonConvert.SerializeObject(action)));
         }
 
         [Fact]
