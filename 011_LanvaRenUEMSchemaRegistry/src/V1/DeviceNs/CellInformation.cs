@@ -493,12 +493,12 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 		#pragma warning disable CS0612
 		/// <summary>
 		/// Equality and hashing are built from this anonymous object, whose Equals and GetHashCode
-		/// combine every listed property in order. ServiceSubscriptions is compared with the list's
-		/// own Equals, which for a List&lt;T&gt; means the same instance, not the same items. A
+		/// combine every listed property in order. ServiceSubscriptions is compared item by item,
+		/// so separate lists holding the same items match. A
 		/// property added to the class but not listed here is ignored by ==, Equals and
 		/// GetHashCode.
 		/// </summary>
-		private object GetUniqueKeys() => new { this.CardIdentifier, this.CurrentCarrier, this.HomeCarrier, this.IsDataRoamingEnabled, this.IsPersonalHotspotEnabled, this.IsRoaming, this.IsVoiceRoamingEnabled, this.PhoneNumber, this.Imei, this.IsEsim, this.IsEnabled, this.IsManaged, this.ProvisionedAt, this.SimType, this.SubscriptionId, this.ServiceSubscriptions, this.FirstSeenAt, this.LastSeenAt };
+		private object GetUniqueKeys() => new { this.CardIdentifier, this.CurrentCarrier, this.HomeCarrier, this.IsDataRoamingEnabled, this.IsPersonalHotspotEnabled, this.IsRoaming, this.IsVoiceRoamingEnabled, this.PhoneNumber, this.Imei, this.IsEsim, this.IsEnabled, this.IsManaged, this.ProvisionedAt, this.SimType, this.SubscriptionId, ServiceSubscriptions = CollectionKey.Of(this.ServiceSubscriptions), this.FirstSeenAt, this.LastSeenAt };
 
 		/// <summary>
 		/// Copies each member from an object shaped like the one GetUniqueKeys builds, going
