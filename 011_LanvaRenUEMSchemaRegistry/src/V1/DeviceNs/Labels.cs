@@ -66,7 +66,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 
         private object GetUniqueKeys()
         {
-            return new { Values };
+            return new { Values = CollectionKey.Of(Values) };
         }
 
         private void SetUniqueKeys(object value)
