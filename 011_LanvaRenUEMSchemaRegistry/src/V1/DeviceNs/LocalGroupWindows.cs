@@ -142,7 +142,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 
         private object GetUniqueKeys()
         {
-            return new { Name, AccountType, Sid, MemberCountTotal, Members, Description };
+            return new { Name, AccountType, Sid, MemberCountTotal, Members = CollectionKey.Of(Members), Description };
         }
 
         private void SetUniqueKeys(object value)
