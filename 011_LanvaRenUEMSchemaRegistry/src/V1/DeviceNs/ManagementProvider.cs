@@ -288,7 +288,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
         private object GetUniqueKeys()
         {
             return (
-                this.NativeClientStatus,this.NotificationServiceStatus,this.DeviceIdentifier,this.IsDeviceReportEnabled,this.IsRemoteManagementEnabled,this.UserIdentifier,this.VendorEnrollment,this.IsDeclarativeDeviceManagementEnabled,this.IsUserDeclarativeDeviceManagementEnabled,this.EntraDeviceIdentifier,this.EntraUserIdentifier,this.GoogleDeviceIdentifiers,this.ChromeDeviceOrganizationalUnitIdentifier,this.ChromeUserOrganizationalUnitIdentifier
+                this.NativeClientStatus,this.NotificationServiceStatus,this.DeviceIdentifier,this.IsDeviceReportEnabled,this.IsRemoteManagementEnabled,this.UserIdentifier,this.VendorEnrollment,this.IsDeclarativeDeviceManagementEnabled,this.IsUserDeclarativeDeviceManagementEnabled,this.EntraDeviceIdentifier,this.EntraUserIdentifier,CollectionKey.Of(this.GoogleDeviceIdentifiers),this.ChromeDeviceOrganizationalUnitIdentifier,this.ChromeUserOrganizationalUnitIdentifier
             );
         }
 
