@@ -240,10 +240,10 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 
         /// <summary>
         /// The tuple's generic arguments and constructor arguments must list the same fields in the
-        /// same order as SetUniqueKeys. PendingReasons is compared through the list object itself,
-        /// so two records with equal reasons in different list instances may not compare equal.
+        /// same order as SetUniqueKeys. PendingReasons is compared item by item, so two records with
+        /// equal reasons in different list instances compare equal.
         /// </summary>
-        private object GetUniqueKeys() => new { UpdateIdentifier, IsPending, BuildVersion, Status, FailureCount, PendingReasons, DeclarationId, LatestFailureReason, LatestFailureAt, TargetedInstallationAt };
+        private object GetUniqueKeys() => new { UpdateIdentifier, IsPending, BuildVersion, Status, FailureCount, PendingReasons = CollectionKey.Of(PendingReasons), DeclarationId, LatestFailureReason, LatestFailureAt, TargetedInstallationAt };
 
         /// <summary>
         /// Assigns through the public setters, so each value is validated again. The argument is
