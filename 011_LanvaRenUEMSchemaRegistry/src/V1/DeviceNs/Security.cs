@@ -149,7 +149,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
 				Passcode,
 				this.System,
 				PlayIntegrity,
-				ThirdPartyProviderInfo
+				ThirdPartyProviderInfo = CollectionKey.Of(ThirdPartyProviderInfo)
 			};
 		}
 
