@@ -167,8 +167,8 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
       public bool Equals(ServiceWindows other)
       {
         // Two records are equal only when all ten members match. Anonymous-type equality compares
-        // each member with its default comparer, so DependentServices matches only when both hold
-        // the same list instance or both are null, not when two lists have the same items.
+        // each member with its default comparer; DependentServices is wrapped so that two lists
+        // with the same items match, as do two nulls.
         return other != null && this.GetUniqueKeys().Equals(other.GetUniqueKeys());
       }
 
@@ -202,7 +202,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.DeviceNs
           CanPauseAndContinue = CanPauseAndContinue,
           CanStop = CanStop,
           Path = Path,
-          DependentServices = DependentServices
+          DependentServices = CollectionKey.Of(DependentServices)
         };
       }
 
