@@ -88,7 +88,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EntityNs
 		public override bool Equals(object obj) => Equals(obj as ResourceAssignment);
 		public override int GetHashCode() => GetUniqueKeys().GetHashCode();
 		IImmutableDictionary<string, object> IValidatable.Validate(string groupName) => Validator.ConvertErrorMap(this, null, groupName);
-		private object GetUniqueKeys() => new { IncludedSmartGroupUuids, ExcludedSmartGroupUuids };
+		private object GetUniqueKeys() => new { IncludedSmartGroupUuids = CollectionKey.Of(IncludedSmartGroupUuids), ExcludedSmartGroupUuids = CollectionKey.Of(ExcludedSmartGroupUuids) };
 		private void SetUniqueKeys(object value)
 		{
 			this.IncludedSmartGroupUuids = ((dynamic)value).IncludedSmartGroupUuids;
