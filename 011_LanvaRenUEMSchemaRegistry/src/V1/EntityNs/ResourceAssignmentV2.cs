@@ -73,8 +73,8 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EntityNs
         {
             return new
             {
-                 IncludedSmartGroupUuids,
-                 ExcludedSmartGroupUuids,
+                 IncludedSmartGroupUuids = CollectionKey.Of(IncludedSmartGroupUuids),
+                 ExcludedSmartGroupUuids = CollectionKey.Of(ExcludedSmartGroupUuids),
                  IncludedAssignmentExpression,
                  ExcludedAssignmentExpression
             };
