@@ -80,7 +80,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EventNs
         
         private object GetUniqueKeys()
         {
-            return new { SchemaNames, TenantUuids };
+            return new { SchemaNames = CollectionKey.Of(SchemaNames), TenantUuids = CollectionKey.Of(TenantUuids) };
         }
         
         private void SetUniqueKeys(object value)
