@@ -102,7 +102,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EventNs
         
         private object GetUniqueKeys()
         {
-            return new { ErrorCode, FailureMessage, SchemaNames, TenantUuids };
+            return new { ErrorCode, FailureMessage, SchemaNames = CollectionKey.Of(SchemaNames), TenantUuids = CollectionKey.Of(TenantUuids) };
         }
         
         private void SetUniqueKeys(object value)
