@@ -106,7 +106,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.EventNs
         {
             return new
             {
-                SchemaNames, TenantUuids
+                SchemaNames = CollectionKey.Of(SchemaNames), TenantUuids = CollectionKey.Of(TenantUuids)
             };
         }
         private void SetUniqueKeys(dynamic value)
