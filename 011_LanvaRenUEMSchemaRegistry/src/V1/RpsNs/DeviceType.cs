@@ -114,7 +114,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.RpsNs
         
         private object GetUniqueKeys()
         {
-            return new { TypeIdentifier, DisplayName, IconFileType, IconPath, Categories, DeviceTypeStatus };
+            return new { TypeIdentifier, DisplayName, IconFileType, IconPath, Categories = CollectionKey.Of(Categories), DeviceTypeStatus };
         }
 
         private void SetUniqueKeys(dynamic value)
