@@ -95,7 +95,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.RpsNs
         IImmutableDictionary<string, object> IValidatable.Validate(string groupName) =>
             Validator.ConvertErrorMap<PartnerService>(this, null, groupName);
 
-        private object GetUniqueKeys() => (Name, Uuid, Description, Type, ServiceStatus, OauthClientId, SupportedDeviceTypes);
+        private object GetUniqueKeys() => (Name, Uuid, Description, Type, ServiceStatus, OauthClientId, CollectionKey.Of(SupportedDeviceTypes));
         private void SetUniqueKeys(object values)
         {
             Name = ((dynamic)values).Name;
