@@ -145,8 +145,8 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 
 		/// <summary>
 		/// Equality compares all five fields through an anonymous type, so each field uses its own
-		/// default Equals. Attributes is an IList, which compares by reference, so two snapshots
-		/// holding equal but separate lists are not equal.
+		/// default Equals. Attributes is compared item by item, so two snapshots holding equal but
+		/// separate lists are equal.
 		/// </summary>
 		public bool Equals(AdminRoleFullState other) => other != null && GetUniqueKeys().Equals(other.GetUniqueKeys());
 		public override bool Equals(object obj) => Equals(obj as AdminRoleFullState);
@@ -157,7 +157,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		/// </summary>
 		public override int GetHashCode() => GetUniqueKeys().GetHashCode();
 		IImmutableDictionary<string, object> IValidatable.Validate(string groupName) => Validator.ConvertErrorMap<AdminRoleFullState>(this, null, groupName);
-		private object GetUniqueKeys() => new { TenantUuid, AdminRoleUuid, Attributes, SequenceNumber, CustomerUuid };
+		private object GetUniqueKeys() => new { TenantUuid, AdminRoleUuid, Attributes = CollectionKey.Of(Attributes), SequenceNumber, CustomerUuid };
 		/// <summary>
 		/// The setters run in this order, and each one validates on its own. Validation for an
 		/// earlier field sees the later fields still holding their old values.
