@@ -137,7 +137,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         /// <summary> 
         /// Returns a ValueTuple containing the unique keys of this instance. 
         /// </summary>
-        private object GetUniqueKeys() => (TenantUuid, AdminRoleUuid, Changes, SequenceNumber, CustomerUuid);
+        private object GetUniqueKeys() => (TenantUuid, AdminRoleUuid, CollectionKey.Of(Changes), SequenceNumber, CustomerUuid);
 
         void SetUniqueKeys(object value)
         {
