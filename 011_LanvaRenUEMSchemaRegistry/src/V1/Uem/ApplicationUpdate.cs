@@ -134,7 +134,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             {
                 this.TenantUuid,
                 this.ApplicationUuid,
-                this.Changes,
+                Changes = CollectionKey.Of(this.Changes),
                 this.SequenceNumber,
                 this.CustomerUuid,
             };
