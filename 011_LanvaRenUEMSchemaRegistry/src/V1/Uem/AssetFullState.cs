@@ -113,7 +113,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			{
 				TenantUuid,
 				AssetUuid,
-				Attributes,
+				Attributes = CollectionKey.Of(Attributes),
 				SequenceNumber,
 				CustomerUuid,
 			};
