@@ -84,8 +84,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		public static bool operator !=(BaselineFullState left, BaselineFullState right) => !object.Equals(left, right);
 		/// <summary>
 		/// Two events are equal only if all five fields match. The tuple compares Attributes by
-		/// list reference, not by contents, so two lists with the same changes still make the
-		/// events unequal.
+		/// contents, so two lists with the same changes make the events equal.
 		/// </summary>
 		public bool Equals(BaselineFullState other) => other != null && GetUniqueKeys().Equals(other.GetUniqueKeys());
 		public override bool Equals(object obj) => Equals(obj as BaselineFullState);
@@ -97,7 +96,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		/// GetHashCode uses the same tuple, so equal events hash alike. Replacing the Attributes
 		/// list changes the hash, so an event used as a dictionary key goes missing.
 		/// </summary>
-		private object GetUniqueKeys() => (TenantUuid, Uuid, Attributes, SequenceNumber, CustomerUuid);
+		private object GetUniqueKeys() => (TenantUuid, Uuid, CollectionKey.Of(Attributes), SequenceNumber, CustomerUuid);
 
 		private void SetUniqueKeys(object value)
 		{
