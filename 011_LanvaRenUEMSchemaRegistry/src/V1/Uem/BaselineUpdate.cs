@@ -174,7 +174,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
     }
     
     private object GetUniqueKeys() {
-      return new { TenantUuid, Uuid, Changes, SequenceNumber, CustomerUuid };
+      return new { TenantUuid, Uuid, Changes = CollectionKey.Of(Changes), SequenceNumber, CustomerUuid };
     }
     
     private void SetUniqueKeys(dynamic value) {
