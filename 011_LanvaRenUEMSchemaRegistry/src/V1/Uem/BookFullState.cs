@@ -216,7 +216,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         #region Private Methods
         private object GetUniqueKeys()
         {
-            return new { TenantUuid, Uuid, Attributes, SequenceNumber, CustomerUuid };
+            return new { TenantUuid, Uuid, Attributes = CollectionKey.Of(Attributes), SequenceNumber, CustomerUuid };
         }
         private void SetUniqueKeys(dynamic value)
         {
