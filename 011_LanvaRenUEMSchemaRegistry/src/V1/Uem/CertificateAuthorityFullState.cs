@@ -165,7 +165,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         }
         private object GetUniqueKeys()
         {
-            return (TenantUuid, CertificateAuthorityUuid, Attributes, SequenceNumber, CustomerUuid);
+            return (TenantUuid, CertificateAuthorityUuid, CollectionKey.Of(Attributes), SequenceNumber, CustomerUuid);
         }
         private void SetUniqueKeys(object value)
         {
