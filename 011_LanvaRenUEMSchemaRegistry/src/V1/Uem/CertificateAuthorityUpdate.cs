@@ -15,8 +15,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         public static bool operator !=(CertificateAuthorityUpdate left, CertificateAuthorityUpdate right) => !object.Equals(left, right);
         /// <summary>
         /// Equality compares the anonymous key objects, which compare member by member; Changes
-        /// compares by list reference, so two events with equal but separate change lists are not
-        /// equal.
+        /// compares item by item, so two events with equal but separate change lists are equal.
         /// </summary>
         public bool Equals(CertificateAuthorityUpdate other) => ((other != null) && GetUniqueKeys().Equals(other.GetUniqueKeys()));
         public override bool Equals(object obj) => this.Equals(obj as CertificateAuthorityUpdate);
@@ -147,7 +146,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             {
                 TenantUuid = this.TenantUuid,
                 CertificateAuthorityUuid = this.CertificateAuthorityUuid,
-                Changes = this.Changes,
+                Changes = CollectionKey.Of(this.Changes),
                 SequenceNumber = this.SequenceNumber,
                 CustomerUuid = this.CustomerUuid
             };
