@@ -187,7 +187,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			{
 				TenantUuid = TenantUuid,
 				ContentUuid = ContentUuid,
-				Attributes = Attributes,
+				Attributes = CollectionKey.Of(Attributes),
 				SequenceNumber = SequenceNumber,
 				CustomerUuid = CustomerUuid
 			};
