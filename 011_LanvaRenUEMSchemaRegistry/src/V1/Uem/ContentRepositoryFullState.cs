@@ -220,7 +220,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 
         private object GetUniqueKeys()
         {
-            return new {TenantUuid, ContentRepositoryUuid, Attributes, SequenceNumber, CustomerUuid};
+            return new {TenantUuid, ContentRepositoryUuid, Attributes = CollectionKey.Of(Attributes), SequenceNumber, CustomerUuid};
         }
 
         private void SetUniqueKeys(dynamic value)
