@@ -125,7 +125,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         #endregion
 
         #region helpers
-        private object GetUniqueKeys() => new { this.TenantUuid, this.ContentUuid, this.Changes, this.SequenceNumber, this.CustomerUuid };
+        private object GetUniqueKeys() => new { this.TenantUuid, this.ContentUuid, Changes = CollectionKey.Of(this.Changes), this.SequenceNumber, this.CustomerUuid };
 
         private void SetUniqueKeys(dynamic value)
         {
