@@ -108,7 +108,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             TenantUuid,
             ApplicationGroupName,
             Name,
-            Attributes,
+            Attributes = CollectionKey.Of(Attributes),
             SequenceNumber,
             CustomerUuid,
         };
