@@ -121,9 +121,8 @@ public sealed class CustomAttributeUpdate : ICustomAttributeEvent, global::Lanva
 
     public bool Equals(CustomAttributeUpdate other)
     {
-        // The comparison goes through the tuple's default equality for each item. For Changes this
-        // is the list's own Equals, which for List<T> is reference identity, so equal contents in
-        // separate lists compare unequal.
+        // The comparison goes through the tuple's default equality for each item. Changes is
+        // wrapped so that equal contents in separate lists compare equal.
         return other != null && GetUniqueKeys().Equals(other.GetUniqueKeys());
     }
 
@@ -146,7 +145,7 @@ public sealed class CustomAttributeUpdate : ICustomAttributeEvent, global::Lanva
 
     private object GetUniqueKeys()
     {
-        return (this.TenantUuid, this.ApplicationGroupName, this.Name, this.Changes, this.SequenceNumber, this.CustomerUuid);
+        return (this.TenantUuid, this.ApplicationGroupName, this.Name, CollectionKey.Of(this.Changes), this.SequenceNumber, this.CustomerUuid);
     }
 
     /// <summary>
