@@ -296,7 +296,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
         public override int GetHashCode() => GetUniqueKeys().GetHashCode();
 
         global::System.Collections.Immutable.IImmutableDictionary<string, object> IValidatable.Validate(string groupName) => Validator.ConvertErrorMap(this, null, groupName);
-        private object GetUniqueKeys() => new { ResourceUuid, Sources, ActionType, ResourceIdentifier, Target, Type, Version, DesiredApplicationParameters, DesiredBaselineParameters, EntitlementStatus, ResourceManagedByOrganizationGroupUuid, ResourceSubType, ResourceName, AssignmentType, DesiredProfileParameters, PhaseDeployment, ActionExecutionPolicy, ActionExecutionPolicyReason };
+        private object GetUniqueKeys() => new { ResourceUuid, Sources = CollectionKey.Of(Sources), ActionType, ResourceIdentifier, Target, Type, Version, DesiredApplicationParameters, DesiredBaselineParameters, EntitlementStatus, ResourceManagedByOrganizationGroupUuid, ResourceSubType, ResourceName, AssignmentType, DesiredProfileParameters, PhaseDeployment, ActionExecutionPolicy, ActionExecutionPolicyReason };
         private void SetUniqueKeys(dynamic value) {
             ResourceUuid = value.ResourceUuid;
             Sources = value.Sources;
