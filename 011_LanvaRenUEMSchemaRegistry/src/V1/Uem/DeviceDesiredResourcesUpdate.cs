@@ -218,7 +218,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			TenantUuid,
 			DeviceUuid,
 			ChannelUuid,
-			Changes,
+			Changes = CollectionKey.Of(Changes),
 			SequenceNumber,
 			CustomerUuid,
 			EvaluatedResourceType,
