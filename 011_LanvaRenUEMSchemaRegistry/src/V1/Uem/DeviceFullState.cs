@@ -146,7 +146,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			ChannelContext,
 			ChannelUuid,
 			DeviceUuid,
-			Attributes,
+			Attributes = CollectionKey.Of(Attributes),
 			SequenceNumber,
 			CustomerUuid,
 		};
