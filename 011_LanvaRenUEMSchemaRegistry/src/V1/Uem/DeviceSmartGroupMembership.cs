@@ -273,7 +273,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         /// Anonymous types compare member by member with each member's default equality, in this
         /// declaration order.
         /// </summary>
-        object GetUniqueKeys() => new { TenantUuid, ChannelUuid, DeviceUuid, SmartGroupUuids, CustomerUuid };
+        object GetUniqueKeys() => new { TenantUuid, ChannelUuid, DeviceUuid, SmartGroupUuids = CollectionKey.Of(SmartGroupUuids), CustomerUuid };
 
         /// <summary>
         /// Each assignment runs through a property setter, so every value is validated again.
