@@ -199,7 +199,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             this.ChannelContext,
             this.ChannelUuid,
             this.DeviceUuid,
-            this.Changes,
+            Changes = CollectionKey.Of(this.Changes),
             this.SequenceNumber,
             this.CustomerUuid,
         };
