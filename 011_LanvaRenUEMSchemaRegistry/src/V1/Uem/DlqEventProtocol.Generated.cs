@@ -159,7 +159,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
                 PartitionIndex,
                 FailureMessage,
                 Payload = Convert.ToBase64String(Payload),
-                Metadata
+                Metadata = CollectionKey.Of(Metadata)
             };
         }
         
