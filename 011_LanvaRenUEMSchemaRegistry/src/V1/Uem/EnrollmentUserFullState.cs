@@ -201,7 +201,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
 		}
 
 		private object GetUniqueKeys() =>
-			new { TenantUuid, EnrollmentUserUuid, Attributes, SequenceNumber, CustomerUuid };
+			new { TenantUuid, EnrollmentUserUuid, Attributes = CollectionKey.Of(Attributes), SequenceNumber, CustomerUuid };
 
 		private void SetUniqueKeys(dynamic value)
 		{
