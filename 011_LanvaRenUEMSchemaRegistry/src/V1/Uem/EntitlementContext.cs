@@ -67,7 +67,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 
 		IImmutableDictionary<string, object> IValidatable.Validate(string groupName) => Validator.ConvertErrorMap(this, null, groupName);
 
-		object GetUniqueKeys() => new { this.Device, SmartGroups, User };
+		object GetUniqueKeys() => new { this.Device, SmartGroups = CollectionKey.Of(SmartGroups), User };
 
 		void SetUniqueKeys(dynamic value)
 		{
