@@ -155,7 +155,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		{
 			return new
 			{
-				TenantUuid,  EventActionUuid, Attributes, SequenceNumber, CustomerUuid};
+				TenantUuid,  EventActionUuid, Attributes = CollectionKey.Of(Attributes), SequenceNumber, CustomerUuid};
 		}
 		
 		System.Collections.Generic.IDictionary<string, object> IValidatableInternal.ErrorMap {
