@@ -225,9 +225,9 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         private object GetUniqueKeys()
         {
             // Anonymous-type equality compares each member in turn with its default comparer.
-            // Changes is an IList, so it is matched by list reference rather than by content. Two
-            // updates holding equal but separate lists therefore compare unequal.
-            return new {TenantUuid, EventActionUuid, Changes, SequenceNumber, CustomerUuid};
+            // Changes is wrapped so that it is matched by content. Two updates holding equal but
+            // separate lists therefore compare equal.
+            return new {TenantUuid, EventActionUuid, Changes = CollectionKey.Of(Changes), SequenceNumber, CustomerUuid};
         }
         private void SetUniqueKeys(dynamic value)
         {
