@@ -129,9 +129,8 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		global::System.Collections.Generic.IDictionary<string, object?> global::LanvaRen.UEM.SchemaRegistry.IValidatableInternal.ErrorMap { get; } = new global::System.Collections.Generic.Dictionary<string, object>();
 		/// <summary>
 		/// Equality compares the five fields through an anonymous object, and each member uses its
-		/// type's default equality. Attributes is an IList, so two instances match only when both
-		/// refer to lists that the list type itself considers equal; by default that means the same
-		/// list instance, not equal contents.
+		/// type's default equality. Attributes is wrapped so that two instances match when their
+		/// lists hold equal contents.
 		/// </summary>
 		public bool Equals(global::LanvaRen.UEM.SchemaRegistry.V1.Uem.AdminUserFullState? other) => (other is not null) && GetUniqueKeys().Equals(other.GetUniqueKeys());
 		public override bool Equals(object? obj) => Equals(obj as global::LanvaRen.UEM.SchemaRegistry.V1.Uem.AdminUserFullState);
@@ -151,7 +150,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		/// Any field added to the schema must be added here and in SetUniqueKeys, or equality and
 		/// hashing will ignore it.
 		/// </summary>
-		private object GetUniqueKeys() => new { TenantUuid, AdminUuid, Attributes, SequenceNumber, CustomerUuid };
+		private object GetUniqueKeys() => new { TenantUuid, AdminUuid, Attributes = CollectionKey.Of(Attributes), SequenceNumber, CustomerUuid };
 		/// <summary>
 		/// The argument is bound at runtime, so a missing member or an unconvertible value fails on
 		/// that line, not at compile time. Each assignment goes through a validating setter in the
