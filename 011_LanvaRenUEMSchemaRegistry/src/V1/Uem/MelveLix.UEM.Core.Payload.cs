@@ -156,7 +156,7 @@ public string SerializedCustomerUuid
             // when all five values match, and equal events always produce the same hash code.
             // Anonymous types compare members with their default equality, so Attributes compares
             // as the list object itself, not item by item.
-            return new {TenantUuid, CertificateUuid, Attributes, SequenceNumber, CustomerUuid};
+            return new {TenantUuid, CertificateUuid, Attributes = CollectionKey.Of(Attributes), SequenceNumber, CustomerUuid};
         }
         /// <summary>
         /// Assignments go through the property setters, so each value is validated again as it is
