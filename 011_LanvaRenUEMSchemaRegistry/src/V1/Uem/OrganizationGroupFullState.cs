@@ -205,12 +205,11 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         private object GetUniqueKeys()
         {
             // Equality and the hash code both come from this anonymous object, so two instances
-            // match only when all five members match. Attributes is compared by list reference
-            // rather than by content, so equal lists held in separate instances make the records
-            // unequal.
+            // match only when all five members match. Attributes is compared by content, so equal
+            // lists held in separate instances make the records equal.
             return new
             {
-                TenantUuid = this.TenantUuid, OrganizationGroupUuid = this.OrganizationGroupUuid, Attributes = this.Attributes, SequenceNumber = this.SequenceNumber, CustomerUuid = this.CustomerUuid
+                TenantUuid = this.TenantUuid, OrganizationGroupUuid = this.OrganizationGroupUuid, Attributes = CollectionKey.Of(this.Attributes), SequenceNumber = this.SequenceNumber, CustomerUuid = this.CustomerUuid
             };
         }
 
