@@ -110,7 +110,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 
         IImmutableDictionary<string, object?> IValidatable.Validate(string? groupName) => Validator.ConvertErrorMap(this, null, groupName);
 
-        private object GetUniqueKeys() => (this.TenantUuid, this.OrganizationGroupUuid, this.Changes, this.SequenceNumber, this.CustomerUuid);
+        private object GetUniqueKeys() => (this.TenantUuid, this.OrganizationGroupUuid, CollectionKey.Of(this.Changes), this.SequenceNumber, this.CustomerUuid);
 
         private void SetUniqueKeys(dynamic value)
         {
