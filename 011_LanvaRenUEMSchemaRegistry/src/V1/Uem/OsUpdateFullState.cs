@@ -148,7 +148,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
         {
             TenantUuid,
             UpdateIdentifier,
-            Attributes,
+            Attributes = CollectionKey.Of(Attributes),
             SequenceNumber,
             CustomerUuid,
         };
