@@ -136,7 +136,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 
         private object GetUniqueKeys()
         {
-            return new { TenantUuid, ProductUuid, Attributes, SequenceNumber, CustomerUuid };
+            return new { TenantUuid, ProductUuid, Attributes = CollectionKey.Of(Attributes), SequenceNumber, CustomerUuid };
         }
 
         private void SetUniqueKeys(dynamic value)
