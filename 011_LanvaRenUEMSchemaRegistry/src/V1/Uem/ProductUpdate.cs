@@ -121,7 +121,7 @@ public sealed class ProductUpdate : IUpdateEvent, IEquatable<LanvaRen.UEM.Schema
 
 	#region Schema
 
-	private object GetUniqueKeys() => new { TenantUuid, ProductUuid, Changes, SequenceNumber, CustomerUuid };
+	private object GetUniqueKeys() => new { TenantUuid, ProductUuid, Changes = CollectionKey.Of(Changes), SequenceNumber, CustomerUuid };
 	private void SetUniqueKeys(object value)
 	{
 		TenantUuid = ((dynamic)value).TenantUuid;
