@@ -379,8 +379,8 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
                 this.CurrentAssignment,
                 this.PreviousAssignment,
                 this.ModelName,
-                this.ModelNames,
-                this.ProcessorArchitectures,
+                ModelNames = CollectionKey.Of(this.ModelNames),
+                ProcessorArchitectures = CollectionKey.Of(this.ProcessorArchitectures),
                 this.ResourceType,
                 this.AdditionalNotificationData
             };
