@@ -229,7 +229,7 @@
             /// <summary>
             /// Converts the exposed unique properties into a tuple of equatable types.
             /// </summary>
-            private object GetUniqueKeys() => (this.TenantUuid, this.OrganizationGroupUuid, this.ResourceUuid, this.DeviceType, this.CurrentAssignment, this.PreviousAssignment, this.ModelName, this.ModelNames, this.ProcessorArchitectures, this.ResourceType, this.AdditionalNotificationData);
+            private object GetUniqueKeys() => (this.TenantUuid, this.OrganizationGroupUuid, this.ResourceUuid, this.DeviceType, this.CurrentAssignment, this.PreviousAssignment, this.ModelName, CollectionKey.Of(this.ModelNames), CollectionKey.Of(this.ProcessorArchitectures), this.ResourceType, this.AdditionalNotificationData);
             
             /// <summary>
             /// Assigns the unique properties from a tuple representing their values.
