@@ -107,7 +107,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			return Validator.ConvertErrorMap(this, null, groupName);
 		}
 
-		object GetUniqueKeys() => new { TenantUuid, SensorName, Attributes, SequenceNumber, CustomerUuid };
+		object GetUniqueKeys() => new { TenantUuid, SensorName, Attributes = CollectionKey.Of(Attributes), SequenceNumber, CustomerUuid };
 		void SetUniqueKeys(dynamic value)
 		{
 			this.TenantUuid = value.TenantUuid;
