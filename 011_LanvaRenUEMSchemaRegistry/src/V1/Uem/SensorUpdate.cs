@@ -112,7 +112,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 			( 
 				TenantUuid,
 				SensorName,
-				Changes,
+				CollectionKey.Of(Changes),
 				SequenceNumber,
 				CustomerUuid
 				);
