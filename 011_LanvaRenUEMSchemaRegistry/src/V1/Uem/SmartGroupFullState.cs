@@ -114,8 +114,8 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		
 		/// <summary>
 		/// Equality compares an anonymous object built from all five properties, and anonymous
-		/// types compare each member with its default Equals. Attributes is an IList, so two states
-		/// are equal only when they hold the same list instance, not equal contents.
+		/// types compare each member with its default Equals. Attributes is wrapped, so two states
+		/// holding equal contents in separate lists are equal.
 		/// </summary>
 		public bool Equals(SmartGroupFullState other) => other != null && GetUniqueKeys().Equals(other.GetUniqueKeys());
 		
@@ -134,7 +134,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 		{
 			TenantUuid,
 			SmartGroupUuid,
-			Attributes,
+			Attributes = CollectionKey.Of(Attributes),
 			SequenceNumber,
 			CustomerUuid
 		};
