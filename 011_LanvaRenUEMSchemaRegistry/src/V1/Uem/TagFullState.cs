@@ -174,7 +174,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             {
                 this.TenantUuid,
                 this.TagUuid,
-                this.Attributes,
+                Attributes = CollectionKey.Of(this.Attributes),
                 this.SequenceNumber,
                 this.CustomerUuid
             };
