@@ -195,7 +195,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
 
         private object GetUniqueKeys()
         {
-            return (TenantUuid, TagUuid, Changes, SequenceNumber, CustomerUuid);
+            return (TenantUuid, TagUuid, CollectionKey.Of(Changes), SequenceNumber, CustomerUuid);
         }
 
         private void SetUniqueKeys(dynamic value)
