@@ -196,7 +196,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
             ,
             CertificateUuid = this.CertificateUuid
             ,
-            Changes = this.Changes
+            Changes = CollectionKey.Of(this.Changes)
             ,
             SequenceNumber = this.SequenceNumber
             ,
