@@ -82,7 +82,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem{
         IDictionary<string, Object> IValidatableInternal.ErrorMap { get; } = new ConcurrentDictionary<string, Object>();
         IImmutableDictionary<string, Object> IValidatable.Validate(String groupName) => Validator.ConvertErrorMap(this, groupName: groupName);
 
-        private object GetUniqueKeys() => new {TenantUuid, UserGroupUuid, Changes, SequenceNumber, CustomerUuid};
+        private object GetUniqueKeys() => new {TenantUuid, UserGroupUuid, Changes = CollectionKey.Of(Changes), SequenceNumber, CustomerUuid};
         private void SetUniqueKeys(dynamic value)
         {
             this.TenantUuid = value.TenantUuid;
