@@ -254,7 +254,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
                    {
                        TenantUuid,
                        WorkflowUuid,
-                       Attributes,
+                       Attributes = CollectionKey.Of(Attributes),
                        SequenceNumber,
                        CustomerUuid,
                    };
