@@ -167,7 +167,7 @@ public sealed class ProfileFullState : IFullStateEvent, IProfileEvent, IEvent, I
     {
         TenantUuid = TenantUuid,
         ProfileUuid = ProfileUuid,
-        Attributes = Attributes,
+        Attributes = CollectionKey.Of(Attributes),
         SequenceNumber = SequenceNumber,
         CustomerUuid = CustomerUuid,
     };
