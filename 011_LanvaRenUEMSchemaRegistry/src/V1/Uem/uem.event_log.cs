@@ -123,7 +123,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
         }
         
         private object GetUniqueKeys() {
-            return new { Uuid, ParentOrganizationGroupUuids };
+            return new { Uuid, ParentOrganizationGroupUuids = CollectionKey.Of(ParentOrganizationGroupUuids) };
         }
 
         private void SetUniqueKeys(object value) {
