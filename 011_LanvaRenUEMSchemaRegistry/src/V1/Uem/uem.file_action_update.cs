@@ -178,7 +178,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
             {
                 TenantUuid = this.TenantUuid,
                 FileActionUuid = this.FileActionUuid,
-                Changes = this.Changes,
+                Changes = CollectionKey.Of(this.Changes),
                 SequenceNumber = this.SequenceNumber,
                 CustomerUuid = this.CustomerUuid,
             };
