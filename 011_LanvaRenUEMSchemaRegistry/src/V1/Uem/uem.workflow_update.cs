@@ -189,7 +189,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem {
         }
         
         private object GetUniqueKeys() {
-            return new { TenantUuid, WorkflowUuid, Changes, SequenceNumber, CustomerUuid };
+            return new { TenantUuid, WorkflowUuid, Changes = CollectionKey.Of(Changes), SequenceNumber, CustomerUuid };
         }
 
         private void SetUniqueKeys(object value) {
