@@ -158,7 +158,7 @@ namespace LanvaRen.UEM.SchemaRegistry.V1.Uem
                 Offset,
                 PartitionIndex,
                 FailureMessage,
-                Payload = Convert.ToBase64String(Payload),
+                Payload = Payload is null ? null : Convert.ToBase64String(Payload),
                 Metadata = CollectionKey.Of(Metadata)
             };
         }
