@@ -261,22 +261,9 @@ namespace LanvaRen.UEM.SchemaRegistry
             // The key is added before validation, because ValidateAndReturn looks it up by the new
             // index (Count). If validation throws, the key is removed again, so the lists stay in
             // step.
-            this.errorKeys.Add(CreateErrorKey());
             // Each initial item is validated in turn. A failing item interrupts construction with
             // the exception.
-            T validated;
-            try
-            {
-                validated = this.ValidateAndReturn(this.target.Count, item);
-            }
-            catch
-            {
-                this.errorMap.Remove(this.errorKeys[this.target.Count]);
-                this.errorKeys.RemoveAt(this.target.Count);
-                throw;
-            }
-
-            this.target.Add(validated);
+            this.target.Add(this.ValidateWithNewKey(this.target.Count, item));
         }
 
         /// <inheritdoc />
@@ -316,20 +303,7 @@ namespace LanvaRen.UEM.SchemaRegistry
         public void Insert(int index, T item)
         {
             // Same order as Add: the key must exist at the index before validation reads it.
-            this.errorKeys.Insert(index, CreateErrorKey());
-            T validated;
-            try
-            {
-                validated = this.ValidateAndReturn(index, item);
-            }
-            catch
-            {
-                this.errorMap.Remove(this.errorKeys[index]);
-                this.errorKeys.RemoveAt(index);
-                throw;
-            }
-
-            this.target.Insert(index, validated);
+            this.target.Insert(index, this.ValidateWithNewKey(index, item));
         }
 
         /// <inheritdoc />
@@ -405,6 +379,21 @@ namespace LanvaRen.UEM.SchemaRegistry
         private static string CreateErrorKey() => Guid.NewGuid().ToString();
 
         private T ValidateAndReturn(int index, T item) => Validator.ValidateAndReturn(this, this.errorKeys[index], item);
+
+        private T ValidateWithNewKey(int index, T item)
+        {
+            this.errorKeys.Insert(index, CreateErrorKey());
+            try
+            {
+                return this.ValidateAndReturn(index, item);
+            }
+            catch
+            {
+                this.errorMap.Remove(this.errorKeys[index]);
+                this.errorKeys.RemoveAt(index);
+                throw;
+            }
+        }
 
         private sealed class Enumerator : IEnumerator<T>
         {
