@@ -19,11 +19,11 @@ namespace Intel.Ccs.Client.Storage
         {
             // There is no API to just delete the content from the current working directory
             // We need to delete the directory and recreate it again
-            if (Directory.Exists(DataDirectory))
+            if (_directoryHelper.Exists(DataDirectory))
             {
-                foreach (var file in Directory.GetFiles(DataDirectory, "*", SearchOption.AllDirectories))
+                foreach (var file in _directoryHelper.GetFiles(DataDirectory, "*", SearchOption.AllDirectories))
                 {
-                    File.SetAttributes(file, FileAttributes.Normal);
+                    File.SetAttributes(file.FullName, FileAttributes.Normal);
                 }
                 _directoryHelper.DeleteDirectory(DataDirectory);
             }
