@@ -288,7 +288,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Model.V1
                 if (this.DeviceUuid != null)
                     hashCode = hashCode * 59 + this.DeviceUuid.GetHashCode();
                 if (this.ResourceIdentifierMetadata != null)
-                    hashCode = hashCode * 59 + this.ResourceIdentifierMetadata.GetHashCode();
+                    hashCode = hashCode * 59 + this.ResourceIdentifierMetadata.Aggregate(0, (h, kv) => h * 31 + (kv.Key.GetHashCode() ^ (kv.Value == null ? 0 : kv.Value.GetHashCode())));
                 if (this.UnblockReason != null)
                     hashCode = hashCode * 59 + this.UnblockReason.GetHashCode();
                 if (this.OverrideUuid != null)
