@@ -171,10 +171,11 @@ namespace EvviNo.Sdk.Security.Cryptography
         {
             try
             {
-                // The same instance is returned, so the input stream shares this object's position
-                // with every other view of it.
-                Seek( position );
-                return this;
+                // A clone is returned, so the input stream keeps its own position and disposing it
+                // leaves this stream open.
+                var clone = CloneStream();
+                clone.Seek( position );
+                return clone;
             }
             catch ( Exception e )
             {
@@ -321,7 +322,7 @@ namespace EvviNo.Sdk.Security.Cryptography
                     var filePosition = GetStartOfBlock();
 
                     // Determine meta data for block to encrypt and write to file.
-                    var bufferSizeOfBlock = WriteBlockSize( buffer.Length );
+                    var bufferSizeOfBlock = WriteBlockSize( (uint) ( stream.Position - filePosition ) + buffer.Length );
                     // The caller's length is kept because buffer may be replaced by a merged,
                     // longer block below.
                     var originalBufferSize = buffer.Length;
@@ -382,7 +383,7 @@ namespace EvviNo.Sdk.Security.Cryptography
                     // Update file tracking size.
                     if ( Size < Position + buffer.Length )
                     {
-                        Size += originalBufferSize;
+                        Size = Position + buffer.Length;
                     }
 
                     var paddedBuffer = PadBuffer( buffer, bufferSizeOfBlock );
@@ -414,9 +415,9 @@ namespace EvviNo.Sdk.Security.Cryptography
 
                     progress.Report( 100 );
 
-                    // Returns the ciphertext byte count written by the upstream, not the caller's
-                    // plaintext length.
-                    return offset;
+                    // Returns the caller's plaintext length, not the ciphertext byte count written
+                    // by the upstream.
+                    return originalBufferSize;
                 }
                 catch ( Exception e )
                 {
@@ -476,7 +477,7 @@ namespace EvviNo.Sdk.Security.Cryptography
                     // The IV comes from the ciphertext block before the last one, or the base IV
                     // when the stream is a single block. This blocks synchronously on the async
                     // call.
-                    var ivBuf = GetIv()
+                    var ivBuf = Task.Run( () => GetIv() )
                        .Result;
 
                     cipherTextBuffer = stream
