@@ -318,11 +318,11 @@ public class SymmetricAlgorithm : ISymmetricAlgorithm
         {
             ValidCryptoKey();
             ValidIBuffer(data, nameof(data));
-            // This overload checks the IV directly instead of through ConvertIvToBuffer, so an IV
-            // passed to an algorithm without one is logged and still handed to the engine.
-            ValidIvBuffer(iv, nameof(iv));
+            // The IV buffer is copied to an array so it passes the same RequiresIV check as the
+            // byte-array overloads.
+            var ivAsBuffer = ConvertIvToBuffer(iv?.ToArray());
             
-            var resultBuffer = CryptographicEngine.Encrypt(this.cryptoKey, data, iv);
+            var resultBuffer = CryptographicEngine.Encrypt(this.cryptoKey, data, ivAsBuffer);
 
             return resultBuffer;
         }
