@@ -206,9 +206,13 @@ namespace EvviNo.Sdk.Security.Hash
                         arr = new byte[stream.Length - stream.Position];
                     }
                     Array.Clear(arr, 0, arr.Length);
-                    stream.Read(arr, 0, arr.Length);
+                    int read = stream.Read(arr, 0, arr.Length);
+                    if (read <= 0)
+                    {
+                        break;
+                    }
 
-                    Append(arr.AsBuffer());
+                    Append(arr.AsBuffer(0, read));
                 }
 
                 return GetValueAndReset();
