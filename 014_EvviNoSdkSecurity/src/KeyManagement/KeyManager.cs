@@ -35,6 +35,13 @@ namespace EvviNo.Sdk.Security.KeyManagement
 		/// </summary>
 		private SemaphoreSlim KeyManagerInitSemaphoreSlim { get; } = new SemaphoreSlim(1, 1);
 
+		/// <summary>
+		/// Serializes setting the shared algorithm key and using it.
+		/// </summary>
+		private object CryptographyLock { get; } = new object();
+
+		private volatile bool keyStoreLoaded;
+
 		public KeyManager(
 		ILogger logger,
 		ICryptographicProvider cryptoProvider,
@@ -147,13 +154,16 @@ namespace EvviNo.Sdk.Security.KeyManagement
 			ValidString(data, nameof(data));
 			try
 			{
-				// The key is reassigned before every use because the same algorithm instance is
-				// also keyed with derived method keys elsewhere.
-				Cryptography.Key = MasterKey?.ToArray();
-				// The shared MasterIv is used for every encryption, so equal plaintexts give equal
-				// ciphertexts.
-				var result = new KeySetExt(CryptographicBuffer.ConvertBinaryToString(BinaryStringEncoding.Utf8, Cryptography.Decrypt(CryptographicBuffer.DecodeFromBase64String(data)?.ToArray(), MasterIv?.ToArray())?.AsBuffer()));
-				return result;
+				lock (CryptographyLock)
+				{
+					// The key is reassigned before every use because the same algorithm instance is
+					// also keyed with derived method keys elsewhere.
+					Cryptography.Key = MasterKey?.ToArray();
+					// The shared MasterIv is used for every encryption, so equal plaintexts give equal
+					// ciphertexts.
+					var result = new KeySetExt(CryptographicBuffer.ConvertBinaryToString(BinaryStringEncoding.Utf8, Cryptography.Decrypt(CryptographicBuffer.DecodeFromBase64String(data)?.ToArray(), MasterIv?.ToArray())?.AsBuffer()));
+					return result;
+				}
 			}
 			catch (Exception ex)
 			{
@@ -231,6 +241,8 @@ namespace EvviNo.Sdk.Security.KeyManagement
 				if (FileSystemHelper.IsFileExists(fileName))
 				{
 					FileSystemHelper.DeleteFile(fileName);
+					keyStoreLoaded = false;
+					KeyStore = null;
 					Logger.LogInformation("{fileName} is successfully deleted", KeyStoreFileName);
 				}
 				return true;
@@ -262,9 +274,12 @@ namespace EvviNo.Sdk.Security.KeyManagement
 			{
 				await ValidateKeyManagementFileAsync().ConfigureAwait(false);
 				var keyset = new KeySetExt(data);
-				Cryptography.Key = MasterKey?.ToArray();
-				var result = CryptographicBuffer.EncodeToBase64String(Cryptography.Encrypt(keyset?.ToByteArray(), MasterIv?.ToArray())?.AsBuffer());
-				return result;
+				lock (CryptographyLock)
+				{
+					Cryptography.Key = MasterKey?.ToArray();
+					var result = CryptographicBuffer.EncodeToBase64String(Cryptography.Encrypt(keyset?.ToByteArray(), MasterIv?.ToArray())?.AsBuffer());
+					return result;
+				}
 			}
 			catch (Exception ex)
 			{
@@ -302,10 +317,13 @@ namespace EvviNo.Sdk.Security.KeyManagement
 				var result = string.Empty;
 				if (KeyStore.Keys.TryGetValue(name, out result))
 				{
-					Cryptography.Key = MasterKey?.ToArray();
-					var clear = Cryptography.Decrypt(CryptographicBuffer.DecodeFromBase64String(result)?.ToArray(),  MasterIv?.ToArray());
-					IKeySet key = new KeySetExt(clear);
-					return key;
+					lock (CryptographyLock)
+					{
+						Cryptography.Key = MasterKey?.ToArray();
+						var clear = Cryptography.Decrypt(CryptographicBuffer.DecodeFromBase64String(result)?.ToArray(),  MasterIv?.ToArray());
+						IKeySet key = new KeySetExt(clear);
+						return key;
+					}
 				}
 				// Returns null when no key set has this name.
 				return null;
@@ -331,8 +349,12 @@ namespace EvviNo.Sdk.Security.KeyManagement
 			{
 				await ValidateKeyManagementFileAsync().ConfigureAwait(false);
 				var keyset = new KeySetExt(value);
-				Cryptography.Key = MasterKey?.ToArray();
-				var encryptedKey = CryptographicBuffer.EncodeToBase64String(Cryptography.Encrypt(keyset?.ToByteArray(),  MasterIv?.ToArray())?.AsBuffer());
+				string encryptedKey;
+				lock (CryptographyLock)
+				{
+					Cryptography.Key = MasterKey?.ToArray();
+					encryptedKey = CryptographicBuffer.EncodeToBase64String(Cryptography.Encrypt(keyset?.ToByteArray(),  MasterIv?.ToArray())?.AsBuffer());
+				}
 				// Overwrites any existing key set with the same name.
 				KeyStore.Keys.AddOrUpdate(name, encryptedKey, (key, original) => encryptedKey);
 				await SaveFileAsync().ConfigureAwait(false);
@@ -351,6 +373,12 @@ namespace EvviNo.Sdk.Security.KeyManagement
 		public async Task<bool> UpdateAuthenticationMethodAsync(AuthenticationMethod method, byte[] newKeyMaterial)
 		{
 			ValidObject(newKeyMaterial, nameof(newKeyMaterial));
+			if (method == AuthenticationMethod.None)
+			{
+				var ex = new ArgumentException($"{method} is an invalid type for {nameof(method)}");
+				Logger.LogCritical(ex, "Exception");
+				throw ex;
+			}
 			try
 			{
 				await ValidateKeyManagementFileAsync().ConfigureAwait(false);
@@ -410,7 +438,7 @@ namespace EvviNo.Sdk.Security.KeyManagement
 			{
 				var result = false;
 				// The store is loaded once per instance, and later calls use the in-memory copy.
-				if (KeyStore == null)
+				if (!keyStoreLoaded)
 				{
 					await ReadFromFile().ConfigureAwait(false);
 				}
@@ -467,16 +495,19 @@ namespace EvviNo.Sdk.Security.KeyManagement
 				}
 
 				var key = await DeriveKeyAsync(keyMaterial?.AsBuffer(), salt).ConfigureAwait(false);
-				Cryptography.Key = key?.ToArray();
-				// Wraps the master key and IV as a key set encrypted with the method's derived
-				// key, so any registered method can recover the master key.
-				var keyset = new KeySetExt(MasterKey?.ToArray(), MasterIv?.ToArray());
-				var content = CryptographicBuffer.EncodeToBase64String(Cryptography.Encrypt(keyset.ToByteArray(), MasterIv?.ToArray())?.AsBuffer());
-				KeyStore.Keys.TryAdd(method.ToString(), content);
-				// The known string is encrypted under the same derived key to allow validation
-				// without unwrapping the master key.
-				var data = CryptographicBuffer.EncodeToBase64String(Cryptography.Encrypt(CryptographicBuffer.ConvertStringToBinary(KnownString, BinaryStringEncoding.Utf8)?.ToArray(),   MasterIv?.ToArray())?.AsBuffer());
-				KeyStore.Keys.TryAdd(method.ToString() + KnownStringKey, data);
+				lock (CryptographyLock)
+				{
+					Cryptography.Key = key?.ToArray();
+					// Wraps the master key and IV as a key set encrypted with the method's derived
+					// key, so any registered method can recover the master key.
+					var keyset = new KeySetExt(MasterKey?.ToArray(), MasterIv?.ToArray());
+					var content = CryptographicBuffer.EncodeToBase64String(Cryptography.Encrypt(keyset.ToByteArray(), MasterIv?.ToArray())?.AsBuffer());
+					KeyStore.Keys.TryAdd(method.ToString(), content);
+					// The known string is encrypted under the same derived key to allow validation
+					// without unwrapping the master key.
+					var data = CryptographicBuffer.EncodeToBase64String(Cryptography.Encrypt(CryptographicBuffer.ConvertStringToBinary(KnownString, BinaryStringEncoding.Utf8)?.ToArray(),   MasterIv?.ToArray())?.AsBuffer());
+					KeyStore.Keys.TryAdd(method.ToString() + KnownStringKey, data);
+				}
 				await SaveFileAsync().ConfigureAwait(false);
 			}
 			catch (Exception ex)
@@ -495,8 +526,12 @@ namespace EvviNo.Sdk.Security.KeyManagement
 				try
 				{
 					var result = KeyStore.Keys[method.ToString()];
-					Cryptography.Key = keyMaterial?.ToArray();
-					var value = Cryptography.Decrypt(CryptographicBuffer.DecodeFromBase64String(result)?.ToArray(), MasterIv?.ToArray())?.AsBuffer();
+					IBuffer value;
+					lock (CryptographyLock)
+					{
+						Cryptography.Key = keyMaterial?.ToArray();
+						value = Cryptography.Decrypt(CryptographicBuffer.DecodeFromBase64String(result)?.ToArray(), MasterIv?.ToArray())?.AsBuffer();
+					}
 					var keyset = new KeySetExt(CryptographicBuffer.ConvertBinaryToString(BinaryStringEncoding.Utf8, value));
 					MasterKey = keyset.Key?.AsBuffer();
 					return true;
@@ -611,6 +646,7 @@ namespace EvviNo.Sdk.Security.KeyManagement
 						await InitializeKeyStoreAsync().ConfigureAwait(false);
 					}
 				}
+				keyStoreLoaded = true;
 			}
 			catch (Exception ex)
 			{
@@ -723,8 +759,12 @@ namespace EvviNo.Sdk.Security.KeyManagement
 					{
 						var result = KeyStore.Keys[method.ToString() + KnownStringKey];
 						var data = CryptographicBuffer.DecodeFromBase64String(result);
-						Cryptography.Key = keyMaterial?.ToArray();
-						var validString = CryptographicBuffer.ConvertBinaryToString(BinaryStringEncoding.Utf8, Cryptography.Decrypt(data?.ToArray(), MasterIv?.ToArray())?.AsBuffer());
+						string validString;
+						lock (CryptographyLock)
+						{
+							Cryptography.Key = keyMaterial?.ToArray();
+							validString = CryptographicBuffer.ConvertBinaryToString(BinaryStringEncoding.Utf8, Cryptography.Decrypt(data?.ToArray(), MasterIv?.ToArray())?.AsBuffer());
+						}
 						// A wrong key usually fails with a padding exception, which is rethrown
 						// here. A match on this string confirms the key.
 						if (KnownString.Equals(validString))
