@@ -86,7 +86,7 @@ public class SecureTokenVault : ITokenVault
 
     /// <summary>
     /// Insert and update share one path, so inserting an existing key overwrites its value and
-    /// keeps its key set.
+    /// keeps its key (with a new IV).
     /// </summary>
     public Task<bool> InsertAsync(string key, string value) => UpdateAsync(key, value);
 
@@ -124,8 +124,7 @@ public class SecureTokenVault : ITokenVault
                 return await RemoveAsync(key);
             }
 
-            // An existing key set is reused, so a name keeps the same key and IV across every
-            // update.
+            // An existing key is reused, but a fresh IV is generated on every update.
             var keySet = await KeyManager.RetrieveKeySetAsync(key);
             if (string.IsNullOrWhiteSpace(keySet?.KeyAsString))
             {
@@ -135,11 +134,15 @@ public class SecureTokenVault : ITokenVault
                     Key = KeyManager.GenerateKey(32u),
                     IV = KeyManager.GenerateKey(16u)
                 };
-
-                // The key set is saved before the value, so stored ciphertext always has a key set
-                // to decrypt it.
-                await KeyManager.StoreKeyAsync(key, keySet);
             }
+            else
+            {
+                keySet.IV = KeyManager.GenerateKey(16u);
+            }
+
+            // The key set is saved before the value, so stored ciphertext always has a key set
+            // to decrypt it.
+            await KeyManager.StoreKeyAsync(key, keySet);
 
             var cryptoAlgorithm = CryptographicProvider.GetSymmetricAlgorithm(SymmetricAlgorithms.AesCbcPkcs7);
             cryptoAlgorithm.Key = keySet.Key;
