@@ -545,10 +545,10 @@ namespace LanvaRen.UEM.EventLog.Client
             // [code starts here] to force short retries in case of server busy status code: 429
 
             int counter = 1;
-            // With counter starting at 1 and maxRetryCount at 2, the body runs once. A forced
-            // continue raises counter to 2, which fails this condition, so the 429 result of that
-            // pass is what gets returned.
-            while (counter < maxRetryCount)
+            // With counter starting at 1 and maxRetryCount at 2, the body runs at most twice. A
+            // forced continue raises counter to 2, which allows one more pass; a 429 on that pass
+            // is what gets returned.
+            while (counter <= maxRetryCount)
             {
                 // executing retry policy for server busy status code: 429
                 var response = await this.exportRetryPolicy.ExecuteAsync(async () =>
