@@ -104,6 +104,7 @@ public static class EventLogServiceClientRegistration
         services.AddHttpClient("event-log-api", c =>
         {
             c.BaseAddress = new Uri(eventLogReadBaseUrl);
+            c.DefaultRequestHeaders.Remove("User-Agent");
             c.DefaultRequestHeaders.TryAddWithoutValidation("User-Agent", userAgent);
         });
         return services;
