@@ -70,6 +70,7 @@ public class ReportsContext
             this.SearchAfter = result.SearchAfter;
             this.IsComplete = result.IsComplete;
             this.WasErrored = false;
+            this.Retry = false;
         }
         else
         {
