@@ -95,7 +95,7 @@ namespace EvviNo.Hub.Sdk.Console.Apis
                 httpRequestMessage.RequestUri = uri;
                 httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue(CONTENT_TYPE));
 
-                var response = await httpClient.SendAsync(httpRequestMessage, cancellationToken);
+                using var response = await httpClient.SendAsync(httpRequestMessage, cancellationToken);
                 if (response.IsSuccessStatusCode)
                 {
                     var result = await response.Content.ReadAsStringAsync();
