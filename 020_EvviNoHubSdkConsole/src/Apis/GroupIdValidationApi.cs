@@ -69,9 +69,8 @@ namespace EvviNo.Hub.Sdk.Console.Apis
                 }
 
                 string json = JsonConvert.SerializeObject(request);
-                // No media type is passed, so StringContent defaults the Content-Type to
-                // text/plain.
-                var data = new StringContent(json, Encoding.UTF8);
+                // The body is sent with a Content-Type of application/json.
+                var data = new StringContent(json, Encoding.UTF8, "application/json");
                 var client = this.HttpClientFactory.CreateClient("HttpClient");
                 client.DefaultRequestHeaders.TryAddWithoutValidation("Accept", CreateDeviceAcceptHeader);
 
