@@ -242,8 +242,9 @@ namespace EvviNo.Hub.Sdk.Http.DelegatingHandlers
         internal string GetHmacDate()
         {
             // Fields are not zero-padded, so 5 March 2024 at 09:07:03 UTC gives "3/5/2024 9:7:3".
-            // Each part reads the clock separately and can straddle a second boundary.
-            return $"{DateTime.UtcNow.Month}/{DateTime.UtcNow.Day}/{DateTime.UtcNow.Year} {DateTime.UtcNow.Hour}:{DateTime.UtcNow.Minute}:{DateTime.UtcNow.Second}";
+            // All parts come from a single clock read.
+            var now = DateTime.UtcNow;
+            return $"{now.Month}/{now.Day}/{now.Year} {now.Hour}:{now.Minute}:{now.Second}";
         }
 
         /// <summary>
@@ -317,13 +318,19 @@ namespace EvviNo.Hub.Sdk.Http.DelegatingHandlers
         protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
         {
             // The body is buffered into a byte array so it can be read twice, once for the body
-            // hash and once when sent; clearing the old content headers means Content-Type and
-            // similar are dropped before signing.
+            // hash and once when sent; the old content headers are copied to the new content
+            // before signing.
             if (request.Content != null)
             {
+                var originalContent = request.Content;
                 var byteContent = new ByteArrayContent(request.Content?.ReadAsByteArrayAsync()?.Result ?? new byte[] { });
+                foreach (var header in originalContent.Headers)
+                {
+                    byteContent.Headers.TryAddWithoutValidation(header.Key, header.Value);
+                }
                 request.Content?.Headers?.Clear();
                 request.Content = byteContent;
+                originalContent.Dispose();
             }
 
             // The key is reread from the vault on every send, so a key updated through
