@@ -106,7 +106,7 @@ namespace EvviNo.Hub.Sdk.Console.Settings
             get
             {
                 Validator.ValidateString(this.DeviceServicesUrl, nameof(this.DeviceServicesUrl));
-                return this.DeviceServicesUrl + "/DeviceServices/MergeWorkspaceDeviceRecords.aws";
+                return this.DeviceServicesUrl + "/MergeWorkspaceDeviceRecords.aws";
             }
         }
 
