@@ -77,11 +77,11 @@ internal static class ConfigurationManager
             logPath = "LanvaRen.UEM.Logging.log";
         }
 
-        var originalFile = new FileInfo(NormalizeFilePath(loggingConfiguration.LogPath, "LanvaRen.UEM.Logging.log"));
+        var originalFile = new FileInfo(NormalizeFilePath(logPath, "LanvaRen.UEM.Logging.log"));
         var fileTarget = new FileTarget
         {
             Name = "FileTarget",
-            FileName = (Layout)(!string.IsNullOrEmpty(Path.GetDirectoryName(logPath)) ? logPath : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, logPath)),
+            FileName = (Layout)originalFile.FullName,
             Layout = layout,
             ArchiveAboveSize = loggingConfiguration.LogFileRollSize * 1024,
             MaxArchiveFiles = loggingConfiguration.MaxArchivedFiles,
