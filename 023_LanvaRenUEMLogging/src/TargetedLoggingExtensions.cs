@@ -11,7 +11,7 @@ public static class TargetedLoggingExtensions
     public static void Apply(this IContextOverride contextOverride)
     {
         var logContext = LogContext.Current;
-        var contextData = new List<KeyValuePair<string, object>>(logContext.Data ?? Array.Empty<KeyValuePair<string, object>>())
+        var contextData = new List<KeyValuePair<string, object>>((logContext.Data ?? Array.Empty<KeyValuePair<string, object>>()).Where(p => p.Key != ContextOverrideKey))
         {
             new KeyValuePair<string, object>(ContextOverrideKey, contextOverride)
         };
