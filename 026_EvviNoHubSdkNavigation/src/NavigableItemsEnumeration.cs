@@ -79,9 +79,8 @@ namespace EvviNo.Hub.Sdk.Navigation
         /// <returns>The instance readable format.</returns>
         public override string ToString()
         {
-            // nameof is resolved at compile time, so every instance returns the same text,
-            // "PageType", whatever its PageType value.
-            return nameof(PageType);
+            // The text describes this instance's PageType value.
+            return Convert.ToString(PageType);
         }
 
         /// <summary>
