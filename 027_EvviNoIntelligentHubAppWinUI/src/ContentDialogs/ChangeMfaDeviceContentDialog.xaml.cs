@@ -26,7 +26,7 @@ public sealed partial class ChangeMfaDeviceContentDialog : ContentDialog
     public Task<bool> Task => TaskCompletion.Task;
 
     /// <summary>
-    /// Nothing here completes this source, so Task stays pending unless other code sets a result.
+    /// Completed once the dialog is hidden after the view model requests it to close.
     /// </summary>
     private TaskCompletionSource<bool> TaskCompletion { get; set; } = new();
 
@@ -53,6 +53,7 @@ public sealed partial class ChangeMfaDeviceContentDialog : ContentDialog
         this.viewModel.UiDispatcher.SafeAction(() =>
                                                {
                                                    Hide();
+                                                   TaskCompletion.TrySetResult(this.viewModel.IsChangeMfaDeviceSuccess);
                                                    // Unsubscribing inside the close handler keeps the
                                                    // view model from holding this dialog alive after it
                                                    // is hidden.
