@@ -79,6 +79,7 @@ public sealed partial class DeviceActionConfirmationContentDialog : ContentDialo
         this.viewModel?.UiDispatcher.SafeAction(() =>
                                                 {
                                                     Hide();
+                                                    TaskCompletion.TrySetResult(true);
                                                 });
     }
 }
