@@ -155,8 +155,11 @@ namespace EvviNo.IntelligentHub.App.WinUI.ContentDialogs
                 {
                     // Creating the WebView2 and changing BannerVideoHost must happen on the UI
                     // thread.
+                    var queued = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
                     DispatcherQueue.TryEnqueue(() =>
                     {
+                        try
+                        {
                         if (bannerWebView == null)
                         {
                             bannerWebView = new WebView2
@@ -176,7 +179,14 @@ namespace EvviNo.IntelligentHub.App.WinUI.ContentDialogs
                             // banner does not reload.
                             bannerWebView.Source = new Uri(vm.BannerSourceUrl);
                         }
+                            queued.SetResult(true);
+                        }
+                        catch (Exception ex)
+                        {
+                            queued.SetException(ex);
+                        }
                     });
+                    await queued.Task;
 
                     if (bannerWebView != null)
                         await bannerWebView.EnsureCoreWebView2Async();
@@ -199,6 +209,8 @@ namespace EvviNo.IntelligentHub.App.WinUI.ContentDialogs
         private void PriorityNotificationContentDialog_Unloaded(object sender, RoutedEventArgs e)
         {
             UnloadBannerWebView();
+            Loaded -= PriorityNotificationContentDialog_Loaded;
+            Loaded += PriorityNotificationContentDialog_Loaded;
         }
 
         private async void PriorityNotificationContentDialog_Loaded(object sender, RoutedEventArgs e)
@@ -206,9 +218,8 @@ namespace EvviNo.IntelligentHub.App.WinUI.ContentDialogs
             if (!_bannerInitStarted)
             {
                 _bannerInitStarted = true;
-                // The flag and the unsubscribe together make this run once per instance. Showing
-                // the dialog again loads it again, and without them the banner would be rebuilt
-                // and the analytics event sent a second time.
+                // The flag makes the analytics event run once per instance. Unloaded subscribes
+                // again, so a dialog shown again only rebuilds the banner it tore down.
                 Loaded -= PriorityNotificationContentDialog_Loaded;
 
                 try
@@ -217,6 +228,11 @@ namespace EvviNo.IntelligentHub.App.WinUI.ContentDialogs
                     await ViewModel.SendLoadDialogEngagementAnalyticsAsync();
                 }
                 catch { }
+            }
+            else
+            {
+                Loaded -= PriorityNotificationContentDialog_Loaded;
+                await TryInitializeBannerWebViewAsync();
             }
         }
 
