@@ -66,6 +66,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.ContentDialogs
             viewModel?.UiDispatcher.SafeAction(() =>
             {
                 this.Hide();
+                TaskCompletion.TrySetResult(true);
             });
         }
 
