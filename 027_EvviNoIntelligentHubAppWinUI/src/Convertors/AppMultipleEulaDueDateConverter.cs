@@ -18,7 +18,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.Convertors
             {
                 // Days truncates toward zero: due in 36 hours gives 1, and 20 hours overdue gives
                 // 0, so "DueToday" covers up to a day on either side.
-                var days = (dueDate - DateTime.Now).Days;
+                var days = (dueDate - DateTime.UtcNow).Days;
 
                 var resourceLoader = ResourceLoader.GetForViewIndependentUse();
                 if (days < 0)
