@@ -54,6 +54,7 @@ public sealed partial class MessageContentDialog : ContentDialog
     /// </summary>
     public void ContentDialog_Closing(ContentDialog sender, ContentDialogClosingEventArgs args)
     {
+        timer?.Stop();
         if (!TaskCompletion.Task.IsCompleted)
         {
             this.TaskCompletion.TrySetResult(ContentMessageDialogResult.None);
