@@ -9,7 +9,7 @@ namespace EvviNo.IntelligentHub.App.WinUI
     {
         private static readonly int MiniDumpWithFullMemory = 0x00000002;
 
-        [DllImport("Dbghelp.dll")]
+        [DllImport("Dbghelp.dll", SetLastError = true)]
         private static extern bool MiniDumpWriteDump(
             SafeProcessHandle hProcess,
             uint processId,
@@ -54,13 +54,14 @@ namespace EvviNo.IntelligentHub.App.WinUI
                 IntPtr.Zero,
                 IntPtr.Zero,
                 IntPtr.Zero);
-            // On failure the error values are only read into locals; nothing is thrown or logged.
+            // On failure the error values are read and a Win32Exception is thrown.
             if (!dumpWriteDumpResult)
             {
                 var lastWin32Error = Marshal.GetLastWin32Error();
                 var lastPInvokeError = Marshal.GetLastPInvokeError();
                 var winHrForLastWin32Error = Marshal.GetHRForLastWin32Error();
                 var lastSystemError = Marshal.GetLastSystemError();
+                throw new System.ComponentModel.Win32Exception(lastWin32Error);
             }
 #pragma warning disable CA1835
             fs.Flush();
