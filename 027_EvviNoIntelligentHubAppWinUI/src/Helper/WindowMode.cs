@@ -1,7 +1,7 @@
 namespace EvviNo.IntelligentHub.App.WinUI.Helper
 {
     /// <summary>
-    /// Values 0 to 9 equal the Win32 ShowWindow show-command constants, so casting to int yields
+    /// Values 0 to 10 equal the Win32 ShowWindow show-command constants, so casting to int yields
     /// the native value. Renumbering these members changes the command sent.
     /// </summary>
     internal enum WindowMode
@@ -64,6 +64,6 @@ namespace EvviNo.IntelligentHub.App.WinUI.Helper
         /// <summary>
         /// Sets the show state based on the value specified by the program that started the application.
         /// </summary>
-        SW_SHOWDEFAULT = 16,
+        SW_SHOWDEFAULT = 10,
     }
 }
