@@ -146,6 +146,8 @@ namespace EvviNo.IntelligentHub.App.WinUI.Services
                     .Subscribe(x => Logger?.LogInformation("Completed showing Dialogs."), ex =>
                     {
                         Logger?.LogError(ex, nameof(StartQueueProcessing));
+                        backgroundHandler?.Dispose();
+                        backgroundHandler = null;
                     }, () =>
                         {
                             // On completion the handle is cleared so the next enqueue can start a
