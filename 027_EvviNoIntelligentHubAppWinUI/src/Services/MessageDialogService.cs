@@ -1,3 +1,5 @@
+using System;
+using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using Microsoft.Toolkit.Mvvm.Messaging;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Enums;
@@ -12,9 +14,12 @@ namespace EvviNo.IntelligentHub.App.WinUI.Services;
 /// </summary>
 public class MessageDialogService : IMessageDialogService
 {
+    [DllImport("user32.dll")]
+    private static extern IntPtr GetActiveWindow();
     public async Task<ContentMessageDialogResult> ShowMessageDialog(string title, string message, params MessageDialogAction[] messageDialogActions)
     {
         var messageDialog = new MessageDialog(message, title);
+        WinRT.Interop.InitializeWithWindow.Initialize(messageDialog, GetActiveWindow());
 
         foreach (var dialogAction in messageDialogActions)
         {
