@@ -68,12 +68,10 @@ namespace EvviNo.IntelligentHub.App.WinUI.Services
 
             await this.UIDispatcher.SafeActionAsync(() =>
             {
-                // One dialog instance is created once and reused; each call swaps its content,
-                // root and data context.
-                if (this.Dialog is null)
-                {
-                    this.Dialog = new GenericContentDialog();
-                }
+                // Each call creates its own dialog instance, so a dialog that is showing or
+                // queued keeps its content, root and data context.
+                var dialog = new GenericContentDialog();
+                this.Dialog = dialog;
 
                 // The page type must have a public parameterless constructor and implement
                 // IContentDialog, or this throws inside the dispatcher action.
@@ -82,20 +80,16 @@ namespace EvviNo.IntelligentHub.App.WinUI.Services
                 {
                     contentDialog.SetNavigationParameters(navParam);
 
-                    this.Dialog.Content = contentDialog;
+                    dialog.Content = contentDialog;
                     // The dialog needs the XamlRoot of a live element before ShowAsync can place
                     // it.
-                    this.Dialog.XamlRoot = this.DialogHelper.Element.XamlRoot;
-                    this.Dialog.DataContext = contentDialog.DataContext;
+                    dialog.XamlRoot = this.DialogHelper.Element.XamlRoot;
+                    dialog.DataContext = contentDialog.DataContext;
                 }
 
-                // A request made while a dialog is showing is not queued, so it is not shown
-                // later.
-                if (!this.isOpen)
-                {
-                    this.DialogQueue.Enqueue(this.Dialog);
-                    StartQueueProcessing();
-                }
+                // Every request is queued and shown after any dialog already showing closes.
+                this.DialogQueue.Enqueue(dialog);
+                StartQueueProcessing();
             });
         }
 
