@@ -61,6 +61,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.Services
                 return;
             }
 
+            this.DisconnectFromFrame();
             this.disposed = true;
         }
 
@@ -137,7 +138,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.Services
             {
                 // Throws InvalidCastException if the window content is not a Frame; returns null
                 // when there is no current window.
-                this.frame = (Frame)Microsoft.UI.Xaml.Window.Current?.Content;
+                this.ConnectFrame((Frame)Microsoft.UI.Xaml.Window.Current?.Content);
             }
 
             return this.frame;
