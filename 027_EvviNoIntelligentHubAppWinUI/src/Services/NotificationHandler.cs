@@ -155,10 +155,13 @@ namespace EvviNo.IntelligentHub.App.WinUI.Services
             TimeSpan interval = TimeSpan.FromDays(10d);
             if (wnsChannelExpire > 0)
             {
-                // The stored value is in ticks, so the period is that span less five days; a
-                // 30-day value gives a 25-day period, and a value under five days gives a negative
-                // TimeSpan.
-                interval = new TimeSpan(wnsChannelExpire).Add(TimeSpan.FromDays(-5d));
+                // The stored value is the expiry date in ticks, so the period is the time left
+                // until expiry less five days; when that is not positive the default is kept.
+                TimeSpan remaining = new TimeSpan(wnsChannelExpire - DateTimeOffset.Now.Ticks).Add(TimeSpan.FromDays(-5d));
+                if (remaining > TimeSpan.Zero)
+                {
+                    interval = remaining;
+                }
             }
 
             if (WnsChannelExpiresHandler == null)
@@ -238,8 +241,8 @@ namespace EvviNo.IntelligentHub.App.WinUI.Services
                 if (channel != null)
                 {
                     logger?.LogInformation("Wns Channel Uri: {uri}", channel.Uri);
-                    // The expiry is stored in ticks because WnsPushSubscriptionTimer builds its
-                    // period from it with new TimeSpan(ticks).
+                    // The expiry date is stored in ticks; WnsPushSubscriptionTimer builds its
+                    // period from the time left until it.
                     appSettings.WnsChannelUrl = channel.Uri;
                     appSettings.WnsChannelExpire = channel.ExpirationTime.Ticks;
                     // Beacon and channel reports are not awaited, so a failure in them does not
@@ -349,6 +352,10 @@ namespace EvviNo.IntelligentHub.App.WinUI.Services
                 {
                     WnsChannelExpiresHandler?.Dispose();
                     cancelTokenSource?.Dispose();
+                    if (Channel != null)
+                    {
+                        Channel.PushNotificationReceived -= OnPushNotificationReceived;
+                    }
                 }
 
                 isDisposed = true;
