@@ -139,6 +139,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.Services
             }))
             {
                 Logger.LogCritical("Was unable to enqueue an action onto the DispatcherQueue.");
+                tcs.SetException(new InvalidOperationException("Was unable to enqueue an action onto the DispatcherQueue."));
             }
 
             // When running inline the task is already finished on return; otherwise it completes
@@ -193,6 +194,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.Services
             }))
             {
                 Logger.LogCritical("Was unable to enqueue an action onto the DispatcherQueue.");
+                tcs.SetException(new InvalidOperationException("Was unable to enqueue an action onto the DispatcherQueue."));
             }
 
             return tcs.Task;
