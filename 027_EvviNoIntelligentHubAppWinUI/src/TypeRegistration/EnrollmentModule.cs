@@ -58,10 +58,10 @@ namespace EvviNo.IntelligentHub.App.WinUI.TypeRegistration
             HubExperiences.WelcomePage = new Experience(typeof(WelcomePage), hubNavigationService);
             HubExperiences.EnrollmentOwnershipPage = new Experience(typeof(EnrollmentOwnershipPage), hubNavigationService);
             HubExperiences.TermsAndConditionsPage = new Experience(typeof(TermsAndConditionsPage), hubNavigationService);
-            // This reuses TermsAndConditionsPage without an explicit name, so its Name may match
-            // the TermsAndConditionsPage entry; the third constructor argument is what the entries
-            // below use to keep shared page types apart.
-            HubExperiences.TermsAndConditionsStagingPage = new Experience(typeof(TermsAndConditionsPage), hubNavigationService);
+            // This reuses TermsAndConditionsPage, so it passes its own slot name to keep its Name
+            // apart from the TermsAndConditionsPage entry; the third constructor argument is what the
+            // entries below use to keep shared page types apart.
+            HubExperiences.TermsAndConditionsStagingPage = new Experience(typeof(TermsAndConditionsPage), hubNavigationService, nameof(HubExperiences.TermsAndConditionsStagingPage));
             HubExperiences.EnrollmentCompletePage = new Experience(typeof(EnrollmentCompletePage), hubNavigationService);
             HubExperiences.MultipleGroupIdSelectionPage = new Experience(typeof(MultipleGroupIdSelectionPage), hubNavigationService);
             HubExperiences.SAMLAuthenticationLoginPage = new Experience(typeof(SAMLAuthenticationLoginPage), hubNavigationService);
