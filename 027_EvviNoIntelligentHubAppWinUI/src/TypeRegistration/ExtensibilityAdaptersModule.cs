@@ -66,10 +66,10 @@ namespace EvviNo.IntelligentHub.App.WinUI.TypeRegistration
                 HubExperiences.GdprPendingPage = new Experience(typeof(GdprPage), (IHubNavigationService)gdprNavigationService, nameof(HubExperiences.GdprPendingPage));
             }
 
-            // This null check does not cover a missing navigation service: the GdprPage slots then
-            // stay unassigned and reading their Name below can throw.
+            // This check also covers a missing navigation service, since the GdprPage slots then
+            // stay unassigned and there is nothing to register.
             var manager = provider.GetService<IExperienceManager>();
-            if (manager == null)
+            if (manager == null || gdprNavigationService == null)
             {
                 // Without a manager, the experiences created above exist but are never registered.
                 return;
