@@ -1,3 +1,5 @@
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
 using Microsoft.UI.Xaml.Input;
@@ -5,6 +7,7 @@ using Microsoft.UI.Xaml.Navigation;
 using Windows.System;
 using EvviNo.IntelligentHub.App.Logic.ViewModels.Native;
 using EvviNo.IntelligentHub.App.WinUI.Extensions;
+using EvviNo.IntelligentHub.App.WinUI.Resolver;
 
 namespace EvviNo.IntelligentHub.App.WinUI.UserControls
 {
@@ -42,9 +45,9 @@ namespace EvviNo.IntelligentHub.App.WinUI.UserControls
                     // Runs again on each show so the view reflects the current agreement text.
                     NavigateToEulaContent();
                 }
-                catch (System.Exception)
+                catch (System.Exception ex)
                 {
-
+                    ViewModelResolver.ServiceProvider.GetService<ILogger<EulaOverlayControl>>()?.LogError(ex, nameof(OnOverlayVisibilityChanged));
                 }
             }
         }
@@ -60,9 +63,9 @@ namespace EvviNo.IntelligentHub.App.WinUI.UserControls
                 sender.CoreWebView2.ApplyGobalSettiings();
                 NavigateToEulaContent();
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
-
+                ViewModelResolver.ServiceProvider.GetService<ILogger<EulaOverlayControl>>()?.LogError(ex, nameof(OnCoreWebView2Initialized));
             }
         }
 
