@@ -32,7 +32,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.UserControls
       nameof(ItemsSource), typeof(ObservableCollection<object>), typeof(PageHeader), new PropertyMetadata(default));
 
     public static readonly DependencyProperty SearchTypeProperty = DependencyProperty.Register(
-      nameof(SearchType), typeof(string), typeof(PageHeader), new PropertyMetadata(default));
+      nameof(SearchType), typeof(SearchType?), typeof(PageHeader), new PropertyMetadata(default));
 
     private ObservableCollection<object> searchResults;
     private readonly DispatcherQueueTimer dispatcherQueueTimer;
