@@ -14,7 +14,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.UserControls
         /// changes are not reflected.
         /// </summary>
         public static readonly DependencyProperty ShowCustomizationPillsProperty =
-            DependencyProperty.Register(nameof(ShowCustomizationPills), typeof(bool), typeof(PagePreview), new PropertyMetadata(null));
+            DependencyProperty.Register(nameof(ShowCustomizationPills), typeof(bool), typeof(PagePreview), new PropertyMetadata(false));
         public bool ShowCustomizationPills
         {
             get => (bool)GetValue(ShowCustomizationPillsProperty);
@@ -25,7 +25,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.UserControls
         /// Drives PromoTilesPreview's visibility through a OneTime-by-default x:Bind, as above.
         /// </summary>
         public static readonly DependencyProperty ShowPromoTilesProperty =
-            DependencyProperty.Register(nameof(ShowPromoTiles), typeof(bool), typeof(PagePreview), new PropertyMetadata(null));
+            DependencyProperty.Register(nameof(ShowPromoTiles), typeof(bool), typeof(PagePreview), new PropertyMetadata(false));
         public bool ShowPromoTiles
         {
             get => (bool)GetValue(ShowPromoTilesProperty);
