@@ -36,9 +36,11 @@ namespace EvviNo.IntelligentHub.App.WinUI.UserControls
                 RequestedOrder = EvviNo.IntelligentHub.Modules.Infra.Contract.Enums.AppDisplayOrder.None
             };
             AppDisplayOrderChangedEvent(this, displayOrderArgs);
-            // This call is not guarded by isHandled. Checking a button here fires its Checked
-            // handler, which raises AppDisplayOrderChangedEvent again.
+            // This call is guarded by isHandled, so checking a button here does not raise
+            // AppDisplayOrderChangedEvent again.
+            isHandled = true;
             ToggleSelectedAppOrder(displayOrderArgs.SelectedAppsOrder);
+            isHandled = false;
         }
 
         /// <summary>
@@ -47,7 +49,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.UserControls
         public event EventHandler<AppDisplayOrderChangedEventArgs> AppDisplayOrderChangedEvent = (_, _) => { };
 
         public static readonly DependencyProperty SelectedSortValueProperty 
-            = DependencyProperty.Register("SelectedSortValue", typeof(string), typeof(SortingDropdown), new PropertyMetadata(null));
+            = DependencyProperty.Register("SelectedSortValue", typeof(SortOrder), typeof(SortingDropdown), new PropertyMetadata(default(SortOrder)));
         public static readonly DependencyProperty ShowCustomSortInMenuProperty
             = DependencyProperty.Register("ShowCustomSortInMenu", typeof(bool), typeof(SortingDropdown), new PropertyMetadata(false));
         
