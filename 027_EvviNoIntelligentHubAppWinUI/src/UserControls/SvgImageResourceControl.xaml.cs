@@ -81,11 +81,11 @@ namespace EvviNo.IntelligentHub.App.WinUI.UserControls
                 // Value is empty.
                 var existingColor = Regex.Match(doc.InnerXml, "fill=\"#(.*?)\"").Value;
                 var replacementColor = "fill=\"" + color + "\"";
-                var outerXml = doc.InnerXml.Replace(existingColor, replacementColor);
+                var outerXml = existingColor.Length > 0 ? doc.InnerXml.Replace(existingColor, replacementColor) : doc.InnerXml;
 
-                // ASCII encoding turns any non-ASCII character in the svg text into a question
-                // mark before the image is parsed.
-                byte[] byteArray = Encoding.ASCII.GetBytes(outerXml);
+                // UTF-8 encoding keeps any non-ASCII character in the svg text intact before the
+                // image is parsed.
+                byte[] byteArray = Encoding.UTF8.GetBytes(outerXml);
                 using Stream adjustedSvgStream = new MemoryStream(byteArray);
 
                 SvgImageSource svgImageSource = new SvgImageSource();
