@@ -561,6 +561,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.ViewModels
                 {
                     messenger.Unregister<UpdateNotificationBadgeCountEvent>(this);
                     messenger.Unregister<ShowAccountDialogEvent>(this);
+                    messenger.Unregister<NavigateToPageEvent>(this);
                 }
 
                 isDisposed = true;
