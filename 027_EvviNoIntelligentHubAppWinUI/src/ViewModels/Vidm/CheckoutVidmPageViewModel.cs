@@ -56,8 +56,8 @@ namespace EvviNo.IntelligentHub.App.WinUI.ViewModels.Vidm
             greenBoxRedirectsHandler,
             resourceLoader)
         {
-            // Registered in the constructor, not on navigation, so after the exit tasks run the
-            // handler stays unregistered even if the page is shown again.
+            // Registered in the constructor, and again on arrival if the exit tasks have
+            // unregistered it since.
             Messenger.Register<CheckoutVidmPageViewModel, ResponseValidatedEvent>(
                 this,
                 (obj, _) =>
@@ -141,6 +141,16 @@ namespace EvviNo.IntelligentHub.App.WinUI.ViewModels.Vidm
         public override void HandleNavigatedTo([NotNull] Hub.Sdk.Navigation.NavigatedToEventArgs e)
         {
             base.HandleNavigatedTo(e);
+            if (exitTasksCompleted)
+            {
+                Messenger.Register<CheckoutVidmPageViewModel, ResponseValidatedEvent>(
+                    this,
+                    (obj, _) =>
+                    {
+                        HideAndNavigateOut();
+                    });
+            }
+
             exitTasksCompleted = false;
         }
 
