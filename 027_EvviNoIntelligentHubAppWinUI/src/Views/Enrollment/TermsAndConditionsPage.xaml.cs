@@ -1,3 +1,4 @@
+using Microsoft.Extensions.Logging;
 using Microsoft.UI.Text;
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
@@ -31,7 +32,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.Views.Enrollment
 
         /// <summary>
         /// Async void event handler: any exception here would escape to the dispatcher, so all are
-        /// swallowed and the terms view stays blank.
+        /// caught and logged, and the terms view stays blank.
         /// </summary>
         private async void ViewModel_PageLoaded(object sender, EventArgs e)
         {
@@ -42,7 +43,10 @@ namespace EvviNo.IntelligentHub.App.WinUI.Views.Enrollment
                 await touView.EnsureCoreWebView2Async();
                 touView.NavigateToString(viewModel.TermsAndConditions);
             }
-            catch { }
+            catch (Exception ex)
+            {
+                viewModel.Logger.LogError(ex, nameof(ViewModel_PageLoaded));
+            }
         }
 
         private void WebView_CoreWebView2Initialized(Microsoft.UI.Xaml.Controls.WebView2 sender, Microsoft.UI.Xaml.Controls.CoreWebView2InitializedEventArgs args)
