@@ -228,6 +228,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.Views.Enrollment
                         // The handler rewrites the User-Agent of requests made after this
                         // navigation. The navigation itself gets its header from the request built
                         // below.
+                        this.vidmLoginWebView.CoreWebView2.WebResourceRequested -= this.CoreWebView2_WebResourceRequested;
                         this.vidmLoginWebView.CoreWebView2.WebResourceRequested += this.CoreWebView2_WebResourceRequested;
 
                         this.vidmLoginWebView.CoreWebView2.Settings.IsScriptEnabled = true;
