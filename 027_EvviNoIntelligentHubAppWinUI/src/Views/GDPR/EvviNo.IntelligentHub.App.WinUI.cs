@@ -36,10 +36,12 @@ namespace EvviNo.IntelligentHub.App.WinUI.Views.GDPR {
             viewModel.IsProgressRingVisible = true;
             viewModel.HandleNavigatedTo(e);
             try {
-                // A null or malformed Url makes the Uri constructor throw; the empty catch
-                // swallows it and the page stays unloaded.
+                // A null or malformed Url makes the Uri constructor throw; the catch
+                // hides the ring, logs it and the page stays unloaded.
                 UrlWebView.Source = new System.Uri(viewModel.Url);
-            } catch {
+            } catch (System.Exception ex) {
+                viewModel.IsProgressRingVisible = false;
+                viewModel.Logger.LogError(ex, "{Url}", viewModel.Url);
             }
         }
         private void WebView_NavigationCompleted(Microsoft.UI.Xaml.Controls.WebView2 sender, Microsoft.Web.WebView2.Core.CoreWebView2NavigationCompletedEventArgs args) {
