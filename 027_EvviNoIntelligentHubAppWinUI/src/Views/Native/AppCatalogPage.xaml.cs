@@ -34,6 +34,12 @@ namespace EvviNo.IntelligentHub.App.WinUI.Views.Native
 
         private void Root_Loaded(object sender, RoutedEventArgs e)
         {
+            if (this.ViewModel == null)
+            {
+                this.ViewModel = ViewModelResolver.AutowireViewModel<AppCatalogPageViewModel>(this);
+                this.Bindings.Update();
+            }
+
             if (this.ViewModel != null)
             {
                 // The load is started without awaiting. Loaded returns at once and any exception
@@ -50,9 +56,10 @@ namespace EvviNo.IntelligentHub.App.WinUI.Views.Native
         {
             if (this.ViewModel != null)
             {
-                // The view model is disposed on every Unloaded. It is created once in the
-                // constructor, not per load.
+                // The view model is disposed on every Unloaded and resolved again on the next
+                // Loaded.
                 this.ViewModel.Dispose();
+                this.ViewModel = null;
             }
         }
 
@@ -388,6 +395,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.Views.Native
                 // At narrower widths the scroller only takes the list's own width and the pill
                 // column keeps its star sizing.
                 CustomizationScrollerContainer.Width = listViewWidth;
+                CustomizationScrollViewerContent.Width = new GridLength(1, GridUnitType.Star);
             }
         }   
 
