@@ -114,7 +114,7 @@ public sealed partial class AppDetailPage : Page
         if (ViewModel is not null)
         {
             ViewModel.OnInfoBarClosed();
-            ResetInfoBar.IsOpen = true;
+            ResetInfoBar.IsOpen = false;
         }
     }
 
