@@ -127,7 +127,8 @@ public sealed partial class NotificationShortCardControl : UserControl
         var viewModel = this.DataContext as NotificationShortCardControlViewModel;
         if (viewModel is not null && viewModel.IsBannerVideo && !string.IsNullOrEmpty(viewModel.BannerSourceUrl))
         {
-            this.DispatcherQueue.TryEnqueue(() =>
+            var enqueued = new TaskCompletionSource();
+            var isEnqueued = this.DispatcherQueue.TryEnqueue(() =>
             {
                 if (this.bannerWebView == null)
                 {
@@ -152,7 +153,13 @@ public sealed partial class NotificationShortCardControl : UserControl
                         this.bannerWebView.Source = new System.Uri(viewModel.BannerSourceUrl);
                     }
                 }
+                enqueued.TrySetResult();
             });
+
+            if (isEnqueued)
+            {
+                await enqueued.Task;
+            }
 
             if (this.bannerWebView is not null)
             {
@@ -195,9 +202,9 @@ public sealed partial class NotificationShortCardControl : UserControl
 
     private void WebView_CoreWebView2Initialized(WebView2 sender, CoreWebView2InitializedEventArgs args)
     {
-        if (this.bannerWebView.CoreWebView2 != null)
+        if (sender.CoreWebView2 != null)
         {
-            this.bannerWebView.CoreWebView2.DOMContentLoaded += WebView_DOMContentLoaded;
+            sender.CoreWebView2.DOMContentLoaded += WebView_DOMContentLoaded;
         }
     }
 
