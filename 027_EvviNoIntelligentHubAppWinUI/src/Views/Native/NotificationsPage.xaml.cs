@@ -75,7 +75,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.Views.Native
                     var point = transform.TransformPoint(new Windows.Foundation.Point(0, 0));
 
                     // Scroll to target coordinate
-                    NotificationContentScrollViewer.ChangeView(null, point.Y, null);
+                    NotificationContentScrollViewer.ChangeView(null, NotificationContentScrollViewer.VerticalOffset + point.Y, null);
                 }
             }
             catch (System.Exception)
