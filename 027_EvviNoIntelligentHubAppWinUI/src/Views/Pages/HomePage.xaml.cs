@@ -98,12 +98,13 @@ public sealed partial class HomePage : Page
             ViewModel.Logger.LogInformation("Navigation Starting for {uri}", sender?.Source?.AbsoluteUri ?? "Missing URI");
             // Until the first launch completes, every address stays in the web view;
             // OnHomePageLoaded clears the flag on each home load.
-            if (ViewModel.FirstLaunchCompleted && ViewModel.ShouldNavigateOutOfWebView(sender?.Source))
+            Uri targetUri = Uri.TryCreate(args?.Uri, UriKind.Absolute, out var parsedUri) ? parsedUri : null;
+            if (ViewModel.FirstLaunchCompleted && ViewModel.ShouldNavigateOutOfWebView(targetUri))
             {
                 // Cancel must be set before the await, because the event args are read once the
                 // handler first yields.
                 args.Cancel = true;
-                await Windows.System.Launcher.LaunchUriAsync(sender?.Source);
+                await Windows.System.Launcher.LaunchUriAsync(targetUri);
             }
             // Any started navigation clears the reload request, including one handed to the system
             // browser.
