@@ -98,12 +98,12 @@ namespace EvviNo.Hub.DeviceManagementResources.Apps
                     var fromMetadata = metadata.Where(x => x.ApplicationSourceType != null && x.ApplicationSourceType.Equals("Internal", StringComparison.OrdinalIgnoreCase));
                     foreach (var eachApp in fromMetadata)
                     {
-                        // Matches the first package whose lowercased identifier contains the
-                        // lowercased PackageId and whose version is exactly equal. For example,
+                        // Matches the first package whose identifier is the PackageId or starts with
+                        // the PackageId and "_", ignoring case, and whose version is exactly equal. For example,
                         // identifier Pkg.A_1.0_x64 with PackageId pkg.a and equal versions becomes
                         // Pkg.A. That shorter value then feeds BundleIdentifier, BuildVersion and
                         // the dedup key.
-                        var appData = appResult.Value.FirstOrDefault(m => m.Identifier.ToLower().Contains(eachApp.PackageId.ToLower()) && m.Version == eachApp.Version);
+                        var appData = appResult.Value.FirstOrDefault(m => (m.Identifier.Equals(eachApp.PackageId, StringComparison.OrdinalIgnoreCase) || m.Identifier.StartsWith(eachApp.PackageId + "_", StringComparison.OrdinalIgnoreCase)) && m.Version == eachApp.Version);
                         if (appData != null)
                         {
                             appData.Identifier = eachApp.PackageId;
