@@ -145,7 +145,7 @@ namespace EvviNo.Hub.DeviceManagementResources.Apps.DmApplications
                         {
                             logger.LogWarning(
                                 "Updating Overrides failed with status '{StatusCode}' for url '{Url}'. Delaying for {Delay}ms, then making retry {RetryAttempt}.",
-                                result.Result.StatusCode, url, timespan.TotalMilliseconds,
+                                result.Result?.StatusCode, url, timespan.TotalMilliseconds,
                                 retryAttempt);
                             return Task.CompletedTask;
                         });
