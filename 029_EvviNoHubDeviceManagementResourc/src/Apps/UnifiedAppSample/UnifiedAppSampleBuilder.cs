@@ -180,6 +180,7 @@ namespace EvviNo.Hub.DeviceManagementResources.Apps.UnifiedAppSample
             var sampleModel = new ApplicationSampleV1Model
             {
                 ApplicationUuid = ByteString.CopyFrom(app.ApplicationUuid.ToByteArray()),
+                Type = Enum.TryParse<ApplicationType>(app.ApplicationSourceType, true, out var type) ? type : ApplicationType.Public,
                 IsApplicationDeviceScoped = app.IsDeviceScope,
                 IsInstalled = app.IsInstalled,
                 ReportedName = app.Name ?? string.Empty,
