@@ -80,17 +80,17 @@ namespace EvviNo.Hub.DeviceManagementResources.Events
             // AddAttribute.
             @event.EventData[DataAttributeType.APPLICATION_UUID] = appUuid.ToString();
             AddAttribute(@event, DataAttributeType.APPLICATION_NAME, name);
-            AddAttribute(@event, DataAttributeType.APPLICATION_BUNDLE, packageId);
-            // APPLICATION_VERSION takes bundleId when it has text and falls back to version only
+            // APPLICATION_BUNDLE takes bundleId when it has text and falls back to packageId only
             // when bundleId is blank.
-            AddAttribute(@event, DataAttributeType.APPLICATION_VERSION, string.IsNullOrWhiteSpace(bundleId) ? version : bundleId);
+            AddAttribute(@event, DataAttributeType.APPLICATION_BUNDLE, string.IsNullOrWhiteSpace(bundleId) ? packageId : bundleId);
+            AddAttribute(@event, DataAttributeType.APPLICATION_VERSION, version);
         }
 
         public static void AddApplicationDataAttributes(this Event @event,
                                                         ApplicationProcessingRequest appRequest)
         {
             // Passes ProductCode as bundleId, so a request with a product code stores it under
-            // APPLICATION_VERSION in place of Version.
+            // APPLICATION_BUNDLE in place of PackageIdentifier.
             AddApplicationDataAttributes(@event,
                                          appUuid: appRequest.Uuid,
                                          packageId: appRequest.PackageIdentifier,
