@@ -131,7 +131,8 @@ namespace EvviNo.Hub.DeviceManagementResources.LookUpValue
                onRetry: (result, timespan, retryAttempt, context) =>
                {
                    logger.LogWarning("Getting lookup value failed with status '{result.Result.StatusCode}'. Delaying for {timespan.TotalMilliseconds}ms, then making retry {retryAttempt}.",
-                       result.Result.StatusCode, timespan.TotalMilliseconds, retryAttempt);
+                       result.Result?.StatusCode, timespan.TotalMilliseconds, retryAttempt);
+                   result.Result?.Dispose();
                });
 
             var header = new Dictionary<string, string> { { "Accept", "application/json" } };
@@ -139,14 +140,17 @@ namespace EvviNo.Hub.DeviceManagementResources.LookUpValue
             // through to the status check below. Other statuses, such as 404, are never retried.
             var response = await retryPolicy.ExecuteAsync(() => restClient.GetAsync(lookupValueUrl, null, header));
 
-            if (response.IsSuccessStatusCode)
+            using (response)
             {
-                return await response.ReadAsJsonAsync<List<LookUpValuePayload>>();
-            }
+                if (response.IsSuccessStatusCode)
+                {
+                    return await response.ReadAsJsonAsync<List<LookUpValuePayload>>();
+                }
 
-            // A non-success status becomes an exception that GetLookUpValuesAsync catches and
-            // logs.
-            throw new HttpRequestException($"Getting lookup failed with status '{response.StatusCode}' ");
+                // A non-success status becomes an exception that GetLookUpValuesAsync catches and
+                // logs.
+                throw new HttpRequestException($"Getting lookup failed with status '{response.StatusCode}' ");
+            }
         }
     }
 }
