@@ -94,7 +94,7 @@ namespace EvviNo.Hub.DeviceManagementResources.OfflineDomainJoin
                 // reading the body as configuration.
                 if (!response.IsSuccessStatusCode)
                 {
-                    this.logger.LogDebug("Domain join config request failure Status Code:{StatusCode} Reason:{StatusReason}", response.StatusCode, response.Content);
+                    this.logger.LogDebug("Domain join config request failure Status Code:{StatusCode} Reason:{StatusReason}", response.StatusCode, response.ReasonPhrase);
                     return Result.Fail<DomainJoinConfig>(new DomainJoinConfig());
                 }
 
