@@ -200,13 +200,16 @@ namespace EvviNo.Hub.DeviceManagementResources.Profiles
             }
 
             // The remaining settings are installed one at a time in input order. Results are keyed
-            // by profile UUID, so for a profile with several settings, the last write wins. For
-            // example, two settings of one profile that return Failed and then Success leave
-            // Success in the results.
+            // by profile UUID, so for a profile with several settings, a result other than Success
+            // that is already recorded is kept. For example, two settings of one profile that
+            // return Failed and then Success leave Failed in the results.
             foreach (var entity in nonAdmxEntities)
             {
                 var result = await this.installProfileHandler.ProcessProfilePayloadAsync(entity).ConfigureAwait(false);
-                executionResults[entity.ProfileUuid] = result;
+                if (!executionResults.TryGetValue(entity.ProfileUuid, out var existing) || existing.ExecutionStatus == ExecutionStatus.Success)
+                {
+                    executionResults[entity.ProfileUuid] = result;
+                }
             }
 
             return executionResults;
