@@ -416,6 +416,7 @@ namespace EvviNo.Hub.DeviceManagementResources.Profiles
                 logger.LogDebug(
                     "No native device profiles. Device Node Cache created: {IsCreated}",
                     deviceNodeCacheRegistryKey != null);
+                deviceNodeCacheRegistryKey?.Dispose();
             }
 
             foreach (var profile in deviceBasedProfiles)
@@ -434,7 +435,7 @@ namespace EvviNo.Hub.DeviceManagementResources.Profiles
 
                 // Each profile gets its own key, named by ProfileUuid under the device Nodes key,
                 // holding ExpectedValue and NodeUri.
-                var registryKey = GetOrCreateRegistryKey(string.Format(CultureInfo.InvariantCulture,
+                using var registryKey = GetOrCreateRegistryKey(string.Format(CultureInfo.InvariantCulture,
                     "SOFTWARE\\Microsoft\\Provisioning\\NodeCache\\CSP\\Device\\LanvaRenMDM\\Nodes\\{0}", profile.ProfileUuid));
                 registryManager.SetValue(registryKey, "ExpectedValue",
                     profile.Version.ToString());
@@ -462,7 +463,7 @@ namespace EvviNo.Hub.DeviceManagementResources.Profiles
             {
                 // The user Nodes key sits under the user SID inside LocalMachine.
                 // ShouldRehydrateNativeProfiles does not look at it.
-                var userNodeCacheRegistryKey =
+                using var userNodeCacheRegistryKey =
                     GetOrCreateRegistryKey(string.Format(CultureInfo.InvariantCulture,
                         "SOFTWARE\\Microsoft\\Provisioning\\NodeCache\\CSP\\{0}\\LanvaRenMDM\\Nodes",
                         userSid));
@@ -482,7 +483,7 @@ namespace EvviNo.Hub.DeviceManagementResources.Profiles
                     continue;
                 }
 
-                var registryKey = GetOrCreateRegistryKey(string.Format(CultureInfo.InvariantCulture,
+                using var registryKey = GetOrCreateRegistryKey(string.Format(CultureInfo.InvariantCulture,
                     "SOFTWARE\\Microsoft\\Provisioning\\NodeCache\\CSP\\{0}\\LanvaRenMDM\\Nodes\\{1}",
                     userSid, profile.ProfileUuid));
                 registryManager.SetValue(registryKey, "ExpectedValue",
@@ -611,7 +612,7 @@ namespace EvviNo.Hub.DeviceManagementResources.Profiles
         {
             using var baseKey = registryManager.OpenBaseKey(RegistryHive.LocalMachine);
             // Opened without write access, only to test whether the key exists.
-            var nodeCacheKey = registryManager.OpenSubKey(baseKey, nodeCacheKeyPath);
+            using var nodeCacheKey = registryManager.OpenSubKey(baseKey, nodeCacheKeyPath);
             return nodeCacheKey != null;
         }
 
