@@ -188,6 +188,7 @@ namespace EvviNo.Hub.DeviceManagementResources.Scripts.ScriptSample
             catch (Exception ex)
             {
                 logger.LogError(ex, "Unable to get full script sample data.");
+                sample.ScriptSample = null;
             }
 
             return sample;
