@@ -109,7 +109,7 @@ namespace EvviNo.Hub.DeviceManagementResources.Scripts.ScriptVariables
 
         private static string EscapePowerShellSingleQuotedLiteral(string value)
         {
-            return value.Replace("'", "''");
+            return Regex.Replace(value, "['\u2018\u2019\u201A\u201B]", "$0$0");
         }
 
         private static string EscapePowerShellBracedVariableName(string name)
