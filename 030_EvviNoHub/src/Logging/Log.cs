@@ -97,7 +97,7 @@ namespace EvviNo.Hub.Logging
             Architecture osArch = RuntimeInformation.OSArchitecture;
             Architecture processArch = RuntimeInformation.ProcessArchitecture;
             bool is64Bit = IntPtr.Size == 8;
-            var assemblyName = Assembly.GetExecutingAssembly().GetName();
+            var assemblyName = (Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly()).GetName();
             logger.LogInformation("Assembly: {AssemblyName}, Version: {Version}.", AppDomain.CurrentDomain.FriendlyName, assemblyName.Version);
             logger.LogInformation("Arch: {Arch}, Processor: {ProcArch}, 64bit: {Is64Bit}, Seq enabled: {SeqEnabled}", 
                 osArch, processArch, is64Bit, SeqEnabled);
