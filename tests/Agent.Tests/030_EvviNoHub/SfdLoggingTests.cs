@@ -73,7 +73,7 @@ namespace Agent.Tests.SfdLogging
         public void UnreadableSettingsAreReplacedByTheDefaults()
         {
             var settingsFile = Path.Combine(folder, "Logging.Bad.json");
-            File.WriteAllText(settingsFile, "{ \"Serilog\": { \"MinimumLevel\": { \"Default\": \"Verbose\" } } }");
+            File.WriteAllText(settingsFile, "{ not json");
 
             var (_, level, days, size) = ServiceCollectionExtensions.LoadConfigFile(new Serilog.LoggerConfiguration(), settingsFile);
 

@@ -77,9 +77,7 @@ namespace EvviNo.Hub.SfdAgent.Logging
             {
                 Console.WriteLine($"{DateTime.UtcNow:u} - ConfigureLogger - Adding seq: {seqUrl}");
 
-                // The Seq sink is added here without any reachability check, and
-                // TryWriteToSeqServer may add it a second time.
-                loggerConfiguration.WriteTo.Seq(seqUrl, eventBodyLimitBytes: 1024 * 256);
+                // The Seq sink is added by TryWriteToSeqServer once the server is found reachable.
             }
 
             // Lookup order is the given file, then the per-assembly file, then
@@ -154,10 +152,16 @@ namespace EvviNo.Hub.SfdAgent.Logging
                     loggerConfiguration = loggerConfiguration.ReadFrom.Configuration(configuration);
 
                     var levelSetting = configuration.GetSection("Serilog:MinimumLevel").GetValue<string>("Default");
-                    // The Serilog level name is parsed as a LogLevel. "Debug", "Information" and
-                    // "Warning" parse, but Serilog-only names such as "Verbose" throw and trigger
-                    // the delete-and-retry path.
-                    LogLevel logLevel = (LogLevel)System.Enum.Parse(typeof(LogLevel), levelSetting);
+                    // The Serilog level name is mapped to a LogLevel. "Verbose" maps to Trace,
+                    // "Fatal" to Critical, and a missing or unknown name uses the default level.
+                    LogLevel logLevel = System.Enum.TryParse(levelSetting, out LogEventLevel eventLevel)
+                        ? eventLevel switch
+                        {
+                            LogEventLevel.Verbose => LogLevel.Trace,
+                            LogEventLevel.Fatal => LogLevel.Critical,
+                            _ => (LogLevel)System.Enum.Parse(typeof(LogLevel), eventLevel.ToString())
+                        }
+                        : Log.DefaultLogLevel;
 
                     LoadDebugContext(configuration);
 
@@ -304,7 +308,7 @@ namespace EvviNo.Hub.SfdAgent.Logging
                 LogLevel.Information => LogEventLevel.Information,
                 LogLevel.Warning => LogEventLevel.Warning,
                 LogLevel.Error => LogEventLevel.Error,
-                LogLevel.Critical => LogEventLevel.Error,
+                LogLevel.Critical => LogEventLevel.Fatal,
                 _ => LogEventLevel.Debug
             };
         }
