@@ -13,8 +13,8 @@ namespace VELVEREN.Win32.AgentHandler.Common
         private const string SubkeyAppManagerSettings = @"SOFTWARE\LANVAREN\AWAPPLICATIONMANAGER";
         /// <summary>
         /// Each of the nine fields takes two little-endian bytes from BitConverter: type, size,
-        /// then UTC year, month, day, hour, minute, second and millisecond. Each reads UtcNow
-        /// separately, so the fields can straddle a second boundary.
+        /// then UTC year, month, day, hour, minute, second and millisecond. All of them come
+        /// from a single UtcNow reading.
         /// </summary>
         public static byte[] GetGenericMessageHeader(InterrogatorEnumerations sampleType, int sampleSize)
         {
@@ -28,29 +28,30 @@ namespace VELVEREN.Win32.AgentHandler.Common
             headerBuffer[2] = intByteArray[0];
             headerBuffer[3] = intByteArray[1];
 
-            intByteArray = System.BitConverter.GetBytes(System.DateTime.UtcNow.Year);
+            var now = System.DateTime.UtcNow;
+            intByteArray = System.BitConverter.GetBytes(now.Year);
             headerBuffer[4] = intByteArray[0];
             headerBuffer[5] = intByteArray[1];
 
-            intByteArray = System.BitConverter.GetBytes(System.DateTime.UtcNow.Month);
+            intByteArray = System.BitConverter.GetBytes(now.Month);
             headerBuffer[6] = intByteArray[0];
             headerBuffer[7] = intByteArray[1];
 
-            intByteArray = System.BitConverter.GetBytes(System.DateTime.UtcNow.Day);
+            intByteArray = System.BitConverter.GetBytes(now.Day);
             headerBuffer[8] = intByteArray[0];
             headerBuffer[9] = intByteArray[1];
 
-            intByteArray = System.BitConverter.GetBytes(System.DateTime.UtcNow.Hour);
+            intByteArray = System.BitConverter.GetBytes(now.Hour);
             headerBuffer[10] = intByteArray[0];
             headerBuffer[11] = intByteArray[1];
 
-            intByteArray = System.BitConverter.GetBytes(System.DateTime.UtcNow.Minute);
+            intByteArray = System.BitConverter.GetBytes(now.Minute);
             headerBuffer[12] = intByteArray[0];
             headerBuffer[13] = intByteArray[1];
-            intByteArray = System.BitConverter.GetBytes(System.DateTime.UtcNow.Second);
+            intByteArray = System.BitConverter.GetBytes(now.Second);
             headerBuffer[14] = intByteArray[0];
             headerBuffer[15] = intByteArray[1];
-            intByteArray = System.BitConverter.GetBytes(System.DateTime.UtcNow.Millisecond);
+            intByteArray = System.BitConverter.GetBytes(now.Millisecond);
             headerBuffer[16] = intByteArray[0];
             headerBuffer[17] = intByteArray[1];
 
@@ -59,14 +60,18 @@ namespace VELVEREN.Win32.AgentHandler.Common
 
         public static string GetApplicationManagerUrl()
         {
-            var localMachine = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
-            string appManagerURL = null;
-            var appManagerRegKey = localMachine.OpenSubKey(SubkeyAppManagerSettings);
-            if (appManagerRegKey?.GetValue("UpdateURL") != null)
+            using (var localMachine = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64))
             {
-                appManagerURL = appManagerRegKey.GetValue("UpdateURL").ToString();
+                string appManagerURL = null;
+                using (var appManagerRegKey = localMachine.OpenSubKey(SubkeyAppManagerSettings))
+                {
+                    if (appManagerRegKey?.GetValue("UpdateURL") != null)
+                    {
+                        appManagerURL = appManagerRegKey.GetValue("UpdateURL").ToString();
+                    }
+                }
+                return appManagerURL;
             }
-            return appManagerURL;
         }
 
         /// <summary>
