@@ -66,6 +66,8 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator.Bios
                 };
 
                 AwProcess.Start(startInfo);
+                var outputTask = AwProcess.StandardOutput.ReadToEndAsync();
+                var errorTask = AwProcess.StandardError.ReadToEndAsync();
 
                 var isFinished = false;
                 var timeout = TIMEOUT;
@@ -87,12 +89,12 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator.Bios
 
                 var output = string.Empty;
                 var error = string.Empty;
-                // Output is read only after exit. Until then, ReadToEndAsync would block waiting
-                // for the streams to close.
+                // Output is drained from the start so the pipes never fill; the reads are
+                // awaited only after exit, when the streams close.
                 if (AwProcess.HasExited)
                 {
-                    output = await AwProcess.StandardOutput.ReadToEndAsync().ConfigureAwait(false);
-                    error = await AwProcess.StandardError.ReadToEndAsync().ConfigureAwait(false);
+                    output = await outputTask.ConfigureAwait(false);
+                    error = await errorTask.ConfigureAwait(false);
                 }
 
                 // The tool's output is logged but not inspected, so a finished run returns true
