@@ -337,9 +337,9 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator.Bios
                 {
                     if (schedule.Value[i] != state)
                     {
-                        // result keeps only the outcome of the last write, so an earlier failed
-                        // field can be masked by a later success.
-                        result = await SetBIOSAttributeAsync(attribute, schedule.Value[i].ToString(), password, true).ConfigureAwait(false);
+                        // result stays false once any write fails, so a later success cannot mask
+                        // an earlier failed field.
+                        result &= await SetBIOSAttributeAsync(attribute, schedule.Value[i].ToString(), password, true).ConfigureAwait(false);
                     }
                     else
                     {
