@@ -127,7 +127,7 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator.Bitlocker
 
         /// <summary>
         /// Reads the numerical password of the first protector recorded as Added. Returns an empty
-        /// string if there is none, on any failure, or unless the call's result code is 9.
+        /// string if there is none, on any failure, or unless the call succeeds.
         /// </summary>
         public async Task<string> GetUserBitLockerRecoveryKeyAsync()
         {
@@ -139,7 +139,7 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator.Bitlocker
                     var volumeKeyProtectorId = protector[0].ProtectorId;
                     var retVal = volumeProvider.OperatingSystemVolume.GetKeyProtectorNumericalPassword(volumeKeyProtectorId);
                     Log.Logger.LogInformation("MMI call Result. MethodName:GetKeyProtectorNumericalPassword; ReturnValue:{ReturnValue}; VolumeKeyProtectorID:{VolumeKeyProtectorID}", retVal.Result, volumeKeyProtectorId);
-                    if (retVal.Result == 9u && !string.IsNullOrEmpty(retVal.NumericalPassword))
+                    if (retVal.Result == (uint)ReturnCode.Success && !string.IsNullOrEmpty(retVal.NumericalPassword))
                     {
                         return retVal.NumericalPassword;
                     }
@@ -155,7 +155,7 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator.Bitlocker
 
         /// <summary>
         /// The percentage is an average over non-removable volumes. Encryption uses total / count,
-        /// and decryption uses (100 - total) / count. For example, with two volumes at 60 and 80
+        /// and decryption uses (100 * count - total) / count. For example, with two volumes at 60 and 80
         /// while encrypting, the result is 140 / 2 = 70.
         /// </summary>
         public BitLockerEncryptionDetails GetBitLockerDetails(DriveState driveState, bool isFullSystemStatusRequired = true)
@@ -199,7 +199,7 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator.Bitlocker
                     if (bitLockerEncryptionDetails.EncryptableVolumesCount > 0)
                     {
                         bitLockerEncryptionDetails.EncryptDecryptPercentage =
-                            (100 - totalPercentage) / bitLockerEncryptionDetails.EncryptableVolumesCount;
+                            (100 * bitLockerEncryptionDetails.EncryptableVolumesCount - totalPercentage) / bitLockerEncryptionDetails.EncryptableVolumesCount;
                     }
                 }
 
