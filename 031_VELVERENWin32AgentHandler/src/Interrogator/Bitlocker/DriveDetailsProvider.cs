@@ -117,6 +117,8 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator.Bitlocker
 
                 foreach (IEncryptableVolume removableDrive in removableDrives)
                 {
+                    try
+                    {
                     var keyProtectors = driveManagementObjectHelper.GetRemovableDriveKeyProtectors(removableDrive);
                     // One model is built per key protector, so a drive with three protectors gives
                     // three models that repeat the same drive fields and differ only in
@@ -148,6 +150,11 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator.Bitlocker
                         model.ConversionStatus = conversionStatusInfo.Item1.ToString();
 
                         driveDetails.Add(model);
+                    }
+                    }
+                    catch (Exception ex)
+                    {
+                        logger.LogError(ex, "Error occurred while fetching details of removable drive {DriveLetter}", removableDrive.DriveLetter);
                     }
                 }
             }
