@@ -189,6 +189,14 @@ public class CustomAttributeSample : ICustomAttributeSample
             }
         }
 
+        foreach (CustomAttribute outputFileItem in customAttributeStoredValues)
+        {
+            if (!customAttributeCurrentValues.Exists(x => x.Name == outputFileItem.Name))
+            {
+                customAttributeToBeAddedToSample.Add(outputFileItem);
+            }
+        }
+
         return customAttributeToBeAddedToSample;
     }
 
@@ -310,9 +318,8 @@ public class CustomAttributeSample : ICustomAttributeSample
                                 {
                                     logger.LogError(eofXmlException, nameof(GetCustomAttributesFromRegistry));
                                     // After a malformed XML part, the entry being read is recorded
-                                    // as "XML-error". The method then returns at once, so later
-                                    // profile files and the duplicate merge below are skipped for
-                                    // this run.
+                                    // as "XML-error". Reading of this file then stops, and later
+                                    // profile files and the duplicate merge below still run.
                                     if (characteristicsReader.Name.Equals("reg_value"))
                                     {
                                         CustomAttribute csattr = new CustomAttribute
@@ -325,8 +332,8 @@ public class CustomAttributeSample : ICustomAttributeSample
                                     }
                                     
                                     characteristicsReader.Close();
-                                    return customAttributes;
-                                    //Return the valid custom attributes read before the XML failure. This repeats every time the sample is fetch and can be fixed by fixing the .xml file
+                                    break;
+                                    //Keep the valid custom attributes read before the XML failure. This repeats every time the sample is fetch and can be fixed by fixing the .xml file
                                 }
                                 catch (Exception e)
                                 {
