@@ -89,11 +89,9 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator
 
                                     if (!string.IsNullOrWhiteSpace(logContent))
                                     {
-                                        // logFileSize holds the character count while the content
-                                        // is UTF-8, so non-ASCII text makes the byte count larger
-                                        // than the size field.
-                                        logFileSize = BitConverter.GetBytes(logContent.Length);
+                                        // logFileSize holds the UTF-8 byte count of the content.
                                         logFileContent = Encoding.UTF8.GetBytes(logContent);
+                                        logFileSize = BitConverter.GetBytes(logFileContent.Length);
                                     }
                                     policyLogFileFound = true;
                                     sampleMessage.SampleJobObject = policy;
