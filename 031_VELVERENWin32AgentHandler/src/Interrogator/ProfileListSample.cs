@@ -128,18 +128,17 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator
             byte[] sampleType = BitConverter.GetBytes(0);
             byte[] sampleSubType = BitConverter.GetBytes(1);
             string name = profile.Name;
-            // Lengths are character counts cast to short, while the data is UTF-8, so non-ASCII
-            // names make the byte count differ from the length field.
-            byte[] nameLength = BitConverter.GetBytes((short)name.Length);
+            // Lengths are UTF-8 byte counts cast to short, matching the encoded data.
+            byte[] nameLength = BitConverter.GetBytes((short)Encoding.UTF8.GetByteCount(name));
             byte[] nameData = Encoding.UTF8.GetBytes(name);
             string name1 = profile.Name;
-            byte[] name1Length = BitConverter.GetBytes((short)name1.Length);
+            byte[] name1Length = BitConverter.GetBytes((short)Encoding.UTF8.GetByteCount(name1));
             byte[] name1Data = Encoding.UTF8.GetBytes(name1);
             string id = profile.Udid;
-            byte[] idLength = BitConverter.GetBytes((short)id.Length);
+            byte[] idLength = BitConverter.GetBytes((short)Encoding.UTF8.GetByteCount(id));
             byte[] idData = Encoding.UTF8.GetBytes(id);
             string id1 = profile.Udid;
-            byte[] id1Length = BitConverter.GetBytes((short)id1.Length);
+            byte[] id1Length = BitConverter.GetBytes((short)Encoding.UTF8.GetByteCount(id1));
             byte[] id1Data = Encoding.UTF8.GetBytes(id1);
             string type = "organization";
             byte[] typeLength = BitConverter.GetBytes((short)type.Length);
@@ -165,22 +164,22 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator
             foreach(var payload in profile.ProfileGroup)
             {
                 string name2 = profile.Name;
-                byte[] name2Length = BitConverter.GetBytes((short)name2.Length);
+                byte[] name2Length = BitConverter.GetBytes((short)Encoding.UTF8.GetByteCount(name2));
                 byte[] name2Data = Encoding.UTF8.GetBytes(name2);
                 string name3 = profile.Name;
-                byte[] name3Length = BitConverter.GetBytes((short)name3.Length);
+                byte[] name3Length = BitConverter.GetBytes((short)Encoding.UTF8.GetByteCount(name3));
                 byte[] name3Data = Encoding.UTF8.GetBytes(name3);
                 string id2 = payload.Udid;
-                byte[] id2Length = BitConverter.GetBytes((short)id2.Length);
+                byte[] id2Length = BitConverter.GetBytes((short)Encoding.UTF8.GetByteCount(id2));
                 byte[] id2Data = Encoding.UTF8.GetBytes(id2);
                 string id3 = payload.Udid;
-                byte[] id3Length = BitConverter.GetBytes((short)id3.Length);
+                byte[] id3Length = BitConverter.GetBytes((short)Encoding.UTF8.GetByteCount(id3));
                 byte[] id3Data = Encoding.UTF8.GetBytes(id3);
                 string type1 = "organization";
                 byte[] type3Length = BitConverter.GetBytes((short)type1.Length);
                 byte[] type1Data = Encoding.UTF8.GetBytes(type1);
                 string type2 = payload.Type;
-                byte[] type2Length = BitConverter.GetBytes((short)type2.Length);
+                byte[] type2Length = BitConverter.GetBytes((short)Encoding.UTF8.GetByteCount(type2));
                 byte[] type2Data = Encoding.UTF8.GetBytes(type2);
                 // This flag is a 4-byte int, unlike the 2-byte flags in the profile part.
                 byte[] flags2 = BitConverter.GetBytes(0);
@@ -245,12 +244,12 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator
         public int Verison
         {
 
-            // Split takes each of '/', 'V' and '_' as separate separators, so the last fragment is
-            // parsed. "Office/V_3" gives 3. A non-numeric tail yields 0, and a name without these
-            // characters yields 1.
+            // Split takes the whole "/V_" string as the separator, so the last fragment is
+            // parsed. "Office/V_3" gives 3. A non-numeric tail yields 0, and a name without this
+            // suffix yields 1.
             get
             {
-                var versionContainer = Name.Split("/V_".ToCharArray());
+                var versionContainer = Name.Split(new[] { "/V_" }, StringSplitOptions.None);
                 if(versionContainer.Length > 1)
                 {
                     int.TryParse(versionContainer[versionContainer.Length - 1], out var version);
