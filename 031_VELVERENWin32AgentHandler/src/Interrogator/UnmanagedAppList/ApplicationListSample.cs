@@ -89,7 +89,7 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator.UnmanagedAppList
 
                 // Entries with this name are dropped before counting and classification, so they
                 // never reach the sample.
-                applicationEntry = applicationEntry.Where(x => x.Name != "HUBW_Dummy_User_App");
+                applicationEntry = applicationEntry?.Where(x => x.Name != "HUBW_Dummy_User_App") ?? Enumerable.Empty<Application>();
 
                 logger.LogDebug("Apps count detected on device: {Count}", applicationEntry.Count());
 
