@@ -45,25 +45,26 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator.WindowsDeviceStatus
         {
             try
             {
-                RegistryKey localMachineRegistryKey = registryManager.OpenBaseKey();
                 // A missing key is reported as NotFound, which is kept separate from a value that
                 // is present but unreadable.
-                RegistryKey ddaSubKey = registryManager.OpenSubKey(localMachineRegistryKey, @"SOFTWARE\Dell\Deployment Agent\");
-
-                if (ddaSubKey is null)
+                using (RegistryKey localMachineRegistryKey = registryManager.OpenBaseKey())
+                using (RegistryKey ddaSubKey = registryManager.OpenSubKey(localMachineRegistryKey, @"SOFTWARE\Dell\Deployment Agent\"))
                 {
-                    return PersistenceStatus.NotFound;
-                }
+                    if (ddaSubKey is null)
+                    {
+                        return PersistenceStatus.NotFound;
+                    }
 
-                // The value is read as text and must parse as an unsigned 16-bit number, so a
-                // missing value, negative number or non-numeric text gives InvalidFormat.
-                if (!ushort.TryParse(Convert.ToString(registryManager.GetValue(ddaSubKey, "DDAStatus")), out ushort intValue))
-                {
-                    return PersistenceStatus.InvalidFormat;
-                }
+                    // The value is read as text and must parse as an unsigned 16-bit number, so a
+                    // missing value, negative number or non-numeric text gives InvalidFormat.
+                    if (!ushort.TryParse(Convert.ToString(registryManager.GetValue(ddaSubKey, "DDAStatus")), out ushort intValue))
+                    {
+                        return PersistenceStatus.InvalidFormat;
+                    }
 
-                // Any number in range is cast directly, even when it matches no named status.
-                return (PersistenceStatus)intValue;
+                    // Any number in range is cast directly, even when it matches no named status.
+                    return (PersistenceStatus)intValue;
+                }
             }
             catch (Exception ex)
             {
