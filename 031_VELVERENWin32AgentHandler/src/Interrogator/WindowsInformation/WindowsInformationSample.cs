@@ -295,7 +295,7 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator.WindowsInformation
                         HaveWINS = (ushort)0,
                         MacAddress = networkInterface.GetPhysicalAddress().ToString(),
                         CurrentIPAddress = ipAddress ?? string.Empty,
-                        AdapterName = networkInterface.GetPhysicalAddress().ToString(),
+                        AdapterName = networkInterface.Name,
                         IPAddresses = ipAddress != null ? new List<AdapterIPAddress> { new AdapterIPAddress { IPAddress = ipAddress } } : null
                     };
 
@@ -312,7 +312,7 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator.WindowsInformation
                     var data = new NetworkWlanSampleV2
                     {
                         MACAddress = networkInterface.GetPhysicalAddress().ToString(),
-                        AdapterName = networkInterface.GetPhysicalAddress().ToString()
+                        AdapterName = networkInterface.Name
                     };
 
                     return data;
