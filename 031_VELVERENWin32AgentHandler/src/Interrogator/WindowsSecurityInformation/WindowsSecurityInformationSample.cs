@@ -129,7 +129,9 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator.WindowsSecurityInformation
                     // Errors in this block are caught separately so a settings or registry failure
                     // drops only this section and still keeps the BIOS data.
                     var providerConfigurations = await this.GetThirdPartyProviderConfigurationsAsync().ConfigureAwait(false);
-                    if (providerConfigurations.Count > 0)
+                    // The provider section follows the SID field, so it is written only when the
+                    // SID field is present.
+                    if (providerConfigurations.Count > 0 && sampleVersion != InterrogatorEnumerations.WindowsSecurityInformationSampleV3)
                     {
                         var identifierData = this.thirdPartyProviderExtractor.GetThirdPartyProviderDetails(providerConfigurations);
                         var thirdPartyJson = JsonConvert.SerializeObject(identifierData);
