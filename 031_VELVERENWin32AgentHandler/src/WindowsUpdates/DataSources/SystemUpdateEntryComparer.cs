@@ -35,7 +35,7 @@ namespace VELVEREN.Win32.AgentHandler.WindowsUpdates.DataSources
             var hashKey = new
             {
                 ArticleID = obj.ArticleId?.Trim().ToUpper(),
-                obj.Status
+                Status = obj.Status?.ToUpperInvariant()
             };
 
             return hashKey.GetHashCode();
