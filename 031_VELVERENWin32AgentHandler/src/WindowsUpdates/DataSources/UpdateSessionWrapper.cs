@@ -28,9 +28,7 @@ namespace VELVEREN.Win32.AgentHandler.WindowsUpdates.DataSources
             // Superseded updates are included so older updates still show in the result.
             updateSearcher.IncludePotentiallySupersededUpdates = true;
 
-            // Restricts results to software updates, excluding driver updates.
-            const string criteriaForSoftwareUpdate = $"Type='Software'";
-            ISearchResult searchResult = updateSearcher.Search(criteriaForSoftwareUpdate);
+            ISearchResult searchResult = updateSearcher.Search(query);
 
             return searchResult;
         }
