@@ -87,7 +87,7 @@ namespace EvviNo.Hub.SfdAgent.DeployCmd
         catch (Exception ex)
         {
             logger.LogWarning(ex, "Failed to read LanvaRen INSTALLDIR: {LastWin32Error} {Exception}",
-                Marshal.GetLastWin32Error());
+                Marshal.GetLastWin32Error(), ex.Message);
         }
 
         return lanvarenInstallDir;
