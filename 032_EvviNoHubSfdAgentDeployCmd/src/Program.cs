@@ -168,7 +168,7 @@ namespace EvviNo.Hub.SfdAgent.DeployCmd
       if (string.IsNullOrEmpty(argsString)) return false;
 
       var uninstallFlagTime = default(DateTime);
-      return (argsString.IndexOf("/install", StringComparison.OrdinalIgnoreCase) >= 0) &&
+      return (argsString.IndexOf("/uninstall", StringComparison.OrdinalIgnoreCase) >= 0) &&
              !stateStore.ShouldPreserveUninstallEvidence() &&
              stateStore.GetFlag("UninstallFlag", out uninstallFlagTime);
     }
