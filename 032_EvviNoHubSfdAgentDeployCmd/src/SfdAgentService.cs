@@ -517,9 +517,9 @@ namespace EvviNo.Hub.SfdAgent.DeployCmd
                                     goto endparse;
                                 }
 
-                                int.TryParse(args[i + 1], out operationTimeout);
+                                if (int.TryParse(args[i + 1], out int parsedTimeout)) { operationTimeout = parsedTimeout; }
                             }
-                            else if (string.Equals(args[i], "/installStatus"))
+                            else if (string.Equals(args[i], "/installStatus", StringComparison.OrdinalIgnoreCase))
                             {
                                 if (i + 1 >= (args?.Length ?? 0))
                                 {
@@ -527,7 +527,7 @@ namespace EvviNo.Hub.SfdAgent.DeployCmd
                                     goto endparse;
                                 }
 
-                                uint.TryParse(args[i + 1], out installStatus);
+                                if (uint.TryParse(args[i + 1], out uint parsedStatus)) { installStatus = parsedStatus; }
                             }
                             else if (string.Equals(args[i], "/appname"))
                             {
@@ -547,7 +547,7 @@ namespace EvviNo.Hub.SfdAgent.DeployCmd
                                     goto endparse;
                                 }
 
-                                int.TryParse(args[i + 1], out appDeadline);
+                                if (int.TryParse(args[i + 1], out int parsedDeadline)) { appDeadline = parsedDeadline; }
                             }
                             else if (string.Equals(args[i], "/getallapps"))
                             {
