@@ -130,6 +130,7 @@ namespace VELVEREN.Win32.TaskScheduler.AgentSettingsChanged
             try
             {
                 await this.lockObject.WaitAsync().ConfigureAwait(false);
+                this.subscriptionId = 0;
                 if (isAgentSettingsPending)
                 {
                     if (--this.attemptsLeft > 0)
@@ -141,6 +142,11 @@ namespace VELVEREN.Win32.TaskScheduler.AgentSettingsChanged
                             recurrence: Recurrence.EveryTimeSpan,
                             this.ExecuteAsync);
                     }
+                }
+
+                if (this.subscriptionId == 0)
+                {
+                    this.attemptsLeft = 4;
                 }
             }
             finally
