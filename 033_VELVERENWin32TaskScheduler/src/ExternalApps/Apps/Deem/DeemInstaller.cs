@@ -370,11 +370,13 @@ namespace VELVEREN.Win32.TaskScheduler.ExternalApps.Apps.Deem
             try
             {
                 // Open HKLM registry
-                var reg = this.registryManager.OpenBaseKey();
-                var deemInstallerSubKey = this.registryManager.OpenSubKey(reg, DeemInstallerSubKeyRegistryPath);
-                if (deemInstallerSubKey != null)
+                using (var reg = this.registryManager.OpenBaseKey())
+                using (var deemInstallerSubKey = this.registryManager.OpenSubKey(reg, DeemInstallerSubKeyRegistryPath))
                 {
-                    output = this.registryManager.GetValue(deemInstallerSubKey, DeemNeedRebootFlagKey, false);
+                    if (deemInstallerSubKey != null)
+                    {
+                        output = this.registryManager.GetValue(deemInstallerSubKey, DeemNeedRebootFlagKey, false);
+                    }
                 }
             }
             catch (Exception ex)
@@ -476,26 +478,28 @@ namespace VELVEREN.Win32.TaskScheduler.ExternalApps.Apps.Deem
         private DateTime GetScheduledDeadline()
         {
             this.logger.LogInformation("Getting the scheduled install deadline time.");
-            var reg = this.registryManager.OpenBaseKey();
             var installerRegistryPath = "SOFTWARE\\LANVAREN\\Installer";
-            var installerRegistry = this.registryManager.OpenSubKey(reg, installerRegistryPath, true)
-                                    ?? this.registryManager.CreateSubKey(reg, installerRegistryPath);
             DateTime installDeadline;
-            var installTimeStr = this.registryManager.GetValue<string>(installerRegistry, InstallDeadlineTimeSetting, null);
-            if (installTimeStr.IsNullOrEmpty())
+            using (var reg = this.registryManager.OpenBaseKey())
+            using (var installerRegistry = this.registryManager.OpenSubKey(reg, installerRegistryPath, true)
+                                    ?? this.registryManager.CreateSubKey(reg, installerRegistryPath))
             {
-                installDeadline = DateTime.UtcNow.AddDays(DefaultDeadlineInDays);
-                this.registryManager.SetValue<string>(installerRegistry, InstallDeadlineTimeSetting, installDeadline.ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture));
-            }
-            else
-            {
-                if (DateTime.TryParse(installTimeStr, CultureInfo.InvariantCulture, DateTimeStyles.None, out installDeadline))
+                var installTimeStr = this.registryManager.GetValue<string>(installerRegistry, InstallDeadlineTimeSetting, null);
+                if (installTimeStr.IsNullOrEmpty())
                 {
-                    installDeadline = installDeadline.ToUniversalTime();
+                    installDeadline = DateTime.UtcNow.AddDays(DefaultDeadlineInDays);
+                    this.registryManager.SetValue<string>(installerRegistry, InstallDeadlineTimeSetting, installDeadline.ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture));
                 }
                 else
                 {
-                    this.logger.LogWarning("Failed to parse InstallDeadlineTime '{InstallDeadlineStr}' from registry. Returning DateTime.MinValue as default.", installTimeStr);
+                    if (DateTime.TryParse(installTimeStr, CultureInfo.InvariantCulture, DateTimeStyles.None, out installDeadline))
+                    {
+                        installDeadline = installDeadline.ToUniversalTime();
+                    }
+                    else
+                    {
+                        this.logger.LogWarning("Failed to parse InstallDeadlineTime '{InstallDeadlineStr}' from registry. Returning DateTime.MinValue as default.", installTimeStr);
+                    }
                 }
             }
 
@@ -506,11 +510,15 @@ namespace VELVEREN.Win32.TaskScheduler.ExternalApps.Apps.Deem
         private int GetRemainingInstallWithRebootAttempts()
         {
             this.logger.LogDebug("Getting remaining install with reboot attempts.");
-            var reg = this.registryManager.OpenBaseKey();
             var installerRegistryPath = "SOFTWARE\\LANVAREN\\Installer";
-            var installerRegistry = this.registryManager.OpenSubKey(reg, installerRegistryPath, true)
-                                    ?? this.registryManager.CreateSubKey(reg, installerRegistryPath);
-            var remainingAttempts = this.registryManager.GetValue<int>(installerRegistry, RemainingInstallWithRebootAttemptsSetting, DefaultInstallWithRebootAttempts);
+            int remainingAttempts;
+            using (var reg = this.registryManager.OpenBaseKey())
+            using (var installerRegistry = this.registryManager.OpenSubKey(reg, installerRegistryPath, true)
+                                    ?? this.registryManager.CreateSubKey(reg, installerRegistryPath))
+            {
+                remainingAttempts = this.registryManager.GetValue<int>(installerRegistry, RemainingInstallWithRebootAttemptsSetting, DefaultInstallWithRebootAttempts);
+            }
+
             this.logger.LogInformation("Current remaining number of attempts to install with reboot is {remainingInstallWithRebootAttempts}.", remainingAttempts);
             return remainingAttempts;
         }
@@ -518,11 +526,14 @@ namespace VELVEREN.Win32.TaskScheduler.ExternalApps.Apps.Deem
         private void SetRemainingInstallWithRebootAttempts(int remainingInstallWithRebootAttempts)
         {
             this.logger.LogDebug("Setting remaining install with reboot attempts.");
-            var reg = this.registryManager.OpenBaseKey();
             var installerRegistryPath = "SOFTWARE\\LANVAREN\\Installer";
-            var installerRegistry = this.registryManager.OpenSubKey(reg, installerRegistryPath, true)
-                                    ?? this.registryManager.CreateSubKey(reg, installerRegistryPath);
-            this.registryManager.SetValue<int>(installerRegistry, RemainingInstallWithRebootAttemptsSetting, remainingInstallWithRebootAttempts);
+            using (var reg = this.registryManager.OpenBaseKey())
+            using (var installerRegistry = this.registryManager.OpenSubKey(reg, installerRegistryPath, true)
+                                    ?? this.registryManager.CreateSubKey(reg, installerRegistryPath))
+            {
+                this.registryManager.SetValue<int>(installerRegistry, RemainingInstallWithRebootAttemptsSetting, remainingInstallWithRebootAttempts);
+            }
+
             this.logger.LogInformation("Current remaining number of attempts to install with reboot is set as {remainingInstallWithRebootAttempts}.", remainingInstallWithRebootAttempts);
         }
 
@@ -555,25 +566,27 @@ namespace VELVEREN.Win32.TaskScheduler.ExternalApps.Apps.Deem
 
         private async Task CheckAndDoDoubleRebootAsync()
         {
-            var reg = this.registryManager.OpenBaseKey();
             var installerRegistryPath = "SOFTWARE\\LANVAREN\\Installer";
-            var installerRegistry = this.registryManager.OpenSubKey(reg, installerRegistryPath, true);
-            if (installerRegistry == null)
+            using (var reg = this.registryManager.OpenBaseKey())
+            using (var installerRegistry = this.registryManager.OpenSubKey(reg, installerRegistryPath, true))
             {
-                this.logger.LogError("The registry path for installation does not exist.");
-                return;
-            }
+                if (installerRegistry == null)
+                {
+                    this.logger.LogError("The registry path for installation does not exist.");
+                    return;
+                }
 
-            var isServiceStartingAfterOsRestarted = this.registryManager.GetValue<string>(installerRegistry, "IsServiceStartingAfterOsRestarted", null);
-            if (string.Equals(isServiceStartingAfterOsRestarted, "True", StringComparison.OrdinalIgnoreCase))
-            {
-                this.logger.LogInformation("Os just gets restarted. Begin to install Deem and do double reboot.");
-                this.registryManager.SetValue(installerRegistry, "IsServiceStartingAfterOsRestarted", "False");
-                await this.InstallDeemAsync(this.deemPathProvider.GetDeemInstallerPath()).ConfigureAwait(false);
-            }
-            else
-            {
-                this.logger.LogDebug("Current IsServiceStartingAfterOsRestarted flag is set as {isServiceStartingAfterOsRestarted}. Will not do double reboot.", isServiceStartingAfterOsRestarted);
+                var isServiceStartingAfterOsRestarted = this.registryManager.GetValue<string>(installerRegistry, "IsServiceStartingAfterOsRestarted", null);
+                if (string.Equals(isServiceStartingAfterOsRestarted, "True", StringComparison.OrdinalIgnoreCase))
+                {
+                    this.logger.LogInformation("Os just gets restarted. Begin to install Deem and do double reboot.");
+                    this.registryManager.SetValue(installerRegistry, "IsServiceStartingAfterOsRestarted", "False");
+                    await this.InstallDeemAsync(this.deemPathProvider.GetDeemInstallerPath()).ConfigureAwait(false);
+                }
+                else
+                {
+                    this.logger.LogDebug("Current IsServiceStartingAfterOsRestarted flag is set as {isServiceStartingAfterOsRestarted}. Will not do double reboot.", isServiceStartingAfterOsRestarted);
+                }
             }
         }
 
