@@ -237,7 +237,7 @@ namespace VELVEREN.Win32.TaskScheduler.ExternalApps.Apps.Dem
                         {
                             SetResult(DemResult.NotApplicable, "Another MSI operation is in progress; skipping DEM installation.");
                         }
-                        else if (processResult.ExitCode == 0)
+                        else if (processResult.ExitCode == 0 || processResult.ExitCode == 3010)
                         {
                             SetResult(DemResult.Success, "DEM installation completed successfully; To finish setup, sign out and back in to Windows, or restart the PC.");
                             result.Payload.Version = packagedMsiVersion;
@@ -343,7 +343,7 @@ namespace VELVEREN.Win32.TaskScheduler.ExternalApps.Apps.Dem
                 result?.StandardOutput,
                 result?.StandardError);
 
-            if (result?.ExitCode == 0)
+            if (result?.ExitCode == 0 || result?.ExitCode == 3010)
             {
                 // 1) Create/update the configs right after a successful MSI install.
                 await this.demUtility.EnsureDemConfigFilesAsync().ConfigureAwait(false);
