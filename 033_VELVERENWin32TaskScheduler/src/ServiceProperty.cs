@@ -45,7 +45,7 @@ namespace VELVEREN.Win32.TaskScheduler
                     throw new Win32Exception();
                 }
 
-                WindowsServiceController.ChangeServiceConfig(
+                if (!WindowsServiceController.ChangeServiceConfig(
                     serviceHandle,
                     WindowsServiceController.ServiceTypeNoChange,
                     (uint)serviceStartMode,
@@ -56,7 +56,10 @@ namespace VELVEREN.Win32.TaskScheduler
                     null,
                     null,
                     null,
-                    null);
+                    null))
+                {
+                    throw new Win32Exception();
+                }
 
                 // Configure recovery action.
                 var actionCount = scActions.Count;
