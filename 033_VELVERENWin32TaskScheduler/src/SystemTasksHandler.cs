@@ -191,7 +191,7 @@ namespace VELVEREN.Win32.TaskScheduler
                             TelemetryCredentialsIpcHandlerMutex.Release();
                         }
                     }
-                    break;
+                    return new IpcResponse(true);
                 }
                 case IpcTypes.StopDisabledServices:
                 {
@@ -390,11 +390,11 @@ namespace VELVEREN.Win32.TaskScheduler
                     var timeoutTask = Task.Delay(HubSyncTimeout);
                     var task = Task.WhenAll(taskList);
 
-                    await Task.WhenAny(timeoutTask, task).ContinueWith(async t =>
+                    await Task.WhenAny(timeoutTask, task).ConfigureAwait(false);
                     {
-                        if (timeoutTask.IsCompleted)
+                        if (timeoutTask.IsCompleted || task.IsFaulted)
                         {
-                            Logger.LogWarning("Sending sync timed out.");
+                            Logger.LogWarning(task.Exception, "Sending sync timed out or failed.");
                             await SendLastSyncStatusAsync(LastHubSyncStatus.Failed).ConfigureAwait(false);
                         }
                         else
@@ -402,7 +402,7 @@ namespace VELVEREN.Win32.TaskScheduler
                             Logger.LogInformation("Sending sync complete");
                             await SendLastSyncStatusAsync(LastHubSyncStatus.Successful).ConfigureAwait(false);
                         }
-                    }, System.Threading.Tasks.TaskScheduler.Default).ConfigureAwait(false);
+                    }
                 }
             }
             catch (Exception ex)
@@ -739,18 +739,16 @@ namespace VELVEREN.Win32.TaskScheduler
         /// Fetch Enrollment Mode and store it in Hub client
         /// </summary>
         /// <returns>Awaitable task</returns>
-        private Task FetchAndSaveEnrollmentModeAsync()
+        private async Task FetchAndSaveEnrollmentModeAsync()
         {
             try
             {
-                return enrollmentModeHandler.RefreshVidmConfigurationAsync();
+                await enrollmentModeHandler.RefreshVidmConfigurationAsync().ConfigureAwait(false);
             }
             catch (Exception e)
             {
                 Logger.LogError(e, "Failed to Save Hub Enrollment Mode");
             }
-
-            return Task.CompletedTask;
         }
 
         private async Task SendLastSyncStatusAsync(LastHubSyncStatus lastHubSyncStatus)
