@@ -118,8 +118,8 @@ namespace VELVEREN.Win32.TaskScheduler
             childPipeServer.SingleMessage = true;
             try
             {
-                var pipeListenerCancellationSource = new CancellationTokenSource(timeout);
-                childPipeCancellation.Token.Register(() =>
+                using var pipeListenerCancellationSource = new CancellationTokenSource(timeout);
+                using var childPipeRegistration = childPipeCancellation.Token.Register(() =>
                 {
                     try
                     {
