@@ -76,6 +76,8 @@ namespace VELVEREN.Win32.TaskScheduler.Workflow.Triggers
                         break;
                     }
 
+                    try
+                    {
                     var eventModel = this.eventManager.GetAllJobFromEventManger()
                         .FirstOrDefault(list => list.JobType == JobType.Trigger && DateTime.Now > list.ExecutionTime);
                     if (eventModel != null)
@@ -115,10 +117,17 @@ namespace VELVEREN.Win32.TaskScheduler.Workflow.Triggers
                             this.InsertJobToEventManager(EventType.NetworkCooloff);
                         }
 
-                        if (eventTriggered)
+                        if (!eventTriggered)
                         {
-                            this.eventManager.RemoveEventFromEventManager(JobType.Trigger, eventModel.EventType, eventModel.EventData);
+                            this.logger.LogWarning("No workflow was started for event type {EventType}.", eventModel.EventType);
                         }
+
+                        this.eventManager.RemoveEventFromEventManager(JobType.Trigger, eventModel.EventType, eventModel.EventData);
+                    }
+                    }
+                    catch (Exception ex) when (!(ex is OperationCanceledException))
+                    {
+                        this.logger.LogError(ex, "Failure while processing a workflow trigger event.");
                     }
 
                     await Task.Delay(sleepTime, cancellation).ConfigureAwait(false);
@@ -144,9 +153,10 @@ namespace VELVEREN.Win32.TaskScheduler.Workflow.Triggers
         /// <param name="eventType">No event data available, pass only type of event.</param>
         public void InsertJobToEventManager(EventType eventType)
         {
+            RandomNumberGenerator randomGenerator = null;
             try
             {
-                var randomGenerator = RandomNumberGenerator.Create();
+                randomGenerator = RandomNumberGenerator.Create();
 
                 var eventExists = this.eventManager.GetAllJobFromEventManger()
                .Where(list => list.JobType == JobType.Trigger && list.EventType == eventType);
@@ -244,6 +254,10 @@ namespace VELVEREN.Win32.TaskScheduler.Workflow.Triggers
             catch (Exception ex)
             {
                 this.logger.LogError(ex, "Failed to insert event for workflow triggers {EventType}", eventType);
+            }
+            finally
+            {
+                randomGenerator?.Dispose();
             }
         }
 
