@@ -61,6 +61,10 @@ namespace VELVEREN.Win32.TaskScheduler.Workflow.Triggers
                         {
                             foreach (WorkflowTrigger trigger in scheduleTriggers)
                             {
+                                if (trigger.IsPaused)
+                                {
+                                    continue;
+                                }
                                 WorkflowTriggerSchedulerModel lastExecutionTime = lastTriggerTimes.FirstOrDefault(x => x.WorkflowTriggerId == trigger.TriggerId);
                                 await ScheduleTriggerAsync(trigger, timerTask, workflowConfig.WorkflowUuid, lastExecutionTime, deviceUuid).ConfigureAwait(false);
                             }
@@ -142,6 +146,11 @@ namespace VELVEREN.Win32.TaskScheduler.Workflow.Triggers
                 {
                     if (trigger.ScheduleTriggerValueInMins != 0)
                     {
+                        if (scheduleMap.ContainsKey(trigger.TriggerId))
+                        {
+                            logger.LogDebug("Trigger for workflow {workflowUuid} already scheduled", workflowConfig.WorkflowUuid);
+                            continue;
+                        }
                         logger.LogDebug("Scheduling trigger for workflow {WorkflowUuid} with interval {ScheduleTriggerValueInMins} minutes", workflowConfig.WorkflowUuid, trigger.ScheduleTriggerValueInMins);
                         WorkflowTriggerSchedulerModel lastTriggerTime = lastTriggerTimes.FirstOrDefault(x => x.WorkflowTriggerId == trigger.TriggerId);
                         int schedulerId = timerTask.SubscribeAsyncFromTime(EventKey.ScheduledTriggerWorkflowTask, lastTriggerTime == null ? DateTime.Now : lastTriggerTime.LastTriggerTime.AddMinutes(trigger.ScheduleTriggerValueInMins), (int)trigger.ScheduleTriggerValueInMins * 60,
@@ -328,11 +337,6 @@ namespace VELVEREN.Win32.TaskScheduler.Workflow.Triggers
                 return;
             }
 
-            if (scheduleMap.ContainsKey(trigger.TriggerId))
-            {
-                logger.LogDebug("Trigger for workflow {workflowUuid} already scheduled", workflowUuid);
-                return;
-            }
             await lockObject.WaitAsync().ConfigureAwait(false);
             try
             {
