@@ -36,6 +36,15 @@ namespace C2CClientModule.Core
                 return (false, _amtPasswordReturnMessage);
             }
 
+            foreach (char c in amtPwd)
+            {
+                if (c < 32 || c > 126)
+                {
+                    SetInvalidPasswordError(possibleFailMessage);
+                    return (false, _amtPasswordReturnMessage);
+                }
+            }
+
             // ":" "," and """ not allowed
             char[] excludedChars = new[] { ':', ',', '"' };
             if (amtPwd.IndexOfAny(excludedChars) >= 0)
@@ -44,6 +53,7 @@ namespace C2CClientModule.Core
                 return (false, _amtPasswordReturnMessage);
             }
 
+            _amtPasswordReturnMessage = string.Empty;
             return (true, _amtPasswordReturnMessage);
         }
 
