@@ -98,7 +98,7 @@ namespace C2CClientModule.Core
             // Exactly one copy of each library is expected; a duplicate match in a subfolder also
             // makes the count differ from 2 and stops loading. Files are appended on every call,
             // so a second call on the same instance sees a count of 4 and fails.
-            if (_files.Count != 2)
+            if (_files.Count != 2 || rpcDllFileFound?.Length != 1 || enrollmentDllFoundFile?.Length != 1)
             {
                 string message = $"Not all dependent files were found. No dependencies will be loaded.";
                 _logger.LogMessage(LogLevel.Error, message, nameof(DependenciesLoaded));
