@@ -16,8 +16,8 @@ namespace C2CClientModule.Enums
                 .GetMember(enumValue.ToString())
                 .Where(x => x.MemberType == System.Reflection.MemberTypes.Field
                             && ((System.Reflection.FieldInfo)x).FieldType == enumType)
-                .First()
-                .GetCustomAttribute<System.ComponentModel.DescriptionAttribute>()
+                .FirstOrDefault()
+                ?.GetCustomAttribute<System.ComponentModel.DescriptionAttribute>()
                 ?.Description ?? enumValue.ToString();
         }
     }
