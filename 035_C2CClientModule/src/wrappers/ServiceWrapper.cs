@@ -139,6 +139,7 @@ namespace C2CClientModule.wrappers
         /// </summary>
         public ServiceControllerStatus GetServiceStatus()
         {
+            _serviceController.Refresh();
             return _serviceController.Status;
         }
     }
