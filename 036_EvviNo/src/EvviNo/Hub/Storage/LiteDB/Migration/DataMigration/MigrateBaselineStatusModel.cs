@@ -92,9 +92,9 @@ namespace EvviNo.Hub.Storage.LiteDB.Migration.DataMigration
 
         private Core.Model.BaselineStatusModel GetValidBaselineToPersist(IEnumerable<Entities.BaselineStatusModel> baselineStatusModels)
         {
-            if (!baselineStatusModels.Any(x => x.Status == Status.Applied))
+            if (baselineStatusModels.Any())
             {
-                var data = baselineStatusModels.Where(x => x.Status != Status.Failed).OrderBy(x => x.Id).ToList();
+                var data = baselineStatusModels.Where(x => x.Status != Status.Failed).OrderByDescending(x => x.Status == Status.Applied).ThenBy(x => x.Id).ToList();
                 if (data.Count != 0)
                 {
                     Entities.BaselineStatusModel bs = data[0];
