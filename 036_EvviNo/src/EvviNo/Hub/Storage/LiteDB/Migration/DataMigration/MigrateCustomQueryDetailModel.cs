@@ -63,7 +63,10 @@ namespace EvviNo.Hub.Storage.LiteDB.Migration.DataMigration
 
                     foreach (var o in toInsert)
                     {
-                        o.UserSid = userMap.UserSid;
+                        if (string.IsNullOrWhiteSpace(o.UserSid))
+                        {
+                            o.UserSid = userMap.UserSid;
+                        }
                     }
 
                     global::LiteDB.BsonMapper.Global.Entity<CustomQueryDetailModel>().Id(oid => oid.CompositeKey, true);
