@@ -33,12 +33,16 @@ namespace EvviNo.Hub.Storage.LiteDB.Migration.DataMigration
         /// <inheritdoc />
         public async Task<bool> MigrateAsync()
         {
+            var result = true;
             foreach (var migrateDataModel in this.migrateDataModels)
             {
-                await this.MigrateAsync(migrateDataModel).ConfigureAwait(false);
+                if (!await this.MigrateAsync(migrateDataModel).ConfigureAwait(false))
+                {
+                    result = false;
+                }
             }
 
-            return true;
+            return result;
         }
 
         private async Task<bool> MigrateAsync(IMigrateData migrateData)
