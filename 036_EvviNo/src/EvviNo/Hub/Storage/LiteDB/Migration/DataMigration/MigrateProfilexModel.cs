@@ -47,8 +47,8 @@ namespace EvviNo.Hub.Storage.LiteDB.Migration.DataMigration
                 }
 
                 var profileGroupMigrationRequired =
-                    !profileGroupModel.First().ProfileId.Contains("_");
-                var alreadyMigrated = !data.First().RawValue["_id"].ToString().Contains("_");
+                    profileGroupModel.Any() && !profileGroupModel.First().ProfileId.Contains("_");
+                var alreadyMigrated = recordExists && !data.First().RawValue["_id"].ToString().Contains("_");
 
                 return alreadyMigrated | profileGroupMigrationRequired;
             }
@@ -69,15 +69,15 @@ namespace EvviNo.Hub.Storage.LiteDB.Migration.DataMigration
 
                 var profilexModels = this.Get().FindAll().ToList();
 
-                var activeUser = this.GetDataSetFromTable<UserMapModel>().FindAll().Single(
-                    x => x.Status == UserState.Active);
+                var activeUser = new Lazy<UserMapModel>(() => this.GetDataSetFromTable<UserMapModel>().FindAll().Single(
+                    x => x.Status == UserState.Active));
 
                 foreach (var profile in profilexModels)
                 {
                     var context = profile["ProfileContext"];
                     if (context.AsString != null && context.AsString.Equals("User", StringComparison.OrdinalIgnoreCase))
                     {
-                        profile["UserSid"] = activeUser.UserSid;
+                        profile["UserSid"] = activeUser.Value.UserSid;
                         this.UpdateDocument(profile);
                     }
                     else
@@ -159,6 +159,13 @@ namespace EvviNo.Hub.Storage.LiteDB.Migration.DataMigration
 
                         this.logger.LogInformation(
                             "Migration for ProfileGroupModel table completed successfully");
+                        return true;
+                    }
+                    else if (!db.CollectionExists(profileGroupSource))
+                    {
+                        this.logger.LogInformation(
+                            "Dropping table Profilex {success}",
+                            this.DropTable());
                         return true;
                     }
                 }
