@@ -31,7 +31,9 @@ namespace EvviNo.Hub.Storage.LiteDB.Migration.DataMigration
 					return false;
 				}
 
-				return true;
+				var existingData = GetDataSetFromTable<ScriptWorkflowMapModel>().FindAll().ToList();
+
+				return GetScriptWorkflowMapToPersist(workflows).Any(mapEntry => !existingData.Any(m => m.WorkflowUuid == mapEntry.WorkflowUuid && m.ScriptUuid == mapEntry.ScriptUuid));
 			}
 			catch (Exception exception)
 			{
