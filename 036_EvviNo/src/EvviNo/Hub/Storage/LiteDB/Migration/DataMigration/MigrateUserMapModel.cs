@@ -83,6 +83,10 @@ namespace EvviNo.Hub.Storage.LiteDB.Migration.DataMigration
                 this.logger.LogError(ex, $"Failed to migrate user map table");
                 this.logger.LogInformation("Reverting table {success}", this.RevertTable());
             }
+            finally
+            {
+                BsonMapper.Global.Entity<UserMapModel>().Id(oid => oid.UserUuid, autoId: true);
+            }
 
             return false;
         }
