@@ -13,8 +13,8 @@ namespace EvviNo.IntelligentHub.Modules.HubClientCommunicationPlatform.Logic.DI
     public class HubMessageHandlerFactory : IHubMessageHandlerFactory
     {
         /// <summary>
-        /// Caches resolved handlers per type name; the dictionary is not synchronized, so
-        /// concurrent first calls for a new name may both resolve and write.
+        /// Caches resolved handlers per type name; access is synchronized by locking
+        /// on the dictionary itself.
         /// </summary>
         private readonly Dictionary<string, IHubMessageHandler> hubMessageHandlers = new Dictionary<string, IHubMessageHandler>();
         
@@ -37,16 +37,19 @@ namespace EvviNo.IntelligentHub.Modules.HubClientCommunicationPlatform.Logic.DI
         /// <returns></returns>
         public IHubMessageHandler GetHandler(string handlerType)
         {
-            if(hubMessageHandlers.TryGetValue(handlerType, out var handler))
+            lock (hubMessageHandlers)
             {
+                if(hubMessageHandlers.TryGetValue(handlerType, out var handler))
+                {
+                    return handler;
+                }
+
+                // A missing registration is cached as well, so later calls for the same name return it
+                // without asking the provider again.
+                handler = Provider.GetService<IHubMessageHandler>(handlerType);
+                hubMessageHandlers[handlerType] = handler;
                 return handler;
             }
-
-            // A missing registration is cached as well, so later calls for the same name return it
-            // without asking the provider again.
-            handler = Provider.GetService<IHubMessageHandler>(handlerType);
-            hubMessageHandlers[handlerType] = handler;
-            return handler;
         }
 
         /// <summary>
