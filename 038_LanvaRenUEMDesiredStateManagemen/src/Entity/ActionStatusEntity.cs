@@ -18,7 +18,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Entity
         public ActionStatus Status { get; set; }
 
         [Column("action_id")]
-        [ForeignKey("action")]
+        [ForeignKey("Action")]
         public long ActionId { get; set; }
 
         [Column("last_modified_time")]
