@@ -4,6 +4,7 @@ using System.Runtime.Serialization;
 namespace LanvaRen.UEM.DesiredStateManagement.Entity.DeviceState;
 
 [Serializable]
+[DataContract]
 public class ApprovalDetails
 {
     /// <summary>
