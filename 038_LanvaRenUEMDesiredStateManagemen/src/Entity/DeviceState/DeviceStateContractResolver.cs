@@ -16,8 +16,8 @@ public sealed class DeviceStateContractResolver : DefaultContractResolver
         new List<(Func<Type, bool> TypeMatch, JsonConverter Converter)>
         {
             (type => type.IsEnum, new DeviceStateEnumConverter()),
-            (type => type.IsAssignableFrom(typeof(DateTimeOffset)), new DeviceStateDateTimeOffsetJsonConverter()),
-            (type => type.IsAssignableFrom(typeof(DateTime)), new DeviceStateDateTimeJsonConverter()),
+            (type => (Nullable.GetUnderlyingType(type) ?? type) == typeof(DateTimeOffset), new DeviceStateDateTimeOffsetJsonConverter()),
+            (type => (Nullable.GetUnderlyingType(type) ?? type) == typeof(DateTime), new DeviceStateDateTimeJsonConverter()),
 
             (type => type == typeof(SafeNameValueMap<object>), DeviceStateExpandoObjectConverter),
             (type => type == typeof(SafeNameValueMap<DeviceSegmentEntity>),
