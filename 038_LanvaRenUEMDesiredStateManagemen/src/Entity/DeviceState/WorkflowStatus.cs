@@ -5,6 +5,7 @@ using System.Runtime.Serialization;
 namespace LanvaRen.UEM.DesiredStateManagement.Entity.DeviceState
 {
     [ExcludeFromCodeCoverage]
+    [DataContract]
     public class WorkflowStatus
     {
         [DataMember( Name = "uuid" )]
