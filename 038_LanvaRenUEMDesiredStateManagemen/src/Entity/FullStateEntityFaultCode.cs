@@ -1,12 +1,13 @@
 using System.Runtime.Serialization;
 using System.Text.Json.Serialization;
+using LanvaRen.UEM.DesiredStateManagement.Extensions;
 
 namespace LanvaRen.UEM.DesiredStateManagement.Entity
 {
     /// <summary>
     /// Fault codes for fullstate entity get operations.
     /// </summary>
-    [JsonConverter(typeof(JsonStringEnumConverter))]
+    [JsonConverter(typeof(JsonStringEnumMemberConverter<FullStateEntityFaultCode>))]
     public enum FullStateEntityFaultCode
     {
         /// <summary>
