@@ -27,4 +27,11 @@ public class MissingOverrideException : System.Exception
 
     public Guid DeviceUuid { get; private set; }
     public Guid UserUuid { get; private set; }
+
+    public override void GetObjectData(SerializationInfo info, StreamingContext context)
+    {
+        base.GetObjectData(info, context);
+        info.AddValue(nameof(DeviceUuid), DeviceUuid);
+        info.AddValue(nameof(UserUuid), UserUuid);
+    }
 }
