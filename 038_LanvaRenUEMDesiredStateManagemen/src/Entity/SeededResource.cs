@@ -50,8 +50,9 @@ namespace LanvaRen.UEM.DesiredStateManagement.Entity
                     var resourceList = resourceSet["resources"]?
                         .Select(resource => new SeededResource()
                         {
-                            Identifier = ((resource["identifier"] as Newtonsoft.Json.Linq.JValue)?.Value).ToString()
+                            Identifier = (resource["identifier"] as Newtonsoft.Json.Linq.JValue)?.Value?.ToString()
                         })
+                        .Where(resource => resource.Identifier != null)
                         .ToList()
                         ?? new List<SeededResource>();
 
