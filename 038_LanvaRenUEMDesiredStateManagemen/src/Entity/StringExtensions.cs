@@ -123,7 +123,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Entity
                 return snakeCase;
             }
 
-            return string.Concat(snakeCase.Split('_').Select(word => char.ToUpperInvariant(word[0]) + word.Substring(1).ToLowerInvariant()));
+            return string.Concat(snakeCase.Split(new[] { '_' }, StringSplitOptions.RemoveEmptyEntries).Select(word => char.ToUpperInvariant(word[0]) + word.Substring(1).ToLowerInvariant()));
         }
 
         /// <summary>
