@@ -29,5 +29,12 @@ namespace LanvaRen.UEM.DesiredStateManagement.Exception
         public int HttpStatusCode { get; private set; }
 
         public string ResponseBody { get; private set; }
+
+        public override void GetObjectData(SerializationInfo info, StreamingContext context)
+        {
+            base.GetObjectData(info, context);
+            info.AddValue(nameof(this.HttpStatusCode), this.HttpStatusCode);
+            info.AddValue(nameof(this.ResponseBody), this.ResponseBody);
+        }
     }
 }
