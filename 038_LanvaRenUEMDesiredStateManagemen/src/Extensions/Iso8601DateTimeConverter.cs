@@ -36,7 +36,7 @@ public sealed class Iso8601DateTimeConverter : JsonConverter<DateTime>
 
         if (reader.TokenType == JsonTokenType.String && DateTime.TryParseExact(reader.GetString(), this.dateFormats, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out var parsedDate))
         {
-            return parsedDate.ToUniversalTime();
+            return (parsedDate.Kind == DateTimeKind.Unspecified ? DateTime.SpecifyKind(parsedDate, DateTimeKind.Utc) : parsedDate).ToUniversalTime();
         }
         else
         {
