@@ -26,6 +26,7 @@ public abstract class JsonConverterRead<T> : JsonConverter<T>
     {
         if (JsonDocument.TryParseValue(ref reader, out var jsonElement))
         {
+            using var document = jsonElement;
             var value = string.Empty;
             if (reader.TokenType == JsonTokenType.String)
             {
