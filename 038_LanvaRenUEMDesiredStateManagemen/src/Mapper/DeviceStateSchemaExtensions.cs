@@ -369,7 +369,8 @@ namespace LanvaRen.UEM.DesiredStateManagement.Mapper
                     Source = application.SampleSource.ToString(),
                     ApplicationUuid = application.ApplicationUuid ?? Guid.Empty,
                     BuildVersion = application.VersionIdentifier?.ToString(),
-                    IsInstalled = false
+                    IsInstalled = false,
+                    Name = application.ReportedName
                 };
 
                 appList.InstalledApps.Add(installApp);
