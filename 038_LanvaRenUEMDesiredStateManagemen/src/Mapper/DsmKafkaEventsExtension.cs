@@ -394,9 +394,9 @@ namespace LanvaRen.UEM.DesiredStateManagement.Mapper
                     deviceResource.DesiredApplicationParameters = desiredApplicationParameters;
                 }
 
-                desiredApplicationParameters.ResourceEffectiveAt = resourceEffectiveAt;
-                desiredApplicationParameters.IsBackupPrevented = isBackupPrevented;
-                desiredApplicationParameters.IsRemovedOnUnenroll = isRemovedOnUnenroll;
+                desiredApplicationParameters.ResourceEffectiveAt = resourceEffectiveAt ?? desiredApplicationParameters.ResourceEffectiveAt;
+                desiredApplicationParameters.IsBackupPrevented = isBackupPrevented ?? desiredApplicationParameters.IsBackupPrevented;
+                desiredApplicationParameters.IsRemovedOnUnenroll = isRemovedOnUnenroll ?? desiredApplicationParameters.IsRemovedOnUnenroll;
             }
         }
 
