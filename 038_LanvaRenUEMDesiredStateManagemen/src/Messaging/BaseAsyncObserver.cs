@@ -109,8 +109,8 @@ namespace LanvaRen.UEM.DesiredStateManagement.Messaging
                 {
                     SourceInfo = new Entity.SourceInfo()
                     {
-                        Identifier = model.Source?.SourceInfo.Identifier,
-                        Name = model.Source?.SourceInfo.Name
+                        Identifier = model.Source?.SourceInfo?.Identifier,
+                        Name = model.Source?.SourceInfo?.Name
                     },
                     Type = model.Source?.Type
                 };
