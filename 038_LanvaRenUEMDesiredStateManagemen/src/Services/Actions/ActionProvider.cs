@@ -108,7 +108,8 @@ public class ActionProvider(IActionRepository actionRepository) : IActionProvide
             }
             else
             {
-                var (genActionId, genActionUuid) = actionEntities.Where(x => x.UserUuid == action.UserUuid && x.DeviceUuid == action.DeviceUuid)
+                var (genActionId, genActionUuid) = actionEntities.Where(x => x.UserUuid == action.UserUuid && x.DeviceUuid == action.DeviceUuid
+                    && string.Equals(x.ActionType, action.ActionType, StringComparison.OrdinalIgnoreCase))
                     .Select(x => (x.ActionId, x.ActionUuid)).FirstOrDefault();
                 action.ActionId = genActionId;
                 action.ActionUuid = genActionUuid;
