@@ -142,7 +142,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Actions
 
             if (countOfExistingActionsWithSameActionType > 1)
             {
-                if (existingActions.All(eawst => ResourceActionHelper.IsNewSource(eawst.Sources, incomingAction.Sources)))
+                if (existingActionsWithSameActionType.All(eawst => ResourceActionHelper.IsNewSource(eawst.Sources, incomingAction.Sources)))
                 {
                     actionsAdded.Add(incomingAction);
 
@@ -254,7 +254,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Actions
                         Target = resourceActionResult.Target,
                         UserUuid = userUuid,
                         DeviceUuid = deviceUuid,
-                        Version = resourceActionResult.ResourceAction.Properties.TryGetValue("version", out var version) ? version : null,
+                        Version = resourceActionResult.ResourceAction.Properties is not null && resourceActionResult.ResourceAction.Properties.TryGetValue("version", out var version) ? version : null,
                         Sources = resourceActionResult.ResourceAction.Sources.ToJson(),
                         LastModifiedTime = DateTime.UtcNow,
                         MetaData = resourceActionResult.ResourceAction.Properties is not null ? Newtonsoft.Json.JsonConvert.SerializeObject(resourceActionResult.ResourceAction.Properties) : string.Empty
