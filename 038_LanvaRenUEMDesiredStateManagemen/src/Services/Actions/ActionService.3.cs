@@ -311,7 +311,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Actions
             if (string.IsNullOrWhiteSpace(resAction.Target))
                 return existingActions.Where(x => x.ResourceUuid == resAction.ResourceUuid && x.ActionType.EqualsIgnoreCase(resAction.Action));
 
-            return existingActions.Where(x => x.ResourceUuid == resAction.ResourceUuid && x.ActionType.EqualsIgnoreCase(resAction.Action) && x.Target.Equals(resAction.Target, StringComparison.OrdinalIgnoreCase));
+            return existingActions.Where(x => x.ResourceUuid == resAction.ResourceUuid && x.ActionType.EqualsIgnoreCase(resAction.Action) && string.Equals(x.Target, resAction.Target, StringComparison.OrdinalIgnoreCase));
         }
     }
 }
