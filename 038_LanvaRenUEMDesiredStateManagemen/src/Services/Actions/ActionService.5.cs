@@ -133,7 +133,8 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Actions
                     DeviceUuid = deviceUuid,
                     TenantUuid = tenantUuid
                 }
-            }, cancellationToken).ConfigureAwait(false)).Where(action => target == action.Target)
+            }, cancellationToken).ConfigureAwait(false)).Where(action => target == action.Target
+                && (statuses == null || !statuses.Any() || statuses.Contains(action.Status)))
                 .ToList();
 
             foreach (var action in targetActions)
