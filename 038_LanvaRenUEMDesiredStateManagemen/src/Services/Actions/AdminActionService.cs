@@ -32,6 +32,10 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Actions
            , CancellationToken cancellationToken)
         {
             var actions = adminActions.ToActionModels();
+            if (!actions.Any())
+            {
+                return true;
+            }
             var (actionType, action) = actions.Select(x => (x.ActionType, x.MetaData)).First();
             var deviceUuids = actions.Select(x => x.DeviceUuid);
 
