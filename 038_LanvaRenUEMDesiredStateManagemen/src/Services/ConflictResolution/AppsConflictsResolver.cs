@@ -123,7 +123,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.ConflictResolution
                 int highestVersionIndex = Array.FindIndex(installResourcesToConsider, d => VersionHelper.Compare(minVersionInTrail.Version, d.Version, false, ResourceType.APPS) > 0);
                 if (highestVersionIndex == -1)
                 {
-                    trailsToBeDeleted.Clear();
+                    trailsToBeDeleted.RemoveAll(t => trails.Contains(t));
                     trailsToBeDeleted.AddRange(trails);
                     return MapWithSourcesCombined(resourceIdentifier, installNodes, installResourcesToConsider.First().Uuid);
                 }
