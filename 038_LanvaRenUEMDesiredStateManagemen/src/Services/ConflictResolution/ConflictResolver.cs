@@ -369,7 +369,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.ConflictResolution
                 var profileSubResources = product.SubResources?.Where(r => r.ResourceType == ResourceType.PROFILES) ?? Enumerable.Empty<SubResource>();
                 foreach (var profileSubResource in profileSubResources)
                 {
-                    var resourceUniqueKey = profileSubResource.Properties.TryGetValue(AppTags.ResourceUniqueKey, out string key) ? key : profileSubResource.ResourceUuid.ToString();
+                    var resourceUniqueKey = profileSubResource.Properties != null && profileSubResource.Properties.TryGetValue(AppTags.ResourceUniqueKey, out string key) ? key : profileSubResource.ResourceUuid.ToString();
                     var sources = new ActionSource(isWinningSource: true)
                     {
                         ActionType = ActionType.INSTALL.ToString(),
@@ -398,8 +398,8 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.ConflictResolution
                         .SetType(ResourceType.PROFILES)
                         .SetProperties(properties)
                         .SetActionType(ActionType.INSTALL.ToString())
-                        .SetVersion(profileSubResource.Properties.TryGetValue(Version, out string version) ? version : null)
-                        .SetTarget(profileSubResource.Properties.TryGetValue(Key, out string target) ? target : null)
+                        .SetVersion(properties.TryGetValue(Version, out string version) ? version : null)
+                        .SetTarget(properties.TryGetValue(Key, out string target) ? target : null)
                         .SetResourceIdentifier(resourceUniqueKey)
                         .SetActionExecutionPolicy(ActionExecutionPolicy.EXECUTE_LATER)
                         .SetActionExecutionPolicyReason(ActionExecutionPolicyReason.PRODUCT_PROVISIONING_SUB_RESOURCE)
