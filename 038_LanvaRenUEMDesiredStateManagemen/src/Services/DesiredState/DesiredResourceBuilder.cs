@@ -256,7 +256,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
 
                 // Be ready for restoring onboarding resources future
                 onboardingExcludedResources.IsOnboardingCompleted = true;
-                onboardingExcludedResources.ExcludedResources = unfilteredEntitlementResponse?.Resources?.Except(nonOnboardingResources).ToList();
+                onboardingExcludedResources.ExcludedResources = filteredEntitlements.Resources?.Except(nonOnboardingResources).ToList() ?? new List<Resource>();
 
                 if (logger.IsEnabled(LogLevel.Debug))
                 {
