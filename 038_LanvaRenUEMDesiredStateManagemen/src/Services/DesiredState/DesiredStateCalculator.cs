@@ -299,7 +299,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
             var existingActions = actions.Where(a => newOnetimeActions.All(newAction => newAction.ResourceUuid != a.ResourceUuid))
                                     .GroupBy(a => (a.ResourceUuid, a.ActionType))
                                     .Select(ag => ag.First())
-                                    .Where(action => onetimeOverrides.Any(overrideModel => action.ActionType.Equals(overrideModel.ActionType) && action.ResourceUuid.Equals(overrideModel.ResourceUuid))).ToList();
+                                    .Where(action => !ResourceActionHelper.GetBoolValueForKey(action?.MetaData, "IsGeneratedByOnetimeOverride") || onetimeOverrides.Any(overrideModel => action.ActionType.Equals(overrideModel.ActionType) && action.ResourceUuid.Equals(overrideModel.ResourceUuid))).ToList();
 
             newOnetimeActions.AddRange(existingActions);
             actions = newOnetimeActions;
