@@ -57,7 +57,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState.DriftActionP
 
                 var result = await this.featureFlagProvider.GetFeatureFlagStatusAsync(
                     DSMResourceDeliveryBlockUnblockFeatureFlag,
-                    new OrganizationGroupIdentifiers(resourcesResponse.CustomerUuid!.Value, resourcesResponse.CustomerUuid!.Value),
+                    new OrganizationGroupIdentifiers(device.CustomerUuid.Value, device.CustomerUuid.Value),
                     cancellationToken).ConfigureAwait(false);
 
                 if (!result.IsSuccess || !result.Value.IsEnabled)
