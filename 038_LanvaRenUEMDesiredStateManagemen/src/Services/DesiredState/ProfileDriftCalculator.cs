@@ -207,7 +207,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
 
         private HashSet<string> GetAppBasedProfiles(IReadOnlyCollection<DesiredResource> desiredResources)
         {
-            var profilesAttachedToAnApp = new HashSet<string>();
+            var profilesAttachedToAnApp = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
             // Track profiles from app resource configurations
             var appResources = desiredResources?.Where(r => r.Type == ResourceType.APPS) ?? Enumerable.Empty<DesiredResource>();
