@@ -166,7 +166,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DeviceState
             {
                 var json = JsonSerializer.Serialize(patchData);
 
-                var request = new HttpRequestMessage(new HttpMethod("PATCH"), ResourcePathV2);
+                using var request = new HttpRequestMessage(new HttpMethod("PATCH"), ResourcePathV2);
                 request.Content = new StringContent(json, Encoding.UTF8, "application/json");
 
                 HttpResponseMessage response;
@@ -176,6 +176,8 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DeviceState
                         .SendAsync(request, token)
                         .ConfigureAwait(false);
                 }
+
+                using var patchResponse = response;
 
                 this.metricsPublisher.IncrementCounter(
                     "device-state-patch-api-provider.count",
@@ -303,7 +305,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DeviceState
                     DeviceSchemas = deviceSchemas,
                 };
                 var json = Newtonsoft.Json.JsonConvert.SerializeObject(deviceState);
-                var content = new StringContent(json, Encoding.UTF8, "application/json");
+                using var content = new StringContent(json, Encoding.UTF8, "application/json");
 
                 HttpResponseMessage httpResponse;
                 using (this.metricsPublisher.StartNewTimer("device-state-api-provider.timer"))
@@ -312,6 +314,8 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DeviceState
                         .PostAsync(DeviceStateUrl, content, canellationToken)
                         .ConfigureAwait(false);
                 }
+
+                using var batchResponse = httpResponse;
 
                 this.metricsPublisher.IncrementCounter(
                     "device-state-api-provider.count",
