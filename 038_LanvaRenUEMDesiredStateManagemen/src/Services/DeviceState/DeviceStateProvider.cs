@@ -92,6 +92,8 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DeviceState
                     this.metricsPublisher.IncrementCounter("mdm-device-state-provider.count", 1L, 1d, $"http-status-code:{(int)response.StatusCode}");
                 }
 
+                using var entityResponse = response;
+
                 if (!response.IsSuccessStatusCode && response.StatusCode.Category() != HttpStatusCodeCategory.ClientErrors)
                 {
                     this.metricsPublisher.IncrementCounter("mdm-device-state-provider.failure-count", 1L, 1d, $"http-status-code:{(int)response.StatusCode}");
