@@ -346,7 +346,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.EventLog
                 return;
             }
 
-            eventLogService.PostEventsAsync(ogUuids, tenantUuid, eventsToPublish, cancellationToken);
+            await eventLogService.PostEventsAsync(ogUuids, tenantUuid, eventsToPublish, cancellationToken).ConfigureAwait(false);
             await Task.CompletedTask.ConfigureAwait(false);
         }
 
