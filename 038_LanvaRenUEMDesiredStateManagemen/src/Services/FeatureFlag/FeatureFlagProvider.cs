@@ -330,7 +330,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.FeatureFlag
                                 cancellationToken)
                             .ConfigureAwait(false);
 
-                    return result;
+                    return FilterBulkFetchResultForRequestedFlags(result, featureFlagNames);
                 }
                 catch (UemApiErrorException exception)
                 {
