@@ -198,7 +198,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.OverrideSync
                 ? BuildFullSyncItems(currentOverrides)
                 : this.BuildDeltaSyncItems(currentMap, overridesById, lastCheckpoint);
 
-            if (syncItems.Count == 0)
+            if (syncItems.Count == 0 && syncMode != OverrideSyncMode.FullSync)
             {
                 this.logger.LogDebug("No override changes detected for device {DeviceUuid}. Skipping {SyncMode}.", deviceState.Uuid, syncMode);
                 return OverrideSyncOrchestratorResult.Skipped();
@@ -225,8 +225,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.OverrideSync
             var fullSyncItems = BuildFullSyncItems(currentOverrides);
             if (fullSyncItems.Count == 0)
             {
-                this.logger.LogDebug("No overrides available for FullSync retry on device {DeviceUuid}.", deviceState.Uuid);
-                return OverrideSyncOrchestratorResult.Failure("DeltaSync rejected and no overrides available for FullSync retry.");
+                this.logger.LogDebug("No overrides available for FullSync retry on device {DeviceUuid}. Sending an empty FullSync.", deviceState.Uuid);
             }
 
             var retryResult = await this.SendBatchesAsync(fullSyncItems, OverrideSyncMode.FullSync, deviceState, cancellationToken).ConfigureAwait(false);
