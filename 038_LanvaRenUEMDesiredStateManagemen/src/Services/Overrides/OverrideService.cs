@@ -363,7 +363,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Overrides
             }
 
             var badRequests = deleteRequests.Where(d => !overridesToBeDeleted.Any(o => o.DeviceUuid == d.DeviceUuid && o.UserUuid == d.UserUuid))
-                                            .Select(r => new BulkResponseFault<DeleteMatchingOverrideModel>(new DeleteMatchingOverrideModel { DeviceUuid = r.DeviceUuid, UserUuid = r.UserUuid.Value }, $"The Override details do not match on Device {r.DeviceUuid} for User {r.UserUuid}.")).ToList();
+                                            .Select(r => new BulkResponseFault<DeleteMatchingOverrideModel>(new DeleteMatchingOverrideModel { DeviceUuid = r.DeviceUuid, UserUuid = r.UserUuid.GetValueOrDefault() }, $"The Override details do not match on Device {r.DeviceUuid} for User {r.UserUuid}.")).ToList();
 
             return new BulkResponse<DeleteMatchingOverrideModel>(deleteRequests.Count(), badRequests);
         }
@@ -626,7 +626,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Overrides
         #region Private Methods
 
         /// <summary>
-        /// Returns the distinct candidate overrides whose resource type, action type and source
+        /// Returns the distinct candidate overrides whose device, user, resource, resource type, action type and source
         /// (type, identifier, name and tag) match at least one terminal action.
         /// </summary>
         private static List<Override> GetOneTimeOverridesMatchingTerminalActions(List<Override> candidateOverrides, List<ActionStatusUpdateResult> terminalActions)
@@ -641,6 +641,10 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Overrides
                     : JsonConvert.DeserializeObject<List<Source>>(terminalAction.Sources);
 
                 var matchingOverrides = candidateOverrides.FindAll(@override =>
+                                                                                    @override.DeviceUuid == terminalAction.DeviceUuid &&
+                                                                                    @override.UserUuid == terminalAction.UserUuid &&
+                                                                                    (@override.ResourceUuid == terminalAction.ResourceUuid ||
+                                                                                     (@override.ResourceUuid == Guid.Empty && @override.ResourceIdentifierType == ResourceIdentifierType.RESOURCE_UUID && string.Equals(@override.ResourceIdentifierValue, terminalAction.ResourceUuid.ToString(), StringComparison.OrdinalIgnoreCase))) &&
                                                                                     @override.ResourceType == terminalAction.ResourceType &&
                                                                                     string.Equals(@override.ActionType, terminalAction.ActionType, StringComparison.OrdinalIgnoreCase) &&
                                                                                     actionSources.Any(actionSource => string.Equals(@override.Source, actionSource.Type, StringComparison.OrdinalIgnoreCase) &&
