@@ -57,6 +57,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.SeededResource
             {
                 var client = clientFactory.CreateClient("UemApi");
                 response = await client.GetAsync(string.Format(MdmSeededResourceApiUrl, deviceType, resourceTypesCombined), cancellationToken).ConfigureAwait(false);
+                using var responseScope = response;
                 var tags = $"http-status-code:{(int)response.StatusCode}," +
                     $"device-type:{deviceType}," +
                     $"resource-types:{string.Join(", ", resourceTypes.OrderBy(x => x))}";
