@@ -80,6 +80,13 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Settings
                     new ErrorInformation(ResultErrorCode.BadRequest, response.ReasonPhrase));
             }
 
+            if (!response.IsSuccessStatusCode)
+            {
+                return Result<MigrationStatus?>.Fail(
+                    migrationStatus,
+                    new ErrorInformation(ResultErrorCode.Unknown, response.ReasonPhrase));
+            }
+
             if (response.IsSuccessStatusCode)
             {
                 var content = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
