@@ -45,6 +45,10 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.SmartGroup
       {
         return Result<ISet<Guid>>.Fail(new System.Collections.Generic.HashSet<Guid>(), new ErrorInformation(ResultErrorCode.DeviceNotFound, ""));
       }
+      if (!response.IsSuccessStatusCode)
+      {
+        return Result<ISet<Guid>>.Fail(new System.Collections.Generic.HashSet<Guid>(), new ErrorInformation(ResultErrorCode.Unknown, ""));
+      }
 
       var json = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
       System.Collections.Generic.IEnumerable<Guid> smartGroupUuids = JsonConvert.DeserializeAnonymousType(json, new[] { new { smart_group_uuid = Guid.Empty } })
