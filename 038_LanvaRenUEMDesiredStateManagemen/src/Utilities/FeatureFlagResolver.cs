@@ -210,7 +210,8 @@ namespace LanvaRen.UEM.DesiredStateManagement.Utilities
             {
                 foreach (var resourceType in onboardingFeatureFlagsByResourceType)
                 {
-                    if (driftProperties.TryGetValue(resourceType.Value.ToString(), out var enabled)
+                    if (resourceTypes.Contains(resourceType.Key)
+                        && driftProperties.TryGetValue(resourceType.Value.ToString(), out var enabled)
                         && bool.TryParse(enabled, out var enabledBool) && enabledBool)
                     {
                         onboardingEnabledResourceTypes.Add(resourceType.Key);
