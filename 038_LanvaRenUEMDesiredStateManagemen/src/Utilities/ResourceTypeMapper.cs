@@ -84,6 +84,8 @@ namespace LanvaRen.UEM.DesiredStateManagement.Utilities
                     return ResourceType.TARGETED_SYSTEM_UPDATE;
                 case SupportedResourceType.Baseline:
                     return ResourceType.BASELINE;
+                case SupportedResourceType.OsUpdate:
+                    return ResourceType.OSUPDATE;
                 default:
                     throw new ArgumentException($"Unsupported Resource Type in DSM!: {resourceType}");
             }
