@@ -73,7 +73,7 @@ namespace VELVEREN.Win32.NortaRia.CommandHandlers
                 }
                 else
                 {
-                    var message = $"Bitlocker Profile not installed, hence failing {commandDetails.CommandPayload} command";
+                    var message = $"Bitlocker Profile not installed, hence failing {commandDetails.CommandType} command";
                     logger.LogError("{Error}", message);
                     return new ExecutionResult() { ExecutionStatus = ExecutionStatus.Error, Logs = message };
                 }
