@@ -564,7 +564,7 @@ namespace VELVEREN.Win32.NortaRia.CommandHandlers
             logger.LogInformation("BreakMdmHandler: Removing Lanvaren Registry.");
             try
             {
-                var rootKey = registryManager.OpenSubKey("SOFTWARE\\LANVAREN", true);
+                using var rootKey = registryManager.OpenSubKey("SOFTWARE\\LANVAREN", true);
                 if (rootKey is not null)
                 {
                     var subKeys = registryManager.GetSubKeyNames(rootKey);
@@ -616,7 +616,7 @@ namespace VELVEREN.Win32.NortaRia.CommandHandlers
                     return;
                 }
 
-                var netsh = new Process
+                using var netsh = new Process
                 {
                     StartInfo = new ProcessStartInfo
                     {
