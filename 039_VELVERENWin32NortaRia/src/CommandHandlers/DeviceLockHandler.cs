@@ -47,8 +47,14 @@ namespace VELVEREN.Win32.NortaRia.CommandHandlers
         {
             try
             {
-                string logString = string.Format("{0}", (await this.ipcHelper.DelegateToIpcAsync(new IpcEntity { IpcTypes = IpcTypes.ConsoleLockSetAndMute }).ConfigureAwait(false))?.Response.Equals("True") == true ? "Invoked LockDevice via IPC successfully" : "Error in invoking LockDevice via IPC");
+                bool locked = (await this.ipcHelper.DelegateToIpcAsync(new IpcEntity { IpcTypes = IpcTypes.ConsoleLockSetAndMute }).ConfigureAwait(false))?.Response?.ToString().Equals("True") == true;
+                string logString = string.Format("{0}", locked ? "Invoked LockDevice via IPC successfully" : "Error in invoking LockDevice via IPC");
                 this.logger.LogDebug("{result}", logString);
+                if (!locked)
+                {
+                    this.logger.LogError("{result}", logString);
+                    return new ExecutionResult();
+                }
 
                 return new ExecutionResult
                 {
