@@ -64,12 +64,13 @@ namespace VELVEREN.Win32.NortaRia.CommandHandlers.Helpers
 
                 logger.LogInformation("Unenrollment endpoint: {uri} ", uri);
 
-                HttpResponseMessage response = await restClient.GetAsync(uri, authenticationLevel: AuthenticationLevel.System).ConfigureAwait(false);
+                using (HttpResponseMessage response = await restClient.GetAsync(uri, authenticationLevel: AuthenticationLevel.System).ConfigureAwait(false))
+                {
+                    string responseContent = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
+                    logger.LogInformation("Response from the unenrollment endpoint: {responseContent}", responseContent);
 
-                string responseContent = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-                logger.LogInformation("Response from the unenrollment endpoint: {responseContent}", responseContent);
-
-                logger.LogInformation("Unenrollment Endpoint response status code:{StatusCode} ", response.StatusCode);
+                    logger.LogInformation("Unenrollment Endpoint response status code:{StatusCode} ", response.StatusCode);
+                }
 
                 await unifiedHandler.ForceDmCheckInAsync().ConfigureAwait(false);
             }
