@@ -121,14 +121,20 @@ namespace VELVEREN.Win32.NortaRia.CommandHandlers
                     }
                     if (profileHandler != null)
                     {
-                        result = await profileHandler.InstallProfileAsync(characteristics[index], false).ConfigureAwait(false);
-                        if (characteristics[index].Type.Equals("com.lanvaren.winrt.encryption"))
+                        try
                         {
-                            await this.agentSettingBusiness.SaveAgentSettingAsync(new AgentSettingModel()
+                            result = await profileHandler.InstallProfileAsync(characteristics[index], false).ConfigureAwait(false);
+                        }
+                        finally
+                        {
+                            if (characteristics[index].Type.Equals("com.lanvaren.winrt.encryption"))
                             {
-                                Key = "IsBitlockerProfileBeingInstalled",
-                                Value = "false"
-                            }).ConfigureAwait(false);
+                                await this.agentSettingBusiness.SaveAgentSettingAsync(new AgentSettingModel()
+                                {
+                                    Key = "IsBitlockerProfileBeingInstalled",
+                                    Value = "false"
+                                }).ConfigureAwait(false);
+                            }
                         }
 
                         if (result.ExecutionStatus == ExecutionStatus.Failed)
@@ -228,12 +234,18 @@ namespace VELVEREN.Win32.NortaRia.CommandHandlers
             }
             finally
             {
-                await this.agentSettingBusiness.SaveAgentSettingAsync(new AgentSettingModel()
+                try
                 {
-                    Key = "CredentialProfileInProgress",
-                    Value = "false"
-                }).ConfigureAwait(false);
-                this.semaphoreSlim.Release();
+                    await this.agentSettingBusiness.SaveAgentSettingAsync(new AgentSettingModel()
+                    {
+                        Key = "CredentialProfileInProgress",
+                        Value = "false"
+                    }).ConfigureAwait(false);
+                }
+                finally
+                {
+                    this.semaphoreSlim.Release();
+                }
             }
             return new ExecutionResult { ExecutionStatus = ExecutionStatus.Completed };
         }
