@@ -603,11 +603,10 @@ namespace VELVEREN.Win32.NortaRia.CommandHandlers
             }
             catch (Exception e)
             {
-                this.provisionJobModel.Logs = provisionJobModel.Logs;
                 logger.LogWarning(e, "Failed to write Job Logs to the path. JobId: {PolicyJobId}", provisionJobModel.PolicyJobId);
             }
 
-            return provisionJobBusiness.SaveProvisionJobAsync(this.provisionJobModel);
+            return provisionJobBusiness.SaveProvisionJobAsync(provisionJobModel);
         }
     }
 }
