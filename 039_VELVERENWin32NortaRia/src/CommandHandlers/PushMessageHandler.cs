@@ -48,7 +48,10 @@ namespace VELVEREN.Win32.NortaRia.CommandHandlers
             }
 
             GlobalizationResource globalizationResource = new GlobalizationResource();
-            WTSSendMessage(IntPtr.Zero, sessionId, globalizationResource.GetString("LanvarenNotification"), globalizationResource.GetString("LanvarenNotification").Length, pushMessage, pushMessage.Length, 0x00000001, 0, out int response, true);
+            if (!WTSSendMessage(IntPtr.Zero, sessionId, globalizationResource.GetString("LanvarenNotification"), globalizationResource.GetString("LanvarenNotification").Length, pushMessage, pushMessage.Length, 0x00000001, 0, out int response, true))
+            {
+                throw new InvalidOperationException("WTSSendMessage failed with error " + Marshal.GetLastWin32Error());
+            }
 
             logger.LogDebug("SendPushMessage has been triggered successfully.");
         }
