@@ -19,6 +19,7 @@ namespace LanvaRen.UEM.Extensions.Json
         {
             if (JsonDocument.TryParseValue(ref reader, out var parsedResult))
             {
+                using var document = parsedResult;
                 // After TryParseValue the reader still sits on the value's token, which makes this
                 // token-type check valid.
                 string value = string.Empty;
