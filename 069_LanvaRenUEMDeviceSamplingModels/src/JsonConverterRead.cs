@@ -17,6 +17,7 @@ namespace LanvaRen.UEM.DeviceSampling.Models
         {
             if (JsonDocument.TryParseValue(ref reader, out JsonDocument document))
             {
+                using var documentScope = document;
                 string value = string.Empty;
                 // Strings pass their unescaped content. Numbers and booleans pass raw JSON text,
                 // such as 42 or true.
