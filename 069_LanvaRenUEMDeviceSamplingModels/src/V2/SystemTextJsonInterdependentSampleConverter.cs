@@ -12,7 +12,8 @@ namespace LanvaRen.UEM.DeviceSampling.Models.V2
         /// </summary>
         public override List<InterdependentSample> Read(ref Utf8JsonReader reader, System.Type typeToConvert, JsonSerializerOptions options)
         {
-            var root = JsonDocument.ParseValue(ref reader).RootElement;
+            using var document = JsonDocument.ParseValue(ref reader);
+            var root = document.RootElement;
 
             var listSamples = new List<InterdependentSample>();
 
