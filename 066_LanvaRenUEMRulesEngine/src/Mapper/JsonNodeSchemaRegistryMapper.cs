@@ -17,8 +17,8 @@ namespace LanvaRen.UEM.RulesEngine.Mapper
             var documentOptions = new Json.JsonDocumentOptions { CommentHandling = Json.JsonCommentHandling.Skip };
 
             // GetProperty throws KeyNotFoundException when the root has no "map" property.
-            var rulesMapRootNode = Json.JsonDocument.Parse(operatorRawMap, documentOptions)
-                                                    .RootElement.GetProperty("map");
+            using var document = Json.JsonDocument.Parse(operatorRawMap, documentOptions);
+            var rulesMapRootNode = document.RootElement.GetProperty("map");
 
             return Json.JsonSerializer.Deserialize<List<SchemaRegistryMap>>(rulesMapRootNode);
         }
