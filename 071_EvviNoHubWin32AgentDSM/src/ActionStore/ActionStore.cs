@@ -62,7 +62,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionStore
                         Status = x.IsSuccessful ? ActionStatus.PROCESSED.ToString() : ActionStatus.FAILED.ToString(),
                         Action = x.ResourceAction.Action,
                         ResourceUuid = x.ResourceAction.ResourceUuid.ToString(),
-                        Version = x.ResourceAction.Properties.TryGetValue("version", out string version) ? version : null,
+                        Version = x.ResourceAction.Properties != null && x.ResourceAction.Properties.TryGetValue("version", out string version) ? version : null,
                         Target = x.Target
                     }).ToList()
 
@@ -116,7 +116,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionStore
                 return await Task.FromResult((IEnumerable<ResourceActionResult>)null).ConfigureAwait(false);
             }
 
-            var filteredResults = actionResults.Where(x => (!string.Equals(x.Target, "com.lanvaren.winrtdm", StringComparison.OrdinalIgnoreCase)) && (!x.ResourceAction.Properties.TryGetValue("IsLocalOverride", out string isGpOverride) || isGpOverride != bool.TrueString));
+            var filteredResults = actionResults.Where(x => (!string.Equals(x.Target, "com.lanvaren.winrtdm", StringComparison.OrdinalIgnoreCase)) && (x.ResourceAction.Properties == null || !x.ResourceAction.Properties.TryGetValue("IsLocalOverride", out string isGpOverride) || isGpOverride != bool.TrueString));
             if (!filteredResults.Any())
             {
                 logger.LogWarning("Returning empty since all the resource action results provided in input are native targeted. {@actionResults}", actionResults);
