@@ -93,7 +93,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Actions
                                              && VersionHelper.Equals(x.Version ?? string.Empty, resAction.Version ?? string.Empty, true, x.ResourceType))
                         : actions.Where(x => x.ResourceUuid == resAction.ResourceUuid
                                              && VersionHelper.Equals(x.Version ?? string.Empty, resAction.Version ?? string.Empty, true, x.ResourceType)
-                                             && x.Target.Equals(resAction.Target, StringComparison.OrdinalIgnoreCase));
+                                             && string.Equals(x.Target, resAction.Target, StringComparison.OrdinalIgnoreCase));
                     if (actionsTodelete.Any())
                     {
                         finalModelToDeleted.AddRange(actionsTodelete);
