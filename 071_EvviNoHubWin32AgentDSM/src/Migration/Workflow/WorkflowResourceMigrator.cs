@@ -210,7 +210,7 @@ public class WorkflowResourceMigrator : IWorkflowResourceMigrator
             string.Equals(existingOv.Source?.Type, ovFromRes.Source.Type, StringComparison.OrdinalIgnoreCase) &&
             string.Equals(existingOv.Source?.SourceInfo?.Identifier, ovFromRes.Source.SourceInfo?.Identifier, StringComparison.OrdinalIgnoreCase) &&
             ((string.IsNullOrWhiteSpace(ovFromRes.Version) && string.IsNullOrWhiteSpace(existingOv.Version)) || VersionHelper.Equals(existingOv.Version, ovFromRes.Version, true, existingOv.ResourceType)) &&
-                ((string.IsNullOrWhiteSpace(ovFromRes.Target)) || existingOv.Target.Equals(ovFromRes.Target, StringComparison.OrdinalIgnoreCase)))
+                ((string.IsNullOrWhiteSpace(ovFromRes.Target)) || string.Equals(existingOv.Target, ovFromRes.Target, StringComparison.OrdinalIgnoreCase)))
             {
                 return true;
             }
