@@ -18,9 +18,8 @@ namespace LanvaRen.UEM.Extensions.Json
         {
             if (DateTime.TryParseExact(dateString, ReadFormats, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out dateTime))
             {
-                // Results are normalised to UTC; text with no zone keeps Unspecified kind and is
-                // treated as local time by ToUniversalTime.
-                dateTime = dateTime.ToUniversalTime();
+                // Results are normalised to UTC; text with no zone is read as UTC.
+                dateTime = (dateTime.Kind == DateTimeKind.Unspecified ? DateTime.SpecifyKind(dateTime, DateTimeKind.Utc) : dateTime).ToUniversalTime();
                 return true;
             }
 
