@@ -71,8 +71,9 @@ namespace LanvaRen.UEM.DesiredStateManagement.Utilities
             foreach (var action in existingActions)
             {
                 var actionInfo = action.ActionCategory == ActionCategory.ADMIN_ACTION
-                    // Admin action does't have any meta data so match user and device uuid
-                    ? newActions.Where(x => x.UserUuid == action.UserUuid && x.DeviceUuid == action.DeviceUuid)
+                    // Admin action does't have any meta data so match user and device uuid and action type
+                    ? newActions.Where(x => x.UserUuid == action.UserUuid && x.DeviceUuid == action.DeviceUuid
+                        && string.Equals(x.ActionType, action.ActionType, StringComparison.OrdinalIgnoreCase))
                         .Select(x => (x.ActionId, x.ActionUuid)).FirstOrDefault()
                     // 2025.9+ Skip the status check from existing actions to copy action identifiers
                     // since one-time actions has action status of RECEIVED so it'll recreate new actions
