@@ -4,6 +4,9 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using LanvaRen.UEM.DesiredStateManagement.Entity;
+using LanvaRen.UEM.DesiredStateManagement.Entity.Action;
+using LanvaRen.UEM.DesiredStateManagement.Extensions;
+using LanvaRen.UEM.DesiredStateManagement.Mapper;
 using LanvaRen.UEM.DesiredStateManagement.Services.Actions;
 using LanvaRen.UEM.DesiredStateManagement.Utilities;
 using LanvaRen.UEM.Microsoft.DependencyInjection.Extensions;
@@ -48,6 +51,34 @@ namespace Agent.Tests.DesiredStateManagement
             }
 
             Assert.Throws<ArgumentException>(() => ActionStatus.ACTION_REMOVED.ToSupportedDeviceActionStatusStatus());
+        }
+
+        [Fact]
+        public async Task AnActionFromANewSourceIsStoredBesideTheResourcesOtherActions()
+        {
+            var host = new DsmTestHost();
+            var device = DesiredStateDriftTests.Device(installedVersion: null);
+            var resourceUuid = Guid.NewGuid();
+            ActionModel Model(string type, string source) => new ActionModel
+            {
+                ActionUuid = Guid.NewGuid(),
+                UserUuid = device.EnrollmentUserUuid,
+                DeviceUuid = device.Uuid,
+                TenantUuid = device.TenantUuid,
+                ResourceUuid = resourceUuid,
+                ResourceType = ResourceType.APPS,
+                ActionType = type,
+                Sources = new[] { new Source { Type = "Admin", SourceInfo = new SourceInfo { Identifier = source } } }.ToJson(),
+            };
+            var stored = new[] { Model("INSTALL", "a"), Model("INSTALL", "b"), Model("REMOVE", "c") }.ToActionEntities();
+            host.Actions.Handlers["LoadAllAsync"] = _ => Task.FromResult(stored);
+            var incoming = Model("INSTALL", "c");
+
+            await host.Build().GetRequiredService<IActionService>().ProcessActionsAsync(
+                new ActionRequest { DeviceState = device, Actions = new[] { incoming } }, 0, CancellationToken.None);
+
+            var saved = Assert.Single((IEnumerable<ActionEntity>)host.Actions.Calls.Single(c => c.Method == "SaveAsync").Args[0]);
+            Assert.Equal(incoming.ActionUuid, saved.ActionUuid);
         }
 
         private static ResourceAction Action(string action) => new ResourceAction(string.Empty)
