@@ -34,6 +34,13 @@ namespace EvviNo.Sdk.Security.KeyManagement
 		/// </summary>
 		private SemaphoreSlim KeyManagerInitSemaphoreSlim { get; } = new SemaphoreSlim(1, 1);
 
+		/// <summary>
+		/// Serializes setting the shared algorithm key and using it.
+		/// </summary>
+		private object CryptographyLock { get; } = new object();
+
+		private volatile bool keyStoreLoaded;
+
 		public KeyManager(
 		ILogger logger,
 		ICryptographicProvider cryptoProvider,
@@ -140,8 +147,11 @@ namespace EvviNo.Sdk.Security.KeyManagement
 			ValidString(data, nameof(data));
 			try
 			{
-				Cryptography.Key = MasterKey;
-				return new KeySetExt(Encoding.UTF8.GetString(Cryptography.Decrypt(Convert.FromBase64String(data), MasterIv)));
+				lock (CryptographyLock)
+				{
+					Cryptography.Key = MasterKey;
+					return new KeySetExt(Encoding.UTF8.GetString(Cryptography.Decrypt(Convert.FromBase64String(data), MasterIv)));
+				}
 			}
 			catch (Exception ex)
 			{
@@ -211,6 +221,8 @@ namespace EvviNo.Sdk.Security.KeyManagement
 				if (FileSystemHelper.IsFileExists(fileName))
 				{
 					FileSystemHelper.DeleteFile(fileName);
+					keyStoreLoaded = false;
+					KeyStore = null;
 					Logger.LogInformation("{fileName} is successfully deleted", KeyStoreFileName);
 				}
 				return true;
@@ -239,8 +251,11 @@ namespace EvviNo.Sdk.Security.KeyManagement
 			try
 			{
 				await ValidateKeyManagementFileAsync().ConfigureAwait(false);
-				Cryptography.Key = MasterKey;
-				return Convert.ToBase64String(Cryptography.Encrypt(new KeySetExt(data).ToByteArray(), MasterIv));
+				lock (CryptographyLock)
+				{
+					Cryptography.Key = MasterKey;
+					return Convert.ToBase64String(Cryptography.Encrypt(new KeySetExt(data).ToByteArray(), MasterIv));
+				}
 			}
 			catch (Exception ex)
 			{
@@ -281,8 +296,11 @@ namespace EvviNo.Sdk.Security.KeyManagement
 				await ValidateKeyManagementFileAsync().ConfigureAwait(false);
 				if (KeyStore.Keys.TryGetValue(name, out var result))
 				{
-					Cryptography.Key = MasterKey;
-					return new KeySetExt(Cryptography.Decrypt(Convert.FromBase64String(result), MasterIv));
+					lock (CryptographyLock)
+					{
+						Cryptography.Key = MasterKey;
+						return new KeySetExt(Cryptography.Decrypt(Convert.FromBase64String(result), MasterIv));
+					}
 				}
 				return null;
 			}
@@ -303,8 +321,12 @@ namespace EvviNo.Sdk.Security.KeyManagement
 			try
 			{
 				await ValidateKeyManagementFileAsync().ConfigureAwait(false);
-				Cryptography.Key = MasterKey;
-				var encryptedKey = Convert.ToBase64String(Cryptography.Encrypt(new KeySetExt(value).ToByteArray(), MasterIv));
+				string encryptedKey;
+				lock (CryptographyLock)
+				{
+					Cryptography.Key = MasterKey;
+					encryptedKey = Convert.ToBase64String(Cryptography.Encrypt(new KeySetExt(value).ToByteArray(), MasterIv));
+				}
 				KeyStore.Keys.AddOrUpdate(name, encryptedKey, (key, original) => encryptedKey);
 				await SaveFileAsync().ConfigureAwait(false);
 			}
@@ -321,6 +343,12 @@ namespace EvviNo.Sdk.Security.KeyManagement
 		public async Task<bool> UpdateAuthenticationMethodAsync(AuthenticationMethod method, byte[] newKeyMaterial)
 		{
 			ValidObject(newKeyMaterial, nameof(newKeyMaterial));
+			if (method == AuthenticationMethod.None)
+			{
+				var ex = new ArgumentException($"{method} is an invalid type for {nameof(method)}");
+				Logger.LogCritical(ex, "Exception");
+				throw ex;
+			}
 			try
 			{
 				await ValidateKeyManagementFileAsync().ConfigureAwait(false);
@@ -375,7 +403,7 @@ namespace EvviNo.Sdk.Security.KeyManagement
 		{
 			try
 			{
-				if (KeyStore == null)
+				if (!keyStoreLoaded)
 				{
 					await ReadFromFile().ConfigureAwait(false);
 				}
@@ -416,15 +444,19 @@ namespace EvviNo.Sdk.Security.KeyManagement
 					StoreMethodSalt(method, salt);
 				}
 
-				Cryptography.Key = await DeriveKeyAsync(keyMaterial, salt).ConfigureAwait(false);
-				// Wraps the master key and IV as a key set encrypted with the method's derived
-				// key, so any registered method can recover the master key.
-				var keyset = new KeySetExt(MasterKey, MasterIv);
-				KeyStore.Keys.TryAdd(method.ToString(), Convert.ToBase64String(Cryptography.Encrypt(keyset.ToByteArray(), MasterIv)));
-				// The known string is encrypted under the same derived key to allow validation
-				// without unwrapping the master key.
-				var data = Convert.ToBase64String(Cryptography.Encrypt(Encoding.UTF8.GetBytes(KnownString), MasterIv));
-				KeyStore.Keys.TryAdd(method.ToString() + KnownStringKey, data);
+				var key = await DeriveKeyAsync(keyMaterial, salt).ConfigureAwait(false);
+				lock (CryptographyLock)
+				{
+					Cryptography.Key = key;
+					// Wraps the master key and IV as a key set encrypted with the method's derived
+					// key, so any registered method can recover the master key.
+					var keyset = new KeySetExt(MasterKey, MasterIv);
+					KeyStore.Keys.TryAdd(method.ToString(), Convert.ToBase64String(Cryptography.Encrypt(keyset.ToByteArray(), MasterIv)));
+					// The known string is encrypted under the same derived key to allow validation
+					// without unwrapping the master key.
+					var data = Convert.ToBase64String(Cryptography.Encrypt(Encoding.UTF8.GetBytes(KnownString), MasterIv));
+					KeyStore.Keys.TryAdd(method.ToString() + KnownStringKey, data);
+				}
 				await SaveFileAsync().ConfigureAwait(false);
 			}
 			catch (Exception ex)
@@ -443,8 +475,12 @@ namespace EvviNo.Sdk.Security.KeyManagement
 				try
 				{
 					var result = KeyStore.Keys[method.ToString()];
-					Cryptography.Key = keyMaterial;
-					var value = Cryptography.Decrypt(Convert.FromBase64String(result), MasterIv);
+					byte[] value;
+					lock (CryptographyLock)
+					{
+						Cryptography.Key = keyMaterial;
+						value = Cryptography.Decrypt(Convert.FromBase64String(result), MasterIv);
+					}
 					MasterKey = new KeySetExt(Encoding.UTF8.GetString(value)).Key;
 					return true;
 				}
@@ -537,6 +573,7 @@ namespace EvviNo.Sdk.Security.KeyManagement
 						await InitializeKeyStoreAsync().ConfigureAwait(false);
 					}
 				}
+				keyStoreLoaded = true;
 			}
 			catch (Exception ex)
 			{
@@ -648,8 +685,12 @@ namespace EvviNo.Sdk.Security.KeyManagement
 					if (keyMaterial != null)
 					{
 						var result = KeyStore.Keys[method.ToString() + KnownStringKey];
-						Cryptography.Key = keyMaterial;
-						var validString = Encoding.UTF8.GetString(Cryptography.Decrypt(Convert.FromBase64String(result), MasterIv));
+						string validString;
+						lock (CryptographyLock)
+						{
+							Cryptography.Key = keyMaterial;
+							validString = Encoding.UTF8.GetString(Cryptography.Decrypt(Convert.FromBase64String(result), MasterIv));
+						}
 						// A wrong key usually fails with a padding exception, which is rethrown
 						// here. A match on this string confirms the key.
 						if (KnownString.Equals(validString))
