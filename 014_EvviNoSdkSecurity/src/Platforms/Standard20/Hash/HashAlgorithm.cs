@@ -85,9 +85,13 @@ namespace EvviNo.Sdk.Security.Hash
                             arr = new byte[stream.Length - stream.Position];
                         }
                         Array.Clear(arr, 0, arr.Length);
-                        stream.Read(arr, 0, arr.Length);
+                        int read = stream.Read(arr, 0, arr.Length);
+                        if (read <= 0)
+                        {
+                            break;
+                        }
 
-                        hash.AppendData(arr);
+                        hash.AppendData(arr, 0, read);
                     }
 
                     return hash.GetHashAndReset();
