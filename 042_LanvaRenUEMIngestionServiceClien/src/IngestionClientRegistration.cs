@@ -25,6 +25,7 @@ namespace LanvaRen.UEM.IngestionService.Client
                 // Throws here if baseUrl is null or not an absolute URI, when the named client is
                 // first created.
                 httpClient.BaseAddress = new Uri(baseUrl);
+                httpClient.DefaultRequestHeaders.Remove("User-Agent");
                 httpClient.DefaultRequestHeaders.TryAddWithoutValidation("User-Agent", userAgent);
             });
 
