@@ -181,9 +181,8 @@ namespace EvviNo.IntelligentHub.App.Logic.Apis
                     if (postParams != null)
                     {
                         var jsonPayload = JsonConvert.SerializeObject(postParams);
-                        // No media type is given, so StringContent uses its default of text/plain
-                        // even though the body is JSON.
-                        request.Content = new StringContent(jsonPayload, Encoding.UTF8);
+                        // The body is sent with a Content-Type of application/json.
+                        request.Content = new StringContent(jsonPayload, Encoding.UTF8, "application/json");
                     }
 
                     response = await client.SendAsync(request).ConfigureAwait(false);
