@@ -131,7 +131,7 @@ public class NotificationApi : INotificationApi
                 // The parameters are sent as one flat JSON object of string values; with no
                 // parameters the request carries no body.
                 var content = JsonConvert.SerializeObject(postParams);
-                httpRequestMessage.Content = new StringContent(content, Encoding.UTF8);
+                httpRequestMessage.Content = new StringContent(content, Encoding.UTF8, "application/json");
             }
 
             httpResponse = await httpClient.SendAsync(httpRequestMessage).ConfigureAwait(false);
