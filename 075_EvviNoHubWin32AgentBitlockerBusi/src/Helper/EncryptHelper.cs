@@ -1000,20 +1000,21 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Helper
 
             if (encryptionProfileEntity != null)
             {
+                var now = DateTime.Now;
                 // The start and end are built on today's date at the configured hour and minute,
                 // with seconds set to 0. The caller must shift a past-midnight end itself.
                 startTime = new DateTime(
-                    DateTime.Now.Year,
-                    DateTime.Now.Month,
-                    DateTime.Now.Day,
+                    now.Year,
+                    now.Month,
+                    now.Day,
                     encryptionProfileEntity.EncryptionDetails.ScheduledSuspendStartTime.Hours24,
                     encryptionProfileEntity.EncryptionDetails.ScheduledSuspendStartTime.Minutes,
                     0);
 
                 endTime = new DateTime(
-                    DateTime.Now.Year,
-                    DateTime.Now.Month,
-                    DateTime.Now.Day,
+                    now.Year,
+                    now.Month,
+                    now.Day,
                     encryptionProfileEntity.EncryptionDetails.ScheduledSuspendEndTime.Hours24,
                     encryptionProfileEntity.EncryptionDetails.ScheduledSuspendEndTime.Minutes,
                     0);
