@@ -269,7 +269,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Model.V2
                 if (this.GlobalOverrides != null)
                     hashCode = hashCode * 59 + this.GlobalOverrides.GetHashCode();
                 if (this.Metadata != null)
-                    hashCode = hashCode * 59 + this.Metadata.GetHashCode();
+                    hashCode = hashCode * 59 + this.Metadata.Aggregate(0, (h, kv) => h * 31 + (kv.Key.GetHashCode() ^ (kv.Value == null ? 0 : kv.Value.GetHashCode())));
                 if (this.CustomerUuid != null)
                     hashCode = hashCode * 59 + this.CustomerUuid.GetHashCode();
                 return hashCode;
