@@ -153,7 +153,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Model.V3.Events
             hashCode = hashCode * 59 + Code.GetHashCode();
             if (Errors != null)
             {
-                hashCode = hashCode * 59 + Errors.GetHashCode();
+                hashCode = hashCode * 59 + Errors.Aggregate(0, (h, kv) => h * 31 + (kv.Key.GetHashCode() ^ (kv.Value == null ? 0 : kv.Value.GetHashCode())));
             }
 
             return hashCode;
