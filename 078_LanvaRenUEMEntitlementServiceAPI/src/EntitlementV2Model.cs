@@ -162,7 +162,7 @@ namespace LanvaRen.UEM.EntitlementService.APIClient.Model
                 if (this.SubResources != null)
                     hashCode = (hashCode * 59) + this.SubResources.GetHashCode();
                 if (this.Properties != null)
-                    hashCode = (hashCode * 59) + this.Properties.GetHashCode();
+                    hashCode = (hashCode * 59) + this.Properties.Aggregate(0, (h, kv) => h * 31 + (kv.Key.GetHashCode() ^ (kv.Value == null ? 0 : kv.Value.GetHashCode())));
                 return hashCode;
             }
         }
