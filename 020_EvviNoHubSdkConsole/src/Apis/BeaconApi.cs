@@ -100,7 +100,7 @@ namespace EvviNo.Hub.Sdk.Console.Apis
                     // client's own.
                     using var cancellationTokenSource = new CancellationTokenSource();
                     CancellationToken cancellationToken = cancellationTokenSource.Token;
-                    var responseMessage = await httpClient.PostAsync(this.Endpoints.BeaconUrl, content, cancellationToken);
+                    using var responseMessage = await httpClient.PostAsync(this.Endpoints.BeaconUrl, content, cancellationToken);
                     if (responseMessage.IsSuccessStatusCode)
                     {
                         var beaconResponseString = await responseMessage?.Content?.ReadAsStringAsync();
