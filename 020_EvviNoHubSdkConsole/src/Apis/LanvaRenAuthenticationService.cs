@@ -89,7 +89,7 @@ namespace EvviNo.Hub.Sdk.Console.Apis
                 // Adds to the default headers of the client the factory returned.
                 httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue(CONTENT_TYPE));
                 var contentData = new StringContent(JsonConvert.SerializeObject(authenticatorValidationRequest), Encoding.UTF8, CONTENT_TYPE);
-                var responseMessage = await httpClient.PostAsync(uri, contentData);
+                using var responseMessage = await httpClient.PostAsync(uri, contentData);
                 if (responseMessage.IsSuccessStatusCode)
                 {
                     var stringContent = await responseMessage.Content.ReadAsStringAsync();
