@@ -44,7 +44,7 @@ namespace EvviNo.Hub.Sdk.Console.Apis
                 {
                     var uri = new Uri(this.Endpoints.AWEmailDiscoveryEndpoint(domain));
                     var httpClient = this.HttpClientFactory.CreateClient("HttpClient");
-                    var response = await httpClient.GetAsync(uri);
+                    using var response = await httpClient.GetAsync(uri);
                     if (response.IsSuccessStatusCode)
                     {
                         var result = await response.Content.ReadAsStringAsync();
@@ -76,7 +76,7 @@ namespace EvviNo.Hub.Sdk.Console.Apis
                 {
                     var uri = new Uri(this.Endpoints.EmailGroupIdLookup(domain));
                     var httpClient = this.HttpClientFactory.CreateClient("HttpClient");
-                    var response = await httpClient.GetAsync(uri);
+                    using var response = await httpClient.GetAsync(uri);
                     if (response.IsSuccessStatusCode)
                     {
                         string responseData = await response.Content.ReadAsStringAsync();
