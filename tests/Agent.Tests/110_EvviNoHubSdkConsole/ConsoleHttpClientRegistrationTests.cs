@@ -59,13 +59,14 @@ namespace Agent.Tests.SdkConsoleHttp
             Assert.Equal("com.test.hub", Header("aw-auth-group-id"));
             Assert.Equal("HMAC-SHA256", Header("aw-auth-signature-method"));
             Assert.Equal("hmac-key", Header("x-lanvaren-authtoken"));
+            Assert.Equal("application/json; charset=utf-8", request.Content.Headers.ContentType.ToString());
             string bodyHash;
             using (var sha = SHA256.Create())
             {
                 bodyHash = Convert.ToBase64String(sha.ComputeHash(Encoding.UTF8.GetBytes(body)));
             }
 
-            var signed = $"POST\n\n\n\n{Header("Date")}\n\n\n\n\n\naw-device-uid:udid-1\nds.test/deviceservices/evvinootahandler.aws{bodyHash}";
+            var signed = $"POST\n\n\napplication/json; charset=utf-8\n{Header("Date")}\n\n\n\n\n\naw-device-uid:udid-1\nds.test/deviceservices/evvinootahandler.aws{bodyHash}";
             using (var hmac = new HMACSHA256(Encoding.UTF8.GetBytes("hmac-key")))
             {
                 Assert.Equal("udid-1:" + Convert.ToBase64String(hmac.ComputeHash(Encoding.UTF8.GetBytes(signed))), Header("Authorization"));
