@@ -28,6 +28,24 @@ namespace Agent.Tests.Security
         }
 
         [Fact]
+        public void Sha256_HashesAStreamThatReadsLessThanAsked_LikeItsBytes()
+        {
+            var sha256 = Provider.GetHashAlgorithm(HashAlgorithms.Sha256);
+            var data = Enumerable.Range(0, 2500).Select(i => (byte)i).ToArray();
+
+            Assert.Equal(sha256.HashData(data), sha256.HashData(new ShortReadStream(data)));
+        }
+
+        private sealed class ShortReadStream : MemoryStream
+        {
+            public ShortReadStream(byte[] data) : base(data)
+            {
+            }
+
+            public override int Read(byte[] buffer, int offset, int count) => base.Read(buffer, offset, Math.Min(count, 100));
+        }
+
+        [Fact]
         public void HmacSha256_SignsTheKnownVector_AndRejectsChangedData()
         {
             // RFC 4231, test case 2.
