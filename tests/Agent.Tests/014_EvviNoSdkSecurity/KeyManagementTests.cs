@@ -77,6 +77,30 @@ namespace Agent.Tests.Security
             Assert.Null(await keyManager.RetrieveKeySetAsync("missing"));
         }
 
+        [Fact]
+        public async Task UpdatingTheDeviceMethod_IsRefused_AndTheStoreStillOpensAfterRestart()
+        {
+            var keyManager = NewKeyManager();
+            var keySet = new KeySet(keyManager.GenerateKey(32), keyManager.GenerateKey(16));
+            await keyManager.StoreKeyAsync("kept", keySet);
+
+            await Assert.ThrowsAsync<ArgumentException>(() => keyManager.UpdateAuthenticationMethodAsync(AuthenticationMethod.None, new byte[] { 1 }));
+
+            Assert.Equal(keySet.Key, (await NewKeyManager().RetrieveKeySetAsync("kept")).Key);
+        }
+
+        [Fact]
+        public async Task DeletedKeyStoreFile_KeepsItsKeysOutOfTheNextSave()
+        {
+            var keyManager = NewKeyManager();
+            await keyManager.StoreKeyAsync("old", new KeySet(keyManager.GenerateKey(32), keyManager.GenerateKey(16)));
+
+            Assert.True(await keyManager.DeleteKeyManagementFileAsync());
+            await keyManager.StoreKeyAsync("new", new KeySet(keyManager.GenerateKey(32), keyManager.GenerateKey(16)));
+
+            Assert.Null(await NewKeyManager().RetrieveKeySetAsync("old"));
+        }
+
         private class MemoryStorage : IIsolatedStorage
         {
             public Dictionary<string, string> Values { get; } = new Dictionary<string, string>();
