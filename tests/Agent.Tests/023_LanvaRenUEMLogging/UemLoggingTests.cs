@@ -97,6 +97,24 @@ namespace Agent.Tests.Logging
         }
 
         [Fact]
+        public async Task Override_AppliedTwice_StillDecidesTheLevel()
+        {
+            using (var services = Build(new CaptureProvider()))
+            {
+                var uem = services.GetRequiredService<ILoggerFactory>().CreateLogger("LanvaRen.Agent");
+
+                await Task.Run(() =>
+                {
+                    var overrides = services.GetRequiredService<IContextOverrideProvider>();
+                    overrides.CreateEnabled().Apply();
+                    overrides.CreateEnabled().Apply();
+
+                    Assert.True(uem.IsEnabled(LogLevel.Trace));
+                });
+            }
+        }
+
+        [Fact]
         public void Parse_ReadsVersionedOverride()
         {
             using (var services = Build(new CaptureProvider()))
