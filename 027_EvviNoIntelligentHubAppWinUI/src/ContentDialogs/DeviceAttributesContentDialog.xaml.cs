@@ -23,7 +23,7 @@ public sealed partial class DeviceAttributesContentDialog : ContentDialog
     public Task<bool> Task => TaskCompletion.Task;
 
     /// <summary>
-    /// Nothing here completes this source, so awaiting Task waits until other code sets a result.
+    /// Completed once the dialog is hidden after the view model requests it to close.
     /// </summary>
     private TaskCompletionSource<bool> TaskCompletion { get; set; } = new();
     
@@ -53,6 +53,7 @@ public sealed partial class DeviceAttributesContentDialog : ContentDialog
         this.viewModel?.UiDispatcher.SafeAction(() =>
         {
             Hide();
+            TaskCompletion.TrySetResult(true);
         });
     }
 
