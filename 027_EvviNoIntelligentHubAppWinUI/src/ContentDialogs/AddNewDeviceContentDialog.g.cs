@@ -66,6 +66,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.ContentDialogs
             this.ViewModel.UiDispatcher.SafeAction(() => 
             {
                 Hide();
+                TaskCompletion.TrySetResult(true);
             });
         }
     }
