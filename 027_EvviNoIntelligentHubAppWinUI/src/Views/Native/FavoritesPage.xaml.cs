@@ -28,6 +28,12 @@ namespace EvviNo.IntelligentHub.App.WinUI.Views.Native
 
         private void Root_Loaded(object sender, RoutedEventArgs e)
         {
+            if (this.ViewModel == null)
+            {
+                this.ViewModel = ViewModelResolver.AutowireViewModel<FavoritesPageViewModel>(this);
+                this.Bindings.Update();
+            }
+
             // Not awaited: exceptions from the load are not observed here.
             _ = this.ViewModel.LoadPageDataAsync().ConfigureAwait(false);
 
@@ -38,6 +44,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.Views.Native
         private void Root_UnLoaded(object sender, RoutedEventArgs e)
         {
             this.ViewModel.Dispose();
+            this.ViewModel = null;
         }
 
         private void AppTileItem_InstallClicked(object sender, EntitlementTile e)
