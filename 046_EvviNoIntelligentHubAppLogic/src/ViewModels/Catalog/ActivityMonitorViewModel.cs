@@ -502,6 +502,7 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Catalog
                 Messenger.Unregister<InstalledAppsReconciledEvent>(this);
                 Messenger.Unregister<ProcessedApplicationStatusChangedEvent>(this);
                 Messenger.Unregister<ProcessedApplicationStatusUpdatedEvent>(this);
+                Messenger.Unregister<ResourceStatusCommunicationEvent>(this);
                 Messenger.Unregister<OnboardingWorkflowAssignmentEvent>(this);
                 disposables?.ForEach(d => { d?.Dispose(); });
                 disposables?.Clear();
