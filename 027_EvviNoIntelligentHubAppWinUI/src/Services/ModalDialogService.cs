@@ -160,6 +160,8 @@ namespace EvviNo.IntelligentHub.App.WinUI.Services
                 }, ex =>
                 {
                     Logger?.LogError(ex, nameof(StartQueueProcessing));
+                    backgroundHandler?.Dispose();
+                    backgroundHandler = null;
                 }, () =>
                 {
                     // On completion the handle is cleared and, if items arrived after the loop
