@@ -55,7 +55,7 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Enrollment
             this.SubmitCommand = new RelayCommand(this.OnSubmitClicked);
             this.CancelCommand = new RelayCommand(this.OnCancelClicked);
             // A validated response closes the dialog; the registration is removed in
-            // CompleteExitTasks when leaving.
+            // CompleteExitTasks when leaving and made again on the next arrival.
             this.Messenger.Register<AuthContentDialogViewModelBase, ResponseValidatedEvent>(this, (obj, @event) =>
             {
                 /// Hide dialog on response success
@@ -224,6 +224,14 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Enrollment
         public override void HandleNavigatedTo(NavigatedToEventArgs e)
         {
             base.HandleNavigatedTo(e);
+            if (this.exitTasksCompleted)
+            {
+                this.Messenger.Register<AuthContentDialogViewModelBase, ResponseValidatedEvent>(this, (obj, @event) =>
+                {
+                    this.HideAndNavigateOut();
+                });
+            }
+
             // Each new visit re-arms the exit tasks so they run again the next time the dialog is
             // left.
             this.exitTasksCompleted = false;
