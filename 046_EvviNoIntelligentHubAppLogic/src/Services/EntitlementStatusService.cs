@@ -182,6 +182,7 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
             {
                 if (disposing)
                 {
+                    this.messenger.UnregisterAll(this);
                     this.enrichEntitlements.Dispose();
                     this.updateEntitlementStatus.Dispose();
                 }
