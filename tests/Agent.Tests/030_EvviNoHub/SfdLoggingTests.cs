@@ -82,6 +82,19 @@ namespace Agent.Tests.SfdLogging
         }
 
         [Fact]
+        public void ASerilogLevelNameIsReadAndTheFileKept()
+        {
+            var settingsFile = Path.Combine(folder, "Logging.Verbose.json");
+            const string json = "{ \"Serilog\": { \"MinimumLevel\": { \"Default\": \"Verbose\" } } }";
+            File.WriteAllText(settingsFile, json);
+
+            var (_, level, _, _) = ServiceCollectionExtensions.LoadConfigFile(new Serilog.LoggerConfiguration(), settingsFile);
+
+            Assert.Equal(LogLevel.Trace, level);
+            Assert.Equal(json, File.ReadAllText(settingsFile));
+        }
+
+        [Fact]
         public void ExpiredLogsAreDeletedOneFolderDeep()
         {
             var sub = Directory.CreateDirectory(Path.Combine(folder, "sub", "deeper")).Parent.FullName;
