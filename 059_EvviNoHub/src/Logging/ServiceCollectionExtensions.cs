@@ -204,7 +204,14 @@ namespace EvviNo.Hub.Logging
                     loggerConfiguration = loggerConfiguration.ReadFrom.Configuration(configuration);
                     LoadDebugContext(configuration);
                     var logLevelString = configuration.GetSection("Serilog:MinimumLevel").GetValue<string>("Default");
-                    LogLevel logLevel = (LogLevel)Enum.Parse(typeof(LogLevel), logLevelString);
+                    LogLevel logLevel = Enum.TryParse(logLevelString, out LogEventLevel eventLevel)
+                        ? eventLevel switch
+                        {
+                            LogEventLevel.Verbose => LogLevel.Trace,
+                            LogEventLevel.Fatal => LogLevel.Critical,
+                            _ => (LogLevel)Enum.Parse(typeof(LogLevel), eventLevel.ToString())
+                        }
+                        : Log.DefaultLogLevel;
                     logFormatType = int.TryParse(configuration.GetSection("Serilog:LogFormat").Value, out var result) ? result : 0;
                     return (loggerConfiguration, logLevel);
                 }
