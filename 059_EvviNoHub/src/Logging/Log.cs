@@ -67,7 +67,7 @@ namespace EvviNo.Hub.Logging
             var processorArch = RuntimeInformation.ProcessArchitecture;
             var is64bit = IntPtr.Size == 8;
 
-            var name = Assembly.GetExecutingAssembly().GetName();
+            var name = (Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly()).GetName();
             logger.LogInformation("Assembly: {AssemblyName}, Version: {Version}.", AppDomain.CurrentDomain.FriendlyName, name.Version);
             logger.LogInformation("Arch: {Arch}, Processor: {Processor}, 64bit: {Is64Bit}, Seq enabled: {SeqEnabled}", arch, processorArch, is64bit, SeqEnabled);
             if (args != null)
