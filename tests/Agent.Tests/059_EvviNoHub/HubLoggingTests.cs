@@ -94,6 +94,19 @@ namespace Agent.Tests.HubLogging
         }
 
         [Fact]
+        public void ASerilogLevelNameIsReadAndTheFileKept()
+        {
+            var settingsFile = Path.Combine(folder, "Logging.Verbose.json");
+            const string json = "{ \"Serilog\": { \"MinimumLevel\": { \"Default\": \"Verbose\" }, \"LogFormat\": 1 } }";
+            File.WriteAllText(settingsFile, json);
+
+            var (_, level) = ServiceCollectionExtensions.LoadConfigFile(new Serilog.LoggerConfiguration(), settingsFile);
+
+            Assert.Equal(LogLevel.Trace, level);
+            Assert.Equal(json, File.ReadAllText(settingsFile));
+        }
+
+        [Fact]
         public void IpcDebugContextsFromSettingsSwitchOnTheirFlags()
         {
             var saved = Utils.DebugContextValue;
