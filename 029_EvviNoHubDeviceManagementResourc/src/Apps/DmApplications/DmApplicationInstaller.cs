@@ -123,7 +123,7 @@ namespace EvviNo.Hub.DeviceManagementResources.Apps.DmApplications
                 var asyncPolicy = HubRetryPolicy.GetTransientRetryPolicyWithExpWaitTime((result, timespan, retryAttempt, context) =>
                 {
                     logger.LogWarning("Updating Overrides failed with status '{StatusCode}' for url '{Url}'. Delaying for {Delay}ms, then making retry {RetryAttempt}.",
-                        result.Result.StatusCode, url, timespan.TotalMilliseconds, retryAttempt);
+                        result.Result?.StatusCode, url, timespan.TotalMilliseconds, retryAttempt);
                     return Task.CompletedTask;
                 }, RetryTimeSpan);
 
