@@ -184,7 +184,7 @@ namespace EvviNo.Hub.DeviceManagementResources.Sensor
                         sleepDurationProvider: retryAttempt => TimeSpan.FromSeconds(Math.Pow(RetryTimeSpan, retryAttempt)),
                         onRetry: (result, timespan, retryAttempt, context) =>
                         {
-                            this.logger.LogWarning("Getting sensor payload failed with status '{result.Result.StatusCode}'. Delaying for {timespan.TotalMilliseconds}ms, then making retry {retryAttempt}.", result.Result.StatusCode, timespan.TotalMilliseconds, retryAttempt);
+                            this.logger.LogWarning("Getting sensor payload failed with status '{result.Result.StatusCode}'. Delaying for {timespan.TotalMilliseconds}ms, then making retry {retryAttempt}.", result.Result?.StatusCode, timespan.TotalMilliseconds, retryAttempt);
                         });
 
                 // The token is fetched once, outside the retry loop, so every attempt reuses the
