@@ -49,7 +49,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.DesiredStateConfigurator
                     .OrInner<TaskCanceledException>(ex => !ex.CancellationToken.IsCancellationRequested) // Polly doesn't retry on HttpClient's timeout (HttpClient.Timeout).
                     .WaitAndRetryAsync(RetryAttempts, retryAttempt => TimeSpan.FromSeconds(Math.Pow(RetryTimeSpan, retryAttempt)), (result, timespan, retryAttempt, context) =>
                     {
-                        logger.LogWarning("Getting workflow definitions failed with status '{StatusCode}'. Delaying for {Delay}ms, then making retry {RetryAttempt}.", result.Result.StatusCode, timespan.TotalMilliseconds, retryAttempt);
+                        logger.LogWarning("Getting workflow definitions failed with status '{StatusCode}'. Delaying for {Delay}ms, then making retry {RetryAttempt}.", result.Result?.StatusCode, timespan.TotalMilliseconds, retryAttempt);
                     })
                     .ExecuteAsync(() => this.restClient.GetAsync(url.ToString()));
 
