@@ -96,7 +96,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.DesiredStateConfigurator
                 (result, timespan, retryAttempt, context) => {
                     logger.LogWarning(
                         "Send workflow status V2 failed with status '{StatusCode}' for url '{Url}'. Delaying for {Delay}ms, then making retry {RetryAttempt}.",
-                        result.Result.StatusCode, url, timespan.TotalMilliseconds, retryAttempt);
+                        result.Result?.StatusCode, url, timespan.TotalMilliseconds, retryAttempt);
                     return Task.CompletedTask;
                 }
             );
