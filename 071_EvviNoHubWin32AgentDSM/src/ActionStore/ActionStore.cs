@@ -127,7 +127,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionStore
         private Task LogRetry(DelegateResult<HttpResponseMessage> result, TimeSpan timespan, int retryAttempt, Context context, string url)
         {
             logger.LogWarning("Updating Actions failed with status '{StatusCode}' for url '{Url}'. Delaying for {Delay}ms, then making retry {RetryAttempt}.",
-                result.Result.StatusCode,
+                result.Result?.StatusCode,
                 url,
                 timespan.TotalMilliseconds,
                 retryAttempt);
