@@ -80,7 +80,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.ServerStep
                     return Result.Ok(jsonSerializer.Deserialize<ServerStepPollingResponseModel>(content));
                 }
 
-                logger.LogError("Getting workflow server step status failed with status '{StatusCode}' and the content is '{Content}'.", response.StatusCode, response.Content);
+                logger.LogError("Getting workflow server step status failed with status '{StatusCode}' and the content is '{Content}'.", response.StatusCode, content);
             }
             catch (Exception ex)
             {
