@@ -172,7 +172,7 @@ namespace VELVEREN.Win32.NortaRia.Profiles
                 HttpResponseMessage response = await restClient.PostAsJsonAsync(requestUri, profileStatusRequestModel).ConfigureAwait(continueOnCapturedContext: false);
                 if (!response.IsSuccessStatusCode)
                 {
-                    this.logger.LogError("Failed to report status for one or more profiles: {@ProfilesList} from device {DeviceUuid}. StatusCode: {HttpStatusCode}, Content : {@Content}", string.Join(",", profileStatusRequestModel.Profiles.Select((ProfileStatusModel x) => x.ProfileUuid.ToString())), workflowDeviceSettings.DeviceId, response.StatusCode, response.Content);
+                    this.logger.LogError("Failed to report status for one or more profiles: {@ProfilesList} from device {DeviceUuid}. StatusCode: {HttpStatusCode}, Content : {@Content}", string.Join(",", profileStatusRequestModel.Profiles.Select((ProfileStatusModel x) => x.ProfileUuid.ToString())), workflowDeviceSettings.DeviceId, response.StatusCode, await response.Content.ReadAsStringAsync().ConfigureAwait(continueOnCapturedContext: false));
                 }
                 return response.IsSuccessStatusCode;
             }
