@@ -128,7 +128,7 @@ namespace EvviNo.IntelligentHub.App.Logic.Apis
                 return response;
             }
 
-            Logger.LogError("Request for app approval failed. {Code} {Content}", response.StatusCode, response.Content);
+            Logger.LogError("Request for app approval failed. {Code} {Content}", response.StatusCode, await response.Content.ReadAsStringAsync().ConfigureAwait(false));
             return null;
         }
 
