@@ -9,9 +9,11 @@ using System.Text;
 using System.Threading.Tasks;
 using EvviNo.Hub.DeviceManagementResources.DI;
 using EvviNo.Hub.DeviceManagementResources.LookUpValue;
+using EvviNo.Hub.DeviceManagementResources.Scripts.ScriptVariables;
 using EvviNo.Hub.Win32Agent.DI;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Win32;
+using VELVEREN.Win32.Agent.Entity.Script;
 using VELVEREN.Win32.Unified.Handlers;
 using VELVEREN.Win32.Unified.Rest;
 using VELVEREN.Win32.Utilities.Platforms.Windows.Environment;
@@ -87,6 +89,19 @@ namespace Agent.Tests.DeviceManagementResources
             server.Answer = Payload(("DeviceSerial", "SN-1"), ("Owner", "Owner"));
 
             Assert.Empty(await agent.GetRequiredService<ILookUpValueHandler>().GetLookUpValueAsync(new[] { "DeviceSerial", "Owner" }));
+        }
+
+        [Fact]
+        public async Task ScriptVariables_ATypographicApostropheStaysInsideTheValue()
+        {
+            var variables = new[]
+            {
+                new ScriptVariables { Name = Convert.ToBase64String(Encoding.UTF8.GetBytes("OWNER")), Value = Convert.ToBase64String(Encoding.UTF8.GetBytes("O\u2019Brien")) }
+            };
+
+            var script = await agent.GetRequiredService<IScriptVariableHandler>().AddScriptVariablesAsync(new StringBuilder("Write-Output $env:OWNER"), variables);
+
+            Assert.Equal("${env:OWNER} = 'O\u2019\u2019Brien';" + Environment.NewLine + "Write-Output $env:OWNER", script.ToString());
         }
 
         private static string Payload(params (string key, string value)[] lookUps)
