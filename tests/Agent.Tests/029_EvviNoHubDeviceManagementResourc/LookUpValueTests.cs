@@ -92,6 +92,18 @@ namespace Agent.Tests.DeviceManagementResources
         }
 
         [Fact]
+        public async Task LookUps_AreFetchedAgainAfterARequestTimesOut()
+        {
+            server.Answer = Payload(("DeviceSerial", "SN-1"));
+            server.TimeOuts = 1;
+
+            var lookUps = await agent.GetRequiredService<ILookUpValueHandler>().GetLookUpValueAsync(new[] { "DeviceSerial" });
+
+            Assert.Equal("SN-1", lookUps["DeviceSerial"]);
+            Assert.Equal(2, server.Gets.Count);
+        }
+
+        [Fact]
         public async Task ScriptVariables_ATypographicApostropheStaysInsideTheValue()
         {
             var variables = new[]
@@ -125,6 +137,9 @@ namespace Agent.Tests.DeviceManagementResources
 
             public string Answer { get; set; } = "[]";
 
+            /// <summary>How many of the next GETs time out before one is answered.</summary>
+            public int TimeOuts { get; set; }
+
             public override IMessage Invoke(IMessage msg)
             {
                 var call = (IMethodCallMessage)msg;
@@ -134,6 +149,14 @@ namespace Agent.Tests.DeviceManagementResources
                 }
 
                 Gets.Add((string)call.Args[0]);
+                if (TimeOuts > 0)
+                {
+                    TimeOuts--;
+                    var timedOut = new TaskCompletionSource<HttpResponseMessage>();
+                    timedOut.SetException(new TaskCanceledException());
+                    return new ReturnMessage(timedOut.Task, null, 0, call.LogicalCallContext, call);
+                }
+
                 var response = new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent(Answer, Encoding.UTF8, "application/json") };
                 return new ReturnMessage(Task.FromResult(response), null, 0, call.LogicalCallContext, call);
             }
