@@ -150,10 +150,7 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator
                     var strCommonName = certEntry.CommonName ?? string.Empty;
                     var byteCommonName = Encoding.UTF8.GetBytes(strCommonName);
                     var byteCertificateData = certEntry.CertificateData;
-                    // This field holds the character count of the name, but the bytes written are
-                    // UTF-8, so for non-ASCII names it differs from the byte count; for example
-                    // "Zürich" gives 6 here and 7 bytes.
-                    var byteCommonNameLength = BitConverter.GetBytes((short)strCommonName.Length);
+                    var byteCommonNameLength = BitConverter.GetBytes((short)byteCommonName.Length);
                     // The casts to short wrap silently above 32767 bytes, so a large certificate
                     // would produce a wrong or negative length field.
                     var byteCertificateDataLength = BitConverter.GetBytes((short)byteCertificateData.Length);
