@@ -195,7 +195,7 @@ namespace VELVEREN.Win32.TaskScheduler.ExternalApps.Apps.Sfd
 
             var processResult = await processWrapper.StartProcessAsync(processStartInfo).ConfigureAwait(false);
 
-            if (processResult != null && processResult.ExitCode == 0)
+            if (processResult != null && (processResult.ExitCode == 0 || processResult.ExitCode == 3010))
             {
                 logger.LogInformation("SFD installer run completed successfully.");
 
