@@ -76,7 +76,10 @@ namespace EvviNo.Hub.Win32Agent.HealthMonitoringServiceBusiness.ServiceHelper
                     throw new Win32Exception();
                 }
 
-                ChangeServiceConfig(serviceHandle, ServiceNoChange, (uint)serviceStartMode, ServiceNoChange, binPath, null, IntPtr.Zero, null, null, null, null);
+                if (!ChangeServiceConfig(serviceHandle, ServiceNoChange, (uint)serviceStartMode, ServiceNoChange, binPath, null, IntPtr.Zero, null, null, null, null))
+                {
+                    throw new Win32Exception();
+                }
 
                 var actionsArray = new int[scActions.Count * 2];
                 var isShutDownActionSet = false;
