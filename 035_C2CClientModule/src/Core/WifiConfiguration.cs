@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
+using System.Linq;
 using System.Text;
 using System.Text.Json;
 using C2CClientModule.Enums;
@@ -93,14 +94,13 @@ namespace C2CClientModule.Core
             }
 
             // Length is counted in ASCII bytes after encoding, so 8 to 32 bytes are allowed.
-            // Characters above 127 become '?' and are not rejected here.
             byte[] amtPwdPropertyValueBytes = Encoding.ASCII.GetBytes(amtPwdPropertyValue);
 
             // Colons, commas and double quotes are refused because the password is put inside
             // double quotes in the command line.
             if (amtPwdPropertyValueBytes.Length < 8 || amtPwdPropertyValueBytes.Length > 32
                 || amtPwdPropertyValue.Contains(":") || amtPwdPropertyValue.Contains(",")
-                || amtPwdPropertyValue.Contains("\""))
+                || amtPwdPropertyValue.Contains("\"") || amtPwdPropertyValue.Any(c => c < 32 || c > 126))
             {
                 _logger.LogMessage(
                     LogLevel.Error,
