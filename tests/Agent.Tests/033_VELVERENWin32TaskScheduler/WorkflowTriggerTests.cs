@@ -1,9 +1,14 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using EvviNo.Hub.Device.Management.Models;
 using Core.Model;
 using LanvaRen.UEM.WorkflowEngine.Entity;
+using VELVEREN.Win32.Agent.Entity;
 using VELVEREN.Win32.TaskScheduler.Workflow.Triggers;
+using VELVEREN.Win32.Utilities.EventManager;
 using Xunit;
 using Task = System.Threading.Tasks.Task;
 
@@ -47,6 +52,49 @@ namespace Agent.Tests.TaskSchedulerEngine
             await manager.InitScheduledAndEventTriggersAsync(Device);
 
             Assert.Equal(1, scheduled);
+        }
+
+        [Fact]
+        public async Task ADeviceStateEventNoWorkflowWaitsFor_DoesNotHoldBackTheLogonEventAfterIt()
+        {
+            var jobs = new List<EventManagerModel>
+            {
+                new EventManagerModel { JobType = JobType.Trigger, EventType = EventType.DeviceStateChange, EventData = "Compliant", ExecutionTime = DateTime.Now.AddMinutes(-2) },
+                new EventManagerModel { JobType = JobType.Trigger, EventType = EventType.Logon, ExecutionTime = DateTime.Now.AddMinutes(-1) },
+            };
+            var triggered = new TaskCompletionSource<TriggerEvent>();
+            var manager = EnrolledStart.Build<WorkflowEventTriggerManager>((name, args) =>
+            {
+                lock (jobs)
+                {
+                    switch (name)
+                    {
+                        case "GetAllJobFromEventManger":
+                            return jobs.ToList();
+                        case "RemoveEventFromEventManager":
+                            jobs.RemoveAll(j => j.JobType == (JobType)args[0] && j.EventType == (EventType)args[1] && j.EventData == (string)args[2]);
+                            return null;
+                        case "LoadAllConfigAsync":
+                            return new WorkflowConfig[0];
+                        case "TriggerAllWorkflowsForEventAsync":
+                            triggered.TrySetResult((TriggerEvent)args[0]);
+                            return null;
+                        default:
+                            return null;
+                    }
+                }
+            });
+
+            using (var cancellation = new CancellationTokenSource())
+            {
+                var loop = manager.StartEventManagerAsync(Device, TimeSpan.FromMilliseconds(10), cancellation.Token);
+                await Task.WhenAny(triggered.Task, Task.Delay(TimeSpan.FromSeconds(10)));
+                cancellation.Cancel();
+                await loop;
+            }
+
+            Assert.True(triggered.Task.IsCompleted, "The logon event's workflows were not triggered.");
+            Assert.Equal(TriggerEvent.Login, triggered.Task.Result);
         }
     }
 }
