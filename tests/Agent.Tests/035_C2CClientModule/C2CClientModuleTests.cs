@@ -40,6 +40,7 @@ namespace Agent.Tests.C2CClientModule
         [InlineData("Amt:Pass99", false)]
         [InlineData("Amt,Pass99", false)]
         [InlineData("Amt\"Pass99", false)]
+        [InlineData("Amt-P\u00e4ss99", false)]
         public void AmtPassword_AcceptsOnly8To32CharactersWithoutSeparators(string password, bool valid)
         {
             var validator = Create("C2CClientModule.Core.AmtPasswordValidator", new NullLogger());
