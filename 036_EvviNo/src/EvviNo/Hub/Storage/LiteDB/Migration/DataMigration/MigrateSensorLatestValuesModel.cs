@@ -65,7 +65,10 @@ namespace EvviNo.Hub.Storage.LiteDB.Migration.DataMigration
                 var allSensorData = this.Get().FindAll().ToList();
                 foreach (var item in allSensorData)
                 {
-                    item["UserSid"] = enrolledUser.UserSid;
+                    if (string.IsNullOrWhiteSpace(item["UserSid"]))
+                    {
+                        item["UserSid"] = enrolledUser.UserSid;
+                    }
                     this.UpdateDocument(item);
                 }
 
