@@ -124,7 +124,10 @@ namespace EvviNo.Hub.Storage.LiteDB.Migration.DataMigration
                     data.LastExecutedTime);
 
                 //Update user sid mapping
-                data.UserSid = activeUser.UserSid;
+                if (string.IsNullOrWhiteSpace(data.UserSid))
+                {
+                    data.UserSid = activeUser.UserSid;
+                }
                 return data;
             }
 
