@@ -49,7 +49,7 @@ namespace Agent.Tests.DataMigration
         {
             Seed("CustomQueryDetailModel", new BsonDocument { ["_id"] = 1, ["Uuid"] = "q1" });
 
-            var doc = (await MigrateAndReadAsync("CustomQueryDetailModel")).Single();
+            var doc = (await MigrateAndReadAsync("CustomQueryDetailModel", migrated: false)).Single();
             Assert.Equal(1, doc["_id"].AsInt32);
             Assert.False(Exists("CustomQueryDetailModelTemp"));
         }
@@ -241,7 +241,7 @@ namespace Agent.Tests.DataMigration
             }
         }
 
-        private async Task<BsonDocument[]> MigrateAndReadAsync(string collection)
+        private async Task<BsonDocument[]> MigrateAndReadAsync(string collection, bool migrated = true)
         {
             using (var services = new ServiceCollection()
                 .AddLogging()
@@ -249,7 +249,7 @@ namespace Agent.Tests.DataMigration
                 .AddDataMigrationServices()
                 .BuildServiceProvider())
             {
-                Assert.True(await services.GetRequiredService<IMigrateDataHandler>().MigrateAsync());
+                Assert.Equal(migrated, await services.GetRequiredService<IMigrateDataHandler>().MigrateAsync());
             }
 
             Assert.False(Exists(collection + "Temp"));
