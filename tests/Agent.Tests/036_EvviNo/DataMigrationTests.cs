@@ -55,6 +55,15 @@ namespace Agent.Tests.DataMigration
         }
 
         [Fact]
+        public async Task CustomQueryDetail_AnotherUsersRow_KeepsItsSid()
+        {
+            Seed("UserMapModel", User("1", "S-1-5-21-1", 3));
+            Seed("CustomQueryDetailModel", new BsonDocument { ["_id"] = 1, ["Uuid"] = "q1", ["UserSid"] = "S-1-5-21-2" });
+
+            Assert.Equal("q1_S-1-5-21-2", (await MigrateAndReadAsync("CustomQueryDetailModel")).Single()["_id"].AsString);
+        }
+
+        [Fact]
         public async Task AgentSetting_KeyBecomesTheId_FirstDuplicateWins_IdRowsOverride()
         {
             Seed("AgentSettingModel",
