@@ -97,6 +97,25 @@ namespace Agent.Tests.DataMigration
         }
 
         [Fact]
+        public async Task ScriptWorkflowMap_AlreadyMapped_KeepsTheOtherScripts()
+        {
+            var workflow = Guid.NewGuid();
+            var used = Guid.NewGuid();
+            Seed("WorkflowStepModel", new BsonDocument
+            {
+                ["_id"] = "step-1",
+                ["WorkflowUuid"] = workflow.ToString(),
+                ["Resource"] = "Windows10.ExecuteScript",
+                ["Parameters"] = "{\"ScriptUuid\":\"" + used + "\"}",
+            });
+            Seed("ScriptWorkflowMapModel", new BsonDocument { ["WorkflowUuid"] = workflow, ["ScriptUuid"] = used });
+            Seed("ScriptDetailsModel", new BsonDocument { ["_id"] = used.ToString() }, new BsonDocument { ["_id"] = Guid.NewGuid().ToString() });
+
+            await MigrateAndReadAsync("ScriptWorkflowMapModel");
+            Assert.Equal(2, Read("ScriptDetailsModel").Length);
+        }
+
+        [Fact]
         public async Task ProvisionJob_OneRowPerPolicyJob_PreferringTheQueuedOne()
         {
             Seed("ProvisionJobModel",
