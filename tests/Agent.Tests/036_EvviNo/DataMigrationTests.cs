@@ -153,6 +153,17 @@ namespace Agent.Tests.DataMigration
         }
 
         [Fact]
+        public async Task BaselineStatus_KeepsTheAppliedRow()
+        {
+            var baseline = Guid.NewGuid();
+            Seed("BaselineStatusModel",
+                new BsonDocument { ["_id"] = 1, ["BaselineId"] = baseline, ["Status"] = 2 },
+                new BsonDocument { ["_id"] = 2, ["BaselineId"] = baseline, ["Status"] = 12 });
+
+            Assert.Equal(2, (await MigrateAndReadAsync("BaselineStatusModel")).Single()["_id"].AsInt32);
+        }
+
+        [Fact]
         public async Task UserMap_KeyedByUserUuid_DropsRowsWithoutOne()
         {
             var uuid = Guid.NewGuid().ToString();
