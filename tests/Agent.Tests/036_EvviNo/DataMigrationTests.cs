@@ -253,6 +253,14 @@ namespace Agent.Tests.DataMigration
             Assert.Equal("p2_S-1-5-18", Read("ProfileGroupModel").Single()["ProfileId"].AsString);
         }
 
+        [Fact]
+        public async Task Profilex_DeviceProfilesWithoutUserOrGroups_AreKeyedBySystemSid()
+        {
+            Seed("ProfilexModel", new BsonDocument { ["_id"] = "p2", ["Name"] = "device.profile", ["UniqueId"] = "p2", ["ProfileContext"] = "Device" });
+
+            Assert.Equal("p2_S-1-5-18", (await MigrateAndReadAsync("ProfilexModel")).Single()["_id"].AsString);
+        }
+
         private static BsonDocument User(string id, string sid, int status, string uuid = null) =>
             new BsonDocument { ["_id"] = id, ["UserSid"] = sid, ["Status"] = status, ["UserUuid"] = uuid ?? Guid.NewGuid().ToString() };
 
