@@ -10,6 +10,7 @@ using Agent.Tests.AgentHandler;
 using Agent.Tests.DorriVel;
 using Core.Business;
 using EvviNo.Hub.HubApi;
+using EvviNo.Hub.Sdk.ClientPlatform.Api;
 using EvviNo.Hub.Win32Agent.ClientCommunication.Client;
 using Core.Model;
 using EvviNo.Hub.Sdk.ClientPlatform.MicrosoftPluginResolver;
@@ -207,6 +208,22 @@ namespace Agent.Tests.NortaRia
             Assert.Equal(0, await Program.Main(new string[0]));
 
             Assert.NotNull(ServiceProviderHandle.ServiceProvider);
+        }
+
+        [Fact]
+        public async Task DeviceLock_ReportsWhetherTheUserProcessLockedTheDevice()
+        {
+            foreach (var locked in new[] { true, false })
+            {
+                // The user process's answer (IsFailed, Response: whether LockWorkStation worked) as it comes over the Hub.
+                var answer = new IpcResponse(!locked, locked).ToHubData().ExtractValue<IpcResponse>();
+                using (var provider = Collection().AddSingleton(StandIn<IIpcHelper>.Of((name, args) => answer)).BuildServiceProvider())
+                {
+                    var result = await provider.GetRequiredService<ICommandHandlerFactory>().CreateObject(DeviceQueueCommandType.DeviceLock).ProcessCommandAsync(Command((int)DeviceQueueCommandType.DeviceLock, string.Empty));
+                    Assert.Equal(locked ? ExecutionStatus.Success : ExecutionStatus.Failure, result.ExecutionStatus);
+                    await provider.DisposeAsync();
+                }
+            }
         }
 
         [Fact]
