@@ -227,6 +227,16 @@ namespace Agent.Tests.NortaRia
         }
 
         [Fact]
+        public async Task QueuedJob_DeferredPastItsRetries_IsSavedAsFailed()
+        {
+            var jobs = services.GetRequiredService<IProvisionJobBusiness>();
+            await jobs.SaveProvisionJobAsync(new ProvisionJobModel { PolicyJobId = 7, Name = "job", Status = (int)ResultType.State.Deferred, PauseResume = (int)ControlType.ControlCommand.Resume, RetryCount = 16 });
+
+            Assert.True(await ((ProvisionJobHandler)services.GetRequiredService<ICommandHandlerFactory>().CreateObject(DeviceQueueCommandType.RunProvisionJob)).ProcessQueuedCommandsAsync());
+            Assert.Equal((int)ResultType.State.Failed, (await jobs.SelectProvisionJobAsync(7)).Status);
+        }
+
+        [Fact]
         public async Task IntelProfile_ProvisionsAgainstTheCloudTheProfileNames()
         {
             var intel = new IntelRecorder();
