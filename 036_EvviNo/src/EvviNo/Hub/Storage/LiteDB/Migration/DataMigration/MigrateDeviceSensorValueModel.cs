@@ -107,6 +107,10 @@ namespace EvviNo.Hub.Storage.LiteDB.Migration.DataMigration
                 this.logger.LogError(e, nameof(MigrateDeviceSensorValueModel));
                 this.logger.LogInformation("Reverting table {success}", this.RevertTable());
             }
+            finally
+            {
+                BsonMapper.Global.Entity<DeviceSensorValueModel>().Id(x => x.CompositeKey);
+            }
 
             return false;
         }
