@@ -53,6 +53,23 @@ namespace Agent.Tests.DesiredStateManagement
             Assert.Equal("INSTALL", install.Action);
         }
 
+        [Fact]
+        public async Task AProfileAttachedToAnEntitledAppIsNotRemovedWhateverTheCaseOfItsUuid()
+        {
+            var profileUuid = Guid.NewGuid();
+            var entitlements = Entitlements();
+            entitlements.Resources.Single().Properties["app_settings_profile_uuid"] = profileUuid.ToString();
+            entitlements.SupportedTypes.Add(ResourceType.PROFILES);
+            var device = Device(installedVersion: "2.0.0.0");
+            var installed = new { ProfileUuid = profileUuid.ToString().ToUpperInvariant(), Version = "1", IsManaged = true };
+            device.Segments["profile"] = new DeviceSegmentEntity { Attributes = new SafeNameValueMap<object> { ["installed_profiles"] = new object[] { installed } } };
+
+            var (actions, _) = await new DsmTestHost().Build().GetRequiredService<IDifferentialCalculator>()
+                .CalculateDriftAsync(entitlements, device, 4 * 60 * 60, new List<ResourceType>(), CancellationToken.None);
+
+            Assert.Empty(actions);
+        }
+
         private static async Task<List<ResourceAction>> CalculateDriftAsync(DsmTestHost host, string installedVersion)
         {
             var calculator = host.Build().GetRequiredService<IDifferentialCalculator>();
