@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using LanvaRen.UEM.DesiredStateManagement.Entity;
+using LanvaRen.UEM.DesiredStateManagement.Entity.ActionsStatus;
 using LanvaRen.UEM.DesiredStateManagement.Entity.Overrides;
 using LanvaRen.UEM.DesiredStateManagement.Mapper;
 using LanvaRen.UEM.DesiredStateManagement.Services.Overrides;
@@ -48,6 +49,30 @@ namespace Agent.Tests.DesiredStateManagement
             Assert.DoesNotContain(host.Overrides.Calls, c => c.Method == "SaveAsync");
             var updated = Assert.Single((IEnumerable<Override>)host.Overrides.Calls.Single(c => c.Method == "UpdateAsync").Args[0]);
             Assert.Equal("REMOVE", updated.ActionType);
+        }
+
+        [Fact]
+        public async Task AFinishedActionPurgesOnlyTheOneTimeOverrideOfItsOwnResource()
+        {
+            var host = new DsmTestHost();
+            var device = DesiredStateDriftTests.Device(installedVersion: null);
+            var installA = Override(device, ResourceType.APPS, "1.0");
+            var installB = Override(device, ResourceType.APPS, "1.0");
+            installA.OverrideType = installB.OverrideType = OverrideType.ONE_TIME;
+            var stored = new[] { installA, installB }.ToOverrides();
+            host.Overrides.Handlers["LoadAllAsync"] = _ => Task.FromResult(stored);
+            var sources = Newtonsoft.Json.JsonConvert.SerializeObject(new[] { new Source { Type = "Admin" } });
+            ActionStatusUpdateResult Finished(OverrideModel o, string actionType) => new ActionStatusUpdateResult
+            {
+                UserUuid = o.UserUuid, DeviceUuid = o.DeviceUuid, ResourceUuid = o.ResourceUuid, ResourceType = o.ResourceType,
+                ActionType = actionType, NewStatus = ActionStatus.PROCESSED, Sources = sources, Version = o.Version,
+            };
+
+            await host.Build().GetRequiredService<IOverrideService>().PurgeStaleOneTimeOverridesForTerminalActionsAsync(
+                device.TenantUuid, new[] { Finished(installA, "INSTALL"), Finished(installB, "REMOVE") }, CancellationToken.None);
+
+            var deleted = Assert.Single((IEnumerable<Override>)host.Overrides.Calls.Single(c => c.Method == "DeleteAsync").Args[0]);
+            Assert.Equal(installA.ResourceUuid, deleted.ResourceUuid);
         }
 
         private static OverrideModel Override(LanvaRen.UEM.DesiredStateManagement.Entity.DeviceState.DeviceStateEntity device, ResourceType type, string version, Guid? resourceUuid = null) => new OverrideModel
