@@ -63,6 +63,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DeviceSampling
                 {
                     responseMessage = await client.PutAsync(string.Format(DeviceSamplingUrl, deviceActivityParameters.DeviceUuid), requestContent, token).ConfigureAwait(false);
                 }
+                using var samplingResponse = responseMessage;
                 metricsPublisher.IncrementCounter("device-sampling-api-provider.count", 1, 1.0, $"http-status-code:{(int)responseMessage.StatusCode}");
 
                 if (!responseMessage.IsSuccessStatusCode)
