@@ -406,6 +406,8 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.FeatureFlag
                     .PostAsync(BulkFeatureFlagStateApiUrl, content, cancellationToken)
                     .ConfigureAwait(false);
 
+            using var bulkResponse = response;
+
             metricsPublisher.IncrementCounter("feature-flag-bulk-api-provider.count", 1, 1,
                 $"http-status-code:{(int)response.StatusCode}");
 
