@@ -53,6 +53,8 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Settings
                 response = await client.GetAsync(string.Format(SystemSettingsApiUrl, organizationGroupUuId.ToString())).ConfigureAwait(false);
             }
 
+            using var migrationResponse = response;
+
             metricsPublisher.IncrementCounter("migration-status-provider.count", 1, 1, $"http-status-code:{(int)response.StatusCode}");
 
             if (!response.IsSuccessStatusCode &&
