@@ -35,6 +35,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.SmartGroup
         response = await client.GetAsync(string.Format(MdmSmartGroupApiUrl, deviceUuid)).ConfigureAwait(false);
         metricsPublisher.IncrementCounter("smart-group-provider.count", 1, 1.0, $"http-status-code:{(int)response.StatusCode}");
       }
+      using var smartGroupsResponse = response;
       if (!response.IsSuccessStatusCode && response.StatusCode.Category() != HttpStatusCodeCategory.ClientErrors)
       {
         metricsPublisher.IncrementCounter("smart-group-provider.failure-count", 1, 1.0, $"http-status-code:{(int)response.StatusCode}");
