@@ -38,6 +38,8 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.UserGroup
                 response = await client.GetAsync(url).ConfigureAwait(false);
             }
 
+            using var userGroupsResponse = response;
+
             if (!response.IsSuccessStatusCode)
             {
                 metricsPublisher.IncrementCounter("user-management-service-api.failure-count", 1, 1.0, $"http-status-code:{(int)response.StatusCode}");
