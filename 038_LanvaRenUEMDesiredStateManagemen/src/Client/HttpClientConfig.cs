@@ -20,7 +20,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Client
         {
             // Note with the .ConfigureAwait(false), we promise not to touch any field and property
             // so that it will avoid syncronization context on calling thread.
-            HttpResponseMessage response = await @this.GetAsync("settings/logging?service_name=DESIRED_STATE_MANAGEMENT", cancellationToken).ConfigureAwait(false);
+            using HttpResponseMessage response = await @this.GetAsync("settings/logging?service_name=DESIRED_STATE_MANAGEMENT", cancellationToken).ConfigureAwait(false);
 
             if (!response.IsSuccessStatusCode)
             {
