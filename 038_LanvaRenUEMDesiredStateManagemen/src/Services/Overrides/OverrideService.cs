@@ -681,7 +681,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Overrides
                     string.Equals(x.Source, overrideModel.Source?.Type, StringComparison.OrdinalIgnoreCase) &&
                     string.Equals(x.SourceInfo?.Identifier, overrideModel.Source?.SourceInfo?.Identifier, StringComparison.OrdinalIgnoreCase) &&
                     ((string.IsNullOrWhiteSpace(overrideModel.Version) && string.IsNullOrWhiteSpace(x.Version)) || VersionHelper.Equals(x.Version, overrideModel.Version, ignoreCase: true, resourceType: x.ResourceType)) &&
-                    (string.IsNullOrWhiteSpace(overrideModel.Target) || x.Target.Equals(overrideModel.Target, StringComparison.OrdinalIgnoreCase)));
+                    (string.IsNullOrWhiteSpace(overrideModel.Target) || string.Equals(x.Target, overrideModel.Target, StringComparison.OrdinalIgnoreCase)));
 
                 if (matchingOverride == null)
                 {
@@ -758,7 +758,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Overrides
             }
 
             // Optional narrowing: empty string or UNKNOWN enum means "don't filter on this dimension".
-            return (string.IsNullOrWhiteSpace(overrideDetail.Target) || existingOverride.Target.Equals(overrideDetail.Target, StringComparison.OrdinalIgnoreCase)) &&
+            return (string.IsNullOrWhiteSpace(overrideDetail.Target) || string.Equals(existingOverride.Target, overrideDetail.Target, StringComparison.OrdinalIgnoreCase)) &&
                    (overrideDetail.OverrideType == OverrideType.UNKNOWN || existingOverride.OverrideType == overrideDetail.OverrideType) &&
                    (overrideDetail.ResourceType == ResourceType.UNKNOWN || existingOverride.ResourceType == overrideDetail.ResourceType) &&
                    (string.IsNullOrWhiteSpace(overrideDetail.ActionType) || string.Equals(existingOverride.ActionType, overrideDetail.ActionType, StringComparison.OrdinalIgnoreCase));
@@ -788,7 +788,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Overrides
                                                                 x.DeviceUuid == a.overrideToDelete.DeviceUuid &&
                                                                 x.UserUuid == a.overrideToDelete.UserUuid &&
                                                                 x.ResourceUuid == a.resourceUuid &&
-                                                                (string.IsNullOrWhiteSpace(a.overrideToDelete.Target) || x.Target.Equals(a.overrideToDelete.Target, StringComparison.OrdinalIgnoreCase))))
+                                                                (string.IsNullOrWhiteSpace(a.overrideToDelete.Target) || string.Equals(x.Target, a.overrideToDelete.Target, StringComparison.OrdinalIgnoreCase))))
                 .Where(actionToBeDeleted => actionToBeDeleted != null).ToList();
         }
 
