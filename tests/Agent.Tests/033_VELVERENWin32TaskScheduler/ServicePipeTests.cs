@@ -7,6 +7,8 @@ using Agent.Tests.DorriVel;
 using EvviNo.Hub.Common;
 using EvviNo.Hub.Sdk.ClientPlatform.Api;
 using EvviNo.Hub.Sdk.ClientPlatform.Client;
+using EvviNo.Hub.Win32Agent.AccountDetails;
+using EvviNo.Hub.Win32Agent.ClientCommunication;
 using EvviNo.WUA.DorriVel.HubInitialization.CommunicationSetting;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Logging.Abstractions;
@@ -43,6 +45,7 @@ namespace Agent.Tests.TaskSchedulerEngine
         {
             internal readonly Scheduler Scheduler = new Scheduler();
             internal readonly List<IpcEntity> SettingsRequests = new List<IpcEntity>();
+            internal readonly TaskCompletionSource<object> SyncStatus = new TaskCompletionSource<object>();
             internal readonly SystemTasksHandler Handler;
 
             public Service()
@@ -60,6 +63,19 @@ namespace Agent.Tests.TaskSchedulerEngine
                     }),
                     [typeof(IIpcHelper)] = new IpcHelper(StandIn<IProcessHelper>.Of((name, args) => null), StandIn<IIpcHelperLite>.Of((name, args) => null), NullLogger<IpcHelper>.Instance),
                     [typeof(ILogger<SystemTasksHandler>)] = NullLogger<SystemTasksHandler>.Instance,
+                    // The account details refresh, one part of a manual sync, fails; the other services answer nothing.
+                    [typeof(IServiceProvider)] = StandIn<IServiceProvider>.Of((name, args) => (Type)args[0] == typeof(IAccountDetailsHelper)
+                        ? StandIn<IAccountDetailsHelper>.Of((member, values) => Task.FromException(new InvalidOperationException("No account details.")))
+                        : NoAnswers((Type)args[0])),
+                    [typeof(IHandlePostEnrollmentUi)] = StandIn<IHandlePostEnrollmentUi>.Of((name, args) =>
+                    {
+                        if (args.Length == 2 && "Evteto.Hub.Sync".Equals(args[0]))
+                        {
+                            SyncStatus.TrySetResult(args[1]);
+                        }
+
+                        return null;
+                    }),
                 };
                 var parameters = typeof(SystemTasksHandler).GetConstructors().Single().GetParameters();
                 Handler = (SystemTasksHandler)Activator.CreateInstance(typeof(SystemTasksHandler), parameters.Select(p => given.TryGetValue(p.ParameterType, out var value) ? value : NoAnswers(p.ParameterType)).ToArray());
@@ -112,6 +128,16 @@ namespace Agent.Tests.TaskSchedulerEngine
             var response = await registration.Handler(new HubMessage { Name = PipeName, Content = new IpcEntity { IpcTypes = IpcTypes.None }.ToHubData() });
 
             Assert.Equal(MessageStatus.OK, response.Status);
+        }
+
+        [Fact]
+        public async Task SyncNow_WhosePartsFail_IsReportedFailed()
+        {
+            // The account details refresh fails (the fixture's service provider).
+            await service.Handler.ProcessRequestAsync(new IpcEntity { IpcTypes = IpcTypes.ServiceCommandReceivedV2, RequestObject = "SyncNow" });
+
+            Assert.Same(service.SyncStatus.Task, await Task.WhenAny(service.SyncStatus.Task, Task.Delay(30000)));
+            Assert.Equal("Failed", await service.SyncStatus.Task);
         }
     }
 }
