@@ -347,7 +347,6 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.EventLog
             }
 
             await eventLogService.PostEventsAsync(ogUuids, tenantUuid, eventsToPublish, cancellationToken).ConfigureAwait(false);
-            await Task.CompletedTask.ConfigureAwait(false);
         }
 
         /// <summary>
