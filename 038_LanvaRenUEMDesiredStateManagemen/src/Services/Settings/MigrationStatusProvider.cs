@@ -82,13 +82,6 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Settings
                     new ErrorInformation(ResultErrorCode.BadRequest, response.ReasonPhrase));
             }
 
-            if (!response.IsSuccessStatusCode)
-            {
-                return Result<MigrationStatus?>.Fail(
-                    migrationStatus,
-                    new ErrorInformation(ResultErrorCode.Unknown, response.ReasonPhrase));
-            }
-
             if (response.IsSuccessStatusCode)
             {
                 var content = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
@@ -102,6 +95,12 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.Settings
                         AbsoluteExpirationRelativeToNow = TimeSpan.FromMinutes(15)
                     })
                     .ConfigureAwait(false);
+            }
+            else
+            {
+                return Result<MigrationStatus?>.Fail(
+                    migrationStatus,
+                    new ErrorInformation(ResultErrorCode.Unknown, response.ReasonPhrase));
             }
 
             return Result<MigrationStatus?>.Ok(migrationStatus);
