@@ -128,18 +128,18 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator
             byte[] sampleType = BitConverter.GetBytes(0);
             byte[] sampleSubType = BitConverter.GetBytes(1);
             string name = profile.Name;
-            // Lengths are UTF-8 byte counts cast to short, matching the encoded data.
-            byte[] nameLength = BitConverter.GetBytes((short)Encoding.UTF8.GetByteCount(name));
+            // Lengths are the UTF-8 byte counts of the encoded data, cast to short.
             byte[] nameData = Encoding.UTF8.GetBytes(name);
+            byte[] nameLength = BitConverter.GetBytes((short)nameData.Length);
             string name1 = profile.Name;
-            byte[] name1Length = BitConverter.GetBytes((short)Encoding.UTF8.GetByteCount(name1));
             byte[] name1Data = Encoding.UTF8.GetBytes(name1);
+            byte[] name1Length = BitConverter.GetBytes((short)name1Data.Length);
             string id = profile.Udid;
-            byte[] idLength = BitConverter.GetBytes((short)Encoding.UTF8.GetByteCount(id));
             byte[] idData = Encoding.UTF8.GetBytes(id);
+            byte[] idLength = BitConverter.GetBytes((short)idData.Length);
             string id1 = profile.Udid;
-            byte[] id1Length = BitConverter.GetBytes((short)Encoding.UTF8.GetByteCount(id1));
             byte[] id1Data = Encoding.UTF8.GetBytes(id1);
+            byte[] id1Length = BitConverter.GetBytes((short)id1Data.Length);
             string type = "organization";
             byte[] typeLength = BitConverter.GetBytes((short)type.Length);
             byte[] typeData = Encoding.UTF8.GetBytes(type);
@@ -164,23 +164,23 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator
             foreach(var payload in profile.ProfileGroup)
             {
                 string name2 = profile.Name;
-                byte[] name2Length = BitConverter.GetBytes((short)Encoding.UTF8.GetByteCount(name2));
                 byte[] name2Data = Encoding.UTF8.GetBytes(name2);
+                byte[] name2Length = BitConverter.GetBytes((short)name2Data.Length);
                 string name3 = profile.Name;
-                byte[] name3Length = BitConverter.GetBytes((short)Encoding.UTF8.GetByteCount(name3));
                 byte[] name3Data = Encoding.UTF8.GetBytes(name3);
+                byte[] name3Length = BitConverter.GetBytes((short)name3Data.Length);
                 string id2 = payload.Udid;
-                byte[] id2Length = BitConverter.GetBytes((short)Encoding.UTF8.GetByteCount(id2));
                 byte[] id2Data = Encoding.UTF8.GetBytes(id2);
+                byte[] id2Length = BitConverter.GetBytes((short)id2Data.Length);
                 string id3 = payload.Udid;
-                byte[] id3Length = BitConverter.GetBytes((short)Encoding.UTF8.GetByteCount(id3));
                 byte[] id3Data = Encoding.UTF8.GetBytes(id3);
+                byte[] id3Length = BitConverter.GetBytes((short)id3Data.Length);
                 string type1 = "organization";
                 byte[] type3Length = BitConverter.GetBytes((short)type1.Length);
                 byte[] type1Data = Encoding.UTF8.GetBytes(type1);
                 string type2 = payload.Type;
-                byte[] type2Length = BitConverter.GetBytes((short)Encoding.UTF8.GetByteCount(type2));
                 byte[] type2Data = Encoding.UTF8.GetBytes(type2);
+                byte[] type2Length = BitConverter.GetBytes((short)type2Data.Length);
                 // This flag is a 4-byte int, unlike the 2-byte flags in the profile part.
                 byte[] flags2 = BitConverter.GetBytes(0);
                 // Length fields are written as name, name, id, type1, type2, id, while data
