@@ -11,6 +11,7 @@ using System.Text;
 using System.Threading.Tasks;
 using VELVEREN.Win32.Agent.Entity.Script;
 using VELVEREN.Win32.Utilities.Extensions;
+using VELVEREN.Win32.Utilities.Powershell;
 using System.Linq;
 using System.Text.RegularExpressions;
 using EvviNo.Hub.DeviceManagementResources.LookUpValue;
@@ -109,7 +110,7 @@ namespace EvviNo.Hub.DeviceManagementResources.Scripts.ScriptVariables
 
         private static string EscapePowerShellSingleQuotedLiteral(string value)
         {
-            return Regex.Replace(value, "['\u2018\u2019\u201A\u201B]", "$0$0");
+            return PowershellExecutionHelper.EscapeSingleQuotes(value);
         }
 
         private static string EscapePowerShellBracedVariableName(string name)

@@ -12,7 +12,6 @@ using Microsoft.Extensions.Logging;
 using System;
 using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 
 namespace VELVEREN.Win32.NortaRia.Dem.Orchestrator
@@ -159,7 +158,7 @@ namespace VELVEREN.Win32.NortaRia.Dem.Orchestrator
 
                 try
                 {
-                    string quotedPath = "'" + Regex.Replace(flexEnginePath, "['\u2018\u2019\u201A\u201B]", "$0$0") + "'";
+                    string quotedPath = "'" + PowershellExecutionHelper.EscapeSingleQuotes(flexEnginePath) + "'";
                     string refreshCommand = $"& {quotedPath} -UemRefreshPrivilegeElevation; exit $LASTEXITCODE";
                     var pwshResult = await powershellExecutionHelper
                         .ExecutePowershellCommandAsync(refreshCommand)

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Management.Automation;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using VELVEREN.Win32.Agent.Entity;
 using VELVEREN.Win32.Agent.Entity.DeviceSensors;
@@ -31,6 +32,12 @@ namespace VELVEREN.Win32.Utilities.Powershell
             this.helper = helper;
             this.logger = logger;
         }
+
+        /// <summary>
+        /// Doubles each single quote in text put inside a single-quoted PowerShell literal, the
+        /// typographic ones too: PowerShell ends such a literal at any of them.
+        /// </summary>
+        public static string EscapeSingleQuotes(string value) => Regex.Replace(value, "['\u2018\u2019\u201A\u201B]", "$0$0");
 
         public Task<PowershellExecutionResponse> ExecutePowershellCommandAsync(
             string command,

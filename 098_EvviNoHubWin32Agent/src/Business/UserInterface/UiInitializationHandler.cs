@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Text;
-using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 using VELVEREN.Win32.Utilities.FeatureHelper;
@@ -158,7 +157,7 @@ namespace EvviNo.Hub.Win32Agent.Business.UserInterface
                     var hubUiPackagePath = Path.Combine(helper.AgentBinaryPath, "Resources\\Hub.UI.Package\\HubUi");
                     var HubWinUiPackagePath=Path.Combine(helper.AgentBinaryPath, "Resources\\Hub.UI.Package\\HubWinUi");
 
-                    var installAppxPackageCommand = $"& '{Regex.Replace(installationExe, "['\u2018\u2019\u201A\u201B]", "$0$0")}' '{operation}' '{Regex.Replace(hubUiPackagePath, "['\u2018\u2019\u201A\u201B]", "$0$0")}' '{Regex.Replace(HubWinUiPackagePath, "['\u2018\u2019\u201A\u201B]", "$0$0")}'";
+                    var installAppxPackageCommand = $"& '{PowershellExecutionHelper.EscapeSingleQuotes(installationExe)}' '{operation}' '{PowershellExecutionHelper.EscapeSingleQuotes(hubUiPackagePath)}' '{PowershellExecutionHelper.EscapeSingleQuotes(HubWinUiPackagePath)}'";
                     var base64EncodedCommand = EncodeTo64(installAppxPackageCommand);
                     var powershellExecutionResult = await powershellExecutionHelper.LaunchPowershellProcessAsync(
                         base64EncodedCommand,

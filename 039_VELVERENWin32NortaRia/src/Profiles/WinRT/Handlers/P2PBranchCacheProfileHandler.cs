@@ -145,7 +145,7 @@ namespace VELVEREN.Win32.NortaRia.Profiles.WinRT.Handlers
 
         private static string QuoteForPowerShell(string value)
         {
-            return "'" + Regex.Replace(value ?? string.Empty, "['\u2018\u2019\u201A\u201B]", "$0$0") + "'";
+            return "'" + PowershellExecutionHelper.EscapeSingleQuotes(value ?? string.Empty) + "'";
         }
 
         private async Task<ExecutionResult> InstallProfileFromEntityAsync(P2PBranchCacheProfileEntity p2pProfileEntity)

@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
-using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using VELVEREN.Win32.Agent.Entity.ProvisionJob.Conditions;
 using VELVEREN.Win32.Utilities.Powershell;
@@ -137,7 +136,7 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.LogCollection
             try
             {
                 this.logger.LogInformation("Opening file explorer to select file: {FilePath}", filePath);
-                var command = "Start-Process 'explorer.exe' -ArgumentList '/select,\"" + (filePath == null ? null : Regex.Replace(filePath, "['\u2018\u2019\u201A\u201B]", "$0$0")) + "\"'";
+                var command = "Start-Process 'explorer.exe' -ArgumentList '/select,\"" + (filePath == null ? null : PowershellExecutionHelper.EscapeSingleQuotes(filePath)) + "\"'";
 
                 var result = await this.powershellExecutionHelper.ExecutePowershellCommandAsync(
                     command,

@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using System.Linq;
-using System.Text.RegularExpressions;
 
 using VELVEREN.Win32.Agent.Entity.ProvisionJob.Conditions;
 using VELVEREN.Win32.Utilities.Powershell;
@@ -120,7 +119,7 @@ namespace VELVEREN.Windows.SystemAndSecurity.Defender
                 bool flag => flag ? "$true" : "$false",
                 int number => number.ToString(CultureInfo.InvariantCulture),
                 DateTime time => "'" + time.ToString("HH:mm:ss", CultureInfo.InvariantCulture) + "'",
-                string[] items => items.Length == 0 ? "@()" : string.Join(",", items.Select(item => "'" + Regex.Replace(item, "['\u2018\u2019\u201A\u201B]", "$0$0") + "'")),
+                string[] items => items.Length == 0 ? "@()" : string.Join(",", items.Select(item => "'" + PowershellExecutionHelper.EscapeSingleQuotes(item) + "'")),
                 _ => Convert.ToString(value, CultureInfo.InvariantCulture)
             };
 
