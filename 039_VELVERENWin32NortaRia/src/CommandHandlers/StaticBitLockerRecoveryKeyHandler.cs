@@ -99,6 +99,11 @@ namespace VELVEREN.Win32.NortaRia.CommandHandlers
                 }
 
                 var volumeProtectorIdList = await CreateProtectorIdListAsync(encryptionType, recoveryKey).ConfigureAwait(false);
+                if (!volumeProtectorIdList.Any(x => !x.IsNullOrEmptyOrEmptyGuid()))
+                {
+                    logger.LogError("BitLocker: unable to add new StaticRecoveryKey to any volume.");
+                    return new ExecutionResult();
+                }
 
                 await UpdateDbWithNewKeysAsync(volumeProtectorIdList, activeRecoveryKeys, generationDateTime).ConfigureAwait(false);
                 await UpdateDbForPendingRemovalsAsync(activeRecoveryKeys).ConfigureAwait(false);
@@ -192,6 +197,7 @@ namespace VELVEREN.Win32.NortaRia.CommandHandlers
                 catch (Exception e)
                 {
                     logger.LogError(e, "Exception saving new bitlocker protector.");
+                    throw;
                 }
             }
         }
