@@ -132,7 +132,7 @@ namespace VELVEREN.Win32.NortaRia.Dem.Parser
                 case DemPrivilegeElevationType.Arguments:
                     {
                         item.ExecutableName = rule[0]?.ToString();
-                        item.ArgumentsCaseSensitive = string.Equals(rule[1]?.ToString(), "Y", StringComparison.OrdinalIgnoreCase);
+                        item.ArgumentsCaseSensitive = rule.Count > 1 && string.Equals(rule[1]?.ToString(), "Y", StringComparison.OrdinalIgnoreCase);
                         item.Arguments = rule.Count > 2 ? rule[2]?.ToString() : null;
                         break;
                     }
