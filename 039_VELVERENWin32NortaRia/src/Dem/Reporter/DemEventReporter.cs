@@ -184,6 +184,12 @@ namespace VELVEREN.Win32.NortaRia.Dem.Reporter
             }
 
             var publishedVersion = GetPublishedInstalledVersion();
+            if (string.IsNullOrWhiteSpace(installedVersion))
+            {
+                logger.LogDebug("DEM installed version not found; skipping installed status publish on startup logon event.");
+                return;
+            }
+
             if (!string.IsNullOrWhiteSpace(installedVersion)
                 && string.Equals(publishedVersion, installedVersion, StringComparison.OrdinalIgnoreCase))
             {
