@@ -226,10 +226,18 @@ namespace VELVEREN.Win32.NortaRia.Dem.Writer
                     {
                         existing.SetAttributeValue("messageTitle", profile.MessageTitle);
                     }
+                    else
+                    {
+                        existing.SetAttributeValue("messageTitle", null);
+                    }
                     
                     if (!string.IsNullOrEmpty(profile.MessageDescription))
                     {
                         existing.SetAttributeValue("messageText", profile.MessageDescription);
+                    }
+                    else
+                    {
+                        existing.SetAttributeValue("messageText", null);
                     }
                 }
                 else
