@@ -210,6 +210,8 @@ namespace VELVEREN.Win32.NortaRia.Profiles.Handlers
             catch (Exception ex)
             {
                 logger.LogError(ex, "Unable to create URL shortcut on desktop");
+
+                throw;
             }
             finally
             {
@@ -240,18 +242,22 @@ namespace VELVEREN.Win32.NortaRia.Profiles.Handlers
             catch (Exception ex)
             {
                 logger.LogError(ex, "Unable to create URL shortcut on desktop");
+
+                throw;
             }
         }
 
         private async Task CreateIconFileAsync(byte[] input, string path)
         {
             FileStream outputStream = null;
+            Bitmap image = null;
+            Bitmap resized = null;
 
             try
             {
                 outputStream = new FileStream(path, FileMode.OpenOrCreate);
 
-                var image = new Bitmap(new MemoryStream(input));
+                image = new Bitmap(new MemoryStream(input));
 
                 if (image.RawFormat.Equals(ImageFormat.Icon))
                 {
@@ -264,7 +270,7 @@ namespace VELVEREN.Win32.NortaRia.Profiles.Handlers
 
                 var height = image.Height;
 
-                var resized = new Bitmap(image, new Size(width, height));
+                resized = new Bitmap(image, new Size(width, height));
 
                 using (var pngStream = new MemoryStream())
                 {
@@ -289,6 +295,8 @@ namespace VELVEREN.Win32.NortaRia.Profiles.Handlers
             }
             finally
             {
+                resized?.Dispose();
+                image?.Dispose();
                 outputStream?.Dispose();
             }
         }
