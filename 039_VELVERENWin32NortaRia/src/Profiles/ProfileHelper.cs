@@ -162,7 +162,7 @@ namespace VELVEREN.Win32.NortaRia.Profiles
 
                 if (remainingProfiles == null || remainingProfiles.Length == 0)
                 {
-                    return ExecutionStatus.Failure;
+                    return ExecutionStatus.Success;
                 }
             }
             catch (Exception ex)
