@@ -169,7 +169,7 @@ namespace VELVEREN.Win32.NortaRia.Profiles
             {
                 this.logger.LogInformation("Profile Status Response: {@Profiles}", profileStatusRequestModel.Profiles.Select((ProfileStatusModel profile) => new { ProfileUuid = profile.ProfileUuid, Version = profile.Version, Status = profile.Status }));
                 string requestUri = "https://" + workflowDeviceSettings.HostName + $"/devicesgateway/users/{workflowDeviceSettings.UserUuid}/devices/{workflowDeviceSettings.DeviceId}/profiles/status";
-                HttpResponseMessage response = await restClient.PostAsJsonAsync(requestUri, profileStatusRequestModel).ConfigureAwait(continueOnCapturedContext: false);
+                using HttpResponseMessage response = await restClient.PostAsJsonAsync(requestUri, profileStatusRequestModel).ConfigureAwait(continueOnCapturedContext: false);
                 if (!response.IsSuccessStatusCode)
                 {
                     this.logger.LogError("Failed to report status for one or more profiles: {@ProfilesList} from device {DeviceUuid}. StatusCode: {HttpStatusCode}, Content : {@Content}", string.Join(",", profileStatusRequestModel.Profiles.Select((ProfileStatusModel x) => x.ProfileUuid.ToString())), workflowDeviceSettings.DeviceId, response.StatusCode, await response.Content.ReadAsStringAsync().ConfigureAwait(continueOnCapturedContext: false));
