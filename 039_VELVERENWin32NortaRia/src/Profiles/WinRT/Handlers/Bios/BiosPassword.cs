@@ -135,7 +135,7 @@ namespace VELVEREN.Win32.NortaRia.Profiles.WinRT.Handlers.Bios
             }
             catch (Exception e)
             {
-                this.logger.LogError("Unable to get password set or not", e.Message);
+                this.logger.LogError(e, "Unable to get password set or not");
                 return false;
             }
         }
