@@ -198,6 +198,7 @@ namespace VELVEREN.Win32.NortaRia.Profiles.WinRT.Handlers
                         if (!impersonateSuccessful)
                         {
                             logger.LogError("Impersonation failed");
+                            throw new InvalidOperationException("Impersonation failed");
                         }
                     }
                 }
@@ -216,17 +217,21 @@ namespace VELVEREN.Win32.NortaRia.Profiles.WinRT.Handlers
                 {
                     if (string.Compare(certificatePublicInformation, certificate.Subject, StringComparison.OrdinalIgnoreCase) == 0)
                     {
-                        X509Store x509Store = new X509Store(GetStore(credentialEntity.CertificateStore), certificateLocation);
-                        x509Store.Open(OpenFlags.MaxAllowed);
-                        x509Store.Add(certificate);
-                        x509Store.Close();
+                        using (X509Store x509Store = new X509Store(GetStore(credentialEntity.CertificateStore), certificateLocation))
+                        {
+                            x509Store.Open(OpenFlags.MaxAllowed);
+                            x509Store.Add(certificate);
+                            x509Store.Close();
+                        }
                     }
                     else
                     {
-                        X509Store x509Store = new X509Store(StoreName.Root, certificateLocation);
-                        x509Store.Open(OpenFlags.MaxAllowed);
-                        x509Store.Add(certificate);
-                        x509Store.Close();
+                        using (X509Store x509Store = new X509Store(StoreName.Root, certificateLocation))
+                        {
+                            x509Store.Open(OpenFlags.MaxAllowed);
+                            x509Store.Add(certificate);
+                            x509Store.Close();
+                        }
                     }
                 }
             }
@@ -234,6 +239,7 @@ namespace VELVEREN.Win32.NortaRia.Profiles.WinRT.Handlers
             {
                 logger.LogError(ex, "Installation of certificate failed.");
                 errorResponse += ex.ToString();
+                throw;
             }
             finally
             {
@@ -264,6 +270,7 @@ namespace VELVEREN.Win32.NortaRia.Profiles.WinRT.Handlers
                         if (!CreateProcessAsUserWrapper.ImpersonateLoggedOnUser(safeAccessTokenHandle))
                         {
                             logger.LogError("Impersonation failed.");
+                            throw new InvalidOperationException("Impersonation failed.");
                         }
                     }
                 }
@@ -279,16 +286,18 @@ namespace VELVEREN.Win32.NortaRia.Profiles.WinRT.Handlers
                     {
                         logger.LogDebug("Found {certificateInfo}", certificateInfo);
 
-                        X509Chain ch = new X509Chain();
-                        ch.Build(foundCertificates[0]);
-                        X509Certificate2Collection certificatesToDelete = new X509Certificate2Collection();
-
-                        foreach (var chainElement in ch.ChainElements)
+                        using (X509Chain ch = new X509Chain())
                         {
-                            certificatesToDelete.Add(chainElement.Certificate);
-                        }
+                            ch.Build(foundCertificates[0]);
+                            X509Certificate2Collection certificatesToDelete = new X509Certificate2Collection();
 
-                        x509Store.RemoveRange(certificatesToDelete);
+                            foreach (var chainElement in ch.ChainElements)
+                            {
+                                certificatesToDelete.Add(chainElement.Certificate);
+                            }
+
+                            x509Store.RemoveRange(certificatesToDelete);
+                        }
                         removed = true;
                     }
                     else
