@@ -27,7 +27,7 @@ namespace VELVEREN.Win32.NortaRia.Profiles.WinRT.Handlers.DEM
 
         public void CopyFileToDestination(WebResponse response, string path)
         {
-            using (var outputStream = File.OpenWrite(path))
+            using (var outputStream = File.Create(path))
             {
                 using (var responseStream = response.GetResponseStream())
                 {
