@@ -204,7 +204,8 @@ namespace VELVEREN.Win32.NortaRia.Profiles.WinRT.Handlers
                     var hive = default(Microsoft.Win32.RegistryHive);
                     RegistryKey baseKey = null;
                     string subKeyName = string.Empty;
-                    RegistryKey subKey = this.GetRegistrySubKey(registryOperationDetails, ref hive, ref baseKey, ref subKeyName);
+                    using RegistryKey subKey = this.GetRegistrySubKey(registryOperationDetails, ref hive, ref baseKey, ref subKeyName);
+                    using RegistryKey ownedBaseKey = baseKey;
 
                     if (registryOperationDetails.Action == RegistryActionType.Replace)
                     {
@@ -251,8 +252,12 @@ namespace VELVEREN.Win32.NortaRia.Profiles.WinRT.Handlers
 
             baseKey = this.registryManager.OpenBaseKey(hive);
 
-            RegistryKey subKey = this.registryManager.OpenSubKey(baseKey, subKeyName, true)
-                ?? this.registryManager.CreateSubKey(baseKey, subKeyName);
+            RegistryKey subKey = this.registryManager.OpenSubKey(baseKey, subKeyName, true);
+
+            if (subKey == null && hive != RegistryHive.CurrentUser && registryOperationDetails.Action != RegistryActionType.Remove)
+            {
+                subKey = this.registryManager.CreateSubKey(baseKey, subKeyName);
+            }
 
             return subKey;
         }
@@ -320,7 +325,7 @@ namespace VELVEREN.Win32.NortaRia.Profiles.WinRT.Handlers
                     throw new RegistryOperationException($"Failed to delete registry key from HKCU: {subKeyName}, {registryKeyName}");
                 }
 
-                if (hive != RegistryHive.CurrentUser)
+                if (hive != RegistryHive.CurrentUser && subKey != null)
                 {
                     this.registryManager.DeleteValue(subKey, registryKeyName, false);
                 }
