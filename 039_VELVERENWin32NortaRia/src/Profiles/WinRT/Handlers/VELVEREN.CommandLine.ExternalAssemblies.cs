@@ -164,7 +164,7 @@ namespace VELVEREN.Win32.NortaRia.Profiles.WinRT.Handlers
 		private string GetPolicyContentFromTag(string content)
 		{
 			// format the content
-			return FormattableString.Invariant($"<?xml version=\"1.0\" encoding=\"utf-8\"?><userEnvironmentSettings><setting type=\"Gpo\" p=\"{content}\"/></userEnvironmentSettings>");
+			return FormattableString.Invariant($"<?xml version=\"1.0\" encoding=\"utf-8\"?><userEnvironmentSettings><setting type=\"Gpo\" p=\"{System.Security.SecurityElement.Escape(content)}\"/></userEnvironmentSettings>");
 		}
 	}
 }
