@@ -76,6 +76,7 @@ namespace VELVEREN.Win32.NortaRia.Profiles.WinRT.Parsers
             catch (Exception ex)
             {
                 this.logger.LogError(ex, "Unable to fetch User credential profile.");
+                throw;
             }
             return credentialProfileEntity;
         }
