@@ -67,9 +67,9 @@ namespace VELVEREN.Win32.NortaRia.Profiles.WinRT.Parsers
                 customQueryProfileEntity.CommandDefinition = customQueryCommandDefinition;
             }
 
-            customQueryProfileEntity.MaxLength = int.TryParse(customQueryCommandSettings["MaxLength"], out int customQueryMaxLength) ? customQueryMaxLength : 255;
+            customQueryProfileEntity.MaxLength = customQueryCommandSettings.TryGetValue("MaxLength", out var customQueryMaxLengthValue) && int.TryParse(customQueryMaxLengthValue, out int customQueryMaxLength) ? customQueryMaxLength : 255;
 
-            if (int.TryParse(customQueryCommandSettings["Timeout"], out int customQueryTimeout))
+            if (customQueryCommandSettings.TryGetValue("Timeout", out var customQueryTimeoutValue) && int.TryParse(customQueryTimeoutValue, out int customQueryTimeout))
             {
                 if (customQueryTimeout > 0)
                 {
