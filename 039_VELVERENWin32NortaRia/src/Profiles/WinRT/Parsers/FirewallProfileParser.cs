@@ -51,7 +51,10 @@ namespace VELVEREN.Win32.NortaRia.Profiles.WinRT.Parsers
                 firewall.EnableFirewallForPrivateNetwork = value;
                 dictionary.TryGetValue("EnableFirewallForPublicNetwork", out value);
                 firewall.EnableFirewallForPublicNetwork = value;
-                dictionary.TryGetValue("NotifyWhenFirewallBlocksNewAppForPrivateNetwork", out value);
+                if (!dictionary.TryGetValue("NotifyUserWhenFirewallBlocksNewAppForPrivateNetwork", out value))
+                {
+                    dictionary.TryGetValue("NotifyWhenFirewallBlocksNewAppForPrivateNetwork", out value);
+                }
                 firewall.NotifyUserWhenFirewallBlocksNewAppForPrivateNetwork = value;
                 dictionary.TryGetValue("NotifyUserWhenFirewallBlocksNewAppForPublicNetwork", out value);
                 firewall.NotifyUserWhenFirewallBlocksNewAppForPublicNetwork = value;
