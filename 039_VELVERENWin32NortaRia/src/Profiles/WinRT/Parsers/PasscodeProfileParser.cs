@@ -35,9 +35,8 @@ namespace VELVEREN.Win32.NortaRia.Profiles.WinRT.Parsers
             catch (Exception e)
             {
                 this.logger.LogError(e, "Unable to parse Passcode profile.");
+                throw;
             }
-
-            return null;
         }
 
         public BaseProfileEntity GetProfileEntityFromDictionary(
