@@ -37,7 +37,11 @@ namespace VELVEREN.Win32.NortaRia.ProvisionHandlers
 
                 // Execute
                 provisionJobEntity.ProductType = ProvisionProductEnum.FileAction;
-                await this.provisionHandlerFactory.CreateObject(provisionJobEntity.ProductType).ProcessCommandAsync(provisionJobEntity).ConfigureAwait(false);
+                var uninstallResult = await this.provisionHandlerFactory.CreateObject(provisionJobEntity.ProductType).ProcessCommandAsync(provisionJobEntity).ConfigureAwait(false);
+                if (uninstallResult == null || uninstallResult.ExecutionStatus != ExecutionStatus.Succeeded)
+                {
+                    return uninstallResult ?? executionResult;
+                }
 
                 provisionJobEntity.ProductType = ProvisionProductEnum.FileActionRevert;
 
