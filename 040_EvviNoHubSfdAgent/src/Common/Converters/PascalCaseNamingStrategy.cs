@@ -10,9 +10,9 @@ namespace EvviNo.Hub.SfdAgent.Common.Converters
         /// Example transformation: "PropertyMasterTenantId" => "propertyMasterTenantId"
         protected override string ResolvePropertyName(string name)
         {
-            // Only the first character is lower-cased, with the current culture. An empty name
+            // Only the first character is lower-cased, with the invariant culture. An empty name
             // makes Substring throw.
-            return name.Substring(0, 1).ToLower() + name.Substring(1);
+            return name.Substring(0, 1).ToLowerInvariant() + name.Substring(1);
         }
     }
 }
