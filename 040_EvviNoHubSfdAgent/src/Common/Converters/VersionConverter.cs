@@ -73,7 +73,12 @@ namespace EvviNo.Hub.SfdAgent.Common.Converters
             }
 
             // The Version constructor throws ArgumentOutOfRangeException for negative parts such
-            // as "1.-2"; that exception is not caught here.
+            // as "1.-2", so those are rejected here first.
+            if (major < 0 || minor < 0 || build < 0 || revision < 0)
+            {
+                return false;
+            }
+
             version = new Version(major, minor, build, revision);
 
             return true;
