@@ -50,8 +50,7 @@ namespace EvviNo.Hub.SfdAgent.Common
             {
                 finalType = type;
 
-                // For int? the conversion target becomes int; line 119 still passes the nullable
-                // type itself to Convert.ChangeType.
+                // For int? the conversion target becomes int.
                 if (info.IsGenericType && info.GetGenericTypeDefinition() == typeof(Nullable<>))
                 {
                     var underlyingTypeConverter = new NullableConverter(info.AsType());
@@ -92,7 +91,7 @@ namespace EvviNo.Hub.SfdAgent.Common
                 // unsigned reinterpretation below applies to them.
                 if (info.IsEnum)
                 {
-                    finalType = Enum.GetUnderlyingType(type);
+                    finalType = Enum.GetUnderlyingType(finalType);
                 }
 
                 // Reinterprets bits between same-width signed and unsigned types instead of
@@ -135,7 +134,7 @@ namespace EvviNo.Hub.SfdAgent.Common
                     return converted;
                 }
 
-                converted = Convert.ChangeType(value, type);
+                converted = Convert.ChangeType(value, finalType);
             }
             catch (Exception ex)
             {
