@@ -62,6 +62,15 @@ namespace EvviNo.Hub.SfdAgent.Common
             return taskCompletionSource.Task;
         }
 
+        private static Task WhenCanceled(CancellationToken cancellationToken, out CancellationTokenRegistration registration)
+        {
+            var taskCompletionSource = new TaskCompletionSource<bool>();
+            registration = cancellationToken.Register(
+                s => ((TaskCompletionSource<bool>)s).TrySetResult(true),
+                taskCompletionSource);
+            return taskCompletionSource.Task;
+        }
+
         public static Task WhenCanceled(this CancellationTokenSource cancellationToken)
         {
             var taskCompletionSource = new TaskCompletionSource<bool>();
@@ -98,10 +107,12 @@ namespace EvviNo.Hub.SfdAgent.Common
                 // after return are not stopped here.
                 tasks.Add(handle.WaitOneAsync(CancellationToken.None));
             }
-            tasks.Add(WhenCanceled(cancellationToken));
+            CancellationTokenRegistration cancellationRegistration;
+            tasks.Add(WhenCanceled(cancellationToken, out cancellationRegistration));
              
             await Task.WhenAny(tasks)
                 .ConfigureAwait(false);
+            cancellationRegistration.Dispose();
 
             if (cancellationToken.IsCancellationRequested)
             {
@@ -145,7 +156,8 @@ namespace EvviNo.Hub.SfdAgent.Common
             CancellationTokenSource timeoutCancellationSource = new CancellationTokenSource(millisecondsTimeout);
             var timeoutCancellation = millisecondsTimeout > Timeout.Infinite ? timeoutCancellationSource.Token : CancellationToken.None;
             tasks.Add(WhenCanceled(timeoutCancellation));
-            tasks.Add(WhenCanceled(cancellationToken));
+            CancellationTokenRegistration cancellationRegistration;
+            tasks.Add(WhenCanceled(cancellationToken, out cancellationRegistration));
 
             try
             {
@@ -176,6 +188,7 @@ namespace EvviNo.Hub.SfdAgent.Common
             {
                 // Disposed even on timeout, after the flags have been read.
                 timeoutCancellationSource?.Dispose();
+                cancellationRegistration.Dispose();
             }
         }
     }
