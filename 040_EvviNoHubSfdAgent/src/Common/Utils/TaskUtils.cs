@@ -348,8 +348,7 @@ namespace EvviNo.Hub.SfdAgent.Common.Utils
             try
             {
                 // Deletes from both the current folder and one legacy folder, and never throws
-                // when the task is missing. The method always returns true, even after an
-                // exception.
+                // when the task is missing. The method returns false after an exception.
                 taskService.GetFolder(SfdConstants.Tasks.TasksFolder)?.DeleteTask(taskName, false);
                 taskService.GetFolder(SfdConstants.Tasks.TasksFolderLegacy2)?.DeleteTask(taskName, false);
 
@@ -358,6 +357,7 @@ namespace EvviNo.Hub.SfdAgent.Common.Utils
             catch (Exception e)
             {
                 Trace.TraceError($"Unable to delete the sfd task: {taskName}, {e}");
+                return false;
             }
 
             return true;
@@ -373,8 +373,8 @@ namespace EvviNo.Hub.SfdAgent.Common.Utils
         {
             try
             {
-                // A missing folder or task counts as already stopped. Exceptions also return true,
-                // so only a task that is still Running or Queued after Stop gives false.
+                // A missing folder or task counts as already stopped. Exceptions return false, as
+                // does a task that is still Running or Queued after Stop.
                 var taskFolder = taskService.GetFolder(SfdConstants.Tasks.TasksFolder);
                 if (taskFolder == null)
                     return true;
@@ -399,9 +399,8 @@ namespace EvviNo.Hub.SfdAgent.Common.Utils
             catch (Exception e)
             {
                 Trace.TraceError($"Unable to stop the sfd task: {taskName}, {e}");
+                return false;
             }
-
-            return true;
         }
 
         /// <summary>
@@ -489,6 +488,7 @@ namespace EvviNo.Hub.SfdAgent.Common.Utils
             catch (Exception e)
             {
                 Trace.TraceError($"Problem removing triggers from task: {taskName}, {e}");
+                return false;
             }
 
             return true;
