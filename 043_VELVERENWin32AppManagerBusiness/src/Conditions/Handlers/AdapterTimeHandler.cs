@@ -74,8 +74,8 @@ namespace VELVEREN.Win32.AppManagerBusiness.Conditions.Handlers
 
         private readonly ILogger<AdapterTimeHandler> logger;
         /// <summary>
-        /// Lowest frequency limit seen across scenarios; it is a field, so a lower value found on
-        /// one call carries into later calls on the same instance.
+        /// Starting frequency limit; each call lowers its own copy from this value, so a lower
+        /// value found on one call does not carry into later calls.
         /// </summary>
         private int minimumFrequency = 9;
 
@@ -305,6 +305,7 @@ namespace VELVEREN.Win32.AppManagerBusiness.Conditions.Handlers
         public Task<ExecutionResult> ProcessConditionAsync(BaseCondition baseCondition)
         {
             ExecutionResult executionResult = new ExecutionResult();
+            int minimumFrequency = this.minimumFrequency;
 
             try
             {
@@ -390,6 +391,7 @@ namespace VELVEREN.Win32.AppManagerBusiness.Conditions.Handlers
         {
             NetworkInterface[] networkingAdapters = NetworkInterface.GetAllNetworkInterfaces();
             int matchCount = 0;
+            bool[] matchedSelections = new bool[scenarios.SelectedAdapters.Count];
             int actualAdapterCount = 0;
 
             foreach (NetworkInterface networkInterface in networkingAdapters)
@@ -402,8 +404,10 @@ namespace VELVEREN.Win32.AppManagerBusiness.Conditions.Handlers
                 }
 
                 actualAdapterCount++;
+                int selectionIndex = -1;
                 foreach (AdapterSelection scenario in scenarios.SelectedAdapters)
                 {
+                    selectionIndex++;
                     if (scenario.AdapterSelectioMethod == AdapterSelectioMethod.NetworkAdapterSelection)
                     {
                         switch (scenario.NetWorkAdapterType)
@@ -415,6 +419,7 @@ namespace VELVEREN.Win32.AppManagerBusiness.Conditions.Handlers
                                 if (networkInterface.NetworkInterfaceType == NetworkInterfaceType.Wireless80211)
                                 {
                                     matchCount++;
+                                    matchedSelections[selectionIndex] = true;
                                 }
 
                                 // continue moves on to the next selection, so a type selection is
@@ -425,6 +430,7 @@ namespace VELVEREN.Win32.AppManagerBusiness.Conditions.Handlers
                                 if (networkInterface.NetworkInterfaceType == NetworkInterfaceType.Ethernet)
                                 {
                                     matchCount++;
+                                    matchedSelections[selectionIndex] = true;
                                 }
 
                                 continue;
@@ -434,6 +440,7 @@ namespace VELVEREN.Win32.AppManagerBusiness.Conditions.Handlers
                                 if (networkInterface.NetworkInterfaceType == NetworkInterfaceType.Ethernet)
                                 {
                                     matchCount++;
+                                    matchedSelections[selectionIndex] = true;
                                 }
 
                                 continue;
@@ -444,14 +451,14 @@ namespace VELVEREN.Win32.AppManagerBusiness.Conditions.Handlers
                     if (scenario.AdapterSelectioMethod == AdapterSelectioMethod.NetworkAdapterName && string.Compare(scenario.AdapterName, networkInterface.Name, StringComparison.CurrentCulture) == 0)
                     {
                         matchCount++;
+                        matchedSelections[selectionIndex] = true;
                     }
                 }
             }
 
-            // Include requires the total number of matches to equal the number of selections. A
-            // selection that matches two adapters counts twice, so matching is by count, not one
-            // match per selection.
-            if (scenarios.IncludeNetworkAdapter && scenarios.SelectedAdapters.Count == matchCount)
+            // Include requires every selection to match at least one adapter; a selection that
+            // matches two adapters still counts once.
+            if (scenarios.IncludeNetworkAdapter && matchedSelections.All(matched => matched))
             {
                 return true;
             }
