@@ -102,8 +102,17 @@ namespace VELVEREN.Win32.AppManagerBusiness.Conditions.Handlers
             }
 
             // A missing or out-of-range part (for example month 0 or day 31 in April) throws here,
-            // and this method does not catch it.
-            DateTime fromTime = new DateTime(scheduleCondition.Year, scheduleCondition.Month, scheduleCondition.Day, scheduleCondition.Hour, scheduleCondition.Minute, 0);
+            // and the result is then Failed.
+            DateTime fromTime;
+            try
+            {
+                fromTime = new DateTime(scheduleCondition.Year, scheduleCondition.Month, scheduleCondition.Day, scheduleCondition.Hour, scheduleCondition.Minute, 0);
+            }
+            catch (ArgumentOutOfRangeException ex)
+            {
+                logger.LogError(ex, "Invalid date in scheduling condition");
+                return Task.FromResult(executionResult);
+            }
 
             // The schedule is compared as UTC, while AdapterTimeHandler checks against local time.
             DateTime currentTime = DateTime.UtcNow;
