@@ -78,14 +78,14 @@ namespace VELVEREN.Win32.AppManagerBusiness.Handlers.BatchFileExecution
                 this.logger.LogDebug("Time Out for the execution : {timeOut}", timeOut);
                 var processStartInfo = new ProcessStartInfo(filePath)
                 {
-                    Arguments = string.Join(" ", arguments),
-                    RedirectStandardOutput = true,
-                    RedirectStandardError = true,
+                    Arguments = string.Join(" ", arguments ?? Array.Empty<string>()),
+                    RedirectStandardOutput = timeOut != 0,
+                    RedirectStandardError = timeOut != 0,
                     WindowStyle = ProcessWindowStyle.Hidden,
                     UseShellExecute = false
                 };
 
-                // Output is redirected and UseShellExecute is false, as the redirection requires;
+                // Output is redirected unless the run is fire and forget, and UseShellExecute is false, as the redirection requires;
                 // a missing process helper or a failed start returns a failure result.
                 if (this.awProcess is { } && this.awProcess.Start(processStartInfo))
                 {
@@ -109,23 +109,23 @@ namespace VELVEREN.Win32.AppManagerBusiness.Handlers.BatchFileExecution
 
                     // Both streams are drained at the same time so the child cannot stall on a
                     // full stdout or stderr pipe while output is being waited on.
-                    Task.Run(
+                    var outputReadTask = Task.Run(
                         async () =>
                         {
                             while (!stdOutput.EndOfStream)
                             {
                                 outputStringBuilder.AppendLine(await stdOutput.ReadLineAsync().ConfigureAwait(false));
                             }
-                        }).Forget();
+                        });
 
-                    Task.Run(
+                    var errorReadTask = Task.Run(
                         async () =>
                         {
                             while (!errorOutput.EndOfStream)
                             {
                                 errorStringBuilder.AppendLine(await errorOutput.ReadLineAsync().ConfigureAwait(false));
                             }
-                        }).Forget();
+                        });
 
                     // A negative time-out caps waiting at 24 hours; otherwise it is minutes. For
                     // example, 5 becomes 300000 ms, which means five one-minute waits.
@@ -139,10 +139,6 @@ namespace VELVEREN.Win32.AppManagerBusiness.Handlers.BatchFileExecution
                         executionTimeout -= 60000;
                     }
 
-                    // The reader tasks are not awaited, so this short pause lets them finish the
-                    // last lines before the builders are read.
-                    await Task.Delay(100).ConfigureAwait(false); // To Make sure we have read the output buffers.
-
                     // The loop ended by running out of time rather than by the process exiting.
                     if (!timeOutError)
                     {
@@ -155,6 +151,10 @@ namespace VELVEREN.Win32.AppManagerBusiness.Handlers.BatchFileExecution
                         };
                     }
 
+                    // The reader tasks are awaited once the process has exited, before the builders
+                    // are read; a process the file started and left running can keep the output open,
+                    // so the wait ends after a few seconds.
+                    await Task.WhenAny(Task.WhenAll(outputReadTask, errorReadTask), Task.Delay(5000)).ConfigureAwait(false);
                     output = outputStringBuilder.ToString();
                     error = errorStringBuilder.ToString();
                     this.logger.LogDebug("Output of executing file {filePath} - {output}", filePath, output);
