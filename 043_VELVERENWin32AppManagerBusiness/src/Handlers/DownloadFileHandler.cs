@@ -20,13 +20,14 @@ namespace VELVEREN.Win32.AppManagerBusiness.Handlers
         private readonly IFileSystemWrapper fileSystemWrapper;
         private readonly ILogger<DownloadFileHandler> logger;
         /// <summary>
-        /// Maps each relay protocol to its URL scheme prefix. The unknown protocol has no entry,
+        /// Maps each relay protocol to its URL scheme prefix; ftps uses the ftp scheme with SSL
+        /// enabled on the request. The unknown protocol has no entry,
         /// which is why unknown sources are skipped before the lookup.
         /// </summary>
         private readonly Dictionary<Agent.Entity.ProvisionJob.RelayServerDownloadProtocol, string> relayServerMapping = new Dictionary<Agent.Entity.ProvisionJob.RelayServerDownloadProtocol, string>()
         {
             { Agent.Entity.ProvisionJob.RelayServerDownloadProtocol.ftp, "ftp://" },
-            { Agent.Entity.ProvisionJob.RelayServerDownloadProtocol.ftps, "ftps://" },
+            { Agent.Entity.ProvisionJob.RelayServerDownloadProtocol.ftps, "ftp://" },
             { Agent.Entity.ProvisionJob.RelayServerDownloadProtocol.https, "https://" },
         };
 
@@ -137,6 +138,11 @@ namespace VELVEREN.Win32.AppManagerBusiness.Handlers
             {
                 // Also receives the TimeoutException that the relay path raises for timeouts and
                 // name-resolution failures.
+                if (ex is TimeoutException)
+                {
+                    response.DownloadFailedNetworkIssue = true;
+                }
+
                 logger.LogError(ex, "Error occurred while downloading the file.");
                 response.Description = RM.GetString("DownloadFileCommand") + " : " + ex.Message;
             }
@@ -402,7 +408,7 @@ namespace VELVEREN.Win32.AppManagerBusiness.Handlers
 
                         try
                         {
-                            if (downloadHttpsOffset == response.ContentLength)
+                            if (response.ContentLength == 0)
                             {
                                 errorMessage = string.Empty;
                                 return true;
@@ -465,6 +471,7 @@ namespace VELVEREN.Win32.AppManagerBusiness.Handlers
                     var downloadFtpWebRequest = (FtpWebRequest)WebRequest.Create(downloadSource);
                     downloadFtpWebRequest.Credentials = new NetworkCredential(fileDownloadSource.UserName, fileDownloadSource.Password);
                     downloadFtpWebRequest.Method = WebRequestMethods.Ftp.DownloadFile;
+                    downloadFtpWebRequest.EnableSsl = fileDownloadSource.DownloadProtocol == Agent.Entity.ProvisionJob.RelayServerDownloadProtocol.ftps;
 
                     long downloadFtpOffset = 0L;
                     // get the offset if file exists with name
@@ -485,10 +492,11 @@ namespace VELVEREN.Win32.AppManagerBusiness.Handlers
                         FtpWebRequest downloadFtpWebRequestTempContentLength = (FtpWebRequest)WebRequest.Create(downloadSource);
                         downloadFtpWebRequestTempContentLength.Credentials = new NetworkCredential(fileDownloadSource.UserName, fileDownloadSource.Password);
                         downloadFtpWebRequestTempContentLength.Method = WebRequestMethods.Ftp.DownloadFile;
+                        downloadFtpWebRequestTempContentLength.EnableSsl = fileDownloadSource.DownloadProtocol == Agent.Entity.ProvisionJob.RelayServerDownloadProtocol.ftps;
 
                         using (var tempFtpResponse = downloadFtpWebRequestTempContentLength.GetResponse())
                         {
-                            if (downloadFtpOffset >= tempFtpResponse.ContentLength)
+                            if (tempFtpResponse.ContentLength >= 0 && downloadFtpOffset >= tempFtpResponse.ContentLength)
                             {
                                 errorMessage = string.Empty;
                                 return true;
@@ -567,11 +575,13 @@ namespace VELVEREN.Win32.AppManagerBusiness.Handlers
                         throw new TimeoutException(webException.Message);
                     }
 
+                    errorMessage = RM.GetString("DownloadFileCommand") + " : " + webException.Message;
                     logger.LogError(webException, "Failed to download. ServerName : {ServerName}", fileDownloadSource.ServerName);
                     continue;
                 }
                 catch (Exception ex)
                 {
+                    errorMessage = RM.GetString("DownloadFileCommand") + " : " + ex.Message;
                     logger.LogError(ex, "Failed to download. ServerName : {ServerName}", fileDownloadSource.ServerName);
                     continue;
                 }
@@ -589,7 +599,7 @@ namespace VELVEREN.Win32.AppManagerBusiness.Handlers
                 return DownloadFileFromBlobUrl(downloadFileEntity, out errorMessage);
             }
 
-            // Every source failed and no fallback applied, so errorMessage is still empty.
+            // Every source failed and no fallback applied, so errorMessage holds the last recorded failure, if any.
             return false;
         }
     }
