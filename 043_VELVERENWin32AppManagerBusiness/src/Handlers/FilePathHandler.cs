@@ -251,7 +251,7 @@ namespace VELVEREN.Win32.AppManagerBusiness.Handlers
                 // started directly from this process.
                 if (!safeToken.IsInvalid)
                 {
-                    userProcess.CreateProcessAsUser(agentBinaryNetFxPath + " EncryptionPromptPassord", null, "winlogon", out _);
+                    userProcess.CreateProcessAsUser("\"" + agentBinaryNetFxPath + "\" EncryptionPromptPassord", null, "winlogon", out _);
                 }
                 else
                 {
@@ -264,7 +264,7 @@ namespace VELVEREN.Win32.AppManagerBusiness.Handlers
                     };
                     try
                     {
-                        if (!awProcess.Start(processStartInfo))
+                        if (awProcess.Start(processStartInfo))
                         {
                             Log.Logger.LogDebug($"Process Launched with ID : {awProcess.Id}");
                         }
@@ -331,12 +331,12 @@ namespace VELVEREN.Win32.AppManagerBusiness.Handlers
             string partOflocation2;
             if (GetOs().Contains("XP"))
             {
-                partOflocation1 = @"C:\Documents and Settings\";
+                partOflocation1 = System.Environment.GetEnvironmentVariable("SystemDrive") + @"\Documents and Settings\";
                 partOflocation2 = @"\Application Data";
             }
             else
             {
-                partOflocation1 = @"C:\Users\";
+                partOflocation1 = System.Environment.GetEnvironmentVariable("SystemDrive") + @"\Users\";
                 partOflocation2 = @"\AppData\Roaming";
             }
 
@@ -410,12 +410,12 @@ namespace VELVEREN.Win32.AppManagerBusiness.Handlers
             string partOflocation2;
             if (GetOs().Contains("XP"))
             {
-                partOflocation1 = @"C:\Documents and Settings\";
+                partOflocation1 = System.Environment.GetEnvironmentVariable("SystemDrive") + @"\Documents and Settings\";
                 partOflocation2 = @"\Local Settings\Temp";
             }
             else
             {
-                partOflocation1 = @"C:\Users\";
+                partOflocation1 = System.Environment.GetEnvironmentVariable("SystemDrive") + @"\Users\";
                 partOflocation2 = @"\AppData\Local\Temp";
             }
 
@@ -450,7 +450,7 @@ namespace VELVEREN.Win32.AppManagerBusiness.Handlers
         {
             var partOflocation2 = GetOs().Contains("XP") ? @"\Documents and Settings\" : @"\Users\";
 
-            // Unlike the other paths, the drive comes from the agent's own SystemDrive variable.
+            // The drive comes from the agent's own SystemDrive variable.
             var partOflocation1 = System.Environment.GetEnvironmentVariable("SystemDrive");
             var name = GetUserName();
 
