@@ -142,11 +142,11 @@ namespace VELVEREN.Win32.AppManagerBusiness.Handlers
         {
             // Both commands are chained into one cmd line with "&", so the script runs even if the
             // policy change fails.
-            string powershellTimeout = "powershell.exe set-executionpolicy unrestricted  & ";
+            string powershellTimeout = "powershell.exe set-executionpolicy unrestricted -Scope Process  & ";
 
             // input[1] holds the script arguments and is appended unquoted. The array must
             // therefore have at least two elements.
-            string powershellCommand = "powershell.exe -File \"" + input[0] + "\" " + input[1];
+            string powershellCommand = "powershell.exe -ExecutionPolicy Bypass -File \"" + input[0] + "\" " + input[1];
             var token = GetLoggedInUserToken();
 
             try
