@@ -1,6 +1,7 @@
 using VELVEREN.Win32.AppManagerBusiness.ProvisionEntity;
 using VELVEREN.Win32.Utilities.ErrorHandling;
 using VELVEREN.Win32.Utilities.Wrapper.Abstract;
+using System;
 using System.IO;
 using System.Threading.Tasks;
 
@@ -55,10 +56,12 @@ namespace VELVEREN.Win32.AppManagerBusiness.Handlers
 
             //// removing the folder name
             //// SandBox/Program Files/ABC => SandBox/Program Files/
-            var parentDirectory = TargetFilePathHandler.ModifiedPath.Replace("\\" + directoryName, string.Empty);
-            // Replace removes every occurrence of the segment, not only the last one. A target
-            // such as C:\ABC\ABC therefore loses both segments.
-            parentDirectory = parentDirectory.Replace("/" + directoryName, string.Empty);
+            var modifiedPath = TargetFilePathHandler.ModifiedPath;
+            // Only the last occurrence of the segment is removed, so a target such as C:\ABC\ABC
+            // keeps its earlier segments.
+            var segmentIndex = Math.Max(modifiedPath.LastIndexOf("\\" + directoryName, StringComparison.Ordinal),
+                modifiedPath.LastIndexOf("/" + directoryName, StringComparison.Ordinal));
+            var parentDirectory = segmentIndex >= 0 ? modifiedPath.Remove(segmentIndex, directoryName.Length + 1) : modifiedPath;
 
             //// check if the directory exists
             //// if not, create the directory
