@@ -100,8 +100,7 @@ namespace VELVEREN.Win32.AppManagerBusiness.Handlers
         /// <returns>Task</returns>
         public async Task ExecuteLegacyPs1Async(string[] input, bool wait)
         {
-            // This prefix already starts with /C, so the fallback branch produces "/C /C
-            // powershell.exe ...".
+            // This prefix already starts with /C.
             string powershellTimeout = "/C powershell.exe set-executionpolicy unrestricted & ";
 
             string powershellCommand = "powershell.exe -File \"" + input[0] + "\" " + input[1];
@@ -116,7 +115,7 @@ namespace VELVEREN.Win32.AppManagerBusiness.Handlers
                 else
                 {
                     // The fallback branch is taken when no valid user token is present.
-                    await ExecuteCommandProcessInfoAsync("cmd.exe", "/C " + powershellTimeout + powershellCommand, wait).ConfigureAwait(false);
+                    await ExecuteCommandProcessInfoAsync("cmd.exe", powershellTimeout + powershellCommand, wait).ConfigureAwait(false);
                 }
             }
             finally
@@ -289,7 +288,7 @@ namespace VELVEREN.Win32.AppManagerBusiness.Handlers
                 }
 
                 // This check runs before the LegacyExecution test and uses the same inputArray[0].
-                if (FileSystemWrapper.IsFileExists(inputArray[0]) == false)
+                if (!inputArray[0].Equals("LegacyExecution", StringComparison.OrdinalIgnoreCase) && FileSystemWrapper.IsFileExists(inputArray[0]) == false)
                 {
                     logger.LogError("File not file: {file}", inputArray[0]);
                     processResponse.Description = RM.GetString(ResourceConstants.RunCommand) + " : " + RM.GetString(ResourceConstants.SourceFileNotPresent);
