@@ -96,11 +96,21 @@ namespace VELVEREN.Win32.AppManagerBusiness.Handlers
 
                     // Finding no process is not an error; the command still reports success.
                     this.logger.LogDebug("No of process found : {length} Process Name : {name}", processes.Length, processName);
-                    foreach (var process in processes)
+                    try
                     {
-                        // Kill throws if a process cannot be ended, which stops the loop and fails
-                        // the whole command.
-                        process.Kill();
+                        foreach (var process in processes)
+                        {
+                            // Kill throws if a process cannot be ended, which stops the loop and fails
+                            // the whole command.
+                            process.Kill();
+                        }
+                    }
+                    finally
+                    {
+                        foreach (var process in processes)
+                        {
+                            process.Dispose();
+                        }
                     }
                 }
             }
