@@ -8,13 +8,12 @@ namespace VELVEREN.Win32.AppManagerBusiness.Parsers
     using Microsoft.Extensions.Logging;
 
     /// <summary>
-    /// The context field is shared across calls, so a value parsed by one action carries into later
-    /// ones.
+    /// The context is resolved per call and per action, so a value parsed by one action does not
+    /// carry into later ones.
     /// </summary>
     public class InstallFileParser : IProvisionParser
     {
         private readonly ILogger<InstallFileParser> logger;
-        private ProvisionJobExecutionContext context;
 
         public InstallFileParser(ILogger<InstallFileParser> logger)
         {
@@ -31,7 +30,7 @@ namespace VELVEREN.Win32.AppManagerBusiness.Parsers
                 // A missing CONTEXT defaults to CurrentUser. WAIT is required, and if it is missing the
                 // cast throws after File is already set but before it is assigned.
                 var executionContext = action.SelectToken("param").SelectToken("CONTEXT");
-                context = executionContext != null ? 
+                var context = executionContext != null ? 
                     (ProvisionJobExecutionContext)Enum.Parse(typeof(ProvisionJobExecutionContext), executionContext.ToString()) :
                     ProvisionJobExecutionContext.CurrentUser; 
 
@@ -59,6 +58,7 @@ namespace VELVEREN.Win32.AppManagerBusiness.Parsers
                 foreach (XmlNode action in actionNodeList)
                 {
                     var installEntity = new InstallEntity();
+                    var context = default(ProvisionJobExecutionContext);
                     foreach (XmlNode actionNode in action.ChildNodes)
                     {
                         var attribute = actionNode.Attributes["name"];
@@ -70,13 +70,13 @@ namespace VELVEREN.Win32.AppManagerBusiness.Parsers
                         else if (attribute != null && attribute.Value.Equals("Context"))
                         {
                             // Matching of "File" and "Context" is case-sensitive. An action with
-                            // no Context reuses the previous value, and fileName also carries over
+                            // no Context gets the default value, while fileName carries over
                             // between actions.
-                            this.context = (ProvisionJobExecutionContext)Enum.Parse(typeof(ProvisionJobExecutionContext), actionNode.InnerText);
+                            context = (ProvisionJobExecutionContext)Enum.Parse(typeof(ProvisionJobExecutionContext), actionNode.InnerText);
                         }
                     }
                     installEntity.File = fileName;
-                    installEntity.Context = this.context; 
+                    installEntity.Context = context; 
                     actionList.Add(installEntity);
                 }
             }
