@@ -96,10 +96,10 @@ namespace VELVEREN.Win32.AppManagerBusiness.Parsers
                         }
                         else if ((node.Attributes != null) && (string.Compare(node.Attributes["name"].Value, "Context", StringComparison.OrdinalIgnoreCase) == 0))
                         {
-                            // A non-numeric Context value becomes 0, which Enum.Parse accepts even
-                            // if no member has that value.
+                            // A Context value that is neither an enum name nor a number becomes 0,
+                            // which Enum.Parse accepts even if no member has that value.
                             int.TryParse(strVal, out int value);
-                            runCommandEntity.Context = (ProvisionJobExecutionContext)Enum.Parse(typeof(ProvisionJobExecutionContext), value.ToString());
+                            runCommandEntity.Context = Enum.TryParse(strVal, out ProvisionJobExecutionContext parsedContext) ? parsedContext : (ProvisionJobExecutionContext)Enum.Parse(typeof(ProvisionJobExecutionContext), value.ToString());
                             isContext = true;
                         }
                     }
