@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Net.Http;
+using System.Security;
 using System.Text;
 using System.Threading.Tasks;
 using VELVEREN.Win32.AgentHandler.Common;
@@ -135,10 +136,9 @@ namespace VELVEREN.Win32.AppManagerBusiness
         {
             foreach (var actionRequest in productProvision.ActionRequests)
             {
-                // Name and version are inserted without XML escaping, so a quote or '<' in them
-                // yields malformed XML.
-                stringbuilder.Append("<product   name=\"" + productProvision.Name +
-                                     "\" version=\""      + productProvision.Version +
+                // Name and version are XML-escaped before they are inserted as attribute values.
+                stringbuilder.Append("<product   name=\"" + SecurityElement.Escape(Convert.ToString(productProvision.Name)) +
+                                     "\" version=\""      + SecurityElement.Escape(Convert.ToString(productProvision.Version)) +
                                      "\" id=\""           + productProvision.Id.ToString() +
                                      "\" >");
                
