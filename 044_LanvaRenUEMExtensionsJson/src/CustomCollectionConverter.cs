@@ -4,7 +4,7 @@ using System.Text.Json.Serialization;
 namespace LanvaRen.UEM.Extensions.Json
 {
     /// <summary>
-    /// Writes every public property of T as one JSON object; reading always throws
+    /// Writes every public non-indexer property of T as one JSON object; reading always throws
     /// NotSupportedException.
     /// </summary>
     public sealed class CustomCollectionConverter<T> : JsonConverter<T>
@@ -28,6 +28,10 @@ namespace LanvaRen.UEM.Extensions.Json
 
             foreach (var property in propertyInfo)
             {
+                if (property.GetIndexParameters().Length > 0)
+                {
+                    continue;
+                }
                 // Names follow the options' naming policy and fall back to the CLR name when no
                 // policy is set.
                 var propertyName = options.PropertyNamingPolicy?.ConvertName(property.Name) ?? property.Name;
