@@ -1,4 +1,5 @@
 using System;
+using System.Text;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 
@@ -38,15 +39,21 @@ namespace LanvaRen.UEM.Extensions.Json
             }
             if (reader.TokenType == JsonTokenType.StartObject)
             {
-                // This consumes the whole object; its root is never a string, so the check below
-                // never returns and the given-date reader then runs with the reader on the
-                // object's end token.
+                // This consumes the whole object, so the date is read from its first string value
+                // as that string alone would be, and the given-date reader is not run with the
+                // reader on the object's end token.
                 using var jsonDocument = JsonDocument.ParseValue(ref reader);
                 var jsonElement = jsonDocument.RootElement;
-                if (jsonElement.ValueKind == JsonValueKind.String && OnTryReadCustomDate(jsonElement.GetString(), out var obj))
+                foreach (var property in jsonElement.EnumerateObject())
                 {
-                    return obj;
+                    if (property.Value.ValueKind == JsonValueKind.String)
+                    {
+                        var valueReader = new Utf8JsonReader(Encoding.UTF8.GetBytes(property.Value.GetRawText()));
+                        valueReader.Read();
+                        return Read(ref valueReader, typeToConvert, options);
+                    }
                 }
+                throw new JsonException("The object holds no value that can be read as a date.");
             }
             return OnReadGivenDate(ref reader);
         }
