@@ -35,7 +35,19 @@ namespace LanvaRen.UEM.Extensions.Json
 
                 // A name that looks like JSON (quoted, array or object) is parsed as-is; any other
                 // name is quoted first, so abc becomes "abc".
-                var deserializedKey = JsonSerializer.Deserialize<TKey>(GetFormattedJson(reader.GetString() ?? string.Empty), options);
+                // If the quoted form does not parse, the bare name is parsed as JSON, as a number
+                // key such as 1.5 is written without quotes.
+                var propertyName = reader.GetString() ?? string.Empty;
+                var formattedJson = GetFormattedJson(propertyName);
+                TKey deserializedKey;
+                try
+                {
+                    deserializedKey = JsonSerializer.Deserialize<TKey>(formattedJson, options);
+                }
+                catch (JsonException) when (!ReferenceEquals(formattedJson, propertyName))
+                {
+                    deserializedKey = JsonSerializer.Deserialize<TKey>(propertyName, options);
+                }
                 if (deserializedKey is null)
                 {
                     throw new JsonException("Deserialized key cannot be null.");
