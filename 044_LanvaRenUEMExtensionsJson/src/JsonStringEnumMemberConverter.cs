@@ -30,7 +30,7 @@ namespace LanvaRen.UEM.Extensions.Json
             var type = typeof(TEnum);
             var names = type.GetEnumNames();
             // Built once per converter instance: member name to output name, output name to member
-            // name, and upper-cased output name to output name.
+            // name, and upper-cased output name to member name.
             transformedNameMaps = new Dictionary<string, string>(names.Length);
             originalNameMaps = new Dictionary<string, string>(names.Length);
             caseInsensitiveNameMaps = new Dictionary<string, string>(names.Length);
@@ -50,9 +50,8 @@ namespace LanvaRen.UEM.Extensions.Json
                         // checking that the value is defined.
                         if (int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out var intValue))
                         {
-                            // Boxing through object means the cast only succeeds for enums backed
-                            // by int.
-                            return (TEnum)(object)intValue;
+                            // Enum.ToObject converts to whatever underlying type the enum uses.
+                            return (TEnum)Enum.ToObject(typeof(TEnum), intValue);
                         }
 
                         return ReadEnumFromString(value);
@@ -60,9 +59,9 @@ namespace LanvaRen.UEM.Extensions.Json
 
                 case JsonTokenType.Number:
                     {
-                        // Bare numbers follow the same int-only cast as numeric strings.
+                        // Bare numbers follow the same conversion as numeric strings.
                         if (reader.TryGetInt32(out var intValue))
-                            return (TEnum)(object)intValue;
+                            return (TEnum)Enum.ToObject(typeof(TEnum), intValue);
                         throw new JsonException($"Unable to convert '{intValue}' to Enum {typeof(TEnum).FullName}");
                     }
 
@@ -119,8 +118,7 @@ namespace LanvaRen.UEM.Extensions.Json
                 caseInsensitiveNameMaps.TryGetValue(value.ToUpperInvariant(), out enumName) ||
                 caseInsensitiveNameMaps.TryGetValue(value.Replace("_", string.Empty).ToUpperInvariant(), out enumName))
             {
-                // caseInsensitiveNameMaps returns an output name, not a member name; Enum.Parse
-                // succeeds only when that output name also parses as a member.
+                // Both maps return a member name, which Enum.Parse resolves to the value.
                 return (TEnum)Enum.Parse(typeof(TEnum), enumName);
             }
 
@@ -133,7 +131,7 @@ namespace LanvaRen.UEM.Extensions.Json
             {
                 var enumMemberAttribute = enumType.GetField(enumNames[i]).GetCustomAttribute<EnumMemberAttribute>();
                 // An EnumMember attribute wins over the naming policy.
-                var transformedName = enumMemberAttribute is not null
+                var transformedName = enumMemberAttribute?.Value is not null
                     ? enumMemberAttribute.Value
                     : ApplyJsonNamingPolicy(enumNames[i]);
 
@@ -141,7 +139,7 @@ namespace LanvaRen.UEM.Extensions.Json
                 // Two members mapping to the same output name leave the last one in the reverse
                 // maps.
                 originalNameMaps[transformedName] = enumNames[i];
-                caseInsensitiveNameMaps[transformedName.ToUpperInvariant()] = transformedName;
+                caseInsensitiveNameMaps[transformedName.ToUpperInvariant()] = enumNames[i];
             }
         }
 
