@@ -68,7 +68,7 @@ namespace LanvaRen.UEM.Extensions.Json
         /// <summary>
         /// Hashing uses the same comparer as equality, keeping dictionary keys consistent.
         /// </summary>
-        public override int GetHashCode() => ValueComparer.GetHashCode(this.value);
+        public override int GetHashCode() => this.value is null ? 0 : ValueComparer.GetHashCode(this.value);
 
         public override string ToString() => this.value;
     }
