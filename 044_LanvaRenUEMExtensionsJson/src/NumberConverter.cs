@@ -32,7 +32,7 @@ namespace LanvaRen.UEM.Extensions.Json
 
             if (TypeExtensions.IsTypeNullable(typeof(T)))
             {
-                return (T)System.ComponentModel.TypeDescriptor.GetConverter(typeof(T)).ConvertFrom(value);
+                return (T)System.ComponentModel.TypeDescriptor.GetConverter(typeof(T)).ConvertFrom(null, CultureInfo.InvariantCulture, value);
             }
 
             // Parses through decimal with invariant culture so "1,234.5" and exponents are
@@ -40,6 +40,12 @@ namespace LanvaRen.UEM.Extensions.Json
             if (decimal.TryParse(value, NumberStyles.Any, CultureInfo.InvariantCulture, out var number))
             {
                 return (T)Convert.ChangeType(number, typeof(T));
+            }
+
+            if ((typeof(T) == typeof(double) || typeof(T) == typeof(float))
+                && double.TryParse(value, NumberStyles.Any, CultureInfo.InvariantCulture, out var doubleNumber))
+            {
+                return (T)Convert.ChangeType(doubleNumber, typeof(T), CultureInfo.InvariantCulture);
             }
 
             throw new ArgumentException("Unsupported value: " + value, nameof(value));
