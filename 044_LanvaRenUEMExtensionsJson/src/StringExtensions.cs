@@ -106,7 +106,7 @@ namespace LanvaRen.UEM.Extensions.Json
                     stringBuilder.Append(separator);
                 }
 
-                stringBuilder.Append(upperCase ? char.ToUpper(currentCharacter) : currentCharacter);
+                stringBuilder.Append(upperCase ? char.ToUpper(currentCharacter, CultureInfo.InvariantCulture) : currentCharacter);
 
                 separatedCaseState = SeparatedCaseState.Lower;
             }
