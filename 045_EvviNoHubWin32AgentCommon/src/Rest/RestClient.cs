@@ -149,11 +149,19 @@ namespace EvviNo.Hub.Win32Agent.Common.Rest
         public Task<HttpResponseMessage> PostAsFilesAsync(string requestUri, IEnumerable<string> files, Func<HttpResponseMessage, Task> errorHandler = null, Dictionary<string, string> headers = null, AuthenticationLevel authenticationLevel = AuthenticationLevel.Device)
         {
             var multiPart = new MultipartFormDataContent();
-            foreach (var file in files)
+            try
             {
-                var stream = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-                var fileName = Path.GetFileName(file);
-                multiPart.Add(new StreamContent(stream), "file", fileName);
+                foreach (var file in files)
+                {
+                    var stream = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+                    var fileName = Path.GetFileName(file);
+                    multiPart.Add(new StreamContent(stream), "file", fileName);
+                }
+            }
+            catch
+            {
+                multiPart.Dispose();
+                throw;
             }
 
             return PostAsync(requestUri, multiPart, restInterceptors, authenticationLevel, errorHandler, headers);
