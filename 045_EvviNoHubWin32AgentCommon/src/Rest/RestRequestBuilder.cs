@@ -18,6 +18,7 @@ namespace EvviNo.Hub.Win32Agent.Common.Rest
         private HttpContent content;
         private IDictionary<string, string> headers;
         private Func<HttpResponseMessage, Task> errorHandler;
+        private HttpResponseMessage interceptedResponse;
 
         internal RestRequestBuilder(HttpClient httpClient, List<IRestInterceptor> restInterceptors)
         {
@@ -80,10 +81,19 @@ namespace EvviNo.Hub.Win32Agent.Common.Rest
 
                 var response = await this.httpClient.SendAsync(request).ConfigureAwait(continueOnCapturedContext: false);
                 await ApplyResponseInterceptorsAsync(request, response).ConfigureAwait(false);
+                response = this.interceptedResponse;
 
                 if (this.errorHandler != null)
                 {
-                    await this.errorHandler(response);
+                    try
+                    {
+                        await this.errorHandler(response);
+                    }
+                    catch
+                    {
+                        response.Dispose();
+                        throw;
+                    }
                 }
 
                 return response;
@@ -145,6 +155,8 @@ namespace EvviNo.Hub.Win32Agent.Common.Rest
                     }
                 }
             }
+
+            this.interceptedResponse = response;
         }
     }
 }
