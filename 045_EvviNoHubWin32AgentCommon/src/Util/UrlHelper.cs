@@ -65,7 +65,7 @@ namespace EvviNo.Hub.Win32Agent.Common.Util
         private static bool TryGetBaseUrl(string url, bool isHttps, out Uri result)
         {
             string requiredUrlScheme = isHttps ? Uri.UriSchemeHttps : Uri.UriSchemeHttp;
-            bool success = (Uri.TryCreate(url, UriKind.Absolute, out Uri uri) || Uri.TryCreate(requiredUrlScheme + "://" + url, UriKind.Absolute, out uri))
+            bool success = ((url?.Contains("://") == true && Uri.TryCreate(url, UriKind.Absolute, out Uri uri)) || Uri.TryCreate(requiredUrlScheme + "://" + url, UriKind.Absolute, out uri))
                 && (uri.Scheme == requiredUrlScheme);
             result = success ? uri : null;
             return success;
