@@ -169,9 +169,8 @@ public class AppActionApi : IAppActionApi
             var client = this.httpClientFactory.CreateClient("GreenBoxAuth");
             client.DefaultRequestHeaders.Add("Accept", "application/hal+json");
 
-            // The launch URL is appended as-is with no URL encoding, so any '&' or '#' in it
-            // changes the query that is sent.
-            string otaUrl = this.greenBoxEndpoints.OtaUrl + "?url=" + appLaunchUrl;
+            // The launch URL is escaped, so any '&' or '#' in it stays part of the url value.
+            string otaUrl = this.greenBoxEndpoints.OtaUrl + "?url=" + Uri.EscapeDataString(appLaunchUrl);
 
             var response = await client.GetAsync(new Uri(otaUrl), token).ConfigureAwait(false);
 
