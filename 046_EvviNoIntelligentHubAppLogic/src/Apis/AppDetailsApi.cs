@@ -70,7 +70,7 @@ public class AppDetailsApi : IAppDetailsApi
             // Each call creates a new client and adds Accept to it; this client is not disposed.
             client.DefaultRequestHeaders.Add("Accept", JsonContentType);
 
-            HttpResponseMessage response = await client.GetAsync(new Uri(searchEntitlementUrl), token).ConfigureAwait(false);
+            using HttpResponseMessage response = await client.GetAsync(new Uri(searchEntitlementUrl), token).ConfigureAwait(false);
 
             // The body is read before the status is checked so that its text can also be logged on
             // failure.
