@@ -41,7 +41,7 @@ namespace EvviNo.IntelligentHub.App.Logic.Apis
                 // header added next is set once per instance.
                 HttpClient httpclient = this.HttpClientFactory.CreateClient("GreenBoxAuth");
                 httpclient.DefaultRequestHeaders.Add("Accept", "application/json");
-                var httpresponse = await httpclient.GetAsync(new Uri(uri)).ConfigureAwait(false);
+                using var httpresponse = await httpclient.GetAsync(new Uri(uri)).ConfigureAwait(false);
                 // Only a 2xx status reaches deserialization. Other statuses are logged and turned
                 // into null, while network or parse exceptions are rethrown.
                 if (httpresponse != null && httpresponse.IsSuccessStatusCode)
