@@ -316,9 +316,9 @@ namespace EvviNo.IntelligentHub.App.Logic.Apis
                 var content = new StringContent(JsonConvert.SerializeObject(newDeviceInfo), Encoding.UTF8,
                     "application/json");
 
-                // The response is not disposed here, unlike the QR code variant. Only its status
+                // The response is disposed with the method, like the QR code variant. Only its status
                 // code is read.
-                var response = await client.PostAsync(new Uri(GreenBoxEndpoints.RegisterDeviceUrl), content).ConfigureAwait(false);
+                using var response = await client.PostAsync(new Uri(GreenBoxEndpoints.RegisterDeviceUrl), content).ConfigureAwait(false);
 
                 if (response != null && response.IsSuccessStatusCode)
                 {
