@@ -137,7 +137,7 @@ namespace EvviNo.IntelligentHub.App.Logic.Apis
 
                 if (success)
                 {
-                    await UnenrollDeviceAsync(deviceUdid, eulaUuid).ConfigureAwait(false);
+                    success = await UnenrollDeviceAsync(deviceUdid, eulaUuid).ConfigureAwait(false);
                 }
 
                 return success;
