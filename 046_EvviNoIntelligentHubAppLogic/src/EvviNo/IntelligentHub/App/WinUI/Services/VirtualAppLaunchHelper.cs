@@ -95,6 +95,8 @@ namespace EvviNo.IntelligentHub.App.WinUI.Services
                 {
                     return URL_TEMPLATE_REGEXP.Replace(launchUrl, "?" + transformedParameters);
                 }
+
+                return URL_TEMPLATE_REGEXP.Replace(launchUrl, string.Empty);
             }
 
             return launchUrl;
