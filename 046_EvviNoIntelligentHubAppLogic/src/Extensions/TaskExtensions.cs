@@ -16,9 +16,21 @@ namespace EvviNo.IntelligentHub.App.Logic.Extensions
             // The semaphore is disposed only after WhenAll completes, so every release happens
             // before disposal.
             using var semaphore = new SemaphoreSlim(batchSize);
-            return await Task.WhenAll(tasks.Select(async task =>
+            var awaited = new List<Task<T>>();
+            using var enumerator = tasks.GetEnumerator();
+            while (true)
             {
                 await semaphore.WaitAsync().ConfigureAwait(false);
+                if (!enumerator.MoveNext())
+                {
+                    break;
+                }
+                awaited.Add(AwaitAndRelease(enumerator.Current));
+            }
+            return await Task.WhenAll(awaited).ConfigureAwait(false);
+
+            async Task<T> AwaitAndRelease(Task<T> task)
+            {
                 try
                 {
                     return await task.ConfigureAwait(false);
@@ -27,7 +39,7 @@ namespace EvviNo.IntelligentHub.App.Logic.Extensions
                 {
                     semaphore.Release();
                 }
-            })).ConfigureAwait(false);
+            }
         }
     }
 }
