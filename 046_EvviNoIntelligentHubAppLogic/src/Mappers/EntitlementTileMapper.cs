@@ -93,7 +93,7 @@ namespace EvviNo.IntelligentHub.App.Logic.Mappers
                 AppLaunchUrlsV2 = e._links?.appLaunchUrlsV2?.href,
                 HorizonMultiCloudAppLaunchUrls = e._links?.horizonMultiCloudAppLaunchUrls?.href,
                 TitanAppLaunchUrls = e._links?.titanAppLaunchUrls?.href,
-                AppDetailsUrl = e._links?.appDetails.href,
+                AppDetailsUrl = e._links?.appDetails?.href,
                 DesiredStateManagement = e.desiredStateManagementEnabled,
                 IsMdmApprovalRequired = e.approvalRequiredForMdmApp,
             };
