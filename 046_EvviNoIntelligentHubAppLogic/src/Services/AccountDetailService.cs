@@ -187,7 +187,7 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
 
             // If the stored UserData is null, the incoming object itself is reused, so every field
             // below keeps its incoming value. That object then becomes the stored one.
-            var userDataCopy = AppSettings.UserData ?? accountDetailData.UserData;
+            var userDataCopy = AppSettings.UserData ?? accountDetailData.UserData ?? new UserData();
             // Each field is overwritten only by a value that is not empty, so a blank field from
             // the bridge never clears a saved value.
             userDataCopy.AccountType = UpdateUserDataField(accountDetailData.UserData?.AccountType, userDataCopy.AccountType);
@@ -204,7 +204,10 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
             AppSettings.UserData = userDataCopy;
             AppSettings.SupportData = accountDetailData.SupportData;
             var deviceDetailDataCopy = accountDetailData.DeviceDetailData;
-            WsEndpoints.MdmHostUrl = $"https://{deviceDetailDataCopy?.EnrolledServer}";
+            if (!string.IsNullOrEmpty(deviceDetailDataCopy?.EnrolledServer))
+            {
+                WsEndpoints.MdmHostUrl = $"https://{deviceDetailDataCopy.EnrolledServer}";
+            }
             // These take the incoming values directly, not the merged ones, so null overwrites
             // them.
             AppSettings.LBUSUserName = accountDetailData.UserData?.UserName;
