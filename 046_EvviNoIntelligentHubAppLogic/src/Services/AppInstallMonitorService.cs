@@ -212,7 +212,7 @@ public class AppInstallMonitorService : EvviNo.IntelligentHub.App.Logic.Interfac
             // Only NATIVE entitlements that are not THINAPP are kept; null entries fall out
             // through the null-conditional Type check.
             var entitlements = this.entitlementsService.GetAllEntitlements().Where(e => e?.Type == "NATIVE" && e.SubType != "THINAPP").ToList();
-            this.NativeEntitlements = new System.Collections.Concurrent.ConcurrentDictionary<string, EvviNo.IntelligentHub.Storage.Contract.Models.Entitlement>();
+            var nativeEntitlements = new System.Collections.Concurrent.ConcurrentDictionary<string, EvviNo.IntelligentHub.Storage.Contract.Models.Entitlement>();
             this.logger.LogInformation("~!~ Entitlements from LORDADEX DB - {Count}", entitlements.Count);
             var i = 0;
             foreach (var e in entitlements)
@@ -227,9 +227,10 @@ public class AppInstallMonitorService : EvviNo.IntelligentHub.App.Logic.Interfac
                 }
                 // TryAdd keeps the first entitlement for a duplicate key and silently drops later
                 // ones.
-                this.NativeEntitlements.TryAdd(string.IsNullOrWhiteSpace(e.PackageFamilyName) ? e.VersionHash : e.PackageFamilyName, e);
+                nativeEntitlements.TryAdd(string.IsNullOrWhiteSpace(e.PackageFamilyName) ? e.VersionHash : e.PackageFamilyName, e);
             }
 
+            this.NativeEntitlements = nativeEntitlements;
             this.EntitlementsLoaded = true;
             await this.ReconcileInstalledAppsAsync();
             // With no entitlements but statuses still waiting, a forced refresh is requested after
@@ -413,8 +414,8 @@ public class AppInstallMonitorService : EvviNo.IntelligentHub.App.Logic.Interfac
         foreach (var applicationStatus in applicationStatuses)
         {
             this.logger.LogInformation("~!~ Reconcile Data : {AppStatus}", applicationStatus.ToString());
-            if (this.MissingNativeEntitlements.TryGetValue(applicationStatus.FamilyNameOrId, out var ent) ||
-                this.MissingNativeEntitlements.TryGetValue(applicationStatus.FullNameOrId2, out ent))
+            if (this.MissingNativeEntitlements.TryGetValue(applicationStatus.FamilyNameOrId ?? string.Empty, out var ent) ||
+                this.MissingNativeEntitlements.TryGetValue(applicationStatus.FullNameOrId2 ?? string.Empty, out ent))
             {
                 this.logger.LogInformation("~!~ Missing entitlement Data : {ent}", ent?.ToString() ?? "It was null!");
                 if (ent != null)
@@ -463,8 +464,8 @@ public class AppInstallMonitorService : EvviNo.IntelligentHub.App.Logic.Interfac
         foreach (var missingEnt in missingEntitlements)
         {
             this.logger.LogInformation("~!~ Reconcile missing entitlement Data : {ent}", missingEnt?.ToString() ?? "It was null!");
-            if (this.NativeEntitlements.TryGetValue(missingEnt.FamilyNameId, out var ent) ||
-                this.NativeEntitlements.TryGetValue(missingEnt.FullNameId2, out ent))
+            if (this.NativeEntitlements.TryGetValue(missingEnt.FamilyNameId ?? string.Empty, out var ent) ||
+                this.NativeEntitlements.TryGetValue(missingEnt.FullNameId2 ?? string.Empty, out ent))
             {
                 _ = this.NativeEntitlements.AddOrUpdate(
                     string.IsNullOrWhiteSpace(ent.PackageFamilyName) ? ent.VersionHash : ent.PackageFamilyName,
@@ -494,8 +495,8 @@ public class AppInstallMonitorService : EvviNo.IntelligentHub.App.Logic.Interfac
                 _ = await this.missingEntitlementsService.DeleteEntitlementAsync(missingEnt).ConfigureAwait(false);
                 // Removal is tried under the family name first and the full name second, matching
                 // the key chosen when the record was loaded or added.
-                var removed = this.MissingNativeEntitlements.TryRemove(missingEnt.FamilyNameId, out var value) ||
-                              this.MissingNativeEntitlements.TryRemove(missingEnt.FullNameId2, out value);
+                var removed = this.MissingNativeEntitlements.TryRemove(missingEnt.FamilyNameId ?? string.Empty, out var value) ||
+                              this.MissingNativeEntitlements.TryRemove(missingEnt.FullNameId2 ?? string.Empty, out value);
                 this.logger.LogInformation("~!~ Removed from MissingNativeEntitlements:{Missing} Value:{Value}", removed, value?.ToString() ?? "value is null");
                 updated = true;
             }
@@ -515,8 +516,8 @@ public class AppInstallMonitorService : EvviNo.IntelligentHub.App.Logic.Interfac
                 continue;
             }
 
-            if (this.NativeEntitlements.TryGetValue(applicationStatus.FamilyNameOrId, out var ent) ||
-                this.NativeEntitlements.TryGetValue(applicationStatus.FullNameOrId2, out ent))
+            if (this.NativeEntitlements.TryGetValue(applicationStatus.FamilyNameOrId ?? string.Empty, out var ent) ||
+                this.NativeEntitlements.TryGetValue(applicationStatus.FullNameOrId2 ?? string.Empty, out ent))
             {
                 updated = updated | await this.UpdateEntitlementsWithHubCache(applicationStatus, ent);
                 continue;
@@ -880,26 +881,30 @@ public class AppInstallMonitorService : EvviNo.IntelligentHub.App.Logic.Interfac
     private void LoadEntitlementsFromDatabase()
     {
         var entList = this.entitlementsService.GetAllEntitlements();
-        this.NativeEntitlements = new System.Collections.Concurrent.ConcurrentDictionary<string, EvviNo.IntelligentHub.Storage.Contract.Models.Entitlement>();
+        var nativeEntitlements = new System.Collections.Concurrent.ConcurrentDictionary<string, EvviNo.IntelligentHub.Storage.Contract.Models.Entitlement>();
 
         foreach (var ent in entList)
         {
             if (!string.IsNullOrWhiteSpace(ent.VersionHash) || !string.IsNullOrWhiteSpace(ent.PackageFamilyName))
             {
-                _ = this.NativeEntitlements.TryAdd(!string.IsNullOrWhiteSpace(ent.PackageFamilyName) ? ent.PackageFamilyName : ent.VersionHash, ent);
+                _ = nativeEntitlements.TryAdd(!string.IsNullOrWhiteSpace(ent.PackageFamilyName) ? ent.PackageFamilyName : ent.VersionHash, ent);
             }
         }
+
+        this.NativeEntitlements = nativeEntitlements;
     }
 
     private void LoadMissingEntitlementsFromDatabase()
     {
         var missingEntitlements = this.missingEntitlementsService.GetAllEntitlements();
-        this.MissingNativeEntitlements = new System.Collections.Concurrent.ConcurrentDictionary<string, EvviNo.IntelligentHub.Storage.Contract.Models.MissingEntitlement>();
+        var missingNativeEntitlements = new System.Collections.Concurrent.ConcurrentDictionary<string, EvviNo.IntelligentHub.Storage.Contract.Models.MissingEntitlement>();
 
         foreach (var item in missingEntitlements)
         {
-            _ = this.MissingNativeEntitlements.TryAdd(!string.IsNullOrWhiteSpace(item.FamilyNameId) ? item.FamilyNameId : item.FullNameId2, item);
+            _ = missingNativeEntitlements.TryAdd(!string.IsNullOrWhiteSpace(item.FamilyNameId) ? item.FamilyNameId : item.FullNameId2, item);
         }
+
+        this.MissingNativeEntitlements = missingNativeEntitlements;
     }
 
     private System.Threading.Tasks.Task RetrieveWaitingQueueProcessingTask()
@@ -1064,9 +1069,9 @@ public class AppInstallMonitorService : EvviNo.IntelligentHub.App.Logic.Interfac
     private bool IsValidApplicationStatus(ApplicationInstallationStatus applicationStatus)
     {
         // Statuses for the client's own packages are never reconciled or queued.
-        if (applicationStatus.FamilyNameOrId.Equals(Ws1Pfn, System.StringComparison.OrdinalIgnoreCase) ||
-            applicationStatus.FamilyNameOrId.Equals("LanvaRenLLC.EvviNoIntelligentHub_htcwkw4rx2gx4", System.StringComparison.OrdinalIgnoreCase) ||
-            applicationStatus.FamilyNameOrId.Equals("LanvaRenLLC.EvviNoIntelligentHubWinUI_htcwkw4rx2gx4", System.StringComparison.OrdinalIgnoreCase))
+        if (string.Equals(applicationStatus.FamilyNameOrId, Ws1Pfn, System.StringComparison.OrdinalIgnoreCase) ||
+            string.Equals(applicationStatus.FamilyNameOrId, "LanvaRenLLC.EvviNoIntelligentHub_htcwkw4rx2gx4", System.StringComparison.OrdinalIgnoreCase) ||
+            string.Equals(applicationStatus.FamilyNameOrId, "LanvaRenLLC.EvviNoIntelligentHubWinUI_htcwkw4rx2gx4", System.StringComparison.OrdinalIgnoreCase))
         {
             return false;
         }
