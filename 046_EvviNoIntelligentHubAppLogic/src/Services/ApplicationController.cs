@@ -151,14 +151,17 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
                 var migrated = true;
 
                 // Handle migration for application version.
-                MigrationHandlerProvider.GetMigrationHandlers()?.ForEach(
-                    async migrationHandler =>
+                var migrationHandlers = MigrationHandlerProvider.GetMigrationHandlers();
+                if (migrationHandlers != null)
+                {
+                    foreach (var migrationHandler in migrationHandlers)
                     {
                         if (migrated)
                         {
                             migrated = await migrationHandler.Migrate();
                         }
-                    });
+                    }
+                }
 
                 // Settings change and Migrated fires only when migration succeeded; on failure the
                 // machine stays in Migrate with nothing to move it on.
