@@ -90,7 +90,7 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
         {
             try
             {
-                HttpResponseMessage responseMessage = await BeaconApi.ValidateDeviceServiceUrl(deviceServiceUrl).ConfigureAwait(false);
+                using HttpResponseMessage responseMessage = await BeaconApi.ValidateDeviceServiceUrl(deviceServiceUrl).ConfigureAwait(false);
                 // A null response or a non-success status counts as invalid.
                 if (responseMessage != null && responseMessage.IsSuccessStatusCode)
                 {
