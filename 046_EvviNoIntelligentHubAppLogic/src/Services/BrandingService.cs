@@ -108,10 +108,9 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
         {
             try
             {
-                // A missing key becomes an empty name, so FromName returns a Color that has no
-                // valid known colour rather than throwing. The catch only covers failures from the
-                // cache or from Color itself.
-                return Color.FromName(SettingsCache.Get<string>(key) ?? string.Empty);
+                // A missing key becomes an empty string, so FromHtml returns Color.Empty rather
+                // than throwing. The catch covers failures from the cache or from parsing.
+                return ColorTranslator.FromHtml(SettingsCache.Get<string>(key) ?? string.Empty);
             }
             catch (Exception ex)
             {
