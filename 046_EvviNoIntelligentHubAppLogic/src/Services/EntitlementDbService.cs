@@ -102,7 +102,7 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
             try
             {
                 // The returned count is discarded, so this method gives no success signal.
-                _ = db.EntitlementsRepository.DeleteAll();
+                _ = db.EntitlementsRepository.DeleteAll().GetAwaiter().GetResult();
             }
             catch (Exception ex)
             {
