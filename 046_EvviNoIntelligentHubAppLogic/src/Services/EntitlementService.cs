@@ -261,9 +261,14 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
             {
                 foreach (var customization in HubCustomizations)
                 {
-                    // customizationValues is dereferenced without a null check. Customizations
-                    // kept by LoadHubLandingData normally have at least one value, unless they are
-                    // AllApps or ActiveApps.
+                    // Customizations kept by LoadHubLandingData have at least one value, unless
+                    // they are AllApps or ActiveApps. One without values lists no apps of its own,
+                    // so it gets no section here; AllApps then gets the full list below.
+                    if (!(customization.customizationValues?.Count > 0))
+                    {
+                        continue;
+                    }
+
                     var customizationValues = customization.customizationValues
                                                             .Select(cv => cv.identifier);
 
@@ -314,14 +319,17 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
 
         public async Task<bool> ToggleFavoriteAsync(string appId, bool favorite)
         {
-            // The lookup runs without the entitlement lock. A reload in between may replace the
-            // dictionary, leaving this instance detached from the new one.
+            // The lookup and update hold the entitlement lock, so a reload cannot replace the
+            // dictionary in between.
+            await refreshEntitlements.WaitAsync().ConfigureAwait(false);
+            try
+            {
             if (Entitlements.TryGetValue(appId, out var entitlement))
             {
                 /*
                  * When marking a favorite, put the Entitlement at the end of the list.
                  */
-                var favorites = await GetFavoritedEntitlementsAsync().ConfigureAwait(false);
+                var favorites = Entitlements.Values.Where(e => e.Favorite).OrderBy(e => e.FavoriteOrder);
                 // Favorites arrive sorted by FavoriteOrder, so the last one holds the highest
                 // order. Example: orders 1, 2, 3 give a new favorite order 4; with no favorites it
                 // gets 1.
@@ -336,6 +344,11 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
                 return true;
             }
             return false;
+            }
+            finally
+            {
+                refreshEntitlements.Release();
+            }
         }
 
         public async Task<bool> ReorderFavoriteEntitlementsAsync(IEnumerable<string> entitlementAppids)
@@ -343,6 +356,9 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
             // Orders start at 1 to match ToggleFavoriteAsync, where 0 means "not ordered". The
             // counter advances only for ids found, so unknown ids leave no gaps. Example: ids A, X
             // (unknown), B give A=1, B=2.
+            await refreshEntitlements.WaitAsync().ConfigureAwait(false);
+            try
+            {
             var i = 1;
             foreach (var appId in entitlementAppids)
             {
@@ -354,8 +370,13 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
 
             // Only current favorites are saved. Orders given to non-favorited ids stay in memory
             // but are not written here.
-            await entitlementDbService.UpdateEntitlementsAsync(await GetFavoritedEntitlementsAsync().ConfigureAwait(false)).ConfigureAwait(false);
+            await entitlementDbService.UpdateEntitlementsAsync(Entitlements.Values.Where(e => e.Favorite).OrderBy(e => e.FavoriteOrder)).ConfigureAwait(false);
             return true;
+            }
+            finally
+            {
+                refreshEntitlements.Release();
+            }
         }
 
         public async Task UpdateEntitlementsAsync(IEnumerable<Entitlement> entitlements, bool raiseUpdateEvent = true)
@@ -728,9 +749,8 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
                     return EntitlementValues().Any(e => e.Type == "NATIVE" && e.SubType != "THINAPP");
 
                 case "Websites":
-                    // Only WEB counts here, although the Websites list also includes ANYAPP and
-                    // OKTA, so a catalog with only those types hides the category.
-                    return EntitlementValues().Any(e => e.Type == "WEB");
+                    // WEB, ANYAPP and OKTA count here, matching the Websites list.
+                    return EntitlementValues().Any(e => e.Type == "WEB" || e.Type == "ANYAPP" || e.Type == "OKTA");
 
                 case "VirtualApps":
                     return EntitlementValues().Any(e => e.Type == "VIRTUAL");
