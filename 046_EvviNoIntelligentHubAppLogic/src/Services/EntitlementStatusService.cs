@@ -109,18 +109,26 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
                 }
 
                 // Use the existing AddOrUpdate method
-                this.NativeEntitlements.AddOrUpdate(
-                    cacheKey,
-                    ent,  // add new if not exists
-                    (key, oldValue) =>
-                    {
-                        // Update existing with new values
-                        oldValue.Status = ent.Status;
-                        oldValue.InstallDate = ent.InstallDate;
-                        oldValue.Version = ent.Version;
-                        oldValue.ShowInHistory = ent.ShowInHistory;
-                        return oldValue;
-                    });
+                this.updateEntitlementStatus.Wait();
+                try
+                {
+                    this.NativeEntitlements.AddOrUpdate(
+                        cacheKey,
+                        ent,  // add new if not exists
+                        (key, oldValue) =>
+                        {
+                            // Update existing with new values
+                            oldValue.Status = ent.Status;
+                            oldValue.InstallDate = ent.InstallDate;
+                            oldValue.Version = ent.Version;
+                            oldValue.ShowInHistory = ent.ShowInHistory;
+                            return oldValue;
+                        });
+                }
+                finally
+                {
+                    this.updateEntitlementStatus.Release();
+                }
             }
         }
 
@@ -498,8 +506,8 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
 
             // Treats the update as stale when a sequence id was already recorded for this hash
             // and, after ordering the two ids, the incoming one is not the larger. The order comes
-            // from OrderBy's default string comparer, not numeric order: with ids "9" and "10",
-            // "9" sorts last, so an incoming "10" after "9" is skipped. A null incoming SequenceId
+            // from OrderBy's default string comparer; the agent's ids (ObjectId) are always 24
+            // lowercase hex digits, time first, so no id is shorter. A null incoming SequenceId
             // is never skipped. An equal id is not skipped, because the larger of the pair then
             // equals the incoming one.
             var skipStatus = applicationStatus.SequenceId != null &&
