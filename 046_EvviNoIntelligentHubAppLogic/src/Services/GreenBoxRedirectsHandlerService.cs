@@ -173,7 +173,7 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
                     var storeUrl = GetStoreUrl(launchDetails.AppType);
                     await LauncherService.LaunchUriAsync(new Uri(storeUrl));
                 }
-                else if (launchDetails.FallBackUrl != null)
+                else if (!isAppInstalled && launchDetails.FallBackUrl != null)
                 {
                     await LauncherService.LaunchUriAsync(launchDetails.FallBackUrl);
                 }
@@ -237,12 +237,19 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
             }
         }
 
-        private void OpenCallbackUri(string launchUri)
+        private async void OpenCallbackUri(string launchUri)
         {
             if (Uri.TryCreate(launchUri, UriKind.Absolute, out var appUri))
             {
-                var result = LauncherService.LaunchUriAsync(appUri);
-                logger.LogInformation($"OpenCallbackUri result {{result}}", result);
+                try
+                {
+                    await LauncherService.LaunchUriAsync(appUri);
+                    logger.LogInformation("OpenCallbackUri launched");
+                }
+                catch (Exception ex)
+                {
+                    logger.LogError(ex, nameof(OpenCallbackUri));
+                }
             }
             else
             {
@@ -395,7 +402,7 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
             }
         }
 
-        private void OpenNativeClient(string callback)
+        private async void OpenNativeClient(string callback)
         {
             try
             {
@@ -405,8 +412,8 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
                     if (queryValues.TryGetValue("nativeClientUri", out var mailToUrl))
                     {
                       var emailUri = new Uri(mailToUrl);
-                      var result = LauncherService.LaunchUriAsync(emailUri);
-                      logger.LogInformation($"OpenNativeCient result {{result}}", result);
+                      await LauncherService.LaunchUriAsync(emailUri);
+                      logger.LogInformation("OpenNativeCient launched");
                     }
                 }
                 else
