@@ -77,7 +77,7 @@ public class MissingEntitlementDbService : IMissingEntitlementDbService, IDispos
         slimLock.Wait();
         try
         {
-            db.MissingEntitlementsRepository.DeleteAll();
+            db.MissingEntitlementsRepository.DeleteAll().GetAwaiter().GetResult();
         }
         catch (Exception ex)
         {
