@@ -563,8 +563,8 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
         /// <summary>
         /// The semaphore admits one caller at a time, so the 5-minute timer, ReloadViewEvent,
         /// message errors and close events cannot create or connect sockets concurrently. With
-        /// reconnect false an existing socket is kept and Connect runs on it again. With reconnect
-        /// true it is disposed and replaced first.
+        /// reconnect false an existing socket is kept and Connect runs on it again only if it has
+        /// not connected yet. With reconnect true it is disposed and replaced first.
         /// </summary>
         private async Task ConfigureNotificationsCount(bool reconnect = false)
         {
@@ -581,9 +581,14 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
                     {
                             WebSocketClient.Dispose();
                             WebSocketClient = null;
+                            webSocketConnected = false;
 
                             WebSocketClient = new MessageWebSocket();
 
+                    }
+                    else if (webSocketConnected)
+                    {
+                        return;
                     }
                 }
 
@@ -668,6 +673,7 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
                 WebSocketClient.Closed += OnClosed;
 
                 await WebSocketClient.ConnectAsync(uriBuilder.Uri).AsTask().ConfigureAwait(false);
+                webSocketConnected = true;
 
                 logger.LogInformation("Websocket client handshake completed. Sending websocket connect message.");
 
@@ -690,6 +696,7 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
                 // call starts with a fresh instance instead of reusing a half-opened one.
                 WebSocketClient?.Dispose();
                 WebSocketClient = null;
+                webSocketConnected = false;
             }
         }
 
@@ -853,6 +860,7 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
                     // reconnect while the semaphore and socket are being disposed.
                     Messenger.Unregister<ReloadViewEvent>(this);
 
+                    WebSocketHandler?.Dispose();
                     semaphoreSlim.Dispose();
 
                     if (WebSocketClient != null)
@@ -878,6 +886,7 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
         #region Private fields 
         private IDisposable WebSocketHandler { get; set; }
         private bool disposedValue;
+        private bool webSocketConnected;
         private readonly SemaphoreSlim semaphoreSlim = new SemaphoreSlim(1, 1);
         #endregion Private fields
     }
