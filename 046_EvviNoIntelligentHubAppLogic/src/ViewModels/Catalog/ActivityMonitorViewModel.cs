@@ -205,6 +205,16 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Catalog
                 status == ApplicationInstallStatus.DependentApplicationsDownloadCompleted;
         }
 
+        private static bool IsSameApp(ProcessedApplicationStatus s, ProcessedApplicationStatusDto applicationStatus)
+        {
+            return IdsMatch(s.Id, applicationStatus.Id) || IdsMatch(s.Id, applicationStatus.Id2) || IdsMatch(s.Id2, applicationStatus.Id) || IdsMatch(s.Id2, applicationStatus.Id2);
+        }
+
+        private static bool IdsMatch(string left, string right)
+        {
+            return !string.IsNullOrEmpty(left) && left == right;
+        }
+
         /// <summary>
         /// The same semaphore guards all three lists, so list changes run one at a time. Wait
         /// blocks the calling thread, and SafeAction may run its work on the UI thread.
@@ -556,7 +566,7 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Catalog
         /// </summary>
         internal virtual async Task MoveCompleteInstalls()
         {
-            moveCompletedSemaphoreSync.Wait();
+            await moveCompletedSemaphoreSync.WaitAsync().ConfigureAwait(false);
             try
             {
                 var activeAppsCompleted = ActiveAppsInstallStatus.Where(x => x.InstallCompleted || x.IsInstallationCompleted()).ToList();
@@ -631,9 +641,9 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Catalog
                     return;
                 }
 
-                // Entries match when either identifier of either side is equal, so an app known by
+                // Entries match when either identifier of either side is set and equal, so an app known by
                 // Id on one side and by Id2 on the other is still found.
-                var existingCompletedStatus = CompletedAppsInstallStatus.FirstOrDefault(s => s.Id == applicationStatus.Id || s.Id == applicationStatus.Id2 || s.Id2 == applicationStatus.Id || s.Id2 == applicationStatus.Id2);
+                var existingCompletedStatus = CompletedAppsInstallStatus.FirstOrDefault(s => IsSameApp(s, applicationStatus));
                 // If the app was in a completed status and now it goes into any other state, remove it from the completed list
                 if (existingCompletedStatus != null)
                 {
@@ -643,7 +653,7 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Catalog
                 }
                 else
                 {
-                    var existingFailedStatus = FailedAppsInstallStatus.FirstOrDefault(s => s.Id == applicationStatus.Id || s.Id == applicationStatus.Id2 || s.Id2 == applicationStatus.Id || s.Id2 == applicationStatus.Id2);
+                    var existingFailedStatus = FailedAppsInstallStatus.FirstOrDefault(s => IsSameApp(s, applicationStatus));
                     // If the app was in a failed status and now it goes into any other state, remove it from the failed list
                     if (existingFailedStatus != null)
                     {
@@ -676,7 +686,7 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Catalog
             moveCompletedSemaphoreSync.Wait();
             try
             {
-                var existingActiveStatus = ActiveAppsInstallStatus.FirstOrDefault(s => s.Id == applicationStatus.Id || s.Id == applicationStatus.Id2 || s.Id2 == applicationStatus.Id || s.Id2 == applicationStatus.Id2);
+                var existingActiveStatus = ActiveAppsInstallStatus.FirstOrDefault(s => IsSameApp(s, applicationStatus));
 
                 // Status exists, so we need modify the active app int the collection
                 if (existingActiveStatus != null)
@@ -946,7 +956,10 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Catalog
             // Load the active apps
 
             // config await is false, as we do not need any synchronization context
-            visibleProcessedAppList.Where(e => e.ActiveInstall && !e.ShowInHistory).ToList().ForEach(async (appStatus) => { await HandleNewAppInstallStatusAsync(appStatus).ConfigureAwait(false); });
+            foreach (var appStatus in visibleProcessedAppList.Where(e => e.ActiveInstall && !e.ShowInHistory).ToList())
+            {
+                await HandleNewAppInstallStatusAsync(appStatus).ConfigureAwait(false);
+            }
             // The full unfiltered list is sent, so states of held apps are still reported.
             SendAppStatusToGb(processedAppList);
         }
