@@ -129,7 +129,7 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Enrollment
             set
             {
                 /// SetProperty is done on UI thread as it updates the properties. Property changed event set from outside UI thread is blocked.
-                this.UiDispatcher.SafeAction(() => { this.SetProperty(ref this.IsAutoDetectProxyValue, value); });
+                this.UiDispatcher.SafeAction(() => { this.SetProperty(ref this.IsAutoDetectProxyValue, value); this.OnPropertyChanged(nameof(this.IsUsernameAndPasswordBoxEnabled)); });
             }
         }
 
@@ -169,7 +169,7 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Enrollment
                     }
 
                     // The enabled state is computed from two flags, so it must be raised by hand
-                    // whenever either flag changes; it is raised here but not from the auto detect
+                    // whenever either flag changes; it is raised here and from the auto detect
                     // setter.
                     this.OnPropertyChanged(nameof(this.IsUsernameAndPasswordBoxEnabled));
                 });
@@ -451,11 +451,17 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Enrollment
                     return;
                 }
 
-                // The port text has already passed the digits-only check, but Convert.ToInt32 can
-                // still throw on values too large for an int; a port above 65535 gets past
+                // The port text has already passed the digits-only check; values too large for an
+                // int are reported as an invalid port. A port above 65535 gets past
                 // validation and makes the TcpClient constructor fail, which is reported as a
                 // failed connection.
-                if (await this.PingHost(this.ServerAddress, Convert.ToInt32(this.ServerPort)))
+                if (!int.TryParse(this.ServerPort, out var portNumber))
+                {
+                    this.ShowError(this.ResourceLoader.GetLocalizedString("InvalidPortUri"));
+                    return;
+                }
+
+                if (await this.PingHost(this.ServerAddress, portNumber))
                 {
                     this.SuccessText = this.ResourceLoader.GetLocalizedString("TestSuccessful");
                     this.SuccessTextVisible = true;
