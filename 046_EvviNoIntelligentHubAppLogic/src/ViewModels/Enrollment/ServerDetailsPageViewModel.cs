@@ -189,12 +189,9 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Enrollment
             {
                 SetProperty(ref TextBoxInputValue, value, nameof(TextBoxInput));
                 OnPropertyChanged(nameof(EnableNext));
-                // Only an empty box changes the logo result, so the notice is raised only in that
-                // case.
-                if (string.IsNullOrEmpty(TextBoxInputValue))
-                {
-                    OnPropertyChanged(nameof(IsBrandingLogoAvailable));
-                }
+                // The logo result depends on whether the box is empty, so the notice is raised on
+                // every change.
+                OnPropertyChanged(nameof(IsBrandingLogoAvailable));
             });
         }
 
@@ -227,7 +224,15 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Enrollment
             {
                 // Detection runs off the UI thread; properties set from there go through the
                 // dispatcher's SafeAction.
-                await Task.Factory.StartNew(() => ValidateInputAndPerformNextAction());
+                try
+                {
+                    await Task.Run(() => ValidateInputAndPerformNextAction());
+                }
+                catch (Exception ex)
+                {
+                    Logger.LogError(ex, nameof(OnConnectClicked));
+                    IsProgressRingVisible = false;
+                }
             }
             else
             {
