@@ -139,7 +139,8 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels
                 Logger.LogInformation("Navigation Starting for {uri}", uri?.AbsoluteUri ?? "Missing URI");
                 // With no custom tab URL this constructs a Uri from an empty string, which throws;
                 // the catch below then logs and the method returns false.
-                var WhiteListedDomainUri = new Uri(AppSettings.TenantCustomizationResponse?.CustomTabUrl ?? string.Empty);
+                var customTabUrl = AppSettings.TenantCustomizationResponse?.CustomTabUrl ?? string.Empty;
+                var WhiteListedDomainUri = new Uri(string.IsNullOrWhiteSpace(customTabUrl) ? customTabUrl : customTabUrl.AppendHttps());
                 // A null uri makes both comparisons null rather than false, so it is kept in the
                 // web view. For example, same host but a different query string still counts as
                 // outside.
