@@ -195,7 +195,17 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
 
                 // The promotion banner is started without awaiting it, outside the semaphore.
                 // Catalog loading does not wait on promotions.
-                Task.Run(async () => await PopulatePromotionBanner().ConfigureAwait(false));
+                Task.Run(async () =>
+                {
+                    try
+                    {
+                        await PopulatePromotionBanner().ConfigureAwait(false);
+                    }
+                    catch (Exception ex)
+                    {
+                        logger.LogError(ex, nameof(PopulatePromotionBanner));
+                    }
+                });
 
                 await ShowPendingEulaAsync().ConfigureAwait(false);
             }
