@@ -145,6 +145,12 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
             {
                 // Task.Run keeps the service call off the UI thread.
                 _entitlementsForACategoryCache = await Task.Run(() => EntitlementService.GetSortedEntitlementsForACategoryAsync(SelectedCategory, SortOrder));
+                // A full load, the one that shows the preview screen, shows the tiles again from
+                // the first page; a load from scrolling adds the next page to those shown.
+                if (showPreviewScreen)
+                {
+                    await UiDispatcher.SafeActionAsync(() => Entitlements?.Clear());
+                }
                 await LoadCategoryAppsInternalAsync(_entitlementsForACategoryCache)
                     .ConfigureAwait(false);
             }
