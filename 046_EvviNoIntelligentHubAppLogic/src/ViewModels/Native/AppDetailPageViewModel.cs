@@ -352,13 +352,15 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
                     await CheckAndShowEnrollmentEulaBannerAsync().ConfigureAwait(false);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                logger?.LogError(ex, nameof(LoadPageDataAsync));
+                ShowServerErrorState = true;
             }
             finally
             {
                 // The finally block clears both the refresh flag and the preview flag even when
-                // loading throws, because the catch discards the exception without logging it.
+                // loading throws.
                 RefreshInProgress = false;
                 ShowAppDetailPreview = false;
             }
