@@ -140,9 +140,10 @@ public class ChangeMfaDeviceContentDialogViewModel : ObservableObject
         }
         catch (Exception ex)
         {
-            // When the call throws, the error is only logged and neither flag changes, so no
-            // outcome is shown.
+            // When the call throws, the error is logged and the failure outcome is shown.
             logger.LogError(ex, nameof(ConfirmMyMfaDeviceClickedAsync));
+            IsChangeMfaDeviceSuccess = false;
+            IsChangeMfaDeviceFailure = true;
         }
     }
     #endregion
