@@ -253,8 +253,13 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
                     FavoritedEntitlements = new ObservableCollection<EntitlementTile>(favoritedEntitlements);
                     logger.LogInformation("FavoritedEntitlements found: {Count}", favoriteApps.Count());
                 }
-                // When there are no favorites, the previous collection is kept and only the empty
-                // state is set, so the view relies on IsEmptyState to hide stale tiles.
+                else
+                {
+                    FavoritedEntitlements = new ObservableCollection<EntitlementTile>();
+                }
+
+                // When there are no favorites, the collection is emptied and the empty state is
+                // set.
                 IsEmptyState = !hasFavorites;
                 logger.LogInformation("IsEmptyState : {IsEmptyState}", !hasFavorites);
 
@@ -396,8 +401,11 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
 
             try
             {
+                var updateCompleted = new TaskCompletionSource<bool>();
                 await UiDispatcher.SafeActionAsync(new Action(async () =>
                 {
+                    try
+                    {
                     var updateEntitlementTile = FavoritedEntitlements.FirstOrDefault(e => e.AppId == entitlementObj.AppId);
 
                     if (updateEntitlementTile != null)
@@ -414,8 +422,8 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
                         updateEntitlementTile.Status = entitlementObj.Status;
                         updateEntitlementTile.DownloadProgress = entitlementObj.DownloadProgress;
 
-                        // This awaits inside the dispatched lambda, so the launch status may be
-                        // set after the surrounding call has returned.
+                        // This awaits inside the dispatched lambda. The surrounding call waits for
+                        // the lambda to complete before returning.
                         updateEntitlementTile.IsNativeLaunchable = await entitlementObj.GetNativeAppLaunchStatusAsync();
                     }
                     else
@@ -461,7 +469,17 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
                     IsEmptyState = !FavoritedEntitlements.Any();
                     OnPropertyChanged(nameof(IsEmptyState));
                     OnPropertyChanged(nameof(ShowFavoriteSortingControl));
+                    }
+                    catch (Exception ex)
+                    {
+                        logger.LogError(ex, "Error updating favorite entitlement.");
+                    }
+                    finally
+                    {
+                        updateCompleted.TrySetResult(true);
+                    }
                 }));
+                await updateCompleted.Task;
             }
             finally
             {
