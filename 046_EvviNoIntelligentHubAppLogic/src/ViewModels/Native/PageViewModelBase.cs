@@ -619,7 +619,14 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
 
         private async void OnReviewEulaClicked()
         {
-            await HandlePendingEulasAsync().ConfigureAwait(false);
+            try
+            {
+                await HandlePendingEulasAsync().ConfigureAwait(false);
+            }
+            catch (Exception ex)
+            {
+                logger.LogError(ex, "Error in reviewing pending Eula");
+            }
         }
 
         /// <summary>
