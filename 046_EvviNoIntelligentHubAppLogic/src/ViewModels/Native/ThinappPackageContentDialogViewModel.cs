@@ -134,7 +134,7 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
                     ThinApp = e.thinapp,
                     Type = e.type,
                     SubType = e.subType,
-                    IconUrl = e._links.icon.href ?? string.Empty,
+                    IconUrl = e._links.icon?.href ?? string.Empty,
                     FavoriteUrl = e._links.favorites?.href ?? string.Empty,
                     LaunchUrl = e._links.launch?.href ?? string.Empty
                 }));
@@ -172,9 +172,15 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
             await UiDispatcher.SafeActionAsync(() => entitlement.IsLaunchInProgress = true);
             // ConfigureAwait(false) means the following code may resume off the UI thread, which
             // is why the flag is reset through the dispatcher.
-            await appActionService.HandleAppLaunchAsync(entitlement).ConfigureAwait(false);
-            // If the launch throws, this line is skipped and the tile stays marked as launching.
-            await UiDispatcher.SafeActionAsync(() => entitlement.IsLaunchInProgress = false);
+            try
+            {
+                await appActionService.HandleAppLaunchAsync(entitlement).ConfigureAwait(false);
+            }
+            finally
+            {
+                // Runs even if the launch throws, so the tile is never left marked as launching.
+                await UiDispatcher.SafeActionAsync(() => entitlement.IsLaunchInProgress = false);
+            }
         }
         /// <summary>
         /// Favorites a thinapp
