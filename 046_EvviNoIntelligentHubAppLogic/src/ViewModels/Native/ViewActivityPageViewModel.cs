@@ -228,10 +228,9 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
             // progress finishes first.
             await this.updateEntitlementsSemaphore.WaitAsync();
 
-            // This is async void and is started through a synchronous delegate. The awaited
-            // dispatch can return before the inner awaits complete, so the semaphore may be
-            // released while section updates are still running.
-            async void actionToBeInvoked()
+            // This is started on the UI thread through a synchronous delegate. Its task is awaited
+            // before the semaphore is released, so section updates finish first.
+            async Task actionToBeInvoked()
             {
 
                 // if the entitlement status is active
@@ -252,7 +251,12 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
 
             try
             {
-                await UiDispatcher.SafeActionAsync(() => actionToBeInvoked());
+                Task updateTask = null;
+                await UiDispatcher.SafeActionAsync(() => { updateTask = actionToBeInvoked(); });
+                if (updateTask != null)
+                {
+                    await updateTask;
+                }
             }
             finally
             {
