@@ -218,6 +218,12 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
                     this.HasOldPersonalRecoveryKey = hasOldRecoveryKey;
                     this.IsRecoveryKeyEmptyState = isRecoveryKeyEmptyState;
                 }
+                else
+                {
+                    this.HasPersonalRecoveryKey = false;
+                    this.HasOldPersonalRecoveryKey = false;
+                    this.IsRecoveryKeyEmptyState = true;
+                }
             }
             catch (Exception ex)
             {
