@@ -226,6 +226,7 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Notification
                 this.uiDispatcher.SafeAction(() =>
                 {
                     this.SetProperty(ref this.bannerType, value);
+                    this.OnPropertyChanged(nameof(this.IsBannerVideo));
                 });
             }
         }
@@ -452,6 +453,7 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Notification
                 this.uiDispatcher.SafeAction(() =>
                 {
                     this.SetProperty(ref this.notificationLink, value);
+                    this.OnPropertyChanged(nameof(this.ShowNotificationLink));
                 });
             }
         }
@@ -498,6 +500,9 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Notification
                 this.uiDispatcher.SafeAction(() =>
                 {
                     this.SetProperty(ref this.primaryButtonText, value);
+                    this.OnPropertyChanged(nameof(this.ShowSingleButton));
+                    this.OnPropertyChanged(nameof(this.ShowTwoButtons));
+                    this.OnPropertyChanged(nameof(this.ShowMenuFlyout));
                 });
             }
         }
@@ -518,6 +523,9 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Notification
                 this.uiDispatcher.SafeAction(() =>
                 {
                     this.SetProperty(ref this.secondaryButtonText, value);
+                    this.OnPropertyChanged(nameof(this.ShowSingleButton));
+                    this.OnPropertyChanged(nameof(this.ShowTwoButtons));
+                    this.OnPropertyChanged(nameof(this.ShowMenuFlyout));
                 });
             }
         }
@@ -538,6 +546,9 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Notification
                 this.uiDispatcher.SafeAction(() =>
                 {
                     this.SetProperty(ref this.tertiaryButtonText, value);
+                    this.OnPropertyChanged(nameof(this.ShowSingleButton));
+                    this.OnPropertyChanged(nameof(this.ShowTwoButtons));
+                    this.OnPropertyChanged(nameof(this.ShowMenuFlyout));
                 });
             }
         }
@@ -680,13 +691,18 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Notification
                 // AttachmentsCount 2.
                 var validAttachments = sectionField?.Attachments.Where(x => IsValidContentType(x.ContentType));
 
-                // IsAttachmentAvailable and AttachmentsCount are only ever set here, never
-                // cleared, so reusing the view model for a notification with no attachments keeps
-                // the earlier values. The same holds for NotificationLink below.
+                // IsAttachmentAvailable and AttachmentsCount are reset when there are no valid
+                // attachments. NotificationLink below is only ever set, never cleared, so reusing
+                // the view model for a notification with no links keeps the earlier link.
                 if (validAttachments != null && validAttachments.Any())
                 {
                     this.IsAttachmentAvailable = true;
                     this.AttachmentsCount = validAttachments.Count();
+                }
+                else
+                {
+                    this.IsAttachmentAvailable = false;
+                    this.AttachmentsCount = 0;
                 }
 
                 if (notificationModel.NotificationCard.Links != null && notificationModel.NotificationCard.Links.Count > 0)
