@@ -223,14 +223,19 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Notification
             if (IsHistoryOpen && !IsHistoryLoading)
             {
                 IsHistoryLoading = true;
-                // Clear empties the existing history collection in place rather than assigning a
-                // new one, so bindings stay attached, and the view shows an empty list instead of
-                // stale cards until the reload finishes.
-                ActionedNotifications.Clear(); // set empty view until all history data is loaded
-                await LoadActionedNotificationCollectionAsync().ConfigureAwait(false);
-                // If the load throws before reaching this line, IsHistoryLoading stays true and
-                // every later open skips the reload.
-                IsHistoryLoading = false;
+                try
+                {
+                    // Clear empties the existing history collection in place rather than assigning a
+                    // new one, so bindings stay attached, and the view shows an empty list instead of
+                    // stale cards until the reload finishes.
+                    ActionedNotifications.Clear(); // set empty view until all history data is loaded
+                    await LoadActionedNotificationCollectionAsync().ConfigureAwait(false);
+                }
+                finally
+                {
+                    // The loading flag is cleared even when the load throws, so a later open reloads.
+                    IsHistoryLoading = false;
+                }
             }
         });
 
@@ -397,13 +402,16 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Notification
                         // Removal matches by NotificationId, so if the target holds duplicates
                         // with the same ID, only the first match is removed. A notification with
                         // no matching card is ignored.
-                        var objToRemove = target.FirstOrDefault(
-                            vm => vm.NotificationId == notification.NotificationId
-                        );
-                        if (objToRemove != null)
+                        await uiDispatcher.SafeActionAsync(() =>
                         {
-                            await uiDispatcher.SafeActionAsync(() => target.Remove(objToRemove)).ConfigureAwait(false);
-                        }
+                            var objToRemove = target.FirstOrDefault(
+                                vm => vm.NotificationId == notification.NotificationId
+                            );
+                            if (objToRemove != null)
+                            {
+                                target.Remove(objToRemove);
+                            }
+                        }).ConfigureAwait(false);
                     }
                     break;
                 case NotifyCollectionChangedAction.Reset:
@@ -429,7 +437,7 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Notification
             // caller still load.
             if (source == null) return;
 
-            foreach (var notification in source)
+            foreach (var notification in source.ToList())
             {
                 // Each card is resolved from the container per notification, so the card view
                 // model must be registered as transient; a shared instance would make every card
