@@ -196,6 +196,7 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Notification
             catch (Exception ex)
             {
                 logger.LogError(ex, "Error occurred while downloading or launching the attachment.");
+                SetAttachmentDownloadStatus(clickedItem, resourceLoader.GetLocalizedString("AttachmentDownloadError"), false);
             }
         }
 
@@ -680,7 +681,7 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Notification
                  : priorityNotificationModel.DescriptionFields.Where(x => "GENERAL".Equals(x.Type, StringComparison.OrdinalIgnoreCase)).ToList();
             // This must be awaited before the button setup below, because HasNewEntitlements
             // decides whether any action buttons are configured.
-            await ExtractNewEntitlementsAsync(priorityNotificationModel.DescriptionFields).ConfigureAwait(false);
+            await ExtractNewEntitlementsAsync(priorityNotificationModel.DescriptionFields);
             this.isHistoryNotification = isHistoryNotification;
             priority = priorityNotificationModel.Priority;
             // Non-required and history notifications can always be closed. A live required
