@@ -51,6 +51,7 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Support
                 UiDispatcher.SafeAction(() =>
                 {
                     SetProperty(ref isStagingUser, value);
+                    OnPropertyChanged(nameof(Enrolled));
                 });
             }
         }
@@ -614,8 +615,7 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Support
             // reads AppSettings.DeviceDetailData, which SetDeviceDetailsData also reads, so it
             // stays after the WhenAll.
             SetVersion();
-            // Enrolled does not refresh when IsStagingUser changes. It only picks up the staging
-            // text the next time IsEnrolled is set.
+            // Setting IsStagingUser also refreshes Enrolled, so the staging text is picked up here.
             SetStagingInfo();
             await SyncGoogleEVData().ConfigureAwait(false);
         }
@@ -739,19 +739,32 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Support
 
         private async Task GetLoggingLevel()
         {
-            var loggingLevel = await this.HubConfigurationsService.GetConfigurationData<string>("loggingLevel").ConfigureAwait(false);
-            // A missing or unparseable stored value falls back to Debug.
-            this.LogEventLevel = Enum.TryParse(loggingLevel, out LogEventLevel level) ? level : LogEventLevel.Debug;
+            try
+            {
+                var loggingLevel = await this.HubConfigurationsService.GetConfigurationData<string>("loggingLevel").ConfigureAwait(false);
+                // A missing or unparseable stored value falls back to Debug.
+                this.LogEventLevel = Enum.TryParse(loggingLevel, out LogEventLevel level) ? level : LogEventLevel.Debug;
+            }
+            catch (Exception ex)
+            {
+                logger.LogError(ex, nameof(GetLoggingLevel));
+            }
         }
 
         /// <summary>
-        /// This is async void without a try/catch. An exception from PublishEventAsync is not
-        /// caught here.
+        /// This is async void. An exception from PublishEventAsync is caught and logged here.
         /// </summary>
         private async void CollectLogsClicked()
         {
-            bool result = await HubClientCommOperations.PublishEventAsync("Evteto.Hub.CollectLogs");
-            logger.LogCritical("{event} event triggered. Result : {result}", "Evteto.Hub.CollectLogs", result);
+            try
+            {
+                bool result = await HubClientCommOperations.PublishEventAsync("Evteto.Hub.CollectLogs");
+                logger.LogCritical("{event} event triggered. Result : {result}", "Evteto.Hub.CollectLogs", result);
+            }
+            catch (Exception ex)
+            {
+                logger.LogError(ex, nameof(CollectLogsClicked));
+            }
         }
 
         private void HubStatusClicked()
@@ -800,10 +813,12 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Support
 
         /// <summary>
         /// SyncInProgress is cleared only when SetHubSyncStatusData succeeds, typically after an
-        /// InvokeAppSyncEvent arrives. If the request throws, the flag stays true.
+        /// InvokeAppSyncEvent arrives. If the request throws, the flag is cleared and the previous
+        /// status is restored.
         /// </summary>
         private async void SyncClicked()
         {
+            var previousStatus = lastSyncStatus;
             try
             {
                 SyncInProgress = true;
@@ -816,6 +831,8 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Support
             catch (Exception ex)
             {
                 logger.LogError(ex, nameof(SyncClicked));
+                SyncInProgress = false;
+                LastSyncStatus = previousStatus;
             }
         }
 
