@@ -68,6 +68,19 @@ namespace LanvaRen.UEM.WorkflowEngine
         public static void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
         {
             var type = value.GetType();
+            var rules = value as IEnumerable<ChoiceRule>;
+            if (rules != null)
+            {
+                writer.WriteStartArray();
+                foreach (var rule in rules)
+                {
+                    WriteJson(writer, rule, serializer);
+                }
+
+                writer.WriteEndArray();
+                return;
+            }
+
             JsonObjectContract contract = (JsonObjectContract)serializer.ContractResolver.ResolveContract(type);
             writer.WriteStartObject();
             foreach (var prop in contract.Properties)
