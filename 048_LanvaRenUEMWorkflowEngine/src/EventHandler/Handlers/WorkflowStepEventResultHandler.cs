@@ -148,7 +148,6 @@ namespace LanvaRen.UEM.WorkflowEngine.EventHandler.Handlers
             }
             finally
             {
-                ParallelStepLocks.TryRemove(workflow.WorkflowUuid, out _);
                 parallelLock?.Release();
             }
 
