@@ -32,10 +32,10 @@ namespace LanvaRen.UEM.WorkflowEngine.Repositories
             {
                 if (triggerType == TriggerType.None)
                 {
-                    return this.list;
+                    return this.list.ToList();
                 }
 
-                return this.list.Where(x => x.Triggers.Any(t => t.TriggerType == triggerType));
+                return this.list.Where(x => x.Triggers.Any(t => t.TriggerType == triggerType)).ToList();
             }
         }
 
