@@ -74,7 +74,7 @@ namespace LanvaRen.UEM.WorkflowEngine.Repositories
                         (from workflowStep in inMemoryWorkflowRepository.GetWorkflowAsync(workflowUuid).Result.Steps
                          join stepStatus in workflowStepStatuses on workflowStep.StepUuid equals stepStatus.StepUuid
                          select new { workflowStep, stepStatus })
-                        .Where(a => a.workflowStep.WorkflowUuid == workflowUuid && a.workflowStep.Scope == scope && a.stepStatus.Status != WorkflowStepStatus.Completed)
+                        .Where(a => a.workflowStep.WorkflowUuid == workflowUuid && a.stepStatus.DeviceUuid == contextIdentifier && a.workflowStep.Scope == scope && a.stepStatus.Status != WorkflowStepStatus.Completed)
                         .Select(a => a.workflowStep)
                         .FirstOrDefault() != null);
                 }
