@@ -295,7 +295,7 @@ namespace LanvaRen.UEM.WorkflowEngine.Services
                 currentStep.StepExecutionInfo = new StepExecutionInfo();
             }
 
-            currentStep.StepExecutionInfo.StatusInfo = UpdateStatusInfo(currentStep.StepExecutionInfo?.StatusInfo, oldDeviceWorkflowStep.StepExecutionInfo?.StatusInfo);
+            currentStep.StepExecutionInfo.StatusInfo = UpdateStatusInfo(currentStep.StepExecutionInfo?.StatusInfo, oldDeviceWorkflowStep?.StepExecutionInfo?.StatusInfo);
         }
 
         private static StatusInfo UpdateStatusInfo(StatusInfo newStatusInfo, StatusInfo oldStatusInfo)
@@ -319,6 +319,11 @@ namespace LanvaRen.UEM.WorkflowEngine.Services
                 }
                 else
                 {
+                    if (oldStatusInfo.Data == null)
+                    {
+                        oldStatusInfo.Data = new Dictionary<string, string>();
+                    }
+
                     oldStatusInfo.Data.Add(AdditionalStatusInfo, JsonConvert.SerializeObject(new List<StatusInfo> { newStatusInfo }));
                 }
 
