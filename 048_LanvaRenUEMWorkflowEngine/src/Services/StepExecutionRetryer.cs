@@ -55,6 +55,11 @@ namespace LanvaRen.UEM.WorkflowEngine.Services
 
             var retryPlan = deviceWorkflowStepStatus.AttemptedRetryPlan ?? this.GetRetryPlan(workflowStep, executionErrorCode);
 
+            if (retryPlan == null)
+            {
+                return null;
+            }
+
             retryPlan.MaxAttempts -= 1;
             deviceWorkflowStepStatus.AttemptedRetryPlan = retryPlan;
             deviceWorkflowStepStatus.Status = WorkflowStepStatus.WaitingToBeRetried;
