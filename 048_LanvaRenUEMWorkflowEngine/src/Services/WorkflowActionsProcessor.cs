@@ -51,12 +51,23 @@ namespace LanvaRen.UEM.WorkflowEngine.Services
                 return true;
             }
 
-            var workflowRefactorEnabled = await workflowFeatureFlagProvider
-                .IsFeatureEnabled("DesktopWorkflowRefactorFeatueFlag")
-                .ConfigureAwait(false);
+            Workflow workflow;
+            bool workflowRefactorEnabled;
+            try
+            {
+                workflowRefactorEnabled = await workflowFeatureFlagProvider
+                    .IsFeatureEnabled("DesktopWorkflowRefactorFeatueFlag")
+                    .ConfigureAwait(false);
 
-            var workflow = await workflowRepository.GetWorkflowAsync(workflowUuid);
-            await InitializeWorkflowAsync(workflow, deviceUuid, forceRestart);
+                workflow = await workflowRepository.GetWorkflowAsync(workflowUuid);
+                await InitializeWorkflowAsync(workflow, deviceUuid, forceRestart);
+            }
+            catch
+            {
+                ReleaseLock(workflowUuid, deviceUuid);
+                throw;
+            }
+
             await ResumeWorkflowAsync(workflow, deviceUuid, workflowRefactorEnabled);
             return true;
         }
@@ -69,12 +80,23 @@ namespace LanvaRen.UEM.WorkflowEngine.Services
                 return true;
             }
 
-            var workflowRefactorEnabled = await workflowFeatureFlagProvider
-                .IsFeatureEnabled("DesktopWorkflowRefactorFeatueFlag")
-                .ConfigureAwait(false);
+            Workflow workflow;
+            bool workflowRefactorEnabled;
+            try
+            {
+                workflowRefactorEnabled = await workflowFeatureFlagProvider
+                    .IsFeatureEnabled("DesktopWorkflowRefactorFeatueFlag")
+                    .ConfigureAwait(false);
 
-            var workflow = await workflowRepository.GetWorkflowAsync(workflowUuid);
-            await UpdateWorkflowToInProgressAsync(workflow, deviceUuid, new[] { WorkflowStepStatus.Blocked, WorkflowStepStatus.ConditionEvaluationBlocked });
+                workflow = await workflowRepository.GetWorkflowAsync(workflowUuid);
+                await UpdateWorkflowToInProgressAsync(workflow, deviceUuid, new[] { WorkflowStepStatus.Blocked, WorkflowStepStatus.ConditionEvaluationBlocked });
+            }
+            catch
+            {
+                ReleaseLock(workflowUuid, deviceUuid);
+                throw;
+            }
+
             await ResumeWorkflowAsync(workflow, deviceUuid, workflowRefactorEnabled);
             return true;
         }
@@ -87,12 +109,23 @@ namespace LanvaRen.UEM.WorkflowEngine.Services
                 return true;
             }
 
-            var workflowRefactorEnabled = await workflowFeatureFlagProvider
-                .IsFeatureEnabled("DesktopWorkflowRefactorFeatueFlag")
-                .ConfigureAwait(false);
+            Workflow workflow;
+            bool workflowRefactorEnabled;
+            try
+            {
+                workflowRefactorEnabled = await workflowFeatureFlagProvider
+                    .IsFeatureEnabled("DesktopWorkflowRefactorFeatueFlag")
+                    .ConfigureAwait(false);
 
-            var workflow = await workflowRepository.GetWorkflowAsync(workflowUuid);
-            await UpdateWorkflowToInProgressAsync(workflow, deviceUuid, new[] { WorkflowStepStatus.Failed, WorkflowStepStatus.ConditionEvaluationFailed, WorkflowStepStatus.BlockRemovalFailed, WorkflowStepStatus.RemovalFailed });
+                workflow = await workflowRepository.GetWorkflowAsync(workflowUuid);
+                await UpdateWorkflowToInProgressAsync(workflow, deviceUuid, new[] { WorkflowStepStatus.Failed, WorkflowStepStatus.ConditionEvaluationFailed, WorkflowStepStatus.BlockRemovalFailed, WorkflowStepStatus.RemovalFailed });
+            }
+            catch
+            {
+                ReleaseLock(workflowUuid, deviceUuid);
+                throw;
+            }
+
             await ResumeWorkflowAsync(workflow, deviceUuid, workflowRefactorEnabled);
             return true;
         }
@@ -105,13 +138,22 @@ namespace LanvaRen.UEM.WorkflowEngine.Services
                 return true;
             }
 
-            var workflowRefactorEnabled = await workflowFeatureFlagProvider
-                .IsFeatureEnabled("DesktopWorkflowRefactorFeatueFlag")
-                .ConfigureAwait(false);
+            try
+            {
+                var workflowRefactorEnabled = await workflowFeatureFlagProvider
+                    .IsFeatureEnabled("DesktopWorkflowRefactorFeatueFlag")
+                    .ConfigureAwait(false);
 
-            var workflow = await workflowRepository.GetWorkflowAsync(workflowUuid).ConfigureAwait(false);
-            await SyncStepsStuckAfterProcessingAsync(workflow, deviceUuid).ConfigureAwait(false);
-            await SyncNonFinishedStuckStepsAsync(workflow, deviceUuid, workflowRefactorEnabled).ConfigureAwait(false);
+                var workflow = await workflowRepository.GetWorkflowAsync(workflowUuid).ConfigureAwait(false);
+                await SyncStepsStuckAfterProcessingAsync(workflow, deviceUuid).ConfigureAwait(false);
+                await SyncNonFinishedStuckStepsAsync(workflow, deviceUuid, workflowRefactorEnabled).ConfigureAwait(false);
+            }
+            catch
+            {
+                ReleaseLock(workflowUuid, deviceUuid);
+                throw;
+            }
+
             return true;
         }
 
