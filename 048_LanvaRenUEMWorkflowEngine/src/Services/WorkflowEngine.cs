@@ -215,6 +215,12 @@ public class WorkflowEngine : IWorkflowEngine
 
                 var states = branch.States.Where(s => s.Value.Type != StateType.Succeed).ToDictionary(kvp => kvp.Key, kvp => kvp.Value);                             
                 var subSteps = ConvertToSteps(states, workflowUuid, workflowRefactorEnabled, step.StepUuid.ToString());
+                var succeedNames = branch.States.Where(s => s.Value.Type == StateType.Succeed).Select(s => s.Key).ToList();
+                foreach (var subStep in subSteps.Where(s => s.Next != null && succeedNames.Contains(s.Next)))
+                {
+                    subStep.Next = null;
+                    subStep.End = true;
+                }
 
                 allSteps.AddRange(subSteps);
 
