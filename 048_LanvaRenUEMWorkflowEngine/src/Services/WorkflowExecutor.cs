@@ -222,7 +222,7 @@ namespace LanvaRen.UEM.WorkflowEngine.Services
                         return WorkflowExecutionResult.CompletedWithException(executionResult.Output);
                     }
 
-                    return WorkflowExecutionResult.Completed(null);
+                    return WorkflowExecutionResult.Completed(executionResult.Output);
             }
         }
 
