@@ -150,14 +150,18 @@ namespace LanvaRen.UEM.WorkflowEngine.Services
                 {
                     if (WorkflowStepStatuses.Count > 0)
                     {
-                        var workflowList = await BuildWorkflowStepStatusAsync(WorkflowStepStatuses.Keys).ConfigureAwait(false);
+                        var reportedWorkflowUuids = WorkflowStepStatuses.Keys;
+                        var workflowList = await BuildWorkflowStepStatusAsync(reportedWorkflowUuids).ConfigureAwait(false);
                         logger.LogDebug(
                             "Sending SendWorkflowStepStatusAsync for bulk status reporting {WorkflowUuids}.",
                             WorkflowStepStatuses.FirstOrDefault().Value);
 
                         await this.workflowStepStatusReporter.ReportWorkflowStepStatusAsync(WorkflowStepStatuses.FirstOrDefault().Value, workflowList).ConfigureAwait(false);
 
-                        WorkflowStepStatuses.Clear();
+                        foreach (var reportedWorkflowUuid in reportedWorkflowUuids)
+                        {
+                            WorkflowStepStatuses.TryRemove(reportedWorkflowUuid, out _);
+                        }
                     }
                 }
             }
@@ -196,6 +200,11 @@ namespace LanvaRen.UEM.WorkflowEngine.Services
             if (newConfiguration is null)
             {
                 return false;
+            }
+
+            if (oldConfiguration is null)
+            {
+                return true;
             }
 
             return oldConfiguration.Interval != newConfiguration.Interval
