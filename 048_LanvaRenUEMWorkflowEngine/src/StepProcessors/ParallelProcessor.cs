@@ -302,11 +302,11 @@ namespace LanvaRen.UEM.WorkflowEngine.StepProcessors
 
             if (workflowRefactorEnabled)
             {
-                // Update the parallel state if all conditions are completed with the new status information.
-                var parallelExecutionResult = await ProcessBranchResultsAsync(branchTasks, parallelStep, branches, context);
-
                 // Update the branches status in the db
                 await ProcessBranchResults(branchTasks, branches, context);
+
+                // Update the parallel state if all conditions are completed with the new status information.
+                var parallelExecutionResult = await ProcessBranchResultsAsync(branchTasks, parallelStep, branches, context);
 
                 // Return what happened with the branches
                 return parallelExecutionResult;
@@ -520,7 +520,8 @@ namespace LanvaRen.UEM.WorkflowEngine.StepProcessors
                 var branchStepsStatuses = await workflowStatusRepository.GetWorkflowStepsStatusesAsync(branches, context.ContextIdentifier) ?? new List<DeviceWorkflowStep>();
                 ConditionsAreCompleted = branchStepsStatuses.Count > 0 && branchStepsStatuses.All(s => s.Status == WorkflowStepStatus.Completed ||
                                                                                                         s.Status == WorkflowStepStatus.CompletedWithException);
-                AreExceptionsInBranches = branchTasks.Count > 0 && branchTasks.Any(r => r.task.Result.Status == WorkflowStepStatus.CompletedWithException);
+                AreExceptionsInBranches = (branchTasks.Count > 0 && branchTasks.Any(r => r.task.Result.Status == WorkflowStepStatus.CompletedWithException)) ||
+                                          branchStepsStatuses.Any(s => s.Status == WorkflowStepStatus.CompletedWithException);
             }
 
             return ConditionsAreCompleted ? DetermineStepState(parallelStep, parallelOutput, AreExceptionsInBranches)
