@@ -111,6 +111,7 @@ namespace LanvaRen.UEM.WorkflowEngine.StepProcessors
                 if (retryPlan != null)
                 {
                     result = await PrepareStepForRetryAsync(context, retryPlan, workflowStep, result.StepExecutionErrorCode);
+                    return result;
                 }
 
             }
