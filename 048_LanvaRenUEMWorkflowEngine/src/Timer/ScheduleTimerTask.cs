@@ -42,7 +42,14 @@ namespace LanvaRen.UEM.WorkflowEngine.Timer
                     {
                         if (schedulerActionMethod != null)
                         {
-                            await schedulerActionMethod.Invoke().ConfigureAwait(false);
+                            try
+                            {
+                                await schedulerActionMethod.Invoke().ConfigureAwait(false);
+                            }
+                            catch (Exception ex)
+                            {
+                                this.logger.LogError(ex, "Scheduled timer action failed");
+                            }
                         }
                     });
             this.timer.Elapsed += this.elapsedHandler;
@@ -86,9 +93,9 @@ namespace LanvaRen.UEM.WorkflowEngine.Timer
             int endRange = timerInput.RandomValueRangeEnd;
 
             // Divided the total random range by 2. This will help with spreading the random value among multiple task evenly.
-            int middleOfTaskRandomRange = endRange / 2;
+            int middleOfTaskRandomRange = startRange + ((endRange - startRange) / 2);
             int firstHalfStartRange = middleOfTaskRandomRange == 0 ? 0 : Randomness.Next(startRange, middleOfTaskRandomRange);
-            int secondHalfEndRange = endRange == 0 ? 0 : Randomness.Next(middleOfTaskRandomRange + 1, endRange);
+            int secondHalfEndRange = endRange == 0 ? 0 : Randomness.Next(Math.Min(middleOfTaskRandomRange + 1, endRange), endRange);
             var randomValue = Randomness.Next(firstHalfStartRange, secondHalfEndRange);
 
             return milliseconds + randomValue * 1000;
