@@ -34,7 +34,7 @@ namespace LanvaRen.UEM.WorkflowEngine
         /// <returns>Returns the workflow result.</returns>
         public static WorkflowExecutionResult Completed(JToken output = null)
         {
-            return new WorkflowExecutionResult { Status = WorkflowStatus.Completed };
+            return new WorkflowExecutionResult { Status = WorkflowStatus.Completed, Output = output };
         }
 
         /// <summary>
@@ -44,7 +44,7 @@ namespace LanvaRen.UEM.WorkflowEngine
         /// <returns>Returns the workflow result.</returns>
         public static WorkflowExecutionResult CompletedWithException(JToken output)
         {
-            return new WorkflowExecutionResult { Status = WorkflowStatus.CompletedWithException };
+            return new WorkflowExecutionResult { Status = WorkflowStatus.CompletedWithException, Output = output };
         }
 
         /// <summary>
@@ -54,7 +54,7 @@ namespace LanvaRen.UEM.WorkflowEngine
         /// <returns>Returns the workflow result.</returns>
         public static WorkflowExecutionResult Failed(JToken output = null)
         {
-            return new WorkflowExecutionResult { Status = WorkflowStatus.Failed };
+            return new WorkflowExecutionResult { Status = WorkflowStatus.Failed, Output = output };
         }
 
         /// <summary>
@@ -66,7 +66,7 @@ namespace LanvaRen.UEM.WorkflowEngine
         /// <returns>Returns the workflow result.</returns>
         public static WorkflowExecutionResult Blocked(JToken output = null)
         {
-            return new WorkflowExecutionResult { Status = WorkflowStatus.Blocked };
+            return new WorkflowExecutionResult { Status = WorkflowStatus.Blocked, Output = output };
         }
     }
 }
