@@ -73,12 +73,12 @@ namespace LanvaRen.UEM.WorkflowEngine
         /// <returns>Result of executing an activity, in case of no wait.</returns>
         public static WorkflowStepExecutionResult Next(JToken output = null)
         {
-            return new WorkflowStepExecutionResult { Proceed = true, Status = WorkflowStepStatus.Completed };
+            return new WorkflowStepExecutionResult { Proceed = true, Status = WorkflowStepStatus.Completed, Output = output };
         }
 
         public static WorkflowStepExecutionResult ConditionNotMet(JToken output) 
         {
-            return new WorkflowStepExecutionResult { Proceed = true, Status = WorkflowStepStatus.ConditionNotMet };
+            return new WorkflowStepExecutionResult { Proceed = true, Status = WorkflowStepStatus.ConditionNotMet, Output = output };
         }
 
         /// <summary>
@@ -227,7 +227,7 @@ namespace LanvaRen.UEM.WorkflowEngine
         /// <returns>Result of executing an activity, completed with exception.</returns>
         public static WorkflowStepExecutionResult CompletedWithException(JToken output = null)
         {
-            return new WorkflowStepExecutionResult { Proceed = true, Status = WorkflowStepStatus.CompletedWithException };
+            return new WorkflowStepExecutionResult { Proceed = true, Status = WorkflowStepStatus.CompletedWithException, Output = output };
         }
 
         /// <summary>
