@@ -36,8 +36,8 @@ namespace EvviNo.WUA.DorriVel.DSM
             // On a 64-bit OS the 64-bit view is opened, so the key is read from the native hive
             // and not the 32-bit redirected one.
             RegistryView registryView = Environment.Is64BitOperatingSystem ? RegistryView.Registry64 : RegistryView.Registry32;
-            var parentKey = this.RegistryManager.OpenBaseKey(RegistryHive.LocalMachine, registryView);
-            var userKey = this.RegistryManager.OpenSubKey(parentKey, @"SOFTWARE\LanvaRenMDM\AppDeploymentAgent");
+            using var parentKey = this.RegistryManager.OpenBaseKey(RegistryHive.LocalMachine, registryView);
+            using var userKey = this.RegistryManager.OpenSubKey(parentKey, @"SOFTWARE\LanvaRenMDM\AppDeploymentAgent");
             if (userKey != null)
             {
                 // Only subkeys named like SIDs, starting with "S-", are read as per-user app
@@ -45,11 +45,11 @@ namespace EvviNo.WUA.DorriVel.DSM
                 IList<string> keyNames = this.RegistryManager.GetSubKeyNames(userKey).Where(x => x.StartsWith("S-")).ToList();
                 foreach (var keyName in keyNames)
                 {
-                    var subKey = this.RegistryManager.OpenSubKey(userKey, keyName);
+                    using var subKey = this.RegistryManager.OpenSubKey(userKey, keyName);
                     var subKeySubKeyNames = this.RegistryManager.GetSubKeyNames(subKey);
                     foreach (var subKeyName in subKeySubKeyNames ?? Enumerable.Empty<string>())
                     {
-                        var subKeyApp = this.RegistryManager.OpenSubKey(subKey, subKeyName);
+                        using var subKeyApp = this.RegistryManager.OpenSubKey(subKey, subKeyName);
                         var referenceDependencies = this.RegistryManager.GetValue(subKeyApp, "ReferencedDependencies")?.ToString();
                         if (!string.IsNullOrWhiteSpace(referenceDependencies))
                         {
