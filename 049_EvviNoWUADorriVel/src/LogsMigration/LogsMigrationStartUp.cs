@@ -149,7 +149,9 @@ namespace EvviNo.WUA.DorriVel.LogsMigration
             {
                 var newFileName = this.GetRebrandedString(this.fileSystemWrapper.GetFileNameWithoutExtension(file)) + "_NonRebranded" +
                                   this.fileSystemWrapper.GetExtension(file);
-                var targetFilePath = Path.Combine(target, newFileName);
+                var targetDirectory = Path.Combine(target, Path.GetDirectoryName(file).Substring(source.Length).TrimStart('\\', '/'));
+                this.EnsureTargetDirectoryExists(targetDirectory);
+                var targetFilePath = Path.Combine(targetDirectory, newFileName);
                 this.fileSystemWrapper.CopyFile(file, targetFilePath, true);
             }
         }
