@@ -50,7 +50,15 @@ namespace EvviNo.WUA.DorriVel.ProductProvisioning
                     if (helper.IsLoggedOn())
                     {
                         Logger.LogDebug("Processing the pending product provision jobs...");
-                        await provisionJobHandler.ProcessQueuedCommandsAsync().ConfigureAwait(false);
+                        try
+                        {
+                            await provisionJobHandler.ProcessQueuedCommandsAsync().ConfigureAwait(false);
+                        }
+                        catch (Exception exception)
+                        {
+                            // A failed pass is logged and the next pass runs as scheduled.
+                            Logger.LogError(exception, "Exception processing queued commands.");
+                        }
                     }
                     else
                     {
@@ -60,7 +68,7 @@ namespace EvviNo.WUA.DorriVel.ProductProvisioning
             }
             catch (Exception exception)
             {
-                // Any exception ends the loop for good; no further passes run.
+                // Any exception outside a processing pass ends the loop for good; no further passes run.
                 Logger.LogError(exception, "Exception processing queued commands.");
             }
         }
