@@ -173,7 +173,7 @@ namespace LanvaRen.UEM.Telemetry
 				tagList = new Dictionary<string, string>();
 				foreach (var tag in splitTagList)
 				{
-					var keyAndValue = tag.Split(valueDelimiter);
+					var keyAndValue = tag.Split(new[] { valueDelimiter }, 2);
 					AddTag(keyAndValue[0], keyAndValue[1], tagList);
 				}
 			}
