@@ -62,8 +62,14 @@ namespace LanvaRen.UEM.Telemetry.Core
                 }
             }
 
-            // register reset interval
-            this.flushTimer.Change(GetJitteredFlushInterval(), -1);
+            // register reset interval unless the timer has already been released
+            try
+            {
+                this.flushTimer.Change(GetJitteredFlushInterval(), -1);
+            }
+            catch (ObjectDisposedException)
+            {
+            }
         }
 
         private bool ShouldFlush()
