@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 
 namespace LanvaRen.UEM.Telemetry.StatsD
 {
@@ -36,7 +37,12 @@ namespace LanvaRen.UEM.Telemetry.StatsD
 				if (publisher == null)
 				{
 					publisher = this.getNewMetricsPublisher();
-					this.publisherPool[index] = publisher;
+					var existing = Interlocked.CompareExchange(ref this.publisherPool[index], publisher, null);
+					if (existing != null)
+					{
+						(publisher as IDisposable)?.Dispose();
+						publisher = existing;
+					}
 				}
 
 				return publisher;
