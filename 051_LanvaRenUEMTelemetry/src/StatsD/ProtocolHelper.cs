@@ -86,13 +86,17 @@ namespace LanvaRen.UEM.Telemetry.StatsD
                 case TagSupport.None:
                     return result;
                 case TagSupport.Single:
+                    if (string.IsNullOrEmpty(tags))
+                    {
+                        return result;
+                    }
 
                     // just send the first metric tag name.
                     int separatorIndex = tags.IndexOf(",", System.StringComparison.Ordinal);
                     return $"{result}|#{(separatorIndex < 0 ? tags : tags.Substring(0, separatorIndex))}";
 
                 case TagSupport.Multiple:
-                    return $"{result}|#{tags}";
+                    return string.IsNullOrEmpty(tags) ? result : $"{result}|#{tags}";
                 default:
                     throw new System.ArgumentOutOfRangeException(nameof(tagSupport), tagSupport, null);
             }
