@@ -37,6 +37,11 @@ namespace LanvaRen.UEM.Telemetry.StatsD
                     break;
                 }
             }
+
+            if (this.server == null && dnsAddresses.Length > 0)
+            {
+                this.server = new IPEndPoint(dnsAddresses[0], port);
+            }
         }
 
         public bool Send(string metricData)
@@ -55,12 +60,13 @@ namespace LanvaRen.UEM.Telemetry.StatsD
             }
 
             // Multiple Metrics in a packet.
+            bool success = true;
             foreach (var bytes in ProtocolHelper.SplitMetricDataBytes(metricDataBytes))
             {
-                this.SendBytes(bytes);
+                success &= this.SendBytes(bytes);
             }
 
-            return true;
+            return success;
         }
 
         private bool SendBytes(byte[] metricDataBytes)
