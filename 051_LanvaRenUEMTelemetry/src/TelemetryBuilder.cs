@@ -101,7 +101,9 @@ namespace LanvaRen.UEM.Telemetry
 			lock (Locker)
 			{
 				ClientConfig config = clientConfig;
+				var oldPool = publisherPool;
 				publisherPool = new StatsDMetricsPublisherPool(config, MetricsPublisherFactory.GetNew);
+				oldPool?.Dispose();
 			}
 		}
 	}
