@@ -62,7 +62,7 @@ namespace LanvaRen.UEM.Telemetry
 				return;
 			}
 
-			if (disposing)
+			if (disposing && this.stopWatch.IsRunning)
 			{
 				this.Stop();
 			}
