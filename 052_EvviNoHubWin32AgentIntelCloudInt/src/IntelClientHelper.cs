@@ -272,6 +272,7 @@ namespace EvviNo.Hub.Win32Agent.IntelCloudIntegration
         	// Waiting indefinitely until the process exits, in-order to prevent interfering with other executions.
             if (process != null)
             {
+                await process.StandardOutput.ReadToEndAsync().ConfigureAwait(false);
                 await process.WaitForExitAsync().ConfigureAwait(false);
                 this.logger.LogDebug("Process exited successfully.");
             }
