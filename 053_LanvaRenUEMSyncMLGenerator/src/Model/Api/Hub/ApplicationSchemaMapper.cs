@@ -259,10 +259,11 @@ namespace LanvaRen.UEM.SyncML.Generator.Model.Api.Hub
                     {
                         Name = registryQueryDetails.DirectoryQuery.FileQuery.Name,
                         MaxDate = registryQueryDetails.DirectoryQuery.FileQuery.MaxDate,
-                        MaxSize = registryQueryDetails.DirectoryQuery.FileQuery.MaxSize.ToString(),
+                        MaxSize = registryQueryDetails.DirectoryQuery.FileQuery.MaxSize > 0 ? registryQueryDetails.DirectoryQuery.FileQuery.MaxSize.ToString() : null,
                         MaxVersion = registryQueryDetails.DirectoryQuery.FileQuery.MaxVersion,
                         MinDate = registryQueryDetails.DirectoryQuery.FileQuery.MinDate,
-                        MinSize = registryQueryDetails.DirectoryQuery.FileQuery.MinSize.ToString(),
+                        MinDateSpecified = registryQueryDetails.DirectoryQuery.FileQuery.MinDate != DateTime.MinValue,
+                        MinSize = registryQueryDetails.DirectoryQuery.FileQuery.MinSize > 0 ? registryQueryDetails.DirectoryQuery.FileQuery.MinSize.ToString() : null,
                         MinVersion = registryQueryDetails.DirectoryQuery.FileQuery.MinVersion,
                         CheckEquals = registryQueryDetails.DirectoryQuery.FileQuery.CheckEquals == null ? null : registryQueryDetails.DirectoryQuery.FileQuery.CheckEquals.ToString().ToLowerInvariant()
                     };
