@@ -77,7 +77,7 @@ namespace LanvaRen.UEM.SyncML.Generator.Model.Api.Hub
                 Revision = 0,
                 Name = updateDetails.UpdateName,
                 Version = updateDetails.RevisionNumber,
-                Architecture = windowsProperties?.DeploymentMethod.Architecture, // this can be null when update don't have install method (i.e. update descendants)
+                Architecture = windowsProperties?.DeploymentMethod?.Architecture, // this can be null when update don't have install method (i.e. update descendants)
                 DeploymentVersionUuid = updateDetails.DeploymentConfiguration.DeploymentVersionUuid.ToString().SurroundWithBraces(),
                 ResourceType = DeploymentManifestIdentityResourceType.TargetedSystemUpdate.ToString(),
                 ArticleID = updateDetails.ArticleId,
