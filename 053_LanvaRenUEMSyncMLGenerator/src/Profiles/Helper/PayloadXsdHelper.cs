@@ -26,7 +26,9 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.Helper
         /// Each call replaces these with freshly built nodes before filling them, so no CmdID,
         /// target or data carries over from the previous call.
         /// </summary>
+        [ThreadStatic]
         private static Delete deleteNode;
+        [ThreadStatic]
         private static Exec execNode;
 
         /// <summary>
