@@ -322,29 +322,40 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
             }
 
             // Fewer than three distinct types means at least one exclusion list is absent from the
-            // new policy. Each missing list goes through GetNodeXmlWithStringValue with an empty
-            // array. That call sends a delete only if the previous version had a non-blank value
-            // under the key passed here.
+            // new policy. Each missing list is deleted only if the previous version's exclusion
+            // type string included it.
             if (consolidatedExclusions.Count < 3)
             {
-                var emptyExclusions = new string[0];
                 if (!consolidatedExclusions.ContainsKey(ConsolidatedExclusions.Paths))
                 {
-                    // These names are used both as the previous-version lookup key and as the
-                    // delete node name. They differ from the Excluded* node names used when the
-                    // lists are set.
-                    this.GetNodeXmlWithStringValue(ProfilePrefix.Antivirus, "ExclusionPaths", emptyExclusions, this.GetTransactionIdentifier(), replaceCommands);
+                    // The delete uses the same Excluded* node name used when the list is set.
+                    this.DeleteMissingExclusion(ConsolidatedExclusions.Paths, replaceCommands);
                 }
 
                 if (!consolidatedExclusions.ContainsKey(ConsolidatedExclusions.Extensions))
                 {
-                    this.GetNodeXmlWithStringValue(ProfilePrefix.Antivirus, "ExclusionExtensions", emptyExclusions, this.GetTransactionIdentifier(), replaceCommands);
+                    this.DeleteMissingExclusion(ConsolidatedExclusions.Extensions, replaceCommands);
                 }
 
                 if (!consolidatedExclusions.ContainsKey(ConsolidatedExclusions.Processes))
                 {
-                    this.GetNodeXmlWithStringValue(ProfilePrefix.Antivirus, "ExclusionProcesses", emptyExclusions, this.GetTransactionIdentifier(), replaceCommands);
+                    this.DeleteMissingExclusion(ConsolidatedExclusions.Processes, replaceCommands);
                 }
+            }
+        }
+
+        /// <summary>
+        /// Deletes an exclusion list that the previous version set but the new policy omits.
+        /// </summary>
+        /// <param name="type">Exclusion type</param>
+        /// <param name="replaceCommands">Replace Command Builder</param>
+        private void DeleteMissingExclusion(string type, StringBuilder replaceCommands)
+        {
+            if (this.TryGetValueOfPreviouslyInstalledSetting(AntivirusSetting.ExclusionType, out string previousExclusionType) &&
+                !string.IsNullOrWhiteSpace(previousExclusionType) &&
+                previousExclusionType.Split('|').Contains(type))
+            {
+                replaceCommands.Append(string.Format(SyncMlLiterals.DeleteCmd, this.GetTransactionIdentifier(), ProfilePrefix.Antivirus, this.consolidatedExclusionMapping[type]));
             }
         }
 
@@ -480,7 +491,6 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
             // Pairs are emitted in the dictionary's key order, and each severity maps to its
             // action key: Low 1, Moderate 2, High 4, Severe 5.
             var threatSettingValues = this.threatSeverityLevels.Keys.ToArray();
-            var fromLength = threatSettingValues.Length;
             StringBuilder builder = new StringBuilder();
             foreach (var threatSetting in threatSettingValues)
             {
@@ -495,12 +505,9 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
                 if (int.TryParse(threatSettingValue, out int value) && value > 0)
                 {
                     int actionKey = this.threatSeverityLevels[threatSetting];
-                    // fromLength counts down from the number of severity levels, not the number of
-                    // set ones. A "|" is appended after a pair only while levels remain uncounted.
-                    // When all four are set the result is "1=a|2=b|4=c|5=d". When only Low is set
-                    // it is "1=a|", with a trailing separator.
-                    fromLength--;
-                    builder.Append(string.Format("{0}={1}{2}", actionKey, value, fromLength > 0 ? "|" : string.Empty));
+                    // A "|" is placed before every pair except the first. When all four are set
+                    // the result is "1=a|2=b|4=c|5=d". When only Low is set it is "1=a".
+                    builder.Append(string.Format("{0}{1}={2}", builder.Length > 0 ? "|" : string.Empty, actionKey, value));
                 }
             }
 
@@ -776,7 +783,7 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
                     case AntivirusSetting.EnableLowCPUPriority:
                         if (modelFamily >= ModelFamily.AntivirusScanCPUPriorityLevelSupport)
                         {
-                            this.AppendSyncMlRemoalSetting(key, setting.Value, payloadXml);
+                            this.AppendSyncMlRemoalIntSetting(key, setting.Value, payloadXml);
                         }
 
                         break;
@@ -805,7 +812,7 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
                     case AntivirusSetting.AllowOnAccessProtection:
                     case AntivirusSetting.AllowScanningNetworkFiles:
                     case AntivirusSetting.RealTimeScanDirection:
-                        this.AppendSyncMlRemoalSetting(key, setting.Value, payloadXml);
+                        this.AppendSyncMlRemoalIntSetting(key, setting.Value, payloadXml);
                         break;
                     case AntivirusSetting.ScanAvgCpuLoadFactor:
                         this.AppendSyncMlRemoalSetting(AntivirusSetting.AvgCPULoadFactor, setting.Value, payloadXml);
