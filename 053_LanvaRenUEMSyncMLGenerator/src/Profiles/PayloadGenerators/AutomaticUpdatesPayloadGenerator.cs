@@ -562,6 +562,7 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
 
         private void AddPayloadSettings(DeviceContext deviceContext)
         {
+            payloadSettings.Clear();
             if (deviceContext.ModelFamily >= ModelFamily.RS7)
             {
                 payloadSettings.Add(ActiveHoursMaxRangeKey, ActiveHoursMaxRange);
@@ -1046,6 +1047,7 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
 
         private void AddLocUriForP2PSetting()
         {
+            peerToPeerLocURIs.Clear();
             peerToPeerLocURIs.Add(DeliveryOptimizationDownloadModeKey, VendorDeliveryDoDownloadMode);
             peerToPeerLocURIs.Add(DeliveryOptimizationMaxCacheAgeKey, VendorDeliveryDoMaxCacheAge);
             peerToPeerLocURIs.Add(DeliveryOptimizationMaxCacheSizeKey, VendorDeliveryDoMaxCacheSize);
