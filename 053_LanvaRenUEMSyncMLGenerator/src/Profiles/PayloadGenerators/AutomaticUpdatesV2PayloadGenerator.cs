@@ -568,6 +568,7 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
             if (isRemoval)
             {
                 locUriPayload.Append(GenerateRemovalXml(payloadGroup));
+                locUriPayload.Append(GetDoBandwidthRemovalSyncMl(profileContext));
             }
             else
             {
@@ -692,6 +693,7 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
 
             if (isQualityUpdate)
             {
+                rollbackTime = DateTime.Today.ToString(DateFormat);
                 if (!string.IsNullOrEmpty(qualityUpdatesStartTime) && DateTime.TryParse(qualityUpdatesStartTime, out var startTime))
                 {
                     rollbackTime = startTime.ToString(DateFormat);
@@ -761,8 +763,8 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
 
             if (payloadGroup.ContainsKey("SetHoursToLimitForegroundDownloadBandwidthIn"))
             {
-                var rangeValue = string.Format(range, payloadGroup["SetHoursToLimitBackgroundDownloadBandwidthFrom"],
-                       payloadGroup["SetHoursToLimitBackgroundDownloadBandwidthTo"],
+                var rangeValue = string.Format(range, payloadGroup["SetHoursToLimitForegroundDownloadBandwidthFrom"],
+                       payloadGroup["SetHoursToLimitForegroundDownloadBandwidthTo"],
                        payloadGroup["SetHoursToLimitForegroundDownloadBandwidthIn"],
                        payloadGroup["SetHoursToLimitForegroundDownloadBandwidthOut"]);
 
