@@ -226,8 +226,8 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
                 if (previousInstalledFirewallRuleSettings.Key != null)
                 {
                     // A previous FirewallRules value that is empty or whitespace deserializes to
-                    // null, and the loop in GetSyncMlForOldRules then throws.
-                    var oldRules = JsonConvert.DeserializeObject<List<FirewallRule>>(previousInstalledVersionSettings.FirstOrDefault(x => x.Key == "FirewallRules").Value);
+                    // null, and is then treated as an empty list.
+                    var oldRules = JsonConvert.DeserializeObject<List<FirewallRule>>(previousInstalledVersionSettings.FirstOrDefault(x => x.Key == "FirewallRules").Value) ?? new List<FirewallRule>();
                     this.GetSyncMlForOldRules(xml, oldRules, rules);
                 }
             }
@@ -587,11 +587,11 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
         {
             var transactionId = this.GetTransactionIdentifier();
 
-            // Any node whose path contains "EdgeTraversal" must get a bool as data, because the
+            // Any node whose path ends in "/EdgeTraversal" must get a bool as data, because the
             // cast here throws for anything else. The rule builder passes bool.Parse output and
             // the whitelist builds its own EdgeTraversal nodes directly, so both fit. A false
             // value is sent as Add instead of Replace.
-            if (locUri.Contains("EdgeTraversal") && !(bool)data)
+            if (locUri.EndsWith("/EdgeTraversal") && !(bool)data)
             {
                 return ProfileBaseCommandProcessor.AddNodeSerializer(data, locUri, type, isEncodingRequired, transactionId);
             }
