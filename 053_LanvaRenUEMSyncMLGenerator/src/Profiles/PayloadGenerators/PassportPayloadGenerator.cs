@@ -66,7 +66,7 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
                 "Tpm",
                 "EnablePinRecovery"
             };
-            string payloadContextFolder = profileContextData.ProfilePayloadSettings.ProfileContext.Equals(nameof(Context.User), StringComparison.OrdinalIgnoreCase)
+            string payloadContextFolder = string.Equals(profileContextData.ProfilePayloadSettings.ProfileContext, nameof(Context.User), StringComparison.OrdinalIgnoreCase)
                 ? "./User/"
                 : "./Device/";
             foreach (string key in passportKeys)
@@ -113,10 +113,9 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
             {
                 case "UsePassport":
                     passportPolicyPath = string.Format("{0}Vendor/MSFT/PassportForWork/{1}/Policies/UsePassportForWork", profileContext, tenantId);
-                    // UsePassport always writes true, whatever value came in. On remove this is
-                    // still true, so removing the profile turns PIN sign-in back to true rather
-                    // than off.
-                    policyValue = "true";
+                    // With no value, as on remove, UsePassport falls back to true, so removing the
+                    // profile turns PIN sign-in back to true rather than off.
+                    policyValue = value ?? "true";
                     format = MetaDataTypeEnum.Boolean;
                     break;
                 case "MinPinLength":
