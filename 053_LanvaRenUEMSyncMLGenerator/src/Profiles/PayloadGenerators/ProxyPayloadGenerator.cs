@@ -15,7 +15,7 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
 {
     public class ProxyPayloadGenerator : IPayloadGenerator, IRemovePayloadGenerator
     {
-        private static readonly IReadOnlyList<string> ProxyKeys = new List<string>{ "ProxyAddress", "Exceptions", "UseProxyForLocalAddresses"};
+        private static readonly IReadOnlyList<string> ProxyKeys = new List<string>{ "ProxyAddress", "Exceptions", "UseProxyForLocalAddresses", "UseProxyForLocal"};
 
         /// <summary>Transaction Provider.</summary>
         private readonly ITransactionProvider transactionProvider;
@@ -128,8 +128,8 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
                         break;
                     case "UseProxyForLocal":
                         // The stored flag is inverted: "true" writes 0 and anything else writes 1.
-                        // The setting key is "UseProxyForLocal", which is not in ProxyKeys, so
-                        // this node is written even when the proxy server is off.
+                        // The setting key is "UseProxyForLocal", which is in ProxyKeys, so
+                        // this node is skipped when the proxy server is off.
                         xml.Append(GetCmdNode(payloadGroupEntry.Value.ToLower() == "true" ? 0 : 1, serverPrefix + "UseProxyForLocalAddresses", ProfileBaseCommandProcessor.MetaDataTypeEnum.Integer));
                         break;
                     default:
