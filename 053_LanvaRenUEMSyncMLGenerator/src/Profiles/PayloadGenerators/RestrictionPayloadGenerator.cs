@@ -72,13 +72,16 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
         public string GenerateRemovePayload(ProfileContext profileContextData, DeviceContext deviceContext)
         {
             this.commandPattern = profileContextData.CommandPrefix;
-            // Only the first restriction payload is used for removal. If none exists,
-            // profilePayload is null and the loop in GenerateDesktopProfileRemovalXml throws.
-            var profilePayload = profileContextData.ProfilePayloadSettings.ProfilePayload.FirstOrDefault(x => x["PayloadType"] == "com.lanvaren.winrt.restrictions");
+            // Every restriction payload group is used for removal, in its original order. If none
+            // exists, only the OS version Get is produced.
+            var restrictionPayloads = profileContextData.ProfilePayloadSettings.ProfilePayload.Where(x => x["PayloadType"] == "com.lanvaren.winrt.restrictions").ToArray();
             StringBuilder profilePayloadBuilder = new StringBuilder();
             string osVersionBuildNumber = this.FetchWindowsDesktopOsInfo();
             profilePayloadBuilder.Append(osVersionBuildNumber);
-            profilePayloadBuilder.Append(this.GenerateDesktopProfileRemovalXml(profilePayload, deviceContext.ModelFamily));
+            foreach (var profilePayload in restrictionPayloads)
+            {
+                profilePayloadBuilder.Append(this.GenerateDesktopProfileRemovalXml(profilePayload, deviceContext.ModelFamily));
+            }
             return profilePayloadBuilder.ToString();
         }
 
