@@ -63,10 +63,9 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
             // First throws if the profile has no UWF payload. Only the first matching group is
             // removed.
             var payloadSettings = profileContextData.ProfilePayloadSettings.ProfilePayload.First(x => x["PayloadType"] == "com.lanvaren.winrt.unifiedwritefilter");
-            var currentVolume = string.Empty;
-            // Unlike install, an absent VolumeToProtect leaves currentVolume empty, so
-            // volume-specific URIs become "Volume//…". A present but non-numeric value makes
-            // int.Parse throw.
+            var currentVolume = "C:";
+            // As at install, an absent VolumeToProtect gives "C:". A present but non-numeric
+            // value makes int.Parse throw.
             if (payloadSettings.ContainsKey("VolumeToProtect"))
             {
                 switch (int.Parse(payloadSettings["VolumeToProtect"]))
@@ -133,10 +132,9 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
                         xml.Append($@"<{Actions.Replace}><CmdID>{GetTransactionIdentifier()}</CmdID><Item><Target><LocURI>./Vendor/MSFT/UnifiedWriteFilter/NextSession/{"ServicingEnabled"}</LocURI></Target><Meta><Format xmlns=""syncml:metinf"">bool</Format><Type>text/plain</Type></Meta><Data>{setting.Value == "1"}</Data></Item></{Actions.Replace}>");
                         break;
                     case "VolumeToProtect":
-                        // The protected flag is true only for the string "1". Any other non "-1"
-                        // value, including 2 or 3, writes False here, while the value still
-                        // chooses the drive letter in GetCurrentVolume.
-                        xml.Append($@"<{Actions.Replace}><CmdID>{GetTransactionIdentifier()}</CmdID><Item><Target><LocURI>./Vendor/MSFT/UnifiedWriteFilter/NextSession/{"Volume/" + currentVolume + "/Protected"}</LocURI></Target><Meta><Format xmlns=""syncml:metinf"">bool</Format><Type>text/plain</Type></Meta><Data>{setting.Value == "1"}</Data></Item></{Actions.Replace}>");
+                        // Any configured (non "-1") value marks the volume as protected, while
+                        // the value chooses the drive letter in GetCurrentVolume.
+                        xml.Append($@"<{Actions.Replace}><CmdID>{GetTransactionIdentifier()}</CmdID><Item><Target><LocURI>./Vendor/MSFT/UnifiedWriteFilter/NextSession/{"Volume/" + currentVolume + "/Protected"}</LocURI></Target><Meta><Format xmlns=""syncml:metinf"">bool</Format><Type>text/plain</Type></Meta><Data>{true}</Data></Item></{Actions.Replace}>");
                         // BindByDriveLetter is always sent as true whenever VolumeToProtect is
                         // configured.
                         xml.Append($@"<{Actions.Replace}><CmdID>{GetTransactionIdentifier()}</CmdID><Item><Target><LocURI>./Vendor/MSFT/UnifiedWriteFilter/NextSession/{"Volume/" + currentVolume + "/BindByDriveLetter"}</LocURI></Target><Meta><Format xmlns=""syncml:metinf"">bool</Format><Type>text/plain</Type></Meta><Data>{true}</Data></Item></{Actions.Replace}>");
@@ -286,7 +284,7 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
                 var previousUseCommonFilePath = previousInstalledVersionSettings.FirstOrDefault(x => x.Key == "UseCommonFilePathExclusions");
                 if (previousCommonFilePathExclusionsContainer.Key != null)
                 {
-                    GetPreviousCommonFilePathExclusions(xml, deserializedCommonFilePathValues, previousCommonFilePathExclusionsContainer, currentVolume);
+                    GetPreviousCommonFilePathExclusions(xml, deserializedCommonFilePathValues, previousCommonFilePathExclusionsContainer, currentVolume, 0);
                 }
 
                 GetCommonDeserializedCommonFilePathValues(xml, deserializedCommonFilePathValues, previousCommonFilePathExclusionsContainer, previousUseCommonFilePath, currentVolume);
@@ -294,7 +292,7 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
             else if (useCommonFilePaths.Value != "-1" 
                      && previousCommonFilePathExclusionsContainer.Key != null)
             {
-                GetPreviousCommonFilePathExclusions(xml, deserializedCommonFilePathValues, previousCommonFilePathExclusionsContainer, currentVolume);
+                GetPreviousCommonFilePathExclusions(xml, deserializedCommonFilePathValues, previousCommonFilePathExclusionsContainer, currentVolume, 1);
             }
         }
 
@@ -322,15 +320,15 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
             }
         }
 
-        private void GetPreviousCommonFilePathExclusions(StringBuilder xml, List<WinUwfCommonExclusionModel> deserializedCommonFilePathValues, KeyValuePair<string, string> previousCommonFilePathExclusionsContainer, string currentVolume)
+        private void GetPreviousCommonFilePathExclusions(StringBuilder xml, List<WinUwfCommonExclusionModel> deserializedCommonFilePathValues, KeyValuePair<string, string> previousCommonFilePathExclusionsContainer, string currentVolume, int currentValueToCompare)
         {
             var deserializedPreviousFilePathValues = JsonConvert.DeserializeObject<List<WinUwfCommonExclusionModel>>(previousCommonFilePathExclusionsContainer.Value ?? "[]");
             foreach (var previousCommonFilePathExclusion in deserializedPreviousFilePathValues)
             {
-                // Deletes each previous path that has V == 1 in both the previous and the current
-                // list. First throws when a previous K is absent from the current list, so both
-                // lists must carry the same K values.
-                if (deserializedCommonFilePathValues.First(x => x.K == previousCommonFilePathExclusion.K).V == 1 && previousCommonFilePathExclusion.V == 1)
+                // Deletes each previous path that had V == 1 and whose current V equals
+                // currentValueToCompare. First throws when a previous K is absent from the current
+                // list, so both lists must carry the same K values.
+                if (deserializedCommonFilePathValues.First(x => x.K == previousCommonFilePathExclusion.K).V == currentValueToCompare && previousCommonFilePathExclusion.V == 1)
                 {
                     var replacement = string.Empty;
                     var regexPattern = "^[a-zA-Z]:";
