@@ -219,7 +219,7 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
 			{
 				string text4 = string.IsNullOrEmpty(commandPattern) ? transactionProvider.GetTransactionIdentifier : $"{commandPattern}.{transactionProvider.GetTransactionIdentifier}";
 				text2 = "<Atomic><CmdID>" + text3 + "</CmdID>" + text2 + "</Atomic><Atomic><CmdID>" + text4 + "</CmdID>" + ProfileBaseCommandProcessor.FormatPayload(vpnPolicyCommand.ToString()) + "</Atomic>";
-				return text2;
+				return stringBuilder?.ToString() + text2;
 			}
 			text2 = "<Atomic><CmdID>" + text3 + "</CmdID>" + text2 + "</Atomic>";
 			return stringBuilder?.ToString() + text2;
@@ -385,7 +385,7 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
 				string[] array = addressList;
 				foreach (string text in array)
 				{
-					if (!string.IsNullOrEmpty(text) && !string.Equals(text, "0") && prefixSizeList.Length != 0 && !string.IsNullOrEmpty(prefixSizeList[num]))
+					if (!string.IsNullOrEmpty(text) && !string.Equals(text, "0") && prefixSizeList != null && prefixSizeList.Length != 0 && !string.IsNullOrEmpty(prefixSizeList[num]))
 					{
 						vpnCommand.Append(AddCmdNodeWithoutMetadata(text, uriCommand + "RouteList/" + num + "/Address"));
 						vpnCommand.Append(AddCmdNode(Convert.ToInt32(prefixSizeList[num]), uriCommand + "RouteList/" + num + "/PrefixSize", ProfileBaseCommandProcessor.MetaDataTypeEnum.Integer));
