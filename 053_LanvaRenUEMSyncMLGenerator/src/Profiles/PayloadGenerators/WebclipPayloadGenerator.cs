@@ -137,7 +137,7 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
             var webclipRemovePayload = new StringBuilder();
             webclipRemovePayload.Append(SyncMLTemplate.ExecCmdStartTag);
             webclipRemovePayload.Append(
-                string.Format(CommandToRemoveWebClipProfile, this.GetTransactionIdentifier(), string.Format(PrefixToPushWebClips, "WC_" + profileId), encodedPayloadToRemove));
+                string.Format(CommandToRemoveWebClipProfile, this.GetTransactionIdentifier(), "WC_" + profileId, encodedPayloadToRemove));
 
             webclipRemovePayload.Append(SyncMLTemplate.ExecCmdEndTag);
             // The Atomic CmdID is requested after the inner Exec id, so the wrapper gets a
