@@ -293,7 +293,7 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
             this.commandPattern = profileContextData.CommandPrefix;
             foreach (var wifiPayloadGroup in profileContextData.ProfilePayloadSettings.ProfilePayload.Where(x => x["PayloadType"] == "com.lanvaren.winrt.wifi"))
             {
-                var ssid = wifiPayloadGroup["SSID"];
+                var ssid = System.Text.Encodings.Web.HtmlEncoder.Default.Encode(Uri.EscapeDataString(wifiPayloadGroup["SSID"]));
                 // For each Wi-Fi group, both the WMI bridge and the WiFi configuration delete
                 // commands are emitted, each with its own identifier, so removal covers profiles
                 // installed through either path.
@@ -905,7 +905,7 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
             var identifier = string.IsNullOrEmpty(this.commandPattern) ? this.transactionProvider.GetTransactionIdentifier : string.Format("{0}.{1}", this.commandPattern, this.transactionProvider.GetTransactionIdentifier);
             var replaceCommand = "{0}<CmdID>{5}</CmdID><Item><Target><LocURI>{1}</LocURI></Target><Meta>{2}</Meta><Data>{3}</Data></Item>{4}";
             var metaXML = " <Format xmlns=\"syncml:metinf\">xml</Format><Type xmlns=\"syncml:metinf\">text/plain</Type>";
-            var wifiLocalUriPathCommand = "./cimv2/MDM_WirelessProfileXml.Name=%22{0}%22/ProfileXml";
+            var wifiLocalUriPathCommand = "./cimv2/MDM_WirelessProfileXml/MDM_WirelessProfileXml.Name=%22{0}%22/ProfileXml";
             var wifiLocalUriCommand = "./Vendor/MSFT/WiFi/Profile/{0}/WlanXml";
             var wifiLocalUriPathCommands = "<Format xmlns=\"syncml:metinf\">chr</Format>";
             var authEncryptions = new WLANProfileMSMSecurityAuthEncryption
@@ -1239,8 +1239,8 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
         /// <param name="ssidConfigArray">The SSID configuration array.</param>
         private void HiddenNetworkSettings(string value, WLANProfileSSIDConfigSSID ssid, WLANProfileSSIDConfig[] ssidConfigArray)
         {
-            // The SSID name is copied at this moment, so a name is present only if the "SSID" key
-            // was enumerated before "HIDDEN_NETWORK". When this key is absent, or is neither
+            // The SSID element is shared, so the name set by the "SSID" key is present whichever
+            // key is enumerated first. When this key is absent, or is neither
             // "True" nor "False", the single SSIDConfig slot stays null.
             WLANProfileSSIDConfig newItem;
             if (value == "False")
@@ -1248,10 +1248,7 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
                 var ssidData = new WLANProfileSSIDConfig();
                 ssidData.SSID = new WLANProfileSSIDConfigSSID[]
                 {
-                     new WLANProfileSSIDConfigSSID
-                     {
-                        name = ssid.name
-                     }
+                     ssid
                 };
                 ssidData.nonBroadcast = false;
                 ssidData.nonBroadcastSpecified = true;
@@ -1263,10 +1260,7 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
                 var ssidData = new WLANProfileSSIDConfig();
                 ssidData.SSID = new WLANProfileSSIDConfigSSID[]
                 {
-                    new WLANProfileSSIDConfigSSID
-                    {
-                        name = ssid.name
-                    }
+                    ssid
                 };
                 ssidData.nonBroadcast = true;
                 ssidData.nonBroadcastSpecified = true;
@@ -1281,9 +1275,8 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
         /// <returns>Unique Identifier generated based on CommandPattern and Transaction Identifier</returns>
         private string GetIdentifier()
         {
-            // The prefix is not checked here, so an empty prefix yields ".17" for transaction id
-            // 17.
-            return string.Format("{0}.{1}", this.commandPattern, this.transactionProvider.GetTransactionIdentifier);
+            // An empty prefix yields just "17" for transaction id 17, matching the install rule.
+            return string.IsNullOrEmpty(this.commandPattern) ? this.transactionProvider.GetTransactionIdentifier : string.Format("{0}.{1}", this.commandPattern, this.transactionProvider.GetTransactionIdentifier);
         }
     }
 }
