@@ -156,8 +156,8 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
                     case "UserCertificate":
                         certificateprofile.Append(GenerateCertificateXMl(payload, certificateRequestResult, isPrivateKeyCert, "User"));
                         // For user certificates, the newest certificate is installed first. Then
-                        // every certificate stored for the payload is emitted, but only when
-                        // OldSmimeCertificates is set.
+                        // every old S/MIME certificate recorded for the payload is emitted, but
+                        // only when OldSmimeCertificates is set.
                         certificateprofile.Append(GenerateUserCertificateXMl(profileContextData, payloadUUID, payload, isPrivateKeyCert));
                         break;
 
@@ -228,7 +228,7 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
 
             if (profileContextData.OldSmimeCertificates != null)
             {
-                profileContextData.PayloadCertificates.TryGetValue(payloadUUID, out List<CertificatePayload> oldCertificates);
+                profileContextData.OldSmimeCertificates.TryGetValue(payloadUUID, out List<CertificatePayload> oldCertificates);
 
                 // If no certificates are stored for this payload, nothing extra is added.
                 if (oldCertificates == null)
