@@ -80,7 +80,7 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
         private static object GetPayloadValueString(string payloadValue)
         {
             // A value with any comma becomes a string array, so "a,b" yields {"a","b"}. The caller
-            // later calls ToString on it, which gives the array type name, not the joined text.
+            // later joins it back with commas to get the original text.
             if (payloadValue.IndexOf(',') >= 0)
             {
                 return payloadValue.Split(',');
@@ -141,8 +141,8 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
         private void PopulateMappingDetails(JToken payloadJsonObj, Dictionary<string, string> mappingDetailsDict)
         {
             // SelectToken returns null when a payload has no AdditionalInfo.MappingDetails, and
-            // OfType on null throws. Every payload object is assumed to carry this token.
-            foreach (JProperty jp in payloadJsonObj?.SelectToken(ADDITIONALINFO_MAPPINGDETAILS).OfType<JProperty>())
+            // such a payload then contributes no mappings.
+            foreach (JProperty jp in payloadJsonObj?.SelectToken(ADDITIONALINFO_MAPPINGDETAILS)?.OfType<JProperty>() ?? Enumerable.Empty<JProperty>())
             {
                 var propertyName = jp.Name;
                 mappingDetailsDict[propertyName] = jp.Value?.ToString();
@@ -255,7 +255,7 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
 
             ProfileCommandActionTypes[] accessTypes = GetAccessTypesForSetting(settingAdditionalInfoList);
             var metaDataType = GetFormatTypeForSetting(settingAdditionalInfoList);
-            string value = currentSettings.Value.ToString();
+            string value = currentSettings.Value is string[] ? string.Join(",", (string[])currentSettings.Value) : currentSettings.Value.ToString();
 
             // The previous-version path prefers Replace. With only Delete it sends Delete and then
             // Add, since the node cannot be replaced in place. Add alone or Exec alone produces
