@@ -29,7 +29,7 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles
 		/// <param name="transactionProvider">The ITransactionProvider instance</param>
 		public ProfilePayloadGenerator(ITransactionProvider transactionProvider = null)
 		{
-			this.transactionProvider = transactionProvider ?? new TransactionProvider();
+			this.transactionProvider = transactionProvider = transactionProvider ?? new TransactionProvider();
 
 			this.payloadGenerator = new Dictionary<string, Func<IPayloadGenerator>>()
 									{
@@ -189,9 +189,8 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles
 			if (!string.IsNullOrEmpty(profileContext.ProfilePayloadSettings.DDUIPayload))
 			{
 				string payloadRemoveBodyWithoutCmdId = this.windowsDduiPayloadGenerator.GenerateRemovePayload(profileContext, deviceContext);
-				// This assignment replaces the combined flag, so when DDUI is present its
-				// cacheability alone decides the result.
-				isCacheable = this.windowsDduiPayloadGenerator.IsRemovePayloadCacheable;
+				// DDUI cacheability is combined with the flag of the typed payloads.
+				isCacheable &= this.windowsDduiPayloadGenerator.IsRemovePayloadCacheable;
 				payloadRemoveBody.Append(payloadRemoveBodyWithoutCmdId);
 			}
 
