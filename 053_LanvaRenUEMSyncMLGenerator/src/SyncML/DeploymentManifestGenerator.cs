@@ -757,7 +757,7 @@ namespace LanvaRen.UEM.SyncML.Generator.SyncML
 
         /// <summary>
         /// The three hardware lines are always sent, and a null value gives "&gt;=" with nothing
-        /// after it. For disk space, an MB value is integer-divided by 1024, so 1500 gives 1. A GB
+        /// after it. For disk space, an MB value is used as it is, so 1500 gives 1500. A GB
         /// value is multiplied by 1024, so 2 gives 2048. RAM in GB is multiplied by 1024, so 4
         /// gives 4096.
         /// </summary>
@@ -767,7 +767,7 @@ namespace LanvaRen.UEM.SyncML.Generator.SyncML
 
             if (msiOptions.DiskSpaceUnit == (int)DiskSpaceUnit.MB)
             {
-                diskSpace = msiOptions.DiskSpaceRequired / 1024;
+                diskSpace = msiOptions.DiskSpaceRequired;
             }
             else if (msiOptions.DiskSpaceUnit == (int)DiskSpaceUnit.GB)
             {
