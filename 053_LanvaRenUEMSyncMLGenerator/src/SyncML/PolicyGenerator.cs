@@ -26,10 +26,11 @@ namespace LanvaRen.UEM.SyncML.Generator.SyncML
 
             var result = new List<int>();
 
-            // Duplicates are dropped before trimming, so " 5" and "5" both pass Distinct and yield
-            // 5 twice; non-numeric tokens are skipped silently. Example: "1, 2,x,2" gives [1, 2].
+            // Tokens are trimmed before duplicates are dropped, so " 5" and "5" yield 5 once;
+            // non-numeric tokens are skipped silently. Example: "1, 2,x,2" gives [1, 2].
             foreach (var token in deferralExitCodes
                                  .Split(',')
+                                 .Select(t => t.Trim())
                                  .Distinct())
             {
                 if (int.TryParse(token.Trim(), out int code))
