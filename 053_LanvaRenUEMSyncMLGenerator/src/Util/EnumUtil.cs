@@ -128,9 +128,9 @@ namespace LanvaRen.UEM.SyncML.Generator.Util
                         var stringValue = reader.Value.ToString();
                         try
                         {
-                            // Unknown values become default(T) rather than raising, so the catch
-                            // below does not run for them.
-                            var enumValue = MapEnumValueOrDefault<T>(stringValue);
+                            // Unknown values raise ArgumentException, which the catch below
+                            // turns into a serialization error.
+                            var enumValue = MapEnumValue<T>(stringValue);
                             collection.Add(enumValue);
                         }
                         catch (ArgumentException exception)
