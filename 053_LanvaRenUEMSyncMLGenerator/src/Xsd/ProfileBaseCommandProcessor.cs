@@ -18,14 +18,19 @@ namespace LanvaRen.UEM.SyncML.Generator.Xsd
     /// </summary>
     public static class ProfileBaseCommandProcessor
     {
+        [ThreadStatic]
         private static Add addNode;
 
+        [ThreadStatic]
         private static Add addNodeWithoutMeta;
 
+        [ThreadStatic]
         private static Replace replaceNode;
 
+        [ThreadStatic]
         private static Replace replaceNodeWithoutMeta;
 
+        [ThreadStatic]
         private static Exec execNodeWithoutMeta;
 
         private static void InitializeReplaceNode()
@@ -221,7 +226,9 @@ namespace LanvaRen.UEM.SyncML.Generator.Xsd
                 case MetaDataTypeEnum.Node:
                     addNode.Item.Meta.Format = "node";
                     break;
-                // B64 has no case here, so it gets no Format element.
+                case MetaDataTypeEnum.B64:
+                    addNode.Item.Meta.Format = "b64";
+                    break;
                 case MetaDataTypeEnum.Xml:
                     addNode.Item.Meta.Format = "xml";
                     break;
@@ -324,6 +331,7 @@ namespace LanvaRen.UEM.SyncML.Generator.Xsd
             payload = payload.Replace("<?xml version=\"1.0\" encoding=\"utf-16\"?>", string.Empty);
             payload = payload.Replace(" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\"", string.Empty);
             payload = payload.Replace(" xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\"", string.Empty);
+            payload = payload.Replace(" xmlns:q1=\"http://www.w3.org/2001/XMLSchema\" p4:type=\"q1:string\" xmlns:p4=\"http://www.w3.org/2001/XMLSchema-instance\"", string.Empty);
             // Strips the serializer's q1 prefix wherever it appears, including inside data.
             payload = payload.Replace(":q1", string.Empty);
             payload = payload.Replace("q1:", string.Empty);
@@ -346,8 +354,8 @@ namespace LanvaRen.UEM.SyncML.Generator.Xsd
             payload = payload.Replace(" xmlns:q1=\"http://www.w3.org/2001/XMLSchema\" p4:type=\"q1:string\" xmlns:p4=\"http://www.w3.org/2001/XMLSchema-instance\"", string.Empty);
             payload = payload.Replace(" xmlns:q2=\"http://www.w3.org/2001/XMLSchema\"p6:type=\"q2:boolean\" xmlns:p6=\"http://www.w3.org/2001/XMLSchema-instance\"", string.Empty);
             // Unescapes CDATA markers left escaped in Data, for example "&lt;![CDATA[x]]&gt;"
-            // becomes "<![CDATA[x]]>". The lazy match ends at the first "&gt;" after "CDATA".
-            Regex regex = new Regex("&lt;!(.*?CDATA.*?)&gt;");
+            // becomes "<![CDATA[x]]>". The lazy match ends at the first "]]&gt;" after "CDATA".
+            Regex regex = new Regex("&lt;!(.*?CDATA.*?)\\]\\]&gt;");
             payload = regex.Replace(payload, m =>
             {
                 var match = m.Value;
