@@ -116,12 +116,12 @@ namespace EvviNo.IntelligentHub.Storage.Contract.Models
 		}
 
 		/// <summary>
-		/// Hashes only Id, which Equals ignores, so two equal entitlements with different Ids get
-		/// different hashes; keep this in mind before using them as dictionary or set keys.
+		/// Hashes only Name, which Equals compares, so equal entitlements get equal hashes
+		/// whatever their Ids.
 		/// </summary>
 		public override int GetHashCode()
 		{
-			return this.Id.GetHashCode();
+			return (this.Name ?? string.Empty).GetHashCode();
 		}
 
 		/// <summary>
