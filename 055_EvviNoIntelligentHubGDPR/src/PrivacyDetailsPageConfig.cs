@@ -39,7 +39,11 @@ namespace EvviNo.IntelligentHub.GDPR
             // part of the hash while the private AppSettings is not.
             string fullConfigurationJson = JsonConvert.SerializeObject(this);
             byte[] fullConfigurationBytes = Encoding.UTF8.GetBytes(fullConfigurationJson);
-            byte[] shaHashFullConfiguration = SHA256.Create().ComputeHash(fullConfigurationBytes);
+            byte[] shaHashFullConfiguration;
+            using (SHA256 sha256 = SHA256.Create())
+            {
+                shaHashFullConfiguration = sha256.ComputeHash(fullConfigurationBytes);
+            }
             StringBuilder stringBuilder = new StringBuilder();
             foreach (byte b in shaHashFullConfiguration)
             {
