@@ -73,7 +73,7 @@ namespace LanvaRen.UEM.Messaging.PersistentQueueLiteDB.Repositories
 
         public int Update(ICollection<T> entities)
         {
-            return entities.Select(e => this.DbSet.Update(e)).Count();
+            return entities.Select(e => this.DbSet.Update(e)).Count(updated => updated);
         }
     }
 }
