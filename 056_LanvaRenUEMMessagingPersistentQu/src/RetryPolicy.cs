@@ -17,7 +17,7 @@ namespace LanvaRen.UEM.Messaging.PersistentQueueLiteDB
             return Policy
                 .HandleResult<bool>(message => !message)
                 .OrInner<TaskCanceledException>(ex => !ex.CancellationToken.IsCancellationRequested)
-                .WaitAndRetry(Backoff.DecorrelatedJitterBackoffV2(medianFirstRetryDelay: TimeSpan.FromSeconds(15), retryCount: RetryAttempts), onRetry: (result, timespan, retryAttempt, context) => callbackOnRetry(result, timespan, retryAttempt, context));
+                .WaitAndRetry(Backoff.DecorrelatedJitterBackoffV2(medianFirstRetryDelay: TimeSpan.FromSeconds(15), retryCount: RetryAttempts), onRetry: (result, timespan, retryAttempt, context) => callbackOnRetry(result, timespan, retryAttempt, context).GetAwaiter().GetResult());
         }
     }
 }
