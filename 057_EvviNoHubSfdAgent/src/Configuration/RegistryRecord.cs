@@ -252,6 +252,7 @@ namespace EvviNo.Hub.SfdAgent.Configuration
             {
                 Logger.TraceSource.Information($"Deleting key '{Path}'");
                 Key.Close();
+                key = null;
 
                 var pKey = BaseKey.Value.OpenSubKey(parentPath, true);
                 if (pKey == null)
@@ -266,6 +267,8 @@ namespace EvviNo.Hub.SfdAgent.Configuration
                     pKey.Flush();
                 }
 
+                // Nothing is left to release, and Dispose must not create the key again.
+                disposed = true;
                 return true;
             }
             catch (Exception e)
