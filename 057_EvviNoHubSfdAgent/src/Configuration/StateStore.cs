@@ -174,7 +174,11 @@ namespace EvviNo.Hub.SfdAgent.Configuration
                 {
                     if (sourceStore.GetRecord(recordName, false, out IStateRecord record))
                     {
-                        destStore.AddRecord(record);
+                        if (!destStore.AddRecord(record))
+                        {
+                            record.Dispose();
+                            return false;
+                        }
 
                         record.Delete();
                         record.Dispose();
