@@ -39,8 +39,8 @@ namespace EvviNo.Hub.SfdAgent.Interop.Wrappers
                 Logger.TraceSource.Warning($"IsWow64Process2 API is not available: {ex.Message}. Fall back to IsWow64Process.");
                 if (Kernel32.IsWow64Process(process, out var isWow64))
                 {
-                    processMachine = (MachineTypes)(isWow64 ? 332 /* IMAGE_FILE_MACHINE_I386*/ : 34404 /* IMAGE_FILE_MACHINE_AMD64 */);
-                    nativeMachine = MachineTypes.AMD64;
+                    nativeMachine = (MachineTypes)(isWow64 || Environment.Is64BitOperatingSystem ? 34404 /* IMAGE_FILE_MACHINE_AMD64 */ : 332 /* IMAGE_FILE_MACHINE_I386*/);
+                    processMachine = isWow64 ? (MachineTypes)332 /* IMAGE_FILE_MACHINE_I386*/ : nativeMachine;
 
                     return true;
                 }
