@@ -180,14 +180,17 @@ namespace EvviNo.Hub.SfdAgent.Security
                 {
                     return false;
                 }
-                var securityEmpty = GCHandle.Alloc(advApi32Wrapper.GetEmptyAcl(), GCHandleType.Pinned);
+                var rawDescriptor = new RawSecurityDescriptor(security.GetSecurityDescriptorBinaryForm(), 0);
+                var daclBytes = new byte[rawDescriptor.DiscretionaryAcl.BinaryLength];
+                rawDescriptor.DiscretionaryAcl.GetBinaryForm(daclBytes, 0);
+                var securityDacl = GCHandle.Alloc(daclBytes, GCHandleType.Pinned);
                 try
                 {
                     var result = advApi32Wrapper.TreeSetNamedSecurityInfo(@"MACHINE\" + path,
                         SE_OBJECT_TYPE.SE_REGISTRY_KEY,
-                        SECURITY_INFORMATION.DACL_SECURITY_INFORMATION,
+                        SECURITY_INFORMATION.DACL_SECURITY_INFORMATION | (protection ? SECURITY_INFORMATION.PROTECTED_DACL_SECURITY_INFORMATION : SECURITY_INFORMATION.UNPROTECTED_DACL_SECURITY_INFORMATION),
                         IntPtr.Zero, IntPtr.Zero,
-                        securityEmpty.AddrOfPinnedObject(),
+                        securityDacl.AddrOfPinnedObject(),
                         IntPtr.Zero,
                         TreeSecInfoReset,
                         IntPtr.Zero,
@@ -203,7 +206,7 @@ namespace EvviNo.Hub.SfdAgent.Security
                 }
                 finally
                 {
-                    securityEmpty.Free();
+                    securityDacl.Free();
                 }
 
                 return true;
