@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Linq;
 using System.Runtime.InteropServices;
+using System.Security.Claims;
 using System.Security.Principal;
 using System.Threading.Tasks;
 using EvviNo.Hub.SfdAgent.Diagnostics;
@@ -171,7 +172,7 @@ namespace EvviNo.Hub.SfdAgent.Security
         /// <returns>True if duplication succeeded.</returns>
         public static bool Duplicate(this Microsoft.Win32.SafeHandles.SafeAccessTokenHandle handle, out Microsoft.Win32.SafeHandles.SafeAccessTokenHandle duplicateHandle)
         {
-            var sourceProcess = Process.GetCurrentProcess();
+            using var sourceProcess = Process.GetCurrentProcess();
             var sourceProcessHandle = sourceProcess.Handle;
 
             if (Kernel32.DuplicateHandle(sourceProcessHandle, handle, sourceProcessHandle, out IntPtr duplicateHandleHandle, 0 /* the access requirements are the same as handle */,
@@ -219,7 +220,7 @@ namespace EvviNo.Hub.SfdAgent.Security
                 var principal = new WindowsPrincipal(identity);
 
                 return principal.UserClaims
-                                .Any(x => x.Value.Contains(Sids.Administrators.Value));
+                                .Any(x => x.Type != ClaimTypes.DenyOnlySid && x.Value.Contains(Sids.Administrators.Value));
             }
             catch (Exception ex)
             {
@@ -258,7 +259,7 @@ namespace EvviNo.Hub.SfdAgent.Security
             newPrivilege.Set(AdvApi32Wrapper, privilege, true);
 
             // enable
-            return EnableDisablePrivileges(tokenHandle, newPrivilege, out var _);
+            return EnableDisablePrivileges(tokenHandle, newPrivilege, out var notAllAssigned) && !notAllAssigned;
         }
 
         /// <summary>
