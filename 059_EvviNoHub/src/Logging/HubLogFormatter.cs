@@ -73,6 +73,10 @@ namespace EvviNo.Hub.Logging
                     }
                 }
             }
+            else
+            {
+                output.WriteLine();
+            }
         }
 
         private static string GetLevelAbbreviation(LogEventLevel level)
