@@ -91,7 +91,7 @@ namespace EvviNo.Hub.Logging
 
         public static string GetLogFolder(bool userApp = true)
         {
-            var identity = WindowsIdentity.GetCurrent();
+            using var identity = WindowsIdentity.GetCurrent();
 
             // First off, if we are running under system then log file should not be user specific
             if (identity.IsSystem)
