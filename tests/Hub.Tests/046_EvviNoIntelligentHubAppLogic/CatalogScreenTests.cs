@@ -46,6 +46,28 @@ namespace Hub.Tests.AppLogic
         }
 
         [Fact]
+        public async Task CatalogSections_AnAllAppsCustomizationWithoutValues_StillListsEveryApp()
+        {
+            var landing = new HubLandingV4
+            {
+                customizations = new List<HubLandingV4.Customization>
+                {
+                    new() { name = "AllApps", customizationStatus = "ENABLED" },
+                    new() { name = "Work", customizationStatus = "ENABLED", customizationValues = new() { new() { identifier = "2" } } },
+                },
+            };
+            var db = Fake<IEntitlementDbService>.Create().On(nameof(IEntitlementDbService.GetAllEntitlements), _ => new List<Entitlement> { new() { AppId = "1", Name = "Beta" }, new() { AppId = "2", Name = "Alpha" } });
+            var hubLanding = Fake<IHubLandingMonitor>.Create().On(nameof(IHubLandingMonitor.FetchHubLandingData), _ => landing);
+            var catalog = new AppLogicHost(db, Fake<IEntitlementMonitor>.Create(), hubLanding).Get<IEntitlementService>();
+
+            var sections = await catalog.GetSectionWiseEntitlementsAsync();
+
+            Assert.Equal(new[] { "Work", "AllApps" }, sections.Keys);
+            Assert.Equal(new[] { "Alpha" }, sections["Work"].Select(e => e.Name));
+            Assert.Equal(new[] { "Alpha", "Beta" }, sections["AllApps"].Select(e => e.Name));
+        }
+
+        [Fact]
         public void WebLinkBookmarks_SortByNameEitherWay_AndKeepServerOrderOtherwise()
         {
             var bookmarks = new[] { new Bookmark { Name = "b" }, new Bookmark { Name = "c" }, new Bookmark { Name = "a" } };
