@@ -122,6 +122,23 @@ namespace Hub.Tests.AppLogic
         }
 
         [Fact]
+        public async Task CatalogRedirect_OpensAnInstalledClientsAppLink_NotItsFallback()
+        {
+            var launcher = Fake<ILauncherService>.Create().On(nameof(ILauncherService.IsAppInstalled), _ => true);
+            var redirects = new AppLogicHost(launcher).Get<IGreenBoxRedirectsHandlerService>();
+
+            Assert.True(redirects.HandleGbRedirects("awjade://notify?action=REDIRECT&appType=2&uri=receiver%3A%2F%2Fapps.test%2Fdesk&fallback=https%3A%2F%2Fapps.test%2Fget-client"));
+
+            for (var i = 0; i < 100 && !launcher.CallsTo(nameof(ILauncherService.LaunchUriAsync)).Any(); i++)
+            {
+                await Task.Delay(20);
+            }
+
+            var launched = Assert.Single(launcher.CallsTo(nameof(ILauncherService.LaunchUriAsync)));
+            Assert.Equal(new Uri("receiver://apps.test/desk"), launched[0]);
+        }
+
+        [Fact]
         public async Task PromotedCategories_FillTheCategoryBanner_NotTheAppTiles()
         {
             var entitlements = Fake<IEntitlementService>.Create()
