@@ -68,6 +68,14 @@ namespace Hub.Tests.AppLogic
         }
 
         [Fact]
+        public async Task WebsitesCategory_IsOfferedForACatalogOfWebAppsOfAnyKind()
+        {
+            var catalog = Catalog(new Entitlement { AppId = "1", Name = "Portal", Type = "ANYAPP" }, new Entitlement { AppId = "2", Name = "Mail", Type = "OKTA" });
+
+            Assert.Contains("Websites", (await catalog.GetHubCategoriesAsync()).Select(c => c.name));
+        }
+
+        [Fact]
         public void WebLinkBookmarks_SortByNameEitherWay_AndKeepServerOrderOtherwise()
         {
             var bookmarks = new[] { new Bookmark { Name = "b" }, new Bookmark { Name = "c" }, new Bookmark { Name = "a" } };
