@@ -160,5 +160,25 @@ namespace Hub.Tests.AppLogic
             Assert.Equal("Tools", ((HubLandingV4.Category)Assert.Single(page.PromotionCategories)).name);
             Assert.Empty(page.PromotionTiles);
         }
+
+        [Fact]
+        public async Task CategoryPage_ScrollingAddsTheNextPage_AndARefreshShowsTheNewList()
+        {
+            var apps = Enumerable.Range(1, 25).Select(i => new Entitlement { AppId = i.ToString(), Name = "App" + i }).ToList();
+            var entitlements = Fake<IEntitlementService>.Create()
+                .On(nameof(IEntitlementService.GetSortedEntitlementsForACategoryAsync), _ => (IEnumerable<Entitlement>)apps);
+            var page = new AppLogicHost(entitlements).Get<AppCategoryPageViewModel>();
+
+            await page.LoadPageDataAsync();
+            Assert.Equal(20, page.Entitlements.Count);
+
+            // The view asks for the next page as the user scrolls down.
+            await page.LoadCategoryAppsAsync(false);
+            Assert.Equal(apps.Select(a => a.Name), page.Entitlements.Select(t => t.Name));
+
+            apps = new List<Entitlement> { new Entitlement { AppId = "26", Name = "New app" } };
+            await page.RefreshClickedAsync(null, null);
+            Assert.Equal("New app", Assert.Single(page.Entitlements).Name);
+        }
     }
 }
