@@ -3,15 +3,19 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using EvviNo.IntelligentHub.App.Logic.Apis;
+using EvviNo.IntelligentHub.App.Logic.Events.Catalog;
 using EvviNo.IntelligentHub.App.Logic.Interfaces;
 using EvviNo.IntelligentHub.App.Logic.Models.Catalog;
+using EvviNo.IntelligentHub.App.Logic.ViewModels.Catalog;
 using EvviNo.IntelligentHub.App.Logic.ViewModels.Native;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.DataContract;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.DataContract.WebLinkBookmark;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Enums;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.HubClientPlatformCommunication;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Services;
+using EvviNo.IntelligentHub.Storage.Contract.Enums;
 using EvviNo.IntelligentHub.Storage.Contract.Models;
+using Microsoft.Toolkit.Mvvm.Messaging;
 using Xunit;
 
 namespace Hub.Tests.AppLogic
@@ -179,6 +183,19 @@ namespace Hub.Tests.AppLogic
             apps = new List<Entitlement> { new Entitlement { AppId = "26", Name = "New app" } };
             await page.RefreshClickedAsync(null, null);
             Assert.Equal("New app", Assert.Single(page.Entitlements).Name);
+        }
+
+        [Fact]
+        public void InstallMonitor_ListsTwoInstallingAppsKnownByOneIdentifierEach()
+        {
+            var host = new AppLogicHost();
+            var monitor = (ActivityMonitorViewModel)host.Get<IActivityMonitorViewModel>();
+            var messenger = host.Get<IMessenger>();
+
+            messenger.Send(new ProcessedApplicationStatusChangedEvent(new ProcessedApplicationStatusDto { Id = "app-1", Name = "Editor", Status = ApplicationInstallStatus.Downloading }));
+            messenger.Send(new ProcessedApplicationStatusChangedEvent(new ProcessedApplicationStatusDto { Id = "app-2", Name = "Viewer", Status = ApplicationInstallStatus.Installing }));
+
+            Assert.Equal(new[] { "Editor", "Viewer" }, monitor.ActiveAppsInstallStatus.Select(s => s.Name).OrderBy(n => n));
         }
     }
 }
