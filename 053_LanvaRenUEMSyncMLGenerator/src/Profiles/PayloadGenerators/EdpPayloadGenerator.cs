@@ -93,11 +93,12 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
         }
 
         /// <summary>
-        /// The settings tables are filled with Add, so calling this twice on the same instance
-        /// throws on the duplicate keys.
+        /// The settings tables are emptied first, so the same instance can build a second payload.
         /// </summary>
         private void AddSettingsAndUri(ModelFamily deviceModel)
         {
+            this.payloadSettings.Clear();
+            this.networkPolicySettings.Clear();
             this.payloadSettings.Add("ApplicationDataProtectionLevel", "./Device/Vendor/MSFT/EnterpriseDataProtection/Settings/EDPEnforcementLevel");
             this.payloadSettings.Add("EnableProtectionUnderLock", "./Device/Vendor/MSFT/EnterpriseDataProtection/Settings/RequireProtectionUnderLockConfig");
             this.payloadSettings.Add("AllowDirectMemoryAccess", "./Vendor/MSFT/Policy/Config/DataProtection/AllowDirectMemoryAccess");
