@@ -76,7 +76,7 @@ namespace Agent.Tests.SyncMLGenerator
 
             // Devices before Windows 10 desktop get the WMI bridge node instead.
             var older = Body(generator.GeneratePayload(Profile("Device", wifi), Device(ModelFamily.Desktop)));
-            Assert.Contains(older.Descendants("LocURI"), l => l.Value == "./cimv2/MDM_WirelessProfileXml.Name=%22My%20Net%22/ProfileXml");
+            Assert.Contains(older.Descendants("LocURI"), l => l.Value == "./cimv2/MDM_WirelessProfileXml/MDM_WirelessProfileXml.Name=%22My%20Net%22/ProfileXml");
 
             var renamed = Profile("Device", wifi);
             renamed.PreviousWiFiSsidToRemove = "Old Net";
