@@ -179,7 +179,7 @@ namespace Agent.Tests.SyncMLGenerator
                 "ExclusionType", "1|3|1", "ExclusionTypeValue", @"C:\a|x.exe|C:\b", "LowThreatDefaultAction", "2", "HighThreatDefaultAction", "3",
                 "FullScanRequired", "true", "FullScanTime", "120", "FullScanScheduleDay", "1");
             var profile = Profile("Device", antivirus);
-            profile.PreviousVersionSettings = new ProfilePayloadSettings { ProfilePayload = { Payload("com.lanvaren.winrt.antivirus", "ExclusionType", "2", "ExclusionExtensions", ".tmp") } };
+            profile.PreviousVersionSettings = new ProfilePayloadSettings { ProfilePayload = { Payload("com.lanvaren.winrt.antivirus", "ExclusionType", "2", "ExclusionTypeValue", ".tmp") } };
 
             var body = Body(generator.GeneratePayload(profile, Device(ModelFamily.RS5)));
 
@@ -187,8 +187,8 @@ namespace Agent.Tests.SyncMLGenerator
             Assert.Equal("1", Data(body, defender + "EnableLowCPUPriority"));
             Assert.Equal(@"C:\a|C:\b", Data(body, defender + "ExcludedPaths"));
             Assert.Equal("x.exe", Data(body, defender + "ExcludedProcesses"));
-            Assert.Equal("Delete", Command(body, defender + "ExclusionExtensions").Name.LocalName);
-            Assert.Equal("1=2|4=3|", Data(body, defender + "ThreatSeverityDefaultAction"));
+            Assert.Equal("Delete", Command(body, defender + "ExcludedExtensions").Name.LocalName);
+            Assert.Equal("1=2|4=3", Data(body, defender + "ThreatSeverityDefaultAction"));
             Assert.Equal("2", Data(body, defender + "ScanParameter"));
             Assert.Equal("120", Data(body, defender + "ScheduleScanTime"));
             Assert.Equal("1", Data(body, defender + "ScheduleScanDay"));
