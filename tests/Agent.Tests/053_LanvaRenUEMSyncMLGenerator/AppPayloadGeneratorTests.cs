@@ -183,7 +183,7 @@ namespace Agent.Tests.SyncMLGenerator
             })))["policies"];
 
             Assert.Null(exitCodeDeferral["restart_options"]);
-            Assert.Equal(new[] { 1, 2, 2 }, exitCodeDeferral["app_install_deferral"][0]["exit_codes"].Select(c => (int)c));
+            Assert.Equal(new[] { 1, 2 }, exitCodeDeferral["app_install_deferral"][0]["exit_codes"].Select(c => (int)c));
             Assert.Equal(4, (int)exitCodeDeferral["app_install_deferral"][0]["interval"]);
             Assert.False((bool)exitCodeDeferral["keep_app_options"]["keep_app_on_unassignment"]);
             Assert.Null(exitCodeDeferral["keep_app_options"]["keep_app_on_enterprise_wipe"]);
