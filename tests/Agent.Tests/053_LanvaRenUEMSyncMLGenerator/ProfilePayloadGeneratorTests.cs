@@ -199,6 +199,20 @@ namespace Agent.Tests.SyncMLGenerator
         }
 
         [Fact]
+        public void WriteFilterProtectsTheChosenVolume_AndRemovalDeletesExclusionsOnTheVolumeInstallUsed()
+        {
+            const string nextSession = "./Vendor/MSFT/UnifiedWriteFilter/NextSession/";
+            var protectD = Payload("com.lanvaren.winrt.unifiedwritefilter", "VolumeToProtect", "2");
+
+            Assert.Equal("True", Data(Body(generator.GeneratePayload(Profile("Device", protectD), Device())), nextSession + "Volume/D:/Protected"));
+
+            // Without a volume setting install puts exclusions on C:, so removal deletes them there.
+            var exclusions = Payload("com.lanvaren.winrt.unifiedwritefilter", "FilePathExclusions", "[{\"Path\":\"C:\\\\Data\"}]");
+            var removed = Body(generator.GenerateRemovePayload(Profile("Device", exclusions), Device()).Body);
+            Assert.Equal("Delete", Command(removed, nextSession + "Volume/C:/Exclusions/%5CData").Name.LocalName);
+        }
+
+        [Fact]
         public void EnterpriseDataProtectionAppsBecomeAppLockerRuleCollections()
         {
             var edp = Payload("com.lanvaren.windows.enterprisedataprotection", "PrimaryDomain", "corp.example", "Exempt", "false,true",
