@@ -213,6 +213,19 @@ namespace Agent.Tests.SyncMLGenerator
         }
 
         [Fact]
+        public void PassportSendsTheConfiguredUsePassportValue_AndRemovesWithoutAScope()
+        {
+            var passport = Payload("com.lanvaren.winrt.passport", "TenantId", "t1", "UsePassport", "false");
+
+            Assert.Equal("false", Data(Body(generator.GeneratePayload(Profile("Device", passport), Device())), "./Device/Vendor/MSFT/PassportForWork/t1/Policies/UsePassportForWork"));
+
+            // A profile without a scope is removed from the device scope, as install treats it.
+            var unscoped = Profile(null, passport);
+            unscoped.IdentityProviderTenantId = "t1";
+            Assert.Equal("true", Data(Body(generator.GenerateRemovePayload(unscoped, Device()).Body), "./Device/Vendor/MSFT/PassportForWork/t1/Policies/UsePassportForWork"));
+        }
+
+        [Fact]
         public void EnterpriseDataProtectionAppsBecomeAppLockerRuleCollections()
         {
             var edp = Payload("com.lanvaren.windows.enterprisedataprotection", "PrimaryDomain", "corp.example", "Exempt", "false,true",
