@@ -6,6 +6,7 @@ using LanvaRen.UEM.SyncML.Generator.Profiles;
 using LanvaRen.UEM.SyncML.Generator.Profiles.Enum;
 using LanvaRen.UEM.SyncML.Generator.Profiles.Model;
 using LanvaRen.UEM.SyncML.Generator.Profiles.Model.PayloadModel;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Agent.Tests.SyncMLGenerator
@@ -223,6 +224,27 @@ namespace Agent.Tests.SyncMLGenerator
             var unscoped = Profile(null, passport);
             unscoped.IdentityProviderTenantId = "t1";
             Assert.Equal("true", Data(Body(generator.GenerateRemovePayload(unscoped, Device()).Body), "./Device/Vendor/MSFT/PassportForWork/t1/Policies/UsePassportForWork"));
+        }
+
+        [Fact]
+        public void DduiSettingWithCommasIsSentAsItsText()
+        {
+            const string setting = "./Device/Vendor/MSFT/Policy/Config/Browser/HomePages";
+            var profile = Profile("Device");
+            profile.ProfilePayloadSettings.DDUIPayload = new JObject
+            {
+                ["profile"] = new JObject
+                {
+                    ["payloads"] = new JArray(new JObject
+                    {
+                        ["PayloadType"] = "ddui",
+                        [setting] = "a,b",
+                        ["AdditionalInfo"] = new JObject { ["CSPDetails"] = new JArray(new JObject { ["Id"] = setting, ["AccessType"] = new JArray("Replace"), ["DataFormat"] = "chr" }) }
+                    })
+                }
+            }.ToString();
+
+            Assert.Equal("a,b", Data(Body(generator.GeneratePayload(profile, Device())), setting));
         }
 
         [Fact]
