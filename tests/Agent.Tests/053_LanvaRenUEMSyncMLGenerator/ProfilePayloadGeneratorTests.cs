@@ -197,6 +197,11 @@ namespace Agent.Tests.SyncMLGenerator
             // The low CPU priority needs RS5; older antivirus-capable devices skip it.
             Assert.DoesNotContain("EnableLowCPUPriority", generator.GeneratePayload(profile, Device(ModelFamily.RS4)));
             Assert.DoesNotContain(defender, generator.GeneratePayload(profile, Device(ModelFamily.WindowsOne)));
+
+            // Removal deletes the boolean settings that install sent as 1 or 0 from true/false text.
+            var removed = Body(generator.GenerateRemovePayload(Profile("Device", Payload("com.lanvaren.winrt.antivirus", "AllowCloudProtection", "true", "EnableLowCPUPriority", "false")), Device(ModelFamily.RS5)).Body);
+            Assert.Equal("Delete", Command(removed, defender + "AllowCloudProtection").Name.LocalName);
+            Assert.Equal("Delete", Command(removed, defender + "EnableLowCPUPriority").Name.LocalName);
         }
 
         [Fact]
