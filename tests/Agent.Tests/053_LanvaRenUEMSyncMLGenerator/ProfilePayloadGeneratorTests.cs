@@ -316,6 +316,8 @@ namespace Agent.Tests.SyncMLGenerator
             const string branch = "./Vendor/MSFT/Policy/Config/Update/BranchReadinessLevel";
             Assert.Equal("16", Data(Body(generator.GeneratePayload(Profile("Device", updates), Device(build: 19045))), branch));
             Assert.Equal("32", Data(Body(generator.GeneratePayload(Profile("Device", updates), Device(build: 17763))), branch));
+            // A profile with two update groups sends both.
+            Assert.Equal(2, Body(generator.GeneratePayload(Profile("Device", updates, updates), Device())).Descendants("LocURI").Count(l => l.Value == branch));
         }
     }
 }
