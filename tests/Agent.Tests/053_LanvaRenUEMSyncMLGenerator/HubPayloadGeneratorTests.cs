@@ -71,6 +71,7 @@ namespace Agent.Tests.SyncMLGenerator
         {
             var app = App("{AAA}", "{BLOB-A}", "User");
             app["dependencies"] = new JArray(App("{DEP}", "{BLOB-D}", "Device"));
+            app["deployment_configuration"]["extended_properties"]["data_contingencies"]["properties"][1]["directory_query"] = JObject.FromObject(new { path = "bin", file_query = new { name = "app.exe", min_date = "2024-01-02T00:00:00Z" } });
             app["deployment_configuration"]["extended_properties"]["policy_data"] = JObject.Parse("{\"policies\":{\"restart_options\":[{\"app_id\":\"{AAA}\",\"delay_after\":\"2\",\"system_prompt_timeout\":10}]}}");
 
             var response = Generator.GeneratePayload(app.ToString());
@@ -91,6 +92,8 @@ namespace Agent.Tests.SyncMLGenerator
             Assert.Equal("{BLOB-A}", (string)deployment.Element(Dm + "ContentManifest").Attribute("Id"));
             Assert.Equal("{UC}", (string)deployment.Descendants(Dm + "MSIQuery").Single().Attribute("UpgradeCode"));
             Assert.Equal(@"Software\App", (string)deployment.Descendants(Dm + "RegistryQuery").Single().Attribute("SubKey"));
+            // A file check under the registry query keeps its minimum date.
+            Assert.Equal("2024-01-02", ((DateTime)deployment.Descendants(Dm + "RegistryQuery").Single().Descendants(Dm + "FileQuery").Single().Attribute("MinDate")).ToUniversalTime().ToString("yyyy-MM-dd"));
             Assert.Equal("SystemDriveFreeDiskSpace >= 5", deployment.Descendants(Dm + "Requirement").Single().Value);
             var methods = deployment.Element(Dm + "Deploy").Elements(Dm + "Method").ToList();
             Assert.Equal(new[] { "install", "uninstall", "detect" }, methods.Select(m => (string)m.Attribute("Id")));
