@@ -173,6 +173,10 @@ namespace Agent.Tests.SyncMLGenerator
             Assert.Equal("Device", bare.InstallContext);
             Assert.Null(bare.PolicyData);
             Assert.Equal(new[] { "detect" }, XElement.Parse(bare.DeploymentManifests.Single()).Descendants(Dm + "Method").Select(m => (string)m.Attribute("Id")));
+            // Extended properties without an install method still give a manifest.
+            var noMethod = Update(new PolicyData());
+            noMethod.DeploymentConfiguration.ExtendedProperties.DeploymentMethod = null;
+            Assert.Equal(new[] { "install", "detect" }, XElement.Parse(Generator.GenerateSystemUpdatePayload(noMethod).DeploymentManifests.Single()).Descendants(Dm + "Method").Select(m => (string)m.Attribute("Id")));
 
             SchedulePolicy Schedule(string start, string zone, string frequency, params string[] days) => new SchedulePolicy
             {
