@@ -52,6 +52,8 @@ namespace Agent.Tests.SyncMLGenerator
             app.DeploymentOptions.RestartDeadlineInDays = 2;
             app.DeploymentOptions.RamRequired = 4;
             app.DeploymentOptions.RamUnit = (int)DiskSpaceUnit.GB;
+            app.DeploymentOptions.DiskSpaceRequired = 1500;
+            app.DeploymentOptions.DiskSpaceUnit = (int)DiskSpaceUnit.MB;
             app.ApplicationTransforms.Add(Tuple.Create(1, "a.mst", new WindowsAppFile()));
             app.ApplicationTransforms.Add(Tuple.Create(2, "b.mst", new WindowsAppFile()));
             app.AppDependencies.Add(new WindowsAppDependency { BuildVersion = "{DEP}" });
@@ -72,6 +74,7 @@ namespace Agent.Tests.SyncMLGenerator
             Assert.Equal("MSIEXEC /x \"app.msi\" /qn", Key(manifest, "uninstall", "CommandLine"));
             Assert.Equal("PRODUCTCODE", manifest.Descendants(Dm + "Condition").Single().Value);
             Assert.Contains("PhysicalMemory >=4096", manifest.Descendants(Dm + "Requirement").Select(r => r.Value));
+            Assert.Contains("SystemDriveFreeDiskSpace >=1500", manifest.Descendants(Dm + "Requirement").Select(r => r.Value));
             Assert.Equal("{DEP}", (string)manifest.Descendants(Dm + "Dependency").Single().Attribute("Id"));
             var contentId = ((string)manifest.Element(Dm + "ContentManifest").Attribute("Id")).Trim('{', '}');
             var content = XElement.Parse(Data(sequence, $"Contents/%7B{contentId}%7D/ContentManifest/Manifest"));
