@@ -18,9 +18,7 @@ namespace VELVEREN.Win32.BaselineGPO.AdmxProfile
 
         private static string GetPolicyContentFromTag(string content)
         {
-            // content is inserted into the attribute without XML escaping, so a quote or an angle
-            // bracket in it changes the document's structure.
-            return "<?xml version=\"1.0\" encoding=\"utf-8\"?><userEnvironmentSettings><setting type=\"Gpo\" p=\"" + content + "\"/></userEnvironmentSettings>";
+            return "<?xml version=\"1.0\" encoding=\"utf-8\"?><userEnvironmentSettings><setting type=\"Gpo\" p=\"" + System.Security.SecurityElement.Escape(content) + "\"/></userEnvironmentSettings>";
         }
         /// <summary>
         /// Initializes a new instance of the AdmxProfileManager class.
