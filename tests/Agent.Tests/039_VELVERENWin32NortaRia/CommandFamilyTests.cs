@@ -385,7 +385,8 @@ esac", DeviceQueueCommandType.QueryWindowsUpdateSample, string.Empty);
             var prf = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ProfileTemplate.prf");
             try
             {
-                Assert.Equal(ExecutionStatus.Completed, await RunAsync(DeviceQueueCommandType.InstallProfile, Profile(Guid.NewGuid().ToString(), "com.lanvaren.windows.exchangewebservices",
+                // No user is signed on here, so Outlook cannot be started for one and the install fails; the PRF is written first.
+                Assert.Equal(ExecutionStatus.Failure, await RunAsync(DeviceQueueCommandType.InstallProfile, Profile(Guid.NewGuid().ToString(), "com.lanvaren.windows.exchangewebservices",
                     "<parm name=\"EmailAddress\" value=\"user1@contoso.com\"/><parm name=\"MailServer\" value=\"mail.contoso.com\"/>")));
                 var text = File.ReadAllText(prf);
                 Assert.Contains("ProfileName=DefaultServer\r\n", text);
