@@ -189,6 +189,20 @@ namespace Agent.Tests.NortaRia
         }
 
         [Fact]
+        public async Task UninstallJob_RemovingTheLastProfile_Succeeds()
+        {
+            var profile = Guid.NewGuid().ToString();
+            Assert.Equal(ExecutionStatus.Success, await RunAsync(DeviceQueueCommandType.InstallProfile, Profile(profile, "com.lanvaren.winrt.registryoperation",
+                $"<parm RegistryPath=\"HKLM\\{registryKey}\" Action=\"Replace\"><Value Name=\"Color\" Data=\"blue\" Type=\"String\"/></parm>")));
+
+            var result = await services.GetRequiredService<IProvisionHandlerFactory>().CreateObject(ProvisionProductEnum.InstallJobFile)
+                .ProcessCommandAsync(new ProvisionProduct { Payload = $"<parms><profileUid value=\"{profile}\"/></parms>" });
+
+            Assert.Equal(ExecutionStatus.Success, result.ExecutionStatus);
+            Assert.Null(Registry.LocalMachine.OpenSubKey(registryKey)?.GetValue("Color"));
+        }
+
+        [Fact]
         public async Task HostType_IsReadAsEnrollmentStoredIt()
         {
             SetValues(LanvaRen + @"\EnrollmentStatus", ("AgentHostType", "Server"));
