@@ -13,7 +13,9 @@ using EvviNo.Hub.HubApi;
 using EvviNo.Hub.Sdk.ClientPlatform.Api;
 using EvviNo.Hub.Win32Agent.ClientCommunication.Client;
 using Core.Model;
+using Core.Provider;
 using EvviNo.Hub.Sdk.ClientPlatform.MicrosoftPluginResolver;
+using EvviNo.Hub.Win32Agent.Bitlocker.Business.Managers.RecoveryKey;
 using EvviNo.Hub.Win32Agent.Common.Rest;
 using EvviNo.Hub.Win32Agent.IntelCloudIntegration;
 using Microsoft.Extensions.DependencyInjection;
@@ -284,6 +286,31 @@ namespace Agent.Tests.NortaRia
 
                 await factory.CreateObject(DeviceQueueCommandType.ResumeBitLocker).ProcessCommandAsync(Command(164, string.Empty));
                 Assert.Equal("True", $"{Registry.LocalMachine.OpenSubKey(LanvaRen + @"\Mocks\EncryptableVolume\0").GetValue("EnableKeyProtectors")}");
+                await provider.DisposeAsync();
+            }
+        }
+
+        [Fact]
+        public async Task StaticRecoveryKey_ThatNoVolumeTakes_LeavesTheOldKeyActive()
+        {
+            SetValues(LanvaRen + @"\Mocks\EncryptableVolume\0", ("DriveLetter", "C:"), ("VolumeType", "0"), ("ProtectionStatus", "1"));
+            var group = new ProfileGroupModel { Id = Guid.NewGuid().ToString(), Name = "Encryption", Type = "com.lanvaren.winrt.encryption", ProfileId = "encryption" };
+            await services.GetRequiredService<IProfileGroupBusiness>().SaveProfileGroupBusinessAsync(group);
+            await services.GetRequiredService<IProfileGroupSettingBusiness>().SaveProfileGroupSettingsBusinessAsync(
+                new ProfileGroupSettingModel { Id = Guid.NewGuid().ToString(), ProfileGroupId = group.Id, Name = "EncryptedVolume", Value = "SystemDrive" });
+            var protectors = services.GetRequiredService<IBitLockerProtectorProvider>();
+            var oldKey = Guid.NewGuid().ToString();
+            await protectors.SaveBitLockerProtectorAsync(new BitLockerProtectorModel { ProtectorId = oldKey, GracePeriod = 7, RotationPeriod = 30, Type = "Passphrase", Status = "Active", GenerationTime = "2026-01-01T00:00:00Z" });
+
+            // The volume takes no new key: adding it gives no protector id.
+            using (var provider = Collection().AddSingleton<IEventListener>(_ => null).AddSingleton(StandIn<IRecoveryKeyManager>.Of((name, args) => null)).BuildServiceProvider())
+            {
+                var result = await provider.GetRequiredService<ICommandHandlerFactory>().CreateObject(DeviceQueueCommandType.GetBitLockerKeyCommand).ProcessCommandAsync(
+                    Command((int)DeviceQueueCommandType.GetBitLockerKeyCommand, "<BitLockerStaticRecoveryKey value=\"111111-222222-333333-444444-555555-666666-777777-888888\"/><GenerationTimestamp value=\"2026-12-20T10:00:00Z\"/>"));
+
+                Assert.Equal(ExecutionStatus.Failure, result.ExecutionStatus);
+                Assert.Contains(await protectors.GetBitLockerProtectorModelAsync(BitlockerProtectorStatus.Active), p => p.ProtectorId == oldKey);
+                Assert.DoesNotContain(ipc, e => e.IpcTypes == IpcTypes.BitlockerRecoveryRemoval);
                 await provider.DisposeAsync();
             }
         }
