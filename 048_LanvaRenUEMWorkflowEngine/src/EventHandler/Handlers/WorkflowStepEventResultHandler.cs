@@ -183,9 +183,11 @@ namespace LanvaRen.UEM.WorkflowEngine.EventHandler.Handlers
             // Deciding next step to execute if the previous step failed
             else if (result.Status == WorkflowStepStatus.Failed)
             {
-                if (await stepRetryer.IsRetryNeededAsync(currentStep, result, stepContext.ContextIdentifier))
+                var retryPlan = await stepRetryer.IsRetryNeededAsync(currentStep, result, stepContext.ContextIdentifier)
+                    ? await stepRetryer.DecreaseRetryAttemptAsync(currentStep, result.StepExecutionErrorCode, stepContext.ContextIdentifier)
+                    : null;
+                if (retryPlan != null)
                 {
-                    var retryPlan = await stepRetryer.DecreaseRetryAttemptAsync(currentStep, result.StepExecutionErrorCode, stepContext.ContextIdentifier);
                     var totalRetries = currentStep.Retries.First(r => r.ErrorEquals.Any(a => retryPlan.ErrorEquals.Contains(a))).MaxAttempts;
                     logger.LogDebug("step:{StepName} in workflow:{WorkflowUuid} is set to be retried. {RetryCount} more attempts left after this.", currentStep.StepName, currentStep.WorkflowUuid, retryPlan.MaxAttempts);
                     var backOffTimeInSec = TimeSpan.FromSeconds(retryPlan.BackoffRate * retryPlan.IntervalSeconds * (totalRetries - retryPlan.MaxAttempts));
