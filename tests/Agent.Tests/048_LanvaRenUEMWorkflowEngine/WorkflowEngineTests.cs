@@ -146,5 +146,21 @@ namespace Agent.Tests.WorkflowEngine
             Assert.Equal(ExecutionErrorCode.Runtime, broken.ExecutionErrorCode);
             Assert.Equal("installer exited with 1603", broken.StepExecutionInfo.ExecutionLogs);
         }
+
+        [Fact]
+        public async Task Start_that_fails_before_the_workflow_is_stored_does_not_hold_it_back_later()
+        {
+            var (engine, status, executed) = NewEngine();
+            var workflowUuid = Guid.NewGuid();
+            var deviceUuid = Guid.NewGuid();
+
+            await Assert.ThrowsAnyAsync<Exception>(() => engine.StartWorkflowAsync(workflowUuid, deviceUuid));
+            var definition = "{ \"Version\": \"2\", \"StartAt\": \"Prepare\", \"States\": { " + Record("Prepare", "Report") + ", " + Record("Report", null) + " } }";
+            Assert.True(await engine.RegisterWorkflowAsync(new WorkflowRequest { WorkflowUuid = workflowUuid, WorkflowName = "w", Version = "1", Definition = definition }));
+            Assert.True(await engine.StartWorkflowAsync(workflowUuid, deviceUuid));
+
+            Assert.Equal(new[] { "Prepare", "Report" }, executed.ToArray());
+            Assert.Equal(WorkflowStatus.Completed, (await status.GetWorkflowStatusAsync(workflowUuid, deviceUuid)).Status);
+        }
     }
 }
