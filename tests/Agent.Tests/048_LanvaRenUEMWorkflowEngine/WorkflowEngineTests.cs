@@ -9,6 +9,8 @@ using LanvaRen.UEM.WorkflowEngine;
 using LanvaRen.UEM.WorkflowEngine.Entity;
 using LanvaRen.UEM.WorkflowEngine.Entity.Device;
 using LanvaRen.UEM.WorkflowEngine.Enums;
+using LanvaRen.UEM.WorkflowEngine.EventHandler.Handlers;
+using LanvaRen.UEM.WorkflowEngine.EventHandler.Messages.Steps.Schedule;
 using LanvaRen.UEM.WorkflowEngine.Interfaces;
 using LanvaRen.UEM.WorkflowEngine.Interfaces.DeviceState;
 using LanvaRen.UEM.WorkflowEngine.Interfaces.Host;
@@ -27,7 +29,8 @@ namespace Agent.Tests.WorkflowEngine
         {
         }
 
-        // Records the task named in its parameters; "Broken" throws as a failing installer would.
+        // Records the task named in its parameters; "Broken" throws as a failing installer would,
+        // "Install" waits for the installer's feedback event.
         private sealed class RecordingExecutor : IStepExecutor
         {
             private readonly Journal executed;
@@ -46,6 +49,11 @@ namespace Agent.Tests.WorkflowEngine
                 if (name == "Broken")
                 {
                     throw new InvalidOperationException("installer exited with 1603");
+                }
+
+                if (name == "Install")
+                {
+                    return Task.FromResult(WorkflowStepExecutionResult.WaitForEvent("Installing application"));
                 }
 
                 return Task.FromResult(WorkflowStepExecutionResult.Next());
@@ -70,7 +78,9 @@ namespace Agent.Tests.WorkflowEngine
 
         private static Type InMemory(string name) => typeof(IWorkflowEngine).Assembly.GetType("LanvaRen.UEM.WorkflowEngine.Repositories." + name);
 
-        private static (IWorkflowEngine Engine, IWorkflowStatusRepository Status, Journal Executed) NewEngine()
+        private IServiceProvider provider;
+
+        private (IWorkflowEngine Engine, IWorkflowStatusRepository Status, Journal Executed) NewEngine()
         {
             var host = new Host();
             var services = new ServiceCollection().AddLogging().AddWorkflowEngine();
@@ -85,9 +95,10 @@ namespace Agent.Tests.WorkflowEngine
             services.AddTransient<IEventPublisher, EventPublisher>();
             services.AddTransient(typeof(IWorkflowStepEventHandler<>), typeof(StepEvents<>));
             services.AddTransient(typeof(IWorkflowEventHandler<>), typeof(WorkflowEvents<>));
+            services.AddTransient<IWorkflowStepEventHandler<WorkflowStepFailureEvent>, HandleWorkflowStepFailure>();
             services.AddSingleton<Journal>();
             services.AddTransient<IStepExecutor, RecordingExecutor>("Test.Record");
-            var provider = services.BuildServiceProvider();
+            provider = services.BuildServiceProvider();
             return (provider.GetRequiredService<IWorkflowEngine>(), provider.GetRequiredService<IWorkflowStatusRepository>(), provider.GetRequiredService<Journal>());
         }
 
@@ -161,6 +172,24 @@ namespace Agent.Tests.WorkflowEngine
 
             Assert.Equal(new[] { "Prepare", "Report" }, executed.ToArray());
             Assert.Equal(WorkflowStatus.Completed, (await status.GetWorkflowStatusAsync(workflowUuid, deviceUuid)).Status);
+        }
+
+        [Fact]
+        public async Task Install_failure_reported_later_fails_the_workflow_when_only_timeouts_are_retried()
+        {
+            var (engine, status, executed) = NewEngine();
+
+            var (workflowUuid, deviceUuid) = await RunAsync(engine, "Install",
+                "\"Install\": { \"Type\": \"Task\", \"Resource\": \"arn:test:Test.Record\", \"Parameters\": { \"name\": \"Install\" }, " +
+                "\"Retry\": [ { \"ErrorEquals\": [ \"States.Timeout\" ], \"IntervalSeconds\": 60, \"MaxAttempts\": 2, \"BackoffRate\": 1 } ], \"Next\": \"Report\" }",
+                Record("Report", null));
+            Assert.Equal(WorkflowStatus.InProgress, (await status.GetWorkflowStatusAsync(workflowUuid, deviceUuid)).Status);
+
+            await provider.GetRequiredService<IEventPublisher>().PublishWorkflowStepEventAsync(new WorkflowStepFailureEvent(
+                "Install", workflowUuid, deviceUuid, new StepExecutionInfo { ExecutionLogs = "installer exited with 1603" }, Guid.NewGuid(), ExecutionErrorCode.TaskFailed));
+
+            Assert.Equal(new[] { "Install" }, executed.ToArray());
+            Assert.Equal(WorkflowStatus.Failed, (await status.GetWorkflowStatusAsync(workflowUuid, deviceUuid)).Status);
         }
     }
 }
