@@ -27,7 +27,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Extensions
             for (var i = 0; i < originalNames.Length; i++)
             {
                 var enumMemberAttribute = enumType.GetField(originalNames[i]).GetCustomAttribute<EnumMemberAttribute>();
-                var newEnumValue = enumMemberAttribute != null ? enumMemberAttribute.Value : originalNames[i];
+                var newEnumValue = enumMemberAttribute?.Value ?? originalNames[i];
 
                 this.transformedNameMaps[originalNames[i]] = newEnumValue;
 
