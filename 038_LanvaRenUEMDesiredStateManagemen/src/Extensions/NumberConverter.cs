@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Globalization;
 using System.Text.Json;
 
 namespace LanvaRen.UEM.DesiredStateManagement.Extensions;
@@ -33,7 +34,7 @@ public class NumberConverter<T> : JsonConverterRead<T>
         if (this.IsTypeNullable())
         {
             var converter = TypeDescriptor.GetConverter(typeof(T));
-            return (T)converter.ConvertFrom(value);
+            return (T)converter.ConvertFrom(null, CultureInfo.InvariantCulture, value);
         }
 
         if (decimal.TryParse(value, out var parsedValue))
