@@ -134,6 +134,7 @@ namespace Agent.Tests.Win32AgentCommon
 
         [Theory]
         [InlineData("server.test", true, "https://server.test/")]
+        [InlineData("server.test:8443", true, "https://server.test:8443/")]
         [InlineData("http://server.test/path", false, "http://server.test/path")]
         [InlineData("http://server.test", true, null)]
         public void BaseUrlsTakeTheRequiredScheme(string url, bool https, string expected)
