@@ -78,7 +78,11 @@ namespace VELVEREN.Win32.Utilities.Pipes
 
                                 logger.LogDebug("{pipeName} | Request entity type: {messageType}", pipeName, request?.IpcTypes);
                                 var responseTask = onMessage(request);
-                                await Task.WhenAny(responseTask, cancellation.WhenCanceled()).ConfigureAwait(false);
+                                var canceled = new TaskCompletionSource<bool>();
+                                using (cancellation.Register(() => canceled.TrySetResult(true)))
+                                {
+                                    await Task.WhenAny(responseTask, canceled.Task).ConfigureAwait(false);
+                                }
 
                                 if(responseTask.IsCompleted)
                                 {
