@@ -118,6 +118,28 @@ namespace Agent.Tests.SfdAgentInterop
             Assert.False(store.OpenRecord("Tests", "App", true, out _));
         }
 
+        [Fact]
+        public void ADeletedRecordIsGoneAndStaysGone()
+        {
+            Assert.True(store.OpenOrCreateRecord("Tests", "App", out var record));
+            record.Dispose();
+            Assert.True(store.OpenRecord("Tests", "App", false, out record));
+            using (record)
+            {
+                Assert.True(record.Delete());
+                Assert.False(record.Exists());
+            }
+
+            // A record opened to be created is not created again when it is disposed after its delete.
+            Assert.True(store.OpenOrCreateRecord("Tests", "App", out record));
+            using (record)
+            {
+                Assert.True(record.Delete());
+            }
+
+            Assert.False(store.OpenRecord("Tests", "App", true, out _));
+        }
+
         private enum OperationStatusValue : uint
         {
             Large = 0x80000902,
