@@ -33,6 +33,7 @@ namespace Agent.Tests.SfdAgentInterop
             store.DeleteStore("Common");
             store.DeleteStore("Policy");
             store.DeleteStore("Tests");
+            store.DeleteStore("Archive");
         }
 
         [Fact]
@@ -138,6 +139,28 @@ namespace Agent.Tests.SfdAgentInterop
             }
 
             Assert.False(store.OpenRecord("Tests", "App", true, out _));
+        }
+
+        [Fact]
+        public void AMovedRecordIsInOneOfTheStores()
+        {
+            Assert.True(store.OpenOrCreateRecord("Tests", "App", out var record));
+            using (record)
+            {
+                Assert.True(record.SetValue("Name", "app"));
+            }
+
+            Assert.True(store.OpenStore("Tests", false, false, out var source));
+            using (source)
+            {
+                // Where the copy fails (Mono has no RegCopyTree) the record stays where it was.
+                var moved = store.MoveRecord(source, "Archive", "App");
+
+                Assert.Equal(!moved, store.OpenRecord("Tests", "App", true, out record));
+                record?.Dispose();
+                Assert.Equal(moved, store.OpenRecord("Archive", "App", true, out record) && record.HasValue("Name"));
+                record?.Dispose();
+            }
         }
 
         private enum OperationStatusValue : uint
