@@ -1,6 +1,7 @@
 using System;
 using EvviNo.Hub.HubApi.Apps;
 using EvviNo.Hub.SfdAgent.Common;
+using EvviNo.Hub.SfdAgent.Common.Converters;
 using EvviNo.Hub.SfdAgent.Common.Security;
 using EvviNo.Hub.SfdAgent.Deployment;
 using EvviNo.Hub.SfdAgent.Hub;
@@ -104,6 +105,16 @@ namespace Agent.Tests.SfdAgentCommon
             Assert.Equal(id, id.AsString().FromString());
             Assert.False("not-a-guid".FromString(out var none));
             Assert.Equal(Guid.Empty, none);
+        }
+
+        [Fact]
+        public void TextValuesConvertToNullableTypesAndVersions()
+        {
+            Assert.Equal(3, "3".CastTo<int?>());
+            Assert.Equal(OperationType.Uninstall, "Uninstall".CastTo<OperationType?>());
+            Assert.True(VersionConverter.TryParse("1.2.3", out var version));
+            Assert.Equal(new Version(1, 2, 3, 0), version);
+            Assert.False(VersionConverter.TryParse("1.-2", out version));
         }
 
         [Fact]
