@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using EvviNo.Hub.HubApi.Apps;
 using EvviNo.Hub.SfdAgent.Common;
 using EvviNo.Hub.SfdAgent.Common.Converters;
@@ -115,6 +116,21 @@ namespace Agent.Tests.SfdAgentCommon
             Assert.True(VersionConverter.TryParse("1.2.3", out var version));
             Assert.Equal(new Version(1, 2, 3, 0), version);
             Assert.False(VersionConverter.TryParse("1.-2", out version));
+        }
+
+        [Fact]
+        public void AppInfoNamesDoNotFollowTheUsersCulture()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("tr-TR");
+            try
+            {
+                Assert.Equal("isInstalled", new PascalCaseNamingStrategy().GetPropertyName("IsInstalled", false));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
