@@ -64,6 +64,17 @@ namespace Agent.Tests.HubLogging
         }
 
         [Fact]
+        public void AnErrorWithoutTextWritesItsExceptionBelowTheHeader()
+        {
+            using (var provider = Configure(WriteSettings(1)))
+            {
+                provider.GetRequiredService<ILoggerFactory>().CreateLogger("Agent.Tests.General").LogError(new InvalidOperationException("Broken"), string.Empty);
+            }
+
+            Assert.Matches(@"\[ERR\]\t\r?\n {60}System\.InvalidOperationException: Broken", ReadLog("main"));
+        }
+
+        [Fact]
         public void TemplateFormatWritesEverythingToTheMainFileWithUtcTimes()
         {
             using (var provider = Configure(WriteSettings(0)))
