@@ -13,6 +13,7 @@ using Microsoft.Extensions.DependencyInjection.Extensions;
 using Microsoft.Extensions.Logging.Abstractions;
 using Microsoft.Win32.SafeHandles;
 using Newtonsoft.Json;
+using VELVEREN.Win32.Agent.Entity;
 using VELVEREN.Win32.Agent.Entity.Ipc;
 using VELVEREN.Win32.Agent.Entity.ProvisionJob.Conditions;
 using VELVEREN.Win32.AppManagerBusiness.DI;
@@ -45,6 +46,9 @@ namespace Agent.Tests.AppManagerBusiness
             services.AddWin32UtilitiesMinimum();
             services.AddDeviceManagement();
             services.AddAppManagerProvisionHandlers();
+            // The error files go under the system drive's root, which Mono does not name (Environment.SystemDirectory is empty).
+            services.AddSingleton<IFileExecutionHelper>(new ErrorFileInTheTestsFolder(root));
+            services.AddFileExecutionHandlers();
             services.AddConditionHandlers();
             provider = services.BuildServiceProvider();
             folder = Path.Combine(Directory.CreateDirectory(Path.Combine(root, "D:")).FullName, "work");
@@ -98,6 +102,25 @@ namespace Agent.Tests.AppManagerBusiness
             Assert.True(File.Exists(marker));
         }
 
+        [Fact]
+        public async Task BatchFileRunWithoutTimeOut_RunsToItsEndWhateverItWrites()
+        {
+            var marker = Path.Combine(root, "ran");
+            var script = Path.Combine(root, "job.bat");
+            File.WriteAllText(script, $"#!/bin/sh\nseq 1 20000\ntouch '{marker}'\n");
+            Process.Start("chmod", $"+x '{script}'").WaitForExit();
+
+            var result = await provider.GetService<IFileExecutionFactory>().GetHandler(FileType.Batch).ExecuteAsync(script, null);
+
+            Assert.Equal(ExecutionStatus.Success, result.ExecutionStatus);
+            for (var i = 0; i < 100 && !File.Exists(marker); i++)
+            {
+                await Task.Delay(100);
+            }
+
+            Assert.True(File.Exists(marker));
+        }
+
         /// <summary>A user is signed on: the helper hands out the user's token.</summary>
         private sealed class SignedInUser : RealProxy
         {
@@ -126,6 +149,15 @@ namespace Agent.Tests.AppManagerBusiness
                 Process.Start((string)call.Args[0], (string)call.Args[2]);
                 return new ReturnMessage(true, null, 0, call.LogicalCallContext, call);
             }
+        }
+
+        private sealed class ErrorFileInTheTestsFolder : IFileExecutionHelper
+        {
+            private readonly string root;
+
+            public ErrorFileInTheTestsFolder(string root) => this.root = root;
+
+            public string CreateErrorFilePath() => Path.Combine(root, Guid.NewGuid() + ".txt");
         }
 
         /// <summary>The request crosses the pipe as JSON to the user's process, which runs it with the handler it registers for it.</summary>
