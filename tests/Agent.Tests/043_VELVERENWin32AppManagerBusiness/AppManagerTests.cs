@@ -19,6 +19,7 @@ using VELVEREN.Win32.Agent.Entity.ProvisionJob.Conditions;
 using VELVEREN.Win32.AppManagerBusiness.DI;
 using VELVEREN.Win32.AppManagerBusiness.Handlers;
 using VELVEREN.Win32.AppManagerBusiness.Helpers;
+using VELVEREN.Win32.AppManagerBusiness.Parsers;
 using VELVEREN.Win32.AppManagerBusiness.ProvisionEntity;
 using VELVEREN.Win32.Utilities;
 using VELVEREN.Win32.Utilities.GenericHelper;
@@ -119,6 +120,15 @@ namespace Agent.Tests.AppManagerBusiness
             }
 
             Assert.True(File.Exists(marker));
+        }
+
+        [Fact]
+        public void RunAction_TakesItsContextByName()
+        {
+            var parsed = new RunCommandParser(NullLogger<RunCommandParser>.Instance).ParseXml(
+                "<action type=\"Run\"><param name=\"Command\">C:\\Scripts\\setup.ps1</param><param name=\"Context\">System</param></action>");
+
+            Assert.Equal(ProvisionJobExecutionContext.System, Assert.IsType<RunCommandEntity>(Assert.Single(parsed)).Context);
         }
 
         /// <summary>A user is signed on: the helper hands out the user's token.</summary>
