@@ -146,7 +146,7 @@ namespace VELVEREN.Win32.NortaRia.Profiles.Handlers
             StringBuilder outlookStartProcess;
             this.logger.LogDebug("Starting Commandline Processing.");
             string path = System.IO.Path.Combine(this.helper.AgentBinaryPath, "CertificateWinForm.exe");
-            if (!this.userProcess.CreateProcessAsUser(path + " StartOutlook", null, "explorer", out outlookStartProcess))
+            if (!this.userProcess.CreateProcessAsUser("\"" + path + "\" StartOutlook", null, "explorer", out outlookStartProcess))
             {
                 throw new InvalidOperationException("Failed to start Outlook for the signed-in user.");
             }
