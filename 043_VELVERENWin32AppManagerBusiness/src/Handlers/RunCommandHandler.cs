@@ -101,9 +101,9 @@ namespace VELVEREN.Win32.AppManagerBusiness.Handlers
         public async Task ExecuteLegacyPs1Async(string[] input, bool wait)
         {
             // This prefix already starts with /C.
-            string powershellTimeout = "/C powershell.exe set-executionpolicy unrestricted & ";
+            string powershellTimeout = "/C powershell.exe set-executionpolicy unrestricted -Scope Process & ";
 
-            string powershellCommand = "powershell.exe -File \"" + input[0] + "\" " + input[1];
+            string powershellCommand = "powershell.exe -ExecutionPolicy Bypass -File \"" + input[0] + "\" " + input[1];
             var token = GetLoggedInUserToken();
 
             try
