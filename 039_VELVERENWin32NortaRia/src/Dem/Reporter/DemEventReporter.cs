@@ -183,15 +183,14 @@ namespace VELVEREN.Win32.NortaRia.Dem.Reporter
                 installedVersion = version ?? string.Empty;
             }
 
-            var publishedVersion = GetPublishedInstalledVersion();
             if (string.IsNullOrWhiteSpace(installedVersion))
             {
                 logger.LogDebug("DEM installed version not found; skipping installed status publish on startup logon event.");
                 return;
             }
 
-            if (!string.IsNullOrWhiteSpace(installedVersion)
-                && string.Equals(publishedVersion, installedVersion, StringComparison.OrdinalIgnoreCase))
+            var publishedVersion = GetPublishedInstalledVersion();
+            if (string.Equals(publishedVersion, installedVersion, StringComparison.OrdinalIgnoreCase))
             {
                 logger.LogDebug("DEM installed status already published for version {Version}.", installedVersion);
                 return;
