@@ -44,8 +44,13 @@ namespace EvviNo.Hub.SfdAgent.Common
         /// </summary>
         public static Task WhenCanceled(this CancellationToken cancellationToken)
         {
+            return WhenCanceled(cancellationToken, out _);
+        }
+
+        private static Task WhenCanceled(CancellationToken cancellationToken, out CancellationTokenRegistration registration)
+        {
             var taskCompletionSource = new TaskCompletionSource<bool>();
-            cancellationToken.Register(
+            registration = cancellationToken.Register(
                 s =>
                 {
                     try
@@ -59,15 +64,6 @@ namespace EvviNo.Hub.SfdAgent.Common
                 },
                 taskCompletionSource);
 
-            return taskCompletionSource.Task;
-        }
-
-        private static Task WhenCanceled(CancellationToken cancellationToken, out CancellationTokenRegistration registration)
-        {
-            var taskCompletionSource = new TaskCompletionSource<bool>();
-            registration = cancellationToken.Register(
-                s => ((TaskCompletionSource<bool>)s).TrySetResult(true),
-                taskCompletionSource);
             return taskCompletionSource.Task;
         }
 
