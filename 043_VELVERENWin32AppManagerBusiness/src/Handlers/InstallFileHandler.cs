@@ -140,10 +140,8 @@ namespace VELVEREN.Win32.AppManagerBusiness.Handlers
         /// <returns>Task</returns>
         private async Task ExecutePS1Async(string[] input, bool wait)
         {
-            // Both commands are chained into one cmd line with "&", so the script runs even if the
-            // policy change fails.
-            string powershellTimeout = "powershell.exe set-executionpolicy unrestricted -Scope Process  & ";
-
+            // The script's own PowerShell process bypasses the execution policy; the machine's
+            // policy is left as it is.
             // input[1] holds the script arguments and is appended unquoted. The array must
             // therefore have at least two elements.
             string powershellCommand = "powershell.exe -ExecutionPolicy Bypass -File \"" + input[0] + "\" " + input[1];
@@ -155,11 +153,11 @@ namespace VELVEREN.Win32.AppManagerBusiness.Handlers
                 // command goes through process start info, which needs the explicit /C.
                 if (token.IsInvalid == false)
                 {
-                    await ExecuteCommandAsync("cmd.exe", powershellTimeout + powershellCommand, wait).ConfigureAwait(false);
+                    await ExecuteCommandAsync("cmd.exe", powershellCommand, wait).ConfigureAwait(false);
                 }
                 else
                 {
-                    await ExecuteCommandProcessInfoAsync("cmd.exe", "/C " + powershellTimeout + powershellCommand, wait).ConfigureAwait(false);
+                    await ExecuteCommandProcessInfoAsync("cmd.exe", "/C " + powershellCommand, wait).ConfigureAwait(false);
                 }
             }
             finally

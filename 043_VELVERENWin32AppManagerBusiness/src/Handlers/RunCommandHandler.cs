@@ -100,22 +100,21 @@ namespace VELVEREN.Win32.AppManagerBusiness.Handlers
         /// <returns>Task</returns>
         public async Task ExecuteLegacyPs1Async(string[] input, bool wait)
         {
-            // This prefix already starts with /C.
-            string powershellTimeout = "/C powershell.exe set-executionpolicy unrestricted -Scope Process & ";
-
-            string powershellCommand = "powershell.exe -ExecutionPolicy Bypass -File \"" + input[0] + "\" " + input[1];
+            // The script's own PowerShell process bypasses the execution policy; the machine's
+            // policy is left as it is.
+            string powershellCommand = "/C powershell.exe -ExecutionPolicy Bypass -File \"" + input[0] + "\" " + input[1];
             var token = GetLoggedInUserToken();
 
             try
             {
                 if (token.IsInvalid == false)
                 {
-                    await ExecuteCommandAsync("cmd.exe", powershellTimeout + powershellCommand, wait).ConfigureAwait(false);
+                    await ExecuteCommandAsync("cmd.exe", powershellCommand, wait).ConfigureAwait(false);
                 }
                 else
                 {
                     // The fallback branch is taken when no valid user token is present.
-                    await ExecuteCommandProcessInfoAsync("cmd.exe", powershellTimeout + powershellCommand, wait).ConfigureAwait(false);
+                    await ExecuteCommandProcessInfoAsync("cmd.exe", powershellCommand, wait).ConfigureAwait(false);
                 }
             }
             finally
