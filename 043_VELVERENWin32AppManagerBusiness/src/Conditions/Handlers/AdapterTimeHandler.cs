@@ -390,7 +390,6 @@ namespace VELVEREN.Win32.AppManagerBusiness.Conditions.Handlers
         private bool NetworkAdapterTypeValidation(AdapterScenario scenarios)
         {
             NetworkInterface[] networkingAdapters = NetworkInterface.GetAllNetworkInterfaces();
-            int matchCount = 0;
             bool[] matchedSelections = new bool[scenarios.SelectedAdapters.Count];
             int actualAdapterCount = 0;
 
@@ -418,7 +417,6 @@ namespace VELVEREN.Win32.AppManagerBusiness.Conditions.Handlers
                             case NetWorkAdapterType.WiFi:
                                 if (networkInterface.NetworkInterfaceType == NetworkInterfaceType.Wireless80211)
                                 {
-                                    matchCount++;
                                     matchedSelections[selectionIndex] = true;
                                 }
 
@@ -429,7 +427,6 @@ namespace VELVEREN.Win32.AppManagerBusiness.Conditions.Handlers
                             case NetWorkAdapterType.Ethernet:
                                 if (networkInterface.NetworkInterfaceType == NetworkInterfaceType.Ethernet)
                                 {
-                                    matchCount++;
                                     matchedSelections[selectionIndex] = true;
                                 }
 
@@ -439,7 +436,6 @@ namespace VELVEREN.Win32.AppManagerBusiness.Conditions.Handlers
                             case NetWorkAdapterType.Any:
                                 if (networkInterface.NetworkInterfaceType == NetworkInterfaceType.Ethernet)
                                 {
-                                    matchCount++;
                                     matchedSelections[selectionIndex] = true;
                                 }
 
@@ -450,7 +446,6 @@ namespace VELVEREN.Win32.AppManagerBusiness.Conditions.Handlers
                     // Name match is exact, case-sensitive, and uses current-culture comparison.
                     if (scenario.AdapterSelectioMethod == AdapterSelectioMethod.NetworkAdapterName && string.Compare(scenario.AdapterName, networkInterface.Name, StringComparison.CurrentCulture) == 0)
                     {
-                        matchCount++;
                         matchedSelections[selectionIndex] = true;
                     }
                 }
@@ -462,7 +457,7 @@ namespace VELVEREN.Win32.AppManagerBusiness.Conditions.Handlers
             {
                 return true;
             }
-            else if (!scenarios.IncludeNetworkAdapter && matchCount == 0)
+            else if (!scenarios.IncludeNetworkAdapter && !matchedSelections.Any(matched => matched))
             {
                 return true;
             }
