@@ -179,9 +179,7 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
             {
                 // The filter and sort run when the caller enumerates the result. That happens
                 // after the lock has been released, against the live dictionary.
-                return Entitlements.Values
-                            .Where(e => e.Favorite)
-                            .OrderBy(e => e.FavoriteOrder);
+                return FavoritedEntitlementValues();
             }
             finally
             {
@@ -329,7 +327,7 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
                 /*
                  * When marking a favorite, put the Entitlement at the end of the list.
                  */
-                var favorites = Entitlements.Values.Where(e => e.Favorite).OrderBy(e => e.FavoriteOrder);
+                var favorites = FavoritedEntitlementValues();
                 // Favorites arrive sorted by FavoriteOrder, so the last one holds the highest
                 // order. Example: orders 1, 2, 3 give a new favorite order 4; with no favorites it
                 // gets 1.
@@ -370,7 +368,7 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
 
             // Only current favorites are saved. Orders given to non-favorited ids stay in memory
             // but are not written here.
-            await entitlementDbService.UpdateEntitlementsAsync(Entitlements.Values.Where(e => e.Favorite).OrderBy(e => e.FavoriteOrder)).ConfigureAwait(false);
+            await entitlementDbService.UpdateEntitlementsAsync(FavoritedEntitlementValues()).ConfigureAwait(false);
             return true;
             }
             finally
@@ -736,6 +734,8 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
             var entitlement = await GetFavoritedEntitlementsAsync().ConfigureAwait(false);
             return SortEntitlements(sortOrder, entitlement);
         }
+
+        private IEnumerable<Entitlement> FavoritedEntitlementValues() => Entitlements.Values.Where(e => e.Favorite).OrderBy(e => e.FavoriteOrder);
 
         private IEnumerable<Category> GetValidGenericCategories() => genericCategories.Where(c => IsValidCategory(c));
 
