@@ -51,8 +51,8 @@ namespace EvviNo.Hub.Logging
             }
             if (logEvent.MessageTemplate.Text.IndexOf(LegacyString, StringComparison.OrdinalIgnoreCase) >= 0)
             {
-                var rebrandedString = GetRebrandedString(logEvent.MessageTemplate.Text);
-                MessageTemplate updatedTemplate = new MessageTemplateParser().Parse(rebrandedString);
+                var rebrandedTokens = logEvent.MessageTemplate.Tokens.Select(t => t is TextToken tt ? new TextToken(GetRebrandedString(tt.Text)) : t).ToList();
+                MessageTemplate updatedTemplate = new MessageTemplate(rebrandedTokens);
                 LogEvent updatedEvent = new LogEvent(logEvent.Timestamp, logEvent.Level, logEvent.Exception, updatedTemplate, logEvent.Properties.Select(p => new LogEventProperty(p.Key, p.Value)));
                 UpdateLogEvent(logEvent, updatedEvent);
             }
