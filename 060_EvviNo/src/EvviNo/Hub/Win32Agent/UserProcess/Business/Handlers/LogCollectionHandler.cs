@@ -113,9 +113,10 @@ namespace EvviNo.Hub.Win32Agent.UserProcess.Business.Handlers
 
                         if (!string.IsNullOrEmpty(zipFileLocation))
                         {
-                            zipFileCollected = Path.Combine(logFileLocation, Path.GetFileName(zipFileLocation));
+                            var targetZipFile = Path.Combine(logFileLocation, Path.GetFileName(zipFileLocation));
                             //Copy the file from user ProgramData folder location to location provided by user/path provided by API
-                            fileSystemWrapper.CopyFile(zipFileLocation, zipFileCollected, true);
+                            fileSystemWrapper.CopyFile(zipFileLocation, targetZipFile, true);
+                            zipFileCollected = targetZipFile;
 
                             //Open the folder showing the zip file
                             var awProcess = serviceProvider.GetService<IAwProcess>();
@@ -161,6 +162,7 @@ namespace EvviNo.Hub.Win32Agent.UserProcess.Business.Handlers
             logCollectionUiThread.SetApartmentState(ApartmentState.STA);
             logCollectionUiThread.Start();
             logCollectionUiThread.Join();
+            folderBrowserDialog.Dispose();
             return logFolderLocation;
         }
     }
