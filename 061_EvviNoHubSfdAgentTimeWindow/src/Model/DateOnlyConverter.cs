@@ -23,7 +23,7 @@ namespace EvviNo.Hub.SfdAgent.TimeWindow.Model
 
         public override void Write(Utf8JsonWriter writer, DateTime value, JsonSerializerOptions options)
         {
-            writer.WriteStringValue(value.ToString(Format));
+            writer.WriteStringValue(value.ToString(Format, CultureInfo.InvariantCulture));
         }
     }
 }
