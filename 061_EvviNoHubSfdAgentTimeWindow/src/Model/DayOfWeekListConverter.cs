@@ -44,7 +44,7 @@ namespace EvviNo.Hub.SfdAgent.TimeWindow.Model
             {
                 foreach (var day in value)
                 {
-                    writer.WriteStringValue(day.ToString().ToUpper());
+                    writer.WriteStringValue(day.ToString().ToUpperInvariant());
                 }
             }
             writer.WriteEndArray();
