@@ -213,6 +213,12 @@ namespace EvviNo.Hub.SfdAgent.TimeWindow
                 return false;
             }
 
+            if (schedule.EndDate.HasValue && baseDateOnly > schedule.EndDate.Value.Date)
+            {
+                Logger.TraceSource.Information($"Base date {baseDateOnly:d} is after schedule EndDate {schedule.EndDate.Value.Date:d}.");
+                return false;
+            }
+
             if (!DoesRecurrenceMatch(schedule, baseDateOnly))
             {
                 Logger.TraceSource.Information($"Recurrence pattern does not match for base date {baseDateOnly:d}.");
