@@ -59,7 +59,7 @@ namespace CertificateWinForm
                             }
                             else
                             {
-                                return;
+                                throw new ArgumentException("Missing argument", nameof(args));
                             }
                             break;
                         case "UpdatePasscodeRegistry":
@@ -69,7 +69,7 @@ namespace CertificateWinForm
                             }
                             else
                             {
-                                return;
+                                throw new ArgumentException("Missing argument", nameof(args));
                             }
                             break;
                         case "UpdatePasscodeHint":
@@ -80,7 +80,7 @@ namespace CertificateWinForm
                             }
                             else
                             {
-                                return;
+                                throw new ArgumentException("Missing argument", nameof(args));
                             }
                             break;
                         default:
@@ -104,6 +104,8 @@ namespace CertificateWinForm
             }
             catch (Exception)
             {
+                Opacity = 0D;
+                Load += (sender, e) => Application.Exit();
                 Application.Exit();
             }
         }
@@ -143,16 +145,28 @@ namespace CertificateWinForm
                 if (string.Compare(name, timUserAndPasscode.Subject, true) == 0)
                 {
                     var store = new X509Store(GetStore(certStore), StoreLocation.LocalMachine);
-                    store.Open(OpenFlags.MaxAllowed);
-                    store.Add(timUserAndPasscode);
-                    store.Close();
+                    try
+                    {
+                        store.Open(OpenFlags.MaxAllowed);
+                        store.Add(timUserAndPasscode);
+                    }
+                    finally
+                    {
+                        store.Close();
+                    }
                 }
                 else
                 {
                     var store = new X509Store(StoreName.Root, StoreLocation.LocalMachine);
-                    store.Open(OpenFlags.MaxAllowed);
-                    store.Add(timUserAndPasscode);
-                    store.Close();
+                    try
+                    {
+                        store.Open(OpenFlags.MaxAllowed);
+                        store.Add(timUserAndPasscode);
+                    }
+                    finally
+                    {
+                        store.Close();
+                    }
                 }
 
             }
@@ -343,6 +357,8 @@ namespace CertificateWinForm
             catch (Exception)
             {
             }
+
+            pathSAM?.Close();
         }
 
         private static void UpdatePasscodeRegistry(string profileGroupId)
@@ -387,8 +403,8 @@ namespace CertificateWinForm
                 return;
             }
 
-            registryKey.DeleteValue("ScreenSaverIsSecure");
-            registryKey.DeleteValue("ScreenSaveTimeOut");
+            registryKey.DeleteValue("ScreenSaverIsSecure", false);
+            registryKey.DeleteValue("ScreenSaveTimeOut", false);
             Application.Exit();
         }
 
@@ -420,6 +436,7 @@ namespace CertificateWinForm
             {
             }
 
+            componentKey?.Close();
             componentKey = Registry.LocalMachine;
             if (string.IsNullOrEmpty(componentPath))
             {
