@@ -85,7 +85,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.EventHandlers.Application
                 var appStatus = data.DeploymentStatus.ToAppStatus();
                 var trackingListDictionary = await applicationTrackingManager.GetTrackingDetailsAsync().ConfigureAwait(false);
 
-                if (!applicationTrackingManager.CheckProductCodeExists(data.ProductCode) || !trackingListDictionary.TryGetValue(data.ProductCode, out IReadOnlyDictionary<string, BaseApplicationSchedule> appSchedules))
+                if (!applicationTrackingManager.CheckProductCodeExists(data.ProductCode) || !trackingListDictionary.TryGetValue(data.ProductCode.ToLowerInvariant(), out IReadOnlyDictionary<string, BaseApplicationSchedule> appSchedules))
                 {
                     return;
                 }
