@@ -105,9 +105,10 @@ namespace EvviNo.Hub.Win32Agent.Workflow.EventHandlers.DomainJoin
 
                     var standaloneTask = Task.Run(() => this.workflowMessagePublisher.PublishWorkflowStepMessageAsync(successStepEvent)).ContinueWith(t =>
                     {
-                        this.logger.LogError(t.Exception,
-                            "An error occurred while publishing workflow step success event.");
-                    }, CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, TaskScheduler.Default);
+                        if (t.IsFaulted)
+                            this.logger.LogError(t.Exception,
+                                "An error occurred while publishing workflow step success event.");
+                    }, CancellationToken.None, TaskContinuationOptions.None, TaskScheduler.Default);
                     
                     tasksList.Add(standaloneTask);
                 }
