@@ -37,14 +37,13 @@ namespace EvviNo.Hub.Win32Agent.Workflow.EventHandlers.Workflow.Subscribers.Regi
                     return false;
                 }
 
-                await registrySubscriberEventFactory(workflowEvent.EventType).HandleWorkflowEventForRegistryAsync(workflowEvent).ConfigureAwait(false);
+                return await registrySubscriberEventFactory(workflowEvent.EventType).HandleWorkflowEventForRegistryAsync(workflowEvent).ConfigureAwait(false);
             }
             catch (Exception ex)
             {
                 logger.LogError(ex, "Error while processing registry workflow event");
                 return false;
             }
-            return true;
         }
     }
 }
