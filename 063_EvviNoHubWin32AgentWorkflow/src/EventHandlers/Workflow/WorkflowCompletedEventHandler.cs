@@ -18,12 +18,11 @@ namespace EvviNo.Hub.Win32Agent.Workflow.EventHandlers.Workflow
             this.workflowEventPublisher = workflowEventPublisher;
         }
 
-        public Task HandleAsync(WorkflowCompletedEvent message)
+        public async Task HandleAsync(WorkflowCompletedEvent message)
         {
             logger.LogDebug("Received '{EventType}' : {@EventData}", nameof(WorkflowCompletedEvent), message);
-            workflowEventPublisher
+            await workflowEventPublisher
                 .PublishWorkflowProgressEventAsync(message.ContextIdentifier, message.WorkflowUuid, WorkflowStatus.Completed);
-            return Task.CompletedTask;
         }
     }
 }
