@@ -18,13 +18,12 @@ namespace EvviNo.Hub.Win32Agent.Workflow.EventHandlers.Workflow
             this.workflowEventPublisher = workflowEventPublisher;
         }
 
-        public Task HandleAsync(WorkflowCompletedWithExceptionEvent message)
+        public async Task HandleAsync(WorkflowCompletedWithExceptionEvent message)
         {
             logger.LogDebug("Received '{EventType}' : {@EventData}", nameof(WorkflowCompletedWithExceptionEvent),
                 message);
-            workflowEventPublisher
+            await workflowEventPublisher
                 .PublishWorkflowProgressEventAsync(message.ContextIdentifier, message.WorkflowUuid, WorkflowStatus.Error);
-            return Task.CompletedTask;
         }
     }
 }
