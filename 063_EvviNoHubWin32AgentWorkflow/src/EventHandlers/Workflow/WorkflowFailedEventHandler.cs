@@ -21,9 +21,8 @@ namespace EvviNo.Hub.Win32Agent.Workflow.EventHandlers.Workflow
         public Task HandleAsync(WorkflowFailedEvent message)
         {
             logger.LogWarning("Received '{EventType}' : {@EventData}", nameof(WorkflowFailedEvent), message);
-            workflowEventPublisher
+            return workflowEventPublisher
                 .PublishWorkflowProgressEventAsync(message.ContextIdentifier, message.WorkflowUuid, WorkflowStatus.Failed);
-            return Task.CompletedTask;
         }
     }
 }
