@@ -18,12 +18,11 @@ namespace EvviNo.Hub.Win32Agent.Workflow.EventHandlers.Workflow
             this.workflowEventPublisher = workflowEventPublisher;
         }
 
-        public Task HandleAsync(WorkflowInProgressEvent message)
+        public async Task HandleAsync(WorkflowInProgressEvent message)
         {
             logger.LogDebug("Received '{EventType}' : {@EventData}", nameof(WorkflowInProgressEvent), message);
 
-            workflowEventPublisher.PublishWorkflowProgressEventAsync(message.ContextIdentifier, message.WorkflowUuid, WorkflowStatus.InProgress).ConfigureAwait(false);
-            return Task.CompletedTask;
+            await workflowEventPublisher.PublishWorkflowProgressEventAsync(message.ContextIdentifier, message.WorkflowUuid, WorkflowStatus.InProgress).ConfigureAwait(false);
         }
     }
 }
