@@ -125,6 +125,8 @@ public class ProfileInstaller : IProfileInstaller
         catch (Exception ex)
         {
             logger.LogError(ex, "Error while installing ddui profiles.");
+            profileResults.Clear();
+            profileResults.AddRange(dduiProfilePayloads.Select(p => CreateProfileResult(p.Uuid, ExecutionStatus.Failure)));
         }
 
         return profileResults;
