@@ -290,10 +290,13 @@ namespace EvviNo.Hub.Win32Agent.Workflow.ProfileProvider
         {
             RegistryView registryView = Environment.Is64BitOperatingSystem ? RegistryView.Registry64 :
                 RegistryView.Registry32;
-            RegistryKey currentUserRegistryKey = this.registryManager.OpenBaseKey(RegistryHive.LocalMachine, registryView);
-            if (this.registryManager.OpenSubKey(currentUserRegistryKey, nodeCacheKeyPath, true) == null)
+            using (RegistryKey currentUserRegistryKey = this.registryManager.OpenBaseKey(RegistryHive.LocalMachine, registryView))
+            using (RegistryKey nodeCacheRegistryKey = this.registryManager.OpenSubKey(currentUserRegistryKey, nodeCacheKeyPath, true))
             {
-                this.registryManager.CreateSubKey(currentUserRegistryKey, nodeCacheKeyPath);
+                if (nodeCacheRegistryKey == null)
+                {
+                    this.registryManager.CreateSubKey(currentUserRegistryKey, nodeCacheKeyPath)?.Dispose();
+                }
             }
         }
 
