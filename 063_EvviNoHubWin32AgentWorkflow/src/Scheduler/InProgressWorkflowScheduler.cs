@@ -1,5 +1,6 @@
 using Microsoft.Extensions.Logging;
 using System;
+using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Reactive.Threading.Tasks;
 using System.Threading;
@@ -37,7 +38,9 @@ namespace EvviNo.Hub.Win32Agent.Workflow.Scheduler
                     {
                         var deviceSettings = await deviceSettingsProvider.ProvideDeviceSettingsAsync().ConfigureAwait(false);
 
-                        backgroundWorkflowSyncInProgressHandler = syncWorkflow.SyncWorkflowAsync(deviceSettings).ToObservable()
+                        var subscription = new SingleAssignmentDisposable();
+                        backgroundWorkflowSyncInProgressHandler = subscription;
+                        subscription.Disposable = syncWorkflow.SyncWorkflowAsync(deviceSettings).ToObservable()
                            .Subscribe(
                                x =>
                                {
@@ -46,10 +49,13 @@ namespace EvviNo.Hub.Win32Agent.Workflow.Scheduler
                                ex =>
                                {
                                    logger.LogError(ex, "Error occured while syncing background workflows");
+                                   backgroundWorkflowSyncInProgressHandler?.Dispose();
+                                   backgroundWorkflowSyncInProgressHandler = null;
                                },
                                () =>
                                {
                                    backgroundWorkflowSyncInProgressHandler?.Dispose();
+                                   backgroundWorkflowSyncInProgressHandler = null;
                                });
                     }
                 }
