@@ -100,6 +100,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.Scheduler
         public virtual async Task<bool> OnInitAsync()
         {
             var scheduleMessages = await this.schedulerProvider.GetAllAsync().ConfigureAwait(false);
+            bool allScheduled = true;
             foreach (SchedulerModel scheduleMessage in scheduleMessages)
             {
                 try
@@ -185,11 +186,11 @@ namespace EvviNo.Hub.Win32Agent.Workflow.Scheduler
                 catch (Exception ex)
                 {
                     this.logger.LogError(ex, "Failed to schedule step : {@ScheduleMessage}", scheduleMessage);
-                    return false;
+                    allScheduled = false;
                 }
             }
 
-            return true;
+            return allScheduled;
         }
 
         /// <inheritdoc />
@@ -220,7 +221,6 @@ namespace EvviNo.Hub.Win32Agent.Workflow.Scheduler
                 finally
                 {
                     scheduleMessageLock.Release();
-                    ScheduleMessageLocks.TryRemove(workflowUuid, out var _);
                 }
             }
             catch (Exception ex)
@@ -260,7 +260,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.Scheduler
             {
                 this.logger.LogInformation("Remove the scheduler for workflow {Workflow} and Step {stepName}", workflowUuid, stepName);
                 var key = workflowUuid + stepName;
-                foreach (var stepKey in ScheduledEvents.Keys.Where(k => k.StartsWith(key)))
+                foreach (var stepKey in ScheduledEvents.Where(e => e.Key == key + e.Value.Type).Select(e => e.Key))
                 {
                     if (ScheduledEvents.TryGetValue(stepKey, out var scheduleWrapper))
                     {
@@ -296,6 +296,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.Scheduler
                     }
                 }
 
+                ScheduleMessageLocks.TryRemove(workflowUuid, out var _);
                 await this.schedulerProvider.DeleteAsync(workflowUuid).ConfigureAwait(false);
                 await workflowScheduleDeletedEventPublisher.WorkflowScheduleDeletedAsync(workflowUuid, null);
                 return true;
