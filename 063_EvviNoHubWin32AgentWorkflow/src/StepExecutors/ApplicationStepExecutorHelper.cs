@@ -316,7 +316,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StepExecutors
             foreach (var app in applications)
             {
                 Version.TryParse(app.Version, out var appVersion);
-                if ((message.Version == LatestVersion && message.ProductCode == app.Id) || appVersion?.CompareTo(messageVersion) >= 0)
+                if ((message.Version == LatestVersion && message.ProductCode == app.Id) || (messageVersion != null && appVersion?.CompareTo(messageVersion) >= 0))
                 {
                     return app;
                 }
