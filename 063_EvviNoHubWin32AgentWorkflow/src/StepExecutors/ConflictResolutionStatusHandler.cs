@@ -73,7 +73,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StepExecutors
                         }
                         else
                         {
-                            statusInfoData.Add("source", resource?.ResolvedSources[0]?.Source?.Type);
+                            statusInfoData.Add("source", resource?.ResolvedSources?.FirstOrDefault()?.Source?.Type);
                             stepExecution.StatusInfo.Data = statusInfoData;
                         }
 
