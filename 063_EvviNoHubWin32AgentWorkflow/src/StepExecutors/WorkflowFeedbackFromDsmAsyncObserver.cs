@@ -148,7 +148,14 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StepExecutors
                         IsUninstallAction = resourceActionResultMessage.ActionEntity?.Action == "REMOVE"
                     };
 
-                    await this.HandleFeedbackAsync(workflowFeedbackEntity, resourceActionResultMessage, workflowUuid, workflowStep).ConfigureAwait(false);
+                    try
+                    {
+                        await this.HandleFeedbackAsync(workflowFeedbackEntity, resourceActionResultMessage, workflowUuid, workflowStep).ConfigureAwait(false);
+                    }
+                    catch (Exception ex)
+                    {
+                        this.logger.LogError(ex, "Exception occurred while handling workflow feedback. ResourceActionResultMessage: {@ResourceActionResultMessage}, WorkflowFeedbackEntity: {@WorkflowFeedbackEntity}", resourceActionResultMessage, workflowFeedbackEntity);
+                    }
                 }
             }
             catch (Exception ex)
