@@ -55,7 +55,7 @@ namespace LanvaRen.UEM.CorrelationManager.DelegatingHandler
             if (Rnd.Value.Next(100) == 0) sampled = "1";
 
             request.Headers.Add("x-b3-traceid", traceId);
-            request.Headers.Add("x-b3-spanid", DateTimeOffset.UtcNow.Ticks.ToString("x"));
+            request.Headers.Add("x-b3-spanid", BitConverter.ToUInt64(Guid.NewGuid().ToByteArray(), 0).ToString("x"));
             request.Headers.Add("x-b3-sampled", sampled);
 
             if (parentExists)
