@@ -13,8 +13,7 @@ namespace LanvaRen.UEM.RulesEngine.ExpressionTrees
     {
         private readonly Action<StringBuilder> ruleIdentifierLogger;
         /// <summary>
-        /// Only the latest Append is held; each call replaces the previous one, so the log covers
-        /// the last operation only.
+        /// Every Append adds its operation, so the log covers all operations in call order.
         /// </summary>
         private Action<StringBuilder> evaluation;
         private StringBuilder log;
@@ -38,7 +37,7 @@ namespace LanvaRen.UEM.RulesEngine.ExpressionTrees
         /// <param name="operands">Operands.</param>
         public void Append(Operation operationType, bool result, params object[] operands)
         {
-            evaluation = (sb) =>
+            evaluation += (sb) =>
             {
                 // Adds a line break after the key before the operation details.
                 log.AppendLine();
