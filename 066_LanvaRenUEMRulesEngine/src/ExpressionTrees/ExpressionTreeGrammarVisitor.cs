@@ -478,7 +478,7 @@ namespace LanvaRen.UEM.RulesEngine.ExpressionTrees
         public override ExpressionTree<T, TArray> VisitDecimalRule([NotNull] RulesEngineGrammarV2Parser.DecimalRuleContext context)
         {
             ExpressionTree<T, TArray> node = NewExpressionTreeNode();
-            node.RightComparableLiteral = double.Parse(context.GetText());
+            node.RightComparableLiteral = double.Parse(context.GetText(), System.Globalization.CultureInfo.InvariantCulture);
             return node;
         }
 
