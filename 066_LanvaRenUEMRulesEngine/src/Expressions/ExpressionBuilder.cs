@@ -93,11 +93,10 @@ namespace LanvaRen.UEM.RulesEngine.Expressions
                     left = Expression.Parameter(typeof(Version), left.ToString());
                 }
 
-                // This call passes no instance expression, so the method found under TypeEquality
-                // must be static for Version; the UemVersion branch below calls the same name on
-                // the extensions instance, so both cannot resolve to one method unless
-                // Expression.Call accepts both forms.
+                // This call passes the extensions instance, as the UemVersion branch below does
+                // for the same method name.
                 return Expression.Call(
+                    extensionsInstanceExpression,
                     ExpressionExtension.GetMethod(TypeEquality).MakeGenericMethod(right.Type),
                     expressionTypeExpression,
                     left,
