@@ -48,10 +48,10 @@ namespace LanvaRen.UEM.RulesEngine.Expressions
 				matchTimeout: TimeSpan.FromMilliseconds(500));
 
 			StringBuilder version = new StringBuilder();
-			// Each part is appended only if present, e.g. "10.2.beta" matches major 10 and minor
-			// 2, gives "10.2", and becomes Version 10.2.
+			// Each part is appended only if present (a missing minor after a major becomes 0), e.g.
+			// "10.2.beta" matches major 10 and minor 2, gives "10.2", and becomes Version 10.2.
 			version.Append(Int32.TryParse(match.Groups[nameof(Version.Major).ToLowerInvariant()]?.Value, out Int32 major) ? $"{major}" : String.Empty);
-			version.Append(Int32.TryParse(match.Groups[nameof(Version.Minor).ToLowerInvariant()]?.Value, out Int32 minor) ? $".{minor}" : String.Empty);
+			version.Append(Int32.TryParse(match.Groups[nameof(Version.Minor).ToLowerInvariant()]?.Value, out Int32 minor) ? $".{minor}" : version.Length > 0 ? ".0" : String.Empty);
 			version.Append(Int32.TryParse(match.Groups["patch"]?.Value, out Int32 patch) ? $".{patch}" : String.Empty);
 			version.Append(Int32.TryParse(match.Groups["metadata"]?.Value, out Int32 metadata) ? $".{metadata}" : String.Empty);
 
