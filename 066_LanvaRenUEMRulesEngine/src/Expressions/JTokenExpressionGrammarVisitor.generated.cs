@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Linq.Expressions;
 
@@ -172,9 +173,9 @@ namespace LanvaRen.UEM.RulesEngine.Expressions
         }
         public override Expression VisitDecimalRule([NotNull] RulesEngineGrammarV2Parser.DecimalRuleContext context)
         {
-            // double.Parse uses the current culture, so the decimal separator the grammar accepts
-            // must match it.
-            return Expression.Constant(double.Parse(context.GetText()), typeof(double));
+            // double.Parse uses the invariant culture, so the point the grammar accepts is always
+            // read as the decimal separator.
+            return Expression.Constant(double.Parse(context.GetText(), CultureInfo.InvariantCulture), typeof(double));
         }
         public override Expression VisitTimestampRule([NotNull] RulesEngineGrammarV2Parser.TimestampRuleContext context)
         {
