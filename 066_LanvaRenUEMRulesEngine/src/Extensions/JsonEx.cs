@@ -54,7 +54,7 @@ namespace LanvaRen.UEM.RulesEngine.Extensions
 
         public static JsonElement SelectNode(this JsonElement @this, string key)
         {
-            if (@this.ValueKind == JsonValueKind.Null)
+            if (@this.ValueKind != JsonValueKind.Object)
             {
                 return NullElement;
             }
