@@ -39,12 +39,19 @@ namespace LanvaRen.UEM.RulesEngine
 
         /// <summary>
         /// Builds a LINQ expression from the parse, transforms it, and compiles it with
-        /// FastExpressionCompiler. No error listener is attached here, unlike the tree engines.
+        /// FastExpressionCompiler. A syntax error throws RulesEngineGrammarException, as in the
+        /// tree engines.
         /// </summary>
         protected override Func<JToken, IDictionary<string, object>, IEvaluationDebugLogger, bool> CompileExpression(string expression)
         {
             var reParser = _parser.CreateParser(expression);
+            var errors = new RulesEngineGrammerErrorListener();
+            reParser.AddErrorListener(errors);
             var parsedExpression = reParser.parseRules();
+            if (errors.Errors != null)
+            {
+                throw new RulesEngineGrammarException(errors.Errors, null);
+            }
 
             var lambdaBody = _visitor.Visit(parsedExpression);
 
