@@ -2,6 +2,7 @@ using Antlr4.Runtime.Misc;
 using LanvaRen.UEM.RulesEngine.Grammar.V2;
 using LanvaRen.UEM.RulesEngine.QueryBuilder;
 using System;
+using System.Globalization;
 using System.Linq;
 
 namespace LanvaRen.UEM.RulesEngine.Visitor;
@@ -163,15 +164,15 @@ public sealed class ConditionTreeVisitor : RulesEngineGrammarV2BaseVisitor<Condi
     }
 
     /// <summary>
-    /// Trimming double quotes first and then single quotes removes either quote style. Because Trim
-    /// strips every leading and trailing match, quote characters at the ends of the content are
-    /// lost too, so "'x'" becomes x.
+    /// One matching quote is removed from each end, so either quote style works, and quote
+    /// characters at the ends of the content are kept, so "'x'" becomes 'x'.
     /// </summary>
     public override ConditionTree VisitStringRule([NotNull] RulesEngineGrammarV2Parser.StringRuleContext context)
     {
-        var str = context.GetText()
-                        .Trim('"')
-                        .Trim('\'');
+        var text = context.GetText();
+        var str = text.Length >= 2 && (text[0] == '"' || text[0] == '\'') && text[text.Length - 1] == text[0]
+                        ? text.Substring(1, text.Length - 2)
+                        : text;
 
         return ConditionTreeBuilder.CreateNew()
                                     .Value(str)
@@ -191,12 +192,12 @@ public sealed class ConditionTreeVisitor : RulesEngineGrammarV2BaseVisitor<Condi
     }
 
     /// <summary>
-    /// double.Parse uses the current culture, so the decimal separator the grammar accepts must
-    /// match that culture or parsing fails.
+    /// double.Parse uses the invariant culture, so the decimal separator is always a period,
+    /// whatever the server culture.
     /// </summary>
     public override ConditionTree VisitDecimalRule([NotNull] RulesEngineGrammarV2Parser.DecimalRuleContext context)
     {
-        var value = double.Parse(context.GetText());
+        var value = double.Parse(context.GetText(), CultureInfo.InvariantCulture);
 
         return ConditionTreeBuilder.CreateNew()
                                         .Value(value)
