@@ -251,9 +251,10 @@ namespace EvviNo.Hub.Win32Agent.Reassignment.DeviceReassignment.Implementation
                 var userApplications = deviceState.GetAttributeValue<List<ApplicationData>>("application", new List<ApplicationData>(), "apps");
                 var managedApps = deviceState.GetAttributeValue<List<SafeNameValueMap<object>>>("application", new List<SafeNameValueMap<object>>(), "managed_apps");
                 var appxPackages = appxPackageProvider.GetAppxPackages(context.UserSid).Value;
+                var originalAppCount = userApplications.Count;
                 userApplications = userApplications.Where(x => !appxPackages.Any(app => app.Identifier == x.BundleIdentifier) ||
                                                                managedApps.Any(ma => (string)ma["bundle_identifier"] == x.BundleIdentifier)).ToList();
-                if (userApplications.Any() || managedApps.Any())
+                if (userApplications.Any() || managedApps.Any() || userApplications.Count != originalAppCount)
                 {
                     deviceState.Segments["application"] = new DeviceSegmentEntity()
                     {
