@@ -280,7 +280,7 @@ namespace EvviNo.Hub.Win32Agent.Reassignment.DeviceReassignment.Implementation
                     userSwitchAuthorizationResult.IsSuccess = true;
                     return userSwitchAuthorizationResult;
                 }
-                errorCode = fallbackUserAuthorizeResult.ErrorInfo?.ApiErrorResponse.GetErrorCode();
+                errorCode = fallbackUserAuthorizeResult.ErrorInfo?.ApiErrorResponse?.GetErrorCode();
                 result = fallbackUserAuthorizeResult;
             }
 
