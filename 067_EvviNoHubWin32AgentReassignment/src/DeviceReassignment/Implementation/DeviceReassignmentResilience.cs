@@ -76,6 +76,8 @@ namespace EvviNo.Hub.Win32Agent.Reassignment.DeviceReassignment.Implementation
 
         private CancellationTokenSource tokenSource = new CancellationTokenSource();
 
+        private CancellationTokenRegistration tokenRegistration;
+
         private readonly SemaphoreSlim semaphore = new SemaphoreSlim(1, 1);
 
         /// <summary>
@@ -143,7 +145,8 @@ namespace EvviNo.Hub.Win32Agent.Reassignment.DeviceReassignment.Implementation
                     nextNetworkChangeAttempt = DateTime.UtcNow.AddMinutes(NetworkChangeCoolOff);
                 }
 
-                token.Register(() =>
+                tokenRegistration.Dispose();
+                tokenRegistration = token.Register(() =>
                 {
                     try
                     {
@@ -380,7 +383,7 @@ namespace EvviNo.Hub.Win32Agent.Reassignment.DeviceReassignment.Implementation
 
         private void HandleRetry(Trigger trigger)
         {
-            if (TaskScheduler.Cancellation.IsCancellationRequested)
+            if (TaskScheduler.Cancellation.IsCancellationRequested || tokenSource.Token.IsCancellationRequested)
             {
                 logger.LogError("Reassignment attempt(s) have been cancelled.");
                 return;
