@@ -206,6 +206,7 @@ namespace EvviNo.Hub.Win32Agent.AccountDetails
                 if (!response.IsSuccessStatusCode)
                 {
                     this.logger.LogError("Account details request failed with {Status}", response.StatusCode);
+                    return;
                 }
 
                 var responseContent = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
