@@ -217,16 +217,15 @@ namespace EvviNo.Hub.Win32Agent.Reassignment.UserReassignment
                 if (!string.IsNullOrEmpty(dmEnrollmentGuid))
                 {
                     var hive = Environment.Is64BitOperatingSystem ? RegistryView.Registry64 : RegistryView.Registry32;
-                    var key = registryManager.OpenBaseKey(RegistryHive.LocalMachine, hive);
-                    var enrollmentBaseKey = registryManager.OpenSubKey(key, "SOFTWARE\\Microsoft\\Enrollments");
-
+                    using (var key = registryManager.OpenBaseKey(RegistryHive.LocalMachine, hive))
+                    using (var enrollmentBaseKey = registryManager.OpenSubKey(key, "SOFTWARE\\Microsoft\\Enrollments"))
                     if (enrollmentBaseKey != null)
                     {
                         foreach (var enrollmentGuid in registryManager.GetSubKeyNames(enrollmentBaseKey))
                         {
                             if (enrollmentGuid.Equals(dmEnrollmentGuid))
                             {
-                                var regKey = registryManager.OpenSubKey(key, "SOFTWARE\\Microsoft\\Enrollments\\" + enrollmentGuid, true);
+                                using (var regKey = registryManager.OpenSubKey(key, "SOFTWARE\\Microsoft\\Enrollments\\" + enrollmentGuid, true))
                                 if (regKey != null)
                                 {
                                     var previousSid = registryManager.GetValue(regKey, "SID");
@@ -569,7 +568,8 @@ namespace EvviNo.Hub.Win32Agent.Reassignment.UserReassignment
             }
             else
             {
-                int newValue = int.Parse(this.registryManager.GetValue(reassignmentRegKey, "AttemptLeft").ToString()) - 1;
+                var attemptLeftValue = this.registryManager.GetValue(reassignmentRegKey, "AttemptLeft");
+                int newValue = attemptLeftValue != null ? int.Parse(attemptLeftValue.ToString()) - 1 : 10;
                 this.registryManager.SetValue(reassignmentRegKey, "AttemptLeft", newValue);
                 this.registryManager.SetValue(reassignmentRegKey, "ReassignmentError", responseStatus);
                 logger.LogDebug("{count}: attemptleft", newValue);
@@ -586,9 +586,8 @@ namespace EvviNo.Hub.Win32Agent.Reassignment.UserReassignment
             try
             {
                 var hive = Environment.Is64BitOperatingSystem ? RegistryView.Registry64 : RegistryView.Registry32;
-                var key = this.registryManager.OpenBaseKey(RegistryHive.LocalMachine, hive);
-                var reassignmentRegKey = this.registryManager.OpenSubKey(key, "SOFTWARE\\LANVAREN\\Reassignment", true);
-
+                using (var key = this.registryManager.OpenBaseKey(RegistryHive.LocalMachine, hive))
+                using (var reassignmentRegKey = this.registryManager.OpenSubKey(key, "SOFTWARE\\LANVAREN\\Reassignment", true))
                 if (reassignmentRegKey != null)
                 {
                     object attemptLeftObject = this.registryManager.GetValue(reassignmentRegKey, "AttemptLeft");
