@@ -191,8 +191,14 @@ namespace EvviNo.Hub.Win32Agent.Reassignment.UserReassignment
             }
             finally
             {
-                await this.OnFinallyCheckoutAsync(isToastNotificationRequired).ConfigureAwait(false);
-                LockObject.Release();
+                try
+                {
+                    await this.OnFinallyCheckoutAsync(isToastNotificationRequired).ConfigureAwait(false);
+                }
+                finally
+                {
+                    LockObject.Release();
+                }
             }
 
             return false;
@@ -208,7 +214,7 @@ namespace EvviNo.Hub.Win32Agent.Reassignment.UserReassignment
             switch (executionStatus)
             {
                 case EvaluateReassignmentStatus.CanExecute:
-                    return bool.TrueString;
+                    return string.Empty;
                 case EvaluateReassignmentStatus.NoSharedDeviceSettingsFound:
                     this.logger.LogError("Shared Device Settings are not found");
                     return bool.FalseString;
