@@ -121,9 +121,15 @@ public class BitlockerToGoPage : BaseControl
             }
             catch (Exception ex)
             {
-                // Any exception from the send itself is only logged, and the flow falls through to
-                // exit as if the send had succeeded.
+                // Any exception from the send itself is logged and reported, and the page stays
+                // open so the user can retry.
                 logger.LogCritical(ex, "Execption occurred.");
+                AfterProcessHandler(new EnrollmentResponse
+                {
+                    JsonResponseString = GlobalizationResource.GetString("NamedPipeConnectionFail"),
+                    Success = false
+                });
+                return;
             }
 
             // Set before exiting so that ProcessExitRequest, if it runs during shutdown, does not
@@ -185,11 +191,12 @@ public class BitlockerToGoPage : BaseControl
         lblInfo.ForeColor = Utility.GetForeColor();
         lblInfo.BackColor = Utility.GetBackColor();
         // Arguments[1] must parse as an integer here as well, or loading the page throws. This
-        // text shows the raw value, so 0 appears as 0, not as the default of 8.
+        // text shows the default of 8 when the value is 0.
+        var minLength = int.Parse(Program.Arguments[1]);
         lblMessage1.Text = GlobalizationResource.GetString("PasswordAdminText") + "\n" +
                            GlobalizationResource.GetString("ReadOnlyInformationText") + "\n" +
                            string.Format(GlobalizationResource.GetString("PasswordComplexityText"),
-                               int.Parse(Program.Arguments[1]));
+                               minLength == 0 ? osDefineMinimumPasswordLength : minLength);
         labelInfoTip.Text = GlobalizationResource.GetString("BitlockerToGoInfoTip");
         lblHeader.Text = string.Format(GlobalizationResource.GetString("BitLockerHeader"), Program.Arguments[2]);
 
