@@ -192,7 +192,15 @@ namespace VELVEREN.Win32.NativeEnrollment.Pages
             this.bntCancel.Visible = buttonDisplayDetails.CancelVisible;
             this.btnNext.Enabled = buttonDisplayDetails.NextEnabled;
             this.lblError.Text = string.Empty;
-            userPage.ProcessRequest();
+            try
+            {
+                userPage.ProcessRequest();
+            }
+            catch
+            {
+                this.ButtonTextUpdate(userPage);
+                throw;
+            }
         }
 
         private void BtnCancelClick(object sender, EventArgs e)
@@ -467,9 +475,8 @@ namespace VELVEREN.Win32.NativeEnrollment.Pages
                 LineAlignment = StringAlignment.Center
             })
             {
-                // ClipRectangle is the area being repainted, which can be smaller than the whole
-                // button.
-                e.Graphics.DrawString(this.btnNext.Text, this.Font, brush, e.ClipRectangle, format);
+                // The text is centred in the whole button, whatever area is being repainted.
+                e.Graphics.DrawString(this.btnNext.Text, this.Font, brush, button.ClientRectangle, format);
             }
         }
 
