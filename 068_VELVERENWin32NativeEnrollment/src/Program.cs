@@ -86,7 +86,10 @@ namespace VELVEREN.Win32.NativeEnrollment
                         Application.EnableVisualStyles();                    
                         // Blocks until the window closes; the static MasterPage settings above
                         // must be set before this call.
-                        Application.Run(ServiceProviderHandle.ServiceProvider.GetService<MasterPage>());
+                        var promptThread = new System.Threading.Thread(() => Application.Run(ServiceProviderHandle.ServiceProvider.GetService<MasterPage>()));
+                        promptThread.SetApartmentState(System.Threading.ApartmentState.STA);
+                        promptThread.Start();
+                        promptThread.Join();
                         return;
                     }
 
