@@ -229,7 +229,7 @@ namespace LanvaRen.UEM.DeviceSampling.Models
         /// <summary>
         /// Device Location
         /// </summary>
-        DeviceLocation = 1UL << 13,
+        DeviceLocation = 1UL << 45,
 
         /// <summary>
         /// Device Profile Device Pool
