@@ -13,9 +13,9 @@ namespace LanvaRen.UEM.DeviceSampling.Models.Utilities
         public override string ReadJson(JsonReader reader, Type objectType, string existingValue, bool hasExistingValue,
             JsonSerializer serializer)
         {
-            // A JSON null leaves reader.Value null, so ToString throws here; non-string tokens are
+            // A JSON null leaves reader.Value null and yields null; non-string tokens are
             // cased from their text form.
-            return reader.Value.ToString().ToSnakeCase(true);
+            return reader.Value?.ToString().ToSnakeCase(true);
         }
 
         /// <inheritdoc />
