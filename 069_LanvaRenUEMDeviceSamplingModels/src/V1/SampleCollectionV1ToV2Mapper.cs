@@ -52,14 +52,14 @@ namespace LanvaRen.UEM.DeviceSampling.Models.V1
                     // First() throws if the array holds no JSON objects (for example, only nulls
                     // or scalars).
                     var firstObjectNode = arrayNode.OfType<JObject>().First();
-                    sampleCollection.EnrollmentUserUuid = firstObjectNode["EnrollmentUserUuid"]?.ToObject<Guid>();
+                    sampleCollection.EnrollmentUserUuid = firstObjectNode["EnrollmentUserUuid"]?.ToObject<Guid?>();
                     // A missing DeviceUuid or TenantUuid becomes Guid.Empty, while the other
                     // identifiers stay null.
-                    sampleCollection.DeviceUuid = firstObjectNode["DeviceUuid"]?.ToObject<Guid>() ?? Guid.Empty;
+                    sampleCollection.DeviceUuid = firstObjectNode["DeviceUuid"]?.ToObject<Guid?>() ?? Guid.Empty;
                     sampleCollection.DeviceType = firstObjectNode["DeviceType"]?.ToObject<string>();
-                    sampleCollection.OrganizationGroupUuid = firstObjectNode["OrganizationGroupUuid"]?.ToObject<Guid>();
+                    sampleCollection.OrganizationGroupUuid = firstObjectNode["OrganizationGroupUuid"]?.ToObject<Guid?>();
                     sampleCollection.ReportedUdid = firstObjectNode["ReportedUdid"]?.ToObject<string?>();
-                    sampleCollection.TenantUuid = firstObjectNode["TenantUuid"]?.ToObject<Guid>() ?? Guid.Empty;
+                    sampleCollection.TenantUuid = firstObjectNode["TenantUuid"]?.ToObject<Guid?>() ?? Guid.Empty;
                     // Identity comes from the first matching mapping in SampleCollectionMapping
                     // order; later arrays are never consulted.
                     break;
@@ -90,12 +90,20 @@ namespace LanvaRen.UEM.DeviceSampling.Models.V1
                     var firstObjectNode = arrayNode.EnumerateArray().OfType<JsonElement>().First();
                     // Unlike the JObject overload, GetProperty throws KeyNotFoundException when a
                     // field is absent. GetGuid and GetString throw on null or wrongly typed
-                    // values, so every identity field must be present and well formed.
-                    sampleCollection.EnrollmentUserUuid = firstObjectNode.GetProperty("EnrollmentUserUuid").GetGuid();
+                    // values, so every identity field other than the enrollment user and organization
+                    // group ids must be present and well formed.
+                    sampleCollection.EnrollmentUserUuid =
+                        firstObjectNode.TryGetProperty("EnrollmentUserUuid", out var enrollmentUserNode) &&
+                        enrollmentUserNode.ValueKind != JsonValueKind.Null
+                            ? enrollmentUserNode.GetGuid()
+                            : (Guid?)null;
                     sampleCollection.DeviceUuid = firstObjectNode.GetProperty("DeviceUuid").GetGuid();
                     sampleCollection.DeviceType = firstObjectNode.GetProperty("DeviceType").GetString();
                     sampleCollection.OrganizationGroupUuid =
-                        firstObjectNode.GetProperty("OrganizationGroupUuid").GetGuid();
+                        firstObjectNode.TryGetProperty("OrganizationGroupUuid", out var organizationGroupNode) &&
+                        organizationGroupNode.ValueKind != JsonValueKind.Null
+                            ? organizationGroupNode.GetGuid()
+                            : (Guid?)null;
                     sampleCollection.ReportedUdid = firstObjectNode.GetProperty("ReportedUdid").GetString();
                     sampleCollection.TenantUuid = firstObjectNode.GetProperty("TenantUuid").GetGuid();
                     // Stops at the first usable array, as the JObject overload does.
