@@ -101,7 +101,7 @@ namespace LanvaRen.UEM.DeviceSampling.Models.V2
             // updated in place and keeps entries for apps no longer listed.
             var currentApplicationEntryHashes = applicationEntryHashes ?? new Dictionary<string, string>();
             var result = GetComputedHash(AppListSampleSource, hashAlgorithm, stringBuilder)
-                .Union(ApplicationEntries.SelectMany(application =>
+                .Concat(ApplicationEntries.SelectMany(application =>
                     {
                         var entryHash = GetComputedHash(application, hashAlgorithm, stringBuilder);
                         // Keyed by Identifier, so a duplicate keeps the last entry's hash and a
@@ -123,7 +123,7 @@ namespace LanvaRen.UEM.DeviceSampling.Models.V2
 
             IEnumerable<byte> appBytes = ApplicationEntries.SelectMany(application => GetComputedHash(application, hashAlgorithm, stringBuilder));
 
-            return applicationListSampleHash.Union(appBytes).ToArray();
+            return applicationListSampleHash.Concat(appBytes).ToArray();
         }
 
         /// <summary>
