@@ -6,8 +6,8 @@ using LanvaRen.UEM.Extensions.Json;
 namespace LanvaRen.UEM.DeviceSampling.Models.V2
 {
     /// <summary>
-    /// The hash string joins the values with no separators, so different field splits can produce
-    /// the same string.
+    /// The hash string separates the values and prefixes text fields with their length, so
+    /// different field splits produce different strings.
     /// </summary>
     [Serializable]
     public class DeviceCapabilitySample : InterrogatorTypedSample
@@ -29,17 +29,18 @@ namespace LanvaRen.UEM.DeviceSampling.Models.V2
         {
             // The sample type comes first, so samples of different types with equal values give
             // different strings.
-            stringBuilder.Append(SampleType);
-            stringBuilder.Append(ManufacturerId);
-            stringBuilder.Append(EnterpriseApiVersion);
-            stringBuilder.Append(EnterpriseVersionDescription);
-            stringBuilder.Append(EnterpriseVersion);
-            stringBuilder.Append(EnterpriseBrandName);
-            // Each byte is appended as decimal text. For example, bytes {1, 23} and {12, 3} both
-            // give "123".
+            stringBuilder.Append(SampleType).Append('|');
+            stringBuilder.Append(ManufacturerId).Append('|');
+            stringBuilder.Append(EnterpriseApiVersion).Append('|');
+            stringBuilder.Append(EnterpriseVersionDescription?.Length).Append(':').Append(EnterpriseVersionDescription);
+            stringBuilder.Append(EnterpriseVersion?.Length).Append(':').Append(EnterpriseVersion);
+            stringBuilder.Append(EnterpriseBrandName?.Length).Append(':').Append(EnterpriseBrandName);
+            stringBuilder.Append('|');
+            // Each byte is appended as decimal text followed by a separator. For example, bytes
+            // {1, 23} give "1,23," and {12, 3} give "12,3,".
             if (Capabilities != null)
                 foreach (var capability in Capabilities)
-                    stringBuilder.Append(capability);
+                    stringBuilder.Append(capability).Append(',');
 
             return stringBuilder.ToString();
         }
