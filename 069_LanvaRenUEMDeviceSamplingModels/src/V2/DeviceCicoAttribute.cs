@@ -22,11 +22,20 @@ namespace LanvaRen.UEM.DeviceSampling.Models.V2
             private Validator()
             {
                 // Runs only when both timestamps have a value, so .Value on them is safe here.
-                // CheckoutStatus is not in that guard, and .Value on it throws if it is null.
+                // CheckoutStatus is not in that guard, so a null value is reported as a failure.
                 RuleFor(s => s)
                     .Custom((s, c) =>
                     {
-                        // ReSharper disable once PossibleInvalidOperationException
+                        if (!s.CheckoutStatus.HasValue)
+                        {
+                            var statusMessage = $"{nameof(s.CheckoutStatus)}: checkout status is required when both checkin and checkout times are set.";
+                            c.AddFailure(new FluentValidation.Results.ValidationFailure(nameof(DeviceCicoAttribute), statusMessage)
+                            {
+                                PropertyName = nameof(s.CheckoutStatus),
+                                ErrorMessage = statusMessage
+                            });
+                            return;
+                        }
                         if (s.CheckoutStatus.Value)
                         {
                             // ReSharper disable once PossibleInvalidOperationException
@@ -44,11 +53,11 @@ namespace LanvaRen.UEM.DeviceSampling.Models.V2
                         else if (s.LastCheckoutAt.Value >= s.LastCheckinAt.Value)
                         {
                             var errorMessage = $"{nameof(s.LastCheckinAt)}: checkin time cannot be less than checkout time during checkin.";
-                            // The message names LastCheckinAt, but the failure is reported under
-                            // PropertyName LastCheckoutAt.
+                            // The message names LastCheckinAt, and the failure is reported under
+                            // PropertyName LastCheckinAt.
                             c.AddFailure(new FluentValidation.Results.ValidationFailure(nameof(DeviceCicoAttribute), errorMessage)
                             {
-                                PropertyName = nameof(s.LastCheckoutAt),
+                                PropertyName = nameof(s.LastCheckinAt),
                                 ErrorMessage = errorMessage
                             });
                         }
