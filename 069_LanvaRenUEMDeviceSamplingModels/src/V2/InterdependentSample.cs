@@ -39,7 +39,7 @@ namespace LanvaRen.UEM.DeviceSampling.Models.V2
             {
                 foreach (var item in Entries)
                 {
-                    _ = stringBuilder.Append(item.GetSampleValueToComputeHash(stringBuilder));
+                    _ = item.GetSampleValueToComputeHash(stringBuilder);
                 }
             }
 
