@@ -428,8 +428,9 @@ namespace LanvaRen.UEM.DeviceSampling.Models.V2
         {
             foreach (IList list in SampleCollections.Values)
             {
-                // The list is exposed as it is stored, without copying.
-                yield return list as IList<InterrogatorTypedSample>;
+                // A list stored with the base element type is exposed as it is; any other list is
+                // copied into a new list of the base type.
+                yield return list as IList<InterrogatorTypedSample> ?? list.Cast<InterrogatorTypedSample>().ToList();
             }
         }
 
