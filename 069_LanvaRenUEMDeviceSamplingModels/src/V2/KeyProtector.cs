@@ -35,6 +35,8 @@ namespace LanvaRen.UEM.DeviceSampling.Models.V2
         /// The initializer is kept when the key is absent, so a protector read without this field
         /// counts as active.
         /// </summary>
+        [JsonProperty("is_active")]
+        [JsonPropertyName("is_active")]
         [System.Text.Json.Serialization.JsonConverter(typeof(BooleanConverter<bool>))]
         public bool IsActive { get; set; } = true;
 
