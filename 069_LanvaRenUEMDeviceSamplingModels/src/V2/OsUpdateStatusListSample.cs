@@ -2,6 +2,7 @@ namespace LanvaRen.UEM.DeviceSampling.Models.V2
 {
     using System;
     using System.Collections.Generic;
+    using System.Globalization;
     using System.Text;
 
     /// <summary>
@@ -36,9 +37,9 @@ namespace LanvaRen.UEM.DeviceSampling.Models.V2
                 {
                     stringBuilder.Append(eventLog.ProductKey);
                     // IsDownloaded appends "True" or "False", and the float percentage appends in
-                    // the current culture, such as "12.5" or "12,5".
+                    // the invariant culture, such as "12.5".
                     stringBuilder.Append(eventLog.IsDownloaded);
-                    stringBuilder.Append(eventLog.DownloadPercentComplete);
+                    stringBuilder.Append(Convert.ToString(eventLog.DownloadPercentComplete, CultureInfo.InvariantCulture));
                     stringBuilder.Append(eventLog.Status);
                     stringBuilder.Append(eventLog.ProductVersion);
                     // A null DeferralsRemaining or MaxDeferrals appends nothing, so a null value
