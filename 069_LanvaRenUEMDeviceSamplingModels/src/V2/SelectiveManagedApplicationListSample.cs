@@ -19,23 +19,28 @@ namespace LanvaRen.UEM.DeviceSampling.Models.V2
         {
             stringBuilder.Append(this.SampleType);
 
+            stringBuilder.Append("|S:");
             if (this.SelectedAppIdentifiers != null)
             {
                 foreach (AppIdentifier appIdentifier in this.SelectedAppIdentifiers.OrderBy(s => s.ApplicationIdentifier))
                 {
-                    stringBuilder.Append(appIdentifier.ApplicationIdentifier);
+                    string identifier = appIdentifier.ApplicationIdentifier ?? string.Empty;
+                    stringBuilder.Append(identifier.Length).Append(':').Append(identifier);
                 }
             }
 
-            // Deleted identifiers follow selected ones with no separator, so moving an identifier
-            // between the two lists can leave the hash unchanged.
+            // Deleted identifiers follow selected ones after their own list marker, and each
+            // identifier is length-prefixed, so moving an identifier between the lists changes the hash.
+            stringBuilder.Append("|D:");
             if (this.DeletedAppIdentifiers != null)
             {
                 foreach (AppIdentifier appIdentifier in this.DeletedAppIdentifiers.OrderBy(s => s.ApplicationIdentifier))
                 {
-                    stringBuilder.Append(appIdentifier.ApplicationIdentifier);
+                    string identifier = appIdentifier.ApplicationIdentifier ?? string.Empty;
+                    stringBuilder.Append(identifier.Length).Append(':').Append(identifier);
                 }
             }
+            stringBuilder.Append('|');
 
             return base.GetSampleValueToComputeHash(stringBuilder);
         }
