@@ -21,24 +21,27 @@ namespace LanvaRen.UEM.DeviceSampling.Models.V2
 
             if (this.SelectedMediaIdentifiers != null)
             {
-                // Keys are taken in dictionary order and not sorted, and the keys themselves are
-                // not hashed; only identifiers within each key are sorted.
-                foreach(string eventType in this.SelectedMediaIdentifiers.Keys)
+                // Keys are sorted and hashed, and identifiers within each key are sorted.
+                foreach(string eventType in this.SelectedMediaIdentifiers.Keys.OrderBy(k => k))
                 {
-                    // A null list under a key throws here.
-                    foreach(string mediaIdentifier in this.SelectedMediaIdentifiers[eventType].OrderBy(s=>s))
-                        stringBuilder.Append(mediaIdentifier);
+                    stringBuilder.Append(eventType).Append(':');
+                    // A null list under a key is treated as empty.
+                    foreach(string mediaIdentifier in (this.SelectedMediaIdentifiers[eventType] ?? new List<string>()).OrderBy(s=>s))
+                        stringBuilder.Append(mediaIdentifier).Append(',');
+                    stringBuilder.Append(';');
                 }
             }
 
-            // Deleted identifiers are appended after selected ones with no separator, so moving
-            // one between them can leave the hash unchanged.
+            // Deleted identifiers are appended after selected ones, behind a separator.
+            stringBuilder.Append('|');
             if (this.DeletedMediaIdentifiers != null)
             {
-                foreach (string eventType in this.DeletedMediaIdentifiers.Keys)
+                foreach (string eventType in this.DeletedMediaIdentifiers.Keys.OrderBy(k => k))
                 {
-                    foreach (string mediaIdentifier in this.DeletedMediaIdentifiers[eventType].OrderBy(s => s))
-                        stringBuilder.Append(mediaIdentifier);
+                    stringBuilder.Append(eventType).Append(':');
+                    foreach (string mediaIdentifier in (this.DeletedMediaIdentifiers[eventType] ?? new List<string>()).OrderBy(s => s))
+                        stringBuilder.Append(mediaIdentifier).Append(',');
+                    stringBuilder.Append(';');
                 }
             }
 
