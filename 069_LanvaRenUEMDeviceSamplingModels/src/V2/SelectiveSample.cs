@@ -38,7 +38,7 @@ namespace LanvaRen.UEM.DeviceSampling.Models.V2
         /// </summary>
         public override string GetSampleValueToComputeHash(StringBuilder stringBuilder)
         {
-            var incrementalSha256Hash = IncrementalHash.CreateHash(HashAlgorithmName.SHA256);
+            using var incrementalSha256Hash = IncrementalHash.CreateHash(HashAlgorithmName.SHA256);
             // Delete identifiers are the actual sample UUID, unique in scope and
             // should be used in appending samples so that sample delete can be computed
             if (this.DeleteByIdentifiers != null && this.DeleteByIdentifiers.Count > 0)
@@ -56,11 +56,11 @@ namespace LanvaRen.UEM.DeviceSampling.Models.V2
             {
                 stringBuilder.Clear();
                 // A sample is kept when every pair of at least one identifier set matches its
-                // property text, ignoring case. A null ReplaceByIdentifiers with non-empty Samples
-                // throws here, as does a null property value or a key that is not a property name.
+                // property text, ignoring case. A null ReplaceByIdentifiers keeps no sample and a null
+                // property value never matches; a key that is not a property name throws here.
                 foreach (var sampleHash in this.Samples
-                    .Where(sample => this.ReplaceByIdentifiers.Any(
-                        identifiers => identifiers.All(i => string.Equals(SampleProperties.Single(p => p.Name == i.Key).GetValue(sample).ToString(), i.Value, StringComparison.OrdinalIgnoreCase)))
+                    .Where(sample => this.ReplaceByIdentifiers != null && this.ReplaceByIdentifiers.Any(
+                        identifiers => identifiers.All(i => string.Equals(SampleProperties.Single(p => p.Name == i.Key).GetValue(sample)?.ToString(), i.Value, StringComparison.OrdinalIgnoreCase)))
                     ).Select(sample => new { Item = sample, Hash = sample.GetSampleValueToComputeHash(stringBuilder) }).Select(x => x.Hash))
                 {
                     incrementalSha256Hash.AppendData(Encoding.UTF8.GetBytes(sampleHash));
