@@ -81,7 +81,7 @@ namespace BITSReference1_5
 
         void AddFile([In, MarshalAs(UnmanagedType.LPWStr)] string RemoteUrl, [In, MarshalAs(UnmanagedType.LPWStr)] string LocalName);
 
-        void Gap2Slot1();
+        void EnumFiles([MarshalAs(UnmanagedType.Interface)] out IEnumBackgroundCopyFiles pEnum);
 
         void Gap2Slot2();
 
@@ -151,6 +151,26 @@ namespace BITSReference1_5
         /// managed string.
         /// </summary>
         void GetErrorDescription([In] uint LanguageId, [MarshalAs(UnmanagedType.LPWStr)] out string pErrorDescription);
+    }
+
+    [ComImport]
+    [Guid("CA51E165-C365-424C-8D41-24AAA4FF3C40")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    [TypeIdentifier]
+    public interface IEnumBackgroundCopyFiles
+    {
+        void Next([In] uint celt, [MarshalAs(UnmanagedType.Interface)] out IBackgroundCopyFile rgelt, out uint pceltFetched);
+    }
+
+    [ComImport]
+    [Guid("01B7BD23-FB88-4A77-8490-5891D3E4653A")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    [TypeIdentifier]
+    public interface IBackgroundCopyFile
+    {
+        void GetRemoteName([MarshalAs(UnmanagedType.LPWStr)] out string pVal);
+
+        void GetLocalName([MarshalAs(UnmanagedType.LPWStr)] out string pVal);
     }
 
     [ComImport]

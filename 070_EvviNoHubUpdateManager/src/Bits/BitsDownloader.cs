@@ -247,8 +247,23 @@ namespace EvviNo.Hub.UpdateManager.Bits
                 var (existingJob, jobWasTransferred) = TryResumeExistingJob(manager);
                 if (existingJob != null)
                 {
-                    logger.LogInformation("Using existing BITS job for download");
-                    return (existingJob, jobWasTransferred);
+                    if (JobMatches(existingJob, destinationPath, sourceUrl))
+                    {
+                        logger.LogInformation("Using existing BITS job for download");
+                        return (existingJob, jobWasTransferred);
+                    }
+
+                    logger.LogInformation("Existing BITS job targets a different file, will cancel it and create new job");
+                    try
+                    {
+                        existingJob.Cancel();
+                    }
+                    catch (Exception cancelEx)
+                    {
+                        logger.LogWarning(cancelEx, "Error canceling existing BITS job");
+                    }
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(existingJob);
+                    CleanupRegistry();
                 }
 
                 logger.LogInformation("Creating new BITS job for download");
@@ -266,6 +281,42 @@ namespace EvviNo.Hub.UpdateManager.Bits
                 {
                     System.Runtime.InteropServices.Marshal.ReleaseComObject(manager);
                 }
+            }
+        }
+
+        private bool JobMatches(IBackgroundCopyJob job, string destinationPath, string sourceUrl)
+        {
+            try
+            {
+                job.EnumFiles(out var files);
+                try
+                {
+                    files.Next(1, out var file, out var fetched);
+                    if (fetched != 1 || file == null)
+                    {
+                        return false;
+                    }
+                    try
+                    {
+                        file.GetRemoteName(out var remoteName);
+                        file.GetLocalName(out var localName);
+                        return string.Equals(remoteName, sourceUrl, StringComparison.Ordinal) &&
+                               string.Equals(localName, destinationPath, StringComparison.OrdinalIgnoreCase);
+                    }
+                    finally
+                    {
+                        System.Runtime.InteropServices.Marshal.ReleaseComObject(file);
+                    }
+                }
+                finally
+                {
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(files);
+                }
+            }
+            catch (Exception ex)
+            {
+                logger.LogWarning(ex, "Error reading files of existing BITS job");
+                return false;
             }
         }
 
@@ -381,10 +432,26 @@ namespace EvviNo.Hub.UpdateManager.Bits
             // Convert BITSReference1_5.GUID to System.Guid for proper string formatting
             var systemGuid = BitsGuidToGuid(jobId);
 
-            job.AddFile(sourceUrl, destinationPath);
-            // 7200 seconds = 2 hours without progress before BITS moves a transiently failing job
-            // to the error state.
-            job.SetNoProgressTimeout(7200); // 2 hours - BITS will retry after this timeout if no progress
+            try
+            {
+                job.AddFile(sourceUrl, destinationPath);
+                // 7200 seconds = 2 hours without progress before BITS moves a transiently failing job
+                // to the error state.
+                job.SetNoProgressTimeout(7200); // 2 hours - BITS will retry after this timeout if no progress
+            }
+            catch
+            {
+                try
+                {
+                    job.Cancel();
+                }
+                catch (Exception cancelEx)
+                {
+                    logger.LogWarning(cancelEx, "Error canceling new BITS job");
+                }
+                System.Runtime.InteropServices.Marshal.ReleaseComObject(job);
+                throw;
+            }
 
             // Store job ID immediately for resumption
             registryHelper.SetValueRegistry(
