@@ -173,7 +173,7 @@ namespace EvviNo.Hub.UpdateManager
                 // The same UTC instant stamps the state, the status and any change to the overall
                 // status.
                 var now = dateTimeProvider.UtcNow;
-                SetState(subkey, updateContext.State, updateContext.StateStatus);
+                SetState(subkey, updateContext.State, updateContext.StateStatus, now);
 
                 // The overall status is rewritten only when it changes, so its timestamp records
                 // when it last changed.
