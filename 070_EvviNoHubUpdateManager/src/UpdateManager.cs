@@ -144,27 +144,27 @@ namespace EvviNo.Hub.UpdateManager
                 return;
             }
 
-            updateCheckInProgress = true;
-
             var updateContext = updateContextProvider.Load();
 
-            // Check if current version differs from last reported version - notify immediately
-            await CheckAndNotifyServerIfVersionChangedAsync(updateContext).ConfigureAwait(false);
-
-            // StartOrContinue resets a finished or unstarted context and turns Failed into
-            // Retrying, so EvaluateStateAsync never begins from a Failed status.
-            StartOrContinue(updateContext);
-
-            // Once the image scenario is set it stays true and the setting is not read again. The
-            // value is only saved if a later Save runs, which HandleReschedule always does.
-            if (!updateContext.IsImageScenario)
-            {
-                updateContext.IsImageScenario = await agentSettingBusiness.GetSettingAsync("isWindows8ImageScenario", false).ConfigureAwait(false);
-            }
+            updateCheckInProgress = true;
 
             // Handle state
             try
             {
+                // Check if current version differs from last reported version - notify immediately
+                await CheckAndNotifyServerIfVersionChangedAsync(updateContext).ConfigureAwait(false);
+
+                // StartOrContinue resets a finished or unstarted context and turns Failed into
+                // Retrying, so EvaluateStateAsync never begins from a Failed status.
+                StartOrContinue(updateContext);
+
+                // Once the image scenario is set it stays true and the setting is not read again. The
+                // value is only saved if a later Save runs, which HandleReschedule always does.
+                if (!updateContext.IsImageScenario)
+                {
+                    updateContext.IsImageScenario = await agentSettingBusiness.GetSettingAsync("isWindows8ImageScenario", false).ConfigureAwait(false);
+                }
+
                 await EvaluateStateAsync(updateContext).ConfigureAwait(false);
             }
             catch (UpdateContextException ex)
@@ -199,6 +199,8 @@ namespace EvviNo.Hub.UpdateManager
                                             ? updateContext.ErrorType
                                             : UpdateError.Execution;
                 updateContext.ErrorDescription = "Unexpected UpdateManager exception: " + ex.Message;
+                updateContext.OverallStatus = UpdateStatus.Retrying;
+                updateContext.StateStatus = UpdateStatus.Failed;
             }
             finally
             {
@@ -400,6 +402,7 @@ namespace EvviNo.Hub.UpdateManager
                 logger.LogDebug("Cleanup detected staging failure. Deleting staged update package and version.");
                 updateContext.UpdateVersion = null;
                 updateContext.SfdUpdateVersion = null;
+                updateContextProvider.Save(updateContext);
                 deletePackage = true;
             }
 
@@ -609,8 +612,8 @@ namespace EvviNo.Hub.UpdateManager
         {
             UpdateContextExtensions.StartOrContinue(updateContextProvider, updateContext, UpdateState.Completing);
 
-            // Verification errors are caught and logged inside both verify methods, so the state
-            // is marked Completed below even if the installed version is still lower.
+            // Verification errors are logged inside both verify methods and rethrown, so the state
+            // is marked Completed below only when the installed versions are current.
             if (sfdDeliveryViaHubEnabled)
             {
                 await VerifyUpdatedForHubAndSfdAsync(updateContext).ConfigureAwait(false);
@@ -653,7 +656,7 @@ namespace EvviNo.Hub.UpdateManager
                 }
 
                 // new Version throws FormatException on a malformed string, which the catch below
-                // also swallows.
+                // also logs and rethrows.
                 var updateVersion = new Version(updateContext.UpdateVersion);
                 var currentVersion = new Version(agentVersion);
 
@@ -671,6 +674,7 @@ namespace EvviNo.Hub.UpdateManager
             catch (Exception ex)
             {
                 logger.LogError(ex, "Problem checking for completed update. Cleaning state.");
+                throw;
             }
         }
 
@@ -720,6 +724,7 @@ namespace EvviNo.Hub.UpdateManager
             catch (Exception ex)
             {
                 logger.LogError(ex, "Problem checking for completed update. Cleaning state.");
+                throw;
             }
         }
 
