@@ -668,6 +668,8 @@ namespace EvviNo.Hub.UpdateManager
 
             try
             {
+                UpdaterProcess?.Dispose();
+                UpdaterProcess = null;
                 UpdaterProcess = processHelper.Start(startInfo);
 
                 // A timeout during shutdown is only logged and then falls through to the
@@ -699,6 +701,10 @@ namespace EvviNo.Hub.UpdateManager
                     var installedSfdVersion = await this.sfdUtility.GetInstalledSfdVersionAsync().ConfigureAwait(false);
                     await this.sfdDetailsHandler.SendSfdDetailsAsync(installedSfdVersion.ToString()).ConfigureAwait(false);
                 }
+            }
+            catch (UpdateContextException)
+            {
+                throw;
             }
             catch (Exception ex)
             {
@@ -767,8 +773,8 @@ namespace EvviNo.Hub.UpdateManager
                 if (string.IsNullOrEmpty(updaterPath))
                 {
                     string exePath = AppDomain.CurrentDomain.BaseDirectory;
-                    // This compares the full parent directory path with the plain word "AgentUI".
-                    if (Path.GetDirectoryName(exePath).Equals("AgentUI"))
+                    // This compares the name of the exe's folder with the plain word "AgentUI".
+                    if (string.Equals(Path.GetFileName(Path.GetDirectoryName(exePath)), "AgentUI"))
                     {
                         updaterPath = exePath;
                     }
