@@ -53,7 +53,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.ApplicationAdapters
                 return new ResourceActionResult
                 {
                     ResourceAction = x,
-                    Target = x.Properties["target"]
+                    Target = x.Properties != null && x.Properties.TryGetValue("target", out var target) ? target : string.Empty
                 };
             }).ToList();
 
