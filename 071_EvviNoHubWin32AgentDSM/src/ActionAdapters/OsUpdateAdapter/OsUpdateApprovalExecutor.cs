@@ -60,6 +60,13 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.OsUpdateAdapter
                            UpdateIdentifier = updateIdentifier
                        });
                    }
+                   else
+                   {
+                       var failedResult = resourceActionResults.First(r => r.ResourceAction == action);
+                       failedResult.IsSuccessful = false;
+                       failedResult.ActionStatus = ResourceActionStatus.FAILED;
+                       failedResult.ErrorMessage = $"Missing {UPDATEIDENTIFIER} property.";
+                   }
                });
 
             var osUpdateApprovalResults = await osUpdateApprovalHandler
