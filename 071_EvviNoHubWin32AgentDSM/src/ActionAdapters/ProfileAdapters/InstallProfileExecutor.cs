@@ -315,7 +315,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.ProfileAdapters
 
             if (!valid)
             {
-                var userProfiles = profilePayloads.Where(x => string.Equals(x.Context, "USER", StringComparison.OrdinalIgnoreCase));
+                var userProfiles = profilePayloads.Where(x => !x.IsBlocked && string.Equals(x.Context, "USER", StringComparison.OrdinalIgnoreCase));
                 logger.LogError("Profiles with Uuids {ProfileUuidList} will not be installed since user session is unavailable or invalid for user {UserUuid}", userProfiles.Select(x => x.Uuid).ToList(), userUuid);
                 userProfiles.ForEach(x => actionResults.Add(new ResourceActionResult()
                 {
