@@ -56,6 +56,12 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.SensorAdapters
                             break;
                     }
                 }
+                else
+                {
+                    logger.LogError("Execution of sensor {SensorUuid} failed due to the reason : {Reason}", resourceAction.ResourceUuid, "Invalid version identifier");
+                    actionResult.IsSuccessful = false;
+                    actionResult.ActionStatus = ResourceActionStatus.FAILED;
+                }
 
                 resourceActionResults.Add(actionResult);
             }
