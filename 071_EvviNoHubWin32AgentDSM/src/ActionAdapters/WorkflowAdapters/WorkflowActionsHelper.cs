@@ -86,6 +86,9 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionAdapters.WorkflowAdapters
                                                            && a.TriggerEventValue == TriggerEvent.RunImmediately))
                             {
                                 this.logger.LogInformation("RunImmediately configured for workflow with Events, Trigger workflow execution - {WorkflowUuid}", definition.WorkflowUuid);
+                                await
+                                          this.ipcHelper.DelegateToSystemProcessIpcAsync(
+                                              new IpcEntity { IpcTypes = IpcTypes.SubscribeTriggerEvents, RequestObject = definition.WorkflowUuid }).ConfigureAwait(false);
                                 return await this.workflowEngine.StartWorkflowAsync(definition.WorkflowUuid, Guid.Parse(deviceSettings.DeviceId)).ConfigureAwait(false);
                             }
                         }
