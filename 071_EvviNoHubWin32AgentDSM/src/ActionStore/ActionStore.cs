@@ -67,7 +67,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionStore
                     }).ToList()
 
                 };
-                HttpResponseMessage response = await baseUemResponseRetryPolicy.WrapAsync(tooManyRequestsRetryPolicy)
+                using HttpResponseMessage response = await baseUemResponseRetryPolicy.WrapAsync(tooManyRequestsRetryPolicy)
                         .ExecuteAsync(async () => await restClient.PostAsJsonAsync(url, requestBody).ConfigureAwait(false))
                         .ConfigureAwait(false);
 
