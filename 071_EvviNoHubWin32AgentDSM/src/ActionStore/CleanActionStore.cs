@@ -158,7 +158,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.ActionStore
 
                 if (applicationSegment.ManagedApps.Any())
                 {
-                    var deviceApps = applicationSegment.ManagedApps.Select(x => applicationSegment.InstalledApps.FirstOrDefault(a => a.BundleIdentifier == x.BundleIdentifier));
+                    var deviceApps = applicationSegment.ManagedApps.Select(x => applicationSegment.InstalledApps.FirstOrDefault(a => a.BundleIdentifier == x.BundleIdentifier)).Where(a => a != null);
                     var listOfApplicationUuid = new List<string>();
                     foreach (var app in deviceApps)
                     {
