@@ -70,12 +70,15 @@ namespace EvviNo.Hub.Win32Agent.DSM
                     await profileDataHydration.RehydrateProfilesWithCreatedTimeAsync(entitlementsResponse.Value.Resources, deviceSettings.UserSid).ConfigureAwait(false);
                 }
 
-                if (entitlementsResponse.Value.SeededResources != default)
+                if (entitlementsResponse.Value?.SeededResources != default)
                 {
                     seededResourcesCacheManager.Update(entitlementsResponse.Value.SeededResources);
                 }
 
-                await SaveOrUpdateAppMetadataAsync(entitlementsResponse.Value).ConfigureAwait(false);
+                if (entitlementsResponse.Value != default)
+                {
+                    await SaveOrUpdateAppMetadataAsync(entitlementsResponse.Value).ConfigureAwait(false);
+                }
             }
 
             // Updating statuscode to fetch forcedevicereassignment state
