@@ -53,8 +53,8 @@ namespace EvviNo.Hub.Win32Agent.DSM
             Guid deviceUuid,
             Guid userUuid)
         {
-            var registryBaseKey = this.registryManager.OpenBaseKey();
-            var dsmRootRegistryKey = this.registryManager.OpenSubKey(registryBaseKey, "SOFTWARE\\LANVAREN\\DSM", true) ??
+            using var registryBaseKey = this.registryManager.OpenBaseKey();
+            using var dsmRootRegistryKey = this.registryManager.OpenSubKey(registryBaseKey, "SOFTWARE\\LANVAREN\\DSM", true) ??
                                      this.registryManager.CreateSubKey(registryBaseKey, "SOFTWARE\\LANVAREN\\DSM");
 
             this.HandleBackOff(entitlements.SupportedTypes, dsmRootRegistryKey);
@@ -242,7 +242,7 @@ namespace EvviNo.Hub.Win32Agent.DSM
             }
 
             var newResourceTypeSupported = previousServerSupportedTypes.Except(serverSupportedResourceTypes);
-            var dsmMigrationStatusKey = this.registryManager.CreateSubKey(dsmRootRegistryKey, "WorkflowMigration", true);
+            using var dsmMigrationStatusKey = this.registryManager.CreateSubKey(dsmRootRegistryKey, "WorkflowMigration", true);
 
             // If apps are not supported reset the status to false
             if (newResourceTypeSupported.Contains(ResourceType.APPS))
@@ -272,7 +272,7 @@ namespace EvviNo.Hub.Win32Agent.DSM
 
             var previousServerSupportedTypes = serverSupportedTypes == null
                 ? new List<ResourceType>()
-                : JsonConvert.DeserializeObject<List<ResourceType>>(serverSupportedTypes.ToString());
+                : JsonConvert.DeserializeObject<List<ResourceType>>(serverSupportedTypes.ToString()) ?? new List<ResourceType>();
 
             var newResourceTypeSupported =
                 supportedResourceTypes.Except(previousServerSupportedTypes);
