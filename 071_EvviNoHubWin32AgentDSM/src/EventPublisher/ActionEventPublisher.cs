@@ -102,6 +102,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.EventPublisher
             catch (Exception ex)
             {
                 logger.LogDebug(ex, "Exception ocure while trying to persist ");
+                throw;
             }
 
         }
