@@ -112,7 +112,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.EventPublisher
                 }
 
                 // Map eventLogIds with their most recent event
-                var mostRecentEventDictionary = allEvents.ToDictionary(k => k.Id, v => JsonConvert.DeserializeObject<List<EventLog>>(v.EventData ?? string.Empty));
+                var mostRecentEventDictionary = allEvents.ToDictionary(k => k.Id, v => JsonConvert.DeserializeObject<List<EventLog>>(v.EventData ?? string.Empty) ?? new List<EventLog>());
                 logEvents.AddRange(mostRecentEventDictionary.Values.SelectMany(eventLogList => eventLogList));
 
                 var sentEventIds = await this.SendEventLogInBatches(logEvents).ConfigureAwait(false);
