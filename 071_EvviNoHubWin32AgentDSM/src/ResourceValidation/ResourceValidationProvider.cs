@@ -56,6 +56,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.ResourceValidation
 
             var url = $"https://{hostName}{string.Format("/devicesgateway/devices/{0}/resources/validation", deviceUuid)}";
 
+            HttpResponseMessage response = null;
             try
             {
                 var polly = HubRetryPolicy.GetTransientAndTooManyRequestsRetryPolicyWrap((result, timespan, retryAttempt, context) =>
@@ -69,7 +70,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.ResourceValidation
                     return Task.CompletedTask;
                 });
 
-                var response = await polly.ExecuteAsync(() =>
+                response = await polly.ExecuteAsync(() =>
                 {
                     var requestHeaders = new Dictionary<string, string>
                     {
@@ -115,6 +116,10 @@ namespace EvviNo.Hub.Win32Agent.DSM.ResourceValidation
             catch (Exception e)
             {
                 logger.LogError(e, "ARP check failed for url: {@Url}.", url);
+            }
+            finally
+            {
+                response?.Dispose();
             }
             return new List<ResourceValidationResponse>() { } ;
         }
