@@ -138,6 +138,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.Scheduler.ConflictResolution
             var dsmRegistryKey = GetDSMRootKey();
 
             var lastClearTime = registryManager.GetValue(dsmRegistryKey, "ConflictResolutionLastClearTime");
+            dsmRegistryKey?.Dispose();
 
             // first time cr state is being cleared
             if (lastClearTime == null)
@@ -163,20 +164,22 @@ namespace EvviNo.Hub.Win32Agent.DSM.Scheduler.ConflictResolution
 
         private void SetCRClearDate()
         {
-            var dsmKey = this.GetDSMRootKey();
-
-            this.registryManager.SetValue(
-                dsmKey,
-                "ConflictResolutionLastClearTime",
-                DateTime.UtcNow.ToString("o", System.Globalization.CultureInfo.InvariantCulture));
+            using (var dsmKey = this.GetDSMRootKey())
+            {
+                this.registryManager.SetValue(
+                    dsmKey,
+                    "ConflictResolutionLastClearTime",
+                    DateTime.UtcNow.ToString("o", System.Globalization.CultureInfo.InvariantCulture));
+            }
         }
 
         private Microsoft.Win32.RegistryKey GetDSMRootKey()
         {
-            var baseKey = this.registryManager.OpenBaseKey();
-
-            return this.registryManager.OpenSubKey(baseKey, "SOFTWARE\\LANVAREN\\DSM", writable: true) ??
-                   this.registryManager.CreateSubKey(baseKey, "SOFTWARE\\LANVAREN\\DSM");
+            using (var baseKey = this.registryManager.OpenBaseKey())
+            {
+                return this.registryManager.OpenSubKey(baseKey, "SOFTWARE\\LANVAREN\\DSM", writable: true) ??
+                       this.registryManager.CreateSubKey(baseKey, "SOFTWARE\\LANVAREN\\DSM");
+            }
         }
     }
 }
