@@ -52,13 +52,13 @@ namespace EvviNo.Hub.Win32Agent.DSM.Scheduler
             var schedules = await this.taskSchedulerBusiness.GetAllAsync().ConfigureAwait(false);
             foreach (var scheduleMessage in schedules)
             {
+                await LockObject.WaitAsync().ConfigureAwait(false);
                 try
                 {
                     var scheduleMessageWrapper = JsonConvert.DeserializeObject<DsmTaskScheduleMessageWrapper>(scheduleMessage.ActionContext);
 
                     this.logger.LogDebug("Scheduling step : {@ScheduleMessage}", scheduleMessage);
                     var key = scheduleMessage.ScheduleId + scheduleMessage.ScheduleMessageTypeName;
-                    await LockObject.WaitAsync().ConfigureAwait(false);
                     if (ScheduledEvents.ContainsKey(key) && ScheduledEvents[key].TrackingId > 0)
                     {
                         this.logger.LogDebug("Schedule {@ScheduleMessage} already subscribed already present not re-subscribing.", scheduleMessage);
@@ -140,7 +140,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.Scheduler
                 {
                     ScheduleId = scheduleMessage.ScheduleMetadata.ScheduleId,
                     ActionContext = JsonConvert.SerializeObject(scheduleWrapper),
-                    IntervalInMins = scheduleInterval,
+                    IntervalInMins = (int)period.TotalMinutes,
                     State = Core.Model.DsmTaskSchedulerState.Running,
                     NextRunTime = scheduleTime,
                     ScheduleMessageTypeName = scheduleMessageTypeName
@@ -213,6 +213,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.Scheduler
                 if (!ScheduledEvents.TryGetValue(scheduleId.ToString() + scheduleMessageTypeName, out DsmTaskScheduleMessageWrapper scheduleWrapper))
                 {
                     this.logger.LogError("No schedule found for schedule '{scheduleUuId}'", scheduleId);
+                    return;
                 }
 
                 var schedule = await this.taskSchedulerBusiness.GetAsync(scheduleId, scheduleMessageTypeName).ConfigureAwait(false);
