@@ -56,11 +56,12 @@ public class ConfigurationService : IConfigurationService
             return string.Empty;
         }
 
-        // If no feature is enabled, Aggregate throws on the empty sequence; the caller catches it
-        // and returns a failed result. A single enabled feature is returned unmerged.
+        // If no feature is enabled, the sequence yields null and an empty string is returned.
+        // A single enabled feature is returned unmerged.
         var collectorConfig = features
             .Where(f => f.Enabled)
             .Select(f => f.Settings.CollectorConfig)
+            .DefaultIfEmpty()
             .Aggregate(_jsonMerger.MergeJsonSettings);
 
         if (collectorConfig == null)
