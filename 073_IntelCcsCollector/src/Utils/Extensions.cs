@@ -56,9 +56,9 @@ public static class Extensions
 
             foreach (var innerKeys in primaryInnerDict.Keys.Intersect(secondaryInnerDict.Keys))
             {
-                // Default equality on object values compares references for boxed or nested
-                // values, so only equal primitives or strings survive.
-                if (EqualityComparer<T>.Default.Equals(primaryInnerDict[innerKeys], secondaryInnerDict[innerKeys]))
+                // Values are compared by default equality first, then by their JSON form, so
+                // nested objects or arrays with the same content also survive.
+                if (ValuesEqual(primaryInnerDict[innerKeys], secondaryInnerDict[innerKeys]))
                 {
                     mergedInnerDict[innerKeys] = primaryInnerDict[innerKeys];
                 }
@@ -71,6 +71,13 @@ public static class Extensions
         }
 
         return mergedDict;
+    }
+
+    private static bool ValuesEqual<T>(T first, T second)
+    {
+        if (EqualityComparer<T>.Default.Equals(first, second)) return true;
+        if (first == null || second == null) return false;
+        return JsonConvert.SerializeObject(first) == JsonConvert.SerializeObject(second);
     }
     
     public static Dictionary<TKey, TValue> MergeDictionaries<TKey, TValue>(
