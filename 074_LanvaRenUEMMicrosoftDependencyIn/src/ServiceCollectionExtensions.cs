@@ -217,7 +217,7 @@ namespace LanvaRen.UEM.Microsoft.DependencyInjection.Extensions
 
             var implementationType = typeof(TImplementation);
             var retVal = services.AddSingleton(implementationType);
-            Add(name, new RegistrationInfo(implementationType, implementationType), overwriteExistingMapping);
+            Add(name, new RegistrationInfo(typeof(TService), implementationType), overwriteExistingMapping);
 
             return retVal;
         }
