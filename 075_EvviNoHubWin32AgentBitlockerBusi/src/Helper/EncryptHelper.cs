@@ -125,6 +125,11 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Helper
 
                             var (startTime, endTime) = GetScheduledTime(encryptionProfileEntity);
 
+                            if (endTime < startTime && DateTimeOffset.Now < endTime)
+                            {
+                                startTime = startTime.AddDays(-1);
+                            }
+
                             endTime = endTime < startTime ? endTime.AddDays(1) : endTime;
 
                             logger.LogDebug("BitLocker Suspend Schedule StartTime = {startTime}, EndTime = {endTime}", startTime.DateTime, endTime.DateTime);
@@ -691,7 +696,7 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Helper
         /// <summary>
         /// The key material comes from the stored protector's numeric password. Its hash is resized
         /// to 32 bytes, which pads with zeros or truncates. When no stored protector or password
-        /// exists, a fixed 32-character ASCII value is used instead.
+        /// exists, no key is supplied, so the system generates one.
         /// </summary>
         private async Task<byte[]> GetComputedSystemRecoveryKeyAsync()
         {
@@ -715,14 +720,12 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Helper
                 }
                 else
                 {
-                    var keyValue = "BitLocker                       ";
-                    externalKey = new ASCIIEncoding().GetBytes(keyValue);
+                    externalKey = null;
                 }
             }
             else
             {
-                var keyValue = "BitLocker                       ";
-                externalKey = new ASCIIEncoding().GetBytes(keyValue);
+                externalKey = null;
             }
 
             return externalKey;
@@ -1037,6 +1040,10 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Helper
             if (encryptionProfileEntity.EncryptionDetails.SuspendBitlockerType == SuspendBitlockerTypeEnum.Schedule)
             {
                 var (startTime, endTime) = GetScheduledTime(encryptionProfileEntity);
+                if (endTime < startTime && now < endTime)
+                {
+                    startTime = startTime.AddDays(-1);
+                }
                 endTime = endTime < startTime ? endTime.AddDays(1) : endTime;
 
                 var shouldSuspend = now >= startTime && now < endTime;
