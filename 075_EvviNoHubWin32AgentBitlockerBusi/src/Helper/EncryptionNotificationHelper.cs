@@ -51,8 +51,8 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Helper
             
             var eventSubject = EventListener.ListenEventLogEvents(eventModel);
 
-            // The async lambda becomes an async void handler, so the exception rethrown by the
-            // handler is not awaited by the subscription.
+            // The async lambda becomes an async void handler; the handler catches and logs its
+            // own exceptions, so none escapes to the subscription.
             eventSubject?.Subscribe(async eventLogRecord => { await this.CheckAndNotifyEncryptionStatusAsync(eventLogRecord).ConfigureAwait(false); });
 
             logger.LogInformation("Subscription {status} to Encryption Status Change.", eventSubject != null);
@@ -111,7 +111,6 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Helper
             catch (Exception ex)
             {
                 this.logger.LogError(ex, "An error occurred while trying to send toast notification.");
-                throw;
             }
         }
 
