@@ -171,8 +171,8 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Helper
                 }
 
                 logger.LogDebug("Deleting {count} escrow in progress records", bitlockerRecoveryKeyRotationModels.Count);
-                // Every volume is matched against every model. A model whose used key is not on a
-                // given volume goes to the else branch and is set to Removed.
+                // Every volume is matched against every model. A model whose used key is not on the
+                // volume holding its new key goes to the else branch and is set to Removed.
                 foreach (var volumeInstance in this.driveDetailsProvider.GetEncryptableVolumes())
                 {
                     string[] numericProtectorIds = driveManagementObjectHelper.GetSpecifiedKeyProtectors(volumeInstance, ProtectorType.NumericalPassword);
@@ -187,7 +187,7 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Helper
                             // True if at least one used key was removed from a volume.
                             retValue |= await this.DeleteProtectorAsync(volumeInstance, bitlockerRecoveryKeyRotationModel).ConfigureAwait(false);
                         }
-                        else
+                        else if (numericProtectorIds.Contains(bitlockerRecoveryKeyRotationModel.NewProtectorId, StringComparer.InvariantCultureIgnoreCase))
                         {
                             await this.UpdateProtectorsFromDatabaseAsync(volumeInstance, bitlockerRecoveryKeyRotationModel, BitLockerRecoveryKeyRotationStatus.Removed).ConfigureAwait(false);
                         }
