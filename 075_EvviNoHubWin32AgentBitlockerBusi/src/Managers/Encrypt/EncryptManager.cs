@@ -173,6 +173,7 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Managers.Encrypt
             catch (Exception e)
             {
                 logger.LogError(e, "Exception occurred in Decrypt.");
+                throw;
             }
         }
 
