@@ -79,11 +79,10 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Managers.Encrypt
                     return;
                 }
 
-                // Counter increments atomically, but the check reads it separately; any value
+                // Counter increments atomically and the check uses the value that call returned; any value
                 // above 1 means a subscription already began in this process, even if it is still
                 // retrying.
-                Interlocked.Add(ref this.counter, 1);
-                if (this.counter > 1)
+                if (Interlocked.Add(ref this.counter, 1) > 1)
                 {
                     logger.LogDebug("Already subscribed to SURK. Skipping Subscription.");
                     return;
