@@ -213,17 +213,29 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Managers.Prepare
                 // File system redirection redirects 32 - bit file system access to the 64 - bit file system by mapping the %windir%\System32 directory to %windir%\SysWOW64.
                 // EnableWow64FSRedirection function: https://msdn.microsoft.com/en-us/library/windows/desktop/aa365744.aspx
                 var fsRedirectionResult = Wow64Interop.EnableWow64FSRedirection(false);
-                logger.LogDebug("EnableWow64FSRedirection {fsRedirectionResult}.", fsRedirectionResult ? "succeeded" : "failed");
-                var processInfo = new ProcessStartInfo
+                try
                 {
-                    UseShellExecute = false,
-                    WindowStyle = ProcessWindowStyle.Hidden,
-                    FileName = Path.Combine(Helper.GetSystemDirectoryPath(), "cmd.exe"),
-                    Arguments = "/C bdehdcfg -target default -quiet",
-                };
+                    logger.LogDebug("EnableWow64FSRedirection {fsRedirectionResult}.", fsRedirectionResult ? "succeeded" : "failed");
+                    var processInfo = new ProcessStartInfo
+                    {
+                        UseShellExecute = false,
+                        WindowStyle = ProcessWindowStyle.Hidden,
+                        FileName = Path.Combine(Helper.GetSystemDirectoryPath(), "cmd.exe"),
+                        Arguments = "/C bdehdcfg -target default -quiet",
+                    };
 
-                // Run the external process & wait for it to finish
-                AwProcess.Start(processInfo);
+                    // Run the external process & wait for it to finish
+                    AwProcess.Start(processInfo);
+                }
+                finally
+                {
+                    // Redirection is restored on the same thread before any await.
+                    if (fsRedirectionResult)
+                    {
+                        Wow64Interop.EnableWow64FSRedirection(true);
+                    }
+                }
+
                 // -1 waits with no time limit, so a hung command blocks preparation.
                 await AwProcess.WaitForExitAsync(-1).ConfigureAwait(false);
                 var exitCode = AwProcess.ExitCode;
