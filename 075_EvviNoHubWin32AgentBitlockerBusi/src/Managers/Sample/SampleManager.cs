@@ -176,9 +176,8 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Managers.Sample
             var bitLockerDriverSubject = EventListener.ListenEventLogEvents(eventModel1);
             if(bitLockerDriverSubject != null)
             {
-                // The returned subscription is discarded, so these listeners live as long as the
-                // subject and are not released by Dispose.
-                _ = bitLockerDriverSubject.Subscribe(async (eventLogRecord) =>
+                // The returned subscription is kept so Dispose can release it.
+                bitLockerDriverSubscription = bitLockerDriverSubject.Subscribe(async (eventLogRecord) =>
                 {
                     try
                     {
@@ -215,7 +214,7 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Managers.Sample
             var bitLockerApiSubject = EventListener.ListenEventLogEvents(eventModel2);
             if (bitLockerApiSubject != null)
             {
-                _ = bitLockerApiSubject.Subscribe(async (eventLogRecord) =>
+                bitLockerApiSubscription = bitLockerApiSubject.Subscribe(async (eventLogRecord) =>
                 {
                     try
                     {
@@ -318,6 +317,8 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Managers.Sample
         }
 
         private IDisposable bitlockerToGoPromptSubscription;
+        private IDisposable bitLockerDriverSubscription;
+        private IDisposable bitLockerApiSubscription;
         private bool disposedValue;
 
         public void Dispose()
@@ -327,7 +328,7 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Managers.Sample
         }
 
         /// <summary>
-        /// Only the prompt subscription is owned and released here. The repeated check makes a
+        /// The prompt and event-log subscriptions are owned and released here. The repeated check makes a
         /// second Dispose call do nothing.
         /// </summary>
         protected virtual void Dispose(bool disposing)
@@ -336,7 +337,10 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Managers.Sample
             {
                 if (disposing)
                 {
-                    bitlockerToGoPromptSubscription?.Dispose();                }
+                    bitlockerToGoPromptSubscription?.Dispose();
+                    bitLockerDriverSubscription?.Dispose();
+                    bitLockerApiSubscription?.Dispose();
+                }
                 disposedValue = true;
             }
         }
