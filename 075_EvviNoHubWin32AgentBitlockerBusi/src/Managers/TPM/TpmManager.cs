@@ -226,7 +226,8 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Managers.TPM
                 // If the provider call throws, the code falls back to manage-bde. File-system
                 // redirection is disabled first so a 32-bit process reaches the real System32
                 // tool.
-                if (PrepareManager.Wow64Interop.EnableWow64FSRedirection(false))
+                bool redirectionDisabled = PrepareManager.Wow64Interop.EnableWow64FSRedirection(false);
+                if (redirectionDisabled)
                 {
                     this.logger.LogDebug("EnableWow64FSRedirection succeeded.");
                 }
@@ -241,7 +242,18 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Managers.TPM
                     Arguments = "-tpm -t"
                 };
 
-                bool tpmActivationCommandExecutionStatus = this.AwProcess.Start(processInfo);
+                bool tpmActivationCommandExecutionStatus;
+                try
+                {
+                    tpmActivationCommandExecutionStatus = this.AwProcess.Start(processInfo);
+                }
+                finally
+                {
+                    if (redirectionDisabled)
+                    {
+                        PrepareManager.Wow64Interop.EnableWow64FSRedirection(true);
+                    }
+                }
                 this.logger.LogDebug("TPM activation command execution started: {retValue}", tpmActivationCommandExecutionStatus);
                 // This reports only that the process started, not that the TPM was activated.
                 return tpmActivationCommandExecutionStatus;
