@@ -109,9 +109,13 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Orchestrator
                     if (bool.TryParse((await agentSettingsProvider.GetSettingsAsync("IsBitlockerSuspendedBySchedule").ConfigureAwait(false))?.Value, out bool isBitlockerSuspendedBySchedule) && isBitlockerSuspendedBySchedule)
                     {
                         logger.LogInformation("Resuming the encryption for the device");
-                        // The ResumeAsync result is not checked, so a failed resume still ends in
-                        // the retained, no-decrypt path.
-                        await this.ResumeAsync(EncryptionType.Standard).ConfigureAwait(false);
+                        // A failed resume stops here, and the call reports NotCompleted.
+                        var resumeResult = await this.ResumeAsync(EncryptionType.Standard).ConfigureAwait(false);
+                        if (resumeResult.ExecutionStatus != ExecutionStatus.Completed)
+                        {
+                            logger.LogError("Failed to resume the encryption for the device");
+                            return new ExecutionResult() { ExecutionStatus = ExecutionStatus.NotCompleted, Logs = resumeResult.Logs };
+                        }
                     }
 
                     logger.LogInformation("Retaining the encryption for the device, Retention for encryption is : {retainBitlockerEncryption}", retainBitlockerEncryption);
