@@ -36,7 +36,7 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Parsers
             try
             {
                 // Any failure here or in the settings lookup is logged and rethrown. Failures
-                // inside the mapping below are instead swallowed by
+                // inside the mapping below are also logged and rethrown by
                 // GetProfileEntityFromDictionary.
                 var dictionary = this.parserHelper.GetProfileSettings(characteristic.Payload);
                 return this.GetProfileEntityFromDictionary(dictionary);
@@ -443,8 +443,8 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Parsers
                 }
 
                 // Nothing is assigned to profileEntity until every setting has parsed. A throw
-                // anywhere above leaves EncryptionDetails unset, and the catch below then returns
-                // that bare entity.
+                // anywhere above leaves EncryptionDetails unset, and the catch below then
+                // rethrows it.
                 profileEntity.EncryptionDetails = new EncryptionDetails()
                 {
                     EncryptionType = encryptionType,
@@ -504,11 +504,11 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Parsers
             }
             catch (Exception ex)
             {
-                // The error is logged and swallowed, so callers always get an entity back. A bad
-                // value such as a non-numeric EncryptionMethod surfaces only as EncryptionDetails
-                // left unset, never as an exception. ParseXml rethrows only failures that happen
-                // before this method runs.
+                // The error is logged and rethrown, so a bad value such as a non-numeric
+                // EncryptionMethod surfaces as an exception rather than an entity without
+                // EncryptionDetails.
                 this.logger.LogError(ex, "Unable to fetch encryption profile.");
+                throw;
             }
 
             return profileEntity;
