@@ -577,7 +577,7 @@ namespace Storage.Common
             entity.StepUuid = model.StepUuid.ToString();
             entity.Status = model.Status.ToString();            
             entity.ContextIdentifier = model.DeviceUuid.ToString();
-            entity.LastModifiedOn = DateTime.Now;
+            entity.LastModifiedOn = DateTime.UtcNow;
             entity.Input = model.Input?.ToString();
             entity.Output = model.Output?.ToString();
             entity.ExecutionErrorCode = model.ExecutionErrorCode?.Value;
@@ -638,7 +638,7 @@ namespace Storage.Common
             WorkflowModel workflowEntity = new WorkflowModel();
             workflowEntity.Uuid = model.WorkflowUuid.ToString();
             workflowEntity.Type = string.Empty;
-            workflowEntity.StartAt = DateTime.Now.ToString();
+            workflowEntity.StartAt = Guid.Empty.ToString();
             return workflowEntity;
         }
 
