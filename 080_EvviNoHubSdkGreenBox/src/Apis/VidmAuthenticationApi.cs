@@ -178,7 +178,7 @@ namespace EvviNo.Hub.Sdk.GreenBox.Apis
                 // later. It is kept even if the token request then fails.
                 await GreenBoxTokenVault.SetAuthenticationHeaderValueAsync(authenticationHeaderString);
                 var client = HttpClientFactory.CreateClient(name: "GreenBox");
-                var bodyString = $"grant_type=authorization_code&code={code}&redirect_uri=awgb://oauth2&client_id={activationResponse.ClientId}&scope=aza";
+                var bodyString = $"grant_type=authorization_code&code={Uri.EscapeDataString(code)}&redirect_uri=awgb://oauth2&client_id={Uri.EscapeDataString(activationResponse.ClientId ?? string.Empty)}&scope=aza";
                 var stringContent = new StringContent(content: bodyString, encoding: Encoding.UTF8, mediaType: "application/x-www-form-urlencoded");
                 client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(scheme: "Basic", parameter: authenticationHeaderString);
                 var result = await client.PostAsync(requestUri: new Uri(GreenBoxEndpoints.OAuthTokenUrl), content: stringContent);
@@ -355,7 +355,7 @@ namespace EvviNo.Hub.Sdk.GreenBox.Apis
             var authHeader = await this.GreenBoxTokenVault.GetAuthenticationHeaderValueAsync();
             var refreshToken = (await this.GreenBoxTokenVault.GetIdmTokenAsync())?.RefreshToken;
             Validator.ValidateString(parameter: refreshToken, parameterName: nameof(refreshToken));
-            var bodyString = "grant_type=refresh_token&refresh_token=" + refreshToken;
+            var bodyString = "grant_type=refresh_token&refresh_token=" + Uri.EscapeDataString(refreshToken!);
             // TryAddWithoutValidation does not overwrite, so a reused client keeps any Accept
             // value it already has.
             client.DefaultRequestHeaders.TryAddWithoutValidation(name: HttpRequestHeader.Accept.ToString(),
