@@ -7,6 +7,7 @@ namespace EvviNo.Hub.Sdk.GreenBox.DataContract
     /// <summary>
     /// Data contract for hub landing response
     /// </summary>
+    [DataContract]
     public class HubLandingV3
     {
         /// <summary>
