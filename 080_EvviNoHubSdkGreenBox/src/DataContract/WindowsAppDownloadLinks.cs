@@ -24,6 +24,9 @@ namespace EvviNo.Hub.Sdk.GreenBox.DataContract
         [JsonProperty("hw-branding-desktop-bootup-screen-logo-download")]
         public string hwbrandingdesktopbootupscreenlogodownload { get; set; }
 
+        [JsonProperty("hw-branding-desktop-start-screen-logo")]
+        public string hwbrandingdesktopstartscreenlogo { get; set; }
+
         [JsonProperty("hw-branding-desktop-start-screen-logo-download")]
         public string hwbrandingdesktopstartscreenlogodownload { get; set; }
 
