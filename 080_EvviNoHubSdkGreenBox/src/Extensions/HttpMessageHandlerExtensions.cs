@@ -19,13 +19,12 @@ namespace EvviNo.Hub.Sdk.GreenBox.Extensions
             // its end.
             if (handler == null) throw new InvalidBaseHandlerException("Missing base HttpClientHandler");
 
-            // The type must match HttpClientHandler exactly, so subclasses are walked past instead
-            // of being returned.
-            while (handler.GetType() != typeof(HttpClientHandler))
+            // Subclasses of HttpClientHandler are accepted as the base handler.
+            while (!(handler is HttpClientHandler))
             {
-                // A handler that is not a DelegatingHandler makes the cast yield null, which
-                // causes a NullReferenceException rather than the custom exception.
-                handler = (handler as DelegatingHandler).InnerHandler ?? throw new InvalidBaseHandlerException("Missing base HttpClientHandler");
+                // A handler that is not a DelegatingHandler ends the chain without an
+                // HttpClientHandler, which throws the custom exception.
+                handler = (handler as DelegatingHandler)?.InnerHandler ?? throw new InvalidBaseHandlerException("Missing base HttpClientHandler");
             }
 
             return handler as HttpClientHandler;
