@@ -27,7 +27,7 @@ namespace EvviNo.Hub.Sdk.GreenBox.Extensions
         {
             // A missing content body is treated as an empty string, so only the status code check
             // below can throw.
-            var data = await response?.Content?.ReadAsStringAsync() ?? string.Empty;
+            var data = response?.Content != null ? await response.Content.ReadAsStringAsync() ?? string.Empty : string.Empty;
             // Only bodies that start with '{' are parsed as an error object; HTML or plain text
             // bodies skip straight to the status code check.
             if (data.Trim().StartsWith("{"))
