@@ -245,7 +245,18 @@ namespace EvviNo.Hub.Sdk.GreenBox.Http.DelegatingHandlers
                     if (baseHandler?.UseCookies == false && response.Headers.TryGetValues(SetCookie, out var updatedCookies))
                         SetUpdateCookies(updatedCookies);
                 }
-                else await response.GetHttpError(Logger);
+                else
+                {
+                    try
+                    {
+                        await response.GetHttpError(Logger);
+                    }
+                    catch
+                    {
+                        response?.Dispose();
+                        throw;
+                    }
+                }
 
                 return response;
             }
