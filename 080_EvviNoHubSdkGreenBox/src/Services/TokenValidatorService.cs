@@ -88,7 +88,7 @@ public class TokenValidatorService : ITokenValidatorService
             var userCatalogContext = string.Empty;
             var idmToken = await TokenVault.GetIdmTokenAsync();
             // Check if token is not expired first
-            if ((System.DateTime.Now.Subtract(idmToken.SavedTime).TotalSeconds < (idmToken.ExpiresIn - 30)))
+            if (!string.IsNullOrWhiteSpace(idmToken?.AccessToken) && (idmToken.ExpiresOn.Subtract(System.DateTime.Now).TotalSeconds >= 120))
             {
                 // if it is not expired return the original token
                 userCatalogContext = await TokenVault.GetUserCatalogContextAsync();
