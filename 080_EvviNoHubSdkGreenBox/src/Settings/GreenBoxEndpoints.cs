@@ -589,7 +589,7 @@ namespace EvviNo.Hub.Sdk.GreenBox.Settings
         {
             Validator.ValidateString(searchKey, nameof(searchKey));
             Validator.ValidateString(GreenBoxUrl, nameof(GreenBoxUrl));
-            return GreenBoxUrl + "/catalog-portal/services/api/entitlements?q=" + searchKey;
+            return GreenBoxUrl + "/catalog-portal/services/api/entitlements?q=" + Uri.EscapeDataString(searchKey);
         }
 
         /// <summary>
