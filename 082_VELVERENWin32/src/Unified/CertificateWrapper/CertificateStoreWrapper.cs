@@ -39,6 +39,7 @@ namespace VELVEREN.Win32.Unified.CertificateWrapper
         {
             try
             {
+                Close();
                 this.store = new X509Store(storeName, storeLocation);
 
                 if (storeLocation == StoreLocation.CurrentUser)
