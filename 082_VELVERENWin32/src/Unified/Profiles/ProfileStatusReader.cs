@@ -81,7 +81,7 @@ namespace VELVEREN.Win32.Unified.Profiles
 
                 // The profile is excluded if any group type is on the excluded list, or if its
                 // name matches one of the two names below, ignoring case.
-                if (!profileGroups.All(pg => !ExcludedProfiles.Contains(pg.Type)) ||
+                if (!(profileGroups?.All(pg => !ExcludedProfiles.Contains(pg.Type)) ?? true) ||
                     "com.lanvaren.winrt.registryoperation".Equals(profile.Name,
                         StringComparison.OrdinalIgnoreCase) ||
                     "WinRT App Catalog Settings".Equals(profile.Name, StringComparison.OrdinalIgnoreCase))
