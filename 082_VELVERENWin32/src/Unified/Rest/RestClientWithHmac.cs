@@ -90,49 +90,56 @@ namespace VELVEREN.Win32.Unified.Rest
 
                 logger.LogDebug("Response status: {status}. Reading stream...", resp.StatusCode);
 
-                using (var contentStream = await resp.Content.ReadAsStreamAsync().ConfigureAwait(false))
+                try
                 {
-                    // An empty body is treated as a failure even when the status is a success, and
-                    // no temporary file is created.
-                    if (contentStream.Length == 0)
+                    using (var contentStream = await resp.Content.ReadAsStreamAsync().ConfigureAwait(false))
                     {
-                        logger.LogDebug("Downloaded stream content is empty. Http result: {respStatusCode}",
-                            resp.StatusCode);
-                        return (false, resp.StatusCode);
-                    }
-
-                    using (var fileStream = fileSystemWrapper.CreateFile(tempFilename))
-                    {
-                        await contentStream.CopyToAsync(fileStream).ConfigureAwait(false);
-
-                        logger.LogDebug("Download completed, length: {length}, location: {fileName}",
-                            fileStream.Length, tempFilename);
-
-                        // The file is checked while it is still open, so Length counts the bytes
-                        // that the copy has just written.
-                        if (!fileSystemWrapper.IsFileExists(tempFilename) || fileStream.Length == 0)
+                        // An empty body is treated as a failure even when the status is a success, and
+                        // no temporary file is created.
+                        if (contentStream.Length == 0)
                         {
-                            logger.LogError("Download stream failure. Http result: {respStatusCode}",
+                            logger.LogDebug("Downloaded stream content is empty. Http result: {respStatusCode}",
                                 resp.StatusCode);
-
                             return (false, resp.StatusCode);
                         }
-                    }
-                }
-                
-                // The file's existence is checked again after the stream is closed and before the
-                // move.
-                if (!fileSystemWrapper.IsFileExists(tempFilename))
-                {
-                    logger.LogError("File not found after download");
-                    return (false, resp.StatusCode);
-                }
-                logger.LogDebug("Renaming temp file to: {fileName}.", filePath);
 
-                // The target was deleted at the start, so the move only places a complete,
-                // non-empty file at filePath.
-                fileSystemWrapper.FileMove(tempFilename, filePath);
-                return (true, resp.StatusCode);
+                        using (var fileStream = fileSystemWrapper.CreateFile(tempFilename))
+                        {
+                            await contentStream.CopyToAsync(fileStream).ConfigureAwait(false);
+
+                            logger.LogDebug("Download completed, length: {length}, location: {fileName}",
+                                fileStream.Length, tempFilename);
+
+                            // The file is checked while it is still open, so Length counts the bytes
+                            // that the copy has just written.
+                            if (!fileSystemWrapper.IsFileExists(tempFilename) || fileStream.Length == 0)
+                            {
+                                logger.LogError("Download stream failure. Http result: {respStatusCode}",
+                                    resp.StatusCode);
+
+                                return (false, resp.StatusCode);
+                            }
+                        }
+                    }
+                    
+                    // The file's existence is checked again after the stream is closed and before the
+                    // move.
+                    if (!fileSystemWrapper.IsFileExists(tempFilename))
+                    {
+                        logger.LogError("File not found after download");
+                        return (false, resp.StatusCode);
+                    }
+                    logger.LogDebug("Renaming temp file to: {fileName}.", filePath);
+
+                    // The target was deleted at the start, so the move only places a complete,
+                    // non-empty file at filePath.
+                    fileSystemWrapper.FileMove(tempFilename, filePath);
+                    return (true, resp.StatusCode);
+                }
+                finally
+                {
+                    fileSystemWrapper.DeleteFile(tempFilename);
+                }
             }
         }
     }
