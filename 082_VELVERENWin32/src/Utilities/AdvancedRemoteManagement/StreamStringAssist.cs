@@ -23,6 +23,10 @@ public class StreamStringAssist : IStreamString
 
     private bool disposed;
 
+    private Task<int> pendingRead;
+
+    private byte[] pendingBuffer;
+
     public StreamStringAssist(Stream stream, IFramer framer, ILogger<StreamStringAssist> logger)
     {
         this.stream = stream;
@@ -61,9 +65,10 @@ public class StreamStringAssist : IStreamString
     {
         if (stream.CanRead)
         {
-            byte[] inbuffer = new byte[65536];
+            byte[] inbuffer = pendingBuffer ?? new byte[65536];
             Task timer = Task.Delay(READ_TIMEOUT);
-            Task<int> read_task = stream.ReadAsync(inbuffer, 0, inbuffer.Length);
+            Task<int> read_task = pendingRead ?? stream.ReadAsync(inbuffer, 0, inbuffer.Length);
+            (pendingRead, pendingBuffer) = (null, null);
             if (await Task.WhenAny(read_task, timer).ConfigureAwait(false) == read_task)
             {
                 byte[] deframedBuffer = framer.DeframeIt(inbuffer);
@@ -71,6 +76,8 @@ public class StreamStringAssist : IStreamString
             }
             else
             {
+                // The read stays pending, and the next call waits on it, so a late reply is not lost.
+                (pendingRead, pendingBuffer) = (read_task, inbuffer);
                 logger.LogError($"Timeout occured while reading from stream");
             }
         }
