@@ -42,10 +42,10 @@ public class AgentSettingChangedObserver
 
             if (changeDelta?.Any() == true)
             {
-                agentSettingChangedHandlers.ToList().ForEach(handler =>
+                await Task.WhenAll(agentSettingChangedHandlers.ToList().Select(handler =>
                 {
-                    handler.HandleAsync(changeDelta);
-                });
+                    return handler.HandleAsync(changeDelta);
+                })).ConfigureAwait(false);
             }
         }
         catch (Exception ex)
