@@ -91,7 +91,7 @@ public class AppDeferralNotificationManager : IManageAppDeferralNotifications
     {
         format = format.Replace(FormatStrAppName, appName);
         format = format.Replace(FormatStrDateTime, deadline.ToString("g", CultureInfo.InvariantCulture));
-        format = format.Replace(FormatStrTimeAndDay, $"{deadline.ToShortTimeString()}{(deadline.Day == DateTime.Now.Day ? ", today" : ", tomorrow")}");
+        format = format.Replace(FormatStrTimeAndDay, $"{deadline.ToShortTimeString()}{(deadline.Date == DateTime.Now.Date ? ", today" : deadline.Date == DateTime.Now.Date.AddDays(1) ? ", tomorrow" : ", " + deadline.ToShortDateString())}");
         format = format.Replace(FormatStrDeferralCount, remainingDeferrals > MAX_DEFERRALS ? "NA" : remainingDeferrals.ToString());
         return format;
     }
