@@ -273,7 +273,7 @@ namespace VELVEREN.Win32.Utilities.ApplicationDetailsProvider
 
                 if (helper.Is64BitOperatingSystem())
                 {
-                    var wow64Users = registryManager.OpenBaseKey(RegistryHive.Users, RegistryView.Registry32);
+                    using var wow64Users = registryManager.OpenBaseKey(RegistryHive.Users, RegistryView.Registry32);
                     if (wow64Users != null)
                     {
                         using var subKey = registryManager.OpenSubKey(wow64Users, $@"{userSid}\SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall", false);
@@ -317,9 +317,16 @@ namespace VELVEREN.Win32.Utilities.ApplicationDetailsProvider
                 if (!string.IsNullOrWhiteSpace(userHive))
                 {
                     userKey = registryManager.HkeyUsersOpenSubKey(userHive);
-                    if (userKey != null)
+                    using var uninstallKey = userKey != null ? registryManager.OpenSubKey(userKey, @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall", false) : null;
+                    if (uninstallKey != null)
                     {
-                        apps = GetApplicationDetailsFromRegistry(userKey, includeSystemApps, includeWithoutDisplayName);
+                        apps = GetApplicationDetailsFromRegistry(uninstallKey, includeSystemApps, includeWithoutDisplayName);
+                        var arch = unifiedAppSampleUtility.GetArchitectureType(RegistryView.Registry64);
+                        apps?.ForEach(a =>
+                        {
+                            a.IsDeviceScope = false;
+                            a.ArchitectureType = arch;
+                        });
                         return (true, apps);
                     }
                     logger.LogError("Failed to read the loaded user reg");
@@ -334,6 +341,9 @@ namespace VELVEREN.Win32.Utilities.ApplicationDetailsProvider
                 if (userKey != null)
                 {
                     userKey.Close();
+                }
+                if (!string.IsNullOrWhiteSpace(userHive))
+                {
                     userRegistryLoader.Unload(userHive);
                 }
             }
@@ -406,8 +416,8 @@ namespace VELVEREN.Win32.Utilities.ApplicationDetailsProvider
         {
             try
             {
-                var masterKey = registryManager.OpenBaseKey(RegistryHive.LocalMachine, view);
-                var appKey = registryManager.OpenSubKey(masterKey, @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall", false);
+                using var masterKey = registryManager.OpenBaseKey(RegistryHive.LocalMachine, view);
+                using var appKey = registryManager.OpenSubKey(masterKey, @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall", false);
                 foreach (var managedAppRegId in managedAppIdsMissing)
                 {
                     string strParentKeyName = DetectParentKeyName(appKey, managedAppRegId);
