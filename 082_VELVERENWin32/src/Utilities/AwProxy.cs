@@ -90,6 +90,7 @@ namespace VELVEREN.Win32.Utilities
                 }
 
                 this.logger.LogDebug("Initializing. Getting settings from db.");
+                var settingsLoaded = true;
                 try
                 {
                     // Pull values from db.
@@ -125,12 +126,13 @@ namespace VELVEREN.Win32.Utilities
                 catch (Exception ex)
                 {
                     this.logger.LogError(ex, "Failed to fetch Proxy settings from db. Reason: {failureReason}", ex.Message);
+                    settingsLoaded = false;
                 }
 
                 // Pull Feature Flag from Platform.
                 isProxyDetectionEnabled = await this.featureHelper.IsFeatureEnabledAsync("DiscoverProxy").ConfigureAwait(false);
                 this.logger.LogDebug("Proxy Detection Flag set to {isProxyDetectionEnabled}", isProxyDetectionEnabled);
-                initialized = true;
+                initialized = settingsLoaded;
             }
             finally
             {
