@@ -148,20 +148,21 @@ namespace VELVEREN.Win32.Utilities.Batching
 
             try
             {
-                RegistryKey baseKey = registryManager.OpenBaseKey();
-                RegistryKey registryKey = registryManager.OpenSubKey(
+                using (RegistryKey baseKey = registryManager.OpenBaseKey())
+                using (RegistryKey registryKey = registryManager.OpenSubKey(
                     baseKey,
-                    "SOFTWARE\\LANVAREN\\BatchConfig\\" + configName);
-
-                if (registryKey != null)
+                    "SOFTWARE\\LANVAREN\\BatchConfig\\" + configName))
                 {
-                    var overriddenConfig = new BatchConfig
+                    if (registryKey != null)
                     {
-                        IsBatchingEnabled = registryManager.GetValue<bool>(registryKey, "IsBatchingEnabled", true),
-                        BatchIntervalInSec = registryManager.GetValue<int>(registryKey, "BatchIntervalInSec", 60),
-                        BatchEventName = configName,
-                    };
-                    return Result.Ok(overriddenConfig);
+                        var overriddenConfig = new BatchConfig
+                        {
+                            IsBatchingEnabled = registryManager.GetValue<bool>(registryKey, "IsBatchingEnabled", true),
+                            BatchIntervalInSec = registryManager.GetValue<int>(registryKey, "BatchIntervalInSec", 60),
+                            BatchEventName = configName,
+                        };
+                        return Result.Ok(overriddenConfig);
+                    }
                 }
             }
             catch (Exception ex)
