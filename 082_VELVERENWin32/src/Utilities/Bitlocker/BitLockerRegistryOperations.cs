@@ -19,7 +19,7 @@ namespace VELVEREN.Win32.Utilities.Bitlocker
 
         public void UpdateGroupPoliciesInRegistryForBitlockerEncryption()
         {
-            UpdateTpmRegistry(true);
+            UpdateTpmRegistry(false);
         }
 
         private void UpdateTpmRegistry(bool isWow6432Node = false)
