@@ -194,11 +194,10 @@ namespace VELVEREN.Win32.Utilities.Bitsadmin
                 string outputString = string.Empty;
                 string errorString = string.Empty;
 
-                while (!awProcess.StandardOutput.EndOfStream)
-                {
-                    outputString += awProcess.StandardOutput.ReadLine();
-                    errorString += awProcess.StandardError.ReadLine();
-                }
+                var outputTask = awProcess.StandardOutput.ReadToEndAsync();
+                var errorTask = awProcess.StandardError.ReadToEndAsync();
+                outputString = outputTask.GetAwaiter().GetResult();
+                errorString = errorTask.GetAwaiter().GetResult();
 
                 if (!string.IsNullOrWhiteSpace(errorString))
                 {
