@@ -45,12 +45,14 @@ namespace VELVEREN.Win32.Utilities.Bitsadmin
                 RegistryView registryView = Environment.Is64BitOperatingSystem
                                                 ? RegistryView.Registry64
                                                 : RegistryView.Registry32;
-                RegistryKey baseKey = registryManager.OpenBaseKey(RegistryHive.LocalMachine, registryView);
-                RegistryKey subKey = registryManager.OpenSubKey(baseKey, @"SOFTWARE\LANVAREN\Feature\", true) ??
-                                     registryManager.CreateSubKey(baseKey, @"SOFTWARE\LANVAREN\Feature\");
-                if (registryManager.GetValue(subKey, "BitsAdmin") == null)
+                using (RegistryKey baseKey = registryManager.OpenBaseKey(RegistryHive.LocalMachine, registryView))
+                using (RegistryKey subKey = registryManager.OpenSubKey(baseKey, @"SOFTWARE\LANVAREN\Feature\", true) ??
+                                     registryManager.CreateSubKey(baseKey, @"SOFTWARE\LANVAREN\Feature\"))
                 {
-                    registryManager.SetValue(subKey, "BitsAdmin", "True");
+                    if (registryManager.GetValue(subKey, "BitsAdmin") == null)
+                    {
+                        registryManager.SetValue(subKey, "BitsAdmin", "True");
+                    }
                 }
             }
             catch (Exception e)
@@ -70,23 +72,24 @@ namespace VELVEREN.Win32.Utilities.Bitsadmin
             {
                 string connectionValue = await ipcHelper.GetValueFromHkcuRegistryAsync(
                         @"Software\Microsoft\Windows\CurrentVersion\Internet Settings\Connections", "DefaultConnectionSettings").ConfigureAwait(false);
-                byte[] byteValue = connectionValue.Split('-').Select(b => Convert.ToByte(b, 16)).ToArray();
                 if (!string.IsNullOrWhiteSpace(connectionValue))
                 {
+                    byte[] byteValue = connectionValue.Split('-').Select(b => Convert.ToByte(b, 16)).ToArray();
                     RegistryView registryView = Environment.Is64BitOperatingSystem
                                                     ? RegistryView.Registry64
                                                     : RegistryView.Registry32;
-                    RegistryKey baseKey = registryManager.OpenBaseKey(RegistryHive.Users, registryView);
-                    RegistryKey subKey = registryManager.OpenSubKey(
+                    using (RegistryKey baseKey = registryManager.OpenBaseKey(RegistryHive.Users, registryView))
+                    using (RegistryKey subKey = registryManager.OpenSubKey(
                                              baseKey,
                                              sid + @"\Software\Microsoft\Windows\CurrentVersion\Internet Settings\Connections",
                                              true) ??
                                          registryManager.CreateSubKey(
                                              baseKey,
-                                             sid + @"\Software\Microsoft\Windows\CurrentVersion\Internet Settings\Connections");
-
-                    registryManager.SetValue(subKey, "DefaultConnectionSettings", byteValue, RegistryValueKind.Binary);
-                    return true;
+                                             sid + @"\Software\Microsoft\Windows\CurrentVersion\Internet Settings\Connections"))
+                    {
+                        registryManager.SetValue(subKey, "DefaultConnectionSettings", byteValue, RegistryValueKind.Binary);
+                        return true;
+                    }
                 }
             }
             catch (Exception e)
