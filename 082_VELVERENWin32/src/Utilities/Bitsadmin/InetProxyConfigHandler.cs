@@ -155,8 +155,8 @@ namespace VELVEREN.Win32.Utilities.Bitsadmin
                     RegistryView registryView = Environment.Is64BitOperatingSystem
                                                     ? RegistryView.Registry64
                                                     : RegistryView.Registry32;
-                    RegistryKey baseKey = registryManager.OpenBaseKey(RegistryHive.CurrentUser, registryView);
-                    RegistryKey subKey = registryManager.OpenSubKey(
+                    using RegistryKey baseKey = registryManager.OpenBaseKey(RegistryHive.CurrentUser, registryView);
+                    using RegistryKey subKey = registryManager.OpenSubKey(
                         baseKey,
                         @"Software\Microsoft\Windows\CurrentVersion\Internet Settings\Connections");
                     var connectionSetting = (byte[])registryManager.GetValue(subKey, "DefaultConnectionSettings");
@@ -217,8 +217,8 @@ namespace VELVEREN.Win32.Utilities.Bitsadmin
                     RegistryView registryView = Environment.Is64BitOperatingSystem
                                                     ? RegistryView.Registry64
                                                     : RegistryView.Registry32;
-                    RegistryKey baseKey = registryManager.OpenBaseKey(RegistryHive.CurrentUser, registryView);
-                    RegistryKey subKey = registryManager.OpenSubKey(
+                    using RegistryKey baseKey = registryManager.OpenBaseKey(RegistryHive.CurrentUser, registryView);
+                    using RegistryKey subKey = registryManager.OpenSubKey(
                         baseKey,
                         @"Software\Microsoft\Windows\CurrentVersion\Internet Settings\Connections");
                     var connectionSetting = (byte[])registryManager.GetValue(subKey, "DefaultConnectionSettings");
@@ -238,10 +238,10 @@ namespace VELVEREN.Win32.Utilities.Bitsadmin
                         case 0x0D:
                         case 0x07:
                             {
-                                subKey = registryManager.OpenSubKey(
+                                using RegistryKey settingsKey = registryManager.OpenSubKey(
                                     baseKey,
                                     @"Software\Microsoft\Windows\CurrentVersion\Internet Settings");
-                                var autoScriptValue = registryManager.GetValue(subKey, "AutoConfigURL");
+                                var autoScriptValue = registryManager.GetValue(settingsKey, "AutoConfigURL");
                                 autoScript = autoScriptValue != null ? autoScriptValue.ToString() : string.Empty;
                                 logger.LogDebug("Autoscript is set in inet : {autoScript}", autoScript);
                                 break;
@@ -278,8 +278,8 @@ namespace VELVEREN.Win32.Utilities.Bitsadmin
                     RegistryView registryView = Environment.Is64BitOperatingSystem
                                                     ? RegistryView.Registry64
                                                     : RegistryView.Registry32;
-                    RegistryKey baseKey = registryManager.OpenBaseKey(RegistryHive.CurrentUser, registryView);
-                    RegistryKey subKey = registryManager.OpenSubKey(
+                    using RegistryKey baseKey = registryManager.OpenBaseKey(RegistryHive.CurrentUser, registryView);
+                    using RegistryKey subKey = registryManager.OpenSubKey(
                         baseKey,
                         @"Software\Microsoft\Windows\CurrentVersion\Internet Settings");
 
@@ -318,8 +318,8 @@ namespace VELVEREN.Win32.Utilities.Bitsadmin
                     RegistryView registryView = Environment.Is64BitOperatingSystem
                                                     ? RegistryView.Registry64
                                                     : RegistryView.Registry32;
-                    RegistryKey baseKey = registryManager.OpenBaseKey(RegistryHive.CurrentUser, registryView);
-                    RegistryKey subKey = registryManager.OpenSubKey(
+                    using RegistryKey baseKey = registryManager.OpenBaseKey(RegistryHive.CurrentUser, registryView);
+                    using RegistryKey subKey = registryManager.OpenSubKey(
                         baseKey,
                         @"Software\Microsoft\Windows\CurrentVersion\Internet Settings");
 
