@@ -37,7 +37,7 @@ namespace VELVEREN.Win32.Utilities.DeviceEventPublisher
         {
             return Task.Run(() =>
             {
-                ScheduleNewTask(DefaultScheduleInterval);
+                ScheduleNewTask(GetRegistryIntValue("DeviceEventLogReportingInterval", DefaultScheduleInterval));
             });
         }
 
