@@ -106,7 +106,7 @@ namespace VELVEREN.Win32.Utilities.DownloadFileHelper
                 else
                 {
                     logger.LogDebug("Creating New File and starting download.");
-                    using Stream fileStream = File.OpenWrite(targetFolder + "/" + fileName);
+                    using Stream fileStream = new FileStream(targetFolder + "/" + fileName, FileMode.Create, FileAccess.Write);
                     using Stream stream = webResponse.GetResponseStream();
 
                     if (stream == null)
