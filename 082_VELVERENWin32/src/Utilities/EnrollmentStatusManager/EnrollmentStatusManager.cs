@@ -159,8 +159,8 @@ namespace VELVEREN.Win32.Utilities.EnrollmentStatusManager
         {
             try
             {
-                var hklm = registryManager.OpenBaseKey(RegistryHive.LocalMachine);
-                var regKey = registryManager.CreateSubKey(hklm, "SOFTWARE\\LANVAREN\\EnrollmentStatus");
+                using var hklm = registryManager.OpenBaseKey(RegistryHive.LocalMachine);
+                using var regKey = registryManager.CreateSubKey(hklm, "SOFTWARE\\LANVAREN\\EnrollmentStatus");
 
                 if (step != null)
                 {
