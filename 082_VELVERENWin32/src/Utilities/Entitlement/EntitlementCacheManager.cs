@@ -40,8 +40,8 @@ namespace VELVEREN.Win32.Utilities.Entitlement
                 resources.Token = string.Empty;
                 var resourcesString = JsonConvert.SerializeObject(resources);
 
-                var baseKey = this.registryManager.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
-                var subKey = this.registryManager.OpenSubKey(baseKey, @"SOFTWARE\LANVAREN\DSM\Entitlements", true)
+                using var baseKey = this.registryManager.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
+                using var subKey = this.registryManager.OpenSubKey(baseKey, @"SOFTWARE\LANVAREN\DSM\Entitlements", true)
                              ?? this.registryManager.CreateSubKey(baseKey, @"SOFTWARE\LANVAREN\DSM\Entitlements");
                 
                 this.registryManager.SetValue(subKey, "EntitledResources", resourcesString);
@@ -62,8 +62,8 @@ namespace VELVEREN.Win32.Utilities.Entitlement
             resources = null;
             try
             {
-                var baseKey = this.registryManager.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
-                var subKey = this.registryManager.OpenSubKey(baseKey, @"SOFTWARE\LANVAREN\DSM\Entitlements", true);
+                using var baseKey = this.registryManager.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
+                using var subKey = this.registryManager.OpenSubKey(baseKey, @"SOFTWARE\LANVAREN\DSM\Entitlements", true);
 
                 if (subKey == null)
                 {
@@ -106,8 +106,8 @@ namespace VELVEREN.Win32.Utilities.Entitlement
         {
             try
             {
-                var baseKey = this.registryManager.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
-                var subKey = this.registryManager.OpenSubKey(baseKey, @"SOFTWARE\LANVAREN\DSM\Entitlements", true);
+                using var baseKey = this.registryManager.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
+                using var subKey = this.registryManager.OpenSubKey(baseKey, @"SOFTWARE\LANVAREN\DSM\Entitlements", true);
 
                 if (subKey == null)
                 {
