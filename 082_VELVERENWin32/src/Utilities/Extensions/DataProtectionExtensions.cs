@@ -32,7 +32,7 @@ namespace VELVEREN.Win32.Utilities.Extensions
 			byte[] encryptedValueByteArray = Convert.FromBase64String(encryptedText);
 			byte[] optionalEntropyByteArray = string.IsNullOrEmpty(optionalEntropy) ? null : Encoding.UTF8.GetBytes(optionalEntropy);
 			byte[] clearTextByteArray = ProtectedData.Unprotect(encryptedValueByteArray, optionalEntropyByteArray, scope);
-			return Encoding.UTF8.GetString(clearTextByteArray).Trim();
+			return Encoding.UTF8.GetString(clearTextByteArray).TrimEnd();
 		}
 	}
 }
