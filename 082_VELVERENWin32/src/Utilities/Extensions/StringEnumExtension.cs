@@ -21,7 +21,7 @@ namespace VELVEREN.Win32.Utilities.Extensions
         {
             if (value != null)
             {
-                if (value[0] != '\"' && value[value.Length - 1] != '\"')
+                if (value.Length == 0 || (value[0] != '\"' && value[value.Length - 1] != '\"'))
                 {
                     return $"\"{value}\"";
                 }
@@ -49,7 +49,7 @@ namespace VELVEREN.Win32.Utilities.Extensions
                 var keyName = "recoverykey";
                 if (jsonString.StartsWith("["))
                 {
-                    var jsonObj = JsonConvert.DeserializeObject<JArray>(jsonString.ToLowerInvariant());
+                    var jsonObj = JsonConvert.DeserializeObject<JArray>(jsonString);
                     foreach (JObject o in jsonObj)
                     {
                         RemoveJsonValue(o, keyName);
@@ -58,22 +58,22 @@ namespace VELVEREN.Win32.Utilities.Extensions
                 }
                 else
                 {
-                    var jsonObj = JsonConvert.DeserializeObject<JObject>(jsonString.ToLowerInvariant());
+                    var jsonObj = JsonConvert.DeserializeObject<JObject>(jsonString);
                     RemoveJsonValue(jsonObj, keyName);
                     return JsonConvert.SerializeObject(jsonObj);
                 }
             }
             catch (Exception)
             {
-                return jsonString;
+                return string.Empty;
             }
         }
 
         public static void RemoveJsonValue(JObject jsonObject, string keyName)
         {
-            foreach (var objOfInterest in jsonObject.DescendantsAndSelf().OfType<JObject>().Where(obj => obj[keyName] != null && !IsNullOrEmpty(obj[keyName].Value<string>())))
+            foreach (var objOfInterest in jsonObject.DescendantsAndSelf().OfType<JObject>().Where(obj => obj.GetValue(keyName, StringComparison.OrdinalIgnoreCase) != null && !IsNullOrEmpty(obj.GetValue(keyName, StringComparison.OrdinalIgnoreCase).Value<string>())))
             {
-                objOfInterest.Remove(keyName);
+                objOfInterest.Remove(((JProperty)objOfInterest.GetValue(keyName, StringComparison.OrdinalIgnoreCase).Parent).Name);
             }
         }
     }
