@@ -63,8 +63,7 @@ namespace VELVEREN.Win32.Utilities.FileSignatureValidator
 		public bool VerifyFileTrustAndSignature(string fileName, string certificateName)
 		{
 			using var x509 = new X509Certificate2(fileName);
-			var subjectComponents = x509.Subject.Split(',').Select(x => x.Split('=')).ToDictionary(x => x[0], x => x[1]);
-			var common_name = subjectComponents["CN"];
+			var common_name = x509.GetNameInfo(X509NameType.SimpleName, false);
 			return common_name.Equals(certificateName) && WinTrust.VerifyEmbeddedSignature(fileName) == SignatureTrustResult.Trusted;
 		}
 
@@ -214,11 +213,11 @@ namespace VELVEREN.Win32.Utilities.FileSignatureValidator
 			}
 
 
-			private bool disposed;
-			private uint structSize = (uint)Marshal.SizeOf(typeof(WinTrustFileInfo));
+			private uint structSize = (uint)Marshal.OffsetOf(typeof(WinTrustFileInfo), nameof(disposed)).ToInt32();
 			private IntPtr filePathPtr = IntPtr.Zero;
 			private IntPtr fileHandlePtr = IntPtr.Zero;
 			private IntPtr knownSubject = IntPtr.Zero;
+			private bool disposed;
 
 			public void Dispose()
 			{
@@ -301,9 +300,7 @@ namespace VELVEREN.Win32.Utilities.FileSignatureValidator
 
 
 
-			private bool disposed;
-
-			private uint structSize = (uint)Marshal.SizeOf(typeof(WinTrustData));
+			private uint structSize = (uint)Marshal.OffsetOf(typeof(WinTrustData), nameof(disposed)).ToInt32();
 
 			private IntPtr policyCallbackData = IntPtr.Zero;
 
@@ -317,8 +314,6 @@ namespace VELVEREN.Win32.Utilities.FileSignatureValidator
 
 			private IntPtr fileInfoPtr;
 
-			private WinTrustFileInfo fileInfo;
-
 			private WinTrustDataStateAction stateAction;
 
 			private IntPtr stateDataPtr = IntPtr.Zero;
@@ -328,6 +323,10 @@ namespace VELVEREN.Win32.Utilities.FileSignatureValidator
 			private readonly WinTrustDataProvFlags provFlags;
 
 			private WinTrustDataUIContext uiContext;
+
+			private bool disposed;
+
+			private WinTrustFileInfo fileInfo;
 
 			public void Dispose()
 			{
