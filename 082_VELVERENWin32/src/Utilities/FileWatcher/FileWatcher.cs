@@ -137,13 +137,19 @@ namespace VELVEREN.Win32.Utilities.FileWatcher
 		/// <param name="watcherId">The watcher identifier.</param>
 		public void DisposeFileWatcher(Guid watcherId)
 		{
-			var watcher = watcherList.FirstOrDefault(m => m.WatcherId == watcherId)?.Watcher;
+			var watcherEntity = watcherList.FirstOrDefault(m => m.WatcherId == watcherId);
+			var watcher = watcherEntity?.Watcher;
 			if (watcher is null)
 			{
+				if (watcherEntity != null)
+				{
+					watcherList.Remove(watcherEntity);
+				}
 				return;
 			}
 
 			watcher.Dispose();
+			watcherList.Remove(watcherEntity!);
 		}
 	}
 }
