@@ -59,8 +59,8 @@ namespace VELVEREN.Win32.Utilities.GenericHelper
 
                 // Convert the output buffer to a hex string (typically HardwareDevID is expected in hex format)
                 var hexStr = new StringBuilder();
-                foreach (byte b in systemIdBuffer)
-                    hexStr.Append(b.ToString("x2"));
+                for (int i = 0; i < systemIdBufferLength; i++)
+                    hexStr.Append(systemIdBuffer[i].ToString("x2"));
 
                 return hexStr.ToString();
             }
