@@ -47,7 +47,7 @@ namespace VELVEREN.Win32.Utilities.HTTPUtility
                 if (Client is HttpWebRequest)
                     return ((HttpWebRequest)Client).Headers.GetValue(key);
 
-                if (ContentHeaders.FirstOrDefault(x => x == key) != null)
+                if (ContentHeaders.FirstOrDefault(x => string.Equals(x, key, StringComparison.OrdinalIgnoreCase)) != null)
                 {
                     return Content.Headers.GetValue(key);
                 }
@@ -69,7 +69,7 @@ namespace VELVEREN.Win32.Utilities.HTTPUtility
                 return;
             }
 
-            if (ContentHeaders.FirstOrDefault(x => x.StartsWith(key)) != null)
+            if (ContentHeaders.FirstOrDefault(x => string.Equals(x, key, StringComparison.OrdinalIgnoreCase)) != null)
             {
                 AddHeader(Content.Headers, key, value, validated);
                 return;
