@@ -120,7 +120,10 @@ namespace VELVEREN.Win32.Utilities.HashValidator
                 this.logger.LogDebug("Hash Algorithm type does not exist");
                 return string.Empty;
             }
-            return this.ToHexString(hashAlgorithm.ComputeHash(content));
+            using (hashAlgorithm)
+            {
+                return this.ToHexString(hashAlgorithm.ComputeHash(content));
+            }
         }
 
         /// <summary>
