@@ -101,6 +101,7 @@ namespace VELVEREN.Win32.Utilities.Helper
             catch (Exception e)
             {
                 this.logger.LogError(e, "Service Restart Failed.");
+                return false;
             }
 
             return true;
