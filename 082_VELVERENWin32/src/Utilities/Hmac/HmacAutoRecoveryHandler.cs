@@ -91,17 +91,19 @@ namespace VELVEREN.Win32.Utilities.Hmac
                 string enrollmentGuid = omadmEnrollmentHandler.GetEnrollmentGuid();
                 if (!string.IsNullOrEmpty(enrollmentGuid))
                 {
-                    RegistryKey registryView = GetRegistryView();
                     string webCompletionPageSubKeyPath = "SOFTWARE\\Microsoft\\Enrollments\\" + enrollmentGuid + "\\CustomEnrollmentCompletePage";
-                    RegistryKey webCompletionSubKey = registryManager.OpenSubKey(registryView, webCompletionPageSubKeyPath, true);
-                    if (webCompletionSubKey != null)
+                    using (RegistryKey registryView = GetRegistryView())
+                    using (RegistryKey webCompletionSubKey = registryManager.OpenSubKey(registryView, webCompletionPageSubKeyPath, true))
                     {
-                        string bodyText = registryManager.GetValue(webCompletionSubKey, "BodyText")?.ToString();
-                        if (!string.IsNullOrEmpty(bodyText))
+                        if (webCompletionSubKey != null)
                         {
-                            dynamic bodyJObjectText = JsonConvert.DeserializeObject(bodyText);
-                            string token = bodyJObjectText?.token;
-                            return await RetrieveHmacTokenAsync(token, webCompletionSubKey).ConfigureAwait(false);
+                            string bodyText = registryManager.GetValue(webCompletionSubKey, "BodyText")?.ToString();
+                            if (!string.IsNullOrEmpty(bodyText))
+                            {
+                                dynamic bodyJObjectText = JsonConvert.DeserializeObject(bodyText);
+                                string token = bodyJObjectText?.token;
+                                return await RetrieveHmacTokenAsync(token, webCompletionSubKey).ConfigureAwait(false);
+                            }
                         }
                     }
                 }
