@@ -221,6 +221,7 @@ namespace VELVEREN.Win32.Utilities
                 if (writeResponse?.Response?.ToString().Equals("Success", System.StringComparison.OrdinalIgnoreCase) != true)
                 {
                     logger.LogError("Updating Registry Failed. Reason : {response}", writeResponse?.Response);
+                    return false;
                 }
 
                 return true;
