@@ -132,8 +132,8 @@ namespace VELVEREN.Win32.Utilities.MDMRegistration
                 var guid = GetEnrollmentGuid();
                 if (!string.IsNullOrEmpty(guid))
                 {
-                    var localMachineKey = registryManager.OpenBaseKey();
-                    var guidKey = registryManager.OpenSubKey(localMachineKey, $@"{EnrollmentsKeyPath}\{guid}", true);
+                    using var localMachineKey = registryManager.OpenBaseKey();
+                    using var guidKey = registryManager.OpenSubKey(localMachineKey, $@"{EnrollmentsKeyPath}\{guid}", true);
                     if (guidKey == null)
                     {
                         return;
@@ -253,8 +253,8 @@ namespace VELVEREN.Win32.Utilities.MDMRegistration
                 if (!string.IsNullOrWhiteSpace(guid))
                 {
 
-                    var localMachineKey = registryManager.OpenBaseKey();
-                    var protectedKey = registryManager.OpenSubKey(localMachineKey, $@"{AccountsKeyPath}\{guid}\Protected");
+                    using var localMachineKey = registryManager.OpenBaseKey();
+                    using var protectedKey = registryManager.OpenSubKey(localMachineKey, $@"{AccountsKeyPath}\{guid}\Protected");
                     if (protectedKey != null)
                     {
                         var certKeyValue = registryManager.GetValue(protectedKey, CertKeyName);
@@ -396,17 +396,17 @@ namespace VELVEREN.Win32.Utilities.MDMRegistration
                     return;
                 }
 
-                var localMachineKey = registryManager.OpenBaseKey();
-                var accountsKey = registryManager.OpenSubKey(localMachineKey, AccountsKeyPath);
+                using var localMachineKey = registryManager.OpenBaseKey();
+                using var accountsKey = registryManager.OpenSubKey(localMachineKey, AccountsKeyPath, true);
                 if (accountsKey != null)
                 {
                     foreach (var subKeyName in registryManager.GetSubKeyNames(accountsKey))
-                        registryManager.DeleteSubKey(accountsKey, subKeyName, true);
+                        registryManager.DeleteSubKeyTree(accountsKey, subKeyName, true);
                 }
             }
-            catch (Exception)
+            catch (Exception e)
             {
-                // ignored
+                logger.LogError(e, "Failed to delete residual enrollment registry keys.");
             }
         }
 
@@ -443,8 +443,8 @@ namespace VELVEREN.Win32.Utilities.MDMRegistration
         /// <inheritdoc />
         public void UpdateServerNameRegistry(string hostName)
         {
-            var localMachineKey = registryManager.OpenBaseKey();
-            var settingsKey = registryManager.OpenSubKey(localMachineKey, ServerNameKey, true) ?? registryManager.CreateSubKey(localMachineKey, ServerNameKey);
+            using var localMachineKey = registryManager.OpenBaseKey();
+            using var settingsKey = registryManager.OpenSubKey(localMachineKey, ServerNameKey, true) ?? registryManager.CreateSubKey(localMachineKey, ServerNameKey);
             registryManager.SetValue(settingsKey, ServerNameKeyName, hostName);
         }
 
@@ -594,8 +594,8 @@ namespace VELVEREN.Win32.Utilities.MDMRegistration
             logger.LogDebug("GetOmadmDetailsFromRegistry: {enrollmentGuid}", enrollmentGuid);
             if (!string.IsNullOrWhiteSpace(enrollmentGuid))
             {
-                var localMachineKey = registryManager.OpenBaseKey();
-                var registryKey = registryManager?.OpenSubKey(localMachineKey, $@"{EnrollmentsKeyPath}\{enrollmentGuid}");
+                using var localMachineKey = registryManager.OpenBaseKey();
+                using var registryKey = registryManager?.OpenSubKey(localMachineKey, $@"{EnrollmentsKeyPath}\{enrollmentGuid}");
                 if (registryKey != null)
                 {
                     var keyValue = registryManager.GetValue(registryKey, valueName);
@@ -701,18 +701,18 @@ namespace VELVEREN.Win32.Utilities.MDMRegistration
         {
             try
             {
-                var hkcu = registryManager.OpenBaseKey();
-                var baseKey = hkcu.OpenSubKey(keyPath);
+                using var hkcu = registryManager.OpenBaseKey();
+                using var baseKey = hkcu.OpenSubKey(keyPath);
 
-                if (baseKey != null)
+                if (baseKey != null && baseKey.GetSubKeyNames().Length > 0)
                 {
                     logger.LogDebug("first registry sub directory: {SubKeyName} ", baseKey.GetSubKeyNames()[0]);
-                    baseKey = hkcu.OpenSubKey(string.Format(keyPath + "\\{0}\\Protected\\AddrInfo", baseKey.GetSubKeyNames()[0]));
+                    using var addrKey = hkcu.OpenSubKey(string.Format(keyPath + "\\{0}\\Protected\\AddrInfo", baseKey.GetSubKeyNames()[0]));
 
 
-                    if (baseKey != null)
+                    if (addrKey != null)
                     {
-                        return baseKey.GetValue(keyName).ToString();
+                        return addrKey.GetValue(keyName)?.ToString();
                     }
                 }
             }
