@@ -27,9 +27,21 @@ namespace VELVEREN.Win32.Utilities.MDMRegistration
 
         [DllImport("mdmregistration.dll", CharSet = CharSet.Unicode)]
         public static extern uint UnregisterDeviceWithManagement(bool removeEnterpriseData);
-        [DllImport("mdmregistration.dll", CharSet = CharSet.Unicode)]
-        public static extern uint GetManagementAppHyperlink(int hyperlinkLength,
-                                                            ref string hyperlink);
+        [DllImport("mdmregistration.dll", CharSet = CharSet.Unicode, EntryPoint = "GetManagementAppHyperlink")]
+        private static extern uint GetManagementAppHyperlinkNative(int hyperlinkLength,
+                                                                   StringBuilder hyperlink);
+
+        public static uint GetManagementAppHyperlink(int hyperlinkLength,
+                                                     ref string hyperlink)
+        {
+            var buffer = new StringBuilder(hyperlinkLength);
+            uint result = GetManagementAppHyperlinkNative(hyperlinkLength, buffer);
+            if (result == 0)
+            {
+                hyperlink = buffer.ToString();
+            }
+            return result;
+        }
 
         uint IRegistrationWrapper.IsManagementRegistrationAllowed(out bool isRegistrationAllowed)
         {
