@@ -210,7 +210,7 @@ namespace VELVEREN.Win32.Utilities.Pipes
 
                 ServerStream?.Close();
 
-                if(inputOutputStream?.IsDisposed ?? true)
+                if(!(inputOutputStream?.IsDisposed ?? true))
                 {
                     inputOutputStream?.Dispose();
                 }
