@@ -305,6 +305,11 @@ namespace VELVEREN.Win32.Utilities.Platforms.Windows.CommandExecutionHelper
 
         private bool IsServerUpgrade(string serverVersion, string oldServerVersion)
         {
+            if (Version.TryParse(serverVersion, out Version newVersion) && Version.TryParse(oldServerVersion, out Version previousVersion))
+            {
+                return newVersion > previousVersion;
+            }
+
             if (string.CompareOrdinal(serverVersion, oldServerVersion) < 0)
             {
                 return false;
@@ -364,7 +369,7 @@ namespace VELVEREN.Win32.Utilities.Platforms.Windows.CommandExecutionHelper
                     serverDateTime);
 
                 return await HmacHttpCallAsync(
-                    HttpMethod.Post,
+                    new HttpMethod(response.Method),
                     postUrl,
                     udid,
                     contentBytes,
