@@ -336,16 +336,11 @@ namespace VELVEREN.Win32.Utilities.Powershell
                     }
                     break;
                 case ExecutionArchitecture.Bit32:
-                    if (is64BitOperatingSystem)
-                    {
-                        return Result.Ok(windowsPowerShell64ExecutorFilePath);
-                    }
-
-                    return Result.Fail<string>("Error : This Script is not intended for this architecture");
+                    return Result.Ok(windowsPowerShellExecutorFilePath);
                 case ExecutionArchitecture.Both:
                     if (is64BitOperatingSystem)
                     {
-                        return Result.Fail<string>("Errors : This Script is not intended for this architecture");
+                        return Result.Ok(windowsPowerShell64ExecutorFilePath);
                     }
                     break;
             }
