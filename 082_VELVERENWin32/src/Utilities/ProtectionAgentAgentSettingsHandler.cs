@@ -146,7 +146,7 @@ namespace VELVEREN.Win32.Utilities
             }
             catch (Exception exception)
             {
-                await SetAgentSettingsFetchedAsync(true).ConfigureAwait(false);
+                await SetAgentSettingsFetchedAsync(false).ConfigureAwait(false);
                 logger.LogError("{Exception}", exception);
             }
         }
