@@ -88,6 +88,7 @@ namespace VELVEREN.Win32.Utilities
                 {
                     foreach (var step in productSteps)
                     {
+                        containsDynamicFile = false;
                         var productType = 0;
                         var payload = string.Empty;
                         var productName = string.Empty;
@@ -100,7 +101,7 @@ namespace VELVEREN.Win32.Utilities
                         {
                             Int32.TryParse(productNode.Value, out productType);
                             if (productType == (int)ProvisionProductEnum.FileDownload &&
-                                productParameterRoot.Element("product").Elements("files").Any())
+                                productParameterRoot?.Element("product")?.Elements("files").Any() == true)
                             {
                                 productRelayServers = relayServers;
                                 containsDynamicFile = true;
@@ -278,7 +279,7 @@ namespace VELVEREN.Win32.Utilities
                 case FrequencyLimit.Every4Hours: return 14400;
                 case FrequencyLimit.Every8Hours: return 28800;
                 case FrequencyLimit.Every12Hours: return 43200;
-                case FrequencyLimit.Monthly: return (60 * 60 * 24 * 30) * 2;
+                case FrequencyLimit.Monthly: return (60 * 60 * 24 * 30);
                 case FrequencyLimit.SixMonthly: return 36288000;
                 default: return 0;
             }
