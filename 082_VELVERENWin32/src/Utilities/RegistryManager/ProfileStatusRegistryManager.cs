@@ -26,7 +26,7 @@ namespace VELVEREN.Win32.Utilities.RegistryManager
  
         public void SaveProfileStatusInRegistry(List<ProfileStatusModel> profileStatuses)
         {
-            var profileRegistry = this.GetProfileRegistryKey();
+            using (var profileRegistry = this.GetProfileRegistryKey())
             foreach (var profileStatus in profileStatuses)
             {
                 // The data is stored as "Version|Status", for example version "3" and status
@@ -41,7 +41,7 @@ namespace VELVEREN.Win32.Utilities.RegistryManager
  
         public void DeleteProfileStatusesFromRegistry(List<Guid> profileUuids)
         {
-            var profileRegistry = this.GetProfileRegistryKey();
+            using (var profileRegistry = this.GetProfileRegistryKey())
             foreach (var profileUuid in profileUuids)
             {
                 // Only values that exist are passed to DeleteValue, so GUIDs that are not stored
@@ -56,21 +56,23 @@ namespace VELVEREN.Win32.Utilities.RegistryManager
         public List<ProfileStatusModel> LoadAllStatusesFromRegistry()
         {
             List<ProfileStatusModel> statuses = new List<ProfileStatusModel>();
-            var profileRegistry = this.GetProfileRegistryKey();
-            // Every value under the key is read as a status. A name that is not a GUID makes
-            // Guid.Parse throw, and data without '|' leaves statusValues[1] out of range; nothing
-            // here catches either, so the whole load fails.
-            var valueNames = this.registryManager.GetValueNames(profileRegistry);
-            foreach (var name in valueNames)
+            using (var profileRegistry = this.GetProfileRegistryKey())
             {
-                var statusValues = this.registryManager.GetValue(profileRegistry, name).ToString().Split('|');
-                var profileStatus = new ProfileStatusModel
+                // Every value under the key is read as a status. A name that is not a GUID makes
+                // Guid.Parse throw, and data without '|' leaves statusValues[1] out of range; nothing
+                // here catches either, so the whole load fails.
+                var valueNames = this.registryManager.GetValueNames(profileRegistry);
+                foreach (var name in valueNames)
                 {
-                    ProfileUuid = Guid.Parse(name),
-                    Version = statusValues[0],
-                    Status = statusValues[1]
-                };
-                statuses.Add(profileStatus);
+                    var statusValues = this.registryManager.GetValue(profileRegistry, name).ToString().Split('|');
+                    var profileStatus = new ProfileStatusModel
+                    {
+                        ProfileUuid = Guid.Parse(name),
+                        Version = statusValues[0],
+                        Status = statusValues[1]
+                    };
+                    statuses.Add(profileStatus);
+                }
             }
 
             return statuses;
@@ -83,9 +85,11 @@ namespace VELVEREN.Win32.Utilities.RegistryManager
         private RegistryKey GetProfileRegistryKey()
         {
             var registryView = Environment.Is64BitOperatingSystem ? RegistryView.Registry64 : RegistryView.Registry32;
-            var baseKey = this.registryManager.OpenBaseKey(RegistryHive.LocalMachine, registryView);
-            return this.registryManager.OpenSubKey(baseKey, @"SOFTWARE\LANVAREN\SelectiveProfileStatus", true) ??
-                   this.registryManager.CreateSubKey(baseKey, @"SOFTWARE\LANVAREN\SelectiveProfileStatus");
+            using (var baseKey = this.registryManager.OpenBaseKey(RegistryHive.LocalMachine, registryView))
+            {
+                return this.registryManager.OpenSubKey(baseKey, @"SOFTWARE\LANVAREN\SelectiveProfileStatus", true) ??
+                       this.registryManager.CreateSubKey(baseKey, @"SOFTWARE\LANVAREN\SelectiveProfileStatus");
+            }
         }
     }
 }
