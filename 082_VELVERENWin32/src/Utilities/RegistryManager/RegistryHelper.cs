@@ -71,15 +71,17 @@ namespace VELVEREN.Win32.Utilities.RegistryManager
         {
             try
             {
-                var rootKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
+                using var rootKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
                 var subKey = rootKey.OpenSubKey(subkeyGeneral, true);
                 if (subKey == null)
                 {
-                    // The handle returned by CreateSubKey is dropped, and the key is reopened with
+                    // The handle returned by CreateSubKey is closed, and the key is reopened with
                     // write access.
-                    rootKey.CreateSubKey(subkeyGeneral);
+                    rootKey.CreateSubKey(subkeyGeneral)?.Dispose();
                     subKey = rootKey.OpenSubKey(subkeyGeneral, true);
                 }
+
+                using var writableSubKey = subKey;
 
                 // An empty or null name is skipped, so this method never writes the key's unnamed
                 // value.
@@ -106,7 +108,7 @@ namespace VELVEREN.Win32.Utilities.RegistryManager
         /// </summary>
         public string GetValueFromRegistry(string keyPath, string keyName)
         {
-            var tawkay = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
+            using var tawkay = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
             return this.GetValueFromRegistry(tawkay, keyPath, keyName);
         }
 
@@ -118,7 +120,7 @@ namespace VELVEREN.Win32.Utilities.RegistryManager
         {
             try
             {
-                var k = tawkay.OpenSubKey(keyPath);
+                using var k = tawkay.OpenSubKey(keyPath);
                 if (k != null)
                 {
                     var typeInfo = k.GetValueKind(keyName);
@@ -131,6 +133,9 @@ namespace VELVEREN.Win32.Utilities.RegistryManager
                             break;
                         case RegistryValueKind.Binary:
                             data = ((byte[])k.GetValue(keyName)).ConvertToString();
+                            break;
+                        case RegistryValueKind.MultiString:
+                            data = string.Join("\n", (string[])k.GetValue(keyName));
                             break;
                         default:
                             data = k.GetValue(keyName).ToString();
@@ -155,8 +160,8 @@ namespace VELVEREN.Win32.Utilities.RegistryManager
         {
             try
             {
-                var view = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
-                var regEditorKey = view.OpenSubKey(registryName, true);
+                using var view = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
+                using var regEditorKey = view.OpenSubKey(registryName, true);
 
                 if (regEditorKey != null && (regEditorKey.GetValueNames() != null && regEditorKey.GetValueNames().Contains(value)))
                 {
@@ -175,8 +180,8 @@ namespace VELVEREN.Win32.Utilities.RegistryManager
             {
                 this.logger.LogInformation("deleting upgrade status key");
                 var view = Environment.Is64BitOperatingSystem ? RegistryView.Registry64 : RegistryView.Registry32;
-                var conf = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, view);
-                var installerKey = conf.OpenSubKey(@"SOFTWARE\LANVAREN\Installer", true);
+                using var conf = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, view);
+                using var installerKey = conf.OpenSubKey(@"SOFTWARE\LANVAREN\Installer", true);
                 // If the Installer key is missing, nothing is deleted and the method still returns
                 // true.
                 installerKey?.DeleteValue("Upgrade");
@@ -205,8 +210,8 @@ namespace VELVEREN.Win32.Utilities.RegistryManager
             try
             {
                 var regView = Environment.Is64BitOperatingSystem ? RegistryView.Registry64 : RegistryView.Registry32;
-                var registryKey = RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, regView);
-                var subKey = registryKey.OpenSubKey(subkeyGeneral, true) ?? registryKey.CreateSubKey(subkeyGeneral);
+                using var registryKey = RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, regView);
+                using var subKey = registryKey.OpenSubKey(subkeyGeneral, true) ?? registryKey.CreateSubKey(subkeyGeneral);
                 if (subKey != null && !string.IsNullOrEmpty(key))
                 {
                     var data = this.ConvertDataToRegistryDataType(value, type);
@@ -249,7 +254,7 @@ namespace VELVEREN.Win32.Utilities.RegistryManager
                     return data.Split(',').Select(x => Convert.ToByte(x, 16)).ToArray();
                 case RegistryValueKind.DWord:
                     // Decimal text from "0" to "4294967295"; "-1" throws OverflowException.
-                    return Convert.ToUInt32(data);
+                    return unchecked((int)Convert.ToUInt32(data));
                 case RegistryValueKind.MultiString:
                     // Splits on '\n', matching how RegistryProvider joins multi-string data when
                     // reading.
@@ -268,7 +273,7 @@ namespace VELVEREN.Win32.Utilities.RegistryManager
         public string GetRegistryValueForCurrentUser(string keyPath, string keyName)
         {
             var regView = Environment.Is64BitOperatingSystem ? RegistryView.Registry64 : RegistryView.Registry32;
-            var cuKey = RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, regView);
+            using var cuKey = RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, regView);
             return this.GetValueFromRegistry(cuKey, keyPath, keyName);
         }
 
