@@ -33,8 +33,8 @@ namespace VELVEREN.Win32.Utilities.RegistryProvider
             {
                 // On a 64-bit OS the 64-bit view is used, so paths are not redirected to the
                 // WOW6432Node branch.
-                var key2 = this.registryManager.OpenBaseKey(hive, Environment.Is64BitOperatingSystem ? RegistryView.Registry64 : RegistryView.Registry32);
-                var subkey = this.registryManager.OpenSubKey(key2, registryPath);
+                using var key2 = this.registryManager.OpenBaseKey(hive, Environment.Is64BitOperatingSystem ? RegistryView.Registry64 : RegistryView.Registry32);
+                using var subkey = this.registryManager.OpenSubKey(key2, registryPath);
                 var detailsList = new List<RegistryKeyDetails>();
 
                 // A missing subkey gives null, not an empty list; callers must tell "no key"
