@@ -139,6 +139,7 @@ namespace VELVEREN.Win32.Utilities.SID
                     logger.LogWarning("Failed to fetch domain computer SID within timeout.");
                     domainComputerSid = string.Empty;
                     fetchSidTask.Forget();
+                    return domainComputerSid;
                 }
                 cachedDomainComputerSid = domainComputerSid;
             }
