@@ -124,6 +124,9 @@ namespace VELVEREN.Win32.Utilities
         [DllImport("kernel32.dll")]
         private static extern int GetLastError();
 
+        [DllImport("kernel32.dll")]
+        private static extern IntPtr LocalFree(IntPtr hMem);
+
         public static void Uninstall(string serviceName)
         {
             IntPtr scman = OpenSCManager(ServiceManagerRights.Connect);
@@ -296,8 +299,11 @@ namespace VELVEREN.Win32.Utilities
 
                 using (ServiceController serviceController = new ServiceController(serviceName))
                 {
-                    serviceController.Stop();
-                    serviceController.WaitForStatus(ServiceControllerStatus.Stopped);
+                    if (serviceController.Status != ServiceControllerStatus.Stopped)
+                    {
+                        serviceController.Stop();
+                        serviceController.WaitForStatus(ServiceControllerStatus.Stopped);
+                    }
                     serviceController.Start();
                     serviceController.WaitForStatus(ServiceControllerStatus.Running);
 
@@ -510,36 +516,50 @@ namespace VELVEREN.Win32.Utilities
                         throw new Exception($"GetNamedSecurityInfo-failed.Error Code - {status}");
                     }
 
-                    var access = new InteropDefinitions.EXPLICIT_ACCESS();
-                    access.AccessMode = (uint)(grantWriteAccess ? 2 : 3); // Update / Read Only
-                    access.AccessPermissions = 0x40000000u; // GENERIC_WRITE
-                    access.Inheritance = (uint)(Inheritance.OBJECT_INHERIT_ACE | Inheritance.CONTAINER_INHERIT_ACE);
-                    access.trustee = new InteropDefinitions.TRUSTEE()
+                    try
                     {
-                        Name = INTERACTIVE_USER,
-                        TrusteeForm = InteropDefinitions.TRUSTEE_FORM.TRUSTEE_IS_NAME,
-                        TrusteeType = InteropDefinitions.TRUSTEE_TYPE.TRUSTEE_IS_WELL_KNOWN_GROUP
-                    };
+                        var access = new InteropDefinitions.EXPLICIT_ACCESS();
+                        access.AccessMode = (uint)(grantWriteAccess ? 2 : 3); // Update / Read Only
+                        access.AccessPermissions = 0x40000000u; // GENERIC_WRITE
+                        access.Inheritance = (uint)(Inheritance.OBJECT_INHERIT_ACE | Inheritance.CONTAINER_INHERIT_ACE);
+                        access.trustee = new InteropDefinitions.TRUSTEE()
+                        {
+                            Name = INTERACTIVE_USER,
+                            TrusteeForm = InteropDefinitions.TRUSTEE_FORM.TRUSTEE_IS_NAME,
+                            TrusteeType = InteropDefinitions.TRUSTEE_TYPE.TRUSTEE_IS_WELL_KNOWN_GROUP
+                        };
 
-                    var setEntriesStatus = InteropDefinitions.SetEntriesInAcl(1, ref access, dacl, out IntPtr newDACL);
+                        var setEntriesStatus = InteropDefinitions.SetEntriesInAcl(1, ref access, dacl, out IntPtr newDACL);
 
-                    if (setEntriesStatus != 0)
-                    {
-                        throw new Exception($"SetEntriesInAcl-failed.Error Code - {setEntriesStatus}");
+                        if (setEntriesStatus != 0)
+                        {
+                            throw new Exception($"SetEntriesInAcl-failed.Error Code - {setEntriesStatus}");
+                        }
+
+                        try
+                        {
+                            var setNameSecurityStatus = InteropDefinitions.SetNamedSecurityInfo(
+                                serviceName,
+                                InteropDefinitions.SE_OBJECT_TYPE.SE_SERVICE,
+                                InteropDefinitions.SECURITY_INFORMATION.DACL_SECURITY_INFORMATION,
+                                IntPtr.Zero,
+                                IntPtr.Zero,
+                                newDACL,
+                                IntPtr.Zero);
+
+                            if (setNameSecurityStatus != 0)
+                            {
+                                throw new Exception($"SetNamedSecurityInfo failed.Error Code - {setNameSecurityStatus}.");
+                            }
+                        }
+                        finally
+                        {
+                            LocalFree(newDACL);
+                        }
                     }
-
-                    var setNameSecurityStatus = InteropDefinitions.SetNamedSecurityInfo(
-                        serviceName,
-                        InteropDefinitions.SE_OBJECT_TYPE.SE_SERVICE,
-                        InteropDefinitions.SECURITY_INFORMATION.DACL_SECURITY_INFORMATION,
-                        IntPtr.Zero,
-                        IntPtr.Zero,
-                        newDACL,
-                        IntPtr.Zero);
-
-                    if (setNameSecurityStatus != 0)
+                    finally
                     {
-                        throw new Exception($"SetNamedSecurityInfo failed.Error Code - {setNameSecurityStatus}.");
+                        LocalFree(sd);
                     }
                 }
             }
@@ -598,7 +618,7 @@ namespace VELVEREN.Win32.Utilities
                     IntPtr.Zero, null, null, null, displayName))
                 {
                     throw new ApplicationException(
-                        $"Failed to change service config BinaryPath:'{fileName}' DisplayName:'{displayName}'. error: {GetLastError()}");
+                        $"Failed to change service config BinaryPath:'{fileName}' DisplayName:'{displayName}'. error: {Marshal.GetLastWin32Error()}");
                 }
 
                 return StartService(serviceName);
