@@ -155,13 +155,16 @@ namespace VELVEREN.Win32.Utilities.SetFlagsOnTsStartup
 
             if (agentSettingList.Count > 0)
             {
-                // The old flags are deleted after this save whether or not isSaved reports
+                // The old flags are deleted after this save only when isSaved reports
                 // success; both results are only logged.
                 var isSaved = await agentSettingBusiness.SaveAgentSettingAsync(agentSettingList).ConfigureAwait(true);
                 logger.LogDebug("Saved activeuser GDPR result status: {isSaved}", isSaved);
 
-                var isDeleteOldFlagSuccessful = await agentSettingBusiness.DeleteAgentSettingsAsync(oldFlagList).ConfigureAwait(true);
-                logger.LogDebug("Removed old GDPR result status: {isDeleteOldFlagSuccessful}", isDeleteOldFlagSuccessful);
+                if (isSaved)
+                {
+                    var isDeleteOldFlagSuccessful = await agentSettingBusiness.DeleteAgentSettingsAsync(oldFlagList).ConfigureAwait(true);
+                    logger.LogDebug("Removed old GDPR result status: {isDeleteOldFlagSuccessful}", isDeleteOldFlagSuccessful);
+                }
             }
             else
             {
