@@ -63,6 +63,7 @@ namespace VELVEREN.Win32.Utilities
 
                 var recipient = Marshal.AllocHGlobal(Marshal.SizeOf(dnsp));
                 Marshal.StructureToPtr(dnsp, recipient, false);
+                Marshal.FreeHGlobal(recipient);
 
                 var result = PowerRegisterSuspendResumeNotification(DEVICE_NOTIFY_CALLBACK, ref dnsp, ref registrationHandle);
                 return result;
