@@ -12,10 +12,13 @@ namespace VELVEREN.Win32.Utilities
         {
             get
             {
-                ManagementClass managementClass = new ManagementClass("/root/CIMv2/Security/MicrosoftTpm:Win32_Tpm");
-                ManagementObjectCollection.ManagementObjectEnumerator enumerator = managementClass.GetInstances().GetEnumerator();
-                enumerator.MoveNext();
-                return (ManagementObject)enumerator.Current;
+                using (ManagementClass managementClass = new ManagementClass("/root/CIMv2/Security/MicrosoftTpm:Win32_Tpm"))
+                using (ManagementObjectCollection instances = managementClass.GetInstances())
+                using (ManagementObjectCollection.ManagementObjectEnumerator enumerator = instances.GetEnumerator())
+                {
+                    enumerator.MoveNext();
+                    return (ManagementObject)enumerator.Current;
+                }
             }
         }
 
@@ -89,11 +92,21 @@ namespace VELVEREN.Win32.Utilities
                         Log.Logger.LogDebug("EnableWow64FSRedirection failed.");
                     }
 
-                    Process process = new Process();
-                    process.StartInfo.FileName = @"C:\Windows\System32\manage-bde.exe";
-                    process.StartInfo.Arguments = "-tpm -t";
-                    process.Start();
-                    Log.Logger.LogDebug("TPM activation command executed successfully");
+                    try
+                    {
+                        Process process = new Process();
+                        process.StartInfo.FileName = @"C:\Windows\System32\manage-bde.exe";
+                        process.StartInfo.Arguments = "-tpm -t";
+                        process.Start();
+                        Log.Logger.LogDebug("TPM activation command executed successfully");
+                    }
+                    finally
+                    {
+                        if (IsWow64Redired)
+                        {
+                            Wow64Interop.EnableWow64FSRedirection(true);
+                        }
+                    }
                 }
             }
             else
