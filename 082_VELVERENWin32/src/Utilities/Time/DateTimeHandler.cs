@@ -39,7 +39,11 @@ namespace VELVEREN.Win32.Utilities.Time
             try
             {
                 logger.LogDebug("Validating Server and System time Difference.");
-                DateTime.TryParse(dateTimeString, out DateTime serverTime);
+                if (!DateTime.TryParse(dateTimeString, out DateTime serverTime))
+                {
+                    logger.LogDebug("Server time could not be parsed.");
+                    return false;
+                }
                 DateTime systemTime = DateTime.Now;
                 this.logger.LogDebug("Server time : {Servertime} comparing with System Time : {Systemtime}", serverTime, systemTime);
                 TimeSpan tsMinutes = serverTime - systemTime;
@@ -105,17 +109,19 @@ namespace VELVEREN.Win32.Utilities.Time
                         this.logger.LogDebug("Trying to start the time");
 
                         serviceController.Start();
+                        serviceController.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(30));
                     }
                     catch (Exception exception)
                     {
                         this.logger.LogDebug("Failed to start the service");
                         this.logger.LogError(exception, "Exception");
+                        return;
                     }
                 }
 
                 this.logger.LogDebug("w32time service is running");
 
-                Process process = new Process
+                using Process process = new Process
                 {
                     StartInfo =
                     {
