@@ -128,7 +128,7 @@ namespace VELVEREN.Win32.Utilities
         /// <returns>Returns thread  with matching subscription Id.</returns>
         public EventEntity GetEventInfoBySubscriptionId(int subscriptionId)
         {
-            return eventEntities?.ContainsKey(subscriptionId) ?? false ? eventEntities[subscriptionId] : null;
+            return eventEntities != null && eventEntities.TryGetValue(subscriptionId, out var eventEntity) ? eventEntity : null;
         }
 
         #region SubScribe methods.
@@ -416,11 +416,8 @@ namespace VELVEREN.Win32.Utilities
                 while (enumerator.MoveNext())
                 {
                     var keyValuePair = enumerator.Current;
-                    keyValuePair.Value.Handle?.Dispose();
-                    keyValuePair.Value.Handle = null;
+                    Unsubscribe(keyValuePair.Key);
                 }
-
-                eventEntities = new();
             }
             catch (Exception e)
             {
@@ -619,12 +616,10 @@ namespace VELVEREN.Win32.Utilities
                                           logger.LogError(e, "Invoke exception: {eventEntity}", eventEntity);
                                       }
 
-                                      if (eventEntities.ContainsKey(eventEntity.Id))
-                                      eventEntities.AddOrUpdate(eventEntity.Id, eventEntity, (_, value) =>
+                                      if (eventEntities.TryGetValue(eventEntity.Id, out var value))
                                       {
                                           value.DateTime = ComputeNextExecution(value, false);
-                                          return value;
-                                      });
+                                      }
                                   }
                                   catch (Exception e)
                                   {
@@ -717,13 +712,11 @@ namespace VELVEREN.Win32.Utilities
                             logger.LogError(e, "Invoke exception: {eventEntity}", eventEntity);
                         }
 
-                        if (eventEntities.ContainsKey(eventEntity.Id))
-                        eventEntities.AddOrUpdate(eventEntity.Id, eventEntity, (key, value) =>
+                        if (eventEntities.TryGetValue(eventEntity.Id, out var value))
                         {
                             value.DateTime = ComputeNextExecution(value, false);
                             value.LastExecutionDateTime = DateTimeOffset.UtcNow;
-                            return value;
-                        });
+                        }
                     }
                     catch (Exception e)
                     {
@@ -833,7 +826,7 @@ namespace VELVEREN.Win32.Utilities
             {
                 counterSemaphore.Wait();
 
-                if (Overdue(ref lastSuspendedTime))
+                if (Interlocked.Read(ref lastSuspendedTime) != 0 && Overdue(ref lastSuspendedTime))
                 {
                     var now = DateTimeOffset.UtcNow;
                     var lastSuspended = DateTimeOffset.FromUnixTimeMilliseconds(Interlocked.Exchange(ref lastSuspendedTime, 0));
