@@ -96,7 +96,10 @@ namespace VELVEREN.Win32.Utilities.UDID
                 if (baseKey != null)
                 {
                     value = registryManager.GetValue(baseKey, registyKey);
-                    return value.ToString();
+                    if (value != null)
+                    {
+                        return value.ToString();
+                    }
                 }
 
                 baseKey = registryManager
