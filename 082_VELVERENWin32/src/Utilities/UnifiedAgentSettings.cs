@@ -44,7 +44,8 @@ namespace VELVEREN.Win32.Utilities
             }
             catch (System.Exception e)
             {
-                logger.LogDebug(e, "Exception occurred while updating agent setting key {key}", key);
+                logger.LogError(e, "Exception occurred while updating agent setting key {key}", key);
+                throw;
             }
         }
     }
