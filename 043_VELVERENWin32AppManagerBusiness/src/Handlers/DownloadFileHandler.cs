@@ -285,9 +285,7 @@ namespace VELVEREN.Win32.AppManagerBusiness.Handlers
                     else
                     {
                         logger.LogDebug("Creating New File and starting download.");
-                        // OpenWrite does not truncate, so this relies on the file having been
-                        // deleted above or not existing yet.
-                        using (Stream fs = File.OpenWrite(downloadFileEntity.Target + "/" + fileName))
+                        using (Stream fs = new FileStream(downloadFileEntity.Target + "/" + fileName, FileMode.Create, FileAccess.Write))
                         using (Stream httpStream = webResponse.GetResponseStream())
                         {
                             if (httpStream == null)
