@@ -49,6 +49,9 @@ namespace EvviNo.Hub.Win32Agent.HealthMonitoringServiceBusiness.Implementation
 
         [DllImport("advapi32.dll", EntryPoint = "ChangeServiceConfig2")]
         static extern bool ChangeServiceConfig(IntPtr hService, ServiceConfig dwInfoLevel, [MarshalAs(UnmanagedType.Struct)] ref SERVICE_DESCRIPTION lpInfo);
+
+        [DllImport("kernel32.dll")]
+        private static extern IntPtr LocalFree(IntPtr hMem);
         #endregion
 
         public ServiceInstallHelper(IPerformFileActions fileActions, ILogger<ServiceInstallHelper> logger)
@@ -331,7 +334,7 @@ namespace EvviNo.Hub.Win32Agent.HealthMonitoringServiceBusiness.Implementation
         {
             IntPtr oldACL;
             IntPtr newACL = IntPtr.Zero;
-            IntPtr SD;
+            IntPtr SD = IntPtr.Zero;
             IntPtr SID;
             IntPtr trusteeName;
             InteropDefinitions.EXPLICIT_ACCESS eA = new InteropDefinitions.EXPLICIT_ACCESS();
@@ -379,6 +382,11 @@ namespace EvviNo.Hub.Win32Agent.HealthMonitoringServiceBusiness.Implementation
                 logger.LogError(ex, "Failed to Set service permissions.");
                 EventLog.WriteEntry($"Set Service Permissions failed for " + serviceName, ex.Message);
                 return false;
+            }
+            finally
+            {
+                if (newACL != IntPtr.Zero) LocalFree(newACL);
+                if (SD != IntPtr.Zero) LocalFree(SD);
             }
             return true;
         }
