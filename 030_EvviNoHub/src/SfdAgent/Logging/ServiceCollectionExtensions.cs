@@ -151,7 +151,7 @@ namespace EvviNo.Hub.SfdAgent.Logging
 
                     loggerConfiguration = loggerConfiguration.ReadFrom.Configuration(configuration);
 
-                    var levelSetting = configuration.GetSection("Serilog:MinimumLevel").GetValue<string>("Default");
+                    var levelSetting = configuration.GetSection("Serilog:MinimumLevel").GetValue<string>("Default") ?? configuration.GetValue<string>("Serilog:MinimumLevel");
                     // The Serilog level name is mapped to a LogLevel. "Verbose" maps to Trace,
                     // "Fatal" to Critical, and a missing or unknown name uses the default level.
                     LogLevel logLevel = System.Enum.TryParse(levelSetting, out LogEventLevel eventLevel)
