@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -6,6 +7,7 @@ using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Threading.Tasks;
 using Core.Business;
+using Core.Model;
 using Microsoft.Extensions.Logging.Abstractions;
 using VELVEREN.Win32.Utilities;
 using VELVEREN.Win32.Utilities.FeatureHelper;
@@ -42,6 +44,18 @@ namespace Agent.Tests.Win32Utilities
             }
         }
 
+        [Fact]
+        public async Task AfterTheSettingsStoreFailedOnce_TheNextRequestGoesThroughTheConfiguredProxy()
+        {
+            // A manual proxy is stored; the first read of the settings store fails.
+            var settings = new Settings(failures: 1) { ["AutoDetectProxy"] = "false", ["ProxyServerAddress"] = "proxy.example", ["ProxyPort"] = "8080" };
+            var proxy = new AwProxy(NoAnswers<IProxyHelper>.Create(), NoAnswers<IFeatureHelper>.Create(), settings, NullLogger<AwProxy>.Instance);
+            var destination = new Uri("https://server.example/deviceservices/awmdmsdk/v3/processor");
+
+            Assert.Null(await proxy.GetProxyAsync(destination));
+            Assert.Equal(new Uri("http://proxy.example:8080"), await proxy.GetProxyAsync(destination));
+        }
+
         private static int FreePort()
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
@@ -49,6 +63,31 @@ namespace Agent.Tests.Win32Utilities
             var port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
             return port;
+        }
+
+        /// <summary>The agent settings store, whose first reads fail as a locked database does.</summary>
+        private sealed class Settings : Dictionary<string, string>, IAgentSettingBusiness
+        {
+            private int failures;
+
+            public Settings(int failures) => this.failures = failures;
+
+            public Task<AgentSettingModel> GetSettingsAsync(string key)
+            {
+                if (failures-- > 0)
+                {
+                    throw new InvalidOperationException("database is locked");
+                }
+
+                return Task.FromResult(TryGetValue(key, out var value) ? new AgentSettingModel { Key = key, Value = value } : null);
+            }
+
+            public Task<bool> DeleteAgentSettingAsync(string key) => throw new NotSupportedException();
+            public Task<bool> DeleteAgentSettingsAsync(IList<string> settingkeys) => throw new NotSupportedException();
+            public Task<AgentSettingModel[]> GetAllSettingsAsync() => throw new NotSupportedException();
+            public Task<Dictionary<string, string>> GetSettingsAsync(string[] keys) => throw new NotSupportedException();
+            public Task<bool> SaveAgentSettingAsync(AgentSettingModel agentSetting) => throw new NotSupportedException();
+            public Task<bool> SaveAgentSettingAsync(IList<AgentSettingModel> agentSettings) => throw new NotSupportedException();
         }
 
         /// <summary>Answers every asynchronous call with the empty value of its result.</summary>
