@@ -203,7 +203,7 @@ namespace EvviNo.Hub.Logging
                     var configuration = builder.Build();
                     loggerConfiguration = loggerConfiguration.ReadFrom.Configuration(configuration);
                     LoadDebugContext(configuration);
-                    var logLevelString = configuration.GetSection("Serilog:MinimumLevel").GetValue<string>("Default");
+                    var logLevelString = configuration.GetSection("Serilog:MinimumLevel").GetValue<string>("Default") ?? configuration.GetValue<string>("Serilog:MinimumLevel");
                     LogLevel logLevel = Enum.TryParse(logLevelString, out LogEventLevel eventLevel)
                         ? eventLevel switch
                         {
