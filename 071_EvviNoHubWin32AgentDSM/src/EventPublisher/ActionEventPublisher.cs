@@ -148,7 +148,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.EventPublisher
                 }
 
                 var actionModels = eventsFromDb
-                                .SelectMany(e => JsonConvert.DeserializeObject<IEnumerable<ActionModel>>(e.EventData ?? string.Empty))
+                                .SelectMany(e => JsonConvert.DeserializeObject<IEnumerable<ActionModel>>(e.EventData ?? string.Empty) ?? new List<ActionModel>())
                                 .ToList();
                 var actionsWithoutResourceId = actionModels
                     .Where(am => am.ResourceUuid == Guid.Empty)
