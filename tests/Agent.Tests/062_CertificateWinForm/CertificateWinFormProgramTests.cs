@@ -144,6 +144,28 @@ namespace Agent.Tests.CertificateWinForm
             }
         }
 
+        [Theory]
+        [InlineData("UpdateScreenLockout")]
+        [InlineData("UpdatePasscodeRegistry")]
+        [InlineData("UpdatePasscodeHint hint")]
+        public void ACommandWithoutItsValues_EndsTheProgram(string arguments)
+        {
+            // Xvfb ends with its last client: this process stays one while the program runs.
+            Assert.NotNull(System.Windows.Forms.Screen.PrimaryScreen);
+            var startInfo = new ProcessStartInfo("mono", "\"" + new Uri(typeof(Form1).Assembly.CodeBase).LocalPath + "\" " + arguments) { UseShellExecute = false };
+            using (var process = Process.Start(startInfo))
+            {
+                var ended = process.WaitForExit(60000);
+                if (!ended)
+                {
+                    process.Kill();
+                }
+
+                Assert.True(ended);
+                Assert.Equal(0, process.ExitCode);
+            }
+        }
+
         [Fact]
         public void RemoveOutlook_DeletesOnlyTheDefaultServerProfile()
         {
