@@ -17,10 +17,13 @@ using EvviNo.Hub.Win32Agent.UserProcess.Business.Handlers;
 using EvviNo.Hub.Win32Agent.UserProcess.Business.Utilities;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
+using Microsoft.Extensions.Logging.Abstractions;
 using Microsoft.Win32;
 using VELVEREN.Win32.Agent.Entity.Ipc;
 using VELVEREN.Win32.Utilities.ProcessStartHelper;
 using VELVEREN.Win32.Utilities.FeatureHelper;
+using VELVEREN.Win32.Utilities.GenericHelper;
+using VELVEREN.Win32.Utilities.Wrapper.Implementation;
 using Xunit;
 
 namespace Agent.Tests.TrayProgram
@@ -151,6 +154,27 @@ namespace Agent.Tests.TrayProgram
                 {
                     feature?.DeleteValue("Feature.MockDeviceManagement", false);
                 }
+            }
+        }
+
+        [Fact]
+        public async Task ALogCollectionWhoseCopyFailsReturnsNoZip()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "tray-copy-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(folder, "Extracted"));
+            var extracted = Path.Combine(folder, "Extracted", "Logs.zip");
+            File.WriteAllText(extracted, "zip");
+            try
+            {
+                var handler = new LogCollectionHandler(new FileSystemWrapper(), StandIn<ITroubleshoot>.Of((name, args) => extracted),
+                    new ServiceCollection().BuildServiceProvider(), StandIn<IHelper>.Of((name, args) => null), NullLogger<LogCollectionHandler>.Instance);
+
+                // The folder to save to is gone, so the copy fails: no zip is there to show a completion toast for.
+                Assert.Equal(string.Empty, await handler.CollectLogsAsync(Path.Combine(folder, "Gone")));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
             }
         }
 
