@@ -25,8 +25,9 @@ namespace VELVEREN.Win32.Utilities
         public static bool IsTPMPresent()
         {
             bool isPresent = false;
-            ManagementClass managementClass = new ManagementClass("/root/CIMv2/Security/MicrosoftTpm:Win32_Tpm");
-            if (managementClass.GetInstances().Count > 0)
+            using (ManagementClass managementClass = new ManagementClass("/root/CIMv2/Security/MicrosoftTpm:Win32_Tpm"))
+            using (ManagementObjectCollection instances = managementClass.GetInstances())
+            if (instances.Count > 0)
             {
                 isPresent = true;
             }
