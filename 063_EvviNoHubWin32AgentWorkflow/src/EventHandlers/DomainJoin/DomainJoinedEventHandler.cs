@@ -134,9 +134,10 @@ namespace EvviNo.Hub.Win32Agent.Workflow.EventHandlers.DomainJoin
 
                     var standaloneTask = Task.Run(() => this.workflowMessagePublisher.PublishWorkflowStepMessageAsync(failedStepEvent)).ContinueWith(t =>
                     {
-                        this.logger.LogError(t.Exception,
-                            "An error occurred while publishing workflow step failure event.");
-                    }, CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, TaskScheduler.Default);
+                        if (t.IsFaulted)
+                            this.logger.LogError(t.Exception,
+                                "An error occurred while publishing workflow step failure event.");
+                    }, CancellationToken.None, TaskContinuationOptions.None, TaskScheduler.Default);
 
                     tasksList.Add(standaloneTask);
                 }
