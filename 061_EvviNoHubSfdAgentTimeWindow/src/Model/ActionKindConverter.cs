@@ -18,7 +18,7 @@ namespace EvviNo.Hub.SfdAgent.TimeWindow.Model
 
         public override void Write(Utf8JsonWriter writer, ActionKind value, JsonSerializerOptions options)
         {
-            writer.WriteStringValue(value.ToString().ToUpper());
+            writer.WriteStringValue(value.ToString().ToUpperInvariant());
         }
     }
 }
