@@ -42,7 +42,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.DesiredStateConfigurator
                 var url = UrlHelper.BuildUrlWithPort(deviceSettings.HostName, UrlHelper.Scheme_HTTPS);
                 url.Path = string.Format(WORKFLOW_CONFIG_FETCH_URL, Guid.Parse(deviceSettings.UserUuid), Guid.Parse(deviceSettings.DeviceId), workflowUuid, configBundleId);
 
-                var response = await Policy
+                using var response = await Policy
                     .HandleResult<HttpResponseMessage>(message => message.StatusCode == HttpStatusCode.InternalServerError
                        || message.StatusCode == HttpStatusCode.GatewayTimeout
                        || message.StatusCode == HttpStatusCode.ServiceUnavailable)
