@@ -64,9 +64,10 @@ namespace EvviNo.Hub.Win32Agent.Workflow.ServerStep
                                     (result, timespan, retryAttempt, context) =>
                                     {
                                         logger.LogWarning("Getting workflow server step status failed with status '{StatusCode}'. Delaying for {Delay}ms, then making retry {RetryAttempt}.", result.Result?.StatusCode, timespan.TotalMilliseconds, retryAttempt);
+                                        result.Result?.Dispose();
                                     });
 
-                var response = await policy.ExecuteAsync(() => restClient.GetAsync(url.ToString(), headers: headers)).ConfigureAwait(false);
+                using var response = await policy.ExecuteAsync(() => restClient.GetAsync(url.ToString(), headers: headers)).ConfigureAwait(false);
                 string content = response.Content == null
                                  ? string.Empty
                                  : await response.Content.ReadAsStringAsync().ConfigureAwait(false);
