@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.Text.Json;
 using EvviNo.Hub.SfdAgent.TimeWindow;
 using EvviNo.Hub.SfdAgent.TimeWindow.Model;
@@ -52,6 +54,43 @@ namespace Agent.Tests.SfdTimeWindow
             Assert.Equal(Utc(4, 0, 5), TimeWindowValidator.GetNextWindowStart(schedule, Utc(3, 23, 58)));
             Assert.Equal(Utc(3, 22, 10), TimeWindowValidator.GetNextWindowStart(schedule, Utc(3, 22, 10)));
             Assert.Null(TimeWindowValidator.GetNextWindowStart(schedule, Utc(3, 21, 0)));
+        }
+
+        [Fact]
+        public void WindowStaysClosedAfterTheScheduleEndDate()
+        {
+            var schedule = JsonSerializer.Deserialize<Schedule>(
+                "{\"start_date\":\"2024-01-01\",\"end_date\":\"2024-01-05\",\"time_zone\":\"utc\",\"actions\":[\"install\"]," +
+                "\"recurrence\":{\"frequency\":\"daily\",\"interval\":1},\"time_windows\":[{\"start_time\":\"22:00\",\"duration_in_minutes\":150}]}");
+
+            Assert.Equal(TimeWindowResult.Open, TimeWindowValidator.IsExecutionWindowOpen(schedule, Utc(5, 22, 30)));
+            Assert.Equal(TimeWindowResult.Open, TimeWindowValidator.IsExecutionWindowOpen(schedule, Utc(6, 0, 20)));
+            Assert.Equal(TimeWindowResult.Closed, TimeWindowValidator.IsExecutionWindowOpen(schedule, Utc(6, 22, 30)));
+        }
+
+        [Theory]
+        [InlineData("tr-TR")]
+        [InlineData("th-TH")]
+        public void SchedulesReadBackAsWrittenUnderTheUsersCulture(string name)
+        {
+            var schedule = Parse("weekly", 1, "[\"friday\"]");
+            schedule.EndDate = new DateTime(2024, 3, 1);
+            schedule.Actions.Add(ActionKind.Configure);
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo(name);
+            try
+            {
+                var read = JsonSerializer.Deserialize<Schedule>(JsonSerializer.Serialize(schedule));
+
+                Assert.Equal(new DateTime(2024, 1, 1), read.StartDate);
+                Assert.Equal(new DateTime(2024, 3, 1), read.EndDate);
+                Assert.Equal(DayOfWeek.Friday, Assert.Single(read.Recurrence.ByDay));
+                Assert.Equal(new List<ActionKind> { ActionKind.INSTALL, ActionKind.Configure }, read.Actions);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
