@@ -1,0 +1,99 @@
+using System;
+using System.Collections.Concurrent;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using System.Threading.Tasks;
+using EvviNo.Hub.HubApi.Apps;
+using EvviNo.Hub.Win32Agent.Workflow.ApplicationProvider;
+using EvviNo.Hub.Win32Agent.Workflow.Entities;
+using EvviNo.Hub.Win32Agent.Workflow.EventHandlers.Application;
+using EvviNo.Hub.Win32Agent.Workflow.EventHandlers.DomainJoin;
+using EvviNo.Hub.Win32Agent.Workflow.ProfileProvider;
+using EvviNo.Hub.Win32Agent.Workflow.StepExecutors;
+using LanvaRen.UEM.WorkflowEngine;
+using LanvaRen.UEM.WorkflowEngine.Interfaces;
+using Microsoft.Extensions.Logging.Abstractions;
+using VELVEREN.Win32.Utilities.FeatureHelper;
+using VELVEREN.Win32.Utilities.OfflineDomainJoin;
+using Xunit;
+using Core.Business;
+using IMessage = System.Runtime.Remoting.Messaging.IMessage;
+
+namespace Agent.Tests.Win32AgentWorkflow
+{
+    /// <summary>
+    /// The events from the Hub's cache that move tracked workflow steps on: an app's deployment status
+    /// and the offline domain join's state.
+    /// </summary>
+    public class WorkflowEventHandlerTests
+    {
+        [Fact]
+        public async Task Tracked_install_step_moves_on_when_the_app_status_names_its_product_code_in_upper_case()
+        {
+            var tracking = new ApplicationTrackingManager(NullLogger<ApplicationTrackingManager>.Instance);
+            var installs = new Handled<ApplicationSchedule>();
+            var plugin = new ApplicationSubscriberPlugin(tracking, new Handled<RemoveApplicationSchedule>(), installs,
+                Unused.Of<IFeatureHelper>(), NullLogger<ApplicationSubscriberPlugin>.Instance, Unused.Of<IApplicationInProgressEventHandler>(), null);
+            var productCode = Guid.NewGuid().ToString("B").ToUpperInvariant();
+            tracking.AddForTracking(new ApplicationSchedule(Guid.NewGuid(), Guid.NewGuid(), "Install", productCode, Guid.NewGuid(), "1.0", "package", false, null));
+
+            await plugin.HandleExAppStatusAsync("message", "cache", "data", "hash", new ExAppStatus
+            {
+                ExecutionState = ExExecutionState.End,
+                ProductCode = productCode,
+                DeploymentStatus = new DeploymentStatus { DeploymentState = DeploymentStateType.DeploymentSucceeded },
+            });
+
+            Assert.Equal(new[] { "Install" }, installs.ToArray());
+        }
+
+        [Theory]
+        [InlineData(DomainJoinStatus.CompletedPendingReboot, "WorkflowStepSuccessEvent")]
+        [InlineData(DomainJoinStatus.JoinCancelled, "WorkflowStepFailedEvent")]
+        public async Task Domain_join_result_is_published_once_for_each_tracked_step(DomainJoinStatus status, string published)
+        {
+            var tracking = new OfflineDomainJoinTrackingManager(NullLogger<OfflineDomainJoinTrackingManager>.Instance);
+            var publisher = new Publisher();
+            var handler = new DomainJoinedEventHandler(NullLogger<DomainJoinedEventHandler>.Instance, tracking, publisher,
+                Unused.Of<IAsyncDelayer>(), Unused.Of<IAgentSettingBusiness>());
+            tracking.AddForTracking(new WorkflowFeedbackEntity { WorkflowUuid = Guid.NewGuid(), StepName = "Join" });
+
+            await handler.HandleAsync("message", "HubConfigurations", "DomainJoined", "hash", status);
+            await handler.HandleAsync("message", "HubConfigurations", "DomainJoined", "hash", status);
+
+            Assert.Equal(new[] { published }, publisher.ToArray());
+            Assert.Empty(tracking.GetallTrackedSteps());
+        }
+
+        private sealed class Handled<T> : ConcurrentQueue<string>, IWorkflowStepScheduleHandler<T> where T : BaseApplicationSchedule
+        {
+            public Task<WorkflowStepExecutionResult> HandleAsync(T message)
+            {
+                Enqueue(message.StepName);
+                return Task.FromResult(WorkflowStepExecutionResult.Next());
+            }
+        }
+
+        private sealed class Publisher : ConcurrentQueue<string>, IWorkflowMessagePublisher
+        {
+            public Task PublishWorkflowStepMessageAsync<T>(T message) where T : IWorkflowStepEventMessage
+            {
+                Enqueue(typeof(T).Name);
+                return Task.CompletedTask;
+            }
+
+            public Task PublishSyncMessageForWorkflowStepAsync(Guid correlationId) => throw new InvalidOperationException("not used here");
+        }
+
+        /// <summary>A dependency the handler takes but these events never call.</summary>
+        private sealed class Unused : RealProxy
+        {
+            private Unused(Type type) : base(type) { }
+
+            public static T Of<T>() => (T)new Unused(typeof(T)).GetTransparentProxy();
+
+            public override IMessage Invoke(IMessage msg) =>
+                new ReturnMessage(new InvalidOperationException("not used here: " + ((IMethodCallMessage)msg).MethodName), (IMethodCallMessage)msg);
+        }
+    }
+}
