@@ -175,6 +175,30 @@ namespace Agent.Tests.UpdateManagement
             Assert.Equal(DateTimeOffset.MinValue, context.LastDownloadAttempt);
         }
 
+        [Fact]
+        public async Task Check_WhoseSettingLookupFails_IsCountedAsAFailedAttempt_AndTheNextCheckStillRuns()
+        {
+            var manager = ActivatorUtilities.CreateInstance<UpdateManager>(services, StandIn<IAgentSettingBusiness>.Of((name, args) => throw new InvalidOperationException("store unavailable")));
+
+            await manager.OnUpdateTimerAsync(CancellationToken.None);
+            await manager.OnUpdateTimerAsync(CancellationToken.None);
+
+            Assert.Equal(2, timer.Scheduled.Count);
+            var context = Contexts.Load();
+            Assert.Equal((UpdateStatus.Retrying, UpdateError.Execution, 1), (context.OverallStatus, context.ErrorType, context.UpdateAttempts));
+        }
+
+        [Fact]
+        public async Task Completing_WithTheInstalledAgentStillOlderThanTheUpdate_IsRetriedNotCompleted()
+        {
+            Contexts.Save(new UpdateContext { State = UpdateState.Executing, StateStatus = UpdateStatus.Completed, OverallStatus = UpdateStatus.Started, UpdateVersion = "25.0.0.0", LastReportedHubVersion = "24.1.0.0" });
+
+            await Manager.OnUpdateTimerAsync(CancellationToken.None);
+
+            var context = Contexts.Load();
+            Assert.Equal((UpdateState.Completing, UpdateStatus.Retrying, UpdateStatus.Retrying, 2), (context.State, context.StateStatus, context.OverallStatus, context.UpdateAttempts));
+        }
+
         /// <summary>
         /// Answers an interface's calls by member name (properties as get_Name).
         /// </summary>
