@@ -168,9 +168,8 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Managers.Encrypt
         /// <inheritdoc/>
         public async Task SendPendingSampleAsync()
         {
-            Interlocked.Add(ref this.sendPendingSampleCounter, 1);
             // Later calls return until ResetPendingSampleCounter sets it back to 0.
-            if (this.sendPendingSampleCounter > 1)
+            if (Interlocked.Add(ref this.sendPendingSampleCounter, 1) > 1)
             {
                 logger.LogDebug("SendPendingSample is in progress. Skipping.");
                 return;
