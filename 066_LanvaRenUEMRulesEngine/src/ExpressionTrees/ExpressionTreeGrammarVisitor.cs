@@ -458,11 +458,9 @@ namespace LanvaRen.UEM.RulesEngine.ExpressionTrees
         public override ExpressionTree<T, TArray> VisitStringRule([NotNull] RulesEngineGrammarV2Parser.StringRuleContext context)
         {
             ExpressionTree<T, TArray> node = NewExpressionTreeNode();
-            // Trimming removes all double quotes first and then all single quotes from both ends.
-            // So "'a'" becomes a, and quote characters at the edges of the content are lost too.
-            node.RightStringLiteral = context.GetText()
-                .Trim('\"')
-                .Trim('\'');
+            // The token's own quotes are removed, one at each end, so "'a'" becomes 'a'.
+            var text = context.GetText();
+            node.RightStringLiteral = text.Substring(1, text.Length - 2);
             return node;
         }
 
