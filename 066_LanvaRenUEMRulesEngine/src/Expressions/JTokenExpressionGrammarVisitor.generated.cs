@@ -162,9 +162,10 @@ namespace LanvaRen.UEM.RulesEngine.Expressions
         }
         public override Expression VisitStringRule([NotNull] RulesEngineGrammarV2Parser.StringRuleContext context)
         {
-            // Both quote styles are trimmed, so a string literal may be written with either double
-            // or single quotes.
-            return Expression.Constant(context.GetText().Trim('"').Trim('\''), typeof(string));
+            // The token's own quotes are removed, one at each end, so a string literal may be
+            // written with either double or single quotes and quotes inside it are kept.
+            var text = context.GetText();
+            return Expression.Constant(text.Substring(1, text.Length - 2), typeof(string));
         }
         public override Expression VisitIntegerRule([NotNull] RulesEngineGrammarV2Parser.IntegerRuleContext context)
         {
