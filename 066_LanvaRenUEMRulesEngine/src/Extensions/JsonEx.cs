@@ -66,7 +66,7 @@ namespace LanvaRen.UEM.RulesEngine.Extensions
 
         public static JsonNode SelectNode(this JsonNode @this, string key)
         {
-            if (@this is null)
+            if (@this is not JsonObject)
             {
                 return null;
             }
