@@ -1,5 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Text.Json;
+using System.Text.Json.Nodes;
 using LanvaRen.UEM.RulesEngine;
 using LanvaRen.UEM.RulesEngine.Enums;
 using LanvaRen.UEM.RulesEngine.ExpressionTrees;
@@ -79,6 +82,48 @@ namespace Agent.Tests.RulesEngine
             var compiled = Compile(RulesEngineFactory.GetRulesEngine<JToken>(RulesEngineFactory.EngineType.ExpressionTree), "device.name LIKE 5");
             Assert.True(compiled.Failure);
             Assert.StartsWith("1:17 ", compiled.Error);
+        }
+
+        [Fact]
+        public void The_linq_engine_refuses_an_expression_with_a_syntax_error()
+        {
+            // A mistyped AND: the parser recovers to "device.ram >= 8", which is true here.
+            var compiled = Compile(RulesEngineFactory.GetRulesEngine<JToken>(RulesEngineFactory.EngineType.Linq), "device.ram >= 8 AN device.encrypted == false");
+
+            Assert.True(compiled.Failure);
+            Assert.StartsWith("1:16 ", compiled.Error);
+        }
+
+        [Theory]
+        [InlineData(RulesEngineFactory.EngineType.Linq)]
+        [InlineData(RulesEngineFactory.EngineType.ExpressionTree)]
+        public void Decimal_literals_keep_their_value_where_the_culture_writes_a_decimal_comma(RulesEngineFactory.EngineType engineType)
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var engine = RulesEngineFactory.GetRulesEngine<JToken>(engineType);
+                var compiled = Compile(engine, "device.cpu_load > 0.5");
+
+                Assert.True(compiled.Success, compiled.Error);
+                Assert.True(engine.Evaluate(Device, compiled.Value).Value);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
+        public void A_path_through_a_value_that_is_no_object_finds_nothing()
+        {
+            const string rule = "device.name.first == \"LAPTOP\"";
+            var elementEngine = RulesEngineFactory.GetRulesEngine<JsonElement>();
+            var nodeEngine = RulesEngineFactory.GetRulesEngine<JsonNode>();
+
+            Assert.False(elementEngine.Evaluate(JsonDocument.Parse(Device.ToString()).RootElement, elementEngine.Compile(new Rule<Key> { Key = new Key(), Expression = rule }).Value).Value);
+            Assert.False(nodeEngine.Evaluate(JsonNode.Parse(Device.ToString()), nodeEngine.Compile(new Rule<Key> { Key = new Key(), Expression = rule }).Value).Value);
         }
 
         [Fact]
