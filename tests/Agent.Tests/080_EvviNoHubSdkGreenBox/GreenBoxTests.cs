@@ -144,6 +144,40 @@ namespace Agent.Tests.SdkGreenBox
         }
 
         [Fact]
+        public async Task TokenValidator_RenewsAnEmptyAccessToken_SavedJustNow()
+        {
+            await vault.SetIdmTokenAsync(new IdmToken { AccessToken = string.Empty, RefreshToken = "r-1", ExpiresIn = 3600, SavedTime = DateTime.Now });
+            var network = new StubHandler(request => request.Method == HttpMethod.Get
+                ? Reply(HttpStatusCode.OK, "{\"access_token\":\"a-2\",\"refresh_token\":\"r-2\",\"expires_in\":3600}")
+                : Reply(HttpStatusCode.OK, "{\"bramelorToken\":\"ctx-2\"}"));
+            network.InnerHandler = new HttpClientHandler { UseCookies = false };
+            var validator = new TokenValidatorService(vault, endpoints, settings, systemInfo, new ApiFactory(HubApi(network)));
+
+            var (token, _) = await validator.ValidateTokensAsync(network);
+
+            Assert.Equal("a-2", token.AccessToken);
+            Assert.Equal("a-2", (await vault.GetIdmTokenAsync()).AccessToken);
+        }
+
+        [Fact]
+        public async Task VidmRenewal_FormEncodesTheRefreshToken()
+        {
+            await vault.SetIdmTokenAsync(new IdmToken { AccessToken = "a-1", RefreshToken = "r+1/2==", ExpiresIn = 3600 });
+            string body = null;
+            var handler = new StubHandler(request =>
+            {
+                body = request.Content.ReadAsStringAsync().Result;
+                return Reply(HttpStatusCode.OK, "{\"access_token\":\"a-2\",\"refresh_token\":\"r-2\",\"expires_in\":1800}");
+            });
+            var api = new VidmAuthenticationApi(NullLogger<VidmAuthenticationApi>.Instance, new Factory(handler), endpoints, vault, settings, systemInfo);
+
+            Assert.True(await api.RenewAccessTokenAsync());
+
+            Assert.Equal("https://gb.test/SAAS/auth/oauthtoken", handler.Sent.Single().RequestUri.ToString());
+            Assert.Equal("grant_type=refresh_token&refresh_token=r%2B1%2F2%3D%3D", body);
+        }
+
+        [Fact]
         public async Task GreenBoxHandler_SendsTheHubUserAgent_PreferringTheStoredOne()
         {
             var network = new StubHandler(_ => new HttpResponseMessage(HttpStatusCode.OK));
