@@ -12,6 +12,7 @@ using EvviNo.Hub.Win32Agent.Reassignment.DeviceReassignment.DI;
 using EvviNo.Hub.Win32Agent.Reassignment.DeviceReassignment.Entity;
 using EvviNo.Hub.Win32Agent.Reassignment.DeviceReassignment.Implementation.ErrorCodeHandlers;
 using EvviNo.Hub.Win32Agent.Reassignment.DeviceReassignment.Interface;
+using EvviNo.Hub.Win32Agent.Reassignment.UserReassignment;
 using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json;
 using VELVEREN.Win32.Agent.Entity;
@@ -99,6 +100,22 @@ namespace Agent.Tests.Reassignment
 
             // The monitor's first look for a reassignment job.
             Assert.Equal(1, calls.Count(c => c == "GetAllJobFromEventManger"));
+        }
+
+        [Fact]
+        public async Task AFailedCleanUp_LeavesTheNextReassignmentFreeToRun()
+        {
+            // The network check fails, and saving the first attempt's time stamp fails in the clean-up.
+            var manager = EnrolledStart.Build<UserReassignmentManager>((name, args) =>
+                name == "EvaluateExecutionOfReassignmentAsync" ? (object)EvaluateReassignmentStatus.APINotAvailable
+                : name == "SaveAgentSettingAsync" ? throw new InvalidOperationException("database is locked")
+                : null);
+
+            await Assert.ThrowsAsync<InvalidOperationException>(() => manager.ReassignDeviceToCurrentUserAsync());
+
+            var next = manager.ReassignDeviceToCurrentUserAsync();
+            Assert.Same(next, await Task.WhenAny(next, Task.Delay(TimeSpan.FromSeconds(10))));
+            await Assert.ThrowsAsync<InvalidOperationException>(() => next);
         }
 
         /// <summary>A pre-check as the part registers it, built with the given agent settings.</summary>
