@@ -78,7 +78,18 @@ namespace EvviNo.Hub.Sdk.GreenBox.Http.DelegatingHandlers
                 var response = await base.SendAsync(request, cancellationToken);
                 // Known error codes and 401 make GetHttpError throw; any other failed response is
                 // returned to the caller as it is.
-                if (response?.IsSuccessStatusCode == false) await response.GetHttpError(Logger);
+                if (response?.IsSuccessStatusCode == false)
+                {
+                    try
+                    {
+                        await response.GetHttpError(Logger);
+                    }
+                    catch
+                    {
+                        response.Dispose();
+                        throw;
+                    }
+                }
 
                 return response;
             }
