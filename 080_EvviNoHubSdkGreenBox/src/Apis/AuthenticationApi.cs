@@ -72,7 +72,7 @@ namespace EvviNo.Hub.Sdk.GreenBox.Apis
             var getCookieResponse = await httpClient.PostAsync(new System.Uri(uriString), null);
             // A missing response or content leaves the body null, which is then deserialized as an
             // empty string.
-            var responseBody = await getCookieResponse?.Content?.ReadAsStringAsync();
+            var responseBody = getCookieResponse?.Content != null ? await getCookieResponse.Content.ReadAsStringAsync() : null;
             var contextResult = JsonConvert.DeserializeObject<BramelorTokenResponse>(responseBody ?? string.Empty);
             // A success status alone is not enough; a blank token is treated as a failure too.
             if (getCookieResponse?.IsSuccessStatusCode != true || string.IsNullOrWhiteSpace(contextResult?.BramelorToken))
@@ -146,7 +146,7 @@ namespace EvviNo.Hub.Sdk.GreenBox.Apis
             // IDM returns a 400 with message of invalid_grant, we need to propagate that
             // error up in order perform a reauth. This is because IDM does not expire RTs
             // during idle times, and renew token flows go through GreenBox client.
-            var responseBody = await response?.Content?.ReadAsStringAsync();
+            var responseBody = response?.Content != null ? await response.Content.ReadAsStringAsync() : null;
             var result = responseBody ?? string.Empty;
             // Only bodies that look like JSON objects are parsed for an error code. Anything else
             // returns null.
