@@ -138,7 +138,7 @@ namespace EvviNo.Hub.Sdk.GreenBox.Apis
                 var response = await client.PostAsync(requestUri: new Uri(GreenBoxEndpoints.ActivateOauthTokenUrl), content: stringContent);
                 // Reads the body once, on both the success path and the failure path. An absent
                 // body becomes an empty string.
-                var responseString = await response?.Content?.ReadAsStringAsync() ?? string.Empty;
+                var responseString = response?.Content != null ? await response.Content.ReadAsStringAsync() ?? string.Empty : string.Empty;
                 if (response?.IsSuccessStatusCode is true)
                 {
                     return JsonConvert.DeserializeObject<IdmActivationResponse>(responseString);
@@ -260,7 +260,7 @@ namespace EvviNo.Hub.Sdk.GreenBox.Apis
                     return externalId;
                 }
                 Logger.LogError("Unable to retrieve the External Id.");
-                var error = await response?.Content?.ReadAsStringAsync() ?? string.Empty;
+                var error = response?.Content != null ? await response.Content.ReadAsStringAsync() ?? string.Empty : string.Empty;
                 ExtractAndLogHttpError(errorContent: error);
                 return string.Empty;
             }
@@ -313,7 +313,7 @@ namespace EvviNo.Hub.Sdk.GreenBox.Apis
                     return responseObject.SuiteToken;
                 }
                 Logger.LogError("Unable to exchange the OTA for a SuiteToken.");
-                var error = await response?.Content?.ReadAsStringAsync() ?? string.Empty;
+                var error = response?.Content != null ? await response.Content.ReadAsStringAsync() ?? string.Empty : string.Empty;
                 ExtractAndLogHttpError(errorContent: error);
                 return string.Empty;
             }
