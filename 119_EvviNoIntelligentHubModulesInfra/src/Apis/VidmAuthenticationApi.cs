@@ -145,7 +145,7 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Logic.Apis
                 await GreenBoxTokenVault.SetAuthenticationHeaderValueAsync(authHeader);
 
                 var client = HttpClientFactory.CreateClient("GreenBox");
-                var authContentString = $"grant_type=authorization_code&code={code}&redirect_uri=awgb://oauth2&client_id={activationResponse.ClientId}&scope=aza";
+                var authContentString = $"grant_type=authorization_code&code={Uri.EscapeDataString(code)}&redirect_uri=awgb://oauth2&client_id={Uri.EscapeDataString(activationResponse.ClientId ?? string.Empty)}&scope=aza";
 
                 using (var content = new StringContent(authContentString, Encoding.UTF8, "application/x-www-form-urlencoded"))
                 {
@@ -318,7 +318,7 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Logic.Apis
             string refreshToken = (await GreenBoxTokenVault.GetIdmTokenAsync())?.RefreshToken;
             // Fails before any request when no token is stored or it has no refresh token.
             Validator.ValidateString(refreshToken, nameof(refreshToken));
-            string authContentString = "grant_type=refresh_token&refresh_token=" + refreshToken;
+            string authContentString = "grant_type=refresh_token&refresh_token=" + Uri.EscapeDataString(refreshToken);
 
             client.DefaultRequestHeaders.TryAddWithoutValidation("Accept", "application/json");
             // A content type is also set on the body below; with TryAddWithoutValidation this
