@@ -742,14 +742,13 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Logic.Settings
         }
 
         /// <summary>
-        /// The search key is added to the query without escaping, so spaces, '&amp;' or '#' in it
-        /// change the address. Callers must encode it first.
+        /// The entitlement search address, with the search key escaped into the query.
         /// </summary>
         public string GenerateSearchUrl(string searchKey)
         {
             Validator.ValidateString(searchKey, "searchKey");
             Validator.ValidateString(GreenBoxUrl, "GreenBoxUrl");
-            return $"{EntitlementsUrlV3}?q={searchKey}";
+            return $"{EntitlementsUrlV3}?q={Uri.EscapeDataString(searchKey)}";
         }
 
         public string GenerateAppDetailsUrl(string appId)
