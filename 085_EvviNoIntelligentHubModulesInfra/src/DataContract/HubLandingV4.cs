@@ -7,6 +7,7 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Contract.DataContract
     /// <summary>
     /// Landing response. Nested types use lower-case names that bind to the JSON keys by name.
     /// </summary>
+    [DataContract]
     public class HubLandingV4
     {
         public class OptionalAppInfo
