@@ -657,8 +657,8 @@ namespace VELVEREN.Win32.Utilities.MDMRegistration
         {
             try
             {
-                var localMachineKey = registryManager.OpenBaseKey();
-                var userKey = registryManager.OpenSubKey(localMachineKey, keyPath);
+                using var localMachineKey = registryManager.OpenBaseKey();
+                using var userKey = registryManager.OpenSubKey(localMachineKey, keyPath);
 
                 if (userKey != null)
                 {
