@@ -160,7 +160,7 @@ namespace LanvaRen.UEM.EntitlementService.APIClient.Model
                     hashCode = (hashCode * 59) + this.EntitlementStatus.GetHashCode();
                 hashCode = (hashCode * 59) + this.Uuid.GetHashCode();
                 if (this.SubResources != null)
-                    hashCode = (hashCode * 59) + this.SubResources.GetHashCode();
+                    hashCode = (hashCode * 59) + this.SubResources.Aggregate(0, (h, s) => h * 31 + (s == null ? 0 : s.GetHashCode()));
                 if (this.Properties != null)
                     hashCode = (hashCode * 59) + this.Properties.Aggregate(0, (h, kv) => h * 31 + (kv.Key.GetHashCode() ^ (kv.Value == null ? 0 : kv.Value.GetHashCode())));
                 return hashCode;
