@@ -123,7 +123,7 @@ namespace LanvaRen.UEM.EntitlementService.APIClient.Model
                     hashCode = (hashCode * 59) + this.DiagnosticEntitlementStatus.GetHashCode();
                 hashCode = (hashCode * 59) + this.ResourceUuid.GetHashCode();
                 if (this.RulesEvaluated != null)
-                    hashCode = (hashCode * 59) + this.RulesEvaluated.GetHashCode();
+                    hashCode = (hashCode * 59) + this.RulesEvaluated.Aggregate(0, (h, r) => h * 31 + (r == null ? 0 : r.GetHashCode()));
                 return hashCode;
             }
         }
