@@ -46,9 +46,9 @@ namespace LanvaRen.UEM.DeviceSampling.Models.V2
                     // is not distinguished from an empty neighbour in the concatenation.
                     stringBuilder.Append(eventLog.DeferralsRemaining);
                     stringBuilder.Append(eventLog.MaxDeferrals?.ToString());
-                    // A null next install time appends nothing; a present one uses the current
+                    // A null next install time appends nothing; a present one uses the invariant
                     // culture's DateTime format.
-                    stringBuilder.Append(eventLog.NextScheduledInstall?.ToString());
+                    stringBuilder.Append(eventLog.NextScheduledInstall?.ToString(CultureInfo.InvariantCulture));
                 }
             }
 
