@@ -44,10 +44,7 @@ namespace LanvaRen.UEM.DeviceSampling.Models.V2
             {
                 foreach (ProfileListSample profile in this.Profiles.OrderBy(p => p.DeviceProfileUUID))
                 {
-                    // The profile appends into the same builder and returns its whole contents, so
-                    // the text so far is appended again; the result depends on the order of these
-                    // steps.
-                    stringBuilder.Append(profile.GetSampleValueToComputeHash(stringBuilder));
+                    profile.GetSampleValueToComputeHash(stringBuilder);
                 }
             }
 
