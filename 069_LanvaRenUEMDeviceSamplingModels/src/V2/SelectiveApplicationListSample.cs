@@ -28,7 +28,7 @@ namespace LanvaRen.UEM.DeviceSampling.Models.V2
                 // Sorted so reordered selections give the same hash.
                 foreach (AppIdentifier appIdentifier in this.SelectedAppIdentifiers.OrderBy(s => s.ApplicationIdentifier))
                 {
-                    stringBuilder.Append(appIdentifier.ApplicationIdentifier);
+                    stringBuilder.Append(appIdentifier.ApplicationIdentifier?.Length).Append(':').Append(appIdentifier.ApplicationIdentifier);
                 }
             }
             // Base values are appended after these, into the same builder.
