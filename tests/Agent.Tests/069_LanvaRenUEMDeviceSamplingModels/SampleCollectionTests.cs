@@ -45,6 +45,16 @@ namespace Agent.Tests.DeviceSamplingModels
             // Kinds with no samples are left out of the payload.
             Assert.Null(json["system_samples"]);
         }
+
+        [Fact]
+        public void InterrogatorCollection_EnumeratesTheSamplesOfEachType()
+        {
+            var power = new PowerSample { ACLineStatus = 1 };
+            var collection = new InterrogatorCollection { DeviceType = "WIN_RT" };
+            collection.Add(power);
+
+            Assert.Same(power, collection.Single().Single());
+        }
     }
 
     public class SampleCollectionValidationTests
