@@ -135,5 +135,16 @@ namespace Agent.Tests.DeviceSamplingModels
             Assert.NotEqual(Text(Device("2024-06-01", "a")), Text(Device("2024-07-01", "a")));
             Assert.Contains("BATTERY_LEVEL_COLLECTED", Text(Device("2024-06-01", "a")));
         }
+
+        [Fact]
+        public void GroupHash_HoldsEachEntrysTextOnce()
+        {
+            var first = new PowerSample { ACLineStatus = 1, BatteryLifePercent = 80 };
+            var second = new PowerSample { ACLineStatus = 0, BatteryLifePercent = 20 };
+            var group = new InterdependentSample().Add(first).Add(second);
+
+            Assert.Equal(group.SampleType + first.GetSampleValueToComputeHash(new StringBuilder()) + second.GetSampleValueToComputeHash(new StringBuilder()),
+                group.GetSampleValueToComputeHash(new StringBuilder()));
+        }
     }
 }
