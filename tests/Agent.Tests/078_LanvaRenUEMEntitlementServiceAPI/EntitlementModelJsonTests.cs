@@ -42,6 +42,15 @@ namespace Agent.Tests.LanvaRenUEMEntitlementServiceAPI
         }
 
         [Fact]
+        public void EqualModels_HashAlike()
+        {
+            var first = JsonConvert.DeserializeObject<EntitlementV1Model>(Entitlement);
+            var second = JsonConvert.DeserializeObject<EntitlementV1Model>(Entitlement);
+
+            Assert.Single(new HashSet<EntitlementV1Model> { first, second });
+        }
+
+        [Fact]
         public void RuleDefinition_RequiresTypeResourceAndConflictResolution()
         {
             const string json = @"{""rule_uuid"":""0b5c7d2e-1111-4222-8333-444455556666"",""type"":""SIMPLE"",
