@@ -64,6 +64,17 @@ namespace Agent.Tests.IntelCcsCollector
         }
 
         [Fact]
+        public void CollectorConfig_KeepsTheProviderParametersBothFeaturesShare()
+        {
+            const string parameters = @"{""_rev"":6,""_ver"":2,""Platform.AMT.provider_parameters"":{""timeout"":5,""options"":{""mode"":""fast""}}}";
+
+            var json = JObject.Parse(CollectorConfig(SettingsOf(("a", parameters, true), ("b", parameters, true))));
+
+            Assert.Equal(5, (int)json["Platform.AMT.provider_parameters"]["timeout"]);
+            Assert.Equal("fast", (string)json["Platform.AMT.provider_parameters"]["options"]["mode"]);
+        }
+
+        [Fact]
         public async Task Execute_BuildsTheConfigAndStopsAtTheMissingCollectorLibrary()
         {
             var module = new IntelInsightsManifest(NoService.Create(), new MemoryStorage(), new NullLogger(),
