@@ -125,13 +125,6 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Helper
 
                             var (startTime, endTime) = GetScheduledTime(encryptionProfileEntity);
 
-                            if (endTime < startTime && DateTimeOffset.Now < endTime)
-                            {
-                                startTime = startTime.AddDays(-1);
-                            }
-
-                            endTime = endTime < startTime ? endTime.AddDays(1) : endTime;
-
                             logger.LogDebug("BitLocker Suspend Schedule StartTime = {startTime}, EndTime = {endTime}", startTime.DateTime, endTime.DateTime);
 
                             if (encryptionProfileEntity.EncryptionDetails.ScheduledBitlockerRepeatType == ScheduleBitlockerSuspendRepeatTypeEnum.Daily)
@@ -1005,7 +998,8 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Helper
             {
                 var now = DateTime.Now;
                 // The start and end are built on today's date at the configured hour and minute,
-                // with seconds set to 0. The caller must shift a past-midnight end itself.
+                // with seconds set to 0. A window past midnight ends the next day or, before its
+                // end, began the day before.
                 startTime = new DateTime(
                     now.Year,
                     now.Month,
@@ -1021,6 +1015,12 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Helper
                     encryptionProfileEntity.EncryptionDetails.ScheduledSuspendEndTime.Hours24,
                     encryptionProfileEntity.EncryptionDetails.ScheduledSuspendEndTime.Minutes,
                     0);
+
+                if (endTime < startTime && now < endTime)
+                {
+                    startTime = startTime.AddDays(-1);
+                }
+                endTime = endTime < startTime ? endTime.AddDays(1) : endTime;
             }
             return (startTime, endTime);
         }
@@ -1040,11 +1040,6 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Helper
             if (encryptionProfileEntity.EncryptionDetails.SuspendBitlockerType == SuspendBitlockerTypeEnum.Schedule)
             {
                 var (startTime, endTime) = GetScheduledTime(encryptionProfileEntity);
-                if (endTime < startTime && now < endTime)
-                {
-                    startTime = startTime.AddDays(-1);
-                }
-                endTime = endTime < startTime ? endTime.AddDays(1) : endTime;
 
                 var shouldSuspend = now >= startTime && now < endTime;
 
