@@ -254,15 +254,7 @@ namespace EvviNo.Hub.UpdateManager.Bits
                     }
 
                     logger.LogInformation("Existing BITS job targets a different file, will cancel it and create new job");
-                    try
-                    {
-                        existingJob.Cancel();
-                    }
-                    catch (Exception cancelEx)
-                    {
-                        logger.LogWarning(cancelEx, "Error canceling existing BITS job");
-                    }
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(existingJob);
+                    CancelAndRelease(existingJob, "Error canceling existing BITS job");
                     CleanupRegistry();
                 }
 
@@ -282,6 +274,19 @@ namespace EvviNo.Hub.UpdateManager.Bits
                     System.Runtime.InteropServices.Marshal.ReleaseComObject(manager);
                 }
             }
+        }
+
+        private void CancelAndRelease(IBackgroundCopyJob job, string cancelFailedMessage)
+        {
+            try
+            {
+                job.Cancel();
+            }
+            catch (Exception cancelEx)
+            {
+                logger.LogWarning(cancelEx, cancelFailedMessage);
+            }
+            System.Runtime.InteropServices.Marshal.ReleaseComObject(job);
         }
 
         private bool JobMatches(IBackgroundCopyJob job, string destinationPath, string sourceUrl)
@@ -441,15 +446,7 @@ namespace EvviNo.Hub.UpdateManager.Bits
             }
             catch
             {
-                try
-                {
-                    job.Cancel();
-                }
-                catch (Exception cancelEx)
-                {
-                    logger.LogWarning(cancelEx, "Error canceling new BITS job");
-                }
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(job);
+                CancelAndRelease(job, "Error canceling new BITS job");
                 throw;
             }
 
