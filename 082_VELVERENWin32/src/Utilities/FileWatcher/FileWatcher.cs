@@ -138,18 +138,13 @@ namespace VELVEREN.Win32.Utilities.FileWatcher
 		public void DisposeFileWatcher(Guid watcherId)
 		{
 			var watcherEntity = watcherList.FirstOrDefault(m => m.WatcherId == watcherId);
-			var watcher = watcherEntity?.Watcher;
-			if (watcher is null)
+			if (watcherEntity is null)
 			{
-				if (watcherEntity != null)
-				{
-					watcherList.Remove(watcherEntity);
-				}
 				return;
 			}
 
-			watcher.Dispose();
-			watcherList.Remove(watcherEntity!);
+			watcherEntity.Watcher?.Dispose();
+			watcherList.Remove(watcherEntity);
 		}
 	}
 }
