@@ -71,9 +71,9 @@ namespace VELVEREN.Win32.Utilities.Extensions
 
         public static void RemoveJsonValue(JObject jsonObject, string keyName)
         {
-            foreach (var objOfInterest in jsonObject.DescendantsAndSelf().OfType<JObject>().Where(obj => obj.GetValue(keyName, StringComparison.OrdinalIgnoreCase) != null && !IsNullOrEmpty(obj.GetValue(keyName, StringComparison.OrdinalIgnoreCase).Value<string>())))
+            foreach (var propertyOfInterest in jsonObject.DescendantsAndSelf().OfType<JObject>().Select(obj => obj.Property(keyName, StringComparison.OrdinalIgnoreCase)).Where(property => property != null && !IsNullOrEmpty(property.Value.Value<string>())))
             {
-                objOfInterest.Remove(((JProperty)objOfInterest.GetValue(keyName, StringComparison.OrdinalIgnoreCase).Parent).Name);
+                propertyOfInterest.Remove();
             }
         }
     }
