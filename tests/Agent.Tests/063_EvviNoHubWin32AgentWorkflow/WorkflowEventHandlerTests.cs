@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Concurrent;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
 using System.Threading.Tasks;
+using Agent.Tests.DorriVel;
 using EvviNo.Hub.HubApi.Apps;
 using EvviNo.Hub.Win32Agent.Workflow.ApplicationProvider;
 using EvviNo.Hub.Win32Agent.Workflow.Entities;
@@ -17,7 +16,6 @@ using VELVEREN.Win32.Utilities.FeatureHelper;
 using VELVEREN.Win32.Utilities.OfflineDomainJoin;
 using Xunit;
 using Core.Business;
-using IMessage = System.Runtime.Remoting.Messaging.IMessage;
 
 namespace Agent.Tests.Win32AgentWorkflow
 {
@@ -33,7 +31,7 @@ namespace Agent.Tests.Win32AgentWorkflow
             var tracking = new ApplicationTrackingManager(NullLogger<ApplicationTrackingManager>.Instance);
             var installs = new Handled<ApplicationSchedule>();
             var plugin = new ApplicationSubscriberPlugin(tracking, new Handled<RemoveApplicationSchedule>(), installs,
-                Unused.Of<IFeatureHelper>(), NullLogger<ApplicationSubscriberPlugin>.Instance, Unused.Of<IApplicationInProgressEventHandler>(), null);
+                StandIn<IFeatureHelper>.Of(NotUsed), NullLogger<ApplicationSubscriberPlugin>.Instance, StandIn<IApplicationInProgressEventHandler>.Of(NotUsed), null);
             var productCode = Guid.NewGuid().ToString("B").ToUpperInvariant();
             tracking.AddForTracking(new ApplicationSchedule(Guid.NewGuid(), Guid.NewGuid(), "Install", productCode, Guid.NewGuid(), "1.0", "package", false, null));
 
@@ -55,7 +53,7 @@ namespace Agent.Tests.Win32AgentWorkflow
             var tracking = new OfflineDomainJoinTrackingManager(NullLogger<OfflineDomainJoinTrackingManager>.Instance);
             var publisher = new Publisher();
             var handler = new DomainJoinedEventHandler(NullLogger<DomainJoinedEventHandler>.Instance, tracking, publisher,
-                Unused.Of<IAsyncDelayer>(), Unused.Of<IAgentSettingBusiness>());
+                StandIn<IAsyncDelayer>.Of(NotUsed), StandIn<IAgentSettingBusiness>.Of(NotUsed));
             tracking.AddForTracking(new WorkflowFeedbackEntity { WorkflowUuid = Guid.NewGuid(), StepName = "Join" });
 
             await handler.HandleAsync("message", "HubConfigurations", "DomainJoined", "hash", status);
@@ -85,15 +83,7 @@ namespace Agent.Tests.Win32AgentWorkflow
             public Task PublishSyncMessageForWorkflowStepAsync(Guid correlationId) => throw new InvalidOperationException("not used here");
         }
 
-        /// <summary>A dependency the handler takes but these events never call.</summary>
-        private sealed class Unused : RealProxy
-        {
-            private Unused(Type type) : base(type) { }
-
-            public static T Of<T>() => (T)new Unused(typeof(T)).GetTransparentProxy();
-
-            public override IMessage Invoke(IMessage msg) =>
-                new ReturnMessage(new InvalidOperationException("not used here: " + ((IMethodCallMessage)msg).MethodName), (IMethodCallMessage)msg);
-        }
+        /// <summary>Answers a dependency the handler takes but these events never call.</summary>
+        private static readonly Func<string, object[], object> NotUsed = (name, args) => throw new InvalidOperationException("not used here: " + name);
     }
 }

@@ -1,6 +1,5 @@
 using System;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
+using Agent.Tests.DorriVel;
 using Microsoft.Extensions.Logging.Abstractions;
 using VELVEREN.Win32.Utilities;
 using VELVEREN.Win32.Utilities.AppDeferralManagement;
@@ -16,24 +15,12 @@ namespace Agent.Tests.Win32Utilities
         [Fact]
         public void ADeadlineDaysAway_IsToldWithItsDate_NotAsTodayOrTomorrow()
         {
-            var manager = new AppDeferralNotificationManager(Unused<IIpcHelper>.Create(), null, NullLogger<AppDeferralNotificationManager>.Instance);
+            var manager = new AppDeferralNotificationManager(StandIn<IIpcHelper>.Of((name, args) => throw new NotSupportedException(name)), null, NullLogger<AppDeferralNotificationManager>.Instance);
             var deadline = DateTime.Now.AddDays(3);
 
             var text = manager.FormatAppDeferralString("{AppName} installs at {TimeAndDay}.", "Editor", 2, deadline);
 
             Assert.Equal($"Editor installs at {deadline.ToShortTimeString()}, {deadline.ToShortDateString()}.", text);
-        }
-
-        /// <summary>A service the formatting never calls.</summary>
-        private sealed class Unused<T> : RealProxy where T : class
-        {
-            private Unused() : base(typeof(T))
-            {
-            }
-
-            public static T Create() => (T)new Unused<T>().GetTransparentProxy();
-
-            public override IMessage Invoke(IMessage msg) => throw new NotSupportedException(((IMethodCallMessage)msg).MethodName);
         }
     }
 }
