@@ -24,19 +24,25 @@ namespace VELVEREN.Win32.Utilities
 
         public void Enqueue(T item)
         {
-            if (this.dictionary.TryAdd(item, item))
+            lock (this.dictionary)
             {
-                this.queue.Enqueue(item);
+                if (this.dictionary.TryAdd(item, item))
+                {
+                    this.queue.Enqueue(item);
+                }
             }
         }
 
         public T Dequeue()
         {
             T item;
-            if (!this.queue.TryDequeue(out item))
-                return default(T);
-            T obj;
-            this.dictionary.TryRemove(item, out obj);
+            lock (this.dictionary)
+            {
+                if (!this.queue.TryDequeue(out item))
+                    return default(T);
+                T obj;
+                this.dictionary.TryRemove(item, out obj);
+            }
             return item;
         }
 
