@@ -136,6 +136,11 @@ namespace VELVEREN.Win32.Utilities.UserInfo
                 }
 
                 var userDataFromUem = await FetchAndSaveAsync(currentUserSid, token).ConfigureAwait(false);
+                if (userDataFromUem is null)
+                {
+                    await SetUserInfoPendingAsync(true).ConfigureAwait(false);
+                    return false;
+                }
 
                 if (agentBehaviour == AgentBehaviourType.ZdmMdm)
                 {
