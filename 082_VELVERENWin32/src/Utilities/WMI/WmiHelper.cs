@@ -56,9 +56,11 @@ namespace VELVEREN.Win32.Utilities.WMI
         /// </summary>
         public List<ManagementBaseObject> GetManagementObjectList(string scope, string propertyClass)
         {
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher(scope, "SELECT * FROM " + propertyClass);
-            var propertyObject = searcher.Get();
-            return propertyObject == null ? null : propertyObject.OfType<ManagementBaseObject>().ToList();
+            using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(scope, "SELECT * FROM " + propertyClass))
+            using (var propertyObject = searcher.Get())
+            {
+                return propertyObject == null ? null : propertyObject.OfType<ManagementBaseObject>().ToList();
+            }
         }
 
         /// <summary>
@@ -66,22 +68,31 @@ namespace VELVEREN.Win32.Utilities.WMI
         /// </summary>
         public List<ManagementBaseObject> GetManagementObjectList(string scope, string propertyClass, string attributeName)
         {
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher(scope, "SELECT * FROM " + propertyClass + " WHERE AttributeName ='" + EscapeWqlValue(attributeName) + "'");
-            var propertyObject = searcher.Get();
-            return propertyObject == null ? null : propertyObject.OfType<ManagementBaseObject>().ToList();
+            using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(scope, "SELECT * FROM " + propertyClass + " WHERE AttributeName ='" + EscapeWqlValue(attributeName) + "'"))
+            using (var propertyObject = searcher.Get())
+            {
+                return propertyObject == null ? null : propertyObject.OfType<ManagementBaseObject>().ToList();
+            }
         }
 
         public ManagementObject GetManagementObject(string scope, string path, ObjectGetOptions options)
         {
             ManagementObjectCollection.ManagementObjectEnumerator oDisks =
                 this.GetManagementObjectCollection(scope, path, options).GetEnumerator();
-            oDisks.MoveNext();
+            if (!oDisks.MoveNext())
+            {
+                throw new ManagementException("No instances found for " + path);
+            }
+
             return (ManagementObject)oDisks.Current;
         }
 
         public bool IsManagementObjectsPresent(string scope, string path, ObjectGetOptions options)
         {
-            return this.GetManagementObjectCollection(scope, path, options).Count > 0;
+            using (ManagementObjectCollection collection = this.GetManagementObjectCollection(scope, path, options))
+            {
+                return collection.Count > 0;
+            }
         }
 
         public ManagementObjectCollection GetManagementObjectCollection(ManagementObjectSearcher managementObjectSearcher)
