@@ -81,12 +81,12 @@ namespace EvviNo.IntelligentHub.Storage.LiteDb
                 }
                 catch (Exception e)
                 {
-                    // On failure the context is closed and disposed but stays cached. Line 196
-                    // then returns that disposed instance, and later calls skip creation because
-                    // DbContext is not null.
+                    // On failure the context is closed, disposed and dropped from the cache, so
+                    // this call returns null and a later call creates a new context.
                     this.Logger.LogError(e, nameof(CreateDbContext));
                     this.DbContext?.Close(); // close and dispose db context
                     (this.DbContext as IDisposable)?.Dispose();
+                    this.DbContext = null;
                 }
             }
 
