@@ -230,8 +230,8 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
 
             try
             {
-                // True only when exactly one row was updated; zero rows, such as an entity missing
-                // from the store, gives false.
+                // UpdateAsync upserts: one document is written, new or replaced, so this is true
+                // when the write succeeds.
                 return (await db.EntitlementsRepository.UpdateAsync(entitlement).ConfigureAwait(false) == 1);
             }
             catch (Exception ex)

@@ -37,11 +37,14 @@ namespace EvviNo.IntelligentHub.Storage.LiteDb.Repositories
         public async Task<int> DeleteAll()
         {
             await this.DbLock.WaitAsync().ConfigureAwait(false);
-            var deletedCount = this.DbSet.DeleteAll();
-            // No try/finally here, so if DeleteAll throws the semaphore is never released and
-            // every later database call waits forever.
-            this.DbLock.Release();
-            return deletedCount;
+            try
+            {
+                return this.DbSet.DeleteAll();
+            }
+            finally
+            {
+                this.DbLock.Release();
+            }
         }
 
         /// <inheritdoc />
@@ -176,9 +179,9 @@ namespace EvviNo.IntelligentHub.Storage.LiteDb.Repositories
                           .ConfigureAwait(false);
                 try
                 {
-                    // Upsert returns true only for newly inserted documents, so this counts
-                    // inserts and not updates.
-                    count += entityList.Count(entity => this.DbSet.Upsert(entity));
+                    // Upsert returns true only for newly inserted documents, but every call
+                    // inserts or replaces one document, so each entity is counted.
+                    count += entityList.Count(entity => { this.DbSet.Upsert(entity); return true; });
                 }
                 finally
                 {
@@ -215,19 +218,16 @@ namespace EvviNo.IntelligentHub.Storage.LiteDb.Repositories
 
             try
             {
-                if (this.DbSet.Upsert(entity))
-                {
-                    // Returns 1 only when a new document was inserted. Replacing an existing
-                    // document returns 0.
-                    return 1;
-                }
+                // Upsert either inserts a new document or replaces an existing one, so one
+                // document is affected either way.
+                this.DbSet.Upsert(entity);
             }
             finally
             {
                 this.DbLock.Release(); // your action has completed. let others go through
             }
 
-            return 0;
+            return 1;
         }
     }
 }

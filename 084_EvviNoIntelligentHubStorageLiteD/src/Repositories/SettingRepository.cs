@@ -41,8 +41,7 @@ namespace EvviNo.IntelligentHub.Storage.LiteDb.Repositories
 
             setting.Value = value;
 
-            // Blocks on the async upsert. Because Upsert reports only inserts, this returns true
-            // only when the key was new.
+            // Blocks on the async upsert, which reports one document for a new or a replaced key.
             var result = this.UpsertAsync(setting).Result;
             return result == 1;
         }

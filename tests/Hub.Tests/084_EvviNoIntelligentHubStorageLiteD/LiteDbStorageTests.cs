@@ -74,13 +74,13 @@ namespace Hub.Tests.Storage.LiteDb
         {
             using var db = Open();
             Assert.True(db.SettingsRepository.Set("theme", "dark"));
-            Assert.False(db.SettingsRepository.Set("theme", "light"));
+            Assert.True(db.SettingsRepository.Set("theme", "light"));
             Assert.Equal("light", Assert.Single(db.SettingsRepository.Get()).Value);
 
             var app = new Entitlement { AppId = "a1", Name = "App" };
             await db.EntitlementsRepository.InsertAsync(app);
             await Assert.ThrowsAsync<LiteException>(() => db.EntitlementsRepository.InsertAsync(new Entitlement { AppId = "a1" }));
-            Assert.Equal(0, await db.EntitlementsRepository.UpdateAsync(new Entitlement { AppId = "a1", Name = "Renamed" }));
+            Assert.Equal(1, await db.EntitlementsRepository.UpdateAsync(new Entitlement { AppId = "a1", Name = "Renamed" }));
             Assert.Equal("Renamed", Assert.Single(db.EntitlementsRepository.Get()).Name);
             Assert.Equal(1, await db.EntitlementsRepository.DeleteAsync(app));
             Assert.Equal(0, await db.EntitlementsRepository.DeleteAsync(app));
