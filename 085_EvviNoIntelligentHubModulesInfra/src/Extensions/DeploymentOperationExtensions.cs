@@ -21,10 +21,10 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Contract.Extensions
                 case OperationType.OperationInstall:
                     {
                         // Only install operations can report AbortPending. Every other install
-                        // state is judged like a detection result.
+                        // state goes through the install mapping.
                         if (deploymentOperation.State == OperationStateType.OperationAborting)
                             return ApplicationInstallStatus.AbortPending;
-                        return GetDetectStatus(deploymentOperation, isInstalled);
+                        return GetInstallStatus(deploymentOperation, isInstalled);
                     }
                 case OperationType.OperationDetect:
                     return GetDetectStatus(deploymentOperation, isInstalled);
