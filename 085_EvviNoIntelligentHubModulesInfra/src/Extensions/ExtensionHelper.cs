@@ -46,15 +46,15 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Contract.Extensions
 
         /// <summary>
         /// Both IDs are SHA-1 of version+appId as uppercase hex without dashes. The first item
-        /// hashes the lowercased input and the second hashes the uppercased input. ToUpper and
-        /// ToLower use the current culture.
+        /// hashes the lowercased input and the second hashes the uppercased input. Casing uses
+        /// the invariant culture.
         /// </summary>
         public static (string, string) ConvertVersionHash(this string version, string appId)
         {
             var hashAlgorithm = SHA1.Create();
             var inputToHash = version + appId;
-            var ediId = BitConverter.ToString(hashAlgorithm.ComputeHash(Encoding.UTF8.GetBytes(inputToHash.ToUpper())))?.Replace("-", "");
-            var ediIdPFQ = BitConverter.ToString(hashAlgorithm.ComputeHash(Encoding.UTF8.GetBytes(inputToHash.ToLower())))?.Replace("-", "");
+            var ediId = BitConverter.ToString(hashAlgorithm.ComputeHash(Encoding.UTF8.GetBytes(inputToHash.ToUpperInvariant())))?.Replace("-", "");
+            var ediIdPFQ = BitConverter.ToString(hashAlgorithm.ComputeHash(Encoding.UTF8.GetBytes(inputToHash.ToLowerInvariant())))?.Replace("-", "");
             return (ediIdPFQ ?? string.Empty, ediId ?? string.Empty);
         }
     }
