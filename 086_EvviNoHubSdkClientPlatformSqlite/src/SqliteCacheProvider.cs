@@ -20,9 +20,17 @@ public class SqliteCacheProvider : CacheProviderBase<SqliteCacheConnection, SQLi
     /// <summary>gets a flag if this is keeping the connection open</summary>
     private bool keepOpen => this.Settings?.KeepOpen ?? false;
 
-    private static bool initialized = false;
+    private static readonly ConcurrentDictionary<string, bool> initializedFiles = new();
 
-    private static ConcurrentDictionary<string, ICacheTable> tables { get; } = new();
+    private static readonly ConcurrentDictionary<string, ConcurrentDictionary<string, ICacheTable>> tablesByFile = new();
+
+    private bool initialized
+    {
+        get => initializedFiles.TryGetValue(this.DatabaseFile ?? string.Empty, out var done) && done;
+        set => initializedFiles[this.DatabaseFile ?? string.Empty] = value;
+    }
+
+    private ConcurrentDictionary<string, ICacheTable> tables => tablesByFile.GetOrAdd(this.DatabaseFile ?? string.Empty, _ => new());
 
     private readonly SemaphoreSlim initializationSync = new (1, 1);
 
@@ -276,6 +284,11 @@ public class SqliteCacheProvider : CacheProviderBase<SqliteCacheConnection, SQLi
         this.initializationSync.Wait();
         try
         {
+            if (this.initialized)
+            {
+                return;
+            }
+
             this.InitializeCommon();
             initialized = true;
             this.ClearTables();
