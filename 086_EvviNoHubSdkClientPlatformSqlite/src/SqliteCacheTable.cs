@@ -101,6 +101,7 @@ namespace EvviNo.Hub.Sdk.ClientPlatform.SqliteCache
             }
 
             var reader = await cmd.ExecuteReaderAsync().ConfigureAwait(false);
+            cmd.Dispose();
             return reader;
 
         }
@@ -132,7 +133,6 @@ namespace EvviNo.Hub.Sdk.ClientPlatform.SqliteCache
                 {
                     if (create)
                     {
-                        Settings = new CacheSettings();
                         var res = false;
                         using (var cmd = new SQLiteCommand(_createSql, cxn.connection))
                         {
@@ -145,6 +145,8 @@ namespace EvviNo.Hub.Sdk.ClientPlatform.SqliteCache
                         {
                             InitializeConfigRecord(cxn.connection);
                         }
+
+                        Settings = new CacheSettings();
                     }
                 }
                 
@@ -177,7 +179,6 @@ namespace EvviNo.Hub.Sdk.ClientPlatform.SqliteCache
                 {
                     if (create)
                     {
-                        Settings = new CacheSettings();
                         var res = false;
                         using (var cmd = new SQLiteCommand(_createSql, cxn.connection))
                         {
@@ -190,6 +191,8 @@ namespace EvviNo.Hub.Sdk.ClientPlatform.SqliteCache
                         {
                             await InitializeConfigRecordAsync(cxn.connection).ConfigureAwait(false);
                         }
+
+                        Settings = new CacheSettings();
                     }
                 }
 
@@ -369,7 +372,7 @@ namespace EvviNo.Hub.Sdk.ClientPlatform.SqliteCache
             GetRecordsAsync(name, connection).ConfigureAwait(false).GetAwaiter().GetResult();
 
         public List<CacheRecord> Serialize(ICacheConnection connection = null) =>
-            SerializeAsync().ConfigureAwait(false).GetAwaiter().GetResult();
+            SerializeAsync(connection).ConfigureAwait(false).GetAwaiter().GetResult();
 
         public async Task<List<CacheRecord>> SerializeAsync(ICacheConnection connection = null)
         {
@@ -519,7 +522,10 @@ namespace EvviNo.Hub.Sdk.ClientPlatform.SqliteCache
 
                     using (var reader = await cmd.ExecuteReaderAsync(CommandBehavior.SingleRow).ConfigureAwait(false))
                     {
-                        await reader.ReadAsync().ConfigureAwait(false);
+                        if (!await reader.ReadAsync().ConfigureAwait(false))
+                        {
+                            return default;
+                        }
                         var value = (T)reader[0];
                         return value;
                     }
