@@ -173,9 +173,8 @@ namespace VELVEREN.Win32.BaselineGPO.AdmxProfile
                     { "RemoveSettings", profile.Profile.RemoveSettings }
                 };
 
-                // Each setting save has its own catch, so a failed setting is only logged. The
-                // method still returns true, and the group can be stored with one or both settings
-                // missing.
+                // Each setting save has its own catch, which logs the failed setting and rethrows,
+                // so the method returns false when a setting could not be saved.
                 foreach (var entry in settingsToSave)
                 {
                     try
@@ -191,11 +190,11 @@ namespace VELVEREN.Win32.BaselineGPO.AdmxProfile
                     catch (Exception ex)
                     {
                         logger.LogError(ex, "Save failed for Profile {ProfileKey}", entry.Key);
+                        throw;
                     }
                 }
 
-                // True means the profile and group rows were written; it does not mean the
-                // settings were.
+                // True means the profile, group and settings rows were written.
                 return true;
             }
             catch (Exception ex)
