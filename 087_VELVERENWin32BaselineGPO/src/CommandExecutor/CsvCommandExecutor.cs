@@ -93,6 +93,10 @@ namespace VELVEREN.Win32.BaselineGPO.CommandExecutor
                 this.logger.LogDebug("Starts taking the master backup of CSV policies.");
                 this.fileSystemWrapper.CreateDirectory(csvBackUpFolder);
                 isBackUpSuccessful = this.BackupRestoreCSV(true);
+                if (!isBackUpSuccessful)
+                {
+                    this.fileSystemWrapper.DeleteDirectory(csvBackUpFolder, true);
+                }
             }
 
             return isBackUpSuccessful;
@@ -126,7 +130,7 @@ namespace VELVEREN.Win32.BaselineGPO.CommandExecutor
             }
             catch (Exception exception)
             {
-                this.logger.LogError("Failed to clean up the audit policy folder", exception);
+                this.logger.LogError(exception, "Failed to clean up the audit policy folder");
             }
         }
 
