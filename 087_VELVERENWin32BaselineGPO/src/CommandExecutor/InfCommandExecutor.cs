@@ -99,6 +99,10 @@ namespace VELVEREN.Win32.BaselineGPO.CommandExecutor
                 this.fileSystemWrapper.CreateDirectory(this.backupFolder);
 
                 isBackUpSucessful = this.CreateMasterBackUp();
+                if (!isBackUpSucessful)
+                {
+                    this.fileSystemWrapper.DeleteDirectory(this.backupFolder, true);
+                }
             }
 
             return isBackUpSucessful;
@@ -138,7 +142,7 @@ namespace VELVEREN.Win32.BaselineGPO.CommandExecutor
             }
             catch (Exception exception)
             {
-                this.logger.LogError("Failed to clean up inf folders", exception);
+                this.logger.LogError(exception, "Failed to clean up inf folders");
             }
         }
 
