@@ -238,7 +238,7 @@ namespace VELVEREN.Win32.BaselineGPO.Handlers
             {
                 // Success here means only that a process object was returned; the exit code of
                 // gpupdate is not checked.
-                bool isUpdateSuccessful = helper.StartProcessHidden(caseSensitiveCmdCommandPath, "gpupdate /force", false) is not null;
+                bool isUpdateSuccessful = helper.StartProcessHidden(caseSensitiveCmdCommandPath, "/c gpupdate /force", false) is not null;
                 logger.LogDebug("Is GPUpdate is successful : {isUpdateSuccessful}", isUpdateSuccessful);
             }
         }
