@@ -266,7 +266,7 @@ namespace VELVEREN.Win32.BaselineGPO.Handlers
             // Checking the existence of LGPOBackup (To handle issue of one time install where reapply is used)
             if (this.fileSystemWrapper.IsDirectoryExists(backUpMachinePath))
             {
-                this.RestoreLocalGroupPolicy(masterBackupTargetFolder);
+                this.RestoreLocalGroupPolicy(backUpMachinePath);
             }
 
             var lgpoMachinePath = Path.Combine(masterBackupTargetFolder, "LGPOBackup_Machine");
@@ -747,7 +747,14 @@ namespace VELVEREN.Win32.BaselineGPO.Handlers
 
                 // The failure status is saved before the rollback, so the failure is recorded even
                 // if the rollback throws.
-                this.RestoreIntermediateBackup(baseline, backupFolder);
+                try
+                {
+                    this.RestoreIntermediateBackup(baseline, backupFolder);
+                }
+                catch (Exception restoreEx)
+                {
+                    this.logger.LogError(restoreEx, "Exception occurred while restoring the intermediate backup of baseline uuid: {uuid}, Name: {Name}.", baseline.BaselineUuid, baseline.Name);
+                }
             }
 
             // Step 7) Finally cleanup and delete the baseline folder.
