@@ -133,19 +133,21 @@ namespace VELVEREN.Win32.BaselineGPO.Handlers
                     try
                     {
                         // With no user session, a baseline with only user policies is recorded as
-                        // installed when it is new, was removed, or has a newer version. Execution
-                        // still falls through to the apply call below.
+                        // installed when it is new, was removed, or has a newer version, and the
+                        // apply call below is skipped.
                         if (!request.Configuration.IsActiveUserSession && !baseline.HasMachinePolicies && (baselineStatus is null || baselineStatus.Status == Status.CONFIRMED_REMOVAL || baseline.Version > baselineStatus.BaselineVersion))
                         {
                             logger.LogDebug("NonLGPOHandler: Marking baseline:{BaselineUUID} as installed as it does not contain machine policies and there is no active user session.", baseline.BaselineUuid);
                             isBaselineApplied = true;
                             await SaveSuccessStatusAsync(baseline, baselineStatus, request.Configuration).ConfigureAwait(false);
+                            continue;
                         }
                         else if (request.Configuration.OnlyApplyUserSession && !baseline.HasUserPolicies)
                         {
                             logger.LogDebug("NonLGPOHandler: Marking baseline:{BaselineUUID} as installed as it does not contain user policies and we are only applying missing user policies.", baseline.BaselineUuid);
                             isBaselineApplied = true;
                             await SaveSuccessStatusAsync(baseline, baselineStatus, request.Configuration).ConfigureAwait(false);
+                            continue;
                         }
 
                         var baselineApplied = nonLgpoExecutor.ApplyNonLgpo(baseline, request.Configuration.IsActiveUserSession, request.Configuration.OnlyApplyUserSession);
