@@ -360,7 +360,7 @@ namespace VELVEREN.Win32.BaselineGPO.Helper
                     var shouldSaveModel = false;
 
                     // no longer needed, but using it as a data migration for older agents or in case it's missing
-                    if (payloadResult.Id.Value != baselineStatusModel.Id)
+                    if (payloadResult.Id != null && payloadResult.Id.Value != baselineStatusModel.Id)
                     {
                         logger.LogWarning("Found a baseline with UUID: {0} with differing local and server IDs. DB ID: {1}, Server ID: {2}", baselineStatusModel.BaselineId, baselineStatusModel.Id, payloadResult.Id.Value);
                         // The old record is deleted before the id changes, so no row stays under
