@@ -205,17 +205,18 @@ namespace VELVEREN.Win32.BaselineGPO.PolicyCompliance
                         baseRegistryKey = RegistryManager.OpenBaseKey(RegistryHive.Users);
                         registryKeyValue = registrySetting.RegistryKey.Replace("HKCU*", accountId);
                     }
+                    using var baseKeyHandle = baseRegistryKey;
                     // For RemoveAllValues the actual value is the list of value names that are
                     // still present under the key; a null result becomes an empty list.
                     if (registrySetting.ActionType == GpoSettingActionType.RemoveAllValues)
                     {
-                        var subKey = RegistryManager.OpenSubKey(baseRegistryKey, registryKeyValue);
+                        using var subKey = RegistryManager.OpenSubKey(baseRegistryKey, registryKeyValue);
                         var valueNames = registryManager.GetValueNames(subKey);
                         registrySetting.ActualValue = (valueNames ?? Array.Empty<string>()).ToList();
                     }
                     else
                     {
-                        var subKey = RegistryManager.OpenSubKey(baseRegistryKey, registryKeyValue);
+                        using var subKey = RegistryManager.OpenSubKey(baseRegistryKey, registryKeyValue);
                         var policyValue = RegistryManager.GetValue<string>(subKey, registrySetting.RegistryPolicy?.Trim(), null);
                         logger.LogDebug("Registry value of the key {path} - {policy} is - {value}",
                             registryKeyValue, registrySetting.RegistryPolicy?.Trim(), policyValue ?? "Registry value is null");
