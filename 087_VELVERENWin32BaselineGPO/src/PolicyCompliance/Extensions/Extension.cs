@@ -64,7 +64,7 @@ namespace VELVEREN.Win32.BaselineGPO.PolicyCompliance.Extensions
                         // string.
                         var destinationAuditPolicy = destination.FirstOrDefault(auditpolicy => auditpolicy.AuditSettings.Any(
                             destinationAuditSetting => destinationAuditSetting.SubCategoryGuid.Equals(auditSetting.SubCategoryGuid)));
-                        auditSetting.ActualValue = destinationAuditPolicy?.AuditSettings?.FirstOrDefault()?.ActualValue ?? string.Empty;
+                        auditSetting.ActualValue = destinationAuditPolicy?.AuditSettings?.FirstOrDefault(destinationAuditSetting => destinationAuditSetting.SubCategoryGuid.Equals(auditSetting.SubCategoryGuid))?.ActualValue ?? string.Empty;
                     }
                 }
             }
@@ -103,15 +103,15 @@ namespace VELVEREN.Win32.BaselineGPO.PolicyCompliance.Extensions
                 }
             }
 
-            var policies = destination.Where(auditPolicy => subCategoryGuids.Any(subCategoryGuid => auditPolicy.AuditSettings.Any(auditSetting => auditSetting.SubCategoryGuid.Equals(subCategoryGuid))));
+            var policies = destination.Where(auditPolicy => !subCategoryGuids.Any(subCategoryGuid => auditPolicy.AuditSettings.Any(auditSetting => auditSetting.SubCategoryGuid.Equals(subCategoryGuid))));
 
             if (policies != null)
             {
                 localGroupAuditPolicies.AddRange(policies);
             }
 
-            // The results are appended, so the source keeps its original entries as well as the
-            // merged ones.
+            // The source is cleared first, so it holds only the merged entries.
+            source.Clear();
             source.AddRange(localGroupAuditPolicies);
         }
 
@@ -146,14 +146,15 @@ namespace VELVEREN.Win32.BaselineGPO.PolicyCompliance.Extensions
                 }
             }
 
-            var policies = destination.Where(auditPolicy => policyNames.Contains(auditPolicy.Name));
+            var policies = destination.Where(auditPolicy => !policyNames.Contains(auditPolicy.Name));
 
             if (policies != null)
             {
                 securityPolicySections.AddRange(policies);
             }
 
-            // The results are appended after the source's existing sections.
+            // The source's existing sections are replaced by the merged results.
+            source.Clear();
             source.AddRange(securityPolicySections);
         }
 
@@ -476,7 +477,7 @@ namespace VELVEREN.Win32.BaselineGPO.PolicyCompliance.Extensions
                     return true;
                 }
 
-                return actualValues.Any(actualValue =>
+                return actualValues != null && actualValues.Any(actualValue =>
                 {
                     // Doubled backslashes are collapsed and whitespace trimmed on both sides
                     // before comparing. For example, "C:\\\\x " equals "C:\\x". The comparison
