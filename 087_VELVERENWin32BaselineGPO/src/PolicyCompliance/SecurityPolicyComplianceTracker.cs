@@ -33,8 +33,8 @@ namespace VELVEREN.Win32.BaselineGPO.PolicyCompliance
 
         public override Task<BaselineReport?> ReadFromDeviceAsync(BaselineReport baseline, string exportFilePath = null)
         {
-            // The export always writes to the same backup.ini under the temp folder, so a later
-            // run overwrites the earlier file.
+            // The export always writes to the same backup.ini under the temp folder, so the earlier
+            // file is removed before each run.
             var baselinePath = Path.Combine(((IPathHelper)Helper).TempFolderPath(), "Baseline");
             FileSystemWrapper.CreateDirectory(baselinePath);
 
@@ -42,6 +42,11 @@ namespace VELVEREN.Win32.BaselineGPO.PolicyCompliance
 
             var secEditFile = Environment.ExpandEnvironmentVariables(@"%windir%\system32\SecEdit.exe");
             var secEditArg = $" /export /CFG \"{iniFilePath}\" /quiet";
+
+            if (FileSystemWrapper.IsFileExists(iniFilePath))
+            {
+                FileSystemWrapper.DeleteFile(iniFilePath);
+            }
 
             baselineHelper.StartSecEditProcess(secEditFile, secEditArg);
 
