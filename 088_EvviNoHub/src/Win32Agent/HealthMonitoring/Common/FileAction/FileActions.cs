@@ -122,9 +122,8 @@ namespace EvviNo.Hub.Win32Agent.HealthMonitoring.Common.FileAction
             Dictionary<string, string> hashResult = new Dictionary<string, string>();
             try
             {
-                // Covers every file in the tree but keys the result by bare file name, so
-                // same-named files in different subfolders share one entry and the last one listed
-                // wins.
+                // Covers every file in the tree and keys the result by the path relative to the
+                // given folder, so same-named files in different subfolders keep separate entries.
                 var files = fileSystemWrapper.GetFiles(filePath, "*", System.IO.SearchOption.AllDirectories);
                 foreach (var file in files)
                 {
@@ -135,7 +134,9 @@ namespace EvviNo.Hub.Win32Agent.HealthMonitoring.Common.FileAction
                         // BitConverter gives uppercase pairs joined by dashes, such as "0A-FF";
                         // removing the dashes leaves "0AFF".
                         var hash = BitConverter.ToString(hashBytes).Replace("-", string.Empty);
-                        var fileName = System.IO.Path.GetFileName(file);
+                        var fileName = file.StartsWith(filePath, StringComparison.OrdinalIgnoreCase)
+                            ? file.Substring(filePath.Length).TrimStart(System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar)
+                            : file;
                         if (hashResult.ContainsKey(fileName))
                         {
                             hashResult[fileName] = hash;
