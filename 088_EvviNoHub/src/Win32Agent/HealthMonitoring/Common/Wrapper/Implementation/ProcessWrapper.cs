@@ -38,7 +38,9 @@ namespace EvviNo.Hub.Win32Agent.HealthMonitoring.Common.Wrapper.Implementation
         /// </summary>
         public bool Start(ProcessStartInfo info)
         {
+            var previousProcess = process;
             process = Process.Start(info);
+            previousProcess?.Dispose();
             return process != null;
         }
 
@@ -88,18 +90,27 @@ namespace EvviNo.Hub.Win32Agent.HealthMonitoring.Common.Wrapper.Implementation
         public void StopRecoveryProcessForMaintenance(string exeName)
         {
             var processes = GetProcessesByName(exeName);
+            int currentProcessId;
+            using (var currentProcess = System.Diagnostics.Process.GetCurrentProcess())
+            {
+                currentProcessId = currentProcess.Id;
+            }
+
             foreach (var process in processes)
             {
-                if (process.Id != System.Diagnostics.Process.GetCurrentProcess().Id && !process.HasExited)
+                using (process)
                 {
-                    try
+                    if (process.Id != currentProcessId && !process.HasExited)
                     {
-                        process.Kill();
-                        process.WaitForExit(10000);
-                    }
-                    catch (Exception exception)
-                    {
-                        logger.LogError(exception, "Failed to kill the process {processName}", process.ProcessName);
+                        try
+                        {
+                            process.Kill();
+                            process.WaitForExit(10000);
+                        }
+                        catch (Exception exception)
+                        {
+                            logger.LogError(exception, "Failed to kill the process {processName}", process.ProcessName);
+                        }
                     }
                 }
             }
