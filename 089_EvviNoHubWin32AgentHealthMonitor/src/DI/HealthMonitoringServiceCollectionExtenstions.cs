@@ -65,14 +65,17 @@ namespace EvviNo.Hub.Win32Agent.HealthMonitoringServiceBusiness.DI
         public ITimer GetInstance(TimerEventInstance timerType)
         {
             ITimer timer;
-            if (timerInstances.ContainsKey(timerType) && timerInstances.TryGetValue(timerType, out timer))
+            lock (timerInstances)
             {
+                if (timerInstances.ContainsKey(timerType) && timerInstances.TryGetValue(timerType, out timer))
+                {
+                    return timer;
+                }
+
+                timer = serviceProvider.GetService<ITimer>();
+                timerInstances.Add(timerType, timer);
                 return timer;
             }
-
-            timer = serviceProvider.GetService<ITimer>();
-            timerInstances.Add(timerType, timer);
-            return timer;
         }
     }
 
