@@ -133,7 +133,10 @@ namespace EvviNo.Hub.Win32Agent.HealthMonitoringServiceBusiness.Implementation
                 logger.LogWarning("Service directory does not exist. Backing up to service folder.");
                 fileSystemWrapper.CreateDirectory(serviceFolderPath);
                 var currentDirectory = AppDomain.CurrentDomain.BaseDirectory;
-                return fileActions.CopyDirectory(currentDirectory, serviceFolderPath);
+                if (!fileActions.CopyDirectory(currentDirectory, serviceFolderPath))
+                {
+                    return false;
+                }
             }
 
             return fileActions.CopyDirectory(serviceFolderPath, maintenancePath);
@@ -141,15 +144,24 @@ namespace EvviNo.Hub.Win32Agent.HealthMonitoringServiceBusiness.Implementation
 
         private bool WaitTillMaintenanceStops()
         {
+            int currentProcessId;
+            using (var currentProcess = Process.GetCurrentProcess())
+            {
+                currentProcessId = currentProcess.Id;
+            }
+
             var processes = processWrapper.GetProcessesByName(Constants.HealthMonitoringExecutableName);
             foreach (var process in processes)
             {
-                if (process.Id != Process.GetCurrentProcess().Id)
+                using (process)
                 {
-                    var hasServiceStopped = process.WaitForExit(300000);
-                    if (!hasServiceStopped)
+                    if (process.Id != currentProcessId)
                     {
-                        return false;
+                        var hasServiceStopped = process.WaitForExit(300000);
+                        if (!hasServiceStopped)
+                        {
+                            return false;
+                        }
                     }
                 }
             }
