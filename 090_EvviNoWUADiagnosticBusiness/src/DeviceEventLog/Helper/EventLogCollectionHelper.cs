@@ -47,8 +47,10 @@ namespace EvviNo.WUA.Diagnostic.Business.DeviceEventLog.Helper
                 // bounds are inclusive.
                 var query = $"*[System[TimeCreated[@SystemTime >= '{startTime.ToUniversalTime():o}']]] and *[System[TimeCreated[@SystemTime <= '{endTime.ToUniversalTime():o}']]]";
 
-                EventLogSession session = new EventLogSession();
-                session.ExportLogAndMessages(logName, PathType.LogName, query, Path.Combine(directoryPath, fileName));
+                using (EventLogSession session = new EventLogSession())
+                {
+                    session.ExportLogAndMessages(logName, PathType.LogName, query, Path.Combine(directoryPath, fileName));
+                }
 
                 // ExportLogAndMessages can leave a LocaleMetaData folder next to the export, and
                 // it is removed so it is not collected.
