@@ -256,7 +256,7 @@ namespace EvviNo.WUA.Diagnostic.Business.DeviceLogFile
                     foreach (var profile in userProfiles)
                     {
                         // The profile already in the path is skipped so it is not added twice.
-                        if (pathSegments[2] == profile)
+                        if (folder.Path.Split('\\')[2] == profile)
                         {
                             continue;
                         }
@@ -267,7 +267,7 @@ namespace EvviNo.WUA.Diagnostic.Business.DeviceLogFile
                         var path = string.Join(@"\", pathSegments);
                         // The new folders already hold expanded paths, but they keep IsUserPath,
                         // so they are expanded again later.
-                        logFoldersToCollect.Add(new Folder() { Path = path, IsUserPath = folder.IsUserPath, LogLevel = folder.LogLevel });
+                        logFoldersToCollect.Add(new Folder() { Path = path, IsUserPath = folder.IsUserPath, LogLevel = folder.LogLevel, FileFilter = folder.FileFilter });
                     }
                 }
 
@@ -311,9 +311,9 @@ namespace EvviNo.WUA.Diagnostic.Business.DeviceLogFile
             catch (Exception exception)
             {
                 this.logger.LogError(exception, "Failed to get user log temp folder.");
-                // On failure an empty string is returned, not null, so the caller still copies,
-                // and the files go to the bare file name.
-                return string.Empty;
+                // On failure the shared output folder is returned, so the caller still copies
+                // into the package folder.
+                return tempOutputPath;
             }
         }
 
