@@ -69,10 +69,9 @@ namespace EvviNo.WUA.Diagnostic.Business.DeviceRegistry.Helper
                         foreach (var valueName in this.registryManager.GetValueNames(key))
                         {
                             object value = this.registryManager.GetValue(key, valueName);
-                            // Convert.ToString flattens every registry type to text, so a
-                            // multi-string or binary value is stored as its type name rather than
-                            // its contents.
-                            regKey.Values.Add(valueName, Convert.ToString(value));
+                            // Every registry type is flattened to text; multi-string values are
+                            // joined line by line and binary values are written as hex bytes.
+                            regKey.Values.Add(valueName, value is string[] lines ? string.Join(Environment.NewLine, lines) : value is byte[] bytes ? BitConverter.ToString(bytes) : Convert.ToString(value));
                         }
                     }
 
@@ -110,13 +109,12 @@ namespace EvviNo.WUA.Diagnostic.Business.DeviceRegistry.Helper
             }
         }
 
-        public Task WriteRegistryValuesAsync(IList<RegistryKeyResult> results, string filePath)
+        public async Task WriteRegistryValuesAsync(IList<RegistryKeyResult> results, string filePath)
         {
             using (var writer = this.fileSystemWrapper.GetStreamWriter(filePath, true))
             {
-                // The writer is disposed when this method returns, which can be before WriteAsync
-                // has finished.
-                return writer.WriteAsync(JsonConvert.SerializeObject(results));
+                // The writer is disposed only after WriteAsync has finished.
+                await writer.WriteAsync(JsonConvert.SerializeObject(results));
             }
         }
     }
