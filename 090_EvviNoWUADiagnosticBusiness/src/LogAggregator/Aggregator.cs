@@ -118,7 +118,7 @@ namespace EvviNo.WUA.Diagnostic.Business.LogAggregator
             string rootPackageName = this.GetFolderName(diagnosticOption.LogRequest.PackageType);
             // The zip takes its name from this innermost folder, so the archive name carries the
             // package type and a timestamp.
-            string rootDirectoryPath = Path.Combine(Path.GetTempPath(), rootDirectoryName, $"{rootPackageName}_{DateTime.Now:yyyyMMddhmmss}");
+            string rootDirectoryPath = Path.Combine(Path.GetTempPath(), rootDirectoryName, $"{rootPackageName}_{DateTime.Now:yyyyMMddHHmmss}");
 
             foreach (var package in diagnosticOption.Packages)
             {
