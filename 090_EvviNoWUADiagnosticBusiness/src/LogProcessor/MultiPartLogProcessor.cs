@@ -305,11 +305,13 @@ namespace EvviNo.WUA.Diagnostic.Business.LogProcessor
                 if (failedChunks.Count > 0)
                 {
                     this.logger.LogError("Total failed chunks: {count}", failedChunks.Count);
+                    throw new InvalidOperationException($"{failedChunks.Count} chunk(s) failed to upload.");
                 }
             }
             catch (Exception ex)
             {
                 this.logger.LogError(ex, "Uploading Chunks failed.");
+                throw;
             }
         }
     }
