@@ -91,6 +91,7 @@ namespace EvviNo.Hub.Win32Agent.TimeWindow.Providers
                                 result.Result?.StatusCode,
                                 timespan.TotalMilliseconds,
                                 retryAttempt);
+                            result.Result?.Dispose();
                         });
 
                 // To get the access token that is required for Payload Api call
@@ -103,18 +104,19 @@ namespace EvviNo.Hub.Win32Agent.TimeWindow.Providers
                     AccessToken = accessToken?.Token,
                 };
 
-                var response = await retryPolicy.ExecuteAsync(
-                    () => restClient.PostAsJsonAsync(uri, request)).ConfigureAwait(false);
-
-                if (response.IsSuccessStatusCode)
+                using (var response = await retryPolicy.ExecuteAsync(
+                    () => restClient.PostAsJsonAsync(uri, request)).ConfigureAwait(false))
                 {
-                    envelope = await response.ReadAsJsonAsync<ICollection<DeviceTimeWindow>>().ConfigureAwait(false);
-                    logger.LogDebug("Entitled time window resources {@TimeWindowModels}.", envelope);
-                }
-                else
-                {
-                    // Reached after the retries are used up or for a status that is never retried.
-                    throw new TimeWindowException($"Failed to fetch the time windows with http status code - {response.StatusCode}");
+                    if (response.IsSuccessStatusCode)
+                    {
+                        envelope = await response.ReadAsJsonAsync<ICollection<DeviceTimeWindow>>().ConfigureAwait(false);
+                        logger.LogDebug("Entitled time window resources {@TimeWindowModels}.", envelope);
+                    }
+                    else
+                    {
+                        // Reached after the retries are used up or for a status that is never retried.
+                        throw new TimeWindowException($"Failed to fetch the time windows with http status code - {response.StatusCode}");
+                    }
                 }
             }
             catch (Exception exception)
