@@ -15,7 +15,7 @@ namespace LanvaRen.UEM.Primitives
             Ensure.That(address, nameof(address)).IsNotNull();
 
             IPAddress.TryParse(address, out var internalAddress);
-            this.address = internalAddress;
+            this.address = internalAddress ?? IPAddress.None;
         }
 
         public IpV4(IPAddress address)
