@@ -1,4 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
+using System.Globalization;
 using EnsureThat;
 using Newtonsoft.Json;
 
@@ -13,7 +14,7 @@ namespace LanvaRen.UEM.Primitives
         {
             Ensure.That(numberString, nameof(numberString)).IsNotNull();
 
-            decimal.TryParse(numberString, out var internalNumber);
+            decimal.TryParse(numberString, NumberStyles.Number, CultureInfo.InvariantCulture, out var internalNumber);
             value = internalNumber;
         }
 
@@ -32,7 +33,7 @@ namespace LanvaRen.UEM.Primitives
 
         public static implicit operator Number(string s)
         {
-            return new Number(decimal.TryParse(s, out var newNumber) ? newNumber : decimal.Zero);
+            return new Number(decimal.TryParse(s, NumberStyles.Number, CultureInfo.InvariantCulture, out var newNumber) ? newNumber : decimal.Zero);
         }
 
         public static implicit operator Number(decimal s)
@@ -75,7 +76,7 @@ namespace LanvaRen.UEM.Primitives
         {
             Ensure.That(argument, nameof(argument)).IsNotNull();
 
-            var status = decimal.TryParse(argument, out var value);
+            var status = decimal.TryParse(argument, NumberStyles.Number, CultureInfo.InvariantCulture, out var value);
             number = status ? new Number(value) : Null;
             return status;
         }
