@@ -67,7 +67,9 @@ namespace LanvaRen.UEM.Primitives
             if (result != 0)
                 return result;
 
-            result = string.CompareOrdinal(releaseMoniker, other.releaseMoniker);
+            result = (releaseMoniker.Length == 0).CompareTo(other.releaseMoniker.Length == 0);
+            if (result == 0)
+                result = string.CompareOrdinal(releaseMoniker, other.releaseMoniker);
             if (result != 0)
                 return result;
 
@@ -109,9 +111,10 @@ namespace LanvaRen.UEM.Primitives
                 return false;
 
             // Note : Tokens may not necessary fit in integer range, but we will consider this as a limitation
-            int.TryParse(components[0], out int major);
-            int.TryParse(components[1], out int minor);
-            int.TryParse(components[2], out int patch);
+            if (!int.TryParse(components[0], out int major) ||
+                !int.TryParse(components[1], out int minor) ||
+                !int.TryParse(components[2], out int patch))
+                return false;
 
             if (components.Length == 3)
             {
