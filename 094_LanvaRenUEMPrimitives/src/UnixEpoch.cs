@@ -13,8 +13,7 @@ namespace LanvaRen.UEM.Primitives
         {
             Ensure.That(unixEpoch, nameof(unixEpoch)).IsNotNull();
 
-            TryParse(unixEpoch, out DateTimeOffset result);
-            timeStamp = result;
+            timeStamp = TryParse(unixEpoch, out DateTimeOffset result) ? result : DateTimeOffset.FromUnixTimeSeconds(0);
         }
 
         public UnixEpoch(long unixEpoch)
