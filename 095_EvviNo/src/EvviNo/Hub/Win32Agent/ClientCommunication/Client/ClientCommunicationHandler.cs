@@ -421,7 +421,7 @@ namespace EvviNo.Hub.Win32Agent.ClientCommunication.Client
                 isHostReadyForClientCommunication = this.hubAgentStatus.GetStatus(out statusTime) == HubAgentStatusType.Active;
                 // Throws TaskCanceledException on cancellation; StartAsync catches it and leaves
                 // initialized false.
-                await Task.Delay(retryInterval, this.cancellation).ConfigureAwait(false);
+                await Task.Delay(1000, this.cancellation).ConfigureAwait(false);
             }
         }
 
