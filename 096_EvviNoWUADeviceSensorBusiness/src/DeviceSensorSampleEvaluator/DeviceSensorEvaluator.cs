@@ -79,7 +79,7 @@ namespace EvviNo.WUA.DeviceSensor.Business.DeviceSensorSampleEvaluator
             {
                 // If execution itself threw, sensorResponse keeps its initial state with a null
                 // SensorAttribute, and the returned response carries no logs.
-                logger.LogError("Error occurred while evaluating sensor", ex);
+                logger.LogError(ex, "Error occurred while evaluating sensor");
                 if (sensorResponse.SensorAttribute != null)
                 {
                     sensorResponse.SensorAttribute.ExecutionLogs = new StringBuilder(ex.ToString());
