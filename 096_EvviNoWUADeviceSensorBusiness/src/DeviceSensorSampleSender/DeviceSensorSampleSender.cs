@@ -60,7 +60,7 @@ namespace EvviNo.WUA.DeviceSensor.Business.DeviceSensorSampleSender
             {
                 logger.LogInformation(message: "Sending sensor sample content: [{SensorCount}] sensors - [{SensorDetails}] for user {UserSid}", customQueries?.Count ?? 0, customQueries != null ? string.Join(", ", customQueries.Select(s => $"{s.Name}({s.Uuid})")) : "none", userSid);
                 // Send the sample
-                await sampleServiceGateway.SendSampleAsync(customQueries, userSid).ConfigureAwait(false);
+                await sampleServiceGateway.SendSampleAsync(customQueries ?? new(), userSid).ConfigureAwait(false);
             }
         }
     }
