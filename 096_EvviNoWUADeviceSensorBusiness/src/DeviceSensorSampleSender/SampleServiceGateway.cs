@@ -115,18 +115,13 @@ namespace EvviNo.WUA.DeviceSensor.Business.DeviceSensorSampleSender
                                                                DateTime.MinValue)
                                                                .ConfigureAwait(false);
 
-            // The unassigned registry key is deleted only on 200 OK, so a failed send is attempted
-            // again on a later cycle. A null response here throws.
-            if (response.HttpStatusCode == HttpStatusCode.OK)
+            // The unassigned registry key is deleted only on 200 OK, also after the retry with the
+            // server's time, so a failed send is attempted again on a later cycle.
+            if (response != null && response.HttpStatusCode == HttpStatusCode.OK
+                || await HandleDeviceSensorResponseAsync(response, serverUrl, serializedSample, deviceSample.Sample, true).ConfigureAwait(false))
             {
                 sensorRegistryManager.DeleteSensorUnassignedRegistryKeyForUser(userSid);
                 logger.LogDebug("Deleted AllSensorsUnassignedForUser registry key for {userSid} after successful empty sample.", userSid);
-            }
-            else
-            {
-                // In this path sample.Data has no SensorAttributes set, so an OK after a retry
-                // depends on Data defaulting that list.
-                await HandleDeviceSensorResponseAsync(response, serverUrl, serializedSample, deviceSample.Sample, true).ConfigureAwait(false);
             }
         }
 
@@ -154,22 +149,22 @@ namespace EvviNo.WUA.DeviceSensor.Business.DeviceSensorSampleSender
         }
 
         /// <summary>
-        /// Logs the outcome. On 401 or 403 it re-signs once using the server's date from the
-        /// rejected response, and retry=false prevents a second retry.
+        /// Logs the outcome and returns true on 200 OK. On 401 or 403 it re-signs once using the
+        /// server's date from the rejected response, and retry=false prevents a second retry.
         /// </summary>
-        private async Task HandleDeviceSensorResponseAsync(DeviceSensorResponseWrapper response, string serverUrl, string serializedSample, Sample sample, bool retry)
+        private async Task<bool> HandleDeviceSensorResponseAsync(DeviceSensorResponseWrapper response, string serverUrl, string serializedSample, Sample sample, bool retry)
         {
             if (response == null)
             {
                 this.logger.LogError("Sensors Sample sending failed with a null response");
-                return;
+                return false;
             }
 
             switch (response.HttpStatusCode)
             {
                 case HttpStatusCode.OK:
-                    this.logger.LogInformation("Sensor data sent for : {sampleNames}", string.Join(",", sample.Data.SensorAttributes.Select(p => p.Name)));
-                    break;
+                    this.logger.LogInformation("Sensor data sent for : {sampleNames}", string.Join(",", sample.Data.SensorAttributes?.Select(p => p.Name) ?? Enumerable.Empty<string>()));
+                    return true;
 
                 case HttpStatusCode.Unauthorized:
                 case HttpStatusCode.Forbidden:
@@ -188,7 +183,7 @@ namespace EvviNo.WUA.DeviceSensor.Business.DeviceSensorSampleSender
                                                                                     response.DateTime.ToUniversalTime())
                                                                                         .ConfigureAwait(false);
 
-                        await HandleDeviceSensorResponseAsync(serverTimeApplied, serverUrl, serializedSample, sample, false).ConfigureAwait(false);
+                        return await HandleDeviceSensorResponseAsync(serverTimeApplied, serverUrl, serializedSample, sample, false).ConfigureAwait(false);
                     }
 
                     break;
@@ -197,6 +192,8 @@ namespace EvviNo.WUA.DeviceSensor.Business.DeviceSensorSampleSender
                     this.logger.LogError("Sensor sample sending failed with error {httpStatus}", response.HttpStatusCode);
                     break;
             }
+
+            return false;
         }
     }
 }
