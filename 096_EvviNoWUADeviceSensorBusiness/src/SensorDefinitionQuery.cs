@@ -74,9 +74,9 @@ namespace EvviNo.WUA.DeviceSensor.Business
                     return new SensorDefinition();
                 case HttpStatusCode.Unauthorized:
                     {
-                        // GetValues throws if the response carries no Date header, so the Any
-                        // check below only covers a header present with no values.
-                        var responseDateTimes = response.Headers.GetValues(HttpResponseHeader.Date.ToString()).ToArray();
+                        // A missing Date header yields no values, which the Any check below
+                        // treats like a header present with no values.
+                        var responseDateTimes = response.Headers.TryGetValues(HttpResponseHeader.Date.ToString(), out var dateValues) ? dateValues.ToArray() : Array.Empty<string>();
                         // A retry happens only once: if this call already used a server time, a
                         // second 401 returns an empty definition instead of recursing.
                         if (!responseDateTimes.Any() || serverDateTime != DateTime.MinValue)
