@@ -44,7 +44,10 @@ namespace EvviNo.WUA.DeviceSensor.Business
             // flagged also builds the key.
             var (registryKey, sensorUnassignKeyPath) = this.GetSensorSubKeyAndSensorUnassignKeyPath(userSid);
 
-            this.registryManager.SetValue(registryKey, sensorUnassignKeyPath, true);
+            using (registryKey)
+            {
+                this.registryManager.SetValue(registryKey, sensorUnassignKeyPath, true);
+            }
         }
 
         /// <summary>
@@ -54,7 +57,7 @@ namespace EvviNo.WUA.DeviceSensor.Business
         {
             // Unlike set, delete and get only open the key; when it is absent, a null key is
             // passed through to the registry manager.
-            RegistryKey registryKey = this.GetSensorSubKey();
+            using RegistryKey registryKey = this.GetSensorSubKey();
             var sensorUnassignKeyPath = string.Format($"{AllSensorsUnassignedForUserValueNamePrefix}{userSid}");
 
             this.registryManager.DeleteValue(registryKey, sensorUnassignKeyPath);
@@ -66,7 +69,7 @@ namespace EvviNo.WUA.DeviceSensor.Business
         /// <returns>Sensor unassigned registry key value for the respective user.</returns>
         public bool GetSensorUnassignedRegistryKeyForUser(string userSid)
         {
-            RegistryKey registryKey = this.GetSensorSubKey();
+            using RegistryKey registryKey = this.GetSensorSubKey();
             var sensorUnassignKeyPath = string.Format($"{AllSensorsUnassignedForUserValueNamePrefix}{userSid}");
 
             // The flag is read as bool; how a missing value maps to a result depends on the
@@ -112,8 +115,8 @@ namespace EvviNo.WUA.DeviceSensor.Business
 
         private RegistryKey GetOrCreateSensorSubKey()
         {
-            // The base key opened here is not disposed.
-            RegistryKey baseKey = this.registryManager.OpenBaseKey();
+            // The base key opened here is disposed on return; the caller owns the returned subkey.
+            using RegistryKey baseKey = this.registryManager.OpenBaseKey();
             // Opening comes first so that an existing key is reused, and creation happens only
             // when it is absent.
             return this.registryManager.OpenSubKey(baseKey, "SOFTWARE\\LANVAREN\\Sensor", true) ?? this.registryManager.CreateSubKey(baseKey, "SOFTWARE\\LANVAREN\\Sensor");
@@ -121,7 +124,7 @@ namespace EvviNo.WUA.DeviceSensor.Business
 
         private RegistryKey GetSensorSubKey()
         {
-            RegistryKey baseKey = this.registryManager.OpenBaseKey();
+            using RegistryKey baseKey = this.registryManager.OpenBaseKey();
            
             // Returns null when the key does not exist.
             return this.registryManager.OpenSubKey(baseKey, "SOFTWARE\\LANVAREN\\Sensor", true);
