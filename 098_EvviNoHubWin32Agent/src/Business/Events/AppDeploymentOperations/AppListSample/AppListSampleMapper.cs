@@ -114,12 +114,16 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.AppListS
                 var registryViewConstant = Environment.Is64BitOperatingSystem
                     ? (int)RegistryView.Registry64
                     : (int)RegistryView.Registry32;
-                var baseAppManifestRegistryKey = this.registryManager.OpenBaseKey(RegistryHive.LocalMachine, (RegistryView)registryViewConstant);
-                var appManifestRegistryKey = this.registryManager.OpenSubKey(
+                object deploymentManifestXml;
+                using (var baseAppManifestRegistryKey = this.registryManager.OpenBaseKey(RegistryHive.LocalMachine, (RegistryView)registryViewConstant))
+                using (var appManifestRegistryKey = this.registryManager.OpenSubKey(
                     baseAppManifestRegistryKey,
                     string.Format(AppManifestPath, application.ProductCode),
-                    false);
-                var deploymentManifestXml = this.registryManager.GetValue(appManifestRegistryKey, DeploymentManifestValueName);
+                    false))
+                {
+                    deploymentManifestXml = this.registryManager.GetValue(appManifestRegistryKey, DeploymentManifestValueName);
+                }
+
                 if (deploymentManifestXml != null)
                 {
                     var doc = XDocument.Parse(deploymentManifestXml.ToString());
