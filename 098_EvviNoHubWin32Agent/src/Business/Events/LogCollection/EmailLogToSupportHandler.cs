@@ -147,12 +147,24 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.LogCollection
                 subject,
                 emailProvider.ClientName);
 
-            // Send email using the selected provider
-            return await emailProvider.SendLogEmailAsync(
-                recipientEmail,
-                subject,
-                body,
-                logFilePath).ConfigureAwait(false);
+            // Send email using the selected provider; the zip stays after a send for the user to attach it.
+            var emailSent = false;
+            try
+            {
+                emailSent = await emailProvider.SendLogEmailAsync(
+                    recipientEmail,
+                    subject,
+                    body,
+                    logFilePath).ConfigureAwait(false);
+                return emailSent;
+            }
+            finally
+            {
+                if (!emailSent)
+                {
+                    fileSystemWrapper.DeleteDirectory(Path.GetDirectoryName(logFilePath), true);
+                }
+            }
         }
 
         /// <summary>
@@ -168,23 +180,36 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.LogCollection
 
             string guid = $"Diagnostics_EvteTo_Hub_{Path.GetRandomFileName()}";
             string product = "Hub";
-            string temporaryDiagnosticDirectory = Path.Combine(Path.GetTempPath(), guid, $"{product}_{DateTime.Now:yyyyMMddhmmss}");
+            string temporaryDiagnosticDirectory = Path.Combine(Path.GetTempPath(), guid, $"{product}_{DateTime.Now:yyyyMMddHHmmss}");
 
-            diagnosticOptions.Packages
-                .SelectMany(package => package.PackageItems)
-                .Where(packageItem => Enum.TryParse(packageItem.Id, out Component component)
-                    && component == Component.Hub)
-                .ToList()
-                .ForEach(packageItem =>
+            try
+            {
+                diagnosticOptions.Packages
+                    .SelectMany(package => package.PackageItems)
+                    .Where(packageItem => Enum.TryParse(packageItem.Id, out Component component)
+                        && component == Component.Hub)
+                    .ToList()
+                    .ForEach(packageItem =>
+                    {
+                        this.CollectLogsForPackageItem(packageItem, temporaryDiagnosticDirectory);
+                    });
+
+                var zipFilePath = temporaryDiagnosticDirectory + ".zip";
+                fileSystemWrapper.ZipDirectory(temporaryDiagnosticDirectory, zipFilePath);
+                fileSystemWrapper.DeleteDirectory(temporaryDiagnosticDirectory, true);
+
+                return zipFilePath;
+            }
+            catch
+            {
+                var rootDirectory = Path.Combine(Path.GetTempPath(), guid);
+                if (Directory.Exists(rootDirectory))
                 {
-                    this.CollectLogsForPackageItem(packageItem, temporaryDiagnosticDirectory);
-                });
+                    fileSystemWrapper.DeleteDirectory(rootDirectory, true);
+                }
 
-            var zipFilePath = temporaryDiagnosticDirectory + ".zip";
-            fileSystemWrapper.ZipDirectory(temporaryDiagnosticDirectory, zipFilePath);
-            fileSystemWrapper.DeleteDirectory(temporaryDiagnosticDirectory, true);
-
-            return zipFilePath;
+                throw;
+            }
         }
 
         /// <summary>
