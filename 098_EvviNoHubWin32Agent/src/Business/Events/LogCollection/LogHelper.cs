@@ -75,7 +75,7 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.LogCollection
             }
             catch (Exception ex)
             {
-                this.logger.LogError("An error occured : " + ex.Message, ex);
+                this.logger.LogError(ex, "An error occured : {Message}", ex.Message);
                 executionResult.ExecutionStatus = ExecutionStatus.PASS;
                 return executionResult;
             }
