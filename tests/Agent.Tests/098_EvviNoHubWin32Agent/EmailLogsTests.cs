@@ -109,7 +109,7 @@ namespace Agent.Tests.Win32Agent
             }
 
             var mail = Assert.Single(powershell.Commands, c => c.StartsWith("Start-Process 'mailto:"));
-            Assert.StartsWith("Start-Process 'mailto:help@support.test?subject=Logs+for++server.test", mail);
+            Assert.StartsWith("Start-Process 'mailto:help@support.test?subject=Logs%20for%20%20server.test", mail);
             var explorer = Assert.Single(powershell.Commands, c => c.StartsWith("Start-Process 'explorer.exe'"));
             var zip = Regex.Match(explorer, "/select,\"(.*)\"").Groups[1].Value;
             Assert.EndsWith(".zip", zip);

@@ -82,13 +82,13 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.LogCollection
                                 "Machine: " + Environment.MachineName;
 
                 // Create mailto URL with recipient, subject, and enhanced body with file details
-                var encodedSubject = WebUtility.UrlEncode(subject).Replace("%20", "+");
-                var encodedBody = WebUtility.UrlEncode(enhancedBody).Replace("%20", "+");
+                var encodedSubject = WebUtility.UrlEncode(subject).Replace("+", "%20");
+                var encodedBody = WebUtility.UrlEncode(enhancedBody).Replace("+", "%20");
 
                 // Limit URL length for compatibility (most browsers limit to ~2000 chars)
                 if (encodedBody.Length > 2000)
                 {
-                    var shortBody = WebUtility.UrlEncode(body + "\n\nPlease attach the log file from the opened file explorer window.\nFile: " + logFilePath).Replace("%20", "+");
+                    var shortBody = WebUtility.UrlEncode(body + "\n\nPlease attach the log file from the opened file explorer window.\nFile: " + logFilePath).Replace("+", "%20");
                     encodedBody = shortBody;
                     this.logger.LogInformation("Body content was truncated due to length constraints");
                 }
