@@ -95,7 +95,7 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.LogCollection
             var content = XDocument.Parse(logConfig).Descendants("Package")
                 .Where(p => (string)p.Attribute("value") == sentPackageType)
                 .Descendants("parms").FirstOrDefault()?.ToString();
-            return string.Format("<cmd>\r\n " + content +
+            return string.Format("{0}", "<cmd>\r\n " + content +
             " \r\n</cmd>");
         }
 
