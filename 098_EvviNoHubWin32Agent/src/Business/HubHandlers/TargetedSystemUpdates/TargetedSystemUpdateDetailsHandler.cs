@@ -120,7 +120,7 @@ namespace EvviNo.Hub.Win32Agent.Business.HubHandlers.TargetedSystemUpdates
             catch (Exception ex)
             {
                 this.logger.LogError(ex, "Error while refreshing details.");
-                return (result, AppStatus.Fail);
+                return (false, AppStatus.Fail);
             }
         }
 
