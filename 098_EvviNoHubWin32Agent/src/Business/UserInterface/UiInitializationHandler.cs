@@ -98,12 +98,12 @@ namespace EvviNo.Hub.Win32Agent.Business.UserInterface
                 }
             }).ConfigureAwait(false);
 
-            if (response != null)
+            if (response?.Response != null)
             {
                 var result = JsonConvert.DeserializeObject<ExecutionResult>(response.Response.ToString());
-                if (result.ExecutionStatus == ExecutionStatus.Error)
+                if (result == null || result.ExecutionStatus == ExecutionStatus.Error)
                 {
-                    throw new InvalidOperationException($"Failed to launch Hub.UI {result.Logs}");
+                    throw new InvalidOperationException($"Failed to launch Hub.UI {result?.Logs}");
                 }
                 else
                 {
