@@ -147,7 +147,12 @@ namespace EvviNo.Hub.Win32Agent.Business.Utilities
         /// </summary>
         private string GetComplianceStatus(JArray policies)
         {
-            if (policies == null || !policies.Any())
+            if (policies == null)
+            {
+                return UnableToLoad;
+            }
+
+            if (!policies.Any())
             {
                 return "No-compliance-set";
             }
