@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
@@ -76,7 +77,7 @@ namespace EvviNo.Hub.Win32Agent.ClientCommunication.Client
 
         private string deviceUuid;
 
-        private string appExitCode;
+        private readonly ConcurrentDictionary<string, string> appExitCodes = new ConcurrentDictionary<string, string>();
 
         private string deploymentOperationSubscriptionId;
 
@@ -191,9 +192,10 @@ namespace EvviNo.Hub.Win32Agent.ClientCommunication.Client
                 logger.LogInformation("HandleExAppStatusAsync triggered - MessageId: {MessageId}, CacheName: {CacheName}, DataName: {DataName}", messageId, cacheName, dataName);
 
                 // Capture the exit code reported in the ExAppStatus description
+                string exitCodeKey = data.ProductCode ?? string.Empty;
                 if (data.ExecutionState == (ExExecutionState)2 && Regex.IsMatch(data.Description, "\\bexit\\s*code\\b", RegexOptions.IgnoreCase))
                 {
-                    appExitCode = data.Description;
+                    appExitCodes[exitCodeKey] = data.Description;
                 }
 
                 // Publish events for Success (0) or Failed (4) execution states
@@ -204,7 +206,7 @@ namespace EvviNo.Hub.Win32Agent.ClientCommunication.Client
                     if (data.ExecutionState == ExExecutionState.End)
                     {
                         // use the captured exit code unless the description already mentions one
-                        exitCode = Regex.IsMatch(data.Description, regexPattern, RegexOptions.IgnoreCase) ? string.Empty : appExitCode;
+                        exitCode = Regex.IsMatch(data.Description, regexPattern, RegexOptions.IgnoreCase) ? string.Empty : (appExitCodes.TryGetValue(exitCodeKey, out var capturedExitCode) ? capturedExitCode : string.Empty);
                     }
 
                     VELVEREN.Win32.Utilities.DeviceEventPublisher.EventResourceType resourceType =
@@ -268,7 +270,7 @@ namespace EvviNo.Hub.Win32Agent.ClientCommunication.Client
                         }
 
                         // Clear the captured exit code after processing (regardless of success or failure)
-                        appExitCode = string.Empty;
+                        appExitCodes.TryRemove(exitCodeKey, out _);
                     }
                 }
             }
