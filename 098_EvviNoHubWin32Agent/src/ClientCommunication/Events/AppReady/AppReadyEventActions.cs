@@ -57,7 +57,7 @@ namespace EvviNo.Hub.Win32Agent.ClientCommunication.Events.AppReady
             {
                 this.logger.LogInformation("Hub UI launched. Triggering the user checkout.");
                 var ipcEntity = new IpcEntity { IpcTypes = VELVEREN.Win32.Agent.Entity.Ipc.IpcTypes.CallDcf };
-                this.ipcHelper.DelegateToSystemProcessIpcAsync(ipcEntity);
+                await this.ipcHelper.DelegateToSystemProcessIpcAsync(ipcEntity).ConfigureAwait(false);
                 this.logger.LogInformation("Agent enrolled/registered. Showing Gdpr.");
                 await this.gdprDataHandler.ShowGDPRPageAndUpdateinDBAsync().ConfigureAwait(false);
             }
