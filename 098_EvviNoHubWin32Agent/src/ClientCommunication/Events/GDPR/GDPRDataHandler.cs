@@ -83,7 +83,7 @@ namespace EvviNo.Hub.Win32Agent.ClientCommunication.Events.GDPR
                     else
                     {
                         this.logger.LogInformation("Attempting to show Pending GDPR Pages to user.");
-                        await this.CreateModelAndHandleGDPRResponseAsync(privacyPageEnabled, analyticsPageEnabled).ConfigureAwait(false);
+                        await this.CreateModelAndHandleGDPRResponseAsync(privacyPending, analyticsAllowed).ConfigureAwait(false);
                     }
                 }
             }
