@@ -79,6 +79,7 @@ namespace EvviNo.Hub.Win32Agent.ClientCommunication
                 if (!releaseNeeded)
                 {
                     this.logger.LogError("Failed to fetch GDPR User response. Wait failed.");
+                    return;
                 }
 
                 var currentUserSid = await this.userMapProvider.GetActiveUserSidAsync().ConfigureAwait(false);
