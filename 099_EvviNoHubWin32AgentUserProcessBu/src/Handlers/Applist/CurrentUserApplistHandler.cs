@@ -52,9 +52,9 @@ namespace EvviNo.Hub.Win32Agent.UserProcess.Business.Handlers.Applist
                     return new IpcResponse { Response = applicationList };
                 }
 
-                using (var hklm64 = this.registryManager.OpenBaseKey(RegistryHive.CurrentUser, RegistryView.Registry64))
+                using (var hklm64 = this.registryManager.OpenBaseKey(RegistryHive.CurrentUser, RegistryView.Registry32))
+                using (var uninstallKey64 = this.registryManager.OpenSubKey(hklm64, user))
                 {
-                    var uninstallKey64 = this.registryManager.OpenSubKey(hklm64, user);
 
                     applicationList = applicationList.Concat(this.applicationDetailsProvider.GetApplicationDetailsFromRegistry(uninstallKey64)).ToList();
 
@@ -84,7 +84,7 @@ namespace EvviNo.Hub.Win32Agent.UserProcess.Business.Handlers.Applist
                                     a.ArchitectureType = architecture;
                                 });
 
-                                applicationList.Concat(applicationList64 ?? Enumerable.Empty<Application>()).ToList();
+                                applicationList = applicationList.Concat(applicationList64 ?? Enumerable.Empty<Application>()).ToList();
                             }
                         }
                 }
