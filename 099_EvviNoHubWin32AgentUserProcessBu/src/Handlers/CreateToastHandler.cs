@@ -490,7 +490,7 @@ namespace EvviNo.Hub.Win32Agent.UserProcess.Business.Handlers
                     option15Minutes.SetAttribute("id", AppDeferralToastResponses.Remind15Min);
                     option15Minutes.SetAttribute(XmlContentElement, strRes.GetString("Remind15min"));
 
-                    if (toast.AppDeferralData.Deadline > now.AddHours(1))
+                    if (toast.AppDeferralData.Deadline <= now.AddHours(1))
                     {
                         selectSection.SetAttribute("defaultInput", AppDeferralToastResponses.Remind15Min);
                     }
@@ -571,7 +571,7 @@ namespace EvviNo.Hub.Win32Agent.UserProcess.Business.Handlers
 
         private FuncResult.ResultErrorCode CreateAppDeferralNotification(Toast toast)
         {
-            const FuncResult.ResultErrorCode result = FuncResult.ResultErrorCode.Success;
+            FuncResult.ResultErrorCode result;
 
             var xmlDocument = this.CreateAppExecDeferralNotificationDocument(toast, out var expireInMinutes);
             this.logger.LogDebug("Document : {xml}", xmlDocument.OuterXml);
@@ -583,7 +583,7 @@ namespace EvviNo.Hub.Win32Agent.UserProcess.Business.Handlers
 
             toast.Data.Add(AppDeferralDataKeyOperationId, toast.AppDeferralData.OperationId);
 
-            this.toastNotificationHandler.ShowToastNotification(toast, xmlDocument, eventArgs =>
+            result = this.toastNotificationHandler.ShowToastNotification(toast, xmlDocument, eventArgs =>
             {
                 this.ToastNotification_AppDeferral_Activated(eventArgs);
 
