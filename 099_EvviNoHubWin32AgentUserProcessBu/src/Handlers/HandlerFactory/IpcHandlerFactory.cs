@@ -22,8 +22,9 @@ namespace EvviNo.Hub.Win32Agent.UserProcess.Business.Handlers.HandlerFactory
             {
                 return this.serviceProvider.GetService<IIpcHandlerAsync>(ipcType.ToString());
             }
-            catch (Exception)
+            catch (Exception e) when (e is System.Collections.Generic.KeyNotFoundException || e is InvalidCastException)
             {
+                // No async handler is registered under this name; the caller then asks for a sync one.
                 return default;
             }
         }
