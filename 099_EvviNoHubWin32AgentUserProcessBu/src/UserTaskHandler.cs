@@ -258,12 +258,12 @@ namespace EvviNo.Hub.Win32Agent.UserProcess.Business
                 // This is a child pipe, so it's not going to be cancelled explicitly. So
                 // create a timeout token for the communication so that we don't wait on this forever.
                 // However, we want to also observe the parent cancellation so pass both in.
-                var combinedToken = new CancellationTokenSource(TimeSpan.FromMinutes(5));
+                using var combinedToken = new CancellationTokenSource(TimeSpan.FromMinutes(5));
 
                 // Passing parent cancellation on to the timeout source means that stopping the
                 // process also ends child pipes; if the parent is already cancelled, Register runs
                 // the callback at once.
-                cancellation.Token.Register(() =>
+                using var parentRegistration = cancellation.Token.Register(() =>
                 {
                     try
                     {
