@@ -169,6 +169,7 @@ namespace LanvaRen.UEM.Messaging.DbPersistentQueue
         {
             while (!this.cancellation.IsCancellationRequested)
             {
+                bool pendingCommit = false;
                 try
                 {
                     this.logger.LogTrace("Consume Messages : {topicName}, {Id}", this.topicName, this.Id);
@@ -176,7 +177,9 @@ namespace LanvaRen.UEM.Messaging.DbPersistentQueue
 
                     if (message != null)
                     {
+                        pendingCommit = true;
                         this.messageSubject.OnNext(message);
+                        pendingCommit = false;
                         this.Commit();
                         this.logger.LogTrace("Committed the message : {Id}, {TenantUuid}", message.Id, (message as IMessage)?.TenantUuid);
                     }
@@ -195,7 +198,10 @@ namespace LanvaRen.UEM.Messaging.DbPersistentQueue
                 {
                     this.logger.LogError(ex, "Error consuming message: {topicName}, {Id}", this.topicName, this.Id);
                     this.errorSubject.OnNext(ex);
-                    this.SafeCommit(this.errorSubject);
+                    if (pendingCommit)
+                    {
+                        this.SafeCommit(this.errorSubject);
+                    }
                 }
             }
         }
