@@ -50,6 +50,8 @@ namespace Windows.Foundation
         Exception ErrorCode { get; }
 
         TResult GetResults();
+
+        void Cancel();
     }
 
     /// <summary>
@@ -89,6 +91,11 @@ namespace Windows.Foundation
         public AsyncOperationProgressHandler<TResult, TProgress> Progress { get; set; }
 
         public TResult GetResults() => result;
+
+        // An operation that is over has nothing left to cancel.
+        public void Cancel()
+        {
+        }
     }
 }
 

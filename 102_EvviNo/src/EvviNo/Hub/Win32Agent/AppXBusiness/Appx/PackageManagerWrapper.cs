@@ -119,7 +119,17 @@ namespace EvviNo.Hub.Win32Agent.AppXBusiness.Appx
             {
                 using (var mre = new ManualResetEvent(false))
                 {
-                    operation.Completed = (progress, status) => mre.Set();
+                    operation.Completed = (progress, status) =>
+                    {
+                        try
+                        {
+                            mre.Set();
+                        }
+                        catch (System.ObjectDisposedException)
+                        {
+                            // The wait has already ended and the event was released.
+                        }
+                    };
                     operation.Progress = (result, prog) =>
                     {
                         if (prog.percentage % 10 == 0)
@@ -132,6 +142,7 @@ namespace EvviNo.Hub.Win32Agent.AppXBusiness.Appx
                     if (!await mre.WaitOneAsync(System.TimeSpan.FromSeconds(timeoutSeconds), processCancellationProvider.Cancellation).ConfigureAwait(false))
                     {
                         logger.LogWarning("operation Timed out");
+                        operation.Cancel();
                     }
 
                     if (operation.Status == Windows.Foundation.AsyncStatus.Error)
@@ -140,6 +151,12 @@ namespace EvviNo.Hub.Win32Agent.AppXBusiness.Appx
                         var results = operation.GetResults();
                         logger.LogError("Error Occured : {errorCode} - {errorText}", operation.ErrorCode, results.ErrorText);
 
+                        return false;
+                    }
+
+                    if (operation.Status != Windows.Foundation.AsyncStatus.Completed)
+                    {
+                        logger.LogError("operation did not complete, {status}", operation.Status);
                         return false;
                     }
 
