@@ -271,6 +271,8 @@ namespace EvviNo.Hub.Win32Agent.AppXBusiness.HubUI
                     allPackageDepUri.Add(new Uri(depFile.FullName));
                 }
 
+                EnableWow64FSRedirection(true);
+
                 // if the appx is already installed check if the version of the appx in bundle is greater than the installed version then update
                 // else register the framework and the main file
                 if (isHubUiInstalled)
@@ -322,9 +324,9 @@ namespace EvviNo.Hub.Win32Agent.AppXBusiness.HubUI
 
             try
             {
-                EnableWow64FSRedirection(false);
-
                 isHubUiRemoved = await this.appXManager.RemoveAppxAsync(this.PackageFamilyName, allUsers).ConfigureAwait(false);
+
+                EnableWow64FSRedirection(false);
 
                 if (isHubUiRemoved && !this.IsAppInstalled(out _))
                 {
@@ -388,6 +390,7 @@ namespace EvviNo.Hub.Win32Agent.AppXBusiness.HubUI
                         });
 
                         isHubUiLaunched = this.IsHubProcessRunning(appProcesses.ToArray());
+                        appProcesses.ForEach(process => process.Dispose());
                         if (isHubUiLaunched)
                         {
                             this.logger.LogInformation("Launch succeeded.");
@@ -483,6 +486,8 @@ namespace EvviNo.Hub.Win32Agent.AppXBusiness.HubUI
 
                 this.KillProcesses(appProcesses);
             }
+
+            appProcesses.ForEach(process => process.Dispose());
         }
 
         /// <summary>
@@ -507,6 +512,7 @@ namespace EvviNo.Hub.Win32Agent.AppXBusiness.HubUI
                     });
 
                     isHubUiRunning = this.IsHubProcessRunning(appProcesses.ToArray());
+                    appProcesses.ForEach(process => process.Dispose());
                 }
 
                 if (forceShow || (isHubUiRunning && !this.IsHubUiInstalledWithLatestVersion(this.helper.HubUiPackagePath)))
@@ -750,10 +756,13 @@ namespace EvviNo.Hub.Win32Agent.AppXBusiness.HubUI
 
         private void KillProcesses(IEnumerable<Process> processes)
         {
+            var killTasks = new List<Task>();
             foreach (var process in processes)
             {
-                this.processWrapper.KillAsync(process, true);
+                killTasks.Add(this.processWrapper.KillAsync(process, true));
             }
+
+            Task.WhenAll(killTasks).GetAwaiter().GetResult();
         }
 
         private async Task<bool> TryLaunchAsync(string arguments, TimeSpan attemptTimeout)
@@ -806,6 +815,11 @@ namespace EvviNo.Hub.Win32Agent.AppXBusiness.HubUI
                     this.ShowUpgradeToast(appxPath, false, true);
                     await this.LaunchHubUiUpgradeMessageAsync().ConfigureAwait(false);
                     this.KillProcesses(this.Concat(appProcesses.ToArray(), commProcess, oldCommProcess));
+                }
+
+                foreach (var process in this.Concat(appProcesses.ToArray(), commProcess, oldCommProcess))
+                {
+                    process.Dispose();
                 }
 
                 // upgrade appx
