@@ -62,7 +62,7 @@ namespace VELVEREN.Win32.Utilities.ApplicationDetailsProvider
                                                     {
                                                         using (var msiPPKey = registryManager.OpenSubKey(msiAppIdKey, msiPPKeyName))
                                                         {
-                                                            if ((int)registryManager.GetValue(msiPPKey, "Status") == Installed)
+                                                            if (registryManager.GetValue(msiPPKey, "Status") is int status && status == Installed)
                                                             {
                                                                 var id = (string)registryManager.GetValue(msiPPKey, "ProductCode");
                                                                 var version = (string)registryManager.GetValue(msiPPKey, "ProductVersion");
