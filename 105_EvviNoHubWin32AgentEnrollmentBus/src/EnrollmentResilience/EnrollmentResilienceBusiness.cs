@@ -297,7 +297,7 @@ namespace EvviNo.Hub.Win32Agent.Enrollment.Business.EnrollmentResilience
             var jobInfo = commands.Find(item => item.ActionType == QueueActionType.EnrollmentResilience.ToString());
             var attemptCount = jobInfo?.AttemptCount ?? 0;
             var interval = attemptCount == 0 || attemptCount == 1 ? this.helper.GenerateRandomNumber(900, 1800) : this.GetFibonacciInterval(attemptCount); // timeinterval is seconds
-            var lastExecutionTime = DateTime.Now;
+            var lastExecutionTime = this.dateTimeProvider.Now;
 
             await this.deviceActionQueueBusiness.UpdateAttemptCountOrAddDeviceCommandQueueAsync(new DeviceActionQueueModel
             {
