@@ -112,6 +112,11 @@ namespace EvviNo.Hub.Win32Agent.Enrollment.Business.Execution.Abstract
 					}
 				}
 
+				if (result.IsSuccess)
+				{
+					return;
+				}
+
 				var errorResponse = result.Error as HubErrorResponse;
 				EnrollmentStatusManager.UpdateEnrollmentStatus(null, errorResponse.ErrorMessage,
 					EnrollmentState.Error);
