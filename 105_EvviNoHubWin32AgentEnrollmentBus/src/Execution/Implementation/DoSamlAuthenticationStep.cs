@@ -57,14 +57,17 @@ namespace EvviNo.Hub.Win32Agent.Enrollment.Business.Execution.Implementation
                     $"{ServerStepData.ServerUrl}/deviceservices/enrollment/lanvarenenroll.aws/getpostsamlenrollmentstep",
                         requestObject)
                     .ConfigureAwait(false);
-                if (response.IsSuccessStatusCode)
+                using (response)
                 {
-                    var content = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-                    return await PrepareNextStepAsync(content).ConfigureAwait(false);
+                    if (response.IsSuccessStatusCode)
+                    {
+                        var content = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
+                        return await PrepareNextStepAsync(content).ConfigureAwait(false);
+                    }
+                    var error = await response.GetFriendlyError().SetLocation(doSamlAuthenticationStep).ConfigureAwait(false);
+                    logger.LogError("DoSaml Authentication Step: {Error}", error.ToString());
+                    return Result.Fail(error); 
                 }
-                var error = await response.GetFriendlyError().SetLocation(doSamlAuthenticationStep).ConfigureAwait(false);
-                logger.LogError("DoSaml Authentication Step: {Error}", error.ToString());
-                return Result.Fail(error); 
             }
             catch (Exception ex)
             {
