@@ -191,26 +191,28 @@ namespace EvviNo.Hub.Win32Agent.Enrollment.Business.Execution.Implementation
 
                 var url = !string.IsNullOrEmpty(this.ServerStepData.ServerResponse.NextStep.InstallUrl) ? this.ServerStepData.ServerResponse.NextStep.InstallUrl : this.ServerStepData.ServerResponse.NextStep.ServiceUrl;
                 var requestModel = RedirectMdmInstallUrlRequest.PrepareRequest(this.EnrollmentContext.DeviceData.Identifier, this.ServerStepData.SessionId);
-                var response = await this.restClient.PostAsJsonAsync(url, requestModel).ConfigureAwait(false);
-                if (response.IsSuccessStatusCode)
+                using (var response = await this.restClient.PostAsJsonAsync(url, requestModel).ConfigureAwait(false))
                 {
-                    var enrollmentResponse = await response.ReadAsJsonAsync<EnrollmentResponse>().ConfigureAwait(false);
+                    if (response.IsSuccessStatusCode)
+                    {
+                        var enrollmentResponse = await response.ReadAsJsonAsync<EnrollmentResponse>().ConfigureAwait(false);
 
-                    var enrollmentResult =
-                        new EnrollmentResponse
-                        {
-                            Header = new EnrollmentHeader { SessionId = this.ServerStepData.SessionId },
-                            Status = new EnrollmentStatus { Code = EnrollmentStepStatus.Success },
-                            NextStep = new EnrollmentNextStep { Type = isContainerMode ? EnrollmentStep.RegisterMDM : EnrollmentStep.EnrollMDM },
-                            EnrollUrl = enrollmentResponse.EnrollUrl,
-                        };
+                        var enrollmentResult =
+                            new EnrollmentResponse
+                            {
+                                Header = new EnrollmentHeader { SessionId = this.ServerStepData.SessionId },
+                                Status = new EnrollmentStatus { Code = EnrollmentStepStatus.Success },
+                                NextStep = new EnrollmentNextStep { Type = isContainerMode ? EnrollmentStep.RegisterMDM : EnrollmentStep.EnrollMDM },
+                                EnrollUrl = enrollmentResponse.EnrollUrl,
+                            };
 
-                    return await this.PrepareNextStepAsync(Serializer.Serialize(enrollmentResult)).ConfigureAwait(false);
+                        return await this.PrepareNextStepAsync(Serializer.Serialize(enrollmentResult)).ConfigureAwait(false);
+                    }
+
+                    var errorResponse = await response.GetFriendlyError().SetLocation(step).ConfigureAwait(false);
+                    this.logger.LogError("Redirect To Mdm InstallUrl Step: {Error}", errorResponse.ToString());
+                    return EvviNo.Hub.Win32Agent.Common.FuncResult.Result.Fail(errorResponse);
                 }
-
-                var errorResponse = await response.GetFriendlyError().SetLocation(step).ConfigureAwait(false);
-                this.logger.LogError("Redirect To Mdm InstallUrl Step: {Error}", errorResponse.ToString());
-                return EvviNo.Hub.Win32Agent.Common.FuncResult.Result.Fail(errorResponse);
             }
             catch (Exception ex)
             {
