@@ -156,7 +156,7 @@ namespace EvviNo.Hub.Win32Agent.Enrollment.Business.Execution.Implementation
                 else
                 {
                     var error = result.Error as HubErrorResponse;
-                    this.EnrollmentStatusManager.UpdateEnrollmentStatus((int)ErrorCode.SiteUrlFetchFailed, error.ErrorMessage, EnrollmentState.NotEnrolled);
+                    this.EnrollmentStatusManager.UpdateEnrollmentStatus((int)ErrorCode.UserDetailsFetchFailed, error.ErrorMessage, EnrollmentState.NotEnrolled);
                 }
             }
             catch (Exception ex)
