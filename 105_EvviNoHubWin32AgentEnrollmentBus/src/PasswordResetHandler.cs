@@ -138,9 +138,10 @@ namespace EvviNo.Hub.Win32Agent.Enrollment.Business
         {
             logger.LogInformation("Attempting to reset Hub database password...");
 
+            bool mainDbReset = false;
             for (int attempt = maxRetryAttempts - 1; attempt >= 0; attempt--)
             {
-                if (!databaseSetupHelper.ResetDBPassword(helper.DbFilePath, "awsecureV2", newPassword, oldPassword))
+                if (!mainDbReset && !databaseSetupHelper.ResetDBPassword(helper.DbFilePath, "awsecureV2", newPassword, oldPassword))
                 {
                     logger.LogError("Failed to reset Hub database password. Retrying...");
                     continue;
@@ -150,6 +151,7 @@ namespace EvviNo.Hub.Win32Agent.Enrollment.Business
 
                 helper.GenerateOrStoreAndProtectDatabaseKey("awsecureV2", key, Encoding.ASCII.GetBytes(newPassword), true);
                 dbContext.DbPassword = null;
+                mainDbReset = true;
 
                 if (databaseSetupHelper.ResetDBPassword(helper.HubDbFilePath, "awsecureV2", newPassword, oldPassword))
                 {
