@@ -221,7 +221,7 @@ namespace EvviNo.Hub.Win32Agent.Enrollment.Business.PcRefresh
                     return PcRefreshStatusEnum.Reinitialize;
                 }
 
-                var enrollmentStatus = enrollmentStatusHelper.GetEnrollmentStatusAsync(udid).Result;
+                var enrollmentStatus = await enrollmentStatusHelper.GetEnrollmentStatusAsync(udid).ConfigureAwait(false);
                 logger.LogInformation("Enrollment Status of the device : {enrollmentStatus}", enrollmentStatus);
 
                 switch (enrollmentStatus)
@@ -278,22 +278,26 @@ namespace EvviNo.Hub.Win32Agent.Enrollment.Business.PcRefresh
 
             try
             {
-                if (registryManager.OpenSubKey(localMachineKey,
-                                                "SOFTWARE\\Microsoft\\Provisioning\\NodeCache\\CSP\\Device\\LanvaRenMDM\\Nodes", true) == null)
+                var nodesKey = registryManager.OpenSubKey(localMachineKey,
+                                                "SOFTWARE\\Microsoft\\Provisioning\\NodeCache\\CSP\\Device\\LanvaRenMDM\\Nodes", true);
+                if (nodesKey == null)
                 {
                     logger.LogDebug("Node cache registry does not exist, creating it to force trigger profile installation and prevent auto-hydration.");
                     registryManager.CreateSubKey(localMachineKey,
-                        "SOFTWARE\\Microsoft\\Provisioning\\NodeCache\\CSP\\Device\\LanvaRenMDM\\Nodes");
+                        "SOFTWARE\\Microsoft\\Provisioning\\NodeCache\\CSP\\Device\\LanvaRenMDM\\Nodes")?.Dispose();
                 }
+                nodesKey?.Dispose();
 
                 var curUserSid = await userMapBusiness.GetActiveUserSidAsync().ConfigureAwait(false);
                 var userCacheKey = string.Format("SOFTWARE\\Microsoft\\Provisioning\\NodeCache\\CSP\\{0}\\LanvaRenMDM\\Nodes", curUserSid);
-                if (registryManager.OpenSubKey(localMachineKey, userCacheKey, true) == null)
+                var userKey = registryManager.OpenSubKey(localMachineKey, userCacheKey, true);
+                if (userKey == null)
                 {
                     logger.LogDebug("User node cache registry does not exist, creating it to force trigger profile installation and prevent auto-hydration.");
                     registryManager.CreateSubKey(localMachineKey,
-                                         userCacheKey);
+                                         userCacheKey)?.Dispose();
                 }
+                userKey?.Dispose();
             }
             finally
             {
