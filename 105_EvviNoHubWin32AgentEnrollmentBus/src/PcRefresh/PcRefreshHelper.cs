@@ -53,25 +53,27 @@ namespace EvviNo.Hub.Win32Agent.Enrollment.Business.PcRefresh
         {
             var syncAddress = string.Empty;
             var registryViewSetting = Environment.Is64BitOperatingSystem ? RegistryView.Registry64 : RegistryView.Registry32;
-            var localMachineKey = registryManager.OpenBaseKey(RegistryHive.LocalMachine, registryViewSetting);
-            var microsoftOmaDmAccounts =
-                registryManager.OpenSubKey(localMachineKey, "SOFTWARE\\Microsoft\\Provisioning\\OMADM\\Accounts");
-            if (microsoftOmaDmAccounts != null)
+            using (var localMachineKey = registryManager.OpenBaseKey(RegistryHive.LocalMachine, registryViewSetting))
+            using (var microsoftOmaDmAccounts =
+                registryManager.OpenSubKey(localMachineKey, "SOFTWARE\\Microsoft\\Provisioning\\OMADM\\Accounts"))
             {
-                var omaDmGuids = registryManager.GetSubKeyNames(microsoftOmaDmAccounts);
-                if (omaDmGuids.Length == 0)
+                if (microsoftOmaDmAccounts != null)
                 {
-                    logger.LogError("Failed to fetch Enrollment Token, Registry path not found");
-                    return syncAddress;
-                }
+                    var omaDmGuids = registryManager.GetSubKeyNames(microsoftOmaDmAccounts);
+                    if (omaDmGuids.Length == 0)
+                    {
+                        logger.LogError("Failed to fetch Enrollment Token, Registry path not found");
+                        return syncAddress;
+                    }
 
-                if (omaDmGuids.Length == 1)
-                {
-                    syncAddress = GetSyncAddressDm(omaDmGuids, localMachineKey);
-                    return syncAddress;
-                }
+                    if (omaDmGuids.Length == 1)
+                    {
+                        syncAddress = GetSyncAddressDm(omaDmGuids, localMachineKey);
+                        return syncAddress;
+                    }
 
-                syncAddress = GetSyncAddressDm(localMachineKey);
+                    syncAddress = GetSyncAddressDm(localMachineKey);
+                }
             }
 
             return syncAddress;
@@ -118,10 +120,11 @@ namespace EvviNo.Hub.Win32Agent.Enrollment.Business.PcRefresh
 
             var addrInfoPath = "SOFTWARE\\Microsoft\\Provisioning\\OMADM\\Accounts\\" + enrollmentGuid +
                                "\\Protected\\AddrInfo";
-            var addrInfo = registryManager.OpenSubKey(tawkay, addrInfoPath);
-
-            var rawData = registryManager.GetValue(addrInfo, "Addr");
-            return rawData == null ? string.Empty : rawData.ToString();
+            using (var addrInfo = registryManager.OpenSubKey(tawkay, addrInfoPath))
+            {
+                var rawData = registryManager.GetValue(addrInfo, "Addr");
+                return rawData == null ? string.Empty : rawData.ToString();
+            }
         }
     }
 }
