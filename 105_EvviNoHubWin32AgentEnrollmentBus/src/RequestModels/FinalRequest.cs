@@ -2,6 +2,7 @@ namespace EvviNo.Hub.Win32Agent.Enrollment.Business.RequestModels
 {
     using EvviNo.Hub.Win32Agent.Common.Const;
     using System;
+    using System.Security;
     using System.Text;
 
     /// <summary>
@@ -48,11 +49,11 @@ namespace EvviNo.Hub.Win32Agent.Enrollment.Business.RequestModels
             xmlData.Append(" <key>PLATFORM</key>");
             xmlData.Append("<string>12</string>");
             xmlData.Append(" <key>DEVICENAME</key>");
-            xmlData.Append("<string>" + WinAgentConstants.DeviceName + "</string>");
+            xmlData.Append("<string>" + SecurityElement.Escape(WinAgentConstants.DeviceName) + "</string>");
             xmlData.Append(" <key>UDID</key>");
-            xmlData.Append("<string>" + deviceUid + "</string>");
+            xmlData.Append("<string>" + SecurityElement.Escape(deviceUid) + "</string>");
             xmlData.Append(" <key>PRODUCT</key>");
-            xmlData.Append("<string>" + product + "</string>");
+            xmlData.Append("<string>" + SecurityElement.Escape(product) + "</string>");
             xmlData.Append("<key>ACCESSRIGHTS</key>");
             xmlData.Append("<string>4096</string>");
             xmlData.Append(" <key>CHALLENGE</key>");
