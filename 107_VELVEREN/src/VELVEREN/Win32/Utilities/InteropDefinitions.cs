@@ -155,6 +155,7 @@ namespace VELVEREN.Win32.Utilities
             NOT_USED_ACCESS = 0,
             GRANT_ACCESS,
             SET_ACCESS,
+            DENY_ACCESS,
             REVOKE_ACCESS,
             SET_AUDIT_SUCCESS,
             SET_AUDIT_FAILURE
