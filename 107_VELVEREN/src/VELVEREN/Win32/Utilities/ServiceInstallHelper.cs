@@ -165,8 +165,11 @@ namespace VELVEREN.Win32.Utilities
                 Log.Logger.LogDebug("Starting {serviceName} Windows Service", serviceName);
                 using (ServiceController controller = new ServiceController(serviceName))
                 {
-                    controller.Stop();
-                    controller.WaitForStatus(ServiceControllerStatus.Stopped);
+                    if (controller.Status != ServiceControllerStatus.Stopped)
+                    {
+                        controller.Stop();
+                        controller.WaitForStatus(ServiceControllerStatus.Stopped);
+                    }
                     controller.Start();
                     controller.WaitForStatus(ServiceControllerStatus.Running);
                     Log.Logger.LogDebug("Service Status for {serviceName} is {ServiceStatus}.", serviceName, controller.Status.ToString());
@@ -269,6 +272,7 @@ namespace VELVEREN.Win32.Utilities
 
                     IntPtr pNewAcl;
                     var aclResult = InteropDefinitions.SetEntriesInAcl(1, ref ea, pDacl, out pNewAcl);
+                    LocalFree(pSecurityDesc);
                     if (aclResult != 0)
                     {
                         throw new Exception(string.Format("SetEntriesInAcl-failed.Error Code - {0}", aclResult));
@@ -277,6 +281,7 @@ namespace VELVEREN.Win32.Utilities
                     //Update the service objects security
                     uint n = InteropDefinitions.SetNamedSecurityInfo(serviceName, InteropDefinitions.SE_OBJECT_TYPE.SE_SERVICE,
                         InteropDefinitions.SECURITY_INFORMATION.DACL_SECURITY_INFORMATION, IntPtr.Zero, IntPtr.Zero, pNewAcl, IntPtr.Zero);
+                    LocalFree(pNewAcl);
                     if (n != 0)
                     {
                         throw new Exception(string.Format("SetNamedSecurityInfo failed.Error Code - {0}.", n));
@@ -319,7 +324,7 @@ namespace VELVEREN.Win32.Utilities
                 }
                 if (!ChangeServiceConfig(serviceHandle, SERVICE_NO_CHANGE, SERVICE_NO_CHANGE, SERVICE_NO_CHANGE, fileName, null, IntPtr.Zero, null, null, null, displayName))
                 {
-                    throw new ApplicationException($"Failed to change service config BinaryPath:'{fileName}' DisplayName:'{displayName}'. error: {GetLastError()}");
+                    throw new ApplicationException($"Failed to change service config BinaryPath:'{fileName}' DisplayName:'{displayName}'. error: {Marshal.GetLastWin32Error()}");
                 }
                 return StartService(serviceName);
             }
@@ -443,5 +448,8 @@ namespace VELVEREN.Win32.Utilities
 
         [DllImport("kernel32.dll")]
         private static extern int GetLastError();
+
+        [DllImport("kernel32.dll")]
+        private static extern IntPtr LocalFree(IntPtr hMem);
     }
 }
