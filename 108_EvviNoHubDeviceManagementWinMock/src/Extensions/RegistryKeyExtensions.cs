@@ -22,13 +22,27 @@ namespace EvviNo.Hub.Device.Management.WinMock.Extensions
                     continue;
                 }
 
-                // Values are parsed from their string form, so a property whose type has no string
-                // converter throws here and stops the load.
-                var safeValue = TypeDescriptor.GetConverter(type).ConvertFromString(value.ToString());
+                // Values not already of the property's type are parsed from their string form (a
+                // multi-string item by item into an array property), so a property whose type has
+                // no string converter throws here and stops the load.
+                var safeValue = type.IsInstanceOfType(value) ? value
+                    : value is string[] items && type.IsArray ? ConvertItems(items, type.GetElementType())
+                    : TypeDescriptor.GetConverter(type).ConvertFromString(value.ToString());
                 p.SetValue(c, safeValue);
             }
 
             return c;
+        }
+
+        private static Array ConvertItems(string[] items, Type elementType)
+        {
+            var array = Array.CreateInstance(elementType, items.Length);
+            for (var i = 0; i < items.Length; i++)
+            {
+                array.SetValue(TypeDescriptor.GetConverter(elementType).ConvertFromString(items[i]), i);
+            }
+
+            return array;
         }
 
         /// <summary>
