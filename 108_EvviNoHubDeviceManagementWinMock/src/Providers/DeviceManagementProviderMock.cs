@@ -120,7 +120,7 @@ namespace EvviNo.Hub.Device.Management.WinMock.Providers
                     var keysNames = registryManager.GetSubKeyNames(collectionKey);
                     foreach (var keysName in keysNames)
                     {
-                        var incomingKey = registryManager.OpenSubKey(collectionKey, keysName, true);
+                        using var incomingKey = registryManager.OpenSubKey(collectionKey, keysName, true);
                         if (incomingKey != null)
                         {
                             var computerSystemProduct = new Models.ComputerSystemProduct();
@@ -267,7 +267,7 @@ namespace EvviNo.Hub.Device.Management.WinMock.Providers
                     var keysNames = registryManager.GetSubKeyNames(collectionKey);
                     foreach (var keysName in keysNames)
                     {
-                        var incomingKey = registryManager.OpenSubKey(collectionKey, keysName, true);
+                        using var incomingKey = registryManager.OpenSubKey(collectionKey, keysName, true);
                         if (incomingKey != null)
                         {
                             var networkAdapter = new Models.NetworkAdapter();
@@ -325,7 +325,7 @@ namespace EvviNo.Hub.Device.Management.WinMock.Providers
                     foreach (var keysName in keysNames)
                     {
                         // Opened read-only, unlike the other item keys.
-                        var incomingKey = registryManager.OpenSubKey(collectionKey, keysName);
+                        using var incomingKey = registryManager.OpenSubKey(collectionKey, keysName);
                         if (incomingKey != null)
                         {
                             var physicalMemory = new Models.PhysicalMemory(); 
@@ -455,7 +455,7 @@ namespace EvviNo.Hub.Device.Management.WinMock.Providers
                     var keysNames = registryManager.GetSubKeyNames(collectionKey);
                     foreach (var keysName in keysNames)
                     {
-                        var incomingKey = registryManager.OpenSubKey(collectionKey, keysName, true);
+                        using var incomingKey = registryManager.OpenSubKey(collectionKey, keysName, true);
                         if (incomingKey != null)
                         {
                             var processor = new Models.Processor();
@@ -487,7 +487,7 @@ namespace EvviNo.Hub.Device.Management.WinMock.Providers
                     var keysNames = registryManager.GetSubKeyNames(collectionKey);
                     foreach (var keysName in keysNames)
                     {
-                        var incomingKey = registryManager.OpenSubKey(collectionKey, keysName, true);
+                        using var incomingKey = registryManager.OpenSubKey(collectionKey, keysName, true);
                         if (incomingKey != null)
                         {
                             var product = new Models.Product();
