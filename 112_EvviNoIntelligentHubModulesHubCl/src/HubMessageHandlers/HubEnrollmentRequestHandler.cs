@@ -89,8 +89,9 @@ namespace EvviNo.IntelligentHub.Modules.HubClientCommunicationPlatform.Logic.Hub
                 ExperienceManager.Navigate(experienceName, navigationParameters, false);
                 return true;
             }
-            catch
+            catch (Exception exception)
             {
+                logger.LogError(exception, "Navigation failed for the step {step}", step);
                 return false;
             }
         }
