@@ -110,7 +110,8 @@ namespace EvviNo.IntelligentHub.Modules.HubClientCommunicationPlatform.Logic.Ser
             // Need to cover the scenario where you have an app installed at the device level, and then you sign in and the same app
             // exists for your user id.  We need to give priority to the user (since the user app can block the device) and since user is always the
             // current installation status
-            return appDataV1.Select(item => filteredAppDataV2.Find(c => c.ProductCode == item.ProductCode) ?? item).ToList();
+            return appDataV1.Select(item => filteredAppDataV2.Find(c => c.ProductCode == item.ProductCode && string.Equals(appSettings.UserSid, c.UserId, System.StringComparison.OrdinalIgnoreCase))
+                ?? filteredAppDataV2.Find(c => c.ProductCode == item.ProductCode) ?? item).ToList();
         }
 
         /// <summary>
