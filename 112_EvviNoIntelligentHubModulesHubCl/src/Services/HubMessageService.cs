@@ -120,17 +120,17 @@ namespace EvviNo.IntelligentHub.Modules.HubClientCommunicationPlatform.Logic.Ser
                     {
                         try
                         {
-                            // Any exception from looking up or running the handler is logged as an
-                            // undefined handler and answered with an empty response carrying the
+                            // Any exception from looking up or running the handler is logged with
+                            // its details and answered with a ClientError response carrying the
                             // request id, so the caller waiting in HandleHubMessage does not wait
                             // on it indefinitely.
                             var hubMessageHandler = HubMessageHandlerFactory.GetHandler(hubMessage.Name);
                             hubMessageHandler.HandleMessage(hubMessage);
                         }
-                        catch (Exception) 
+                        catch (Exception ex) 
                         {
-                            Logger.LogInformation("{name} - Handler not defined", hubMessage.Name);
-                            HubMessageQueue.SendResponse(requestId, new HubResponse() { Id = requestId });
+                            Logger.LogError(ex, "{name} - Handler not defined or failed", hubMessage.Name);
+                            HubMessageQueue.SendResponse(requestId, new HubResponse() { Id = requestId, Status = MessageStatus.ClientError });
 
                         }
                     }
@@ -184,9 +184,12 @@ namespace EvviNo.IntelligentHub.Modules.HubClientCommunicationPlatform.Logic.Ser
 
                         Logger.LogInformation("Send response with id: {id}", hubMessage.Id);
 
-                        // Status is always set to Success here, overwriting whatever status the
-                        // handler stored.
-                        hubResponse.Status = MessageStatus.Success;
+                        // Status is set to Success here unless the stored response reports
+                        // ClientError.
+                        if (hubResponse.Status != MessageStatus.ClientError)
+                        {
+                            hubResponse.Status = MessageStatus.Success;
+                        }
 
                         return hubResponse;
                     }
