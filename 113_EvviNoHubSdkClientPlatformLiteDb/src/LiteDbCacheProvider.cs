@@ -251,6 +251,7 @@ namespace EvviNo.Hub.Sdk.ClientPlatform.LiteDbCache
             {
                 Utils.Logger.LogError(e, "Host | LiteDbCacheProvider | {currentMethod}", Utils.GetCurrentMethod());
                 db.Rollback();
+                throw;
             }
         }
 
