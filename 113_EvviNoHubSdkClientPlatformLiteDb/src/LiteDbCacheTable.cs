@@ -103,7 +103,7 @@ namespace EvviNo.Hub.Sdk.ClientPlatform.LiteDbCache
         {
             if (connection != null)
             {
-                return new LiteDbCacheTableEntity(Connection ?? connection, TableName);
+                return new LiteDbCacheTableEntity(connection, TableName);
             }
 
             return cacheTable;
@@ -126,7 +126,7 @@ namespace EvviNo.Hub.Sdk.ClientPlatform.LiteDbCache
                 }
 
                 string sql = "DELETE " + TableName + " WHERE $._id " + matchOp + " @0";
-                IBsonDataReader results = localCacheTable.Database.Execute(sql, new BsonValue(name));
+                using IBsonDataReader results = localCacheTable.Database.Execute(sql, new BsonValue(name));
                 Utils.Logger.Log(GetLogLevel(), "Host | LiteDbCacheTable | {currentMethod} | Table: {name} | Record: {name} | Result: {result}",
                                  Utils.GetCurrentMethod("DeleteRecords"), Name, name, results);
                 return (int)results.Current;
