@@ -173,13 +173,14 @@ namespace EvviNo.Hub.Win32Agent.CbLauncherIntegration.Execution
             {
                 var cbsensorInstallStatus = this.GetCbSensorInstallStatusValue();
                 this.logger.LogInformation("Start CbLauncherResilience CbSensorInstallStatus is : {cbsensorInstallStatus}", cbsensorInstallStatus);
-                // Only statuses ordered after SensorInstallationSuccess in the enum are looked at,
-                // and of those only the two download failures lead to a new install attempt with
-                // fresh URLs.
-                if (cbsensorInstallStatus > CbSensorInstallStatusType.SensorInstallationSuccess)
+                // The two download failures and a busy installer (the statuses the deferred run is
+                // scheduled for) lead to a new install attempt with fresh URLs.
+                if (cbsensorInstallStatus > CbSensorInstallStatusType.SensorInstallationSuccess
+                    || cbsensorInstallStatus == (CbSensorInstallStatusType)MsiInstallationStatusType.AnotherInstallationRunningError)
                 {
                     if (cbsensorInstallStatus == CbSensorInstallStatusType.SensorDownloadPackageFailedError
-                        || cbsensorInstallStatus == CbSensorInstallStatusType.SensorDownloadConfigFailedError)
+                        || cbsensorInstallStatus == CbSensorInstallStatusType.SensorDownloadConfigFailedError
+                        || cbsensorInstallStatus == (CbSensorInstallStatusType)MsiInstallationStatusType.AnotherInstallationRunningError)
                     {
                         this.logger.LogInformation("Unsubscribing {eventKey} Event from TimerTask.", EventKey.CbLauncherExecutaionRunOnceKey);
                         this.timerTask?.UnsubscribeAllEvents(EventKey.CbLauncherExecutaionRunOnceKey);
@@ -612,8 +613,10 @@ namespace EvviNo.Hub.Win32Agent.CbLauncherIntegration.Execution
                 // On a 64-bit OS the 64-bit view is opened, so a 32-bit process still reads the
                 // native key and not the WOW6432Node copy.
                 RegistryView is32Flag = Environment.Is64BitOperatingSystem ? RegistryView.Registry64 : RegistryView.Registry32;
-                var baseKey = this.registryManager.OpenBaseKey(RegistryHive.LocalMachine, is32Flag);
-                return this.registryManager.OpenSubKey(baseKey, "SOFTWARE\\EvteTo, Inc.\\CbLauncher\\");
+                using (var baseKey = this.registryManager.OpenBaseKey(RegistryHive.LocalMachine, is32Flag))
+                {
+                    return this.registryManager.OpenSubKey(baseKey, "SOFTWARE\\EvteTo, Inc.\\CbLauncher\\");
+                }
             }
             catch (Exception ex)
             {
@@ -636,6 +639,7 @@ namespace EvviNo.Hub.Win32Agent.CbLauncherIntegration.Execution
             // A missing or empty value is reported as a missing key as well.
             if (string.IsNullOrWhiteSpace(cblauncherInstallValue))
             {
+                cblauncherRegistryKey.Dispose();
                 this.logger.LogError($"Registry Key SOFTWARE\\EvteTo, Inc.\\CbLauncher\\Cb.InstallStatus doesn't exist.");
                 return CbSensorInstallStatusType.CbLauncherStatusKeyMissing;
             }
@@ -655,6 +659,7 @@ namespace EvviNo.Hub.Win32Agent.CbLauncherIntegration.Execution
                 }
             }
             var cblauncherVersionValue = Convert.ToString(this.registryManager.GetValue(cblauncherRegistryKey, registryValueCbLauncherversion));
+            cblauncherRegistryKey.Dispose();
             this.logger.LogInformation(@"{CbLauncherKey}{CbLauncherVersion} : {cblauncherVersion}",
                 "SOFTWARE\\EvteTo, Inc.\\CbLauncher\\", registryValueCbLauncherversion, cblauncherVersionValue);
             // When the value parsed only as an MSI status, the numeric value TryParse left in
