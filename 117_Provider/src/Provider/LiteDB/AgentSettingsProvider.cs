@@ -91,7 +91,7 @@ namespace Provider.LiteDB
             {
                 var agentSettings = await storageContext.AgentSettingsRepository.GetAllAsync();
 
-                return agentSettings.ToDictionary(k => k.Key, v => v.Value);
+                return agentSettings.Where(e => e != null && keys.Contains(e.Key)).ToDictionary(k => k.Key, v => v.Value);
             }
         }
 
