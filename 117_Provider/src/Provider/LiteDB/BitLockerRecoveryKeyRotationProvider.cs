@@ -23,13 +23,13 @@ namespace Provider.LiteDB
             this.dbContext = dbContext;
         }
 
-        public Task<bool> SaveBitLockerRecoveryKeyRotationAsync(BitLockerRecoveryKeyRotationModel bitLockerRecoveryKeyRotationModel)
+        public async Task<bool> SaveBitLockerRecoveryKeyRotationAsync(BitLockerRecoveryKeyRotationModel bitLockerRecoveryKeyRotationModel)
         {
             Enforce.NotNull(bitLockerRecoveryKeyRotationModel, nameof(bitLockerRecoveryKeyRotationModel));
 
             using (var storageContext = dbContext.GetAsyncStorageContext())
             {
-                return storageContext.BitLockerRecoveryKeyRotationRepository.UpsertAsync(bitLockerRecoveryKeyRotationModel);
+                return await storageContext.BitLockerRecoveryKeyRotationRepository.UpsertAsync(bitLockerRecoveryKeyRotationModel);
             }
         }
 
