@@ -31,7 +31,7 @@ namespace Provider.LiteDB
             ILiteDbContextAsync storageContext = this.dbContext.GetAsyncStorageContext();
             try
             {
-                IEnumerable<DsmConflictStateModel> queryable = await storageContext.DsmConflictStateRepository.GetAllAsync();
+                List<DsmConflictStateModel> queryable = (await storageContext.DsmConflictStateRepository.GetAllAsync()).ToList();
                 bool flag = true;
                 foreach (ConflictResolutionStateModel crStateModel in conflictResolutionStateModel)
                 {
@@ -49,6 +49,7 @@ namespace Provider.LiteDB
                             ResourceType = crStateModel.ResourceType.ToString()
                         };
                         flag &= await storageContext.DsmConflictStateRepository.InsertAsync(existingCRModel);
+                        queryable.Add(existingCRModel);
                     }
 
                     List<ConflictResolutionStateModel> crStateModelList = JsonConvert.DeserializeObject<List<ConflictResolutionStateModel>>(existingCRModel.ConflictExecutionTrail);
@@ -113,8 +114,7 @@ namespace Provider.LiteDB
                         List<ConflictResolutionStateModel> crStateModelList = JsonConvert.DeserializeObject<List<ConflictResolutionStateModel>>(existingCRModel.ConflictExecutionTrail);
                         crStateModelList.RemoveAll((Predicate<ConflictResolutionStateModel>)(cr => cr.ResourceUuid == crStateModel.ResourceUuid && cr.UserUuid == crStateModel.UserUuid && cr.DeviceUuid == crStateModel.DeviceUuid && cr.TenantUuid == crStateModel.TenantUuid));
                         existingCRModel.ConflictExecutionTrail = JsonConvert.SerializeObject(crStateModelList);
-                        BsonExpression forDeviceUserTenantUuids = this.CreateBsonExpressionForDeviceUserTenantUuids(existingCRModel.DeviceUuid, existingCRModel.UserUuid, existingCRModel.TenantUuid, cancellationToken);
-                        flag &= await storageContext.DsmConflictStateRepository.DeleteManyAsync(forDeviceUserTenantUuids) > 0;
+                        flag &= await storageContext.DsmConflictStateRepository.UpdateAsync(existingCRModel);
                     }
                 }
                 return flag;
