@@ -32,7 +32,7 @@ namespace Provider.LiteDB
         public Task<bool> DeleteAsync(QueryFilterAttributeModel deviceContext, IEnumerable<Guid> resourceUuids, CancellationToken cancellationToken)
         {
             IList<Guid> resourceUuidList = resourceUuids as IList<Guid> ?? resourceUuids.ToList();
-            return this.DeleteAsync(o => resourceUuidList.Contains(o.ResourceUuid), cancellationToken);
+            return this.DeleteAsync(o => resourceUuidList.Contains(o.ResourceUuid) && o.DeviceUuid == deviceContext.DeviceUuid && o.UserUuid == deviceContext.UserUuid && (o.TenantUuid == null || o.TenantUuid == deviceContext.TenantUuid), cancellationToken);
         }
 
         public async Task<bool> DeleteAsync(Expression<Func<Override, bool>> query, CancellationToken cancellationToken)
