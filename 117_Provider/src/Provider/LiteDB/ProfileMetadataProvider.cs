@@ -124,6 +124,7 @@ namespace Provider.LiteDB
             catch (Exception e)
             {
                 logger.LogError("Failed to delete profile metadata for {profileUuid}, {exception}", string.Join(",", profileUuids.Select(t => t.ToString())), e.StackTrace);
+                throw;
             }
         }
     }
