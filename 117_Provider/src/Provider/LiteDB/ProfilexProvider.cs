@@ -167,11 +167,11 @@ namespace Provider.LiteDB
             }
         }
 
-        public Task<IEnumerable<ProfilexModel>> GetAllProfilesAsyncForAllUsersAsync()
+        public async Task<IEnumerable<ProfilexModel>> GetAllProfilesAsyncForAllUsersAsync()
         {
             using (var storageContext = this.dbContext.GetAsyncStorageContext())
             {
-                return storageContext.ProfilexRepository.GetAllAsync();
+                return await storageContext.ProfilexRepository.GetAllAsync().ConfigureAwait(false);
             }
         }
 
