@@ -43,7 +43,7 @@ namespace Provider.LiteDB
                 
                 if (isSuccess)
                 {
-                    isSuccess = await scriptVariableProvider.SaveScriptVariablesAsync(script, scriptUuid) > 0;
+                    isSuccess = await scriptVariableProvider.SaveScriptVariablesAsync(script, scriptUuid) >= 0;
                 }
 
                 return isSuccess;
