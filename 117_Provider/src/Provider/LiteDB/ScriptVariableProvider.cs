@@ -32,6 +32,7 @@ namespace Provider.LiteDB
                 if (existingVariables.Any())
                 {
                     await storageContext.ScriptVariableRepository.DeleteManyAsync(existingVariables);
+                    existingVariables.Clear();
                 }
                
                 if (script.ScriptVariables != null && script.ScriptVariables.Any())
