@@ -142,7 +142,11 @@ namespace Provider.LiteDB
                     status = status & await storageContext.WorkflowConfigMapRepository.InsertAsync(resultsFromDb);
                 }
 
-                status = status & (await storageContext.WorkflowTriggerRepository.InsertManyAsync(workflowConfig.ToTriggers().ToList()) > 0);
+                var triggersToInsert = workflowConfig.ToTriggers().ToList();
+                if (triggersToInsert.Any())
+                {
+                    status = status & (await storageContext.WorkflowTriggerRepository.InsertManyAsync(triggersToInsert) > 0);
+                }
 
                 return status;
             }
