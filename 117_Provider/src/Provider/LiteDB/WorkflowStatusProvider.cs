@@ -330,6 +330,7 @@ namespace Provider.LiteDB
                         Status = string.IsNullOrEmpty(wfs.Status) ? WorkflowStatus.NotApplicable.ToString() : wfs.Status,
                         LastModifiedOn = wfs.LastModifiedOn,
                         Type = wf.Type,
+                        ReportedAt = wfs.ReportedAt
                     }).FirstOrDefault();
 
                 if (workflowStatus == null)
@@ -349,6 +350,7 @@ namespace Provider.LiteDB
                        Status = string.IsNullOrEmpty(wfss.Status) ? WorkflowStepStatus.NotApplicable.ToString() : wfss.Status,
                        StatusInfo = wfss.StepStatusInfo,
                        LastModifiedOn = wfss.LastModifiedOn,
+                       wfss.ReportedAt
                    }).ToList();
 
                 workflowStatus.Steps.AddRange(individualSteps
@@ -358,6 +360,7 @@ namespace Provider.LiteDB
                         StepName = status.StepName,
                         StepStatusInfo = status.StatusInfo,
                         LastModifiedOn = status.LastModifiedOn,
+                        ReportedAt = status.ReportedAt
                     }));
 
                 return workflowStatus;
