@@ -167,8 +167,8 @@ namespace Provider.LiteDB
                     (await storageContext.WorkflowStepStatusRepository
                         .GetManyAsync(s => stepIds.Contains(s.StepUuid)).ConfigureAwait(false)).ToList();
 
-                var newSteps = stepStatuses.Where(ss => existingEntities.All(s => s.StepUuid != ss.StepUuid.ToString()));
-                var updates = stepStatuses.Where(ss => existingEntities.Any(s => s.StepUuid == ss.StepUuid.ToString()));
+                var newSteps = stepStatuses.Where(ss => existingEntities.All(s => s.StepUuid != ss.StepUuid.ToString() || s.ContextIdentifier != ss.DeviceUuid.ToString()));
+                var updates = stepStatuses.Where(ss => existingEntities.Any(s => s.StepUuid == ss.StepUuid.ToString() && s.ContextIdentifier == ss.DeviceUuid.ToString()));
 
                 bool status = true;
                 foreach (var step in updates)
@@ -193,7 +193,7 @@ namespace Provider.LiteDB
                 foreach (var step in newSteps)
                 {
                     var db = step.ToWorkflowStepStatusEntity(default);
-                    status &= await storageContext.WorkflowStepStatusRepository.InsertAsync(db).ConfigureAwait(false);
+                    status &= await storageContext.WorkflowStepStatusRepository.UpsertAsync(db).ConfigureAwait(false);
                 }
 
                 var workflowIds = stepStatuses.Select(s => s.WorkflowUuid.ToString()).ToHashSet();
