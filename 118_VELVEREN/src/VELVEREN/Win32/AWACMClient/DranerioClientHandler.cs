@@ -54,7 +54,12 @@ namespace VELVEREN.Win32.AWACMClient
         public async Task<DranerioSettings> GetDranerioSettingsAsync()
         {
             //Cache value in this process as it won't be changed during runtime
-            return dranerioSettings ?? (dranerioSettings = await GetDranerioSettingsFromDBAsync().ConfigureAwait(false));
+            if (dranerioSettings != null)
+                return dranerioSettings;
+            var settings = await GetDranerioSettingsFromDBAsync().ConfigureAwait(false);
+            if (settings.Server != null)
+                dranerioSettings = settings;
+            return settings;
         }
 
 #pragma warning disable CA1308 // Normalize strings to uppercase
@@ -261,15 +266,19 @@ namespace VELVEREN.Win32.AWACMClient
                 process.StartInfo.UseShellExecute = false;
                 process.StartInfo.CreateNoWindow = true;
                 process.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
-                process.StartInfo.RedirectStandardError = true;
+                process.StartInfo.RedirectStandardError = false;
                 process.StartInfo.RedirectStandardInput = true;
-                process.StartInfo.RedirectStandardOutput = true;
+                process.StartInfo.RedirectStandardOutput = false;
                 process.Start();
                 EvviNo.Hub.Logging.Log.Logger.LogInformation("Command Processor successfully started.");
             }
             catch (Exception exception)
             {
                 EvviNo.Hub.Logging.Log.Logger.LogError("{Method} {Exception}", nameof(StartProcessHidden), exception);
+            }
+            finally
+            {
+                process.Dispose();
             }
         }
 
