@@ -159,7 +159,7 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Logic.Apis
 
             // Also reached on a 2xx with no access token, in which case the body is parsed again
             // as an error.
-            var httpErrorAsString = await response?.Content?.ReadAsStringAsync() ?? string.Empty;
+            var httpErrorAsString = await (response?.Content?.ReadAsStringAsync() ?? Task.FromResult(string.Empty));
             Logger.LogDebug("Error: {HttpErrorAsString}", httpErrorAsString);
 
             if (httpErrorAsString.Trim().StartsWith('{'))
