@@ -78,9 +78,9 @@ namespace EvviNo.IntelligentHub.App.WinUI.Extensions
                 {
                     var attributeName = attributeValue.Split('=');
 
-                    // Attribute names are matched case-sensitively in lower case, so "Path" or
-                    // "HttpOnly" fall through and are ignored.
-                    switch (attributeName[0].Trim())
+                    // Attribute names are matched case-insensitively, so "Path" or "HttpOnly"
+                    // are handled the same as their lower-case forms.
+                    switch (attributeName[0].Trim().ToLowerInvariant())
                     {
                         case "domain":
                             responseCookie.Domain = attributeName[1];
