@@ -90,11 +90,14 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Logic.Http.DelegatingHandlers
                 }
             }
 
-            // Stored cookies are appended without a duplicate check, so a name both in the header
-            // and in the store appears twice.
+            // Stored cookies are appended only for names not already in the header, so a name
+            // both in the header and in the store appears once.
             foreach (var cookie in TokenValidatorService.Cookies.Values)
             {
-                cookieStrings.Add(cookie.Name + "=" + cookie.Value);
+                if (cookieStrings.FirstOrDefault(c => c.GetCookieNameValue().Item1 == cookie.Name) is null)
+                {
+                    cookieStrings.Add(cookie.Name + "=" + cookie.Value);
+                }
             }
 
             // Remove before Add, because Add on an existing header appends values rather than
