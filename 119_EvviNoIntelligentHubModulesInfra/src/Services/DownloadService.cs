@@ -58,11 +58,12 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Logic.Services
                         // Content-Disposition file name. Example: "report" with "\"a.pdf\""
                         // becomes "report.pdf".
                         filename = filename
-                            + (InfraApplicationConstants.ContentTypeFileMapper.ContainsKey(response.Content?.Headers?.ContentType?.ToString()) ?
+                            + (response.Content?.Headers?.ContentType?.ToString() is string contentType && InfraApplicationConstants.ContentTypeFileMapper.ContainsKey(contentType) ?
                             Path.GetExtension(response.Content.Headers.ContentDisposition?.FileName)?.Trim('"', '\\') : string.Empty);
                     }
                     filePath = Path.Combine(downloadDir, filename);
-                    using IsolatedStorageFileStream fileStream = new IsolatedStorageFileStream(filePath, FileMode.Create);
+                    using var isolatedStorage = IsolatedStorageFile.GetUserStoreForAssembly();
+                    using IsolatedStorageFileStream fileStream = new IsolatedStorageFileStream(filePath, FileMode.Create, isolatedStorage);
                     using Stream stream = await response.Content.ReadAsStreamAsync(cancellationToken);
                     // The whole body is held in one buffer of the stream's length, so the file is
                     // written in one call.
