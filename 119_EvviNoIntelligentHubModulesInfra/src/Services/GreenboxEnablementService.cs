@@ -84,7 +84,7 @@ public class GreenboxEnablementService : IGreenboxEnablementService
             }
         }
 
-        HubConfigurationsService.SetConfigurationData("CatalogEnabled", isGbCatalogEnabled).ConfigureAwait(false);
+        await HubConfigurationsService.SetConfigurationData("CatalogEnabled", isGbCatalogEnabled).ConfigureAwait(false);
     }
 
     public async Task DisableGreenbox()
