@@ -113,7 +113,7 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Logic.Services
 
         /// <inheritdoc/>
         public Task<bool> GetAndSetAllEndpoints(string url)
-        => GetAndSetEndpointsWithServerInfo(new Uri(url));
+        => Uri.TryCreate(url, UriKind.Absolute, out var uri) ? GetAndSetEndpointsWithServerInfo(uri) : Task.FromResult(false);
 
         /// <inheritdoc/>
         public async Task<bool> GetAndSetTemplatedEndpoints(string url)
