@@ -125,7 +125,7 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Logic.Services
                 // "corp" and user "user1" append "&domain=corp&u=user1".
                 if (!string.IsNullOrEmpty(this.AppSettings.LBUSUserDomain) && !string.IsNullOrEmpty(this.AppSettings.LBUSUserName))
                 {
-                    uri = $"{uri}{"&domain="}{this.AppSettings.LBUSUserDomain}{"&u="}{this.AppSettings.LBUSUserName}";
+                    uri = $"{uri}{"&domain="}{Uri.EscapeDataString(this.AppSettings.LBUSUserDomain)}{"&u="}{Uri.EscapeDataString(this.AppSettings.LBUSUserName)}";
                 }
 
                 // Defaults to false, so this builder leaves the enrollment flag off unless asked.
