@@ -99,9 +99,14 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Logic.Storage
 
                 try
                 {
-                    // A missing record is passed on as an empty string, which Json.NET
-                    // deserializes to the default of T, e.g. 0 for int or null for a class.
+                    // A missing record is passed on as an empty string, which yields
+                    // the default of T, e.g. 0 for int or null for a class.
                     string serializedData = this.db.SettingsRepository.Get(key)?.Value ?? string.Empty;
+
+                    if (serializedData.Length == 0)
+                    {
+                        return default(T);
+                    }
 
                     return JsonConvert.DeserializeObject<T>(serializedData);
                 }
