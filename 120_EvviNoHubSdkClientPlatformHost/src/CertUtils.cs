@@ -158,7 +158,7 @@ namespace EvviNo.Hub.Sdk.ClientPlatform.Host
             var ret = new List<HubCertificate>();
 
 
-            if (clients != null)
+            if (clients != null && clients.Count > 0)
             {
                 if (clients.All(x => x.Value?.RemoteAssemblyInfo != null))
                 {
