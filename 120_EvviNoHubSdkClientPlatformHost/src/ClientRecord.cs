@@ -54,6 +54,12 @@ namespace EvviNo.Hub.Sdk.ClientPlatform.Host
 
             Handler?.Dispose();
             Handler = null;
+
+            Cancellation?.Dispose();
+            Cancellation = null;
+
+            IsAdminBusyEvent?.Dispose();
+            IsAdminBusyEvent = null;
         }
     }
 }
