@@ -87,7 +87,7 @@ namespace EvviNo.Hub.Sdk.ClientPlatform.Host.DataCache
             }
         }
 
-        public Task<int> DropCacheAsync(string name)
+        public async Task<int> DropCacheAsync(string name)
         {
             if (keepOpen)
             {
@@ -95,14 +95,13 @@ namespace EvviNo.Hub.Sdk.ClientPlatform.Host.DataCache
                 {
                     this.Provider = this.ProviderFactory.CreateProvider(false);
                 }
-                return this.Provider.DropCacheAsync(name, null);
+                return await this.Provider.DropCacheAsync(name, null).ConfigureAwait(false);
             }
 
-            // The provider is disposed as soon as the task is returned, before the task may have
-            // finished.
+            // The provider is disposed once the task has finished.
             using (var provider = this.ProviderFactory.CreateProvider(false))
             {
-                return provider.DropCacheAsync(name, provider.Connection);
+                return await provider.DropCacheAsync(name, provider.Connection).ConfigureAwait(false);
             }
         }
 
