@@ -143,6 +143,7 @@ public class HubHost : IHost, IHostSecurity
         catch (Exception e)
         {
             Logger.LogError(e, "Host | {currentMethod}", GetCurrentMethod());
+            Started = false;
         }
         finally
         {
@@ -1194,7 +1195,7 @@ public class HubHost : IHost, IHostSecurity
                         client.Id != sourceClient.Id &&
                         client.Registrations != null)
                     {
-                        tasks.Add(_PublishMessage(sourceClient, client, message));
+                        tasks.Add(_PublishMessage(sourceClient, client, message.Clone()));
                     }
                 }
 
@@ -1714,9 +1715,9 @@ public class HubHost : IHost, IHostSecurity
 
                 if (subscription.IsCacheEvent() || request.Subscriptions.Count == 1)
                 {
+                    await client.RegistrationsSync.WaitAsync(client.Cancellation.Token).ConfigureAwait(false);
                     try
                     {
-                        await client.RegistrationsSync.WaitAsync(client.Cancellation.Token).ConfigureAwait(false);
                         status = _Subscribe(client, subscription);
                     }
                     finally
@@ -2225,7 +2226,7 @@ public class HubHost : IHost, IHostSecurity
             Logger.LogDebug("Host | {clientId} | {currentMethod} | Waiting for registrations", client.Id,
                 GetCurrentMethod());
             await Task.Delay(500).ConfigureAwait(false);
-        } while (client.Registrations.Count <= 1);
+        } while (client.Registrations.Count <= 1 && !client.Cancellation.IsCancellationRequested);
 
         // Send trace sync for connected clients
         try
