@@ -845,10 +845,10 @@ public class PipeHost : IHostProtocolHandler, IDisposable
                 var response = ret.Item1;
                 var clientRecord = ret.Item2;
 
-                responseWrapper.ConnectResponseMsg = response;
-
                 if (response == default || clientRecord == default)
                     response ??= new ConnectResponse { ConnectionState = HostConnectionState.Error, ErrorMessage = "Internal Error" };
+
+                responseWrapper.ConnectResponseMsg = response;
 
                 timer.Stop();
 
@@ -892,8 +892,6 @@ public class PipeHost : IHostProtocolHandler, IDisposable
                     // The message stream starts only after the connect response has been queued
                     // and, where needed, the write pipe is attached.
                     await host.StartMessageStreamAsync(clientRecord).ConfigureAwait(false);
-
-                    Started = false;
                 }
                 else
                 {
