@@ -59,6 +59,8 @@ public partial class PipeHost
                 _pipe.Close();
                 _pipe.Dispose();
             }
+
+            _cancellation.Dispose();
         }
 
         #endregion
