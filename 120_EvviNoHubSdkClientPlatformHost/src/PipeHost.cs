@@ -20,6 +20,7 @@ public partial class PipeHost : IHostProtocolHandler
 
     private IHostSecurity _security;
     private CancellationToken _cancellation;
+    private PipeSecurity _pipeSecurity;
 
     #region IHostProtocolHandler Members
 
@@ -41,7 +42,10 @@ public partial class PipeHost : IHostProtocolHandler
         }
 #pragma warning restore CA1416
 
-        return Task.WhenAll(_clientTasks);
+        lock (_clientTasks)
+        {
+            return Task.WhenAll(new List<Task>(_clientTasks));
+        }
     }
 
     public void Start(IHostSecurity security)
@@ -62,12 +66,17 @@ public partial class PipeHost : IHostProtocolHandler
             PipeAccessRights.FullControl, AccessControlType.Allow));
 
 
-        var stream = NamedPipeServerStreamAcl.Create(_hostGuid, PipeDirection.InOut, 1,
+        _pipeSecurity = pipeSecurity;
+        var stream = NamedPipeServerStreamAcl.Create(_hostGuid, PipeDirection.InOut,
+            NamedPipeServerStream.MaxAllowedServerInstances,
             PipeTransmissionMode.Byte, PipeOptions.Asynchronous, 4096, 4096, pipeSecurity);
 #pragma warning restore CA1416
 
         var task = Task.Run(() => WaitForConnectionAsync(stream, _cancellation));
-        _clientTasks.Add(task);
+        lock (_clientTasks)
+        {
+            _clientTasks.Add(task);
+        }
     }
 
     #endregion
@@ -87,14 +96,17 @@ public partial class PipeHost : IHostProtocolHandler
 
 #pragma warning disable CA1416
         await stream.WaitForConnectionAsync(_cancellation).ConfigureAwait(false);
-        var newStream = new NamedPipeServerStream(_hostGuid, PipeDirection.InOut,
+        var newStream = NamedPipeServerStreamAcl.Create(_hostGuid, PipeDirection.InOut,
             NamedPipeServerStream.MaxAllowedServerInstances, PipeTransmissionMode.Byte, PipeOptions.Asynchronous,
             4096,
-            4096);
+            4096, _pipeSecurity);
 #pragma warning restore CA1416
 
         var task = Task.Run(() => WaitForConnectionAsync(newStream, _cancellation));
-        _clientTasks.Add(task);
+        lock (_clientTasks)
+        {
+            _clientTasks.Add(task);
+        }
 
         PipeConnection connection = new(stream, cancellation, _security);
 
@@ -102,7 +114,7 @@ public partial class PipeHost : IHostProtocolHandler
             IpcProtocol.NamedPipe,
             connection.Id, GetCurrentMethod());
 
-        if (cancellation.IsCancellationRequested)
+        if (_cancellation.IsCancellationRequested)
         {
             Logger.LogDebug(
                 "Host | {protocol} | ConnectionId: {connectionId} | {currentMethod} | Pipe host stopped.",
@@ -113,6 +125,9 @@ public partial class PipeHost : IHostProtocolHandler
 
         task = connection.HandleConnection(GetCurrentMethod());
 
-        _clientTasks.Add(task);
+        lock (_clientTasks)
+        {
+            _clientTasks.Add(task);
+        }
     }
 }
