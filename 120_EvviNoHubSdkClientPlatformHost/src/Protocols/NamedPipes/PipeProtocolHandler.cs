@@ -53,6 +53,7 @@ namespace EvviNo.Hub.Sdk.ClientPlatform.Host.Protocols.NamedPipes
         protected override void OnDispose()
         {
             Pipe.Dispose();
+            WritePipeConnectedEvent.Dispose();
             base.OnDispose();
         }
 
