@@ -1,11 +1,13 @@
 using System;
 using System.Text;
+using EvviNo.Hub.HubApi.Apps;
 using EvviNo.Hub.Sdk.ClientPlatform.Api;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.DataContract;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Enums;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Extensions;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.HubClientPlatformCommunication.Extensions;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Models;
+using EvviNo.IntelligentHub.Storage.Contract.Enums;
 using Newtonsoft.Json;
 using Xunit;
 
@@ -75,6 +77,21 @@ namespace Hub.Tests.InfraContract
             Assert.Equal(Tuple.Create(0f, "bytes"), 1023L.GetAppSize());
             Assert.Equal(Tuple.Create(1.5f, "MB"), 1572864L.GetAppSize());
             Assert.Equal(Tuple.Create(2048f, "GB"), (2048L * 1024 * 1024 * 1024).GetAppSize());
+        }
+
+        [Fact]
+        public void InstallOperation_ShowsItsProgress()
+        {
+            var queued = new DeploymentOperation { Action = OperationType.OperationInstall, State = OperationStateType.OperationQueued, Status = new DeploymentStatus() };
+            var downloading = new DeploymentOperation
+            {
+                Action = OperationType.OperationInstall,
+                State = OperationStateType.OperationDownloading,
+                Status = new DeploymentStatus { DeploymentState = DeploymentStateType.DeploymentQueued, Download = DownloadState.Downloading },
+            };
+
+            Assert.Equal(ApplicationInstallStatus.Queued, queued.GetStatus(false));
+            Assert.Equal(ApplicationInstallStatus.Downloading, downloading.GetStatus(false));
         }
 
         [Fact]
