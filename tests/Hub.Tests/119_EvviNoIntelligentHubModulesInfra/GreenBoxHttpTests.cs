@@ -1,13 +1,17 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.IO.IsolatedStorage;
 using System.Net;
 using System.Net.Http;
+using System.Threading;
 using System.Threading.Tasks;
 using EvviNo.Hub.Sdk.Enums;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Events;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Exceptions;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Security;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Security.Models;
+using EvviNo.IntelligentHub.Modules.Infra.Contract.Services;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Settings;
 using EvviNo.IntelligentHub.Modules.Infra.Logic.Extensions;
 using Microsoft.Extensions.DependencyInjection;
@@ -58,6 +62,26 @@ namespace Hub.Tests.InfraLogic
 
             await Assert.ThrowsAsync<UserMismatchException>(() => client.GetAsync(server.Url + "/catalog-portal/services/api/user"));
             Assert.Equal("Bearer access-1", Assert.Single(server.Requests).Header("Authorization"));
+        }
+
+        [Fact]
+        public async Task Download_WithoutAContentType_KeepsTheFileWhereDeleteRemovesIt()
+        {
+            using var server = new LocalServer(r => (200, "icon-bytes"));
+            using var host = new InfraHost();
+            Device.SignIn(host, server, new IdmToken { AccessToken = "access-1", RefreshToken = "refresh-1", ExpiresIn = 3600 });
+            using var store = IsolatedStorageFile.GetUserStoreForAssembly();
+            var folder = "hubdownload-" + Guid.NewGuid().ToString("N");
+            store.CreateDirectory(folder);
+            var downloads = host.Get<IDownloadService>();
+
+            var path = await downloads.DownloadAsync("icon", server.Url + "/icon", folder, CancellationToken.None);
+
+            Assert.Equal(Path.Combine(folder, "icon"), path);
+            Assert.True(store.FileExists(path));
+            Assert.True(await downloads.DeleteAsync(folder, "icon"));
+            Assert.False(store.FileExists(path));
+            store.DeleteDirectory(folder);
         }
 
         [Theory]
