@@ -34,6 +34,7 @@ namespace Agent.Tests.MessagingDbPersistentQueue
             private readonly ConcurrentDictionary<string, List<TestMessage>> topics = new ConcurrentDictionary<string, List<TestMessage>>();
             public readonly ConcurrentDictionary<string, long> Offsets = new ConcurrentDictionary<string, long>();
             public bool FailAdd { get; set; }
+            public int FailFetches { get; set; }
 
             public void Add(string topicName, TestMessage message)
             {
@@ -46,6 +47,12 @@ namespace Agent.Tests.MessagingDbPersistentQueue
 
             public TestMessage FetchNextMessage(string topicName, string subscriberId)
             {
+                if (FailFetches > 0)
+                {
+                    FailFetches--;
+                    throw new InvalidOperationException("db busy");
+                }
+
                 if (!topics.TryGetValue(topicName, out var list)) return null;
                 var offset = FetchCurrentOffset(topicName, subscriberId);
                 lock (list) return offset < list.Count ? list[(int)offset] : null;
@@ -110,6 +117,22 @@ namespace Agent.Tests.MessagingDbPersistentQueue
 
             Assert.Equal("error", observer.Next());
             Assert.Equal("next:good", observer.Next());
+            subscriber.Dispose();
+        }
+
+        [Fact]
+        public void FailedFetch_ReachesTheObserverAndTheMessageIsStillDelivered()
+        {
+            var (publisher, subscriber, persistence) = CreateQueue();
+            var observer = new CollectingObserver();
+
+            publisher.PublishBulk(new[] { new TestMessage { Text = "a" }, new TestMessage { Text = "b" } });
+            persistence.FailFetches = 1;
+            subscriber.Subscribe(observer);
+
+            Assert.Equal("error", observer.Next());
+            Assert.Equal("next:a", observer.Next());
+            Assert.Equal("next:b", observer.Next());
             subscriber.Dispose();
         }
 
