@@ -372,7 +372,14 @@ namespace VELVEREN.Win32.BaselineGPO.Handlers
                     await SaveFailureStatusAsync(baseline, request.Configuration.IsActiveUserSession, request.Configuration.IsBaselineViaDsmFeatureEnabled, exception).ConfigureAwait(false);
                     // On an exception, the state taken just before this baseline is restored, so a
                     // partial apply does not stay in place.
-                    RestoreIntermediateBackUp(baseline, request, backupFolder);
+                    try
+                    {
+                        RestoreIntermediateBackUp(baseline, request, backupFolder);
+                    }
+                    catch (Exception restoreException)
+                    {
+                        logger.LogError(restoreException, "Exception occurred while restoring the intermediate backup of baseline {BaselineUuid}.", baseline.BaselineUuid);
+                    }
                 }
                 finally
                 {
