@@ -90,6 +90,7 @@ namespace EvviNo.Hub.Win32Agent.HealthMonitoringServiceBusiness.Implementation
             catch (Exception ex)
             {
                 logger.LogError(ex, "Uninstalling Service - {serviceName} failed.", serviceName);
+                throw;
             }
             finally
             {
@@ -215,8 +216,11 @@ namespace EvviNo.Hub.Win32Agent.HealthMonitoringServiceBusiness.Implementation
                 logger.LogDebug("Starting/Restarting {serviceName} Windows Service", serviceName);
                 using (ServiceController serviceController = new ServiceController(serviceName))
                 {
-                    serviceController.Stop();
-                    serviceController.WaitForStatus(ServiceControllerStatus.Stopped);
+                    if (serviceController.Status != ServiceControllerStatus.Stopped)
+                    {
+                        serviceController.Stop();
+                        serviceController.WaitForStatus(ServiceControllerStatus.Stopped);
+                    }
                     serviceController.Start();
                     serviceController.WaitForStatus(ServiceControllerStatus.Running);
                     logger.LogDebug("Service Status for {serviceName} is {Status}.", serviceName, serviceController.Status.ToString());
@@ -318,7 +322,7 @@ namespace EvviNo.Hub.Win32Agent.HealthMonitoringServiceBusiness.Implementation
             try
             {
                 var executablePath = fileActions.GetRecoveryServicePath(serviceFolderName, serviceProcessName);
-                int resetPeriodSeconds = 86400000;
+                int resetPeriodSeconds = 86400;
                 ServiceProperty.ChangeServiceProperty(serviceName, actions, resetPeriodSeconds, string.Empty,
                     true, "Restarting Service..", 2, $"\"{executablePath}\"");
 
@@ -345,7 +349,7 @@ namespace EvviNo.Hub.Win32Agent.HealthMonitoringServiceBusiness.Implementation
                 {
                     serviceName = sc.ServiceName;
 
-                    uint results = InteropDefinitions.GetNamedSecurityInfo(serviceName, InteropDefinitions.SE_OBJECT_TYPE.SE_KERNEL_OBJECT, InteropDefinitions.SECURITY_INFORMATION.DACL_SECURITY_INFORMATION,
+                    uint results = InteropDefinitions.GetNamedSecurityInfo(serviceName, InteropDefinitions.SE_OBJECT_TYPE.SE_SERVICE, InteropDefinitions.SECURITY_INFORMATION.DACL_SECURITY_INFORMATION,
                         out SID, out trusteeName, out oldACL, out _, out SD);
 
                     if (results != 0)
@@ -366,7 +370,7 @@ namespace EvviNo.Hub.Win32Agent.HealthMonitoringServiceBusiness.Implementation
                         throw new Win32Exception($"SetEntriesInAcl-failed.Error Code - {dwRes}");
                     }
 
-                    uint dwError = InteropDefinitions.SetNamedSecurityInfo(serviceName, InteropDefinitions.SE_OBJECT_TYPE.SE_KERNEL_OBJECT, InteropDefinitions.SECURITY_INFORMATION.DACL_SECURITY_INFORMATION,
+                    uint dwError = InteropDefinitions.SetNamedSecurityInfo(serviceName, InteropDefinitions.SE_OBJECT_TYPE.SE_SERVICE, InteropDefinitions.SECURITY_INFORMATION.DACL_SECURITY_INFORMATION,
                         IntPtr.Zero, IntPtr.Zero, newACL, IntPtr.Zero);
 
                     if (dwError != 0)

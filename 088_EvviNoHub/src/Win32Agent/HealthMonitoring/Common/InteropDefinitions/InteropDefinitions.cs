@@ -35,7 +35,7 @@ namespace EvviNo.Hub.Win32Agent.HealthMonitoring.Common.InteropDefinitions
 
         public enum SE_OBJECT_TYPE
         {
-            SE_KERNEL_OBJECT = 6
+            SE_SERVICE = 2
         }
 
         [Flags]
