@@ -10,7 +10,9 @@ using VELVEREN.Win32.BaselineGPO;
 using VELVEREN.Win32.BaselineGPO.DI;
 using VELVEREN.Win32.BaselineGPO.Interface;
 using VELVEREN.Win32.BaselineGPO.Model;
+using VELVEREN.Win32.BaselineGPO.Model.Compliance;
 using VELVEREN.Win32.BaselineGPO.Model.Sample.V2;
+using VELVEREN.Win32.BaselineGPO.PolicyCompliance.Extensions;
 using Xunit;
 
 namespace Agent.Tests.BaselineGpo
@@ -100,6 +102,42 @@ namespace Agent.Tests.BaselineGpo
             Assert.Equal(BaselineStatusV2.FailedInstall, reported.Installation.Status);
             Assert.Equal(1003, reported.Installation.ErrorCode);
             Assert.False(reported.Installation.ActiveUserSession);
+        }
+
+        [Fact]
+        public async Task ServerPayloadWithoutIdStillRefreshesTheStoredHash()
+        {
+            var payload = Payload(machine: true, user: false);
+            payload.Id = null;
+            payload.BlobHash = "new";
+            var stored = new BaselineStatusModel { BaselineId = payload.BaselineUuid, BaselineVersion = payload.Version, Id = 7, BaselineHash = "old", Status = Status.CONFIRMED_INSTALL };
+            await store.SaveBaselineStatusAsync(stored);
+
+            await Service().UpdateBaselineHashAndIdAsync(new List<BaselineStatusModel> { stored }, new List<PayloadResult> { payload });
+
+            var saved = await store.GetBaselineStatusAsync(payload.BaselineUuid.ToString());
+            Assert.Equal("new", saved.BaselineHash);
+            Assert.Equal(7, saved.Id);
+        }
+
+        [Fact]
+        public void MergedComplianceReportHoldsEachPolicyOnceWithTheLaterFilesValue()
+        {
+            var (a, b, c) = (Guid.NewGuid(), Guid.NewGuid(), Guid.NewGuid());
+            LocalGroupAuditPolicy Audit(Guid guid, string value) => new LocalGroupAuditPolicy { AuditSettings = new List<AuditSetting> { new AuditSetting { SubCategoryGuid = guid, BaselineValue = value } } };
+            var audit = new List<LocalGroupAuditPolicy> { Audit(a, "1"), Audit(b, "1") };
+
+            audit.MergeAuditPolicies(new List<LocalGroupAuditPolicy> { Audit(b, "2"), Audit(c, "2") });
+
+            Assert.Equal(new[] { (a, "1"), (b, "2"), (c, "2") }, audit.Select(p => (p.AuditSettings[0].SubCategoryGuid, p.AuditSettings[0].BaselineValue)));
+
+            var later = new SecurityPolicySection { Name = "Event Audit" };
+            var sections = new List<SecurityPolicySection> { new SecurityPolicySection { Name = "System Access" }, new SecurityPolicySection { Name = "Event Audit" } };
+
+            sections.MergeSecurityPolicies(new List<SecurityPolicySection> { later, new SecurityPolicySection { Name = "Privilege Rights" } });
+
+            Assert.Equal(new[] { "System Access", "Event Audit", "Privilege Rights" }, sections.Select(section => section.Name));
+            Assert.Same(later, sections[1]);
         }
 
         private sealed class StatusStore : IBaselineStatusProvider
