@@ -80,6 +80,15 @@ namespace Agent.Tests.HealthMonitoringCommon
         }
 
         [Fact]
+        public void FileActions_SameNamedFileInASubfolderDoesNotHideAChangedOne()
+        {
+            var primary = Folder("Maintenance", ("a.dll", "one"), (@"sub/a.dll", "two"));
+            var secondary = Folder("Service", ("a.dll", "changed"), (@"sub/a.dll", "two"));
+
+            Assert.False(Get<IPerformFileActions>().ValidateServiceFileHash(primary, secondary));
+        }
+
+        [Fact]
         public void FileActions_TryCalculateFileHash_GivesTheSha256OrFailsOnAMissingFile()
         {
             var file = Path.Combine(Folder("h", ("x.txt", "abc")), "x.txt");
