@@ -1384,10 +1384,10 @@ namespace VELVEREN.Win32.TaskScheduler
                 }
             };
             // Reset failures after a day, if the service merges 3 failures in a day then keep retrying after 5 seconds every time.
-            const int resetFailuresAfterMilliSec = 1 * 1000 * 60 * 60 * 24;
+            const int resetFailuresAfterSeconds = 60 * 60 * 24;
             try
             {
-                ServiceProperty.ChangeServiceProperty("LanvarenService", actionList, resetFailuresAfterMilliSec, string.Empty, true, "restarting service..", 2, @"""" + Helper.ServicePath + @"""");
+                ServiceProperty.ChangeServiceProperty("LanvarenService", actionList, resetFailuresAfterSeconds, string.Empty, true, "restarting service..", 2, @"""" + Helper.ServicePath + @"""");
                 Log.Logger.LogInformation("The Service Properties were modified successfully.");
             }
             catch (Exception ex)
