@@ -1937,10 +1937,9 @@ public class HubHost : IHost, IHostSecurity
                     client.Id, client.Location, GetCurrentMethod(), subscription.Id, subscription.Name,
                     subscription.Notify);
 
+                await client.RegistrationsSync.WaitAsync(client.Cancellation.Token).ConfigureAwait(false);
                 try
                 {
-                    await client.RegistrationsSync.WaitAsync(client.Cancellation.Token).ConfigureAwait(false);
-
                     _Subscribe(client, subscription);
 
                     if (client.SubscriptionBuffer.Count > 0 &&
