@@ -32,6 +32,7 @@ namespace Agent.Tests.AwacmClient
         private readonly List<(string Url, string Cookie)> posts = new List<(string, string)>();
         private readonly List<IpcEntity> delegated = new List<IpcEntity>();
         private Func<IpcEntity, IpcResponse> ipc;
+        private Exception settingsFailure;
 
         private DranerioClientHandler Handler()
         {
@@ -44,10 +45,15 @@ namespace Agent.Tests.AwacmClient
                     return Task.FromResult(ipc((IpcEntity)args[0]));
                 }))
                 .AddSingleton(StandIn<IUnifiedHandler>.Of((name, args) => Task.FromResult(" udid1 ")))
-                .AddSingleton(StandIn<IAgentSettingBusiness>.Of((name, args) => Task.FromResult(
-                    (string)args[0] == "DRANERIOClient.ACMServer" ? new AgentSettingModel { Value = "acm.test" }
-                    : (string)args[0] == "DRANERIOClient.ACMPort" ? new AgentSettingModel { Value = "2001" }
-                    : null)))
+                .AddSingleton(StandIn<IAgentSettingBusiness>.Of((name, args) =>
+                {
+                    var failure = settingsFailure;
+                    settingsFailure = null;
+                    return failure != null ? throw failure : Task.FromResult(
+                        (string)args[0] == "DRANERIOClient.ACMServer" ? new AgentSettingModel { Value = "acm.test" }
+                        : (string)args[0] == "DRANERIOClient.ACMPort" ? new AgentSettingModel { Value = "2001" }
+                        : null);
+                }))
                 .AddSingleton(StandIn<IRestClient>.Of((name, args) =>
                 {
                     if (name != nameof(IRestClient.PostAsByteArrayAsync))
@@ -100,6 +106,19 @@ namespace Agent.Tests.AwacmClient
 
             Assert.Equal(3, delegated.Count);
             Assert.Single(answers);
+        }
+
+        [Fact]
+        public async Task Poll_AfterTheSettingsReadFailedOnce_TheNextPollGoesToTheServer()
+        {
+            settingsFailure = new InvalidOperationException("database busy");
+            answers.Enqueue(Messages());
+            answers.Enqueue("not json");
+
+            await Handler().ProcessRequestAsync();
+
+            Assert.Equal(2, posts.Count);
+            Assert.StartsWith("https://acm.test:2001/dranerio?", posts[1].Url);
         }
 
         [Fact]
