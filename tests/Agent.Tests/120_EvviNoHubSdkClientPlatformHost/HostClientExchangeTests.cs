@@ -245,6 +245,29 @@ namespace Agent.Tests.ClientPlatformHost
             }
         }
 
+        [Fact]
+        public async Task AHostWhoseStartFailedCanBeStartedAgain()
+        {
+            // Its protocol list is missing, so the named-pipe protocol fails to start.
+            var pipeName = "hubtest_" + ObjectId.GenerateNewId();
+            var host = HubHost.Create(new HostSettings { Clients = HostFixture.NewClients() });
+            Assert.False(await host.StartAsync());
+            Assert.False(host.Started);
+
+            host.Settings.Protocols = new List<IHostProtocol> { new NamedPipesHostProtocolSettings { PipeName = pipeName } };
+            try
+            {
+                Assert.True(await host.StartAsync());
+                var caller = new HubClient<ITestCaller>();
+                await Within(caller.StartAsync(HostFixture.SettingsFor(pipeName)).ContinueWith(_ => true));
+                Assert.True(caller.Started, caller.ConnectionState.ToString());
+            }
+            finally
+            {
+                await host.Stop();
+            }
+        }
+
         private static async Task<(HubHost Host, string PipeName)> StartedHostAsync()
         {
             var pipeName = "hubtest_" + ObjectId.GenerateNewId();
