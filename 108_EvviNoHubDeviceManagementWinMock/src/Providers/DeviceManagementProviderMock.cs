@@ -45,7 +45,7 @@ namespace EvviNo.Hub.Device.Management.WinMock.Providers
             try
             {
                 var baseKey = registryManager.OpenBaseKey();
-                var collectionKey = registryManager.OpenSubKey(baseKey, @"SOFTWARE\LANVAREN\Mocks\Battery");
+                using var collectionKey = registryManager.OpenSubKey(baseKey, @"SOFTWARE\LANVAREN\Mocks\Battery");
 
                 if (collectionKey != null)
                 {
@@ -85,7 +85,7 @@ namespace EvviNo.Hub.Device.Management.WinMock.Providers
             try
             {
                 var baseKey = registryManager.OpenBaseKey();
-                var collectionKey = registryManager.OpenSubKey(baseKey, @"SOFTWARE\LANVAREN\Mocks\Bios", true);
+                using var collectionKey = registryManager.OpenSubKey(baseKey, @"SOFTWARE\LANVAREN\Mocks\Bios", true);
 
                 if (collectionKey != null)
                 {
@@ -113,7 +113,7 @@ namespace EvviNo.Hub.Device.Management.WinMock.Providers
             try
             {
                 var baseKey = registryManager.OpenBaseKey();
-                var collectionKey = registryManager.OpenSubKey(baseKey, @"SOFTWARE\LANVAREN\Mocks\ComputerSystemProduct");
+                using var collectionKey = registryManager.OpenSubKey(baseKey, @"SOFTWARE\LANVAREN\Mocks\ComputerSystemProduct");
 
                 if (collectionKey != null)
                 {
@@ -143,7 +143,7 @@ namespace EvviNo.Hub.Device.Management.WinMock.Providers
             try
             {
                 var baseKey = registryManager.OpenBaseKey();
-                var collectionKey = registryManager.OpenSubKey(baseKey, @"SOFTWARE\LANVAREN\Mocks\ComputerSystem", true);
+                using var collectionKey = registryManager.OpenSubKey(baseKey, @"SOFTWARE\LANVAREN\Mocks\ComputerSystem", true);
 
                 if (collectionKey != null)
                 {
@@ -171,7 +171,7 @@ namespace EvviNo.Hub.Device.Management.WinMock.Providers
             try
             {
                 var baseKey = registryManager.OpenBaseKey();
-                var collectionKey = registryManager.OpenSubKey(baseKey, @"SOFTWARE\LANVAREN\Mocks\DiskDrive");
+                using var collectionKey = registryManager.OpenSubKey(baseKey, @"SOFTWARE\LANVAREN\Mocks\DiskDrive");
 
                 if (collectionKey != null)
                 {
@@ -224,7 +224,7 @@ namespace EvviNo.Hub.Device.Management.WinMock.Providers
             try
             {
                 var baseKey = registryManager.OpenBaseKey();
-                var collectionKey = registryManager.OpenSubKey(baseKey, @"SOFTWARE\LANVAREN\Mocks\EncryptableVolume");
+                using var collectionKey = registryManager.OpenSubKey(baseKey, @"SOFTWARE\LANVAREN\Mocks\EncryptableVolume");
 
                 if (collectionKey != null)
                 {
@@ -260,7 +260,7 @@ namespace EvviNo.Hub.Device.Management.WinMock.Providers
             try
             {
                 var baseKey = registryManager.OpenBaseKey();
-                var collectionKey = registryManager.OpenSubKey(baseKey, @"SOFTWARE\LANVAREN\Mocks\NetworkAdapter");
+                using var collectionKey = registryManager.OpenSubKey(baseKey, @"SOFTWARE\LANVAREN\Mocks\NetworkAdapter");
 
                 if (collectionKey != null)
                 {
@@ -290,7 +290,7 @@ namespace EvviNo.Hub.Device.Management.WinMock.Providers
             try
             {
                 var baseKey = registryManager.OpenBaseKey();
-                var collectionKey = registryManager.OpenSubKey(baseKey, @"SOFTWARE\LANVAREN\Mocks\OperatingSystem", true);
+                using var collectionKey = registryManager.OpenSubKey(baseKey, @"SOFTWARE\LANVAREN\Mocks\OperatingSystem", true);
 
                 if (collectionKey != null)
                 {
@@ -317,7 +317,7 @@ namespace EvviNo.Hub.Device.Management.WinMock.Providers
             try
             {
                 var baseKey = registryManager.OpenBaseKey();
-                var collectionKey = registryManager.OpenSubKey(baseKey, @"SOFTWARE\LANVAREN\Mocks\PhysicalMemory");
+                using var collectionKey = registryManager.OpenSubKey(baseKey, @"SOFTWARE\LANVAREN\Mocks\PhysicalMemory");
 
                 if (collectionKey != null)
                 {
@@ -352,7 +352,7 @@ namespace EvviNo.Hub.Device.Management.WinMock.Providers
             try
             {
                 var baseKey = registryManager.OpenBaseKey();
-                var collectionKey = registryManager.OpenSubKey(baseKey, @"SOFTWARE\LANVAREN\Mocks\Process");
+                using var collectionKey = registryManager.OpenSubKey(baseKey, @"SOFTWARE\LANVAREN\Mocks\Process");
 
                 if (collectionKey != null)
                 {
@@ -381,7 +381,7 @@ namespace EvviNo.Hub.Device.Management.WinMock.Providers
             try
             {
                 var baseKey = registryManager.OpenBaseKey();
-                var collectionKey = registryManager.OpenSubKey(baseKey, @"SOFTWARE\LANVAREN\Mocks\Process");
+                using var collectionKey = registryManager.OpenSubKey(baseKey, @"SOFTWARE\LANVAREN\Mocks\Process");
 
                 if (collectionKey != null)
                 {
@@ -415,7 +415,7 @@ namespace EvviNo.Hub.Device.Management.WinMock.Providers
             try
             {
                 var baseKey = registryManager.OpenBaseKey();
-                var collectionKey = registryManager.OpenSubKey(baseKey, @"SOFTWARE\LANVAREN\Mocks\Processor");
+                using var collectionKey = registryManager.OpenSubKey(baseKey, @"SOFTWARE\LANVAREN\Mocks\Processor");
 
                 if (collectionKey != null)
                 {
@@ -423,7 +423,7 @@ namespace EvviNo.Hub.Device.Management.WinMock.Providers
                     // Guards against an empty Processor key, where FirstOrDefault returns null.
                     if (!string.IsNullOrEmpty(name))
                     {
-                        var incomingKey = registryManager.OpenSubKey(collectionKey, name, true);
+                        using var incomingKey = registryManager.OpenSubKey(collectionKey, name, true);
                         if (incomingKey != null)
                         {
                             var processor = new Models.Processor();
@@ -448,7 +448,7 @@ namespace EvviNo.Hub.Device.Management.WinMock.Providers
             try
             {
                 var baseKey = registryManager.OpenBaseKey();
-                var collectionKey = registryManager.OpenSubKey(baseKey, @"SOFTWARE\LANVAREN\Mocks\Processor");
+                using var collectionKey = registryManager.OpenSubKey(baseKey, @"SOFTWARE\LANVAREN\Mocks\Processor");
 
                 if (collectionKey != null)
                 {
@@ -480,7 +480,7 @@ namespace EvviNo.Hub.Device.Management.WinMock.Providers
             try
             {
                 var baseKey = registryManager.OpenBaseKey();
-                var collectionKey = registryManager.OpenSubKey(baseKey, @"SOFTWARE\LANVAREN\Mocks\Product");
+                using var collectionKey = registryManager.OpenSubKey(baseKey, @"SOFTWARE\LANVAREN\Mocks\Product");
 
                 if (collectionKey != null)
                 {
@@ -523,7 +523,7 @@ namespace EvviNo.Hub.Device.Management.WinMock.Providers
             try
             {
                 var baseKey = registryManager.OpenBaseKey();
-                var collectionKey = registryManager.OpenSubKey(baseKey, @"SOFTWARE\LANVAREN\Mocks\Service");
+                using var collectionKey = registryManager.OpenSubKey(baseKey, @"SOFTWARE\LANVAREN\Mocks\Service");
 
                 if (collectionKey != null)
                 {
@@ -551,7 +551,7 @@ namespace EvviNo.Hub.Device.Management.WinMock.Providers
             try
             {
                 var baseKey = registryManager.OpenBaseKey();
-                var collectionKey = registryManager.OpenSubKey(baseKey, @"SOFTWARE\LANVAREN\Mocks\Service");
+                using var collectionKey = registryManager.OpenSubKey(baseKey, @"SOFTWARE\LANVAREN\Mocks\Service");
 
                 if (collectionKey != null)
                 {
