@@ -124,6 +124,24 @@ namespace Agent.Tests.AppXBusiness
         }
 
         [Fact]
+        public void DmEnterpriseAppsProvider_SkipsADesktopAppKeyWithoutAStatus()
+        {
+            using (var hklm = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64))
+            {
+                DesktopApp(hklm, "{A1}", 70, "1.0");
+                using (var key = hklm.CreateSubKey($@"{DesktopAppsPath}\S-1-5-18\MSI\{{D4}}"))
+                {
+                    key.SetValue("ProductCode", "{D4}");
+                }
+            }
+
+            var result = provider.GetService<IDmEnterpriseAppsProvider>().GetDmEnterpriseDesktopApps();
+
+            Assert.True(result.IsSuccess);
+            Assert.Equal(new[] { "{A1}" }, result.Value.Select(a => a.Identifier));
+        }
+
+        [Fact]
         public void UwpUtils_WritesTheHubSettingsIntoItsAppDataContainer()
         {
             const string Hub = "LanvaRenLLC.EvviNoIntelligentHub_htcwkw4rx2gx4";
