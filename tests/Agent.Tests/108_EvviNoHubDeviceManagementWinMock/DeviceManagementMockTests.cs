@@ -83,6 +83,18 @@ namespace Agent.Tests.DeviceManagementWinMock
         }
 
         [Fact]
+        public void MockProvider_MultiStringValuesFillTheArrayProperties()
+        {
+            Write("Bios", ("SerialNumber", "SERIAL-0001"), ("BIOSVersion", new[] { "CONTOSO - 1", "1.20" }), ("BiosCharacteristics", new[] { "7", "11" }));
+
+            var bios = Provider(mockFeature: true).GetBios();
+
+            Assert.Equal("SERIAL-0001", bios.SerialNumber);
+            Assert.Equal(new[] { "CONTOSO - 1", "1.20" }, bios.BIOSVersion);
+            Assert.Equal(new ushort[] { 7, 11 }, bios.BiosCharacteristics);
+        }
+
+        [Fact]
         public void MockProvider_ValueThatDoesNotConvert_LosesThatItemOnly()
         {
             Write("Bios", ("Manufacturer", "Contoso"), ("SMBIOSMajorVersion", "three"));
