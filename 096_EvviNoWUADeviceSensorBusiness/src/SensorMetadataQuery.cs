@@ -69,7 +69,7 @@ namespace EvviNo.WUA.DeviceSensor.Business
 
             if (response.StatusCode == HttpStatusCode.Unauthorized)
             {
-                var responseDateTimes = response.Headers.GetValues(HttpResponseHeader.Date.ToString()).ToArray();
+                var responseDateTimes = response.Headers.TryGetValues(HttpResponseHeader.Date.ToString(), out var dateValues) ? dateValues.ToArray() : Array.Empty<string>();
                 // Give up if this call was already the retry, so a rejected server-time request
                 // cannot loop.
                 if (!responseDateTimes.Any() || serverDateTime != DateTime.MinValue)
