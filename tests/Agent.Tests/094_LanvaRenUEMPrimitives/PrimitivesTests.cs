@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Net;
 using LanvaRen.UEM.Primitives;
@@ -42,6 +43,7 @@ namespace Agent.Tests.Primitives
             Assert.True(V("1.2.3.alpha") < V("1.2.3.beta"));
             Assert.True(V("1.2.3.rc.b1") < V("1.2.3.rc.b2"));
             Assert.True(V("1.2.3") == V("1.2.3.0"));
+            Assert.True(V("1.2.3.rc") < V("1.2.3"));
             Assert.True(V("2.5.0").InRange(V("2.0.0"), V("3.0.0")));
             Assert.True(V("3.0.1").NotInRange(V("2.0.0"), V("3.0.0")));
         }
@@ -55,6 +57,7 @@ namespace Agent.Tests.Primitives
         [InlineData("1.2.3.4.rc.b7", "1.2.3.4", "rc", "b7", true)]
         [InlineData("1.2", "0.0.0.0", "", "", false)]
         [InlineData("1.2.3.4.5.6.7", "0.0.0.0", "", "", false)]
+        [InlineData("1.x.3", "0.0.0.0", "", "", false)]
         public void UemVersion_TryParse_SplitsVersionMonikerAndMetadata(string input, string version, string moniker, string metadata, bool valid)
         {
             Assert.Equal(valid, UemVersion.TryParse(input, out var parsed));
@@ -80,6 +83,7 @@ namespace Agent.Tests.Primitives
             Assert.True(ip.In(new EquatableType[] { (IpV4)"10.0.0.1", (IpV4)"192.168.0.1" }));
             Assert.False(IpV4.TryParse("not an address", out var invalid));
             Assert.True(invalid == IpV4.Null);
+            Assert.True(new IpV4("not an address") == IpV4.Null);
         }
 
         [Fact]
@@ -102,6 +106,7 @@ namespace Agent.Tests.Primitives
             Assert.True(fromString < (UnixEpoch)1600000001L);
             Assert.False(UnixEpoch.TryParse("soon", out var invalid));
             Assert.True(invalid == UnixEpoch.Null);
+            Assert.True((UnixEpoch)"soon" == UnixEpoch.Null);
         }
 
         [Fact]
@@ -114,6 +119,23 @@ namespace Agent.Tests.Primitives
             Assert.Equal(2.5m, (decimal)fromString);
             Assert.False(Number.TryParse("two", out var invalid));
             Assert.True(invalid == Number.Null);
+        }
+
+        [Fact]
+        public void Number_ReadsTheDotAsDecimalPointUnderACommaCulture()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(2.5m, (decimal)new Number("2.50"));
+                Assert.Equal(2.5m, (decimal)(Number)"2.50");
+                Assert.Equal(2.5m, (decimal)Number.Parse("2.50"));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
