@@ -190,13 +190,15 @@ namespace Agent.Tests.WuaDeviceSensorBusiness
             }
         }
 
-        [Fact]
-        public async Task EmptySample_RejectedForTheClock_IsSentOnceMoreWithTheServersTime_AndKeepsTheFlag()
+        [Theory]
+        [InlineData(HttpStatusCode.Unauthorized, true)]
+        [InlineData(HttpStatusCode.OK, false)]
+        public async Task EmptySample_RejectedForTheClock_IsSentOnceMoreWithTheServersTime_AndKeepsTheFlagUnlessTheRetrySucceeds(HttpStatusCode retryAnswer, bool flagKept)
         {
             var serverTime = new DateTime(2026, 1, 2, 3, 4, 5, DateTimeKind.Utc);
             var server = new Server(
                 new DeviceSensorResponseWrapper { HttpStatusCode = HttpStatusCode.Unauthorized, DateTime = serverTime },
-                new DeviceSensorResponseWrapper { HttpStatusCode = HttpStatusCode.Unauthorized, DateTime = serverTime });
+                new DeviceSensorResponseWrapper { HttpStatusCode = retryAnswer, DateTime = serverTime });
             using (var services = Services(server: server))
             {
                 var registry = services.GetRequiredService<ISensorRegistryManager>();
@@ -205,8 +207,11 @@ namespace Agent.Tests.WuaDeviceSensorBusiness
                 await services.GetRequiredService<ISampleServiceGateway>().SendEmptySensorSampleAsync(UserSid);
 
                 Assert.Equal(new[] { DateTime.MinValue, serverTime }, server.Posts.Select(p => p.ServerDateTime));
-                Assert.True(registry.GetSensorUnassignedRegistryKeyForUser(UserSid));
-                registry.DeleteSensorUnassignedRegistryKeyForUser(UserSid);
+                Assert.Equal(flagKept, registry.GetSensorUnassignedRegistryKeyForUser(UserSid));
+                if (flagKept)
+                {
+                    registry.DeleteSensorUnassignedRegistryKeyForUser(UserSid);
+                }
             }
         }
     }
