@@ -3,13 +3,18 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Threading.Tasks;
 using EvviNo.Hub.Device.Management.WinMock.Extensions;
 using EvviNo.Hub.Win32Agent.AppXBusiness.DI;
 using EvviNo.Hub.Win32Agent.DI;
 using EvviNo.WUA.Diagnostic.Business;
 using EvviNo.WUA.Diagnostic.Business.DeviceStatus.State;
 using EvviNo.WUA.Diagnostic.Business.LogAggregator;
+using EvviNo.WUA.Diagnostic.Business.LogProcessor;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging.Abstractions;
 using Microsoft.Win32;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
@@ -17,8 +22,11 @@ using VELVEREN.Win32.Agent.Entity.Diagnostic.Enums;
 using VELVEREN.Win32.Agent.Entity.Diagnostic.Request;
 using VELVEREN.Win32.Agent.Entity.Diagnostic.Response;
 using VELVEREN.Win32.Unified.Diagnostic;
+using VELVEREN.Win32.Unified.Handlers;
+using VELVEREN.Win32.Unified.Rest;
 using VELVEREN.Win32.Utilities.DI;
 using VELVEREN.Win32.Utilities.GenericHelper;
+using VELVEREN.Win32.Utilities.Wrapper.Abstract;
 using Xunit;
 
 namespace Agent.Tests.WuaDiagnosticBusiness
@@ -52,8 +60,8 @@ namespace Agent.Tests.WuaDiagnosticBusiness
         }
 
         /// <summary>
-        /// The agent helper as far as these paths read it (running as the user, not as system);
-        /// any other member throws.
+        /// The agent helper as far as these paths read it (running as the user, not as system;
+        /// the server name and agent version of the log upload); any other member throws.
         /// </summary>
         private class HelperStandIn : RealProxy
         {
@@ -62,9 +70,33 @@ namespace Agent.Tests.WuaDiagnosticBusiness
             public override IMessage Invoke(IMessage msg)
             {
                 var call = (IMethodCallMessage)msg;
-                return call.MethodName == "get_" + nameof(IHelper.IsSystemContext)
-                    ? new ReturnMessage(false, null, 0, call.LogicalCallContext, call)
-                    : new ReturnMessage(new NotSupportedException(call.MethodName), call);
+                switch (call.MethodName)
+                {
+                    case "get_" + nameof(IHelper.IsSystemContext):
+                        return new ReturnMessage(false, null, 0, call.LogicalCallContext, call);
+                    case nameof(IHelper.GetServerName):
+                        return new ReturnMessage("uem.test", null, 0, call.LogicalCallContext, call);
+                    case nameof(IHelper.GetCurrentAgentVersion):
+                        return new ReturnMessage("1.0.0.0", null, 0, call.LogicalCallContext, call);
+                    default:
+                        return new ReturnMessage(new NotSupportedException(call.MethodName), call);
+                }
+            }
+        }
+
+        /// <summary>
+        /// An interface answered by a function of the called member's name.
+        /// </summary>
+        private class StandIn : RealProxy
+        {
+            private readonly Func<string, object> answer;
+
+            public StandIn(Type type, Func<string, object> answer) : base(type) => this.answer = answer;
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                return new ReturnMessage(answer(call.MethodName), null, 0, call.LogicalCallContext, call);
             }
         }
 
@@ -101,6 +133,8 @@ namespace Agent.Tests.WuaDiagnosticBusiness
             using (var key = baseKey.CreateSubKey(TestKey))
             {
                 key.SetValue("Mode", "Diagnose");
+                key.SetValue("Servers", new[] { "alpha", "beta" }, RegistryValueKind.MultiString);
+                key.SetValue("Blob", new byte[] { 0x0A, 0xFF }, RegistryValueKind.Binary);
             }
 
             var aggregator = Services().GetRequiredService<IAggregator>();
@@ -128,10 +162,38 @@ namespace Agent.Tests.WuaDiagnosticBusiness
                     var content = reader.ReadToEnd();
                     Assert.Contains("Diagnostics", content);
                     Assert.Contains("Diagnose", content);
+                    Assert.Contains("alpha", content);
+                    Assert.Contains("0A-FF", content);
                 }
             }
 
             File.Delete(zip);
+        }
+
+        [Fact]
+        public async Task MultiPartLogUpload_FailsWhenAChunkIsRefusedOnEveryAttempt()
+        {
+            var services = Services();
+            Directory.CreateDirectory(folder);
+            var zip = Path.Combine(folder, "Hub.zip");
+            File.WriteAllBytes(zip, new byte[] { 1, 2, 3 });
+            // The server opens the transaction and merges, but refuses the chunk.
+            var server = new StandIn(typeof(IUemSecureRestClient), member => Task.FromResult(new HttpResponseMessage(member == nameof(IUemSecureRestClient.PutAsync) ? HttpStatusCode.InternalServerError : HttpStatusCode.OK)
+            {
+                Content = new StringContent("{\"transaction_uuid\":\"" + Guid.NewGuid() + "\"}")
+            }));
+            var device = new StandIn(typeof(IUnifiedHandler), member => member == nameof(IUnifiedHandler.FetchDeviceUdidAsync) ? Task.FromResult("UDID1") : (object)"bundle");
+            var processor = new MultiPartLogProcessor(
+                services.GetRequiredService<IZipFileManager>(),
+                (IUnifiedHandler)device.GetTransparentProxy(),
+                services.GetRequiredService<IHelper>(),
+                (IUemSecureRestClient)server.GetTransparentProxy(),
+                services.GetRequiredService<IFileSystemWrapper>(),
+                NullLogger<MultiPartLogProcessor>.Instance);
+
+            var result = await processor.ProcessLogAsync(zip);
+
+            Assert.False(result.IsSuccessStatusCode);
         }
     }
 }
