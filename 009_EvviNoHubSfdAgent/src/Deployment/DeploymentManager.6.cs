@@ -75,7 +75,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
           {
               Directory.CreateDirectory(logFileDir);
           }
-          string logFileName = $"{prefix}{SfdConstants.Deployment.LastDeploymentLog}-{context.ManifestId.ToString().Substring(0, 8)}-{DateTime.Now:yyyyMMddhmmss}.log";
+          string logFileName = $"{prefix}{SfdConstants.Deployment.LastDeploymentLog}-{context.ManifestId.ToString().Substring(0, 8)}-{DateTime.Now:yyyyMMddHHmmss}.log";
           File.WriteAllText(Path.Combine(logFileDir, logFileName), context.GetLog());
         }
 
