@@ -235,8 +235,8 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.AppListS
                     ? (int)RegistryView.Registry64
                     : (int)RegistryView.Registry32;
 
-                var baseAppManifestRegistryKey = this.registryManager.OpenBaseKey(RegistryHive.LocalMachine, (RegistryView)registryViewConstant);
-                var appManifestRegistryKey = this.registryManager.OpenSubKey(
+                using var baseAppManifestRegistryKey = this.registryManager.OpenBaseKey(RegistryHive.LocalMachine, (RegistryView)registryViewConstant);
+                using var appManifestRegistryKey = this.registryManager.OpenSubKey(
                     baseAppManifestRegistryKey,
                     string.Format(@"SOFTWARE\LanvaRenMDM\AppDeploymentAgent\AppManifests\{0}", productCode),
                     true);
@@ -276,8 +276,8 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.AppListS
         {
             P2PBranchCacheStatistics stats = new P2PBranchCacheStatistics();
             RegistryView registryViewConstant = Environment.Is64BitOperatingSystem ? RegistryView.Registry64 : RegistryView.Registry32;
-            var baseContentManifestRegistryKey = this.registryManager.OpenBaseKey(RegistryHive.LocalMachine, registryViewConstant);
-            var contentManifestRegistryKey = this.registryManager.OpenSubKey(
+            using var baseContentManifestRegistryKey = this.registryManager.OpenBaseKey(RegistryHive.LocalMachine, registryViewConstant);
+            using var contentManifestRegistryKey = this.registryManager.OpenSubKey(
                 baseContentManifestRegistryKey,
                 string.Format(@"SOFTWARE\LanvaRenMDM\AppDeploymentAgent\ContentManifests\{0}", contentManifestGuid),
                 true);
