@@ -1,24 +1,42 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Agent.Tests.TaskSchedulerEngine;
+using Core.Model;
+using Core.Provider;
 using EvviNo.Hub.HubApi.Apps;
+using EvviNo.Hub.HubApi.Enrollment;
+using EvviNo.Hub.HubApi.TargetedUpdates;
 using EvviNo.Hub.Sdk.ClientPlatform.Api;
 using EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations;
 using EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.Enums;
 using EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.Extension;
 using EvviNo.Hub.Win32Agent.Business.Events.DownloadProgress;
 using EvviNo.Hub.Win32Agent.Business.HubHandlers;
+using EvviNo.Hub.Win32Agent.Business.HubHandlers.TargetedSystemUpdates;
 using EvviNo.Hub.Win32Agent.Business.RootOfTrust;
+using EvviNo.Hub.Win32Agent.ClientCommunication;
+using EvviNo.Hub.Win32Agent.ClientCommunication.Client;
 using EvviNo.Hub.Win32Agent.ClientCommunication.Events.AppDeploymentOperations.Enums;
 using EvviNo.Hub.Win32Agent.ClientCommunication.Events.AppDeploymentOperations.Extension;
+using EvviNo.Hub.Win32Agent.ClientCommunication.Events.GDPR;
+using EvviNo.Hub.Win32Agent.Common.FuncResult;
 using EvviNo.Hub.Win32Agent.DI;
+using LanvaRen.UEM.SchemaRegistry.V1.Uem;
+using LanvaRen.UEM.SyncML.Generator.Interfaces;
+using LanvaRen.UEM.SyncML.Generator.Model.Api.Hub;
+using LanvaRen.UEM.SyncML.Generator.Model.Api.TargetedSystemUpdate;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using VELVEREN.Win32.Agent.Entity.Ipc;
+using VELVEREN.Win32.Agent.Entity.Process;
+using VELVEREN.Win32.Unified.Handlers;
 using VELVEREN.Win32.Utilities;
+using VELVEREN.Win32.Utilities.DeviceEventPublisherContract;
+using VELVEREN.Win32.Utilities.FeatureHelper;
 using Xunit;
 using OperationType = EvviNo.Hub.HubApi.Apps.OperationType;
 
@@ -92,6 +110,63 @@ namespace Agent.Tests.Win32Agent
                 Assert.InRange((timerTask.GetEventInfoBySubscriptionId(1).DateTime - DateTimeOffset.UtcNow).TotalMinutes, 4.9, 5);
                 Assert.InRange((timerTask.GetEventInfoBySubscriptionId(2).DateTime - DateTimeOffset.UtcNow).TotalMinutes, 0.9, 1);
             }
+        }
+
+        [Fact]
+        public async Task GdprPages_ShowOnlyTheConsentStillPending()
+        {
+            var settings = new Dictionary<string, string> { ["ShowPrivacyScreen"] = "true", ["IsPrivacyAccepted_S-1-5-21-7"] = "true", ["CollectAnalytics"] = "true" };
+            EnrollmentRequest sent = null;
+            await EnrolledStart.Build<GDPRDataHandler>((name, args) =>
+                name == nameof(IAgentSettingsProvider.GetSettingsAsync) ? (settings.TryGetValue((string)args[0], out var value) ? new AgentSettingModel { Key = (string)args[0], Value = value } : null)
+                : name == nameof(IGDPRUiHandler.HandleGdprUserResponseAsync) ? sent = (EnrollmentRequest)args[0]
+                : name == nameof(IUserMapProvider.GetActiveUserSidAsync) ? "S-1-5-21-7"
+                : (object)true).ShowGDPRPageAndUpdateinDBAsync();
+
+            // Privacy was accepted: only the analytics page is asked for.
+            Assert.Equal(EnrollmentField.AnalyticsPrivacyPageEnabled, Assert.Single(sent.DataField).Field);
+        }
+
+        [Fact]
+        public async Task TargetedSystemUpdateRefresh_ThatThrows_IsReportedAsFailed()
+        {
+            var update = Guid.NewGuid().ToString();
+            var handler = EnrolledStart.Build<TargetedSystemUpdateDetailsHandler>((name, args) =>
+                name == nameof(IHandleCommunication.GetDataAsync) ? new TargetedSystemUpdateData { DeploymentVersionUuid = Guid.NewGuid().ToString() }
+                : name == nameof(ITargetedSystemUpdatePayloadProvider.GetTargetedSystemUpdatePayloadAsync) ? Result.Ok(new List<TargetedSystemUpdateDetails> { new TargetedSystemUpdateDetails() })
+                : name == nameof(IHubPayloadGenerator.GenerateSystemUpdatePayload) ? new TargetedSystemUpdateResponse { ContentManifests = { "<ContentManifest />" } }
+                : (object)Task.FromException<ProcessResult>(new IOException("The disk is full.")));
+
+            var result = await handler.HandleRefreshTargetedSystemUpdateDetailsAsync(new RefreshAppDetails { ProductCode = update, ResourceType = RefreshDetailsResourceType.TargetedSystemUpdate });
+
+            Assert.Equal((false, VELVEREN.Win32.Agent.Entity.AppMetadata.AppStatus.Fail), result);
+        }
+
+        [Fact]
+        public async Task AppFailureEvent_CarriesTheExitCodeOfItsOwnAppOnly()
+        {
+            var published = new List<EventLog>();
+            var plugin = EnrolledStart.Build<Win32AgentPlugin>((name, args) =>
+            {
+                if (name == nameof(IDeviceEventsPublisherToConsole.PublishEventAsync))
+                {
+                    published.AddRange((IEnumerable<EventLog>)args[0]);
+                }
+
+                return name == nameof(IFeatureHelper.IsFeatureEnabledAsync) ? (string)args[0] == "DeviceEventPublishingFeatureFlag"
+                    : name == nameof(IUnifiedHandler.FetchDeviceUuidAsync) ? "DEVICE-1"
+                    : (object)true;
+            });
+            ExAppStatus Status(string app, ExExecutionState state, string description) => new ExAppStatus
+            {
+                ProductCode = app, ApplicationName = app, DeploymentType = "Install", ExecutionState = state, Description = description,
+                DeploymentStatus = new DeploymentStatus { DeploymentState = DeploymentStateType.Failed },
+            };
+
+            await plugin.HandleExAppStatusAsync("1", "ExAppStatus", "a", null, Status("a", ExExecutionState.Transition, "Installer exit code 1603"));
+            await plugin.HandleExAppStatusAsync("2", "ExAppStatus", "b", null, Status("b", ExExecutionState.End, "Install failed"));
+
+            Assert.DoesNotContain("1603", JsonConvert.SerializeObject(Assert.Single(published)));
         }
 
         private sealed class RecordingIpcHelper : IIpcHelper
