@@ -52,7 +52,7 @@ namespace EvviNo.Hub.Win32Agent.Common.Util
         {
             if (string.IsNullOrEmpty(value))
             {
-                throw new ArgumentException(paramName);
+                throw new ArgumentException("Cannot be null or empty.", paramName);
             }
         }
 
@@ -67,7 +67,7 @@ namespace EvviNo.Hub.Win32Agent.Common.Util
         {
             if (string.IsNullOrWhiteSpace(value))
             {
-                throw new ArgumentException(paramName);
+                throw new ArgumentException("Cannot be null, empty or whitespace.", paramName);
             }
         }
 
