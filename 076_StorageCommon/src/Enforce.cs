@@ -27,7 +27,7 @@ namespace Storage.Common
         {
             if (string.IsNullOrEmpty(value))
             {
-                throw new ArgumentException(paramName);
+                throw new ArgumentException("Cannot be null or empty.", paramName);
             }
 
             return value;
