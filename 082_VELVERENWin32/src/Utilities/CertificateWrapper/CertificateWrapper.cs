@@ -42,7 +42,9 @@ namespace VELVEREN.Win32.Utilities.CertificateWrapper
             {
                 if (this.x509CertificateChecker.TryVerify(filePath))
                 {
-                    return true;
+                    return this.winTrustVerifier.VerifyEmbeddedSignature(
+                        filePath,
+                        FileSignatureValidator.RevocationCheckMode.None) == FileSignatureValidator.SignatureTrustResult.Trusted;
                 }
 
                 return this.VerifySignedCertificateWithWinVerifyTrust(filePath);
