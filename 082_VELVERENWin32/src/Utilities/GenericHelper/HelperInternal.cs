@@ -11,6 +11,7 @@ namespace VELVEREN.Win32.Utilities.GenericHelper
     {
         private const uint ERROR_SUCCESS = 0;
         private const uint ERROR_NO_MORE_ITEMS = 259;
+        private const uint ERROR_NOT_ALL_ASSIGNED = 1300;
         private const int INSTALLSTATE_DEFAULT = 5;
         private readonly IDllImports dllImports;
         private readonly ILogger<HelperInternal> logger;
@@ -174,6 +175,14 @@ namespace VELVEREN.Win32.Utilities.GenericHelper
                     if (!dllImports.AdjustTokenPrivileges(tokenHandle, false, ref tkp, 0, IntPtr.Zero, IntPtr.Zero))
                     {
                         logger.LogError("Failed to adjust {privilege} {error}", privNameToSet.Key, dllImports.GetLastError());
+                        RevertIfImpersonated(ref impersonated);
+                        return false;
+                    }
+
+                    var adjustError = dllImports.GetLastError();
+                    if (privNameToSet.Value && adjustError == ERROR_NOT_ALL_ASSIGNED)
+                    {
+                        logger.LogError("Failed to adjust {privilege} {error}", privNameToSet.Key, adjustError);
                         RevertIfImpersonated(ref impersonated);
                         return false;
                     }
