@@ -221,8 +221,9 @@ namespace VELVEREN.Win32.Utilities
             {
                 try
                 {
-                    DllImports.QueryFullProcessImageName(handle, 0, buffer, ref nChars);
-                    returnValue = buffer.ToString(0, nChars);
+                    returnValue = DllImports.QueryFullProcessImageName(handle, 0, buffer, ref nChars)
+                        ? buffer.ToString(0, nChars)
+                        : string.Empty;
                 }
                 finally
                 {
@@ -522,13 +523,13 @@ namespace VELVEREN.Win32.Utilities
         /// </param>
         /// <param name="killIfNeeded">If process is still not closed in the alloted time it will be killed.</param>
         /// <returns>If closed.</returns>
-        public Task<bool> CloseAsync(Process process, int waitCloseTimeout = 5000, bool killIfNeeded = true)
+        public async Task<bool> CloseAsync(Process process, int waitCloseTimeout = 5000, bool killIfNeeded = true)
         {
             using (var cts = new CancellationTokenSource(waitCloseTimeout))
             {
                 var cancelationToken = waitCloseTimeout > 0 ? cts.Token : CancellationToken.None;
 
-                return this.CloseAsync(process, cancelationToken, killIfNeeded);
+                return await this.CloseAsync(process, cancelationToken, killIfNeeded).ConfigureAwait(false);
             }
         }
 
