@@ -58,6 +58,9 @@ namespace VELVEREN.Win32.Utilities.Wrapper.Implementation
             if (process.Start(processStartInfo.ProcessStartInfo))
             {
                 var result = new ProcessResult();
+                // Both reads start before the wait so the pipes are drained while the process runs.
+                Task<string> standOutputReadTask = processStartInfo.ProcessStartInfo.RedirectStandardOutput ? process.StandardOutput.ReadToEndAsync() : Task.FromResult(string.Empty);
+                Task<string> standErrorReadTask = processStartInfo.ProcessStartInfo.RedirectStandardError ? process.StandardError.ReadToEndAsync() : Task.FromResult(string.Empty);
                 // With no timeout the method does not wait at all, so HasExited is usually still
                 // false below and the result keeps its default values.
                 if (processStartInfo.WaitforExitTimeOut != null)
@@ -78,8 +81,8 @@ namespace VELVEREN.Win32.Utilities.Wrapper.Implementation
                 {
                     // Only redirected streams are read; a stream that is not redirected yields an
                     // empty string rather than null.
-                    result.StandardOutput = processStartInfo.ProcessStartInfo.RedirectStandardOutput ? process.StandardOutput.ReadToEnd() : string.Empty;
-                    result.StandardError = processStartInfo.ProcessStartInfo.RedirectStandardError ? process.StandardError.ReadToEnd() : string.Empty;
+                    result.StandardOutput = standOutputReadTask.GetAwaiter().GetResult();
+                    result.StandardError = standErrorReadTask.GetAwaiter().GetResult();
                     result.ExitCode = process.ExitCode;
                 }
 
@@ -127,11 +130,10 @@ namespace VELVEREN.Win32.Utilities.Wrapper.Implementation
                     processResult.StandardError = await standErrorReadTask.ConfigureAwait(continueOnCapturedContext: false);
                     processResult.ExitCode = process.ExitCode;
                 }
-                else
+                else if (processStartInfo.WaitforExitTimeOut != null)
                 {
-                    // This branch runs whenever the process is still alive at this point. That
-                    // includes the case where no timeout was given and the process had not ended
-                    // right after start. ExitCode stays unset here.
+                    // This branch runs when a timeout was given and the process is still alive
+                    // after the wait. ExitCode stays unset here.
                     if (processStartInfo.KillEntireProcessTreeOnTimeout)
                     {
                         logger.LogInformation("Initiate process tree kill for {Pid}.", process?.Id);
