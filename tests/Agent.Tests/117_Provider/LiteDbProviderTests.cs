@@ -145,6 +145,25 @@ namespace Agent.Tests.ProviderLiteDb
             }
         }
 
+        [Fact]
+        public async Task OverrideDelete_ForOneDeviceContext_KeepsTheOtherUsersOverrides()
+        {
+            Guid device = Guid.NewGuid(), resource = Guid.NewGuid(), user = Guid.NewGuid(), otherUser = Guid.NewGuid();
+            using (var agent = Start())
+            {
+                var overrides = agent.GetRequiredService<OverrideProvider>();
+                Assert.True(await overrides.SaveAsync(new[]
+                {
+                    new Override { UserUuid = user, DeviceUuid = device, ResourceUuid = resource, OverrideType = OverrideType.Uem, Status = OverrideStatus.PENDING, ActionType = "Install" },
+                    new Override { UserUuid = otherUser, DeviceUuid = device, ResourceUuid = resource, OverrideType = OverrideType.Uem, Status = OverrideStatus.PENDING, ActionType = "Install" },
+                }, CancellationToken.None));
+
+                Assert.True(await overrides.DeleteAsync(new QueryFilterAttributeModel { UserUuid = user, DeviceUuid = device }, new[] { resource }, CancellationToken.None));
+
+                Assert.Equal(otherUser, (await overrides.LoadAllAsync(o => true, CancellationToken.None)).Single().UserUuid);
+            }
+        }
+
         private ServiceProvider Start() => new ServiceCollection()
             .AddLogging()
             .AddSingleton<IEnvironmentWrapper>(new CommonDataIn(commonData))
