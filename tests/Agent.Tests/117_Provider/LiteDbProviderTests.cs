@@ -164,6 +164,29 @@ namespace Agent.Tests.ProviderLiteDb
             }
         }
 
+        [Fact]
+        public async Task ConflictStates_OfOneResourceIdentifierShareOneTrail_AndDeletingOneKeepsTheOthers()
+        {
+            var context = new QueryFilterAttributeModel { UserUuid = Guid.NewGuid(), DeviceUuid = Guid.NewGuid(), TenantUuid = Guid.NewGuid() };
+            ConflictResolutionStateModel State(string identifier) => new ConflictResolutionStateModel
+            {
+                UserUuid = context.UserUuid, DeviceUuid = context.DeviceUuid, TenantUuid = context.TenantUuid,
+                ResourceType = ResourceType.APPS, ResourceIdentifier = identifier, ResourceUuid = Guid.NewGuid(), ActionType = "Install",
+            };
+            ConflictResolutionStateModel first = State("notepad"), second = State("notepad"), other = State("paint");
+
+            using (var agent = Start())
+            {
+                var states = agent.GetRequiredService<DsmConflictStateProvider>();
+                Assert.True(await states.CreateOrUpdateStateAsync(new[] { first, second, other }, CancellationToken.None));
+
+                Assert.True(await states.DeleteStateAsync(new[] { second }, CancellationToken.None));
+
+                var left = await states.GetStateAsync(context, ResourceType.APPS, CancellationToken.None);
+                Assert.Equal(new[] { first.ResourceUuid, other.ResourceUuid }.OrderBy(u => u), left.Select(s => s.ResourceUuid).OrderBy(u => u));
+            }
+        }
+
         private ServiceProvider Start() => new ServiceCollection()
             .AddLogging()
             .AddSingleton<IEnvironmentWrapper>(new CommonDataIn(commonData))
