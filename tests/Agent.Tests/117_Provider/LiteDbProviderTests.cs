@@ -15,6 +15,7 @@ using LanvaRen.UEM.DesiredStateManagement.Entity.Overrides;
 using LanvaRen.UEM.WorkflowEngine;
 using Microsoft.Extensions.DependencyInjection;
 using Provider.LiteDB;
+using VELVEREN.Win32.Agent.Entity.Script;
 using VELVEREN.Win32.Utilities.Platforms.Windows.Environment;
 using Xunit;
 using IWorkflowRepository = LanvaRen.UEM.WorkflowEngine.Interfaces.IWorkflowRepository;
@@ -184,6 +185,21 @@ namespace Agent.Tests.ProviderLiteDb
 
                 var left = await states.GetStateAsync(context, ResourceType.APPS, CancellationToken.None);
                 Assert.Equal(new[] { first.ResourceUuid, other.ResourceUuid }.OrderBy(u => u), left.Select(s => s.ResourceUuid).OrderBy(u => u));
+            }
+        }
+
+        [Fact]
+        public async Task Script_SavedAgainWithoutVariables_IsSaved_AndItsOldVariablesAreGone()
+        {
+            var scriptUuid = Guid.NewGuid();
+            using (var agent = Start())
+            {
+                var scripts = agent.GetRequiredService<IScriptDetailsProvider>();
+                Assert.True(await scripts.SaveScriptAsync(new Script { Name = "cleanup", ScriptData = "echo", ScriptVariables = new List<ScriptVariables> { new ScriptVariables { Name = "path", Value = "C:\\temp" } } }, scriptUuid));
+
+                Assert.True(await scripts.SaveScriptAsync(new Script { Name = "cleanup", ScriptData = "echo" }, scriptUuid));
+
+                Assert.Empty(await agent.GetRequiredService<IScriptVariableProvider>().GetScriptVariableInfoAsync(scriptUuid.ToString()));
             }
         }
 
