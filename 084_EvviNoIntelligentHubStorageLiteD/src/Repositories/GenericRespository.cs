@@ -181,7 +181,11 @@ namespace EvviNo.IntelligentHub.Storage.LiteDb.Repositories
                 {
                     // Upsert returns true only for newly inserted documents, but every call
                     // inserts or replaces one document, so each entity is counted.
-                    count += entityList.Count(entity => { this.DbSet.Upsert(entity); return true; });
+                    foreach (var entity in entityList)
+                    {
+                        this.DbSet.Upsert(entity);
+                        count++;
+                    }
                 }
                 finally
                 {

@@ -52,11 +52,10 @@ namespace EvviNo.Hub.Win32Agent.UserProcess.Business.Handlers.Applist
                     return new IpcResponse { Response = applicationList };
                 }
 
-                using (var hklm64 = this.registryManager.OpenBaseKey(RegistryHive.CurrentUser, RegistryView.Registry32))
-                using (var uninstallKey64 = this.registryManager.OpenSubKey(hklm64, user))
+                using (var hkcu32 = this.registryManager.OpenBaseKey(RegistryHive.CurrentUser, RegistryView.Registry32))
+                using (var uninstallKey32 = this.registryManager.OpenSubKey(hkcu32, user))
                 {
-
-                    applicationList = applicationList.Concat(this.applicationDetailsProvider.GetApplicationDetailsFromRegistry(uninstallKey64)).ToList();
+                    applicationList = applicationList.Concat(this.applicationDetailsProvider.GetApplicationDetailsFromRegistry(uninstallKey32)).ToList();
 
                     var architecture = this.unifiedAppSampleUtility.GetArchitectureType(RegistryView.Registry32);
 

@@ -203,7 +203,7 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.LogCollection
             catch
             {
                 var rootDirectory = Path.Combine(Path.GetTempPath(), guid);
-                if (Directory.Exists(rootDirectory))
+                if (fileSystemWrapper.IsDirectoryExists(rootDirectory))
                 {
                     fileSystemWrapper.DeleteDirectory(rootDirectory, true);
                 }

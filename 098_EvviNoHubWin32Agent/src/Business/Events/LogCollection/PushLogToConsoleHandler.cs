@@ -95,8 +95,8 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.LogCollection
             var content = XDocument.Parse(logConfig).Descendants("Package")
                 .Where(p => (string)p.Attribute("value") == sentPackageType)
                 .Descendants("parms").FirstOrDefault()?.ToString();
-            return string.Format("{0}", "<cmd>\r\n " + content +
-            " \r\n</cmd>");
+            return "<cmd>\r\n " + content +
+            " \r\n</cmd>";
         }
 
         private Task<IpcResponse> RequestToastNotification(
