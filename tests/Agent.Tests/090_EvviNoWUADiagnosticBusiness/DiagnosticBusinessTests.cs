@@ -6,6 +6,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
+using Agent.Tests.DorriVel;
 using EvviNo.Hub.Device.Management.WinMock.Extensions;
 using EvviNo.Hub.Win32Agent.AppXBusiness.DI;
 using EvviNo.Hub.Win32Agent.DI;
@@ -81,22 +82,6 @@ namespace Agent.Tests.WuaDiagnosticBusiness
                     default:
                         return new ReturnMessage(new NotSupportedException(call.MethodName), call);
                 }
-            }
-        }
-
-        /// <summary>
-        /// An interface answered by a function of the called member's name.
-        /// </summary>
-        private class StandIn : RealProxy
-        {
-            private readonly Func<string, object> answer;
-
-            public StandIn(Type type, Func<string, object> answer) : base(type) => this.answer = answer;
-
-            public override IMessage Invoke(IMessage msg)
-            {
-                var call = (IMethodCallMessage)msg;
-                return new ReturnMessage(answer(call.MethodName), null, 0, call.LogicalCallContext, call);
             }
         }
 
@@ -178,16 +163,16 @@ namespace Agent.Tests.WuaDiagnosticBusiness
             var zip = Path.Combine(folder, "Hub.zip");
             File.WriteAllBytes(zip, new byte[] { 1, 2, 3 });
             // The server opens the transaction and merges, but refuses the chunk.
-            var server = new StandIn(typeof(IUemSecureRestClient), member => Task.FromResult(new HttpResponseMessage(member == nameof(IUemSecureRestClient.PutAsync) ? HttpStatusCode.InternalServerError : HttpStatusCode.OK)
+            var server = StandIn<IUemSecureRestClient>.Of((member, args) => new HttpResponseMessage(member == nameof(IUemSecureRestClient.PutAsync) ? HttpStatusCode.InternalServerError : HttpStatusCode.OK)
             {
                 Content = new StringContent("{\"transaction_uuid\":\"" + Guid.NewGuid() + "\"}")
-            }));
-            var device = new StandIn(typeof(IUnifiedHandler), member => member == nameof(IUnifiedHandler.FetchDeviceUdidAsync) ? Task.FromResult("UDID1") : (object)"bundle");
+            });
+            var device = StandIn<IUnifiedHandler>.Of((member, args) => member == nameof(IUnifiedHandler.FetchDeviceUdidAsync) ? "UDID1" : "bundle");
             var processor = new MultiPartLogProcessor(
                 services.GetRequiredService<IZipFileManager>(),
-                (IUnifiedHandler)device.GetTransparentProxy(),
+                device,
                 services.GetRequiredService<IHelper>(),
-                (IUemSecureRestClient)server.GetTransparentProxy(),
+                server,
                 services.GetRequiredService<IFileSystemWrapper>(),
                 NullLogger<MultiPartLogProcessor>.Instance);
 
