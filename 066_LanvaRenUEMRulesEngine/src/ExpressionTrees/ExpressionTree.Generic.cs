@@ -99,7 +99,7 @@ namespace LanvaRen.UEM.RulesEngine.ExpressionTrees
                     result = EvaluateBinaryIdentLiteral(ctx, accessCache, parent);
                     // The first non-null literal is logged in equatable, comparable, array, regex
                     // order; a RightStringLiteral alone is not included.
-                    logger.Append(Op, result, new[] { LeftIdentifier, (object)RightEquatableLiteral ?? RightComparableLiteral ?? RightArrayLiteral ?? RightLikeLiteral });
+                    logger.Append(Op, result, new[] { LeftIdentifier, RightEquatableLiteral ?? RightComparableLiteral ?? RightArrayLiteral ?? RightLikeLiteral });
                     return result;
                 case OperationType.UnaryExpression:
                     return EvaluateUnaryExpression(ctx, accessCache, parent, logger);
@@ -800,7 +800,7 @@ namespace LanvaRen.UEM.RulesEngine.ExpressionTrees
             // An equatable literal takes precedence over a string literal.
             if (RightEquatableLiteral != null || RightStringLiteral != null)
             {
-                object value = RightEquatableLiteral ?? (object)RightStringLiteral;
+                object value = RightEquatableLiteral ?? RightStringLiteral;
                 return new List<object> { value };
             }
             if (RightComparableLiteral != null)
