@@ -1012,9 +1012,7 @@ public class PipeHost : IHostProtocolHandler, IDisposable
                 {
                     Utils.Logger.LogDebug("Host | {serverPipeConnectionId} | {protocol}Host | {clientLocation} | {currentMethod} | {requestId} | Attempting to find certs for client.", serverPipe.ConnectionId, Protocol, messageWrapper.SettingsRequest.Location, Utils.GetCurrentMethod(), messageWrapper.Id);
 
-                    var tempResponse = responseWrapper.SettingsResponse;
-                    tempResponse.Certs = await CertUtils.Instance.GetClientCertAsync(messageWrapper.SettingsRequest.Location).ConfigureAwait(false);
-                    tempResponse = null;
+                    responseWrapper.SettingsResponse.Certs = await CertUtils.Instance.GetClientCertAsync(messageWrapper.SettingsRequest.Location).ConfigureAwait(false);
                 }
                 else
                 {
