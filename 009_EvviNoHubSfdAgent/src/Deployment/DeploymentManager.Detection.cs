@@ -72,32 +72,32 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 return false;
             }
 
-            string actualState;
+            string curDeploymentSid;
             if (installingSid.IsSystemSid())
             {
-                actualState = installingSid.Value;
+                curDeploymentSid = installingSid.Value;
             }
             else
             {
-                if (!sids.GetTargetedUserSid(out actualState))
+                if (!sids.GetTargetedUserSid(out curDeploymentSid))
                 {
                     Logger.TraceSource.Error($"{context.ManifestId} - GetTargetedUserSid failed.");
                     return false;
                 }
             }
 
-            Logger.TraceSource.Information($"{dmId} - curDeploymentSid: {actualState}");
+            Logger.TraceSource.Information($"{dmId} - curDeploymentSid: {curDeploymentSid}");
 
             // Check whether an install count exists which is not zero in the current deployment store
             // if the apps install count is valid for our current install and we now get a reinstall request
             // we can stop processing of this request. This can be the case when LORDADEX app configuration profiles are installed
             // before LORDADEX assigns the app.
-            if (StateStore.OpenRecord(actualState, dmId.AsString(), true, out var record)
+            if (StateStore.OpenRecord(curDeploymentSid, dmId.AsString(), true, out var record)
                     && record.GetValue("InstallCount", out uint installCount)
                     && InstallCountFlags.GetReferenceCount(installCount) >= 1)
             {
                 // Successful deployment record found in the current deployment state store, no need to re-invoke install!
-                Logger.TraceSource.Information($"{dmId} Successful deployment record found in the current deployment state store {actualState}, no action needed");
+                Logger.TraceSource.Information($"{dmId} Successful deployment record found in the current deployment state store {curDeploymentSid}, no action needed");
                 record.Dispose();
                 return true;
             }
@@ -111,7 +111,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 // group, if an updated entry is found we can simply and cleanly copy it into our state store and exit.
                 // NOTE: this code also accounts for the case where we have the required app installing already in another
                 // user group and a separate user group makes an install request.
-                var matchingStore = FindStoreWithMostRecentMatchingAppRecord(actualState, dmId);
+                var matchingStore = FindStoreWithMostRecentMatchingAppRecord(curDeploymentSid, dmId);
                 if (matchingStore.IsNullOrEmpty())
                 {
                     Logger.TraceSource.Information($"{dmId} Did not find a matching entry in other deployment stores");
@@ -131,14 +131,14 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 // the built in CopyRegistryKeyAndValues() method)
                 using (matchingExistingRecord)
                 {
-                    if (!StateStore.CopyRecord(matchingExistingRecord, actualState, dmId.AsString()))
+                    if (!StateStore.CopyRecord(matchingExistingRecord, curDeploymentSid, dmId.AsString()))
                     {
-                        Logger.TraceSource.Error($"CopyRecord failed for {dmId} from {matchingStore} to {actualState}");
+                        Logger.TraceSource.Error($"CopyRecord failed for {dmId} from {matchingStore} to {curDeploymentSid}");
                         return false;
                     }
                 }
 
-                return UpdateInstallCount(actualState, dmId);
+                return UpdateInstallCount(curDeploymentSid, dmId);
             }
             catch (Exception e)
             {
@@ -233,18 +233,18 @@ namespace EvviNo.Hub.SfdAgent.Deployment
         {
             Logger.TraceSource.Information($"OnDependencyDetectionStateUpdated called for app {dmId} with isInstalled set to {isInstalled}.");
 
-            var accumulator = new Func<uint, uint>(context =>
+            var accumulator = new Func<uint, uint>(installCount =>
             {
                 if (isInstalled)
                 {
-                    context |= (uint)InstallCountFlags.IsInstalled;
+                    installCount |= (uint)InstallCountFlags.IsInstalled;
                 }
                 else
                 {
-                    context &= ~(uint)InstallCountFlags.IsInstalled;
+                    installCount &= ~(uint)InstallCountFlags.IsInstalled;
                 }
 
-                return context;
+                return installCount;
             });
 
             SetInstallCountFlags(executionPlan, dmId, accumulator);

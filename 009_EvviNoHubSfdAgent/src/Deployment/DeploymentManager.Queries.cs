@@ -179,13 +179,13 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     using (rec)
                     {
                         // read install count in app state rec
-                        if (!rec.GetValue("InstallCount", out uint _returnValue))
+                        if (!rec.GetValue("InstallCount", out uint installCount))
                         {
                             Logger.TraceSource.Warning($"Failed to read InstallCount during uninstall operation for app {context.ManifestId}!");
                             return false;
                         }
 
-                        if (InstallCountFlags.IsHideNotifications(_returnValue))
+                        if (InstallCountFlags.IsHideNotifications(installCount))
                         {
                             Logger.TraceSource.Information($"Hide Notifications enabled during uninstall for {context.ManifestId}");
                             return true;
