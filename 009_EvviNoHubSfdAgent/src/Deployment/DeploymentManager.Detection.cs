@@ -237,11 +237,11 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             {
                 if (isInstalled)
                 {
-                    installCount |= (uint)InstallCountFlags.IsInstalled;
+                    installCount |= InstallCountFlags.IsInstalled;
                 }
                 else
                 {
-                    installCount &= ~(uint)InstallCountFlags.IsInstalled;
+                    installCount &= ~InstallCountFlags.IsInstalled;
                 }
 
                 return installCount;

@@ -220,7 +220,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 GetAppDeferralSuspendInterval(currDateTime, scheduledExecUTC, out var deferralIntervalMilliSec);
                 if (context.UseUemDeferral)
                 {
-                    var hasRemainingDeferrals = context.DeferralLimit > context.DeferralCurrentCount ? (uint)(context.DeferralLimit - context.DeferralCurrentCount) : 0;
+                    var hasRemainingDeferrals = context.DeferralLimit > context.DeferralCurrentCount ? context.DeferralLimit - context.DeferralCurrentCount : 0;
                     context.ExReasonCode = ExReasonCode.ExecDeferred;
                     if (scheduledExecUTC.Equals(DateTime.MinValue))
                     {
