@@ -244,13 +244,13 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
         private void GetAppDeferralSuspendInterval(DateTime currDateTime, DateTime scheduledExecUTC, out uint deferralIntervalMilliSec)
         {
-            deferralIntervalMilliSec = 900000u;
+            deferralIntervalMilliSec = SfdConstants.Deployment.AppDeferralDefaultSuspendIntervalMilliSec;
             if (scheduledExecUTC > currDateTime)
             {
                 deferralIntervalMilliSec = (uint)(scheduledExecUTC.Subtract(currDateTime).TotalMilliseconds + 0.5);
-                if (deferralIntervalMilliSec < 60000u)
+                if (deferralIntervalMilliSec < SfdConstants.Deployment.AppDeferralMinimumSuspendIntervalMilliSec)
                 {
-                    deferralIntervalMilliSec = 60000u;
+                    deferralIntervalMilliSec = SfdConstants.Deployment.AppDeferralMinimumSuspendIntervalMilliSec;
                 }
             }
         }
