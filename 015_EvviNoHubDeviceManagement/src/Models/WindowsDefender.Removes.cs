@@ -18,7 +18,7 @@ namespace EvviNo.Hub.Device.Management.Models
                         CimType.Boolean,
                         CimFlags.In)
                 };
-                return (uint)((uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value);
+                return (uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value;
             }
         }
         
@@ -34,7 +34,7 @@ namespace EvviNo.Hub.Device.Management.Models
                         CimType.StringArray,
                         CimFlags.In)
                 };
-                return (uint)((uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value);
+                return (uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value;
             }
         }
         
@@ -50,7 +50,7 @@ namespace EvviNo.Hub.Device.Management.Models
                         CimType.StringArray,
                         CimFlags.In)
                 };
-                return (uint)((uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value);
+                return (uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value;
             }
         }
         
@@ -66,7 +66,7 @@ namespace EvviNo.Hub.Device.Management.Models
                         CimType.StringArray,
                         CimFlags.In)
                 };
-                return (uint)((uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value);
+                return (uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value;
             }
         }
         
@@ -82,7 +82,7 @@ namespace EvviNo.Hub.Device.Management.Models
                         CimType.StringArray,
                         CimFlags.In)
                 };
-                return (uint)((uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value);
+                return (uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value;
             }
         }
         
@@ -98,7 +98,7 @@ namespace EvviNo.Hub.Device.Management.Models
                         CimType.Boolean,
                         CimFlags.In)
                 };
-                return (uint)((uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value);
+                return (uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value;
             }
         }
         
@@ -114,7 +114,7 @@ namespace EvviNo.Hub.Device.Management.Models
                         CimType.Boolean,
                         CimFlags.In)
                 };
-                return (uint)((uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value);
+                return (uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value;
             }
         }
         
@@ -130,7 +130,7 @@ namespace EvviNo.Hub.Device.Management.Models
                         CimType.Boolean,
                         CimFlags.In)
                 };
-                return (uint)((uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value);
+                return (uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value;
             }
         }
         
@@ -146,7 +146,7 @@ namespace EvviNo.Hub.Device.Management.Models
                         CimType.Boolean,
                         CimFlags.In)
                 };
-                return (uint)((uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value);
+                return (uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value;
             }
         }
         
@@ -162,7 +162,7 @@ namespace EvviNo.Hub.Device.Management.Models
                         CimType.Boolean,
                         CimFlags.In)
                 };
-                return (uint)((uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value);
+                return (uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value;
             }
         }
         
@@ -178,7 +178,7 @@ namespace EvviNo.Hub.Device.Management.Models
                         CimType.Boolean,
                         CimFlags.In)
                 };
-                return (uint)((uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value);
+                return (uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value;
             }
         }
         
@@ -194,7 +194,7 @@ namespace EvviNo.Hub.Device.Management.Models
                         CimType.Boolean,
                         CimFlags.In)
                 };
-                return (uint)((uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value);
+                return (uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value;
             }
         }
         
@@ -210,7 +210,7 @@ namespace EvviNo.Hub.Device.Management.Models
                         CimType.Boolean,
                         CimFlags.In)
                 };
-                return (uint)((uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value);
+                return (uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value;
             }
         }
         
@@ -226,7 +226,7 @@ namespace EvviNo.Hub.Device.Management.Models
                         CimType.Boolean,
                         CimFlags.In)
                 };
-                return (uint)((uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value);
+                return (uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value;
             }
         }
         
@@ -242,7 +242,7 @@ namespace EvviNo.Hub.Device.Management.Models
                         CimType.Boolean,
                         CimFlags.In)
                 };
-                return (uint)((uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value);
+                return (uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value;
             }
         }
         
@@ -258,7 +258,7 @@ namespace EvviNo.Hub.Device.Management.Models
                         CimType.Boolean,
                         CimFlags.In)
                 };
-                return (uint)((uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value);
+                return (uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value;
             }
         }
         
@@ -274,7 +274,7 @@ namespace EvviNo.Hub.Device.Management.Models
                         CimType.Boolean,
                         CimFlags.In)
                 };
-                return (uint)((uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value);
+                return (uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value;
             }
         }
         
@@ -290,7 +290,7 @@ namespace EvviNo.Hub.Device.Management.Models
                         CimType.Boolean,
                         CimFlags.In)
                 };
-                return (uint)((uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value);
+                return (uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value;
             }
         }
         
@@ -306,7 +306,7 @@ namespace EvviNo.Hub.Device.Management.Models
                         CimType.Boolean,
                         CimFlags.In)
                 };
-                return (uint)((uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value);
+                return (uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value;
             }
         }
         
@@ -322,7 +322,7 @@ namespace EvviNo.Hub.Device.Management.Models
                         CimType.Boolean,
                         CimFlags.In)
                 };
-                return (uint)((uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value);
+                return (uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value;
             }
         }
         
@@ -338,7 +338,7 @@ namespace EvviNo.Hub.Device.Management.Models
                         CimType.Boolean,
                         CimFlags.In)
                 };
-                return (uint)((uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value);
+                return (uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value;
             }
         }
         
@@ -354,7 +354,7 @@ namespace EvviNo.Hub.Device.Management.Models
                         CimType.Boolean,
                         CimFlags.In)
                 };
-                return (uint)((uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value);
+                return (uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value;
             }
         }
         
@@ -370,7 +370,7 @@ namespace EvviNo.Hub.Device.Management.Models
                         CimType.Boolean,
                         CimFlags.In)
                 };
-                return (uint)((uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value);
+                return (uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value;
             }
         }
         
@@ -386,7 +386,7 @@ namespace EvviNo.Hub.Device.Management.Models
                         CimType.Boolean,
                         CimFlags.In)
                 };
-                return (uint)((uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value);
+                return (uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value;
             }
         }
         
@@ -402,7 +402,7 @@ namespace EvviNo.Hub.Device.Management.Models
                         CimType.Boolean,
                         CimFlags.In)
                 };
-                return (uint)((uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value);
+                return (uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value;
             }
         }
         
@@ -418,7 +418,7 @@ namespace EvviNo.Hub.Device.Management.Models
                         CimType.Boolean,
                         CimFlags.In)
                 };
-                return (uint)((uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value);
+                return (uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value;
             }
         }
         
@@ -434,7 +434,7 @@ namespace EvviNo.Hub.Device.Management.Models
                         CimType.Boolean,
                         CimFlags.In)
                 };
-                return (uint)((uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value);
+                return (uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value;
             }
         }
         
@@ -450,7 +450,7 @@ namespace EvviNo.Hub.Device.Management.Models
                         CimType.Boolean,
                         CimFlags.In)
                 };
-                return (uint)((uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value);
+                return (uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value;
             }
         }
         
@@ -466,7 +466,7 @@ namespace EvviNo.Hub.Device.Management.Models
                         CimType.Boolean,
                         CimFlags.In)
                 };
-                return (uint)((uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value);
+                return (uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value;
             }
         }
         
@@ -482,7 +482,7 @@ namespace EvviNo.Hub.Device.Management.Models
                         CimType.Boolean,
                         CimFlags.In)
                 };
-                return (uint)((uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value);
+                return (uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value;
             }
         }
         
@@ -498,7 +498,7 @@ namespace EvviNo.Hub.Device.Management.Models
                         CimType.Boolean,
                         CimFlags.In)
                 };
-                return (uint)((uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value);
+                return (uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value;
             }
         }
         
@@ -514,7 +514,7 @@ namespace EvviNo.Hub.Device.Management.Models
                         CimType.Boolean,
                         CimFlags.In)
                 };
-                return (uint)((uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value);
+                return (uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value;
             }
         }
         
@@ -530,7 +530,7 @@ namespace EvviNo.Hub.Device.Management.Models
                         CimType.Boolean,
                         CimFlags.In)
                 };
-                return (uint)((uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value);
+                return (uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value;
             }
         }
         
@@ -546,7 +546,7 @@ namespace EvviNo.Hub.Device.Management.Models
                         CimType.Boolean,
                         CimFlags.In)
                 };
-                return (uint)((uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value);
+                return (uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value;
             }
         }
         
@@ -562,7 +562,7 @@ namespace EvviNo.Hub.Device.Management.Models
                         CimType.Boolean,
                         CimFlags.In)
                 };
-                return (uint)((uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value);
+                return (uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value;
             }
         }
         
@@ -578,7 +578,7 @@ namespace EvviNo.Hub.Device.Management.Models
                         CimType.Boolean,
                         CimFlags.In)
                 };
-                return (uint)((uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value);
+                return (uint)session.InvokeMethod(instance, "Remove", param).ReturnValue.Value;
             }
         }
         
