@@ -162,30 +162,30 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
 			commandPattern = profileContextData.CommandPrefix;
 			StringBuilder stringBuilder = new StringBuilder();
 			deviceuuid = deviceContext.DeviceUuid;
-			Dictionary<string, string>[] array = profileContextData.ProfilePayloadSettings.ProfilePayload.Where((Dictionary<string, string> x) => x["PayloadType"] == "com.lanvaren.winrt.vpn").ToArray();
+			Dictionary<string, string>[] vpnPayloadGroups = profileContextData.ProfilePayloadSettings.ProfilePayload.Where((Dictionary<string, string> x) => x["PayloadType"] == "com.lanvaren.winrt.vpn").ToArray();
 			// The previous version's connection name is read so that connection can be deleted
 			// before the new one is written. If there is no previous version, or it has no name,
 			// no Delete commands are emitted.
-			Dictionary<string, string> dictionary = (profileContextData.PreviousVersionSettings?.ProfilePayload.FirstOrDefault((Dictionary<string, string> x) => x["PayloadType"] == "com.lanvaren.winrt.vpn")) ?? new Dictionary<string, string>();
-			if (dictionary.ContainsKey("VpnConnectionName"))
+			Dictionary<string, string> previousVpnPayload = (profileContextData.PreviousVersionSettings?.ProfilePayload.FirstOrDefault((Dictionary<string, string> x) => x["PayloadType"] == "com.lanvaren.winrt.vpn")) ?? new Dictionary<string, string>();
+			if (previousVpnPayload.ContainsKey("VpnConnectionName"))
 			{
-				string text = dictionary["VpnConnectionName"];
+				string previousConnectionName = previousVpnPayload["VpnConnectionName"];
 				// The name is URI-escaped and then HTML-encoded, the same way GetSettingValues
 				// encodes it. This lets the Delete target the exact node name the earlier install
 				// created.
-				text = HtmlEncoder.Default.Encode(Uri.EscapeDataString(text));
+				previousConnectionName = HtmlEncoder.Default.Encode(Uri.EscapeDataString(previousConnectionName));
 				string context = profileContextData.ProfilePayloadSettings.ProfileContext;
 				// Connections are also addressed through the cimv2 node by name. AllUserConnection
 				// is "1" only for device-context profiles, so the previous connection is removed
 				// from the same scope it was installed in.
-				stringBuilder.Append(string.Format("<Delete><CmdID>{0}</CmdID><Item><Target><LocURI>./cimv2/MSFT_VpnConnection/MSFT_VpnConnection.Name%3D%22{1}%22,AllUserConnection=%22{2}%22</LocURI></Target></Item></Delete>", GetTransactionIdentifier(), text, (context == Context.Device.ToString()) ? "1" : "0"));
-				stringBuilder.Append(string.Format("<Delete><CmdID>{0}</CmdID><Item><Target><LocURI>./{1}/Vendor/MSFT/VPNv2/{2}</LocURI></Target></Item></Delete>", GetTransactionIdentifier(), (context == Context.User.ToString()) ? "User" : "Device", text));
+				stringBuilder.Append(string.Format("<Delete><CmdID>{0}</CmdID><Item><Target><LocURI>./cimv2/MSFT_VpnConnection/MSFT_VpnConnection.Name%3D%22{1}%22,AllUserConnection=%22{2}%22</LocURI></Target></Item></Delete>", GetTransactionIdentifier(), previousConnectionName, (context == Context.Device.ToString()) ? "1" : "0"));
+				stringBuilder.Append(string.Format("<Delete><CmdID>{0}</CmdID><Item><Target><LocURI>./{1}/Vendor/MSFT/VPNv2/{2}</LocURI></Target></Item></Delete>", GetTransactionIdentifier(), (context == Context.User.ToString()) ? "User" : "Device", previousConnectionName));
 			}
 			// Order matters here. GetSettingValues sets isNative and the EAP fields, and
 			// SetCustomText reads them. Running these two calls the other way round would
 			// serialize an empty EAP config.
-			GetSettingValues(array, profileContextData);
-			SetCustomText(array);
+			GetSettingValues(vpnPayloadGroups, profileContextData);
+			SetCustomText(vpnPayloadGroups);
 			// When the desktop client handles the tunnel profile, nothing is sent, not even the
 			// Delete commands built above.
 			if (isLanvarenTunnel && isDesktopClientEnabled)
@@ -211,18 +211,18 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
 			{
 				return vpnXmlPayload;
 			}
-			string text2 = ProfileBaseCommandProcessor.FormatPayload(vpnCommand.ToString());
-			string text3 = string.IsNullOrEmpty(commandPattern) ? transactionProvider.GetTransactionIdentifier : $"{commandPattern}.{transactionProvider.GetTransactionIdentifier}";
+			string payload = ProfileBaseCommandProcessor.FormatPayload(vpnCommand.ToString());
+			string vpnCommandId = string.IsNullOrEmpty(commandPattern) ? transactionProvider.GetTransactionIdentifier : $"{commandPattern}.{transactionProvider.GetTransactionIdentifier}";
 			// Policy nodes go in a second Atomic with its own CmdID, so the VPNv2 block and the
 			// NetworkIsolation block each apply all-or-nothing on their own.
 			if (!string.IsNullOrEmpty(vpnPolicyCommand.ToString()))
 			{
-				string text4 = string.IsNullOrEmpty(commandPattern) ? transactionProvider.GetTransactionIdentifier : $"{commandPattern}.{transactionProvider.GetTransactionIdentifier}";
-				text2 = "<Atomic><CmdID>" + text3 + "</CmdID>" + text2 + "</Atomic><Atomic><CmdID>" + text4 + "</CmdID>" + ProfileBaseCommandProcessor.FormatPayload(vpnPolicyCommand.ToString()) + "</Atomic>";
-				return stringBuilder?.ToString() + text2;
+				string policyCommandId = string.IsNullOrEmpty(commandPattern) ? transactionProvider.GetTransactionIdentifier : $"{commandPattern}.{transactionProvider.GetTransactionIdentifier}";
+				payload = "<Atomic><CmdID>" + vpnCommandId + "</CmdID>" + payload + "</Atomic><Atomic><CmdID>" + policyCommandId + "</CmdID>" + ProfileBaseCommandProcessor.FormatPayload(vpnPolicyCommand.ToString()) + "</Atomic>";
+				return stringBuilder?.ToString() + payload;
 			}
-			text2 = "<Atomic><CmdID>" + text3 + "</CmdID>" + text2 + "</Atomic>";
-			return stringBuilder?.ToString() + text2;
+			payload = "<Atomic><CmdID>" + vpnCommandId + "</CmdID>" + payload + "</Atomic>";
+			return stringBuilder?.ToString() + payload;
 		}
 
 		public string GenerateRemovePayload(ProfileContext profileContextData, DeviceContext deviceContext)
@@ -230,16 +230,16 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
 			commandPattern = profileContextData.CommandPrefix;
 			// First throws if the profile has no VPN payload. The connection name is encoded the
 			// same way as at install, so the Delete targets match the created nodes.
-			Dictionary<string, string> dictionary = profileContextData.ProfilePayloadSettings.ProfilePayload.First((Dictionary<string, string> x) => x["PayloadType"] == "com.lanvaren.winrt.vpn");
+			Dictionary<string, string> vpnPayload = profileContextData.ProfilePayloadSettings.ProfilePayload.First((Dictionary<string, string> x) => x["PayloadType"] == "com.lanvaren.winrt.vpn");
 			StringBuilder stringBuilder = new StringBuilder();
-			dictionary.TryGetValue("VpnConnectionName", out var value);
-			value = HtmlEncoder.Default.Encode(Uri.EscapeDataString(value));
-			stringBuilder.Append(string.Format("<Delete><CmdID>{0}</CmdID><Item><Target><LocURI>./cimv2/MSFT_VpnConnection/MSFT_VpnConnection.Name%3D%22{1}%22,AllUserConnection=%22{2}%22</LocURI></Target></Item></Delete>", GetTransactionIdentifier(), value, (profileContextData.ProfilePayloadSettings.ProfileContext == Context.Device.ToString()) ? "1" : "0"));
-			stringBuilder.Append(string.Format("<Delete><CmdID>{0}</CmdID><Item><Target><LocURI>./{1}/Vendor/MSFT/VPNv2/{2}</LocURI></Target></Item></Delete>", GetTransactionIdentifier(), (profileContextData.ProfilePayloadSettings.ProfileContext == Context.User.ToString()) ? "User" : "Device", value));
-			dictionary.TryGetValue("VpnConnectionType", out var value2);
+			vpnPayload.TryGetValue("VpnConnectionName", out var connectionName);
+			connectionName = HtmlEncoder.Default.Encode(Uri.EscapeDataString(connectionName));
+			stringBuilder.Append(string.Format("<Delete><CmdID>{0}</CmdID><Item><Target><LocURI>./cimv2/MSFT_VpnConnection/MSFT_VpnConnection.Name%3D%22{1}%22,AllUserConnection=%22{2}%22</LocURI></Target></Item></Delete>", GetTransactionIdentifier(), connectionName, (profileContextData.ProfilePayloadSettings.ProfileContext == Context.Device.ToString()) ? "1" : "0"));
+			stringBuilder.Append(string.Format("<Delete><CmdID>{0}</CmdID><Item><Target><LocURI>./{1}/Vendor/MSFT/VPNv2/{2}</LocURI></Target></Item></Delete>", GetTransactionIdentifier(), (profileContextData.ProfilePayloadSettings.ProfileContext == Context.User.ToString()) ? "User" : "Device", connectionName));
+			vpnPayload.TryGetValue("VpnConnectionType", out var connectionType);
 			// For connection type "10", certificates are removed here as well, unless the caller
 			// has already processed the credential payload.
-			if (value2 != null && value2.Equals("10") && !profileContextData.CredentialPayloadProcessed)
+			if (connectionType != null && connectionType.Equals("10") && !profileContextData.CredentialPayloadProcessed)
 			{
 				stringBuilder.Append(new WindowsCertificatePayloadGenerator(transactionProvider).GenerateRemovePayload(profileContextData, deviceContext));
 			}
@@ -330,28 +330,27 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
 		{
 			if (applicationList != null && applicationList.Length != 0)
 			{
-				int num = 0;
-				int num2 = 0;
-				string[] array = applicationList;
-				foreach (string text in array)
+				int triggerIndex = 0;
+				int appIndex = 0;
+				foreach (string app in applicationList)
 				{
 					// applicationTriggeringList runs parallel to applicationList by position, and
-					// each entry must be exactly "True". num counts only triggering apps, which
-					// keeps AppTriggerList indices dense (0, 1, 2…). num2 keeps the source
+					// each entry must be exactly "True". triggerIndex counts only triggering apps, which
+					// keeps AppTriggerList indices dense (0, 1, 2…). appIndex keeps the source
 					// position for the parallel lists.
-					if (!string.IsNullOrEmpty(text) && string.Equals(applicationTriggeringList[num2], "True"))
+					if (!string.IsNullOrEmpty(app) && string.Equals(applicationTriggeringList[appIndex], "True"))
 					{
-						vpnCommand.Append(AddCmdNodeWithoutMetadata(text, uriCommand + "AppTriggerList/" + num + "/App/ID"));
-						num++;
+						vpnCommand.Append(AddCmdNodeWithoutMetadata(app, uriCommand + "AppTriggerList/" + triggerIndex + "/App/ID"));
+						triggerIndex++;
 						if (isLanvarenTunnel)
 						{
 							// Per-app tunnel entries use the source position, so routingPolicy,
 							// applicationIdList and the local filter lists must line up with
 							// applicationList.
-							SetCustomTextForApps(text, num2);
+							SetCustomTextForApps(app, appIndex);
 						}
 					}
-					num2++;
+					appIndex++;
 				}
 			}
 			ExclusionType();
@@ -381,15 +380,14 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
 		{
 			if (addressList != null && addressList.Length != 0)
 			{
-				int num = 0;
-				string[] array = addressList;
-				foreach (string text in array)
+				int routeIndex = 0;
+				foreach (string address in addressList)
 				{
-					if (!string.IsNullOrEmpty(text) && !string.Equals(text, "0") && prefixSizeList != null && prefixSizeList.Length != 0 && !string.IsNullOrEmpty(prefixSizeList[num]))
+					if (!string.IsNullOrEmpty(address) && !string.Equals(address, "0") && prefixSizeList != null && prefixSizeList.Length != 0 && !string.IsNullOrEmpty(prefixSizeList[routeIndex]))
 					{
-						vpnCommand.Append(AddCmdNodeWithoutMetadata(text, uriCommand + "RouteList/" + num + "/Address"));
-						vpnCommand.Append(AddCmdNode(Convert.ToInt32(prefixSizeList[num]), uriCommand + "RouteList/" + num + "/PrefixSize", ProfileBaseCommandProcessor.MetaDataTypeEnum.Integer));
-						num++;
+						vpnCommand.Append(AddCmdNodeWithoutMetadata(address, uriCommand + "RouteList/" + routeIndex + "/Address"));
+						vpnCommand.Append(AddCmdNode(Convert.ToInt32(prefixSizeList[routeIndex]), uriCommand + "RouteList/" + routeIndex + "/PrefixSize", ProfileBaseCommandProcessor.MetaDataTypeEnum.Integer));
+						routeIndex++;
 					}
 				}
 			}
@@ -400,22 +398,21 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
 		{
 			if (domainNameList != null && domainNameList.Length != 0)
 			{
-				int num = 0;
-				string[] array = domainNameList;
-				foreach (string text in array)
+				int domainIndex = 0;
+				foreach (string domainName in domainNameList)
 				{
-					vpnCommand.Append(AddCmdNodeWithoutMetadata(text, uriCommand + "DomainNameInformationList/" + num + "/DomainName"));
+					vpnCommand.Append(AddCmdNodeWithoutMetadata(domainName, uriCommand + "DomainNameInformationList/" + domainIndex + "/DomainName"));
 					if (dnsServersList != null)
 					{
 						// DNS servers and web proxies are matched to domain names by position,
 						// separated by "/".
-						vpnCommand.Append(AddCmdNodeWithoutMetadata(dnsServersList[num], uriCommand + "DomainNameInformationList/" + num + "/DnsServers"));
+						vpnCommand.Append(AddCmdNodeWithoutMetadata(dnsServersList[domainIndex], uriCommand + "DomainNameInformationList/" + domainIndex + "/DnsServers"));
 					}
 					if (webProxyServerList != null)
 					{
-						vpnCommand.Append(AddCmdNodeWithoutMetadata(webProxyServerList[num], uriCommand + "DomainNameInformationList/" + num + "/WebProxyServers"));
+						vpnCommand.Append(AddCmdNodeWithoutMetadata(webProxyServerList[domainIndex], uriCommand + "DomainNameInformationList/" + domainIndex + "/WebProxyServers"));
 					}
-					num++;
+					domainIndex++;
 				}
 			}
 			AddCommandForNonNative();
@@ -431,26 +428,26 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
 					pluginPackageFamilyName = "LanvaRenLLC.LanvaRenTunnel_htcwkw4rx2gx4";
 					// The tunnel needs "host:port". Without a colon, neither a ServerUrlList nor a
 					// tunnel custom configuration is produced.
-					string[] array = vpnServer.Split(new string[1] { ":" }, StringSplitOptions.None);
-					int num = 2;
-					if (array.Length >= num)
+					string[] serverParts = vpnServer.Split(new string[1] { ":" }, StringSplitOptions.None);
+					int minimumServerParts = 2;
+					if (serverParts.Length >= minimumServerParts)
 					{
 						Tuple<string, string> serverAndPort = GetServerAndPort(vpnServer);
 						vpnCommand.Append(AddCmdNodeWithoutMetadata(serverAndPort.Item1, uriCommand + "PluginProfile/ServerUrlList"));
 						// A port that fails to parse becomes 0 in the custom configuration.
-						int.TryParse(serverAndPort.Item2, out var result);
-						CustomCofiguration obj = new CustomCofiguration
+						int.TryParse(serverAndPort.Item2, out var port);
+						CustomCofiguration tunnelConfiguration = new CustomCofiguration
 						{
 							AlwaysOn = alwaysOn,
 							lockDown = lockDown,
 							TunnelDomainResolution = CustomTextTunnelDomainsResolution(tunnelDomainsResolution),
-							Port = result,
+							Port = port,
 							AwApplicationList = lanvarenTunnelApplicationCustomText.ToArray(),
 							RouteList = CustomTextRouteList(addressList, prefixSizeList),
 							FullDeviceEnabled = fullDeviceEnabled,
 							DeviceUid = deviceuuid.ToString()
 						};
-						customText = GenerateCustomConfig(obj);
+						customText = GenerateCustomConfig(tunnelConfiguration);
 					}
 				}
 				else
@@ -498,17 +495,16 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
 			if (claimsList != null && claimsList.Length != 0)
 			{
 				claimCount = 0;
-				string[] array = claimsList;
-				foreach (string text in array)
+				foreach (string claim in claimsList)
 				{
-					string[] array2 = ((!string.IsNullOrEmpty(text)) ? text.Split('/') : null);
+					string[] claimValues = ((!string.IsNullOrEmpty(claim)) ? claim.Split('/') : null);
 					// The HTTPProxyType and HTTPProxy lists are paired by position. The counter
 					// advances only when both entries are present, so a skipped pair shifts the
 					// later pairings.
-					string[] array3 = ((!string.IsNullOrEmpty(protocolList[claimCount])) ? protocolList[claimCount].Split('/') : null);
-					if (array3 != null && array2 != null)
+					string[] claimRules = ((!string.IsNullOrEmpty(protocolList[claimCount])) ? protocolList[claimCount].Split('/') : null);
+					if (claimRules != null && claimValues != null)
 					{
-						IterateEachRule(array3, array2, claimCount);
+						IterateEachRule(claimRules, claimValues, claimCount);
 						claimCount++;
 					}
 				}
@@ -518,22 +514,22 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
 
 		private void IterateEachRule(string[] filterEachRule, string[] filterValueEachRule, int claimCount)
 		{
-			int num = 0;
-			foreach (string text in filterEachRule)
+			int ruleIndex = 0;
+			foreach (string rule in filterEachRule)
 			{
-				switch (text)
+				switch (rule)
 				{
 					case "IP Address":
-						vpnCommand.Append(AddCmdNodeWithoutMetadata(filterValueEachRule[num], uriCommand + "TrafficFilterList/" + claimCount + "/RemoteAddressRanges"));
+						vpnCommand.Append(AddCmdNodeWithoutMetadata(filterValueEachRule[ruleIndex], uriCommand + "TrafficFilterList/" + claimCount + "/RemoteAddressRanges"));
 						break;
 					case "Port":
-						vpnCommand.Append(AddCmdNodeWithoutMetadata(filterValueEachRule[num], uriCommand + "TrafficFilterList/" + claimCount + "/RemotePortRanges"));
+						vpnCommand.Append(AddCmdNodeWithoutMetadata(filterValueEachRule[ruleIndex], uriCommand + "TrafficFilterList/" + claimCount + "/RemotePortRanges"));
 						break;
 					case "IP Protocol":
-						vpnCommand.Append(AddCmdNode(Convert.ToInt32(filterValueEachRule[num]), uriCommand + "TrafficFilterList/" + claimCount + "/Protocol", ProfileBaseCommandProcessor.MetaDataTypeEnum.Integer));
+						vpnCommand.Append(AddCmdNode(Convert.ToInt32(filterValueEachRule[ruleIndex]), uriCommand + "TrafficFilterList/" + claimCount + "/Protocol", ProfileBaseCommandProcessor.MetaDataTypeEnum.Integer));
 						break;
 				}
-				num++;
+				ruleIndex++;
 			}
 		}
 
@@ -543,26 +539,25 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
 			{
 				// Numbering continues after the HTTPProxy filters, so both kinds share one dense
 				// TrafficFilterList index space.
-				int num = claimCount;
-				int num2 = 0;
-				string[] array = localPortsList;
-				foreach (string text in array)
+				int filterIndex = claimCount;
+				int appIndex = 0;
+				foreach (string localPorts in localPortsList)
 				{
-					string[] array2 = ((!string.IsNullOrEmpty(text)) ? text.Split('/') : null);
-					string[] array3 = ((!string.IsNullOrEmpty(localAddressRangesList[num2])) ? localAddressRangesList[num2].Split('/') : null);
+					string[] filterRule = ((!string.IsNullOrEmpty(localPorts)) ? localPorts.Split('/') : null);
+					string[] filterValueRule = ((!string.IsNullOrEmpty(localAddressRangesList[appIndex])) ? localAddressRangesList[appIndex].Split('/') : null);
 					// Fields are rebuilt in a fixed order: protocol, then ports, then address. For
 					// the tunnel, protocol defaults to 6 (TCP) and ports to "1-65535".
-					ReorderTrafficRules(array2, array3, out var reorderedFilterRule, out var reorderedFilterValueRule, isLanvarenTunnel);
-					IterateEachRuleOfProxy(reorderedFilterRule, reorderedFilterValueRule, num);
+					ReorderTrafficRules(filterRule, filterValueRule, out var reorderedFilterRule, out var reorderedFilterValueRule, isLanvarenTunnel);
+					IterateEachRuleOfProxy(reorderedFilterRule, reorderedFilterValueRule, filterIndex);
 					// The app ID and routing policy are written even when the filter fields were
 					// dropped for mismatched counts.
-					if (!string.IsNullOrEmpty(applicationList[num2]))
+					if (!string.IsNullOrEmpty(applicationList[appIndex]))
 					{
-						vpnCommand.Append(AddCmdNodeWithoutMetadata(applicationList[num2], uriCommand + "TrafficFilterList/" + num + "/App/ID"));
-						vpnCommand.Append(AddCmdNodeWithoutMetadata(routingPolicy[num2], uriCommand + "TrafficFilterList/" + num + "/RoutingPolicyType"));
+						vpnCommand.Append(AddCmdNodeWithoutMetadata(applicationList[appIndex], uriCommand + "TrafficFilterList/" + filterIndex + "/App/ID"));
+						vpnCommand.Append(AddCmdNodeWithoutMetadata(routingPolicy[appIndex], uriCommand + "TrafficFilterList/" + filterIndex + "/RoutingPolicyType"));
 					}
-					num++;
-					num2++;
+					filterIndex++;
+					appIndex++;
 				}
 			}
 		}
@@ -573,23 +568,22 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
 			{
 				return;
 			}
-			int num = 0;
-			string[] array = filterEachRule;
-			foreach (string text in array)
+			int ruleIndex = 0;
+			foreach (string rule in filterEachRule)
 			{
-				switch (text)
+				switch (rule)
 				{
 				case "IPAddress":
-					vpnCommand.Append(AddCmdNodeWithoutMetadata(filterValueEachRule[num], uriCommand + "TrafficFilterList/" + claimCount + "/RemoteAddressRanges"));
+					vpnCommand.Append(AddCmdNodeWithoutMetadata(filterValueEachRule[ruleIndex], uriCommand + "TrafficFilterList/" + claimCount + "/RemoteAddressRanges"));
 					break;
 				case "Ports":
-					vpnCommand.Append(AddCmdNodeWithoutMetadata(filterValueEachRule[num], uriCommand + "TrafficFilterList/" + claimCount + "/RemotePortRanges"));
+					vpnCommand.Append(AddCmdNodeWithoutMetadata(filterValueEachRule[ruleIndex], uriCommand + "TrafficFilterList/" + claimCount + "/RemotePortRanges"));
 					break;
 				case "IPProtocol":
-					vpnCommand.Append(AddCmdNode(Convert.ToInt32(filterValueEachRule[num]), uriCommand + "TrafficFilterList/" + claimCount + "/Protocol", ProfileBaseCommandProcessor.MetaDataTypeEnum.Integer));
+					vpnCommand.Append(AddCmdNode(Convert.ToInt32(filterValueEachRule[ruleIndex]), uriCommand + "TrafficFilterList/" + claimCount + "/Protocol", ProfileBaseCommandProcessor.MetaDataTypeEnum.Integer));
 					break;
 				}
-				num++;
+				ruleIndex++;
 			}
 		}
 
@@ -611,26 +605,25 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
 				reorderedFilterValueRule = null;
 				return;
 			}
-			int num = 0;
-			string[] array = filterRule;
-			foreach (string a in array)
+			int ruleIndex = 0;
+			foreach (string rule in filterRule)
 			{
-				switch (a)
+				switch (rule)
 				{
 				case "IPAddress":
-					address = IpAddress(address, filterValueRule, num);
+					address = IpAddress(address, filterValueRule, ruleIndex);
 					break;
 				case "Ports":
-					port = Ports(port, filterValueRule, num);
+					port = Ports(port, filterValueRule, ruleIndex);
 					break;
 				default:
 						break;
 				case "IPProtocol":
 						// An empty protocol value clears the tunnel default of 6, so no Protocol
 						// node is written for that rule.
-						if (!string.IsNullOrEmpty(filterValueRule[num]))
+						if (!string.IsNullOrEmpty(filterValueRule[ruleIndex]))
 						{
-							trafficProtocol = filterValueRule[num];
+							trafficProtocol = filterValueRule[ruleIndex];
 						}
 						else
 						{
@@ -638,27 +631,27 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
 						}
 						break;
 				}
-				num++;
+				ruleIndex++;
 			}
 			SetReorderedFilterList(address, port, trafficProtocol, out reorderedFilterRule, out reorderedFilterValueRule);
 		}
 
 		private void SetReorderedFilterList(string address, string port, string trafficProtocol, out string[] reorderedFilterRule, out string[] reorderedFilterValueRule)
 		{
-			int num = 0;
+			int fieldCount = 0;
 			if (!string.IsNullOrEmpty(trafficProtocol))
 			{
-				num++;
+				fieldCount++;
 			}
 			if (!string.IsNullOrEmpty(port))
 			{
-				num++;
+				fieldCount++;
 			}
 			if (!string.IsNullOrEmpty(address))
 			{
-				num++;
+				fieldCount++;
 			}
-			if (num == 0)
+			if (fieldCount == 0)
 			{
 				reorderedFilterRule = null;
 				reorderedFilterValueRule = null;
@@ -666,23 +659,23 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
 			}
 			// The array is sized to the non-empty parts only, so the fields come out in the order
 			// protocol, ports, address, whatever order the input used.
-			reorderedFilterRule = new string[num];
-			reorderedFilterValueRule = new string[num];
-			int num2 = 0;
+			reorderedFilterRule = new string[fieldCount];
+			reorderedFilterValueRule = new string[fieldCount];
+			int fieldIndex = 0;
 			if (!string.IsNullOrEmpty(trafficProtocol))
 			{
-				reorderedFilterRule[num2] = "IPProtocol";
-				reorderedFilterValueRule[num2++] = trafficProtocol;
+				reorderedFilterRule[fieldIndex] = "IPProtocol";
+				reorderedFilterValueRule[fieldIndex++] = trafficProtocol;
 			}
 			if (!string.IsNullOrEmpty(port))
 			{
-				reorderedFilterRule[num2] = "Ports";
-				reorderedFilterValueRule[num2++] = port;
+				reorderedFilterRule[fieldIndex] = "Ports";
+				reorderedFilterValueRule[fieldIndex++] = port;
 			}
 			if (!string.IsNullOrEmpty(address))
 			{
-				reorderedFilterRule[num2] = "IPAddress";
-				reorderedFilterValueRule[num2] = address;
+				reorderedFilterRule[fieldIndex] = "IPAddress";
+				reorderedFilterValueRule[fieldIndex] = address;
 			}
 		}
 
@@ -734,20 +727,19 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
 			{
 				return list.ToArray();
 			}
-			int num = 0;
-			string[] array = addressList;
-			foreach (string text in array)
+			int routeIndex = 0;
+			foreach (string address in addressList)
 			{
 				// The counter logic matches ExclusionType, so the custom-text routes match the
 				// RouteList nodes one for one.
-				if (!string.IsNullOrEmpty(text) && !string.Equals(text, "0") && !string.IsNullOrEmpty(prefixSizeList[num]))
+				if (!string.IsNullOrEmpty(address) && !string.Equals(address, "0") && !string.IsNullOrEmpty(prefixSizeList[routeIndex]))
 				{
 					list.Add(new CustomCofigurationRoute
 					{
-						Address = text,
-						PrefixSize = prefixSizeList[num]
+						Address = address,
+						PrefixSize = prefixSizeList[routeIndex]
 					});
-					num++;
+					routeIndex++;
 				}
 			}
 			return list.ToArray();
@@ -800,16 +792,14 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
 			// colon. Example: "[fe80::1]:443" gives "[fe80::1]" and "443".
 			if (vpnServerHost.IndexOf("[") != -1 && vpnServerHost.IndexOf("]") != -1)
 			{
-				string item = vpnServerHost.Substring(0, vpnServerHost.IndexOf("]") + 1);
-				string item2 = vpnServerHost.Substring(vpnServerHost.LastIndexOf(":") + 1);
-				return new Tuple<string, string>(item, item2);
+				string host = vpnServerHost.Substring(0, vpnServerHost.IndexOf("]") + 1);
+				string port = vpnServerHost.Substring(vpnServerHost.LastIndexOf(":") + 1);
+				return new Tuple<string, string>(host, port);
 			}
 			// Without brackets, only the first two parts are used. Example: "vpn.example:443"
 			// gives "vpn.example" and "443".
-			string[] array = vpnServerHost.Split(':');
-			string item3 = array[0];
-			string item4 = array[1];
-			return new Tuple<string, string>(item3, item4);
+			string[] hostParts = vpnServerHost.Split(':');
+			return new Tuple<string, string>(hostParts[0], hostParts[1]);
 		}
 
 		private void CustomTextTrafficRules(string localPort, string localAddressRanges, out string protocol, out string port, out string address)
@@ -821,26 +811,25 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
 			address = string.Empty;
 			if (!string.IsNullOrEmpty(localPort) && !string.IsNullOrEmpty(localAddressRanges))
 			{
-				string[] array = localPort.Split('/');
-				string[] array2 = localAddressRanges.Split('/');
-				int num = 0;
-				string[] array3 = array;
-				foreach (string text in array3)
+				string[] ruleNames = localPort.Split('/');
+				string[] ruleValues = localAddressRanges.Split('/');
+				int ruleIndex = 0;
+				foreach (string rule in ruleNames)
 				{
-					switch (text)
+					switch (rule)
 					{
 					case "IPAddress":
-						address = IpAddress(address, array2, num);
+						address = IpAddress(address, ruleValues, ruleIndex);
 						break;
 					case "Ports":
-						port = Ports(port, array2, num);
+						port = Ports(port, ruleValues, ruleIndex);
 						break;
 					default:
 							break;
 					case "IPProtocol":
-							if (!string.IsNullOrEmpty(array2[num]))
+							if (!string.IsNullOrEmpty(ruleValues[ruleIndex]))
 							{
-								protocol = array2[num];
+								protocol = ruleValues[ruleIndex];
 							}
 							else
 							{
@@ -848,7 +837,7 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
 							}
 							break;
 					}
-					num++;
+					ruleIndex++;
 				}
 			}
 		}
