@@ -266,7 +266,7 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
                 {
                     // The Replace branches pass the raw string. Only Add converts it to int or
                     // bool.
-                    result.Append(ReplaceNodeSerializer((object)value, currentSettings.Key, metaDataType, GetTransactionIdentifier(commandPrefix), false));
+                    result.Append(ReplaceNodeSerializer(value, currentSettings.Key, metaDataType, GetTransactionIdentifier(commandPrefix), false));
                 }
                 else if (accessTypes.Contains(ProfileCommandActionTypes.Delete))
                 {
@@ -283,7 +283,7 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
                 // the first match is emitted.
                 if (accessTypes.Contains(ProfileCommandActionTypes.Replace))
                 {
-                    result.Append(ReplaceNodeSerializer((object)value, currentSettings.Key, metaDataType, GetTransactionIdentifier(commandPrefix), false));
+                    result.Append(ReplaceNodeSerializer(value, currentSettings.Key, metaDataType, GetTransactionIdentifier(commandPrefix), false));
                 }
                 else if (accessTypes.Contains(ProfileCommandActionTypes.Add))
                 {
