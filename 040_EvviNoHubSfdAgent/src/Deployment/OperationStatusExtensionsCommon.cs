@@ -73,7 +73,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             }
             // Default suffix, taken from the low nibble. Stages with their own sub-states
             // overwrite it below.
-            var result1 = status.IsSucceeded() ? "Succeeded" : (status.IsFailed() ? "Failed" : "Running");
+            var stateSuffix = status.IsSucceeded() ? "Succeeded" : (status.IsFailed() ? "Failed" : "Running");
 
             var stateString = string.Empty;
 
@@ -116,13 +116,13 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     {
                         result.OperationQueued = OperationQueuedState.DeploymentAborted;
                         stateString = "Deployment Aborted";
-                        result1 = string.Empty;
+                        stateSuffix = string.Empty;
                     }
                     else
                     {
                         result.OperationQueued = OperationQueuedState.NotStarted;
                         stateString = "Unstarted";
-                        result1 = string.Empty;
+                        stateSuffix = string.Empty;
                     }
 
                     break;
@@ -146,7 +146,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     if (status.GetState() == OperationStatus.DependenciesRetry)
                     {
                         result.Dependencies = DependenciesState.PendingRetry;
-                        result1 = "Retry";
+                        stateSuffix = "Retry";
                     }
                     else
                         result.Dependencies = (DependenciesState)status.GetStateValue();
@@ -159,34 +159,34 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     {
                         case OperationStatus.PendingNetworkConnectivity:
                             result.Download = DownloadState.PendingNetwork;
-                            result1 = "Network Down";
+                            stateSuffix = "Network Down";
                             break;
 
                         case OperationStatus.DownloadContentInProgress:
                             result.Download = DownloadState.Downloading;
-                            result1 = "In Progress";
+                            stateSuffix = "In Progress";
                             break;
 
                         case OperationStatus.PendingDownloadRetry:
                             result.Download = DownloadState.PendingRetry;
-                            result1 = "Retry";
+                            stateSuffix = "Retry";
                             break;
 
                         case OperationStatus.DownloadContentFailed:
                             result.Download = DownloadState.Failed;
-                            result1 = "Failed";
+                            stateSuffix = "Failed";
                             break;
 
                         case OperationStatus.DownloadContentSuccessful:
                             result.Download = DownloadState.Succeeded;
-                            result1 = "Succeeded";
+                            stateSuffix = "Succeeded";
                             break;
                         case OperationStatus.DownloadScheduled: 
                             result.Download = DownloadState.Scheduled;
-                            result1 = "Scheduled";
+                            stateSuffix = "Scheduled";
                             break;
                         default:
-                            result1 = "UNKNOWN";
+                            stateSuffix = "UNKNOWN";
                             break;
                     }
 
@@ -203,49 +203,49 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     {
                         case OperationStatus.PendingUserSession:
                             result.Execution = DeploymentExecutionState.PendingUserSession;
-                            result1 = "Pending User Session";
+                            stateSuffix = "Pending User Session";
                             break;
 
                         case OperationStatus.ExecDeploymentInProgress:
                             result.Execution = DeploymentExecutionState.Started;
-                            result1 = "In Progress";
+                            stateSuffix = "In Progress";
                             break;
 
                         case OperationStatus.PendingExecDeploymentRetry:
                             result.Execution = DeploymentExecutionState.PendingRetry;
-                            result1 = "Retry";
+                            stateSuffix = "Retry";
                             break;
 
                         case OperationStatus.ExecDeploymentFailed:
                             result.Execution = DeploymentExecutionState.Failed;
-                            result1 = "Failed";
+                            stateSuffix = "Failed";
                             break;
 
                         case OperationStatus.ExecDeploymentSuccessful:
                             result.Execution = DeploymentExecutionState.Succeeded;
-                            result1 = "Succeeded";
+                            stateSuffix = "Succeeded";
                             break;
 
                         case OperationStatus.PendingReboot:
                             result.Execution = DeploymentExecutionState.PendingReboot;
-                            result1 = "Pending Reboot";
+                            stateSuffix = "Pending Reboot";
                             break;
 
                         case OperationStatus.ExecDeploymentDeferred:
                             result.Execution = DeploymentExecutionState.DeploymentDeferred;
-                            result1 = "Deferred";
+                            stateSuffix = "Deferred";
                             break;
 
                         case OperationStatus.PendingQueryExecDeferral:
                             result.Execution = DeploymentExecutionState.QueryExecDeferral;
-                            result1 = "Pending Query App Execution Deferral";
+                            stateSuffix = "Pending Query App Execution Deferral";
                             break;
                         case OperationStatus.ExecInstallScheduled:
                             result.Execution = DeploymentExecutionState.InstallScheduled;
-                            result1 = "Install Scheduled";
+                            stateSuffix = "Install Scheduled";
                             break;
                         default:
-                            result1 = "UNKNOWN";
+                            stateSuffix = "UNKNOWN";
                             break;
                     }
 
@@ -264,7 +264,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
 
             // Example: a successful final detection of a non-dependency ends with
             // " - Final Detection Succeeded".
-            statusString = $"{statusString}{stateString}{result1}";
+            statusString = $"{statusString}{stateString}{stateSuffix}";
             return result;
         }
 
