@@ -139,23 +139,23 @@ namespace VELVEREN.Win32.NortaRia.Profiles
 
         private bool AreProfileMigrated(string userSid)
         {
-            bool valueOrDefault = this.featureHelperInternal.GetFeatureKeyValue("SOFTWARE\\LANVAREN\\DSM", "RehydrateNativeProfileStatus", defaultValue: false);
-            if (!valueOrDefault)
+            bool isRehydrationComplete = this.featureHelperInternal.GetFeatureKeyValue("SOFTWARE\\LANVAREN\\DSM", "RehydrateNativeProfileStatus", defaultValue: false);
+            if (!isRehydrationComplete)
             {
                 this.logger.LogInformation("Profile rehydration is not complete, skipping full list sample.", Array.Empty<object>());
                 return false;
             }
             using (RegistryKey rootKey = this.registryManager.OpenSubKey("SOFTWARE\\LANVAREN\\ProfilesMigration", true))
             {
-                string value = this.registryManager.GetValue(rootKey, "S-1-5-18", bool.FalseString);
-                string value2 = this.registryManager.GetValue(rootKey, userSid, bool.FalseString);
-                bool result;
-                bool flag = bool.TryParse(value, out result) && result;
-                bool result3;
-                bool flag2 = bool.TryParse(value2, out result3) && result3;
-                if (!flag || !flag2)
+                string systemSidValue = this.registryManager.GetValue(rootKey, "S-1-5-18", bool.FalseString);
+                string userSidValue = this.registryManager.GetValue(rootKey, userSid, bool.FalseString);
+                bool systemSidParsed;
+                bool systemSidMigrated = bool.TryParse(systemSidValue, out systemSidParsed) && systemSidParsed;
+                bool userSidParsed;
+                bool userSidMigrated = bool.TryParse(userSidValue, out userSidParsed) && userSidParsed;
+                if (!systemSidMigrated || !userSidMigrated)
                 {
-                    this.logger.LogInformation("Profile migration not complete, sending selective list sample. System SID Status: {SystemSidStatus}, User SID Status: {UserSidStatus}.", flag, flag2);
+                    this.logger.LogInformation("Profile migration not complete, sending selective list sample. System SID Status: {SystemSidStatus}, User SID Status: {UserSidStatus}.", systemSidMigrated, userSidMigrated);
                     return false;
                 }
                 return true;
