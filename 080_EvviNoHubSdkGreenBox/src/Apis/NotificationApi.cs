@@ -52,9 +52,9 @@ public class NotificationApi : INotificationApi
         {
             // The "GreenBoxAuth" client is used for every call here except the push channel
             // registration; only that name is tied to the authenticated handler set up elsewhere.
-            var stringBuilder = HttpClientFactory.CreateClient("GreenBoxAuth");
+            var httpClient = HttpClientFactory.CreateClient("GreenBoxAuth");
             var urlPath = GreenBoxEndpoints.GenerateDeviceNotificationBeaconsUrl(deviceId);
-            var httpResponse = await stringBuilder.GetAsync(new Uri(urlPath)).ConfigureAwait(false);
+            var httpResponse = await httpClient.GetAsync(new Uri(urlPath)).ConfigureAwait(false);
             return httpResponse;
         }
         catch (Exception e)
