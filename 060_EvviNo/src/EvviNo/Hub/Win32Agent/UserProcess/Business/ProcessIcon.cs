@@ -160,7 +160,7 @@ namespace EvviNo.Hub.Win32Agent.UserProcess.Business
         /// <param name="e"></param>
         private void NotifyIcon_MouseClick(object sender, MouseEventArgs e)
         {
-            if (e.Button == MouseButtons.Right) return;//Fixes NH-9695
+            if (e.Button == MouseButtons.Right) return;
             Task.Run(notifyEventManager.ShowHubUiAsync);
                 
         }
