@@ -239,7 +239,7 @@ namespace CertificateWinForm
                     process.StartInfo.RedirectStandardInput = true;
                     process.StartInfo.RedirectStandardOutput = true;
                     process.Start();
-                    //PAIR-4475 if there is no default profile, outlook can't start and will waiting for user input and stuck to operation
+                    //if there is no default profile, outlook can't start and will waiting for user input and stuck to operation
                     //do not record output, and outlook will close automatically
                 }
                 else if (string.Compare(data, "UpdateScreenLockout") == 0)
