@@ -66,7 +66,7 @@ namespace EvviNo.Hub.Sdk.GreenBox.Enums
         PENDINGAGENT,
 
         /// <summary>
-        /// Enrollment failed due to VC-39067. We parse the v2 userdevices API status display name to detect the state and mark it as UNENROLLEDBYFEEDBACK
+        /// Enrollment failed. We parse the v2 userdevices API status display name to detect the state and mark it as UNENROLLEDBYFEEDBACK
         /// </summary>
         UNENROLLEDBYFEEDBACK
     }
