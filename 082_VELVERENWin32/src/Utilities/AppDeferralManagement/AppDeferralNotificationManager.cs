@@ -132,7 +132,7 @@ public class AppDeferralNotificationManager : IManageAppDeferralNotifications
     private async Task<CultureInfo> GetUserCultureAsync()
     {
         // Don't rely on thread culture for toast notifications. Toasts are presented by a Windows service,
-        // and its current UI culture does not represent the end user's chosen language. See VIDM-421354.
+        // and its current UI culture does not represent the end user's chosen language.
         CultureInfo fallbackCulture = CultureInfo.CurrentUICulture; // never returns a neutral culture
         string languageCode;
         try
