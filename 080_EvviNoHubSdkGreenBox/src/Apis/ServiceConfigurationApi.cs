@@ -55,10 +55,10 @@ public class ServiceConfigurationApi : IServiceConfigurationApi
         if (string.IsNullOrWhiteSpace(unauthAdaptersUrl))
             return Task.FromResult(new HttpResponseMessage { StatusCode = HttpStatusCode.NotFound });
 
-        var httpClientFactory = HttpClientFactory.CreateClient("GreenBoxAuth");
+        var httpClient = HttpClientFactory.CreateClient("GreenBoxAuth");
         // Exceptions are not caught here, unlike in the other methods of this class, so network
         // failures reach the caller.
-        return httpClientFactory.GetAsync(new Uri(unauthAdaptersUrl));
+        return httpClient.GetAsync(new Uri(unauthAdaptersUrl));
     }
 
     /// <summary>
@@ -127,8 +127,8 @@ public class ServiceConfigurationApi : IServiceConfigurationApi
     {
         try
         {
-            var httpClientFactory = HttpClientFactory.CreateClient(delegatingHandlerFlag);
-            var httpResponse = await httpClientFactory.GetAsync(uri);
+            var httpClient = HttpClientFactory.CreateClient(delegatingHandlerFlag);
+            var httpResponse = await httpClient.GetAsync(uri);
             return httpResponse;
         }
         catch (Exception e)
@@ -189,7 +189,7 @@ public class ServiceConfigurationApi : IServiceConfigurationApi
         if (string.IsNullOrWhiteSpace(unauthAdaptersUrl))
             return Task.FromResult(new HttpResponseMessage { StatusCode = HttpStatusCode.NotFound });
 
-        var httpClientFactory = HttpClientFactory.CreateClient(delegatingHandlerFlag);
-        return httpClientFactory.GetAsync(new Uri(unauthAdaptersUrl));
+        var httpClient = HttpClientFactory.CreateClient(delegatingHandlerFlag);
+        return httpClient.GetAsync(new Uri(unauthAdaptersUrl));
     }
 }
