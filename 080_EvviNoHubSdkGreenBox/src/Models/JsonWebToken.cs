@@ -98,7 +98,7 @@ public class JsonWebToken
         CloneToken(tempToken);
     }
 
-    private string Base64Decode1(string arg)
+    private string Base64Decode(string arg)
     {
         return Encoding.UTF8.GetString(DecodeBytes(arg));
     }
@@ -134,8 +134,8 @@ public class JsonWebToken
     {
         string[] jwtParts = rawToken.Split('.');
         // Index 1 is the payload of header.payload.signature.
-        string bytes = jwtParts[1];
-        string decodedToken = Base64Decode1(bytes);
+        string encodedPayload = jwtParts[1];
+        string decodedToken = Base64Decode(encodedPayload);
         return decodedToken;
     }
 
