@@ -302,7 +302,7 @@ namespace LanvaRen.UEM.Microsoft.DependencyInjection.Extensions
             Validate.NotNull(implementationInstance, nameof(implementationInstance));
 
             var implementationType = implementationInstance.GetType();
-            var retVal = services.AddSingleton(implementationType, (object) implementationInstance);
+            var retVal = services.AddSingleton(implementationType, implementationInstance);
             Add(name, new RegistrationInfo(typeof(TService), implementationType), overwriteExistingMapping);
 
             return retVal;
