@@ -281,7 +281,7 @@ namespace EvviNo.Hub.SfdAgent.Security
             if (AdvApi32Wrapper.AdjustTokenPrivileges(tokenHandle, false, newPrivilege, TokenPrivilege.Size, IntPtr.Zero, IntPtr.Zero))
             {
                 // ERROR_NOT_ALL_ASSIGNED: not all privileges referenced are assigned to the caller
-                notAllAssigned = Marshal.GetLastWin32Error() == 1300;
+                notAllAssigned = Marshal.GetLastWin32Error() == ErrorCodes.NotAllAssigned;
             }
             else
             {
