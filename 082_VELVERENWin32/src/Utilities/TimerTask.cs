@@ -800,13 +800,13 @@ namespace VELVEREN.Win32.Utilities
 
             switch (type)
             {
-                case 4:
+                case SuspendResumeNotificationWrapper.PBT_APMSUSPEND:
                     Interlocked.Exchange(ref lastSuspendedTime, DateTimeOffset.Now.ToUnixTimeMilliseconds());
                     logger.LogDebug("Device is being suspended.");
                     break;
 
-                case 7:
-                case 18:
+                case SuspendResumeNotificationWrapper.PBT_APMRESUMESUSPEND:
+                case SuspendResumeNotificationWrapper.PBT_APMRESUMEAUTOMATIC:
                     Recalibrate();
 
                     break;
