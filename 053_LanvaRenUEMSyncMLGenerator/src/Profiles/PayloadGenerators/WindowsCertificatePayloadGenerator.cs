@@ -299,8 +299,7 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
 
             // Collapses the ".//" that an empty {CONTEXT} segment would leave in a URI.
             syncmlSchemaNode.Replace(".//", "./");
-            string tmpsyncMLSchemaNode = ProfileBaseCommandProcessor.FormatPayload(syncmlSchemaNode.ToString());
-            return tmpsyncMLSchemaNode;
+            return ProfileBaseCommandProcessor.FormatPayload(syncmlSchemaNode.ToString());
         }
 
         private StringBuilder GeneratePayloadForMyAndEASCertificate(string identifier, Dictionary<string, string> payload, string certificateData, string certificatePwd, string certificateThumbprint, bool isPrivateKeyCert, string storeLocation)
