@@ -135,8 +135,7 @@ public class JsonWebToken
         string[] jwtParts = rawToken.Split('.');
         // Index 1 is the payload of header.payload.signature.
         string encodedPayload = jwtParts[1];
-        string decodedToken = Base64Decode(encodedPayload);
-        return decodedToken;
+        return Base64Decode(encodedPayload);
     }
 
     /// <summary>
