@@ -15,6 +15,7 @@ using System.Threading.Tasks;
 using EvviNo.Hub.Win32Agent.Common.Polly;
 using EvviNo.Hub.Win32Agent.Common.Rest;
 using EvviNo.Hub.Win32Agent.Common.Util;
+using EvviNo.Hub.DeviceManagementResources.ResourceValidation.Entities;
 
 namespace EvviNo.Hub.Win32Agent.DSM.ResourceValidation
 {
@@ -89,7 +90,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.ResourceValidation
 
                     return statusResponse;
                 }
-                else if (response.StatusCode == (HttpStatusCode)207)
+                else if (response.StatusCode == (HttpStatusCode)ApiCodeConstants.MultiStatusResponseCode)
                 {
                     var statusResponse = await HandleMultiStatusResponseAsync(url, response).ConfigureAwait(false);
                     return statusResponse;
@@ -100,7 +101,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.ResourceValidation
                     if (response.StatusCode == HttpStatusCode.Forbidden && !String.IsNullOrWhiteSpace(content))
                     {
                         dynamic obj = JsonConvert.DeserializeObject(content);
-                        if (obj != null && obj.errorCode == 5138)
+                        if (obj != null && obj.errorCode == (int)ApiCodeConstants.ArpDisabledForDsmFlowCode)
                         {
                             logger.LogInformation("ARP is disabled for flows via DSM. Proceeding to uninstall the applications.");
                             return resourceValidationRequest.Select(r => new ResourceValidationResponse() { Action = ResourceValidationAction.NOT_ALLOWED, ResourceUuid = r.ResourceUuid }).ToList();
@@ -132,7 +133,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.ResourceValidation
             responses.AddRange(statusResponse.AcceptedResources.ToList());
             foreach (var faultItem in statusResponse.Faults)
             {
-                if (faultItem.ErrorCode == 5232)
+                if (faultItem.ErrorCode == (int)ApiCodeConstants.ApplicationNotFoundErrorCode)
                     responses.Add(new ResourceValidationResponse() { Action = ResourceValidationAction.NOT_ALLOWED, ResourceUuid = faultItem.RequestItem });
                 else
                     responses.Add(new ResourceValidationResponse() { Action = ResourceValidationAction.ALLOWED, ResourceUuid = faultItem.RequestItem });
