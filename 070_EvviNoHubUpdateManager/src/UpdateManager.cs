@@ -762,12 +762,12 @@ namespace EvviNo.Hub.UpdateManager
 
         public async Task VerifyUpdateVersionForHubAndSfdAsync(UpdateContext updateContext)
         {
-            // Despite its name, this variable holds the installed hub version, not the update
+            // This variable holds the installed hub version, not the update
             // version.
-            var updateHubVersion = new Version(agentVersion);
+            var installedHubVersion = new Version(agentVersion);
             // Each product is needed only when its staged version is strictly newer. If either one
             // is needed, the pair passes.
-            bool isHubUpdateRequired = !updateContext.UpdateVersion.IsNullOrEmpty() && new Version(updateContext.UpdateVersion) > updateHubVersion;
+            bool isHubUpdateRequired = !updateContext.UpdateVersion.IsNullOrEmpty() && new Version(updateContext.UpdateVersion) > installedHubVersion;
 
             Version currentInstalledSfdVersion = await sfdUtility.GetInstalledSfdVersionAsync().ConfigureAwait(false);
             bool isSfdUpdateRequired = !updateContext.SfdUpdateVersion.IsNullOrEmpty() && new Version(updateContext.SfdUpdateVersion) > currentInstalledSfdVersion;
