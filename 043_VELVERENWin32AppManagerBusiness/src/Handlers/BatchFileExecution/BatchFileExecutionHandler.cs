@@ -130,17 +130,17 @@ namespace VELVEREN.Win32.AppManagerBusiness.Handlers.BatchFileExecution
                     // A negative time-out caps waiting at 24 hours; otherwise it is minutes. For
                     // example, 5 becomes 300000 ms, which means five one-minute waits.
                     var executionTimeout = timeOut < 0 ? 86400000 : timeOut * 60 * 1000;
-                    var timeOutError = false;
-                    // timeOutError is really "exited": it becomes true when WaitForExitAsync
+                    var hasExited = false;
+                    // hasExited becomes true when WaitForExitAsync
                     // reports exit within the 60-second slice.
-                    while (executionTimeout > 0 && !(timeOutError = await this.awProcess.WaitForExitAsync(60000).ConfigureAwait(false)))
+                    while (executionTimeout > 0 && !(hasExited = await this.awProcess.WaitForExitAsync(60000).ConfigureAwait(false)))
                     {
                         this.logger.LogInformation("Waiting for batch file execution to complete.");
                         executionTimeout -= 60000;
                     }
 
                     // The loop ended by running out of time rather than by the process exiting.
-                    if (!timeOutError)
+                    if (!hasExited)
                     {
                         this.logger.LogError("The process could not be monitored for execution status, as the max time out has been reached.");
 
