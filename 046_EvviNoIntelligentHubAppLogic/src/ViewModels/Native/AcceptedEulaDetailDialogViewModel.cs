@@ -84,13 +84,13 @@ public class AcceptedEulaDetailDialogViewModel : ObservableObject, IAcceptedEula
             }
 
             // Reached only when DateTime parsing fails; dto.DateTime drops the offset and keeps
-            // the clock time as written, despite the variable name.
+            // the clock time as written.
             if (DateTimeOffset.TryParse(acceptedAtRaw, CultureInfo.InvariantCulture, DateTimeStyles.None, out var dto))
             {
-                var local = dto.DateTime;
+                var clockTime = dto.DateTime;
                 return string.IsNullOrWhiteSpace(baseTitle)
-                    ? local.ToString(TitleDateFormat, CultureInfo.InvariantCulture)
-                    : $"{baseTitle} {local.ToString(TitleDateFormat, CultureInfo.InvariantCulture)}";
+                    ? clockTime.ToString(TitleDateFormat, CultureInfo.InvariantCulture)
+                    : $"{baseTitle} {clockTime.ToString(TitleDateFormat, CultureInfo.InvariantCulture)}";
             }
 
             // An unparseable date leaves the title unchanged rather than showing the raw text.
