@@ -35,7 +35,7 @@ namespace Provider.LiteDB
                 bool flag = true;
                 foreach (ConflictResolutionStateModel crStateModel in conflictResolutionStateModel)
                 {
-                    DsmConflictStateModel existingCRModel = queryable.FirstOrDefault((Func<DsmConflictStateModel, bool>)(d => d.DeviceUuid == crStateModel.DeviceUuid && d.UserUuid == crStateModel.UserUuid && d.ResourceIdentifier == crStateModel.ResourceIdentifier && d.TenantUuid == crStateModel.TenantUuid));
+                    DsmConflictStateModel existingCRModel = queryable.FirstOrDefault(d => d.DeviceUuid == crStateModel.DeviceUuid && d.UserUuid == crStateModel.UserUuid && d.ResourceIdentifier == crStateModel.ResourceIdentifier && d.TenantUuid == crStateModel.TenantUuid);
                     if (existingCRModel == null)
                     {
                         existingCRModel = new DsmConflictStateModel()
@@ -53,7 +53,7 @@ namespace Provider.LiteDB
                     }
 
                     List<ConflictResolutionStateModel> crStateModelList = JsonConvert.DeserializeObject<List<ConflictResolutionStateModel>>(existingCRModel.ConflictExecutionTrail);
-                    ConflictResolutionStateModel resolutionStateModel = crStateModelList.FirstOrDefault((Func<ConflictResolutionStateModel, bool>)(t => t.ResourceUuid == crStateModel.ResourceUuid));
+                    ConflictResolutionStateModel resolutionStateModel = crStateModelList.FirstOrDefault(t => t.ResourceUuid == crStateModel.ResourceUuid);
                     if (resolutionStateModel != null)
                     {
                         resolutionStateModel.ActionStatus = crStateModel.ActionStatus;
@@ -88,7 +88,7 @@ namespace Provider.LiteDB
                 Guid? userUuid = queryFilterAttributeModel?.UserUuid;
                 Guid? deviceUuid = queryFilterAttributeModel?.DeviceUuid;
                 Guid? tenantUuid = queryFilterAttributeModel?.TenantUuid;
-                return (await storageContext.DsmConflictStateRepository.GetManyAsync((System.Linq.Expressions.Expression<Func<DsmConflictStateModel, bool>>)(d => queryFilterAttributeModel == null ? d.ResourceType == resourceTypeString : d.UserUuid == userUuid && d.ResourceType == resourceTypeString && d.DeviceUuid == deviceUuid && d.TenantUuid == tenantUuid))).SelectMany<DsmConflictStateModel, ConflictResolutionStateModel>((Func<DsmConflictStateModel, IEnumerable<ConflictResolutionStateModel>>)(c => c.ToConflictResolutionStateModel())).ToList<ConflictResolutionStateModel>();
+                return (await storageContext.DsmConflictStateRepository.GetManyAsync(d => queryFilterAttributeModel == null ? d.ResourceType == resourceTypeString : d.UserUuid == userUuid && d.ResourceType == resourceTypeString && d.DeviceUuid == deviceUuid && d.TenantUuid == tenantUuid)).SelectMany<DsmConflictStateModel, ConflictResolutionStateModel>(c => c.ToConflictResolutionStateModel()).ToList<ConflictResolutionStateModel>();
             }
             finally
             {
@@ -108,11 +108,11 @@ namespace Provider.LiteDB
                 bool flag = true;
                 foreach (ConflictResolutionStateModel crStateModel in conflictResolutionStateModel)
                 {
-                    DsmConflictStateModel existingCRModel = queryable.FirstOrDefault((Func<DsmConflictStateModel, bool>)(d => d.DeviceUuid == crStateModel.DeviceUuid && d.UserUuid == crStateModel.UserUuid && d.ResourceIdentifier == crStateModel.ResourceIdentifier && d.TenantUuid == crStateModel.TenantUuid));
+                    DsmConflictStateModel existingCRModel = queryable.FirstOrDefault(d => d.DeviceUuid == crStateModel.DeviceUuid && d.UserUuid == crStateModel.UserUuid && d.ResourceIdentifier == crStateModel.ResourceIdentifier && d.TenantUuid == crStateModel.TenantUuid);
                     if (existingCRModel != null && !string.IsNullOrEmpty(existingCRModel.ConflictExecutionTrail))
                     {
                         List<ConflictResolutionStateModel> crStateModelList = JsonConvert.DeserializeObject<List<ConflictResolutionStateModel>>(existingCRModel.ConflictExecutionTrail);
-                        crStateModelList.RemoveAll((Predicate<ConflictResolutionStateModel>)(cr => cr.ResourceUuid == crStateModel.ResourceUuid && cr.UserUuid == crStateModel.UserUuid && cr.DeviceUuid == crStateModel.DeviceUuid && cr.TenantUuid == crStateModel.TenantUuid));
+                        crStateModelList.RemoveAll(cr => cr.ResourceUuid == crStateModel.ResourceUuid && cr.UserUuid == crStateModel.UserUuid && cr.DeviceUuid == crStateModel.DeviceUuid && cr.TenantUuid == crStateModel.TenantUuid);
                         existingCRModel.ConflictExecutionTrail = JsonConvert.SerializeObject(crStateModelList);
                         flag &= await storageContext.DsmConflictStateRepository.UpdateAsync(existingCRModel);
                     }
@@ -138,7 +138,7 @@ namespace Provider.LiteDB
                 bool flag = true;
                 foreach (ResourceExecutionHierarchy hierarchyItem in hierarchy)
                 {
-                    DsmConflictStateModel existingState = queryable.FirstOrDefault((Func<DsmConflictStateModel, bool>)(d => d.DeviceUuid == queryFilterAttributeModel.DeviceUuid && d.UserUuid == queryFilterAttributeModel.UserUuid && d.ResourceIdentifier == hierarchyItem.ResourceIdentifier && d.TenantUuid == queryFilterAttributeModel.TenantUuid));
+                    DsmConflictStateModel existingState = queryable.FirstOrDefault(d => d.DeviceUuid == queryFilterAttributeModel.DeviceUuid && d.UserUuid == queryFilterAttributeModel.UserUuid && d.ResourceIdentifier == hierarchyItem.ResourceIdentifier && d.TenantUuid == queryFilterAttributeModel.TenantUuid);
                     if (existingState == null)
                     {
                         existingState = new DsmConflictStateModel()
@@ -173,7 +173,7 @@ namespace Provider.LiteDB
             ILiteDbContextAsync storageContext = this.dbContext.GetAsyncStorageContext();
             try
             {
-                return (await storageContext.DsmConflictStateRepository.GetManyAsync((System.Linq.Expressions.Expression<Func<DsmConflictStateModel, bool>>)(d => d.DeviceUuid == queryFilterAttributeModel.DeviceUuid && d.UserUuid == queryFilterAttributeModel.UserUuid && d.TenantUuid == queryFilterAttributeModel.TenantUuid))).Select<DsmConflictStateModel, ResourceExecutionHierarchy>((Func<DsmConflictStateModel, ResourceExecutionHierarchy>)(d => d.ToResourceExecutionHierarchy())).ToList<ResourceExecutionHierarchy>();
+                return (await storageContext.DsmConflictStateRepository.GetManyAsync(d => d.DeviceUuid == queryFilterAttributeModel.DeviceUuid && d.UserUuid == queryFilterAttributeModel.UserUuid && d.TenantUuid == queryFilterAttributeModel.TenantUuid)).Select<DsmConflictStateModel, ResourceExecutionHierarchy>(d => d.ToResourceExecutionHierarchy()).ToList<ResourceExecutionHierarchy>();
             }
             finally
             {

@@ -41,7 +41,7 @@ namespace Provider.LiteDB
             ILiteDbContextAsync storageContext = this.dbContext.GetAsyncStorageContext();
             try
             {
-                return (await storageContext.DsmTaskScheduleRepository.GetAllAsync()).FirstOrDefault<DsmTaskSchedulerModel>((Func<DsmTaskSchedulerModel, bool>)(x => x.ScheduleId.Equals(scheduleId, StringComparison.OrdinalIgnoreCase) && (scheduleMessageTypeName == null || scheduleMessageTypeName.Equals(x.ScheduleMessageTypeName, StringComparison.OrdinalIgnoreCase))));
+                return (await storageContext.DsmTaskScheduleRepository.GetAllAsync()).FirstOrDefault<DsmTaskSchedulerModel>(x => x.ScheduleId.Equals(scheduleId, StringComparison.OrdinalIgnoreCase) && (scheduleMessageTypeName == null || scheduleMessageTypeName.Equals(x.ScheduleMessageTypeName, StringComparison.OrdinalIgnoreCase)));
             }
             finally
             {
@@ -56,7 +56,7 @@ namespace Provider.LiteDB
             {
                 using (ILiteDbContextAsync storageContext = this.dbContext.GetAsyncStorageContext())
                 {
-                    DsmTaskSchedulerModel model = (await storageContext.DsmTaskScheduleRepository.GetManyAsync((System.Linq.Expressions.Expression<Func<DsmTaskSchedulerModel, bool>>)(x => x.ScheduleId == schedulerModel.ScheduleId && (schedulerModel.ScheduleMessageTypeName == null || schedulerModel.ScheduleMessageTypeName.Equals(x.ScheduleMessageTypeName, StringComparison.OrdinalIgnoreCase))))).FirstOrDefault<DsmTaskSchedulerModel>();
+                    DsmTaskSchedulerModel model = (await storageContext.DsmTaskScheduleRepository.GetManyAsync(x => x.ScheduleId == schedulerModel.ScheduleId && (schedulerModel.ScheduleMessageTypeName == null || schedulerModel.ScheduleMessageTypeName.Equals(x.ScheduleMessageTypeName, StringComparison.OrdinalIgnoreCase)))).FirstOrDefault<DsmTaskSchedulerModel>();
                     if (model != null)
                     {
                         if (schedulerModel.IntervalInMins > 0)
@@ -75,7 +75,7 @@ namespace Provider.LiteDB
             {
                 Log.Logger.LogError(ex, "Failed to add/update the scheduler with {ScheduleUuid}", new object[1]
                 {
-          (object) schedulerModel.ScheduleId
+          schedulerModel.ScheduleId
                 });
                 return false;
             }
@@ -87,15 +87,15 @@ namespace Provider.LiteDB
             {
                 using (ILiteDbContextAsync storageContext = this.dbContext.GetAsyncStorageContext())
                 {
-                    IEnumerable<DsmTaskSchedulerModel> enumerable = await storageContext.DsmTaskScheduleRepository.GetManyAsync((System.Linq.Expressions.Expression<Func<DsmTaskSchedulerModel, bool>>)(x => x.ScheduleId == scheduleId && (scheduleMessageTypeName == null || scheduleMessageTypeName.Equals(x.ScheduleMessageTypeName, StringComparison.OrdinalIgnoreCase))));
-                    return !enumerable.Any<DsmTaskSchedulerModel>() || await storageContext.DsmTaskScheduleRepository.DeleteManyAsync((ICollection<DsmTaskSchedulerModel>)enumerable.ToList<DsmTaskSchedulerModel>()) >= 0;
+                    IEnumerable<DsmTaskSchedulerModel> enumerable = await storageContext.DsmTaskScheduleRepository.GetManyAsync(x => x.ScheduleId == scheduleId && (scheduleMessageTypeName == null || scheduleMessageTypeName.Equals(x.ScheduleMessageTypeName, StringComparison.OrdinalIgnoreCase)));
+                    return !enumerable.Any<DsmTaskSchedulerModel>() || await storageContext.DsmTaskScheduleRepository.DeleteManyAsync(enumerable.ToList<DsmTaskSchedulerModel>()) >= 0;
                 }
             }
             catch (Exception ex)
             {
                 Log.Logger.LogError(ex, "Failed to delete the scheduler with {Uuid}", new object[1]
                 {
-          (object) scheduleId
+          scheduleId
                 });
                 return false;
             }
@@ -107,15 +107,15 @@ namespace Provider.LiteDB
             {
                 using (ILiteDbContextAsync storageContext = this.dbContext.GetAsyncStorageContext())
                 {
-                    IEnumerable<DsmTaskSchedulerModel> enumerable = await storageContext.DsmTaskScheduleRepository.GetManyAsync((System.Linq.Expressions.Expression<Func<DsmTaskSchedulerModel, bool>>)(x => scheduleId.Equals(x.ScheduleId, StringComparison.OrdinalIgnoreCase)));
-                    return !enumerable.Any<DsmTaskSchedulerModel>() || await storageContext.DsmTaskScheduleRepository.DeleteManyAsync((ICollection<DsmTaskSchedulerModel>)enumerable.ToList<DsmTaskSchedulerModel>()) >= 0;
+                    IEnumerable<DsmTaskSchedulerModel> enumerable = await storageContext.DsmTaskScheduleRepository.GetManyAsync(x => scheduleId.Equals(x.ScheduleId, StringComparison.OrdinalIgnoreCase));
+                    return !enumerable.Any<DsmTaskSchedulerModel>() || await storageContext.DsmTaskScheduleRepository.DeleteManyAsync(enumerable.ToList<DsmTaskSchedulerModel>()) >= 0;
                 }
             }
             catch (Exception ex)
             {
                 Log.Logger.LogError(ex, "Failed to delete the scheduler with {Uuid}", new object[1]
                 {
-          (object) scheduleId
+          scheduleId
                 });
                 return false;
             }
@@ -126,7 +126,7 @@ namespace Provider.LiteDB
             ILiteDbContextAsync storageContext = this.dbContext.GetAsyncStorageContext();
             try
             {
-                return await storageContext.DsmTaskScheduleRepository.UpsertManyAsync((IEnumerable<DsmTaskSchedulerModel>)schedulerModels) > 0;
+                return await storageContext.DsmTaskScheduleRepository.UpsertManyAsync(schedulerModels) > 0;
             }
             finally
             {
