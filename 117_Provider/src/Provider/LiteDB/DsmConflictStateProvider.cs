@@ -32,7 +32,7 @@ namespace Provider.LiteDB
             try
             {
                 List<DsmConflictStateModel> queryable = (await storageContext.DsmConflictStateRepository.GetAllAsync()).ToList();
-                bool flag = true;
+                bool allSucceeded = true;
                 foreach (ConflictResolutionStateModel crStateModel in conflictResolutionStateModel)
                 {
                     DsmConflictStateModel existingCRModel = queryable.FirstOrDefault(d => d.DeviceUuid == crStateModel.DeviceUuid && d.UserUuid == crStateModel.UserUuid && d.ResourceIdentifier == crStateModel.ResourceIdentifier && d.TenantUuid == crStateModel.TenantUuid);
@@ -48,7 +48,7 @@ namespace Provider.LiteDB
                             ResourceHierarchyNode = "[]",
                             ResourceType = crStateModel.ResourceType.ToString()
                         };
-                        flag &= await storageContext.DsmConflictStateRepository.InsertAsync(existingCRModel);
+                        allSucceeded &= await storageContext.DsmConflictStateRepository.InsertAsync(existingCRModel);
                         queryable.Add(existingCRModel);
                     }
 
@@ -65,9 +65,9 @@ namespace Provider.LiteDB
                     else
                         crStateModelList.Add(crStateModel);
                     existingCRModel.ConflictExecutionTrail = JsonConvert.SerializeObject(crStateModelList);
-                    flag &= await storageContext.DsmConflictStateRepository.UpdateAsync(existingCRModel);
+                    allSucceeded &= await storageContext.DsmConflictStateRepository.UpdateAsync(existingCRModel);
                 }
-                return flag;
+                return allSucceeded;
             }
             finally
             {
@@ -105,7 +105,7 @@ namespace Provider.LiteDB
             try
             {
                 IEnumerable<DsmConflictStateModel> queryable = await storageContext.DsmConflictStateRepository.GetAllAsync();
-                bool flag = true;
+                bool allSucceeded = true;
                 foreach (ConflictResolutionStateModel crStateModel in conflictResolutionStateModel)
                 {
                     DsmConflictStateModel existingCRModel = queryable.FirstOrDefault(d => d.DeviceUuid == crStateModel.DeviceUuid && d.UserUuid == crStateModel.UserUuid && d.ResourceIdentifier == crStateModel.ResourceIdentifier && d.TenantUuid == crStateModel.TenantUuid);
@@ -114,10 +114,10 @@ namespace Provider.LiteDB
                         List<ConflictResolutionStateModel> crStateModelList = JsonConvert.DeserializeObject<List<ConflictResolutionStateModel>>(existingCRModel.ConflictExecutionTrail);
                         crStateModelList.RemoveAll(cr => cr.ResourceUuid == crStateModel.ResourceUuid && cr.UserUuid == crStateModel.UserUuid && cr.DeviceUuid == crStateModel.DeviceUuid && cr.TenantUuid == crStateModel.TenantUuid);
                         existingCRModel.ConflictExecutionTrail = JsonConvert.SerializeObject(crStateModelList);
-                        flag &= await storageContext.DsmConflictStateRepository.UpdateAsync(existingCRModel);
+                        allSucceeded &= await storageContext.DsmConflictStateRepository.UpdateAsync(existingCRModel);
                     }
                 }
-                return flag;
+                return allSucceeded;
             }
             finally
             {
@@ -135,7 +135,7 @@ namespace Provider.LiteDB
             try
             {
                 IEnumerable<DsmConflictStateModel> queryable = await storageContext.DsmConflictStateRepository.GetAllAsync();
-                bool flag = true;
+                bool allSucceeded = true;
                 foreach (ResourceExecutionHierarchy hierarchyItem in hierarchy)
                 {
                     DsmConflictStateModel existingState = queryable.FirstOrDefault(d => d.DeviceUuid == queryFilterAttributeModel.DeviceUuid && d.UserUuid == queryFilterAttributeModel.UserUuid && d.ResourceIdentifier == hierarchyItem.ResourceIdentifier && d.TenantUuid == queryFilterAttributeModel.TenantUuid);
@@ -151,13 +151,13 @@ namespace Provider.LiteDB
                             ResourceHierarchyNode = "[]",
                             ResourceType = hierarchyItem.Type.ToString()
                         };
-                        flag &= await storageContext.DsmConflictStateRepository.InsertAsync(existingState);
+                        allSucceeded &= await storageContext.DsmConflictStateRepository.InsertAsync(existingState);
                     }
 
                     existingState.ResourceHierarchyNode = JsonConvert.SerializeObject(hierarchyItem.ResourceHierarchyNodes);
-                    flag &= await storageContext.DsmConflictStateRepository.UpdateAsync(existingState);
+                    allSucceeded &= await storageContext.DsmConflictStateRepository.UpdateAsync(existingState);
                 }
-                return flag;
+                return allSucceeded;
             }
             finally
             {
@@ -189,8 +189,8 @@ namespace Provider.LiteDB
             ILiteDbContextAsync storageContext = this.dbContext.GetAsyncStorageContext();
             try
             {
-                BsonExpression forDeviceUserTenantUuids = this.CreateBsonExpressionForDeviceUserTenantUuids(queryFilterAttributeModel.DeviceUuid, queryFilterAttributeModel.UserUuid, queryFilterAttributeModel.TenantUuid, cancellationToken);
-                return await storageContext.DsmConflictStateRepository.DeleteManyAsync(forDeviceUserTenantUuids) > 0;
+                BsonExpression deviceUserTenantFilter = this.CreateBsonExpressionForDeviceUserTenantUuids(queryFilterAttributeModel.DeviceUuid, queryFilterAttributeModel.UserUuid, queryFilterAttributeModel.TenantUuid, cancellationToken);
+                return await storageContext.DsmConflictStateRepository.DeleteManyAsync(deviceUserTenantFilter) > 0;
             }
             finally
             {

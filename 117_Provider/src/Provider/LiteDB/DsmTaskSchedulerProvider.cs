@@ -87,8 +87,8 @@ namespace Provider.LiteDB
             {
                 using (ILiteDbContextAsync storageContext = this.dbContext.GetAsyncStorageContext())
                 {
-                    IEnumerable<DsmTaskSchedulerModel> enumerable = await storageContext.DsmTaskScheduleRepository.GetManyAsync(x => x.ScheduleId == scheduleId && (scheduleMessageTypeName == null || scheduleMessageTypeName.Equals(x.ScheduleMessageTypeName, StringComparison.OrdinalIgnoreCase)));
-                    return !enumerable.Any<DsmTaskSchedulerModel>() || await storageContext.DsmTaskScheduleRepository.DeleteManyAsync(enumerable.ToList<DsmTaskSchedulerModel>()) >= 0;
+                    IEnumerable<DsmTaskSchedulerModel> matchingSchedules = await storageContext.DsmTaskScheduleRepository.GetManyAsync(x => x.ScheduleId == scheduleId && (scheduleMessageTypeName == null || scheduleMessageTypeName.Equals(x.ScheduleMessageTypeName, StringComparison.OrdinalIgnoreCase)));
+                    return !matchingSchedules.Any<DsmTaskSchedulerModel>() || await storageContext.DsmTaskScheduleRepository.DeleteManyAsync(matchingSchedules.ToList<DsmTaskSchedulerModel>()) >= 0;
                 }
             }
             catch (Exception ex)
@@ -107,8 +107,8 @@ namespace Provider.LiteDB
             {
                 using (ILiteDbContextAsync storageContext = this.dbContext.GetAsyncStorageContext())
                 {
-                    IEnumerable<DsmTaskSchedulerModel> enumerable = await storageContext.DsmTaskScheduleRepository.GetManyAsync(x => scheduleId.Equals(x.ScheduleId, StringComparison.OrdinalIgnoreCase));
-                    return !enumerable.Any<DsmTaskSchedulerModel>() || await storageContext.DsmTaskScheduleRepository.DeleteManyAsync(enumerable.ToList<DsmTaskSchedulerModel>()) >= 0;
+                    IEnumerable<DsmTaskSchedulerModel> matchingSchedules = await storageContext.DsmTaskScheduleRepository.GetManyAsync(x => scheduleId.Equals(x.ScheduleId, StringComparison.OrdinalIgnoreCase));
+                    return !matchingSchedules.Any<DsmTaskSchedulerModel>() || await storageContext.DsmTaskScheduleRepository.DeleteManyAsync(matchingSchedules.ToList<DsmTaskSchedulerModel>()) >= 0;
                 }
             }
             catch (Exception ex)
