@@ -73,7 +73,7 @@ namespace EvviNo.Hub.Win32Agent.AppXBusiness.Appx
             var isSuccess = await packageManager.AddPackageAsync(
                 packageUri,
                 deps,
-                deployOptions).ConfigureAwait(false);  // added False, as this can be invoked from ui thread - LORDADEX-87078.
+                deployOptions).ConfigureAwait(false);  // added False, as this can be invoked from ui thread.
 
             logger.LogInformation("Install of AppX status : {isSuccess}", isSuccess);
 
@@ -97,7 +97,7 @@ namespace EvviNo.Hub.Win32Agent.AppXBusiness.Appx
             var isSuccess = await packageManager.UpdatePackageAsync(
                 packageUri,
                 deps,
-                deployOptions).ConfigureAwait(false);  // added False, as this can be invoked from ui thread - LORDADEX-87078.
+                deployOptions).ConfigureAwait(false);  // added False, as this can be invoked from ui thread.
 
             if (!isSuccess)
             {
