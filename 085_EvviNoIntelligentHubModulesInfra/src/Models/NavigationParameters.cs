@@ -69,17 +69,17 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Contract.Models
         }
 
         /// <summary>
-        /// Takes the segment from startIndex to endIndex; num4 is the index of its first '=', or
+        /// Takes the segment from startIndex to endIndex; equalIndex is the index of its first '=', or
         /// negative when it has none.
         /// </summary>
-        private void ProcessKeyValue(string query, int startIndex, int num4, int endIndex)
+        private void ProcessKeyValue(string query, int startIndex, int equalIndex, int endIndex)
         {
             string key = null;
             string value;
-            if (num4 >= 0)
+            if (equalIndex >= 0)
             {
-                key = query.Substring(startIndex, num4 - startIndex);
-                value = query.Substring(num4 + 1, (endIndex - num4) - 1);
+                key = query.Substring(startIndex, equalIndex - startIndex);
+                value = query.Substring(equalIndex + 1, (endIndex - equalIndex) - 1);
             }
             else
             {
