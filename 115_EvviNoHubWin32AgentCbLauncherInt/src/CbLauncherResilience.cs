@@ -7,6 +7,7 @@ namespace EvviNo.Hub.Win32Agent.CbLauncherIntegration
     using EvviNo.Hub.Win32Agent.CbLauncherIntegration.Settings;
     using EvviNo.Hub.Win32Agent.CbLauncherIntegration.Utilities;
     using EvviNo.Hub.Win32Agent.Common.Util;
+    using static EvviNo.Hub.Win32Agent.CbLauncherIntegration.Constants.Constants;
 
     /// <summary>
     /// Runs the launcher only when both stored links exist, both answer a HEAD request with 200 OK,
@@ -68,7 +69,7 @@ namespace EvviNo.Hub.Win32Agent.CbLauncherIntegration
                         {
                              // The two numbers are passed as milliseconds by the helper's
                              // contract: 300000 ms is 5 minutes and 180000 ms is 3 minutes.
-                             await executeCbLauncherHelper.StartCbLauncherInstallSensorAsync(cbsensorURL, cbsensorConfigURL, 300000, 180000).ConfigureAwait(false);
+                             await executeCbLauncherHelper.StartCbLauncherInstallSensorAsync(cbsensorURL, cbsensorConfigURL, CbLauncherProcessTimeOut, CbLauncherProcessRetryTimeInterval).ConfigureAwait(false);
                         }
                     }
                     else

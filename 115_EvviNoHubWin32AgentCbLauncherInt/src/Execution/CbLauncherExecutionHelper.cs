@@ -28,6 +28,7 @@ namespace EvviNo.Hub.Win32Agent.CbLauncherIntegration.Execution
 
     using CbLauncherIntegration.Entities;
     using CbLauncherIntegration.Settings;
+    using static EvviNo.Hub.Win32Agent.CbLauncherIntegration.Constants.Constants;
 
     using Microsoft.Extensions.Logging;
 
@@ -189,7 +190,7 @@ namespace EvviNo.Hub.Win32Agent.CbLauncherIntegration.Execution
                         {
                             // Uses 300000 ms for the process timeout and 180000 ms for the retry
                             // interval, the same defaults as InstallSensorCbLauncher.
-                            await this.StartCbLauncherInstallSensorAsync(cbsensorMsiURL, cbsensorConfigURL, 300000, 180000).ConfigureAwait(false);
+                            await this.StartCbLauncherInstallSensorAsync(cbsensorMsiURL, cbsensorConfigURL, CbLauncherProcessTimeOut, CbLauncherProcessRetryTimeInterval).ConfigureAwait(false);
                         }
                     }
                 }
@@ -205,8 +206,8 @@ namespace EvviNo.Hub.Win32Agent.CbLauncherIntegration.Execution
         private async Task InstallSensorCbLauncher(
             string cbsensorPackageURL,
             string cbsensorConfigURL,
-            int processTimeOut = 300000,
-            int retryActionTimeInterval = 180000)
+            int processTimeOut = CbLauncherProcessTimeOut,
+            int retryActionTimeInterval = CbLauncherProcessRetryTimeInterval)
         {
             try
             {
@@ -267,7 +268,7 @@ namespace EvviNo.Hub.Win32Agent.CbLauncherIntegration.Execution
             }
         }
 
-        private bool PrepareEnvironmentForCbLauncherExecution(int retryActionTimeInterval = 180000)
+        private bool PrepareEnvironmentForCbLauncherExecution(int retryActionTimeInterval = CbLauncherProcessRetryTimeInterval)
         {
             try
             {
@@ -290,12 +291,12 @@ namespace EvviNo.Hub.Win32Agent.CbLauncherIntegration.Execution
         private ExecutionResult ExecuteProcess(
             string executableFilePath,
             string commandLineArgs,
-            int processTimeOut = 300000)
+            int processTimeOut = CbLauncherProcessTimeOut)
         {
             // A zero or negative timeout falls back to five minutes, given as 300000 ms.
             if (processTimeOut <= 0)
             {
-                processTimeOut = 300000;
+                processTimeOut = CbLauncherProcessTimeOut;
             }
 
             // Starts at 1 so that a process that did not report an exit is logged as an error.
