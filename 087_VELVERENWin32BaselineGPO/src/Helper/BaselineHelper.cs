@@ -373,7 +373,7 @@ public class BaselineHelper : IBaselineHelper
     public async Task<bool> CanApplyBaselinesWithNoUserSessionAsync()
     {
         var isClientSideBaselineNoUserSessionFFEnabled = await featureHelper.IsFeatureEnabledAsync("BaselineNoUserSessionFeatureFlag").ConfigureAwait(false);
-        var isServerSideBaselineNoUserSessionFFEnabled = await ((IAgentSettingsProvider)agentSettingBusiness).IsServerFeatureEnabledAsync("BaselineNoUserSessionFeatureFlag").ConfigureAwait(false);
+        var isServerSideBaselineNoUserSessionFFEnabled = await agentSettingBusiness.IsServerFeatureEnabledAsync("BaselineNoUserSessionFeatureFlag").ConfigureAwait(false);
 
         logger.LogDebug("BaselineNoUserSessionFeatureFlag status on Server: {IsServerFFEnabled}, on Client: {IsClientFFEnabled}",
             isServerSideBaselineNoUserSessionFFEnabled, isClientSideBaselineNoUserSessionFFEnabled);
@@ -502,7 +502,7 @@ public class BaselineHelper : IBaselineHelper
     {
         try
         {
-            var setting = await ((IAgentSettingsProvider)agentSettingBusiness)
+            var setting = await agentSettingBusiness
                 .GetSettingsAsync("AppliedBaselineStatusHash").ConfigureAwait(false);
 
             return setting?.Value ?? string.Empty;
@@ -521,7 +521,7 @@ public class BaselineHelper : IBaselineHelper
     {
         try
         {
-            await ((IAgentSettingsProvider)agentSettingBusiness).SaveAgentSettingAsync(new AgentSettingModel
+            await agentSettingBusiness.SaveAgentSettingAsync(new AgentSettingModel
             {
                 Key = "AppliedBaselineStatusHash",
                 Value = computedHash
@@ -541,7 +541,7 @@ public class BaselineHelper : IBaselineHelper
     {
         var isBaselineHubSideFeatureFlagEnabled = await featureHelper.IsFeatureEnabledAsync("BaselineDeliveryViaDsmFeatureFlag").ConfigureAwait(false);
         var isBaselineSupportedOnDsm = featureHelper.IsSupportedTypeOnDsm(LanvaRen.UEM.DesiredStateManagement.Entity.ResourceType.BASELINE);
-        var isBaselineServerSideFeatureFlagEnabled = await ((IAgentSettingsProvider)agentSettingBusiness).IsServerFeatureEnabledAsync("WindowsBaselineDSMFeatureFlag").ConfigureAwait(false);
+        var isBaselineServerSideFeatureFlagEnabled = await agentSettingBusiness.IsServerFeatureEnabledAsync("WindowsBaselineDSMFeatureFlag").ConfigureAwait(false);
         var isBaselineProfileCoexistenceFeatureFlagEnabled = await IsBaselineProfileCoexistenceFeatureEnabledAsync().ConfigureAwait(false);
 
         logger.LogDebug("WindowsBaselineDSMFeatureFlag status on Server: {IsServerFFEnabled}, on Hub: {IsHubFFEnabled}, Coexistence enabled: {IsBaselineProfileCoexistenceFeatureEnabled} ",
@@ -565,7 +565,7 @@ public class BaselineHelper : IBaselineHelper
         var key = string.Format(KeyPrefix, enrollmentUserUuid);
         var valueJson = JsonConvert.SerializeObject(baselineUuids ?? []);
 
-        await ((IAgentSettingsProvider)agentSettingBusiness)
+        await agentSettingBusiness
             .SaveAgentSettingAsync(new AgentSettingModel
             {
                 Key = key,
@@ -586,7 +586,7 @@ public class BaselineHelper : IBaselineHelper
         }
 
         var key = string.Format(KeyPrefix, enrollmentUserGuid);
-        AgentSettingModel settings = await ((IAgentSettingsProvider)agentSettingBusiness).GetSettingsAsync(key).ConfigureAwait(false);
+        AgentSettingModel settings = await agentSettingBusiness.GetSettingsAsync(key).ConfigureAwait(false);
 
         // Null means no cached entry or unreadable data, which differs from an empty list.
         if (settings == null)

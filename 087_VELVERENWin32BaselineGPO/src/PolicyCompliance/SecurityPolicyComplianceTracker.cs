@@ -35,7 +35,7 @@ namespace VELVEREN.Win32.BaselineGPO.PolicyCompliance
         {
             // The export always writes to the same backup.ini under the temp folder, so the earlier
             // file is removed before each run.
-            var baselinePath = Path.Combine(((IPathHelper)Helper).TempFolderPath(), "Baseline");
+            var baselinePath = Path.Combine(Helper.TempFolderPath(), "Baseline");
             FileSystemWrapper.CreateDirectory(baselinePath);
 
             var iniFilePath = Path.Combine(baselinePath, "backup.ini");
