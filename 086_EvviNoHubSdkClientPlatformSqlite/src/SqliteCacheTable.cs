@@ -76,8 +76,7 @@ namespace EvviNo.Hub.Sdk.ClientPlatform.SqliteCache
         {
             Expression<Func<string>> queryString = () =>
               string.Format("DELETE FROM {0} WHERE name {1} @name{2} COLLATE NOCASE", tableName, matchOperator, escapeString);
-            var query = queryString.Compile().Invoke();
-            return query;
+            return queryString.Compile().Invoke();
         }
 
 
@@ -526,8 +525,7 @@ namespace EvviNo.Hub.Sdk.ClientPlatform.SqliteCache
                         {
                             return default;
                         }
-                        var value = (T)reader[0];
-                        return value;
+                        return (T)reader[0];
                     }
                 }
             }
@@ -668,8 +666,7 @@ namespace EvviNo.Hub.Sdk.ClientPlatform.SqliteCache
 
                     using (var reader = await cmd.ExecuteReaderAsync(CommandBehavior.SingleRow).ConfigureAwait(false))
                     {
-                        var result = await reader.ReadAsync().ConfigureAwait(false);
-                        return result;
+                        return await reader.ReadAsync().ConfigureAwait(false);
                     }
                 }
             }
