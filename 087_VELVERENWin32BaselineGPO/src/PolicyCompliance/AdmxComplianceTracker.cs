@@ -41,8 +41,7 @@ namespace VELVEREN.Win32.BaselineGPO.PolicyCompliance
 
         public override BaselineReport ReadPoliciesFromBaseline(string policyFileLocation)
         {
-            BaselineReport report = ReadRegistryPoliciesFromFile(policyFileLocation);
-            return report;
+            return ReadRegistryPoliciesFromFile(policyFileLocation);
         }
 
         public override Task<BaselineReport> ReadFromDeviceAsync(BaselineReport baselineReport, string exportFilePath = null)
