@@ -217,8 +217,7 @@ namespace EvviNo.WUA.DeviceSensor.Business
 
       // Only Device-context sensors survive; sensors that defaulted to System during mapping are
       // dropped here.
-      var filteredSensor = sensors.Where(s => s.ExecutionContext == ExecutionContext.Device).ToList();
-      return filteredSensor;
+      return sensors.Where(s => s.ExecutionContext == ExecutionContext.Device).ToList();
     }
 
     private Task EvaluateSensorAsync(IEnumerable<CustomQueryDetailModel> customQueryModel, string userSid)

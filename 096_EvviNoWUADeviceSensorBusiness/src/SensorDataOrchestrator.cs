@@ -198,8 +198,7 @@ namespace EvviNo.WUA.DeviceSensor.Business
         return sensors;
       }
 
-      var sensorsToPersist = sensors.Where(s => s.ExecutionContext == ExecutionContext.Device).ToList();
-      return sensorsToPersist;
+      return sensors.Where(s => s.ExecutionContext == ExecutionContext.Device).ToList();
     }
 
     private static CustomQueryDetailModel MapCustomQueryDetail(DeviceSensorMetaData metadata, SensorDefinition definition, string userSid)
