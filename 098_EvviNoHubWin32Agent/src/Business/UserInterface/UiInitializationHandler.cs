@@ -304,8 +304,7 @@ namespace EvviNo.Hub.Win32Agent.Business.UserInterface
         private string EncodeTo64(string toEncode)
         {
             var toEncodeAsBytes = Encoding.UTF8.GetBytes(toEncode);
-            var returnValue = Convert.ToBase64String(toEncodeAsBytes);
-            return returnValue;
+            return Convert.ToBase64String(toEncodeAsBytes);
         }
 
         /// <summary>

@@ -114,8 +114,7 @@ namespace EvviNo.Hub.Win32Agent.Business.Requests.HubStatus
             {
                 string reportPath = diagnosticHandler.CreateDeviceStatusReport("HubStatus.html");
                 string destinationPath = await GetUserFolderPathAsync().ConfigureAwait(false);
-                bool copyStatus = await CopyStatusToAppLocation(reportPath, destinationPath).ConfigureAwait(false);
-                return copyStatus;
+                return await CopyStatusToAppLocation(reportPath, destinationPath).ConfigureAwait(false);
             }
             catch (Exception ex)
             {
