@@ -143,8 +143,7 @@ namespace VELVEREN.Win32.Utilities.Hub
         {
             try
             {
-                var applicationData = ApplicationDataManager.CreateForPackageFamily(packageFamilyName);
-                return applicationData;
+                return ApplicationDataManager.CreateForPackageFamily(packageFamilyName);
             }
             catch (Exception ex)
             {

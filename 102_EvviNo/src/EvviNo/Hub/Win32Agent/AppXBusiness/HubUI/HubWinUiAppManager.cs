@@ -84,8 +84,7 @@ namespace EvviNo.Hub.Win32Agent.AppXBusiness.HubUI
                 return null;
             }
 
-            var bundleFile = bundleFiles.FirstOrDefault();
-            return bundleFile;
+            return bundleFiles.FirstOrDefault();
         }
 
         /// <summary>
