@@ -232,8 +232,7 @@ namespace EvviNo.IntelligentHub.Modules.HubClientCommunicationPlatform.Logic.Hub
                 }
 
                 logger.LogInformation("Sending message");
-                var response = await HubClient.PublishRequestAsync<_Request, _Response>(message, request).ConfigureAwait(false);
-                return response;
+                return await HubClient.PublishRequestAsync<_Request, _Response>(message, request).ConfigureAwait(false);
             }
             catch (Exception ex)
             {
@@ -256,8 +255,7 @@ namespace EvviNo.IntelligentHub.Modules.HubClientCommunicationPlatform.Logic.Hub
                 }
 
                 logger.LogInformation("Sending message");
-                var response = await HubClient.PublishRequestAsync(request).ConfigureAwait(false);
-                return response;
+                return await HubClient.PublishRequestAsync(request).ConfigureAwait(false);
             }
             catch (Exception ex)
             {
@@ -281,8 +279,7 @@ namespace EvviNo.IntelligentHub.Modules.HubClientCommunicationPlatform.Logic.Hub
 
                 logger.LogInformation("Sending message {contentType}", typeof(_ContentType));
 
-                var response = await HubClient.PublishRequestAsync<_ContentType>().ConfigureAwait(false);
-                return response;
+                return await HubClient.PublishRequestAsync<_ContentType>().ConfigureAwait(false);
             }
             catch (Exception ex)
             {
@@ -332,8 +329,7 @@ namespace EvviNo.IntelligentHub.Modules.HubClientCommunicationPlatform.Logic.Hub
                 logger.LogInformation("Publishing message {name}", messageName);
                 logger.LogCritical("Connection state : {state}", HubClient.ConnectionState);
 
-                var result = await HubClient.PublishEventAsync<T>(messageName, eventContent).ConfigureAwait(false);
-                return result;
+                return await HubClient.PublishEventAsync<T>(messageName, eventContent).ConfigureAwait(false);
             }
             catch (Exception ex)
             {
