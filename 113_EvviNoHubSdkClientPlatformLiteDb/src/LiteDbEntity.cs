@@ -56,8 +56,7 @@ namespace EvviNo.Hub.Sdk.ClientPlatform.LiteDbCache
         public static LiteDatabase GetDatabase(string dbFile, string password)
         {
             var connectionString = "FileName=" + dbFile + ";Password='" + password + "';Connection='Shared';auto-rebuild=true";
-            var liteDatabase = new LiteDatabase(connectionString);
-            return liteDatabase;
+            return new LiteDatabase(connectionString);
         }
 
 
