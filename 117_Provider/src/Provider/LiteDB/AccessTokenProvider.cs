@@ -48,8 +48,7 @@ namespace Provider.LiteDB
            using(var storageContext = dbContext.GetAsyncStorageContext())
            {
                 var accessTokens = await storageContext.AccessTokenRepository.GetAllAsync();
-                var accessToken = accessTokens.FirstOrDefault();
-                return accessToken;
+                return accessTokens.FirstOrDefault();
            }
         }
     }

@@ -82,8 +82,7 @@ namespace Provider.LiteDB
         {
             using (var storageContext = dbContext.GetAsyncStorageContext())
             {
-                var result = await storageContext.BitLockerRepository.DeleteAllAsync() > 0 ? true : false;
-                return result;
+                return await storageContext.BitLockerRepository.DeleteAllAsync() > 0 ? true : false;
             }
         }
     }

@@ -52,8 +52,7 @@ namespace Provider.LiteDB
         {
             using (var storageContext = dbContext.GetAsyncStorageContext())
             {
-                var result = (await storageContext.BitLockerRecoveryKeyRotationRepository.GetManyAsync(pex => statuses.Contains(pex.EscrowStatus))).ToList();
-                return result;
+                return (await storageContext.BitLockerRecoveryKeyRotationRepository.GetManyAsync(pex => statuses.Contains(pex.EscrowStatus))).ToList();
             }
         }
 
@@ -61,8 +60,7 @@ namespace Provider.LiteDB
         {
             using (var storageContext = dbContext.GetAsyncStorageContext())
             {
-                var result = (await storageContext.BitLockerRecoveryKeyRotationRepository.GetAllAsync()).ToList();
-                return result;
+                return (await storageContext.BitLockerRecoveryKeyRotationRepository.GetAllAsync()).ToList();
             }
         }
 
@@ -70,8 +68,7 @@ namespace Provider.LiteDB
         {
             using (var storageContext = dbContext.GetAsyncStorageContext())
             {
-                var result = (await storageContext.BitLockerRecoveryKeyRotationRepository.GetManyAsync(pex => pex.NewProtectorId.Equals(newProtectorId, StringComparison.OrdinalIgnoreCase))).SingleOrDefault();
-                return result;
+                return (await storageContext.BitLockerRecoveryKeyRotationRepository.GetManyAsync(pex => pex.NewProtectorId.Equals(newProtectorId, StringComparison.OrdinalIgnoreCase))).SingleOrDefault();
             }
         }
 
@@ -79,8 +76,7 @@ namespace Provider.LiteDB
         {
             using (var storageContext = dbContext.GetAsyncStorageContext())
             {
-                var result = (await storageContext.BitLockerRecoveryKeyRotationRepository.GetManyAsync(pex => pex.UsedProtectorId.Equals(usedProtectorId.ToString(), StringComparison.OrdinalIgnoreCase))).SingleOrDefault();
-                return result;
+                return (await storageContext.BitLockerRecoveryKeyRotationRepository.GetManyAsync(pex => pex.UsedProtectorId.Equals(usedProtectorId.ToString(), StringComparison.OrdinalIgnoreCase))).SingleOrDefault();
             }
         }
 
@@ -99,8 +95,7 @@ namespace Provider.LiteDB
         {
             using (var storageContext = dbContext.GetAsyncStorageContext())
             {
-                var result = await storageContext.BitLockerRecoveryKeyRotationRepository.DeleteAllAsync() > 0 ? true : false;
-                return result;
+                return await storageContext.BitLockerRecoveryKeyRotationRepository.DeleteAllAsync() > 0 ? true : false;
             }
         }
     }

@@ -56,8 +56,7 @@ namespace Provider.LiteDB
         {
             using (var storageContext = dbContext.GetAsyncStorageContext())
             {
-                var result = (await storageContext.BitLockerRemovableDriveRepository.GetManyAsync(e => e.VolumeIdentifier.Equals(volumeIdentifier, StringComparison.OrdinalIgnoreCase))).ToList();
-                return result;
+                return (await storageContext.BitLockerRemovableDriveRepository.GetManyAsync(e => e.VolumeIdentifier.Equals(volumeIdentifier, StringComparison.OrdinalIgnoreCase))).ToList();
             }
         }
 
@@ -65,8 +64,7 @@ namespace Provider.LiteDB
         {
             using (var storageContext = dbContext.GetAsyncStorageContext())
             {
-                var removableDrivesProtectors = (await storageContext.BitLockerRemovableDriveRepository.GetAllAsync()).ToList();
-                return removableDrivesProtectors;
+                return (await storageContext.BitLockerRemovableDriveRepository.GetAllAsync()).ToList();
             }
         }
 

@@ -28,8 +28,7 @@ namespace Provider.LiteDB
             var storageContext = this.dbContext.GetAsyncStorageContext();
             try
             {
-                var scheduledMessages = (await storageContext.SchedulerRepository.GetAllAsync().ConfigureAwait(false)).ToList();
-                return scheduledMessages;
+                return (await storageContext.SchedulerRepository.GetAllAsync().ConfigureAwait(false)).ToList();
             }
             finally
             {
