@@ -157,8 +157,7 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Logic.Apis
             try
             {
                 var client = HttpClientFactory.CreateClient(delegatingHandlerFlag);
-                var res = await client.GetAsync(uri);
-                return res;
+                return await client.GetAsync(uri);
             }
             catch (Exception e)
             {

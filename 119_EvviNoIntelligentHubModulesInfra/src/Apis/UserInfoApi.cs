@@ -57,8 +57,7 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Logic.Apis
                 // A null or relative UserUrl throws here; unlike the configuration API this class
                 // rethrows instead of returning null.
                 var uri = new Uri(url);
-                var result = await client.GetAsync(uri);
-                return result;
+                return await client.GetAsync(uri);
             }
             catch (Exception e)
             {

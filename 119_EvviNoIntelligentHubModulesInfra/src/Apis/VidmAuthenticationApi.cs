@@ -66,8 +66,7 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Logic.Apis
                         {
                             // The activation values come only from the query string of the
                             // callback location, not from the response body.
-                            var results = new IdmOAuthActivationResponse(response.Headers.Location?.ParseQueryString()).IdmAuthActivationResponse;
-                            return results;
+                            return new IdmOAuthActivationResponse(response.Headers.Location?.ParseQueryString()).IdmAuthActivationResponse;
                         }
                     }
                 }
@@ -199,8 +198,7 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Logic.Apis
                     var domainOgMapping = JsonConvert.DeserializeObject<DomainOgMapping>(await response.Content.ReadAsStringAsync());
                     // Returns null when the mapping or its ChildOg list is missing, and an empty
                     // list when ChildOg is empty.
-                    var childOgList = domainOgMapping?.ChildOg?.Select(cOg => cOg.GroupId).ToList();
-                    return childOgList;
+                    return domainOgMapping?.ChildOg?.Select(cOg => cOg.GroupId).ToList();
                 }
                 Logger.LogError("Unable to retrieve the child og list.");
                 return null;
@@ -269,8 +267,7 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Logic.Apis
                     {
                         // A successful response with a body that deserialises to null throws here
                         // and is rethrown through the catch below.
-                        var suiteToken = JsonConvert.DeserializeObject<SuiteTokenResponse>(await otaResponseMessage.Content.ReadAsStringAsync()).SuiteToken;
-                        return suiteToken;
+                        return JsonConvert.DeserializeObject<SuiteTokenResponse>(await otaResponseMessage.Content.ReadAsStringAsync()).SuiteToken;
                     }
                     Logger.LogError("Unable to exchange the OTA for a SuiteToken.");
                     var content1 = await otaResponseMessage?.Content?.ReadAsStringAsync();
@@ -329,8 +326,7 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Logic.Apis
             HttpContent stringcontent = new StringContent(authContentString, Encoding.UTF8, "application/x-www-form-urlencoded");
             try
             {
-                HttpResponseMessage tokenResponse = await client.PostAsync(requestUrl, stringcontent);
-                return tokenResponse;
+                return await client.PostAsync(requestUrl, stringcontent);
             }
             finally
             {
