@@ -1323,8 +1323,7 @@ public class HubHost : IHost, IHostSecurity
 
             if (message.IsCacheMessage())
             {
-                var response = await HandleCacheCommandMessage(sourceClient, message, true).ConfigureAwait(false);
-                return response;
+                return await HandleCacheCommandMessage(sourceClient, message, true).ConfigureAwait(false);
             }
 
             if (!string.IsNullOrEmpty(message.Destination))
@@ -1529,8 +1528,7 @@ public class HubHost : IHost, IHostSecurity
 
         if (ClientLocationMap.TryGetValue(destination, out ClientRecord destinationClient))
         {
-            var responseMessage = await _PublishMessage(sourceClient, destinationClient, message).ConfigureAwait(false);
-            return responseMessage;
+            return await _PublishMessage(sourceClient, destinationClient, message).ConfigureAwait(false);
         }
 
         Logger.LogWarning(
