@@ -164,7 +164,7 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Contract.Models
             this.CloneToken(tempToken);
         }
 
-        private string Base64Decode1(string arg)
+        private string Base64Decode(string arg)
         {
             byte[] bytes = this.DecodeBytes(arg);
             return Encoding.UTF8.GetString(bytes);
@@ -199,7 +199,7 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Contract.Models
             var parts = rawToken.Split('.');
             // Throws IndexOutOfRangeException when the token has no '.'.
             var arg = parts[1];
-            return this.Base64Decode1(arg);
+            return this.Base64Decode(arg);
         }
 
         private byte[] DecodeBytes(string arg)
