@@ -60,13 +60,13 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             if (!this.GetDeploymentUser(out var targetSid))
             {
                 this.ExecutionLogger?.Log(0, "Failed to determine deployment sid.", "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 76);
-                this.ExStatus.Description = string.Format("<{0}> Failed to determine deployment sid", (object) state);
+                this.ExStatus.Description = string.Format("<{0}> Failed to determine deployment sid", state);
                 this.ExStatus.SealTimestamp();
                 return (0x80004005U, 0U, false);
             }
             await Task.Yield();
-            this.ExecutionLogger?.Log(0, string.Format("{0}: {1} {2}, Dependency: {3}, Dependency Counting: {4}", (object) this.ExecutionRecord.ManifestId, installAction ? (object) "INSTALL" : (object) "UNINSTALL", isRollback ? (object) " (ROLLBACK)" : (object) string.Empty, (object) isDependency, (object) isDependencyCountingAllowed), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 84);
-            this.ExecutionLogger?.Log(0, string.Format("{0} - Target SID: {1}", (object) this.ExecutionRecord.ManifestId, (object) targetSid.Value), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 87);
+            this.ExecutionLogger?.Log(0, string.Format("{0}: {1} {2}, Dependency: {3}, Dependency Counting: {4}", this.ExecutionRecord.ManifestId, installAction ? "INSTALL" : "UNINSTALL", isRollback ? " (ROLLBACK)" : string.Empty, isDependency, isDependencyCountingAllowed), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 84);
+            this.ExecutionLogger?.Log(0, string.Format("{0} - Target SID: {1}", this.ExecutionRecord.ManifestId, targetSid.Value), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 87);
             
             uint refCount1 = GetDeploymentInstallCount(targetSid, this.ExecutionRecord.ManifestId);
             
@@ -84,7 +84,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             if (record == null)
             {
                 this.ExecutionLogger?.Log(0, "Failed to load deployment record", "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 130);
-                this.ExStatus.Description = string.Format("<{0}> Failed to load deployment record", (object) state);
+                this.ExStatus.Description = string.Format("<{0}> Failed to load deployment record", state);
                 this.ExStatus.SealTimestamp();
                 return (0x80004005U, 0U, false);
             }
@@ -106,18 +106,18 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 }
                 
                 string str = string.Concat(
-                    string.Format("Original State --> Installed: {0}, ", (object) db_installed),
-                    string.Format("RefCount: {0}, ", (object) InstallCountFlags.GetReferenceCount(refCount1)),
-                    string.Format("UserInstalled: {0}, ", (object) InstallCountFlags.IsPermanent(refCount1)),
-                    string.Format("OverrideUserInstall: {0}, ", (object) allowUserInstall),
-                    string.Format("AssumeManaged: {0}", (object) InstallCountFlags.IsAssumeManaged(refCount1)));
+                    string.Format("Original State --> Installed: {0}, ", db_installed),
+                    string.Format("RefCount: {0}, ", InstallCountFlags.GetReferenceCount(refCount1)),
+                    string.Format("UserInstalled: {0}, ", InstallCountFlags.IsPermanent(refCount1)),
+                    string.Format("OverrideUserInstall: {0}, ", allowUserInstall),
+                    string.Format("AssumeManaged: {0}", InstallCountFlags.IsAssumeManaged(refCount1)));
                 
                 this.ExecutionLogger?.Log(0, str, "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 163);
                 
                 if (!isRollback && !stateRecord.SetValue<uint>("PreviousInstallCount", refCount1))
                 {
-                    this.ExecutionLogger?.Log(0, string.Format("Failed to write PreviousInstallCount ({0})", (object) refCount1), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 171);
-                    this.ExStatus.Description = string.Format("<{0}> Failed to write PreviousInstallCount ({1})", (object) state, (object) refCount1);
+                    this.ExecutionLogger?.Log(0, string.Format("Failed to write PreviousInstallCount ({0})", refCount1), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 171);
+                    this.ExStatus.Description = string.Format("<{0}> Failed to write PreviousInstallCount ({1})", state, refCount1);
                     this.ExStatus.SealTimestamp();
                     return (0x80004005U, 0U, false);
                 }
@@ -171,8 +171,8 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     {
                         InstallCountFlags.IncrementReferenceCount(ref refCount1);
                         
-                        this.ExecutionLogger?.Log(0, string.Format("Incremented InstallCount to {0}.", (object) InstallCountFlags.GetReferenceCount(refCount1)), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 255);
-                        Logger.TraceSource.Verbose(string.Format("{0}: Increment reference count to {1} - {2}", (object) this.ExecutionRecord.ManifestId, (object) InstallCountFlags.GetReferenceCount(refCount1), (object) refCount1), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 258);
+                        this.ExecutionLogger?.Log(0, string.Format("Incremented InstallCount to {0}.", InstallCountFlags.GetReferenceCount(refCount1)), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 255);
+                        Logger.TraceSource.Verbose(string.Format("{0}: Increment reference count to {1} - {2}", this.ExecutionRecord.ManifestId, InstallCountFlags.GetReferenceCount(refCount1), refCount1), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 258);
                     }
                     
                     if (isDependency && !hasDependency_TargetSid)
@@ -205,7 +205,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                         {
                             InstallCountFlags.IncrementReferenceCount(ref refCount1);
                             InstallCountFlags.SetAssumeManaged(ref refCount1);
-                            Logger.TraceSource.Verbose(string.Format("{0}: Increment reference count to {1} - {2}", (object) this.ExecutionRecord.ManifestId, (object) InstallCountFlags.GetReferenceCount(refCount1), (object) refCount1), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 296);
+                            Logger.TraceSource.Verbose(string.Format("{0}: Increment reference count to {1} - {2}", this.ExecutionRecord.ManifestId, InstallCountFlags.GetReferenceCount(refCount1), refCount1), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 296);
                         }
                     }
                     
@@ -217,8 +217,8 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     {
                         InstallCountFlags.DecrementRefrenceCount(ref refCount1);
                         
-                        this.ExecutionLogger?.Log(0, string.Format("Decrementing InstallCount to {0}.", (object) InstallCountFlags.GetReferenceCount(refCount1)), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 307);
-                        Logger.TraceSource.Verbose(string.Format("{0}: Decrement reference count to {1} - {2}", (object) this.ExecutionRecord.ManifestId, (object) InstallCountFlags.GetReferenceCount(refCount1), (object) refCount1), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 310);
+                        this.ExecutionLogger?.Log(0, string.Format("Decrementing InstallCount to {0}.", InstallCountFlags.GetReferenceCount(refCount1)), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 307);
+                        Logger.TraceSource.Verbose(string.Format("{0}: Decrement reference count to {1} - {2}", this.ExecutionRecord.ManifestId, InstallCountFlags.GetReferenceCount(refCount1), refCount1), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 310);
                     }
                     
                     if (isDependency && hasDependency_TargetSid)
@@ -315,23 +315,23 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 }
                 
                 string str2 = string.Concat(
-                    string.Format("New State --> RefCount: {0}, ", (object) InstallCountFlags.GetReferenceCount(refCount1)),
-                    string.Format("UserInstalled: {0}, ", (object) InstallCountFlags.IsPermanent(refCount1)),
-                    string.Format("OverrideUserInstall: {0}, ", (object) allowUserInstall),
-                    string.Format("AssumeManaged: {0}", (object) InstallCountFlags.IsAssumeManaged(refCount1)));
+                    string.Format("New State --> RefCount: {0}, ", InstallCountFlags.GetReferenceCount(refCount1)),
+                    string.Format("UserInstalled: {0}, ", InstallCountFlags.IsPermanent(refCount1)),
+                    string.Format("OverrideUserInstall: {0}, ", allowUserInstall),
+                    string.Format("AssumeManaged: {0}", InstallCountFlags.IsAssumeManaged(refCount1)));
                 
                 this.ExecutionLogger?.Log(0, str2, "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 428);
                 
                 if (!stateRecord.SetValue<uint>("InstallCount", refCount1))
                 {
-                    this.ExecutionLogger?.Log(0, string.Format("Failed to write InstallCount ({0})", (object) refCount1), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 432);
-                    this.ExStatus.Description = string.Format("<{0}> Failed to write InstallCount ({1})", (object) state, (object) refCount1);
+                    this.ExecutionLogger?.Log(0, string.Format("Failed to write InstallCount ({0})", refCount1), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 432);
+                    this.ExStatus.Description = string.Format("<{0}> Failed to write InstallCount ({1})", state, refCount1);
                     this.ExStatus.SealTimestamp();
                     return (0x80004005U, 0U, false);
                 }
                 
                 change = !(InstallCountFlags.GetReferenceCount(refCount1) == InstallCountFlags.GetReferenceCount(refCount2));
-                this.ExStatus.Description = string.Format("<{0}> {1}", (object) state, (object) str2);
+                this.ExStatus.Description = string.Format("<{0}> {1}", state, str2);
                 this.ExStatus.SealTimestamp();
                 return (0U, 0U, change);
             }
@@ -358,7 +358,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             uint num;
             if (targetSid == null)
             {
-                Logger.TraceSource.Error(string.Format("Argument NULL: {0}", (object) targetSid), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof (GetDeploymentInstallCount), 477);
+                Logger.TraceSource.Error(string.Format("Argument NULL: {0}", targetSid), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof (GetDeploymentInstallCount), 477);
                 num = 0U;
             }
             else if (this.StateStore.OpenRecord(targetSid.Value, manifestId.AsString(false), true, out IStateRecord record))
@@ -379,10 +379,10 @@ namespace EvviNo.Hub.SfdAgent.Deployment
         {
             if (!this.StateStore.OpenRecord(targetSid, this.ExecutionRecord.RootManifestId.AsString(false), false, out IStateRecord record2))
             {
-                this.ExecutionLogger?.Log(0, string.Format("Failed to load root deployment record {0} for targetSid {1}", (object) this.ExecutionRecord.RootManifestId, (object) targetSid), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof (HandleDependencyAction), 497);
+                this.ExecutionLogger?.Log(0, string.Format("Failed to load root deployment record {0} for targetSid {1}", this.ExecutionRecord.RootManifestId, targetSid), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof (HandleDependencyAction), 497);
                 return false;
             }
-            Logger.TraceSource.Information(string.Format("OpenDeploymentRecord context: {0}", (object) this.ExecutionRecord.RootManifestId), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof (HandleDependencyAction), 501);
+            Logger.TraceSource.Information(string.Format("OpenDeploymentRecord context: {0}", this.ExecutionRecord.RootManifestId), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof (HandleDependencyAction), 501);
             using (record2)
             {
                 bool value = record2.GetValue<string>("ReferencedDependencies", out var strValue);
@@ -397,14 +397,14 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                             this.ExecutionLogger?.Log(0, "Registered dependency not found: " + this.ExecutionRecord.ManifestId.AsString(false), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof (HandleDependencyAction), 521);
                             return false;
                         }
-                        this.ExecutionLogger?.Log(0, string.Format("Registered dependency found: {0} ", (object) this.ExecutionRecord.ManifestId), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof (HandleDependencyAction), 527);
+                        this.ExecutionLogger?.Log(0, string.Format("Registered dependency found: {0} ", this.ExecutionRecord.ManifestId), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof (HandleDependencyAction), 527);
                         break;
                     case DependencyAction.Add:
                         if (!value || !upper.Contains(this.ExecutionRecord.ManifestId.AsString(false)))
                         {
                             upper = !value ? this.ExecutionRecord.ManifestId.AsString(false) : upper + this.ExecutionRecord.ManifestId.AsString(false);
                             record2.SetValue<string>("ReferencedDependencies", upper);
-                            this.ExecutionLogger?.Log(0, string.Format("Added registered dependency: {0}", (object) this.ExecutionRecord.ManifestId), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof (HandleDependencyAction), 548);
+                            this.ExecutionLogger?.Log(0, string.Format("Added registered dependency: {0}", this.ExecutionRecord.ManifestId), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof (HandleDependencyAction), 548);
                             break;
                         }
                         break;
@@ -413,7 +413,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                         {
                             upper = upper.Replace(this.ExecutionRecord.ManifestId.AsString(false), string.Empty);
                             record2.SetValue<string>("ReferencedDependencies", upper);
-                            this.ExecutionLogger?.Log(0, string.Format("Removed registered dependency: {0}", (object) this.ExecutionRecord.ManifestId), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof (HandleDependencyAction), 565);
+                            this.ExecutionLogger?.Log(0, string.Format("Removed registered dependency: {0}", this.ExecutionRecord.ManifestId), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof (HandleDependencyAction), 565);
                             break;
                         }
                         break;
@@ -421,7 +421,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                         this.ExecutionLogger?.Log(0, "Reset registered dependencies.", "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof (HandleDependencyAction), 576);
                         return record2.SetValue<string>("ReferencedDependencies", string.Empty);
                     default:
-                        Logger.TraceSource.Error(string.Format("Unrecognized action: {0}", (object) action), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof (HandleDependencyAction), 581);
+                        Logger.TraceSource.Error(string.Format("Unrecognized action: {0}", action), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof (HandleDependencyAction), 581);
                         return false;
                 }
             }
