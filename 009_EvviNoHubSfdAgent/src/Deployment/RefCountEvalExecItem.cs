@@ -68,7 +68,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             this.ExecutionLogger?.Log(0, string.Format("{0}: {1} {2}, Dependency: {3}, Dependency Counting: {4}", this.ExecutionRecord.ManifestId, installAction ? "INSTALL" : "UNINSTALL", isRollback ? " (ROLLBACK)" : string.Empty, isDependency, isDependencyCountingAllowed), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 84);
             this.ExecutionLogger?.Log(0, string.Format("{0} - Target SID: {1}", this.ExecutionRecord.ManifestId, targetSid.Value), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 87);
             
-            uint refCount1 = GetDeploymentInstallCount(targetSid, this.ExecutionRecord.ManifestId);
+            uint installCount = GetDeploymentInstallCount(targetSid, this.ExecutionRecord.ManifestId);
             
             IStateRecord record;
             if (isDependency)
@@ -78,7 +78,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             }
             else
             {
-                this.StateStore.OpenRecord(targetSid.Value, this.ExecutionRecord.ManifestId.AsString(false), false, refCount1 == 0U, out record);
+                this.StateStore.OpenRecord(targetSid.Value, this.ExecutionRecord.ManifestId.AsString(false), false, installCount == 0U, out record);
             }
             
             if (record == null)
@@ -91,13 +91,13 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             
             using (IStateRecord stateRecord = record)
             {
-                stateRecord.GetValue<uint>("InstallCount", out refCount1);
-                uint refCount2 = refCount1;
+                stateRecord.GetValue<uint>("InstallCount", out installCount);
+                uint originalInstallCount = installCount;
                 
                 bool db_installed;
                 if (!stateRecord.GetValue<bool>("IsInstalled", out db_installed))
                 {
-                    db_installed = InstallCountFlags.GetReferenceCount(refCount1) != 0U;
+                    db_installed = InstallCountFlags.GetReferenceCount(installCount) != 0U;
                 }
                 
                 if (allowUserInstall && isDependency)
@@ -105,31 +105,31 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     allowUserInstall = false;
                 }
                 
-                string str = string.Concat(
+                string originalStateSummary = string.Concat(
                     string.Format("Original State --> Installed: {0}, ", db_installed),
-                    string.Format("RefCount: {0}, ", InstallCountFlags.GetReferenceCount(refCount1)),
-                    string.Format("UserInstalled: {0}, ", InstallCountFlags.IsPermanent(refCount1)),
+                    string.Format("RefCount: {0}, ", InstallCountFlags.GetReferenceCount(installCount)),
+                    string.Format("UserInstalled: {0}, ", InstallCountFlags.IsPermanent(installCount)),
                     string.Format("OverrideUserInstall: {0}, ", allowUserInstall),
-                    string.Format("AssumeManaged: {0}", InstallCountFlags.IsAssumeManaged(refCount1)));
+                    string.Format("AssumeManaged: {0}", InstallCountFlags.IsAssumeManaged(installCount)));
                 
-                this.ExecutionLogger?.Log(0, str, "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 163);
+                this.ExecutionLogger?.Log(0, originalStateSummary, "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 163);
                 
-                if (!isRollback && !stateRecord.SetValue<uint>("PreviousInstallCount", refCount1))
+                if (!isRollback && !stateRecord.SetValue<uint>("PreviousInstallCount", installCount))
                 {
-                    this.ExecutionLogger?.Log(0, string.Format("Failed to write PreviousInstallCount ({0})", refCount1), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 171);
-                    this.ExStatus.Description = string.Format("<{0}> Failed to write PreviousInstallCount ({1})", state, refCount1);
+                    this.ExecutionLogger?.Log(0, string.Format("Failed to write PreviousInstallCount ({0})", installCount), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 171);
+                    this.ExStatus.Description = string.Format("<{0}> Failed to write PreviousInstallCount ({1})", state, installCount);
                     this.ExStatus.SealTimestamp();
                     return (0x80004005U, 0U, false);
                 }
                 
                 if (!allowUserInstall && installAction && !isRollback)
                 {
-                    InstallCountFlags.ClearAssumeManaged(ref refCount1);
+                    InstallCountFlags.ClearAssumeManaged(ref installCount);
                 }
                 
-                if (installAction && InstallCountFlags.IsPermanent(refCount1) && (!db_installed || InstallCountFlags.GetReferenceCount(refCount1) == 0U && !isRollback))
+                if (installAction && InstallCountFlags.IsPermanent(installCount) && (!db_installed || InstallCountFlags.GetReferenceCount(installCount) == 0U && !isRollback))
                 {
-                    InstallCountFlags.ClearPermanent(ref refCount1);
+                    InstallCountFlags.ClearPermanent(ref installCount);
                 }
 
                 bool hasDependency_SystemSid = this.HandleDependencyAction(targetSid.Value, DependencyAction.CheckAvailable);
@@ -146,15 +146,15 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     {
                         this.ExecutionLogger?.Log(0, "Trying to install an already installed app", "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 220);
                         
-                        if (InstallCountFlags.GetReferenceCount(refCount1) == 0U)
+                        if (InstallCountFlags.GetReferenceCount(installCount) == 0U)
                         {
-                            InstallCountFlags.SetPermanent(ref refCount1);
+                            InstallCountFlags.SetPermanent(ref installCount);
                         }
                         
-                        if (allowUserInstall && InstallCountFlags.IsPermanent(refCount1) && db_installed)
+                        if (allowUserInstall && InstallCountFlags.IsPermanent(installCount) && db_installed)
                         {
                             this.ExecutionLogger?.Log(0, "Assuming management of user installed application", "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 231);
-                            InstallCountFlags.SetAssumeManaged(ref refCount1);
+                            InstallCountFlags.SetAssumeManaged(ref installCount);
                         }
                         else
                         {
@@ -162,17 +162,17 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                         }
                     }
                     
-                    if (!db_installed && InstallCountFlags.GetReferenceCount(refCount1) > 0U)
+                    if (!db_installed && InstallCountFlags.GetReferenceCount(installCount) > 0U)
                     {
                         this.ExecutionLogger?.Log(0, string.Concat(id, " should already be installed but wasn't detected."), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 242);
                     }
                     
-                    if (!isDependency && InstallCountFlags.GetReferenceCount(refCount1) == 0U || (isDependency && (!hasDependency_TargetSid || InstallCountFlags.GetReferenceCount(refCount1) == 0U) && isDependencyCountingAllowed))
+                    if (!isDependency && InstallCountFlags.GetReferenceCount(installCount) == 0U || (isDependency && (!hasDependency_TargetSid || InstallCountFlags.GetReferenceCount(installCount) == 0U) && isDependencyCountingAllowed))
                     {
-                        InstallCountFlags.IncrementReferenceCount(ref refCount1);
+                        InstallCountFlags.IncrementReferenceCount(ref installCount);
                         
-                        this.ExecutionLogger?.Log(0, string.Format("Incremented InstallCount to {0}.", InstallCountFlags.GetReferenceCount(refCount1)), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 255);
-                        Logger.TraceSource.Verbose(string.Format("{0}: Increment reference count to {1} - {2}", this.ExecutionRecord.ManifestId, InstallCountFlags.GetReferenceCount(refCount1), refCount1), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 258);
+                        this.ExecutionLogger?.Log(0, string.Format("Incremented InstallCount to {0}.", InstallCountFlags.GetReferenceCount(installCount)), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 255);
+                        Logger.TraceSource.Verbose(string.Format("{0}: Increment reference count to {1} - {2}", this.ExecutionRecord.ManifestId, InstallCountFlags.GetReferenceCount(installCount), installCount), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 258);
                     }
                     
                     if (isDependency && !hasDependency_TargetSid)
@@ -184,9 +184,9 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 {
                     this.ExecutionLogger?.Log(0, "Skipping reference counting of duplicate uninstall.", "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 268);
                     
-                    if (InstallCountFlags.GetReferenceCount(refCount1) == 0U & db_installed && !isRollback)
+                    if (InstallCountFlags.GetReferenceCount(installCount) == 0U & db_installed && !isRollback)
                     {
-                        InstallCountFlags.SetPermanent(ref refCount1);
+                        InstallCountFlags.SetPermanent(ref installCount);
                     }
                 }
                 else
@@ -196,29 +196,29 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                         this.HandleDependencyAction(targetSid.Value, DependencyAction.RemoveAll);
                     }
                     
-                    if (InstallCountFlags.GetReferenceCount(refCount1) == 0U & db_installed && !isRollback)
+                    if (InstallCountFlags.GetReferenceCount(installCount) == 0U & db_installed && !isRollback)
                     {
                         this.ExecutionLogger?.Log(0, "Setting permanent flag on uninstall.", "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 284);
-                        InstallCountFlags.SetPermanent(ref refCount1);
+                        InstallCountFlags.SetPermanent(ref installCount);
                         
                         if (allowUserInstall)
                         {
-                            InstallCountFlags.IncrementReferenceCount(ref refCount1);
-                            InstallCountFlags.SetAssumeManaged(ref refCount1);
-                            Logger.TraceSource.Verbose(string.Format("{0}: Increment reference count to {1} - {2}", this.ExecutionRecord.ManifestId, InstallCountFlags.GetReferenceCount(refCount1), refCount1), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 296);
+                            InstallCountFlags.IncrementReferenceCount(ref installCount);
+                            InstallCountFlags.SetAssumeManaged(ref installCount);
+                            Logger.TraceSource.Verbose(string.Format("{0}: Increment reference count to {1} - {2}", this.ExecutionRecord.ManifestId, InstallCountFlags.GetReferenceCount(installCount), installCount), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 296);
                         }
                     }
                     
-                    if (InstallCountFlags.GetReferenceCount(refCount1) == 0U)
+                    if (InstallCountFlags.GetReferenceCount(installCount) == 0U)
                     {
                         this.ExecutionLogger?.Log(0, string.Concat(id, " has already been removed."), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 302);
                     }
                     else
                     {
-                        InstallCountFlags.DecrementRefrenceCount(ref refCount1);
+                        InstallCountFlags.DecrementRefrenceCount(ref installCount);
                         
-                        this.ExecutionLogger?.Log(0, string.Format("Decrementing InstallCount to {0}.", InstallCountFlags.GetReferenceCount(refCount1)), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 307);
-                        Logger.TraceSource.Verbose(string.Format("{0}: Decrement reference count to {1} - {2}", this.ExecutionRecord.ManifestId, InstallCountFlags.GetReferenceCount(refCount1), refCount1), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 310);
+                        this.ExecutionLogger?.Log(0, string.Format("Decrementing InstallCount to {0}.", InstallCountFlags.GetReferenceCount(installCount)), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 307);
+                        Logger.TraceSource.Verbose(string.Format("{0}: Decrement reference count to {1} - {2}", this.ExecutionRecord.ManifestId, InstallCountFlags.GetReferenceCount(installCount), installCount), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 310);
                     }
                     
                     if (isDependency && hasDependency_TargetSid)
@@ -227,15 +227,15 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     }
                 }
                 
-                if (InstallCountFlags.IsPermanent(refCount1))
+                if (InstallCountFlags.IsPermanent(installCount))
                 {
                     if (allowUserInstall)
                     {
                         this.ExecutionLogger?.Log(0, string.Concat(id, " was installed externally, but is marked for Assume Management."), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 323);
                     }
-                    else if (!installAction && InstallCountFlags.IsAssumeManaged(refCount1))
+                    else if (!installAction && InstallCountFlags.IsAssumeManaged(installCount))
                     {
-                        if (InstallCountFlags.GetReferenceCount(refCount2) > 0U)
+                        if (InstallCountFlags.GetReferenceCount(originalInstallCount) > 0U)
                         {
                             this.ExecutionLogger?.Log(0, string.Concat(id, " was installed externally, but is marked for Assume Management, so Proceeding with uninstall."), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 331);
                         }
@@ -258,80 +258,80 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     
                     if (InstallCountFlags.IsAssumeManaged(previousInstallCount))
                     {
-                        InstallCountFlags.SetAssumeManaged(ref refCount1);
+                        InstallCountFlags.SetAssumeManaged(ref installCount);
                     }
                     else
                     {
-                        InstallCountFlags.ClearAssumeManaged(ref refCount1);
+                        InstallCountFlags.ClearAssumeManaged(ref installCount);
                     }
                     
                     if (InstallCountFlags.IsPermanent(previousInstallCount))
                     {
-                        InstallCountFlags.SetPermanent(ref refCount1);
+                        InstallCountFlags.SetPermanent(ref installCount);
                     }
                     else
                     {
-                        InstallCountFlags.ClearPermanent(ref refCount1);
+                        InstallCountFlags.ClearPermanent(ref installCount);
                     }
                     
                     if (InstallCountFlags.IsRequired(previousInstallCount))
                     {
                         if (installAction)
                         {
-                            InstallCountFlags.SetRequired(ref refCount1);
+                            InstallCountFlags.SetRequired(ref installCount);
                         }
                         else
                         {
-                            InstallCountFlags.SetRequired(ref refCount1);
+                            InstallCountFlags.SetRequired(ref installCount);
                         }
                     }
                     else
                     {
-                        InstallCountFlags.ClearRequired(ref refCount1);
+                        InstallCountFlags.ClearRequired(ref installCount);
                     }
                 }
                 else
                 {
                     if (installAction && isRequiredApp)
                     {
-                        InstallCountFlags.SetRequired(ref refCount1);
+                        InstallCountFlags.SetRequired(ref installCount);
                     }
                     else
                     {
-                        InstallCountFlags.ClearRequired(ref refCount1);
+                        InstallCountFlags.ClearRequired(ref installCount);
                     }
                     
                     if (installAction)
                     {
                         if (hideNotifications)
                         {
-                            InstallCountFlags.SetHideNotifications(ref refCount1);
+                            InstallCountFlags.SetHideNotifications(ref installCount);
                         }
                         else
                         {
-                            InstallCountFlags.ClearHideNotifications(ref refCount1);
+                            InstallCountFlags.ClearHideNotifications(ref installCount);
                         }
                     }
                 }
                 
-                string str2 = string.Concat(
-                    string.Format("New State --> RefCount: {0}, ", InstallCountFlags.GetReferenceCount(refCount1)),
-                    string.Format("UserInstalled: {0}, ", InstallCountFlags.IsPermanent(refCount1)),
+                string newStateSummary = string.Concat(
+                    string.Format("New State --> RefCount: {0}, ", InstallCountFlags.GetReferenceCount(installCount)),
+                    string.Format("UserInstalled: {0}, ", InstallCountFlags.IsPermanent(installCount)),
                     string.Format("OverrideUserInstall: {0}, ", allowUserInstall),
-                    string.Format("AssumeManaged: {0}", InstallCountFlags.IsAssumeManaged(refCount1)));
+                    string.Format("AssumeManaged: {0}", InstallCountFlags.IsAssumeManaged(installCount)));
                 
-                this.ExecutionLogger?.Log(0, str2, "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 428);
+                this.ExecutionLogger?.Log(0, newStateSummary, "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 428);
                 
-                if (!stateRecord.SetValue<uint>("InstallCount", refCount1))
+                if (!stateRecord.SetValue<uint>("InstallCount", installCount))
                 {
-                    this.ExecutionLogger?.Log(0, string.Format("Failed to write InstallCount ({0})", refCount1), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 432);
-                    this.ExStatus.Description = string.Format("<{0}> Failed to write InstallCount ({1})", state, refCount1);
+                    this.ExecutionLogger?.Log(0, string.Format("Failed to write InstallCount ({0})", installCount), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof(ExecuteAsync), 432);
+                    this.ExStatus.Description = string.Format("<{0}> Failed to write InstallCount ({1})", state, installCount);
                     this.ExStatus.SealTimestamp();
                     return (0x80004005U, 0U, false);
                 }
                 
-                change = !(InstallCountFlags.GetReferenceCount(refCount1) == InstallCountFlags.GetReferenceCount(refCount2));
-                this.ExStatus.Description = string.Format("<{0}> {1}", state, str2);
+                change = !(InstallCountFlags.GetReferenceCount(installCount) == InstallCountFlags.GetReferenceCount(originalInstallCount));
+                this.ExStatus.Description = string.Format("<{0}> {1}", state, newStateSummary);
                 this.ExStatus.SealTimestamp();
                 return (0U, 0U, change);
             }
@@ -355,11 +355,11 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             System.Security.Principal.SecurityIdentifier targetSid,
             Guid manifestId)
         {
-            uint num;
+            uint installCount;
             if (targetSid == null)
             {
                 Logger.TraceSource.Error(string.Format("Argument NULL: {0}", targetSid), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof (GetDeploymentInstallCount), 477);
-                num = 0U;
+                installCount = 0U;
             }
             else if (this.StateStore.OpenRecord(targetSid.Value, manifestId.AsString(false), true, out IStateRecord record))
             {
@@ -367,25 +367,25 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 using (record)
                 {
                     record.GetValue<uint>("InstallCount", out refCount);
-                    num = refCount;
+                    installCount = refCount;
                 }
             }
             else
-                num = 0U;
-            return num;
+                installCount = 0U;
+            return installCount;
         }
 
         private bool HandleDependencyAction(string targetSid, DependencyAction action)
         {
-            if (!this.StateStore.OpenRecord(targetSid, this.ExecutionRecord.RootManifestId.AsString(false), false, out IStateRecord record2))
+            if (!this.StateStore.OpenRecord(targetSid, this.ExecutionRecord.RootManifestId.AsString(false), false, out IStateRecord rootRecord))
             {
                 this.ExecutionLogger?.Log(0, string.Format("Failed to load root deployment record {0} for targetSid {1}", this.ExecutionRecord.RootManifestId, targetSid), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof (HandleDependencyAction), 497);
                 return false;
             }
             Logger.TraceSource.Information(string.Format("OpenDeploymentRecord context: {0}", this.ExecutionRecord.RootManifestId), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof (HandleDependencyAction), 501);
-            using (record2)
+            using (rootRecord)
             {
-                bool value = record2.GetValue<string>("ReferencedDependencies", out var strValue);
+                bool value = rootRecord.GetValue<string>("ReferencedDependencies", out var strValue);
                 string upper = (strValue ?? string.Empty).ToUpper();
                 switch (action)
                 {
@@ -403,7 +403,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                         if (!value || !upper.Contains(this.ExecutionRecord.ManifestId.AsString(false)))
                         {
                             upper = !value ? this.ExecutionRecord.ManifestId.AsString(false) : upper + this.ExecutionRecord.ManifestId.AsString(false);
-                            record2.SetValue<string>("ReferencedDependencies", upper);
+                            rootRecord.SetValue<string>("ReferencedDependencies", upper);
                             this.ExecutionLogger?.Log(0, string.Format("Added registered dependency: {0}", this.ExecutionRecord.ManifestId), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof (HandleDependencyAction), 548);
                             break;
                         }
@@ -412,14 +412,14 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                         if (value && upper.Contains(this.ExecutionRecord.ManifestId.AsString(false)))
                         {
                             upper = upper.Replace(this.ExecutionRecord.ManifestId.AsString(false), string.Empty);
-                            record2.SetValue<string>("ReferencedDependencies", upper);
+                            rootRecord.SetValue<string>("ReferencedDependencies", upper);
                             this.ExecutionLogger?.Log(0, string.Format("Removed registered dependency: {0}", this.ExecutionRecord.ManifestId), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof (HandleDependencyAction), 565);
                             break;
                         }
                         break;
                     case DependencyAction.RemoveAll:
                         this.ExecutionLogger?.Log(0, "Reset registered dependencies.", "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof (HandleDependencyAction), 576);
-                        return record2.SetValue<string>("ReferencedDependencies", string.Empty);
+                        return rootRecord.SetValue<string>("ReferencedDependencies", string.Empty);
                     default:
                         Logger.TraceSource.Error(string.Format("Unrecognized action: {0}", action), "E:\\gh\\_work\\sfd-windows\\sfd-windows\\EvviNo.Hub.SfdAgent\\Deployment\\Runtime\\ExecutionItems\\RefCountEvalExecItem.cs", nameof (HandleDependencyAction), 581);
                         return false;
