@@ -330,14 +330,14 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1
 
                     // Stored under the same name as the {device-uuid} placeholder in the route
                     // used below, which is how the device Guid ends up in the URL path.
-                    localVarRequestOptions.PathParameters.Add("device-uuid", LanvaRen.UEM.DesiredStateManagement.APIClient.Client.ClientUtils.ParameterToString((object)deviceUuid, null)); // path parameter
+                    localVarRequestOptions.PathParameters.Add("device-uuid", LanvaRen.UEM.DesiredStateManagement.APIClient.Client.ClientUtils.ParameterToString(deviceUuid, null)); // path parameter
             // Each optional filter is added only when non-null, so an omitted argument leaves that
             // parameter out of the query string entirely and the server applies its own default.
             if (userUuid != null)
             {
                 // The nullable Guid is boxed to object for ParameterToMultiMap, which produces the
                 // entries added under the user-uuid name.
-                localVarRequestOptions.QueryParameters.Add(LanvaRen.UEM.DesiredStateManagement.APIClient.Client.ClientUtils.ParameterToMultiMap("", "user-uuid", (object)userUuid)); // query parameter
+                localVarRequestOptions.QueryParameters.Add(LanvaRen.UEM.DesiredStateManagement.APIClient.Client.ClientUtils.ParameterToMultiMap("", "user-uuid", userUuid)); // query parameter
             }
             if (actionCategory != null)
             {
@@ -354,11 +354,11 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1
             // are sent explicitly.
             if (includeEntitledResources != null)
             {
-                localVarRequestOptions.QueryParameters.Add(LanvaRen.UEM.DesiredStateManagement.APIClient.Client.ClientUtils.ParameterToMultiMap("", "include-entitled-resources", (object)includeEntitledResources)); // query parameter
+                localVarRequestOptions.QueryParameters.Add(LanvaRen.UEM.DesiredStateManagement.APIClient.Client.ClientUtils.ParameterToMultiMap("", "include-entitled-resources", includeEntitledResources)); // query parameter
             }
             // The tenant travels in the uem-tenant-uuid header rather than in the URL, and unlike
             // the filters it is sent on every call.
-            localVarRequestOptions.HeaderParameters.Add("uem-tenant-uuid", LanvaRen.UEM.DesiredStateManagement.APIClient.Client.ClientUtils.ParameterToString((object)uemTenantUuid, null)); // header parameter
+            localVarRequestOptions.HeaderParameters.Add("uem-tenant-uuid", LanvaRen.UEM.DesiredStateManagement.APIClient.Client.ClientUtils.ParameterToString(uemTenantUuid, null)); // header parameter
 
             // make the HTTP request
             var localVarResponse = this.Client.Get<LanvaRen.UEM.DesiredStateManagement.APIClient.Model.V1.ActionResponseV1Model>("/devices/{device-uuid}/actions", localVarRequestOptions, this.Configuration);
@@ -433,10 +433,10 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1
                     if (localVarAccept != null)
                     localVarRequestOptions.HeaderParameters.Add("Accept", localVarAccept);
 
-                    localVarRequestOptions.PathParameters.Add("device-uuid", LanvaRen.UEM.DesiredStateManagement.APIClient.Client.ClientUtils.ParameterToString((object)deviceUuid, null)); // path parameter
+                    localVarRequestOptions.PathParameters.Add("device-uuid", LanvaRen.UEM.DesiredStateManagement.APIClient.Client.ClientUtils.ParameterToString(deviceUuid, null)); // path parameter
             if (userUuid != null)
             {
-                localVarRequestOptions.QueryParameters.Add(LanvaRen.UEM.DesiredStateManagement.APIClient.Client.ClientUtils.ParameterToMultiMap("", "user-uuid", (object)userUuid)); // query parameter
+                localVarRequestOptions.QueryParameters.Add(LanvaRen.UEM.DesiredStateManagement.APIClient.Client.ClientUtils.ParameterToMultiMap("", "user-uuid", userUuid)); // query parameter
             }
             if (actionCategory != null)
             {
@@ -448,9 +448,9 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1
             }
             if (includeEntitledResources != null)
             {
-                localVarRequestOptions.QueryParameters.Add(LanvaRen.UEM.DesiredStateManagement.APIClient.Client.ClientUtils.ParameterToMultiMap("", "include-entitled-resources", (object)includeEntitledResources)); // query parameter
+                localVarRequestOptions.QueryParameters.Add(LanvaRen.UEM.DesiredStateManagement.APIClient.Client.ClientUtils.ParameterToMultiMap("", "include-entitled-resources", includeEntitledResources)); // query parameter
             }
-            localVarRequestOptions.HeaderParameters.Add("uem-tenant-uuid", LanvaRen.UEM.DesiredStateManagement.APIClient.Client.ClientUtils.ParameterToString((object)uemTenantUuid, null)); // header parameter
+            localVarRequestOptions.HeaderParameters.Add("uem-tenant-uuid", LanvaRen.UEM.DesiredStateManagement.APIClient.Client.ClientUtils.ParameterToString(uemTenantUuid, null)); // header parameter
 
             // make the HTTP request
 
