@@ -424,7 +424,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                             break;
                         }
 
-                        if (exitCode == 1618) // ERROR_INSTALL_ALREADY_RUNNING
+                        if (exitCode == ExecutionInfo.MsiAlreadyRunningExitCode) // ERROR_INSTALL_ALREADY_RUNNING
                         {
                             var exists = Process.GetProcessesByName("msiexec").Length > 0;
                             if (exists)
