@@ -316,7 +316,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.OverrideSync
                 return BatchResult.Success();
             }
 
-            if (httpStatusCode == 422 && errorCode == 2116)
+            if (httpStatusCode == 422 && errorCode == OverrideSyncConstants.FullSyncRequiredErrorCode)
             {
                 this.logger.LogWarning("Override sync rejected (422, error {ErrorCode}) for device {DeviceUuid} at batch {BatchNo}. FullSync required.", errorCode, deviceState.Uuid, request.BatchNo);
                 return BatchResult.Failure($"Server rejected override sync with HTTP 422 (error {errorCode}) at batch {request.BatchNo}.", requiresFullSync: true);
