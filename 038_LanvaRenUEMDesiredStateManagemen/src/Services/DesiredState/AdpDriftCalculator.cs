@@ -409,7 +409,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
                 }
 
                 var message = settingsValueFromDevice != null ? $"Deployment parameter updated: '{adpSetting.Key}' changed from '{settingsValueFromDevice}' to '{adpSetting.Value}'." : $"New deployment parameter added: '{adpSetting.Key}' = '{adpSetting.Value}'.";
-                var adpAction = new ResourceDeploymentPolicyAction(message.TruncateToMaxLength(2048, logger))
+                var adpAction = new ResourceDeploymentPolicyAction(message.TruncateToMaxLength(ActionReasonMessages.MaxActionCreationReasonLength, logger))
                 {
                     DeploymentPolicyUuid = matchingEntitledAdp.DeploymentParameters.Uuid,
                     DeploymentPolicyVersionUuid = Guid.Parse(matchingEntitledAdp.AppDeploymentVersionUUID),
@@ -451,7 +451,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
             var entitledAdpTokens = SerializePropertiesToJTokenStrings(matchingEntitledAdp.AdpDeliveryGroup, matchingEntitledAdp.AdpDeliveryGroup);
             foreach (var adpSetting in installedAdpTokens.Where(x => !entitledAdpTokens.Keys.Contains(x.Key)).ToList())
             {
-                var adpAction = new ResourceDeploymentPolicyAction($"Deployment parameter removed: '{adpSetting.Key}': '{adpSetting.Value}'.".TruncateToMaxLength(2048, logger))
+                var adpAction = new ResourceDeploymentPolicyAction($"Deployment parameter removed: '{adpSetting.Key}': '{adpSetting.Value}'.".TruncateToMaxLength(ActionReasonMessages.MaxActionCreationReasonLength, logger))
                 {
                     DeploymentPolicyUuid = matchingInstalledAdp.DeploymentParameters.Uuid,
                     DeploymentPolicyVersionUuid = Guid.Parse(matchingInstalledAdp.AppDeploymentVersionUUID),

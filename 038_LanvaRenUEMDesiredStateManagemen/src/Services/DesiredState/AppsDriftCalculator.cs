@@ -466,7 +466,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
         private (ResourceAction ResourceAction, ResourceInDesiredState ResourceInState) GeneratedResourceAction(DesiredResource resource, ManagedApplication managedApp, bool isDifferentVersionAlreadyInstalled)
         {
             var (statusReason, reason) = BuildInstallActionStatusReason(resource, managedApp, isDifferentVersionAlreadyInstalled);
-            var generatedInstallActionForResource = new ResourceAction(reason.TruncateToMaxLength<AppsDriftCalculator>(2048, this.logger))
+            var generatedInstallActionForResource = new ResourceAction(reason.TruncateToMaxLength<AppsDriftCalculator>(Utilities.ActionReasonMessages.MaxActionCreationReasonLength, this.logger))
             {
                 Action = "INSTALL",
                 ResourceUuid = resource.Uuid,

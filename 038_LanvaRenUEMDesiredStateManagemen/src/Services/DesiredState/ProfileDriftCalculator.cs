@@ -278,7 +278,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
                     : desiredResource.ActionSources.Where(a => a?.Source != null && a.IsWinningSource).Select(a => a.Source).ToList();
                 var (reasonMessage, reason) = GetActionGenerationReason(installedProfiles, desiredResource);
 
-                actions.Add(new ResourceAction(reasonMessage.TruncateToMaxLength<ProfileDriftCalculator>(2048, logger))
+                actions.Add(new ResourceAction(reasonMessage.TruncateToMaxLength<ProfileDriftCalculator>(ActionReasonMessages.MaxActionCreationReasonLength, logger))
                 {
                     ResourceUuid = desiredResource.Uuid,
                     Type = ResourceType.PROFILES,

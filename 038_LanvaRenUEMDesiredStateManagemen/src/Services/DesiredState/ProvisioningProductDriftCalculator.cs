@@ -60,7 +60,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
                     if (action == "INSTALL")
                     {
                         var reason = string.Format("{0} assigned but not installed on device.", "Product");
-                        actions.Add(new ResourceAction(reason.TruncateToMaxLength(2048, logger))
+                        actions.Add(new ResourceAction(reason.TruncateToMaxLength(Utilities.ActionReasonMessages.MaxActionCreationReasonLength, logger))
                         {
                             ResourceUuid = resource.Uuid,
                             Type = ResourceType.PROVISIONING_PRODUCT,
@@ -78,7 +78,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
                     else if (action == "UPGRADE")
                     {
                         var reason = string.Format("{0} version updated from '{1}' to '{2}'.", "Product", status, resource.Version);
-                        actions.Add(new ResourceAction(reason.TruncateToMaxLength(2048, logger))
+                        actions.Add(new ResourceAction(reason.TruncateToMaxLength(Utilities.ActionReasonMessages.MaxActionCreationReasonLength, logger))
                         {
                             ResourceUuid = resource.Uuid,
                             Type = ResourceType.PROVISIONING_PRODUCT,

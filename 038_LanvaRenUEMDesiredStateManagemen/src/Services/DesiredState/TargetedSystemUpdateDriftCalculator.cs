@@ -143,7 +143,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
                         resource.Uuid);
                     var (actionReason, statusReason) = GetActionGenerationReason(resource, null, false, false);
                     var action = CreateInstallAction(resource,
-                        actionReason.TruncateToMaxLength(2048, logger), statusReason);
+                        actionReason.TruncateToMaxLength(Utilities.ActionReasonMessages.MaxActionCreationReasonLength, logger), statusReason);
                     resourceActions.Add(action);
                 }
                 else
@@ -163,7 +163,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
                         
                         var (actionReason, statusReason) = GetActionGenerationReason(resource, existingUpdate, deploymentParamsChanged, statusIsRetriable);   
                         var action = CreateInstallAction(resource,
-                            actionReason.TruncateToMaxLength(2048, logger), statusReason);
+                            actionReason.TruncateToMaxLength(Utilities.ActionReasonMessages.MaxActionCreationReasonLength, logger), statusReason);
                         resourceActions.Add(action);
                     }
                     else
@@ -276,7 +276,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
 
         private ResourceAction CreateStopTrackingAction(TargetedSystemUpdate deviceUpdate)
         {
-            var desiredDeploymentAction = new ResourceAction("System update is no longer assigned to the device.".TruncateToMaxLength(2048, logger))
+            var desiredDeploymentAction = new ResourceAction("System update is no longer assigned to the device.".TruncateToMaxLength(Utilities.ActionReasonMessages.MaxActionCreationReasonLength, logger))
             {
                 ResourceUuid = deviceUpdate.Uuid,
                 Type = ResourceType.TARGETED_SYSTEM_UPDATE,

@@ -161,7 +161,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
                 }
                 var (actionGenerationReason, actionStatus) = this.GetActionGenerationReason(timeWindows, resource);
                 desiredResourcesActions.Add(
-                    new ResourceAction(actionGenerationReason.TruncateToMaxLength(2048, logger))
+                    new ResourceAction(actionGenerationReason.TruncateToMaxLength(Utilities.ActionReasonMessages.MaxActionCreationReasonLength, logger))
                     {
                         ResourceUuid = resource.Uuid,
                         Type = ResourceType.TIME_WINDOW,

@@ -211,7 +211,7 @@ public class UpdatePolicyDriftCalculator : IDriftCalculator
 
             var (reason, actionStatusReason) = GetActionGenerationReason(updatePolicy, upResource);
 
-            resourceActions.Add(new ResourceAction(reason.TruncateToMaxLength(2048, logger))
+            resourceActions.Add(new ResourceAction(reason.TruncateToMaxLength(Utilities.ActionReasonMessages.MaxActionCreationReasonLength, logger))
             {
                 ResourceUuid = upResource.Uuid,
                 Type = ResourceType.UPDATE_POLICY,

@@ -163,7 +163,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState
                                                                actionType: actionType,
                                                                entitlementVersion: entitlementVersion);
 
-                resourceActions.Add(new ResourceAction(reason.TruncateToMaxLength(2048, _logger))
+                resourceActions.Add(new ResourceAction(reason.TruncateToMaxLength(Utilities.ActionReasonMessages.MaxActionCreationReasonLength, _logger))
                 {
                     Action = actionType,
                     ResourceUuid = resource.Uuid,
