@@ -223,8 +223,7 @@ namespace EvviNo.Hub.Sdk.Settings
                 // No extra types are ever passed here, so only T and the types it declares can be
                 // read.
                 var serializer = new XmlSerializer(typeof(T), objectTypes.ToArray());
-                var obj = (T)serializer.Deserialize(XmlReader.Create(stringReader));
-                return obj;
+                return (T)serializer.Deserialize(XmlReader.Create(stringReader));
             }
         }
     }
