@@ -244,8 +244,7 @@ namespace Intel.Ccs.Client
                 if (!_clientStorage.IsProvisioned())
                 {
                     _logger.LogMessage(LogLevel.Information, "Not provisioned. Make sure you provision before executing modules and that the executing application runs with elevated privileges.", nameof(ExecuteAsyncInternal));
-                    var dd = new ExecutionResult(ExecutionResultType.NotProvisioned, TimeSpan.FromMinutes(0), new List<ModuleExecutionResult>());
-                    return dd;
+                    return new ExecutionResult(ExecutionResultType.NotProvisioned, TimeSpan.FromMinutes(0), new List<ModuleExecutionResult>());
                 }
 
                 var provisioningParameters = await _clientStorage.GetProvisioningParameters();
