@@ -119,8 +119,7 @@ namespace EvviNo.Hub.Sdk.Http.DelegatingHandlers
 
             // The stored key string is turned into UTF-8 bytes and used directly as the HMAC key.
             var hmac = System.Text.Encoding.UTF8.GetBytes(HMAC);
-            var rslt = EncryptHmacSha(hmac, signature);
-            return rslt;
+            return EncryptHmacSha(hmac, signature);
         }
 
         /// <summary>
@@ -175,8 +174,7 @@ namespace EvviNo.Hub.Sdk.Http.DelegatingHandlers
             stream.Seek(0, SeekOrigin.Begin);
             var hashValue = HashAlgorithm.HashData(stream);
             stream.Seek(0, SeekOrigin.Begin);
-            var rslt = Convert.ToBase64String(hashValue);
-            return rslt;
+            return Convert.ToBase64String(hashValue);
         }
 
         /// <summary>
