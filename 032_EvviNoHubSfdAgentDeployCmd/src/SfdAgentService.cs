@@ -224,8 +224,7 @@ namespace EvviNo.Hub.SfdAgent.DeployCmd
                         case "/sfx":
                             if (i + 1 >= (args?.Length ?? 0))
                             {
-                                int rc = deployment.CheckFeatureSfXInstalled();
-                                return rc;
+                                return deployment.CheckFeatureSfXInstalled();
                             }
 
                             bool enable = ArgStringToBool(args[i + 1]);
@@ -234,8 +233,7 @@ namespace EvviNo.Hub.SfdAgent.DeployCmd
                         case "/sfxff":
                             if (i + 1 >= (args?.Length ?? 0))
                             {
-                                int rc = deployment.CheckFeatureSfXInstalled();
-                                return rc;
+                                return deployment.CheckFeatureSfXInstalled();
                             }
 
                             bool sfxff = ArgStringToBool(args[i + 1]);
