@@ -5,9 +5,6 @@
 
 namespace LanvaRen.UEM.SchemaRegistry
 {
-    /// <summary>
-    /// WSARCH-1023
-    /// </summary>
     public enum UemLogicalType
     {
         /// <summary>

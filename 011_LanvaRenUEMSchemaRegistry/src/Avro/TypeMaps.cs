@@ -47,8 +47,6 @@ namespace LanvaRen.UEM.SchemaRegistry.Avro
 
         /// <summary>
         /// Represents a mapping between UEM Logical Types and their corresponding CLR type
-        /// WSARCH-3071
-        /// WSARCH-3116
         /// </summary>
         internal static readonly IReadOnlyDictionary<UemLogicalType, Type> UemLogicalToTypeMap =
             new Dictionary<UemLogicalType, Type>
