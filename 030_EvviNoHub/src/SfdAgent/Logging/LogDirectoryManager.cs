@@ -68,7 +68,7 @@ namespace EvviNo.Hub.SfdAgent.Logging
             // path.
             DeleteExpiredFiles(logFolderPath, "*.log", validAge);
 
-            // SAP-81102: Delete the etw tracing logs as well.
+            // Delete the etw tracing logs as well.
             DeleteExpiredFiles(logFolderPath, "*.etl", validAge);
         }
 
