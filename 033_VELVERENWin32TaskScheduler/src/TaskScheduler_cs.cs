@@ -408,7 +408,7 @@ namespace VELVEREN.Win32.TaskScheduler
         {
             logger.LogInformation("Checking for an cleaning bad log folders");
 
-            // bad dirs from bug: DE253222
+            // bad dirs from a bug
             var folders = new[]
             {
                 Path.Combine(Environment.SystemDirectory, @"%PROGRAMDATA%\Lanvaren").Replace("system32", "Sysnative"),
@@ -538,7 +538,7 @@ namespace VELVEREN.Win32.TaskScheduler
             }
             else
             {
-                // DE365252 - If we're already initialized, update the shortcut as we didn't update the enrollment flag on this upgrade.
+                // If we're already initialized, update the shortcut as we didn't update the enrollment flag on this upgrade.
                 Helper.ReplaceNativeEnrollmentShortcut();
             }
             
