@@ -79,47 +79,47 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 {
                     Logger.TraceSource.Error("GetDeploymentUser failed.");
                 }
-                foreach (var num in rules)
+                foreach (var rule in rules)
                 {
-                    if (!RuleEvaluator.EvaluateRule(num, properties, out var result))
+                    if (!RuleEvaluator.EvaluateRule(rule, properties, out var result))
                     {
-                        Logger.TraceSource.Error("EvaluateRule(" + num + ") failed.");
-                        ExecutionLogger?.Log(0, "EvaluateRule(" + num + ") Failed");
-                        ExStatus.Description = $"<{deploymentState}> Failed to evaluate rule {num}";
+                        Logger.TraceSource.Error("EvaluateRule(" + rule + ") failed.");
+                        ExecutionLogger?.Log(0, "EvaluateRule(" + rule + ") Failed");
+                        ExStatus.Description = $"<{deploymentState}> Failed to evaluate rule {rule}";
                         ExStatus.SealTimestamp();
                         UpdateIsInstalled(false);
                         return (2147500037U, 0U, false);
                     }
-                    Logger.TraceSource.TraceInformation(string.Format("{0} TargetSID: {1} Rule: {2}, Result: {3}", ExecutionRecord.ManifestId, sid != null ? sid.Value : null, num, result));
-                    ExecutionLogger?.Log(0, string.Format("Evaluate({0}) {1}. {2} TargetSID: {3}", num, result ? "SUCCESS" : "FAILURE", ExecutionRecord.ManifestId, sid != null ? sid.Value : null));
+                    Logger.TraceSource.TraceInformation(string.Format("{0} TargetSID: {1} Rule: {2}, Result: {3}", ExecutionRecord.ManifestId, sid != null ? sid.Value : null, rule, result));
+                    ExecutionLogger?.Log(0, string.Format("Evaluate({0}) {1}. {2} TargetSID: {3}", rule, result ? "SUCCESS" : "FAILURE", ExecutionRecord.ManifestId, sid != null ? sid.Value : null));
                     if (!result)
                     {
                         if (isReqirementEvaluation)
                         {
-                            if (num.Contains("Property"))
+                            if (rule.Contains("Property"))
                             {
                                 ExStatus.ReasonCode = ExReasonCode.EligibilityContingency;
                                 ExStatus.Description = $"<{deploymentState}> Contingency evaluated to false";
                             }
-                            else if (num.Contains("DevicePowerLevel"))
+                            else if (rule.Contains("DevicePowerLevel"))
                             {
                                 ExStatus.ReasonCode = ExReasonCode.EligibilityBattery;
-                                ExStatus.Description = $"<{deploymentState}> BATTRY <{num}> evaluated to false";
+                                ExStatus.Description = $"<{deploymentState}> BATTRY <{rule}> evaluated to false";
                             }
-                            else if (num.Contains("PhysicalMemory") || num.Contains("AvailPhysMem"))
+                            else if (rule.Contains("PhysicalMemory") || rule.Contains("AvailPhysMem"))
                             {
                                 ExStatus.ReasonCode = ExReasonCode.EligibilityRam;
-                                ExStatus.Description = $"<{deploymentState}> RAM <{num}> evaluated to false";
+                                ExStatus.Description = $"<{deploymentState}> RAM <{rule}> evaluated to false";
                             }
-                            else if (num.Contains("SystemDriveFreeDiskSpace"))
+                            else if (rule.Contains("SystemDriveFreeDiskSpace"))
                             {
                                 ExStatus.ReasonCode = ExReasonCode.EligibilityDisk;
-                                ExStatus.Description = $"<{deploymentState}> DISK <{num}> evaluated to false";
+                                ExStatus.Description = $"<{deploymentState}> DISK <{rule}> evaluated to false";
                             }
                             else
                             {
                                 ExStatus.ReasonCode = ExReasonCode.Eligibility;
-                                ExStatus.Description = $"<{deploymentState}> Eligibility <{num}> evaluated to false";
+                                ExStatus.Description = $"<{deploymentState}> Eligibility <{rule}> evaluated to false";
                             }
                             ExStatus.SealTimestamp();
                         }
