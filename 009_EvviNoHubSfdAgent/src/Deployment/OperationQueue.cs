@@ -643,17 +643,17 @@ public abstract class OperationQueue : IExecutionPlanCallback, IOperationQueue, 
                         : GetSyncEvent()
                 };
                 var eventsArray = events.Where(e => e != null).ToArray();
-                var result2 =
+                var waitResult =
                     await eventsArray.WaitAnyAsync(shortestWaitTimeMs).ConfigureAwait(false);
-                var observedEvent = result2 == 258 ? "Timed out" : $"{result2}";
+                var observedEvent = waitResult == 258 ? "Timed out" : $"{waitResult}";
                 Logger.TraceSource.Information("WaitForMultipleObjects returned: " + observedEvent);
 
-                if (result2 == 258)
+                if (waitResult == 258)
                 {
                     break;
                 }
 
-                if (result2 <= 0)
+                if (waitResult <= 0)
                 {
                     break;
                 }

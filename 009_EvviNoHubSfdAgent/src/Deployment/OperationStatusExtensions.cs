@@ -25,16 +25,16 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             {
                 if (operationType == OperationType.Uninstall && executionState != ExecutionPlanState.Running)
                 {
-                    var status0 = DeploymentState.FirstDetection.GetState(state);
-                    if ((status0 != State.InProgress) && (status0 != State.Unstarted))
+                    var firstDetectionState = DeploymentState.FirstDetection.GetState(state);
+                    if ((firstDetectionState != State.InProgress) && (firstDetectionState != State.Unstarted))
                     {
-                        state = DeploymentState.FirstDetection.GetUpdatedValue(state, status0.Invert());
+                        state = DeploymentState.FirstDetection.GetUpdatedValue(state, firstDetectionState.Invert());
                     }
 
-                    var status1 = DeploymentState.FinalDetection.GetState(state);
-                    if ((status1 != State.InProgress) && (status1 != State.Unstarted))
+                    var finalDetectionState = DeploymentState.FinalDetection.GetState(state);
+                    if ((finalDetectionState != State.InProgress) && (finalDetectionState != State.Unstarted))
                     {
-                        state = DeploymentState.FinalDetection.GetUpdatedValue(state, status1.Invert());
+                        state = DeploymentState.FinalDetection.GetUpdatedValue(state, finalDetectionState.Invert());
                     }
                 }
 
