@@ -210,12 +210,12 @@ namespace EvviNo.Hub.DeviceManagementResources.Apps
                     var appInstallRequest = appRequestMap[app.Key];
 
                     // Check user entitlement when the app being installed it user context.
-                    var result1 = await userProvider.IsCurrentUserEntitledAsync(userUuid).ConfigureAwait(false);
+                    var userEntitlementResult = await userProvider.IsCurrentUserEntitledAsync(userUuid).ConfigureAwait(false);
 
                     // The entitlement result matters only for apps with the "User" install
                     // context. A failure blocks that app with InstallBlocked, raises an event,
                     // persists the blocked status and moves to the next app without queuing.
-                    if (app.Value.ApplicationResponse.InstallContext == "User" && result1.IsFailure)
+                    if (app.Value.ApplicationResponse.InstallContext == "User" && userEntitlementResult.IsFailure)
                     {
                         if (application != null)
                         {
@@ -223,7 +223,7 @@ namespace EvviNo.Hub.DeviceManagementResources.Apps
                             application.Description = JsonConvert.SerializeObject(new AppResultDescription { AppErrorCode = AppErrorCode.InstallBlocked, Errors = "Invalid User Session" });
                         }
 
-                        logger.LogError("Blocking app installation for {appIdentifier} since user session is invalid. {entitledUser}, {currentUser}", app.Value.ApplicationResponse.ApplicationIdentifier, result1.Value.EnrollmentUserSid, result1.Value.CurrentLoggedInUserSid);
+                        logger.LogError("Blocking app installation for {appIdentifier} since user session is invalid. {entitledUser}, {currentUser}", app.Value.ApplicationResponse.ApplicationIdentifier, userEntitlementResult.Value.EnrollmentUserSid, userEntitlementResult.Value.CurrentLoggedInUserSid);
                         var evt = EventExtensions.GetEvent(EventType.INSTALL_APPLICATION_FAILED, $"Invalid User Session.");
                         evt.AddApplicationDataAttributes(appInstallRequest);
                         await eventsHandler.HandleAsync(evt).ConfigureAwait(false);
