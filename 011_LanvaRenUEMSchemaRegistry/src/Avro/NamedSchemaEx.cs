@@ -57,13 +57,13 @@ namespace LanvaRen.UEM.SchemaRegistry.Avro
                 case UnionSchema unionSchema:
                     // Only the first record branch is followed, else the first array-of-record
                     // branch; other union branches are never searched.
-                    var recordSchema1 = unionSchema.Schemas.OfType<RecordSchema>().FirstOrDefault();
-                    recordSchema1 ??= (unionSchema.Schemas.OfType<ArraySchema>().FirstOrDefault()?.ItemSchema) as RecordSchema;
+                    var unionRecordSchema = unionSchema.Schemas.OfType<RecordSchema>().FirstOrDefault();
+                    unionRecordSchema ??= (unionSchema.Schemas.OfType<ArraySchema>().FirstOrDefault()?.ItemSchema) as RecordSchema;
                     // When no record is reachable, the remaining segments are ignored and the
                     // union field itself is returned.
-                    return recordSchema1 is null
+                    return unionRecordSchema is null
                                ? currentField
-                               : recordSchema1.GetFieldByAttributePath(string.Join(".", attributePaths.Skip(1)));
+                               : unionRecordSchema.GetFieldByAttributePath(string.Join(".", attributePaths.Skip(1)));
                 case ArraySchema arraySchema when arraySchema.ItemSchema is RecordSchema itemRecordSchema:
                     return itemRecordSchema.GetFieldByAttributePath(string.Join(".", attributePaths.Skip(1)));
             }
