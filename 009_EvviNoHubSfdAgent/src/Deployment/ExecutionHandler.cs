@@ -923,7 +923,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                     return;
                 }
 
-                if (!Kernel32.QueryFullProcessImageName(processHandle, (PathFormats) 0, out processPath))
+                if (!Kernel32.QueryFullProcessImageName(processHandle, PathFormats.Win32, out processPath))
                 {
                     win32ErrorCode = Marshal.GetLastWin32Error();
                     Logger.TraceSource.Warning($"Started: PID={pid} Win32Error={win32ErrorCode} (QueryFullProcessImageName failed)");

@@ -597,7 +597,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment.Cache
             var list = new System.Collections.Generic.List<ContentManifestContent>();
             foreach (var content in contentManifest.Contents)
             {
-                if (content.GetContentType(contentManifest, out var type) && (type & contetTypes) == (ContentManifestContentTypes)0)
+                if (content.GetContentType(contentManifest, out var type) && (type & contetTypes) == ContentManifestContentTypes.None)
                 {
                     Logger.TraceSource.Information($"Skipping unspecified content '{content.LocalName}'");
                     continue;
