@@ -17,6 +17,6 @@ namespace EvviNo.Hub.SfdAgent.Downloader
         /// </summary>
         bool AreAllContentsDownloaded { get; set; }
 
-        Task<(uint Result, uint RetryControl)> DownloadAsync(ContentManifest contentManifest, IServiceProvider services, CancellationToken cancellationToken, ContentManifestContentTypes contentTypes = (ContentManifestContentTypes)29);
+        Task<(uint Result, uint RetryControl)> DownloadAsync(ContentManifest contentManifest, IServiceProvider services, CancellationToken cancellationToken, ContentManifestContentTypes contentTypes = ContentManifestContentTypes.All);
     }
 }
