@@ -122,7 +122,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1
             );
             // The typed ILogger<ActionsV1Api> is upcast to the non-generic ILogger that ApiClient
             // takes; a null logger is passed on as null.
-            this.ApiClient = new ApiClient(this.Configuration.BasePath, (Microsoft.Extensions.Logging.ILogger) logger);
+            this.ApiClient = new ApiClient(this.Configuration.BasePath, logger);
             // One ApiClient object fills both the synchronous and the asynchronous role, so
             // GetActions and GetActionsAsync go through the same instance and the same retry
             // policy holder.
@@ -155,7 +155,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1
                 GlobalConfiguration.Instance,
                 configuration
             );
-            this.ApiClient = new ApiClient(this.Configuration.BasePath, (Microsoft.Extensions.Logging.ILogger) logger);
+            this.ApiClient = new ApiClient(this.Configuration.BasePath, logger);
             this.Client = this.ApiClient;
             this.AsynchronousClient = this.ApiClient;
             ExceptionFactory = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.Configuration.DefaultExceptionFactory;
@@ -196,7 +196,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1
             // The caller's HttpClient and optional handler are handed to this ApiClient overload.
             // Dispose later disposes the ApiClient, and what that does to the supplied HttpClient
             // is decided inside ApiClient.
-            this.ApiClient = new ApiClient(client, this.Configuration.BasePath, handler, (Microsoft.Extensions.Logging.ILogger) logger);
+            this.ApiClient = new ApiClient(client, this.Configuration.BasePath, handler, logger);
             this.Client = this.ApiClient;
             this.AsynchronousClient = this.ApiClient;
             ExceptionFactory = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.Configuration.DefaultExceptionFactory;
@@ -223,7 +223,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V1
                 GlobalConfiguration.Instance,
                 configuration
             );
-            this.ApiClient = new ApiClient(client, this.Configuration.BasePath, handler, (Microsoft.Extensions.Logging.ILogger) logger);
+            this.ApiClient = new ApiClient(client, this.Configuration.BasePath, handler, logger);
             this.Client = this.ApiClient;
             this.AsynchronousClient = this.ApiClient;
             ExceptionFactory = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.Configuration.DefaultExceptionFactory;

@@ -499,7 +499,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V2
             // current UTC time, so a date 30 s ahead gives about 30 s.
             if (retryPolicy.Date.HasValue)
             {
-                return (TimeSpan)(retryPolicy.Date.Value - DateTime.UtcNow);
+                return retryPolicy.Date.Value - DateTime.UtcNow;
             }
 
             // Retry-After: 5 gives 5 s, while 1 or 0 fails the "> 1" test and gets 10 s. A null

@@ -59,11 +59,11 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V2
                 GlobalConfiguration.Instance,
                 new Client.Configuration { BasePath = basePath }
             );
-            // The cast to plain ILogger drops the logger's category type. One ApiClient object is
+            // Passed as plain ILogger, the logger loses its category type. One ApiClient object is
             // assigned to both Client and AsynchronousClient, so Dispose releases the single
             // instance behind both; it must exist before the retry policy is attached at the end
             // of the constructor.
-            this.ApiClient = new ApiClient(this.Configuration.BasePath, (ILogger)logger);
+            this.ApiClient = new ApiClient(this.Configuration.BasePath, logger);
             this.Client = this.ApiClient;
             this.AsynchronousClient = this.ApiClient;
             this.ExceptionFactory = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.Configuration.DefaultExceptionFactory;
@@ -90,7 +90,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V2
                 GlobalConfiguration.Instance,
                 configuration
             );
-            this.ApiClient = new ApiClient(this.Configuration.BasePath, (ILogger)logger);
+            this.ApiClient = new ApiClient(this.Configuration.BasePath, logger);
             this.Client = this.ApiClient;
             this.AsynchronousClient = this.ApiClient;
             this.ExceptionFactory = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.Configuration.DefaultExceptionFactory;
@@ -128,7 +128,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V2
             // The caller's HttpClient and optional handler go to ApiClient together with the
             // merged base path; the retry policy is then attached to this ApiClient, not to the
             // HttpClient itself.
-            this.ApiClient = new ApiClient(client, this.Configuration.BasePath, handler, (ILogger)logger);
+            this.ApiClient = new ApiClient(client, this.Configuration.BasePath, handler, logger);
             this.Client = this.ApiClient;
             this.AsynchronousClient = this.ApiClient;
             this.ExceptionFactory = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.Configuration.DefaultExceptionFactory;
@@ -154,7 +154,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V2
                 GlobalConfiguration.Instance,
                 configuration
             );
-            this.ApiClient = new ApiClient(client, this.Configuration.BasePath, handler, (ILogger)logger);
+            this.ApiClient = new ApiClient(client, this.Configuration.BasePath, handler, logger);
             this.Client = this.ApiClient;
             this.AsynchronousClient = this.ApiClient;
             this.ExceptionFactory = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.Configuration.DefaultExceptionFactory;

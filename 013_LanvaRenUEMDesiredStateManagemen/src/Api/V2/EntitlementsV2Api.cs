@@ -43,7 +43,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V2
         {
 
             this.Configuration = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.Configuration.MergeConfigurations(GlobalConfiguration.Instance, new Configuration { BasePath = basePath });
-            ApiClient = new ApiClient(this.Configuration.BasePath,(Microsoft.Extensions.Logging.ILogger)logger);
+            ApiClient = new ApiClient(this.Configuration.BasePath,logger);
 
             this.Client = ApiClient;
             this.AsynchronousClient = ApiClient;
@@ -62,7 +62,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V2
             if (configuration == null) throw new ArgumentNullException("configuration");
 
             this.Configuration = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.Configuration.MergeConfigurations(GlobalConfiguration.Instance, configuration);
-            ApiClient = new ApiClient(this.Configuration.BasePath,(Microsoft.Extensions.Logging.ILogger)logger);
+            ApiClient = new ApiClient(this.Configuration.BasePath,logger);
 
             this.Client = ApiClient;
             this.AsynchronousClient = ApiClient;
@@ -99,7 +99,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V2
             if (client == null) throw new ArgumentNullException("client");
 
             Configuration = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.Configuration.MergeConfigurations(GlobalConfiguration.Instance, new Configuration { BasePath = basePath });
-            ApiClient = new ApiClient(client, this.Configuration.BasePath, handler, (Microsoft.Extensions.Logging.ILogger)logger);
+            ApiClient = new ApiClient(client, this.Configuration.BasePath, handler, logger);
 
             this.Client = ApiClient;
             this.AsynchronousClient = ApiClient;
@@ -121,7 +121,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V2
             if (client == null) throw new ArgumentNullException("client");
 
             Configuration = LanvaRen.UEM.DesiredStateManagement.APIClient.Client.Configuration.MergeConfigurations(GlobalConfiguration.Instance, configuration);
-            ApiClient = new ApiClient(client, this.Configuration.BasePath, handler, (Microsoft.Extensions.Logging.ILogger)logger);
+            ApiClient = new ApiClient(client, this.Configuration.BasePath, handler, logger);
 
             this.Client = ApiClient;
             this.AsynchronousClient = ApiClient;
