@@ -197,7 +197,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 return;
             }
 
-            if(status == (uint)ErrorCodes.OperationAborted)
+            if(status == ErrorCodes.OperationAborted)
             {
                 Logger.TraceSource.Information($"State {record.StateId} resetting state {state} due to cancellaion request.");
                 stateContext.SetState(record.StateId, state, State.Unstarted);
@@ -217,7 +217,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             }
 
             // Failed
-            if(status != (uint)ErrorCodes.Ok)
+            if(status != ErrorCodes.Ok)
             {
                 if(cb != null)
                 {

@@ -268,7 +268,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                         return 1;
                     }
 
-                    ((IDisposable)appStore).Dispose();
+                    appStore.Dispose();
                 }
 
                 if (string.Equals(rebootType, "add"))

@@ -247,7 +247,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 // http://social.msdn.microsoft.com/Forums/en-US/windowssecurity/thread/55162ded-ac71-496c-94c5-a961ad01f3d7/
                 // CreateProcessWithLogonW() will create new console and does not work with noninteractive processes
                 // LSA will strip admin privileges from Admin user anyway unless elevation requested
-                if (((Enum) execInfo.Flags).HasFlag(ExecutionFlags.CreateElevatedToken))
+                if (execInfo.Flags.HasFlag(ExecutionFlags.CreateElevatedToken))
                 {
                     logger.Log(0, "Creating standard user elevation token");
                     Logger.TraceSource.Information("Creating standard user elevation token");
@@ -542,12 +542,12 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             // Allow reboot, force reboot
             if (ExecutionStatus.Successful.IsIn(status))
             {
-                if (((Enum) execInfo.Flags).HasFlag(ExecutionFlags.ForceReboot))
+                if (execInfo.Flags.HasFlag(ExecutionFlags.ForceReboot))
                 {
                     status |= (uint) ExecutionStatus.Reboot;
                 }
 
-                if (ExecutionStatus.Reboot.IsIn(status) && ((Enum) execInfo.Flags).HasFlag(ExecutionFlags.PerformReboot))
+                if (ExecutionStatus.Reboot.IsIn(status) && execInfo.Flags.HasFlag(ExecutionFlags.PerformReboot))
                 {
                     status |= (uint) ExecutionStatus.PerformReboot;
                 }

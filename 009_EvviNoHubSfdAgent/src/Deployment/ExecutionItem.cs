@@ -49,7 +49,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             }
             catch (OperationCanceledException)
             {
-                (status, result, success) = ((uint)ErrorCodes.OperationAborted, 0U, false);
+                (status, result, success) = (ErrorCodes.OperationAborted, 0U, false);
             }
             catch (Exception ex)
             {

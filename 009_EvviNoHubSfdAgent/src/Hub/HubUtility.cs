@@ -393,7 +393,7 @@ namespace EvviNo.Hub.SfdAgent.Hub
                     {
                         RestartInfo = new RestartData
                         {
-                            SystemPromptTimeout = (uint)restartInfo.Item2,
+                            SystemPromptTimeout = restartInfo.Item2,
                             DelayAfter = restartInfo.Item1
                         }
                     };
@@ -1733,7 +1733,7 @@ namespace EvviNo.Hub.SfdAgent.Hub
                 {
                     RestartInfo = new RestartData
                     {
-                        SystemPromptTimeout = (uint)restartInfo.Item2,
+                        SystemPromptTimeout = restartInfo.Item2,
                         DelayAfter = restartInfo.Item1
                     }
                 };

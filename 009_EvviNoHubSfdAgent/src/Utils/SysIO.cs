@@ -227,7 +227,7 @@ namespace EvviNo.Hub.SfdAgent.Utils
                     }
 
                     Logger.TraceSource.Information($"Component \"{file}\" renamed to \"{tempPath}\" and marking for deletion.");
-                    if (!MoveFile(tempPath, null, (uint)Kernel32.MOVEFILE_DELAY_UNTIL_REBOOT))
+                    if (!MoveFile(tempPath, null, Kernel32.MOVEFILE_DELAY_UNTIL_REBOOT))
                     {
                         Logger.TraceSource.Warning($"Failed to mark file for deletion. LastError: {Marshal.GetLastWin32Error()}");
                         return false;
