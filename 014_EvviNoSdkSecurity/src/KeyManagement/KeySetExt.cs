@@ -65,8 +65,8 @@ internal class KeySetExt : KeySet, IKeySet
     /// </summary>
     public void FromByteArray(byte[] value)
     {
-        string str = Encoding.UTF8.GetString(value);
-        var result = JsonConvert.DeserializeObject<KeySet>(str);
+        string json = Encoding.UTF8.GetString(value);
+        var result = JsonConvert.DeserializeObject<KeySet>(json);
         KeyAsString = result.KeyAsString;
         IvAsString = result.IvAsString;
     }
