@@ -313,13 +313,13 @@ namespace EvviNo.Hub.SfdAgent.Downloader.Adaptiva
 
                                 if (DownloadProgressUtils.IsDownloadProgressReportNeeded(percentNow, adaptivaContentDownload[p2pDownloadInProgressId]))
                                 {
-                                    var str =
+                                    var progressMessage =
                                         $"[{elapsedInSecond}] " +
                                         $"|--- Content download progress - {percentNow}% - {adaptivaContentDownloadStatus.GetResultWholeNumbersAt(1)} of {adaptivaContentDownloadStatus.GetResultWholeNumbersAt(0)} bytes. " +
                                         $"ContentId={p2pDownloadInProgressId}. " +
                                         $"DownloadSource=" + adaptivaContentDownloadStatus.GetResultTextAt(0) + "(" + (!string.IsNullOrEmpty(adaptivaContentDownloadStatus.GetResultTextAt(1)) ? adaptivaContentDownloadStatus.GetResultTextAt(1) : "*") + ")";
 
-                                    logger.Log(0, str);
+                                    logger.Log(0, progressMessage);
 
                                     adaptivaContentDownload[p2pDownloadInProgressId] = (percentNow, DateTime.Now);
                                 }
