@@ -347,11 +347,11 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                         var waitResult = (uint) WaitHandle.WaitAny(waitHandles, runningTimeoutMs);
 
                         if (waitResult == uint.MaxValue || // WaitFailed
-                            waitResult == 258 || // WaitTimeout
+                            waitResult == WaitHandle.WaitTimeout || // WaitTimeout
                             waitResult == 1 /*index of cancellationToken.WaitHandle*/)
                         {
                             Logger.TraceSource.Information($"WaitForMultipleObjects exit code -- {waitResult}.");
-                            if (waitResult == 258)
+                            if (waitResult == WaitHandle.WaitTimeout)
                             {
                                 var processName = GetActiveProcessesSummary();
                                 logger.Log(0, $"Execution has timed out after {(int) TimeSpan.FromMilliseconds(execInfo.MaxExecuteTime).TotalSeconds} seconds. The command will be terminated.");

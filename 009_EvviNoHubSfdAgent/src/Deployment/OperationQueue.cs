@@ -645,10 +645,10 @@ public abstract class OperationQueue : IExecutionPlanCallback, IOperationQueue, 
                 var eventsArray = events.Where(e => e != null).ToArray();
                 var waitResult =
                     await eventsArray.WaitAnyAsync(shortestWaitTimeMs).ConfigureAwait(false);
-                var observedEvent = waitResult == 258 ? "Timed out" : $"{waitResult}";
+                var observedEvent = waitResult == WaitHandle.WaitTimeout ? "Timed out" : $"{waitResult}";
                 Logger.TraceSource.Information("WaitForMultipleObjects returned: " + observedEvent);
 
-                if (waitResult == 258)
+                if (waitResult == WaitHandle.WaitTimeout)
                 {
                     break;
                 }
