@@ -156,7 +156,7 @@ namespace EvviNo.Hub.Sdk.Http.DelegatingHandlers
             if (IsHmac && httpRequestMessage.Content != null)
             {
                 var stream = await httpRequestMessage.Content.ReadAsStreamAsync();
-                sb.Append($"{GenerateSignedBodyAsync(stream)}");
+                sb.Append($"{GenerateSignedBody(stream)}");
             }
 
             return sb.ToString();
@@ -167,7 +167,7 @@ namespace EvviNo.Hub.Sdk.Http.DelegatingHandlers
         /// </summary>
         /// <param name="stream"></param>
         /// <returns></returns>
-        internal string GenerateSignedBodyAsync(Stream stream)
+        internal string GenerateSignedBody(Stream stream)
         {
             // Rewinding before hashing covers a stream already read; rewinding after leaves it at
             // the start for sending.
