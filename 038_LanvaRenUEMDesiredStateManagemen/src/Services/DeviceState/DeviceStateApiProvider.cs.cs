@@ -247,7 +247,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DeviceState
 
             if (deviceSchemas == null)
             {
-                deviceSchemas = DeviceStateSegmentHelper.GetSchemasForSegmentsAsync(segmentNames);
+                deviceSchemas = DeviceStateSegmentHelper.GetSchemasForSegments(segmentNames);
             }
 
             var deviceDictionary = new Dictionary<Guid, Device>();

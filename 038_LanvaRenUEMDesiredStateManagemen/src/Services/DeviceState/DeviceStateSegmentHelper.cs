@@ -88,7 +88,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DeviceState
                 }
 
             };
-        public static IReadOnlyCollection<string> GetSchemasForSegmentsAsync(IReadOnlyCollection<string> segments)
+        public static IReadOnlyCollection<string> GetSchemasForSegments(IReadOnlyCollection<string> segments)
         {
 
             return segments.Distinct().SelectMany(segment => SegmentSchemaMap[segment]).Distinct().ToList();
