@@ -493,13 +493,12 @@ public abstract class OperationQueue : IExecutionPlanCallback, IOperationQueue, 
     /// </returns>
     public bool GetNextOperation(out IExecutionPlan executionPlan, out OperationContext context)
     {
-        var (item1, item2, item3) = GetNextOperationAsync()
+        bool found;
+        (found, executionPlan, context) = GetNextOperationAsync()
             .ConfigureAwait(false)
             .GetAwaiter()
             .GetResult();
-        executionPlan = item2;
-        context = item3;
-        return item1;
+        return found;
     }
 
     /// <summary>

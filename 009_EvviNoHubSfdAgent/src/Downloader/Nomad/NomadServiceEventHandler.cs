@@ -189,9 +189,7 @@ namespace EvviNo.Hub.SfdAgent.Downloader.Nomad
                     break;
                 }
 
-                var (item1, item2) = contents.ElementAtOrDefault(i);
-                var contentId = item1;
-                var sha256 = item2;
+                var (contentId, sha256) = contents.ElementAtOrDefault(i);
 
                 if (i == 0)
                 {
