@@ -63,13 +63,13 @@ namespace VELVEREN.Win32.NortaRia.LocalEnforcement
                     logger.LogError("No Active User session, skipping local enforcement.", Array.Empty<object>());
                     return;
                 }
-                string text = await userMapBusiness.GetActiveUserSidAsync().ConfigureAwait(continueOnCapturedContext: false);
-                foreach (ProfilexModel item in await profilexBusiness.SelectAllProfilexAsync(text).ConfigureAwait(continueOnCapturedContext: false))
+                string activeUserSid = await userMapBusiness.GetActiveUserSidAsync().ConfigureAwait(continueOnCapturedContext: false);
+                foreach (ProfilexModel profilex in await profilexBusiness.SelectAllProfilexAsync(activeUserSid).ConfigureAwait(continueOnCapturedContext: false))
                 {
-                    foreach (ProfileGroupModel item2 in await profileGroupBusiness.SelectProfileGroupsAsync(item.CompositeKey).ConfigureAwait(continueOnCapturedContext: false))
+                    foreach (ProfileGroupModel profileGroup in await profileGroupBusiness.SelectProfileGroupsAsync(profilex.CompositeKey).ConfigureAwait(continueOnCapturedContext: false))
                     {
-                        logger.LogDebug("Enforcement profile: {Name}", item.Name);
-                        await RunLocalEnforcementForProfileGroupAsync(item2).ConfigureAwait(continueOnCapturedContext: false);
+                        logger.LogDebug("Enforcement profile: {Name}", profilex.Name);
+                        await RunLocalEnforcementForProfileGroupAsync(profileGroup).ConfigureAwait(continueOnCapturedContext: false);
                     }
                 }
             }
