@@ -133,7 +133,7 @@ namespace EvviNo.Hub.SfdAgent.Configuration
 
         public bool GetValue<T>(string name, out T value)
         {
-            if (!GetValue(name, out object value1))
+            if (!GetValue(name, out object rawValue))
             {
                 value = default;
                 return false;
@@ -141,7 +141,7 @@ namespace EvviNo.Hub.SfdAgent.Configuration
 
             try
             {
-                value = value1.CastTo<T>();
+                value = rawValue.CastTo<T>();
                 return true;
             }
             catch (Exception e)
