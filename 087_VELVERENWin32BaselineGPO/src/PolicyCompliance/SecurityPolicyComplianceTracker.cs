@@ -68,7 +68,7 @@ namespace VELVEREN.Win32.BaselineGPO.PolicyCompliance
             // and the same instance is returned.
             baseline.LocalGroupSecurityPolicy.Sections.ReplaceExpectedValue(sections);
 
-            return Task.FromResult((BaselineReport?)baseline);
+            return Task.FromResult(baseline);
         }
 
         public override BaselineReport? ReadPoliciesFromBaseline(string policyFileLocation)
