@@ -92,7 +92,7 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.DownloadProgress
                     : "Application Name";
                 var percentComplete = downloadProgress.BytesTotal == 0
                     ? 0
-                    : (float)downloadProgress.BytesTransferred * 100f / downloadProgress.BytesTotal;
+                    : downloadProgress.BytesTransferred * 100f / downloadProgress.BytesTotal;
                 var eventDetails = $"{eventResourceName}: {resourceDisplayName}\n"
                                    + $"Download State: {downloadProgress.State}\n"
                                    + $"Transferred Bytes / Total Bytes: ({percentComplete:F2}%) - {downloadProgress.BytesTransferred:N0}/{downloadProgress.BytesTotal:N0}\n"

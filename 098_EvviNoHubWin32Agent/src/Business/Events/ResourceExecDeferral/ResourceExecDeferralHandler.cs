@@ -167,7 +167,7 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.ResourceExecDeferral
             {
                 // Notification Prompting
                 var customNotification = string.IsNullOrEmpty(deferralParams.NotificationHeaderText)
-                    ? (headerText: (string)null, messageText: (string)null)
+                    ? (headerText: null, messageText: null)
                     : (headerText: deferralParams.NotificationHeaderText,
                        messageText: deferralParams.NotificationMessageText);
 

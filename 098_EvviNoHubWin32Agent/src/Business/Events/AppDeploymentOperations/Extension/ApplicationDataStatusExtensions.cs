@@ -20,7 +20,7 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.Extensio
             switch (applicationData.Stage)
             {
                 case DeploymentStage.Queued:
-                    status = (AppStatus?)applicationData.LastResult?.LastStatus?.CheckDeviceEligibilityStatus() ?? AppStatus.QUEUED;
+                    status = applicationData.LastResult?.LastStatus?.CheckDeviceEligibilityStatus() ?? AppStatus.QUEUED;
                     if (status == AppStatus.UNKNOWN)
                     {
                         status = AppStatus.QUEUED;
@@ -32,7 +32,7 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.Extensio
                     break;
                 case DeploymentStage.DownloadFailed:
                 case DeploymentStage.InstallFailed:
-                    status = (AppStatus?)applicationData.LastResult?.LastStatus?.GetFailureAppStatus() ?? AppStatus.FAILED;
+                    status = applicationData.LastResult?.LastStatus?.GetFailureAppStatus() ?? AppStatus.FAILED;
                     break;
                 case DeploymentStage.Installing:
                     status = AppStatus.INSTALLING;
