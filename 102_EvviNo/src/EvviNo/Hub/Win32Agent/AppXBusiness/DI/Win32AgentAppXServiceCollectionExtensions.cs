@@ -50,10 +50,10 @@ namespace EvviNo.Hub.Win32Agent.AppXBusiness.DI
             // For headless, let's use new Package manager wrapper, To avoid deadlock issue / timeout in DSM process.
             serviceCollection.TryAddSingleton<IPackageManagerWrapper>(sp =>
                 !sp.GetService<IFeatureHelper>().GetFeatureKeyValue("HeadlessUi", false)
-                ? (IPackageManagerWrapper)new PackageManagerWrapper(
+                ? new PackageManagerWrapper(
                     sp.GetService<IProcessCancellationProvider>(),
                     sp.GetService<ILogger<PackageManagerWrapper>>())
-                : (IPackageManagerWrapper)new PackageManagerWrapperHeadless(
+                : new PackageManagerWrapperHeadless(
                     sp.GetService<ILogger<PackageManagerWrapperHeadless>>()));
             return serviceCollection;
         }
