@@ -321,7 +321,7 @@ namespace EvviNo.Hub.Win32Agent.Enrollment.Business
                 {
                     using (this.logger.BeginLogFileScope("DeviceEnrollment"))
                     {
-                        IHandleEnrollmentInput enrollmentInputHandler = enrollmentType == EnrollmentType.UserInterface ? (IHandleEnrollmentInput)this.uiEnrollmentInputHandler : this.silentEnrollmentInputHandler;
+                        IHandleEnrollmentInput enrollmentInputHandler = enrollmentType == EnrollmentType.UserInterface ? this.uiEnrollmentInputHandler : this.silentEnrollmentInputHandler;
                         enrollmentResult = await this.enrollmentService.EnrollDeviceAsync(enrollmentInputHandler).ConfigureAwait(false);
                     }
                 }

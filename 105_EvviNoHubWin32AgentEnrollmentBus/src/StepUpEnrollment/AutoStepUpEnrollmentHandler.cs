@@ -149,7 +149,7 @@ namespace EvviNo.Hub.Win32Agent.Enrollment.Business.StepUpEnrollment
             }
 
             //Product Guard
-            var agentBehaviourString = await agentSettingBusiness.GetSettingAsync("AgentBehaviour", (string)null).ConfigureAwait(false);
+            var agentBehaviourString = await agentSettingBusiness.GetSettingAsync("AgentBehaviour", null).ConfigureAwait(false);
 
             var agentBehaviour = agentBehaviourString.ToEnum<AgentBehaviourType>(true);
 

@@ -232,7 +232,7 @@ namespace EvviNo.Hub.Win32Agent.Enrollment.Business.Execution.Implementation
             if (hubOnlyNoUserSession)
             {
                 var agentBehaviourSetting = await this.agentSettingBusiness
-                .GetSettingAsync(AgentSettingsConstants.AgentBehaviour, (string)null)
+                .GetSettingAsync(AgentSettingsConstants.AgentBehaviour, null)
                 .ConfigureAwait(false);
 
                 hubOnlyNoUserSession = agentBehaviourSetting.ToEnum<AgentBehaviourType>() == AgentBehaviourType.HubOnly;

@@ -315,7 +315,7 @@ namespace EvviNo.Hub.Win32Agent.Enrollment.Business.Execution.Implementation
             HttpResponseMessage response = await this.restClient
                 .GetAsync(
                     url,
-                    (Func<HttpResponseMessage, Task>)null,
+                    null,
                     headers,
                     AuthenticationLevel.Anonymous)
                 .ConfigureAwait(false);

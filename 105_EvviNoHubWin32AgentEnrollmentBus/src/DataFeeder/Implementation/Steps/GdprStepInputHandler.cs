@@ -65,8 +65,8 @@ namespace EvviNo.Hub.Win32Agent.Enrollment.Business.DataFeeder.Implementation.St
 
             return new GdprInput
                    {
-                       IsPrivacyAccepted = !string.IsNullOrWhiteSpace(isPrivacyAccepted) ? (bool?)bool.Parse(isPrivacyAccepted) : null,
-                       IsAnalyticsAccepted = !string.IsNullOrWhiteSpace(isAnalyticsAccepted) ? (bool?)bool.Parse(isAnalyticsAccepted) : null
+                       IsPrivacyAccepted = !string.IsNullOrWhiteSpace(isPrivacyAccepted) ? bool.Parse(isPrivacyAccepted) : null,
+                       IsAnalyticsAccepted = !string.IsNullOrWhiteSpace(isAnalyticsAccepted) ? bool.Parse(isAnalyticsAccepted) : null
                    };
         }
     }
