@@ -46,7 +46,7 @@ namespace Provider.LiteDB
                 workflowUuidString = workflowUuid.ToString();
                 var workflowSteps = await storageContext.WorkflowStepRepository.GetManyAsync(
                     scope == null
-                        ? (Expression<Func<WorkflowStepModel, bool>>)(s => s.WorkflowUuid == workflowUuidString)
+                        ? s => s.WorkflowUuid == workflowUuidString
                         : s => s.WorkflowUuid == workflowUuidString && s.Scope == scope).ConfigureAwait(false);
                 var workflowStepsList = workflowSteps.ToList();
 
@@ -283,7 +283,7 @@ namespace Provider.LiteDB
             {
                 var workflowSteps = await storageContext.WorkflowStepRepository.GetManyAsync(
                     scope == null
-                        ? (Expression<Func<WorkflowStepModel, bool>>)(s => s.WorkflowUuid == workflowUuidString)
+                        ? s => s.WorkflowUuid == workflowUuidString
                         : s => s.WorkflowUuid == workflowUuidString && s.Scope == scope).ConfigureAwait(false);
                 var workflowStepsList = workflowSteps.ToList();
 
