@@ -307,7 +307,7 @@ namespace VELVEREN.Win32.AWACMClient
                 logger.LogDebug("Fetching Dranerio Settings from DB.");
                 var dranerioSettings = new DranerioSettings
                 {
-                    Server = await agentSettingBusiness.GetSettingAsync("DRANERIOClient.ACMServer", (string)null).ConfigureAwait(false),
+                    Server = await agentSettingBusiness.GetSettingAsync("DRANERIOClient.ACMServer", null).ConfigureAwait(false),
                     Port = await agentSettingBusiness.GetSettingAsync("DRANERIOClient.ACMPort", default(int)).ConfigureAwait(false),
                     UseSsl = true
                 };

@@ -67,7 +67,7 @@ namespace VELVEREN.Win32.AWACMClient
                     await awProxy.InitializeAsync().ConfigureAwait(false);
 
                     // Setting the default web proxy
-                    System.Net.WebRequest.DefaultWebProxy = (System.Net.IWebProxy)awProxy;
+                    System.Net.WebRequest.DefaultWebProxy = awProxy;
                     await dranerioClientHandler.ProcessRequestAsync().ConfigureAwait(false);
 
                     return;
