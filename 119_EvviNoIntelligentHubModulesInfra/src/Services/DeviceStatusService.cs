@@ -211,7 +211,7 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Logic.Services
                     logger.LogInformation("Tenant url changed from {Old} to {New} - Invalidating Tokens", currentGreenBoxUrl,
                         deviceStatus.TenantUrl);
                     await TokenService.SetIdmTokenAsync(null).ConfigureAwait(false);
-                    await TokenService.SetUserCatalogContextAsync((string)null);
+                    await TokenService.SetUserCatalogContextAsync(null);
 
                 }
 
