@@ -333,7 +333,7 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator.Bitlocker
                 var result = deleteKeyProtectors == (uint)ManagementMethodErrorCodes.Success;
                 // On this specific return code, auto-unlock keys are cleared and deletion retried;
                 // the result then reflects the clearing step, not the second delete.
-                if (deleteKeyProtectors == 2150694943u)
+                if (deleteKeyProtectors == StatusCodes.AutoUnlockErrorDeleteKeyProtectors)
                 {
                     deleteKeyProtectors = encryptableVolume.ClearAllAutoUnlockKeys();
                     logger.LogInformation("MMI call Result. MethodName:ClearAllAutoUnlockKeys; ReturnValue:{ReturnValue}", deleteKeyProtectors);
