@@ -104,7 +104,7 @@ public class PipeHost : IHostProtocolHandler, IDisposable
 
             // Prepare our certs for outgoing communication.
             Utils.Logger.LogDebug("Host | {protocol}Host | {currentMethod} | Initializing client certs", Protocol, Utils.GetCurrentMethod());
-            this.host.Certs.InitializeClientCerts(host.Settings.Clients, false, 365);
+            this.host.Certs.InitializeClientCerts(host.Settings.Clients, false, CertUtils.DefaultExpires);
 
             Started = true;
 
