@@ -395,7 +395,7 @@ namespace VELVEREN.Win32.NortaRia
                     this.logger.LogInformation("Exiting the process.");
                     // Once the owner id is cleared, a later run finds no owner and is admitted by
                     // ShouldIgnoreOtherInstance.
-                    this.featureHelper.SetFeatureKeyValue(NortaRiaRunner.AwProcessCommandProcessingProcessId, (int?)null);
+                    this.featureHelper.SetFeatureKeyValue(NortaRiaRunner.AwProcessCommandProcessingProcessId, null);
                     return false;
                 }
 

@@ -36,7 +36,7 @@ namespace VELVEREN.Win32.NortaRia.Hub
         private Task HandleHubAppReadyAsync(HubMessage message)
         {
             logger.LogInformation("Received Hub.UI ready event");
-            ((IUiContext)uiInitializationHandler).HubUiReadyEvent.Set();
+            uiInitializationHandler.HubUiReadyEvent.Set();
             return Task.CompletedTask;
         }
 

@@ -58,7 +58,7 @@ namespace VELVEREN.Win32.NortaRia.LocalEnforcement
         {
             try
             {
-                if (!((ISystemHelper)helper).IsLoggedOn())
+                if (!helper.IsLoggedOn())
                 {
                     logger.LogError("No Active User session, skipping local enforcement.", Array.Empty<object>());
                     return;
@@ -83,7 +83,7 @@ namespace VELVEREN.Win32.NortaRia.LocalEnforcement
         {
             try
             {
-                if (!((ISystemHelper)helper).IsLoggedOn())
+                if (!helper.IsLoggedOn())
                 {
                     logger.LogError("No Active User session, skipping local enforcement.", Array.Empty<object>());
                     return;
@@ -109,7 +109,7 @@ namespace VELVEREN.Win32.NortaRia.LocalEnforcement
                     logger.LogDebug("Skipping enforcement for Admx profile");
                     return;
                 }
-                AgentSettingModel bitlockerSetting = await ((IAgentSettingsProvider)agentSettingBusiness).GetSettingsAsync("IsBitlockerProfileBeingInstalled").ConfigureAwait(continueOnCapturedContext: false);
+                AgentSettingModel bitlockerSetting = await agentSettingBusiness.GetSettingsAsync("IsBitlockerProfileBeingInstalled").ConfigureAwait(continueOnCapturedContext: false);
                 if ((profileGroupModel.Type.Equals("com.lanvaren.winrt.encryption", StringComparison.OrdinalIgnoreCase) && bitlockerSetting?.Value.Equals("true", StringComparison.OrdinalIgnoreCase) == true) || profileGroupModel.Type.Equals("com.lanvaren.winrt.oem", StringComparison.OrdinalIgnoreCase) || profileGroupModel.Type.Equals("com.lanvaren.agent.registryoperation", StringComparison.OrdinalIgnoreCase))
                 {
                     logger.LogDebug("{Type} Profile is being installed. Skipping Enforcement.", profileGroupModel.Type);
