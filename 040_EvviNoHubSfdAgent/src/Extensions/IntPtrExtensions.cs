@@ -9,7 +9,7 @@ namespace EvviNo.Hub.SfdAgent.Extensions
         /// Win32 calls return either null or INVALID_HANDLE_VALUE (-1) for an invalid handle, so
         /// both count as "no handle".
         /// </summary>
-        public static bool IsZeroOrMinusOne(this IntPtr ptr) => ptr == IntPtr.Zero || (IntPtr)ptr == new IntPtr(-1);
+        public static bool IsZeroOrMinusOne(this IntPtr ptr) => ptr == IntPtr.Zero || ptr == new IntPtr(-1);
 
         /// <summary>
         /// Reads ToByteArray's bytes as one big-endian number: the first byte is multiplied by
