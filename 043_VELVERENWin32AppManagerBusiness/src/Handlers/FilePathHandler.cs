@@ -244,7 +244,7 @@ namespace VELVEREN.Win32.AppManagerBusiness.Handlers
                     return;
                 }
 
-                var agentBinaryNetFxPath = Path.Combine(((IPathHelper)helper).AgentBinaryNet462Path, "NativeEnrollment.exe");
+                var agentBinaryNetFxPath = Path.Combine(helper.AgentBinaryNet462Path, "NativeEnrollment.exe");
 
                 using var safeToken = helper.GetLoggedInUserToken();
                 // With a logged-in user the prompt is started through userProcess. Otherwise it is
