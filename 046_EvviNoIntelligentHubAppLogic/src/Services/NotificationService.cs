@@ -129,7 +129,7 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
                 // Silently skipped when no GreenBox URL is configured or notifications are
                 // disabled for the tenant. The cast throws if the settings object is not a
                 // TenantCustomizationResponse, and that is logged by the catch.
-                if (string.IsNullOrEmpty(GreenBoxEndpoints.GreenBoxUrl) || !((TenantCustomizationResponse)AppSettings.TenantCustomizationResponse).NotificationsEnabled)
+                if (string.IsNullOrEmpty(GreenBoxEndpoints.GreenBoxUrl) || !AppSettings.TenantCustomizationResponse.NotificationsEnabled)
                 {
                     return;
                 }

@@ -216,7 +216,7 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
             // The modulo is taken before Abs, so the value passed to Abs is between -8 and 8 and
             // cannot overflow on int.MinValue. Example: a raw value of -13 gives -13 % 9 = -4,
             // which becomes index 4.
-            var randomIndex = Math.Abs((int)BitConverter.ToInt32(randomNumber, 0) % iconBackgroundColors.Length);
+            var randomIndex = Math.Abs(BitConverter.ToInt32(randomNumber, 0) % iconBackgroundColors.Length);
             return iconBackgroundColors[randomIndex];
         }
     }

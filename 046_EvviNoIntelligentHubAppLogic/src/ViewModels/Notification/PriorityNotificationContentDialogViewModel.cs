@@ -1145,7 +1145,7 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Notification
                         // Rating answers are sent as numbers when the selected value parses as an
                         // integer. For example, "4" is sent as 4, and any other text is sent
                         // unchanged as a string.
-                        value = int.TryParse(rating.SelectedOption?.Value, out var r) ? r : (object?)rating.SelectedOption?.Value;
+                        value = int.TryParse(rating.SelectedOption?.Value, out var r) ? r : rating.SelectedOption?.Value;
                         break;
 
                     case TextQuestionViewModel text:
