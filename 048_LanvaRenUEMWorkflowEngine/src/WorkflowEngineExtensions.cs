@@ -56,7 +56,7 @@ namespace LanvaRen.UEM.WorkflowEngine
             serviceCollection.AddTransient<IChoiceExecutor, ChoiceExecutor>();
 
             serviceCollection.AddTransient<IRuleExecutor, RuleExecutor>();
-            serviceCollection.AddTransient<IRulesEngine<Func<Newtonsoft.Json.Linq.JToken, IDictionary<string, object>, IEvaluationDebugLogger, bool>, Newtonsoft.Json.Linq.JToken, bool>>(sp => (IRulesEngine<Func<Newtonsoft.Json.Linq.JToken, IDictionary<string, object>, IEvaluationDebugLogger, bool>, Newtonsoft.Json.Linq.JToken, bool>)RulesEngineFactory.GetRulesEngine<Newtonsoft.Json.Linq.JToken>());
+            serviceCollection.AddTransient<IRulesEngine<Func<Newtonsoft.Json.Linq.JToken, IDictionary<string, object>, IEvaluationDebugLogger, bool>, Newtonsoft.Json.Linq.JToken, bool>>(sp => RulesEngineFactory.GetRulesEngine<Newtonsoft.Json.Linq.JToken>());
 
             serviceCollection.AddTransient<IDeviceContextProvider, DefaultDeviceContextProvider>();
             serviceCollection.AddSingleton<IServiceFactory, ServiceFactory>();

@@ -20,14 +20,14 @@ namespace LanvaRen.UEM.WorkflowEngine.Services
         public async Task PublishWorkflowStepEventAsync<T>(T message) where T : IWorkflowStepEventMessage
         {
             logger.LogDebug("Publishing {EventType} : {@EventData}", typeof(T).Name, message);
-            await this.PublishAuditEventAsync(AuditEventType.WorkflowStep, (IMessage)message);
+            await this.PublishAuditEventAsync(AuditEventType.WorkflowStep, message);
             await workflowFactory.GetInstance<IWorkflowStepEventHandler<T>>().HandleAsync(message);
         }
 
         public async Task PublishWorkflowEventAsync<T>(T message) where T : IWorkflowEventMessage
         {
             logger.LogDebug("Publishing {EventType} : {@EventData}", typeof(T).Name, message);
-            await this.PublishAuditEventAsync(AuditEventType.Workflow, (IMessage)message);
+            await this.PublishAuditEventAsync(AuditEventType.Workflow, message);
             await workflowFactory.GetInstance<IWorkflowEventHandler<T>>().HandleAsync(message);
         }
 
