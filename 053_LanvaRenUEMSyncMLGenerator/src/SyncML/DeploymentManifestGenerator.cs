@@ -524,11 +524,11 @@ namespace LanvaRen.UEM.SyncML.Generator.SyncML
 
                 if (whenToInstall)
                 {
-                    requirements.Add(criteriaProperty, (int)definingCriteria.LogicalCondition);
+                    requirements.Add(criteriaProperty, definingCriteria.LogicalCondition);
                 }
                 else
                 {
-                    detectCriteria.Add(criteriaProperty, (int)definingCriteria.LogicalCondition);
+                    detectCriteria.Add(criteriaProperty, definingCriteria.LogicalCondition);
                 }
             }
             return manifestProperties;
@@ -578,7 +578,7 @@ namespace LanvaRen.UEM.SyncML.Generator.SyncML
             var deploymentMethodInstallKeys = new List<DeploymentManifestMethodKey>
                         {
                             new DeploymentManifestMethodKey("RetryCount", Convert.ToString(deploymentOptions.RetryCount)),
-                            new DeploymentManifestMethodKey("RetryInterval", Convert.ToString(deploymentOptions.RetryInterval == null ? null : (int?)(deploymentOptions.RetryInterval * 60))),
+                            new DeploymentManifestMethodKey("RetryInterval", Convert.ToString(deploymentOptions.RetryInterval == null ? null : deploymentOptions.RetryInterval * 60)),
                             new DeploymentManifestMethodKey("ForceReboot", (msiOptions.InstallDeviceRestart == (int)MsiOptionsDeviceRestart.RestartDevice) ? "true" : "false"),
                             new DeploymentManifestMethodKey("PerformReboot", msiOptions.InstallDeviceRestart == (int)MsiOptionsDeviceRestart.RestartDevice ||
                                                                              msiOptions.InstallDeviceRestart ==
@@ -586,7 +586,7 @@ namespace LanvaRen.UEM.SyncML.Generator.SyncML
                                                                                 ? "true"
                                                                                 : "false"),
                             new DeploymentManifestMethodKey(METHODUSEELEVATEDTOKEN, Convert.ToString(msiOptions.AdminPrivileges)),
-                            new DeploymentManifestMethodKey("MaxExecuteTimeout", Convert.ToString(deploymentOptions.InstallTimeout == null ? null : (int?)(deploymentOptions.InstallTimeout *   60)))
+                            new DeploymentManifestMethodKey("MaxExecuteTimeout", Convert.ToString(deploymentOptions.InstallTimeout == null ? null : deploymentOptions.InstallTimeout *   60))
                         };
 
             return deploymentMethodInstallKeys;
@@ -601,7 +601,7 @@ namespace LanvaRen.UEM.SyncML.Generator.SyncML
             var deploymentMethodInstallKeys = new List<DeploymentManifestMethodKey>
                         {
                             new DeploymentManifestMethodKey("RetryCount", Convert.ToString(deploymentOptions.RetryCount)),
-                            new DeploymentManifestMethodKey("RetryInterval", Convert.ToString(deploymentOptions.RetryInterval == null ? null : (int?)(deploymentOptions.RetryInterval * 60))),
+                            new DeploymentManifestMethodKey("RetryInterval", Convert.ToString(deploymentOptions.RetryInterval == null ? null : deploymentOptions.RetryInterval * 60)),
                             new DeploymentManifestMethodKey("ForceReboot", (msiOptions.UninstallDeviceRestart == (int)MsiOptionsDeviceRestart.RestartDevice) ? "true" : "false"),
                             new DeploymentManifestMethodKey("PerformReboot", msiOptions.UninstallDeviceRestart == (int)MsiOptionsDeviceRestart.RestartDevice ||
                                                                              msiOptions.UninstallDeviceRestart ==
@@ -609,7 +609,7 @@ namespace LanvaRen.UEM.SyncML.Generator.SyncML
                                                                                 ? "true"
                                                                                 : "false"),
                             new DeploymentManifestMethodKey(METHODUSEELEVATEDTOKEN, Convert.ToString(msiOptions.AdminPrivileges)),
-                            new DeploymentManifestMethodKey("MaxExecuteTimeout", Convert.ToString(deploymentOptions.InstallTimeout ==null ? null : (int?)(deploymentOptions.InstallTimeout * 60)))
+                            new DeploymentManifestMethodKey("MaxExecuteTimeout", Convert.ToString(deploymentOptions.InstallTimeout ==null ? null : deploymentOptions.InstallTimeout * 60))
                         };
 
             return deploymentMethodInstallKeys;

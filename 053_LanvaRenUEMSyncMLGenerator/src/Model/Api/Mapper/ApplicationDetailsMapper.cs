@@ -362,7 +362,7 @@ namespace LanvaRen.UEM.SyncML.Generator.Model.Api.Mapper
                     MinSize = int.TryParse(query.MinSize, out int minsize) ? minsize : 0,
                     MaxVersion = query.MaxVersion,
                     MinVersion = query.MinVersion,
-                    CheckEquals = bool.TryParse(query.CheckEquals, out bool result) ? result : (bool?)null
+                    CheckEquals = bool.TryParse(query.CheckEquals, out bool result) ? result : null
                 }
             };
         }
@@ -376,7 +376,7 @@ namespace LanvaRen.UEM.SyncML.Generator.Model.Api.Mapper
                 UpgradeCode = msiQuery.UpgradeCode,
                 MaxVersion = msiQuery.MaxVersion,
                 MinVersion = msiQuery.MinVersion,
-                CheckEquals = bool.TryParse(msiQuery.CheckEquals, out bool result) ? result : (bool?)null
+                CheckEquals = bool.TryParse(msiQuery.CheckEquals, out bool result) ? result : null
             };
 
             // The upgrade code becomes the package identifier only when the property Id is exactly
