@@ -79,7 +79,7 @@ namespace EvviNo.Hub.Sdk.ClientPlatform.Client
         /// </summary>
         /// <param name="registration">The message registration.</param>
         /// <param name="handler">The typed message handler delegate.</param>
-        public MessageRegistration(IMessageRegistration registration, TypedMessageHandler handler) : base(registration, (HubRequestHandler)null)
+        public MessageRegistration(IMessageRegistration registration, TypedMessageHandler handler) : base(registration, null)
         {
             _typedHandler = handler;
             this.Handler = OnBaseHandler;
@@ -93,7 +93,7 @@ namespace EvviNo.Hub.Sdk.ClientPlatform.Client
         /// <param name="subscription">The subscription.</param>
         /// <param name="handler">The typed message handler delegate.</param>
         public MessageRegistration(IClientPlugin plugin, Subscription subscription, TypedMessageHandler handler)
-            : base(plugin, subscription, (HubRequestHandler)null)
+            : base(plugin, subscription, null)
         {
             _typedHandler = handler;
             this.Handler = OnBaseHandler;
@@ -110,7 +110,7 @@ namespace EvviNo.Hub.Sdk.ClientPlatform.Client
         /// <param name="adminHandler">The admin has ownership and handling rights to messages.</param>
         /// <param name="adminPublisher">The admin has handling ownership and rights to messages.</param>
         public MessageRegistration(IClientPlugin plugin, string nameMask, TypedMessageHandler handler, NotifyType notify = default(NotifyType), bool adminHandler = default(bool), bool adminPublisher = default(bool))
-            : base(plugin, nameMask, (HubRequestHandler)null, notify, adminHandler, adminPublisher)
+            : base(plugin, nameMask, null, notify, adminHandler, adminPublisher)
         {
             _typedHandler = handler;
             this.Handler = OnBaseHandler;
@@ -127,7 +127,7 @@ namespace EvviNo.Hub.Sdk.ClientPlatform.Client
         /// <param name="adminHandler">The admin has ownership and handling rights to messages.</param>
         /// <param name="adminPublisher">The admin has handling ownership and rights to messages.</param>
         public MessageRegistration(IClientPlugin plugin, string nameMask, TypedMessageHandler2 handler, NotifyType notify = default(NotifyType), bool adminHandler = default(bool), bool adminPublisher = default(bool))
-            : base(plugin, nameMask, (HubRequestHandler)null, notify, adminHandler, adminPublisher)
+            : base(plugin, nameMask, null, notify, adminHandler, adminPublisher)
         {
             _typedHandler2 = handler;
             this.Handler = OnBaseHandler;
@@ -144,7 +144,7 @@ namespace EvviNo.Hub.Sdk.ClientPlatform.Client
         /// <param name="adminHandler">The admin has ownership and handling rights to messages.</param>
         /// <param name="adminPublisher">The admin has handling ownership and rights to messages.</param>
         public MessageRegistration(IClientPlugin plugin, string nameMask, TypedMessageHandler3 handler, NotifyType notify = default(NotifyType), bool adminHandler = default(bool), bool adminPublisher = default(bool))
-            : base(plugin, nameMask, (HubRequestHandler)null, notify, adminHandler, adminPublisher)
+            : base(plugin, nameMask, null, notify, adminHandler, adminPublisher)
         {
             _typedHandler3 = handler;
             this.Handler = OnBaseHandler;
@@ -161,7 +161,7 @@ namespace EvviNo.Hub.Sdk.ClientPlatform.Client
         /// <param name="adminHandler">The admin has ownership and handling rights to messages.</param>
         /// <param name="adminPublisher">The admin has handling ownership and rights to messages.</param>
         public MessageRegistration(IClientPlugin plugin, string nameMask, TypedMessageHandler4 handler, NotifyType notify = default(NotifyType), bool adminHandler = default(bool), bool adminPublisher = default(bool))
-            : base(plugin, nameMask, (HubRequestHandler)null, notify, adminHandler, adminPublisher)
+            : base(plugin, nameMask, null, notify, adminHandler, adminPublisher)
         {
             _typedHandler4 = handler;
             this.Handler = OnBaseHandler;
@@ -177,7 +177,7 @@ namespace EvviNo.Hub.Sdk.ClientPlatform.Client
         /// <param name="adminHandler">The admin has ownership and handling rights to messages.</param>
         /// <param name="adminPublisher">The admin has handling ownership and rights to messages.</param>
         public MessageRegistration(IClientPlugin plugin, string nameMask, TypedMessageHandler5 handler, NotifyType notify = default(NotifyType), bool adminHandler = default(bool), bool adminPublisher = default(bool))
-            : base(plugin, nameMask, (HubRequestHandler)null, notify, adminHandler, adminPublisher)
+            : base(plugin, nameMask, null, notify, adminHandler, adminPublisher)
         {
             _typedHandler5 = handler;
             this.Handler = OnBaseHandler;
