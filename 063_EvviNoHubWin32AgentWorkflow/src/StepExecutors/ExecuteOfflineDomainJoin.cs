@@ -118,7 +118,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StepExecutors
                         WorkflowUuid = workflowFeedbackEntity.WorkflowUuid,
                         CorrelationId = workflowFeedbackEntity.CorrelationId,
                         ContextIdentifier = workflowFeedbackEntity.ContextIdentifier,
-                        ResourceUuid = (Guid)(Parameter.DomainConfigUUID)
+                        ResourceUuid = Parameter.DomainConfigUUID
                     };
                     trackingManager.AddForTracking(workflowFeedbackEntityForTracking);
                     result = WorkflowStepExecutionResult.WaitForEvent("Domain Join");

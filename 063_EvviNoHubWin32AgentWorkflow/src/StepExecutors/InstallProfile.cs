@@ -68,7 +68,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StepExecutors
                 if (await _profileStatusProvider.IsProfileInstalledAsync(Parameter.ProfileUuid.ToString(), Parameter.ProfileVersion, Parameter.TargetType, userSid).ConfigureAwait(false))
                 {
                     _logger.LogInformation("Step {StepName} of workflow {WorkflowUuid} completed moving on to next step. Message : {Reason}", context?.StepName, context?.WorkflowUuid, "Profile already installed");
-                    return WorkflowStepExecutionResult.Next((JToken)null);
+                    return WorkflowStepExecutionResult.Next(null);
                 }
 
                 var profileResult = await InstallProfileAsync(Parameter.ProfileUuid, userSid).ConfigureAwait(false);
