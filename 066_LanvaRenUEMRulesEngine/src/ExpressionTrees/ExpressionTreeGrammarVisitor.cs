@@ -47,7 +47,7 @@ namespace LanvaRen.UEM.RulesEngine.ExpressionTrees
             }
             else if (literal.RightComparableLiteral != null)
             {
-                node.RightEquatableLiteral = literal.RightComparableLiteral as object;
+                node.RightEquatableLiteral = literal.RightComparableLiteral;
             }
             else if (literal.RightStringLiteral != null)
             {
@@ -82,7 +82,7 @@ namespace LanvaRen.UEM.RulesEngine.ExpressionTrees
             }
             else if (literal.RightComparableLiteral != null)
             {
-                node.RightEquatableLiteral = literal.RightComparableLiteral as object;
+                node.RightEquatableLiteral = literal.RightComparableLiteral;
             }
             else if (literal.RightStringLiteral != null)
             {
@@ -442,7 +442,7 @@ namespace LanvaRen.UEM.RulesEngine.ExpressionTrees
                 }
             } else if (firstNode.RightStringLiteral != null)
             {
-                string[] stringArray = exprTrees.Select(item => (string)item.RightStringLiteral).ToArray();
+                string[] stringArray = exprTrees.Select(item => item.RightStringLiteral).ToArray();
                 node.RightArrayLiteral = stringArray;
 
                 return node;
