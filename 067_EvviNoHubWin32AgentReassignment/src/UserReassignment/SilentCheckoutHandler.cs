@@ -47,7 +47,7 @@ namespace EvviNo.Hub.Win32Agent.Reassignment.UserReassignment
             userGuid = currentUserGuid;
             userSid = currentUserSid;
             
-            bool? promptGroup = await ((Core.Provider.IAgentSettingsProvider)this.agentSettingBusiness)
+            bool? promptGroup = await this.agentSettingBusiness
                                           .TryGetBoolSettingAsync("promptGroupCodeForSharedDevice")
                                           .ConfigureAwait(false);
             
@@ -59,9 +59,9 @@ namespace EvviNo.Hub.Win32Agent.Reassignment.UserReassignment
             }
             
             // Get the required values corresponding to the organization and validate whether the vIDM url is present or not
-            var isVidmConfigured = await ((Core.Provider.IAgentSettingsProvider)this.agentSettingBusiness)
+            var isVidmConfigured = await this.agentSettingBusiness
                                              .TryGetBoolSettingAsync("IsVidmConfigured");
-            var vIdmServerUrl = (await ((Core.Provider.IAgentSettingsProvider)agentSettingBusiness).GetSettingsAsync("vIDMServerUrl")
+            var vIdmServerUrl = (await agentSettingBusiness.GetSettingsAsync("vIDMServerUrl")
                                              .ConfigureAwait(false))?.Value;
             
             if (isVidmConfigured == true && !string.IsNullOrEmpty(vIdmServerUrl))
