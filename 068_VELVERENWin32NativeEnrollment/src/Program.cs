@@ -97,7 +97,7 @@ namespace VELVEREN.Win32.NativeEnrollment
                     await awProxy.InitializeAsync().ConfigureAwait(false);
                     // Every later WebRequest in the process goes through this proxy, so it must be
                     // initialised before enrollment or the analytics modules run.
-                    WebRequest.DefaultWebProxy = (IWebProxy)awProxy;
+                    WebRequest.DefaultWebProxy = awProxy;
                     // A three- or four-argument call that is not EnrollDM falls through and does
                     // nothing.
                     if ((args.Length == 3) || (args.Length == 4))
