@@ -96,14 +96,14 @@ namespace LanvaRen.UEM.DeviceSampling.Models.V1
                         firstObjectNode.TryGetProperty("EnrollmentUserUuid", out var enrollmentUserNode) &&
                         enrollmentUserNode.ValueKind != JsonValueKind.Null
                             ? enrollmentUserNode.GetGuid()
-                            : (Guid?)null;
+                            : null;
                     sampleCollection.DeviceUuid = firstObjectNode.GetProperty("DeviceUuid").GetGuid();
                     sampleCollection.DeviceType = firstObjectNode.GetProperty("DeviceType").GetString();
                     sampleCollection.OrganizationGroupUuid =
                         firstObjectNode.TryGetProperty("OrganizationGroupUuid", out var organizationGroupNode) &&
                         organizationGroupNode.ValueKind != JsonValueKind.Null
                             ? organizationGroupNode.GetGuid()
-                            : (Guid?)null;
+                            : null;
                     sampleCollection.ReportedUdid = firstObjectNode.GetProperty("ReportedUdid").GetString();
                     sampleCollection.TenantUuid = firstObjectNode.GetProperty("TenantUuid").GetGuid();
                     // Stops at the first usable array, as the JObject overload does.
