@@ -28,7 +28,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.EventPublisher
                     ActionType = s.ActionType,
                     Source = new Source(
                         type: s.Source?.Type,
-                        identifier: Guid.TryParse(s.Source?.SourceInfo?.Identifier, out var identifier) ? identifier : (Guid?)null,
+                        identifier: Guid.TryParse(s.Source?.SourceInfo?.Identifier, out var identifier) ? identifier : null,
                         name: s.Source?.SourceInfo?.Name,
                         tag: s.Source?.SourceInfo?.Tag
                     )

@@ -308,7 +308,7 @@ namespace EvviNo.Hub.Win32Agent.DSM.Scheduler
         private int GetScheduleInterval(int totalMinutes, string scheduleMessageTypeName)
         {
             // setting a default value of Seconds
-            int totalScheduledIntervalInSeconds = (int)totalMinutes * 60;
+            int totalScheduledIntervalInSeconds = totalMinutes * 60;
             if (scheduleMessageTypeName
                 .Equals(
                     typeof(AppTaskSchedulerMessage).FullName, StringComparison.OrdinalIgnoreCase))
