@@ -418,7 +418,7 @@ namespace Storage.Common
             {
                 WorkflowTrigger model = new WorkflowTrigger();
                 model.TriggerId = entity.WorkflowTriggerId;
-                model.TriggerType = (TriggerType)((Enum.TryParse(entity.TriggerType, out TriggerType triggerType)) ? triggerType : TriggerType.None);
+                model.TriggerType = (Enum.TryParse(entity.TriggerType, out TriggerType triggerType)) ? triggerType : TriggerType.None;
                 model.TriggerEventValue = (Enum.TryParse(entity.EventTriggerValue, out TriggerEvent triggerEventValue)) ? triggerEventValue : TriggerEvent.Unknown;
                 model.ScheduleTriggerValueInMins = (int.TryParse(entity.SchedulerTriggerValue, out int schedulerTriggerValue)) ? schedulerTriggerValue : 0;
                 model.DeviceStateEvents = entity.DeviceStateEvents;
