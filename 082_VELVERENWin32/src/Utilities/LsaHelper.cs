@@ -33,7 +33,7 @@ namespace VELVEREN.Win32.Utilities
             try
             {
                 var data = Marshal.PtrToStructure<SECURITY_LOGON_SESSION_DATA>(sessionData);
-                return data.LogonTime > 0 ? DateTime.FromFileTime(data.LogonTime) : (DateTime?)null;
+                return data.LogonTime > 0 ? DateTime.FromFileTime(data.LogonTime) : null;
             }
             finally
             {

@@ -343,12 +343,12 @@ namespace VELVEREN.Win32.Unified.Helper
 
         public Task<AgentSettingModel> GetAgentSettingsAsync(string agentSettingKey)
         {
-            return ((IAgentSettingsProvider)this.agentSettingBusiness).GetSettingsAsync(agentSettingKey);
+            return this.agentSettingBusiness.GetSettingsAsync(agentSettingKey);
         }
 
         public Task<bool> SaveAgentSettingsAsync(AgentSettingModel agentSettingModel)
         {
-            return ((IAgentSettingsProvider)this.agentSettingBusiness).SaveAgentSettingAsync(agentSettingModel);
+            return this.agentSettingBusiness.SaveAgentSettingAsync(agentSettingModel);
         }
 
         public Task<IEnumerable<ManagedAppDetails>> GetManagedAppCatalogAsync()

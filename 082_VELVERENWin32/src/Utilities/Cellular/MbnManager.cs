@@ -75,7 +75,7 @@ namespace VELVEREN.Win32.Utilities.Cellular
 
             if (wwansvcRunning)
             {
-                IMbnInterfaceManager manager = new MbnInterfaceManager() as IMbnInterfaceManager;
+                IMbnInterfaceManager manager = new MbnInterfaceManager();
                 try
                 {
                     return manager.GetInterfaces();

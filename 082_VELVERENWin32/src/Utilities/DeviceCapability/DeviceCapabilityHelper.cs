@@ -97,7 +97,7 @@ namespace VELVEREN.Win32.Utilities.DeviceCapability
                 /// <summary>
                 /// Mark first bit set when remote management is available on the device
                 /// </summary>
-                capabilityBytes[3] = (byte)255; // set 33n bit
+                capabilityBytes[3] = 255; // set 33n bit
                 bitArray.Set(1, true);
                 logger.LogInformation("Advanced Remote Management is available on the device. Setting 33rd bit to enable remote management.");
             }

@@ -169,7 +169,7 @@ namespace VELVEREN.Win32.Utilities.GenericHelper
                     TOKEN_PRIVILEGES tkp = new TOKEN_PRIVILEGES();
                     tkp.PrivilegeCount = 1;
                     tkp.Privileges = new LUID_AND_ATTRIBUTES[1]; // Array of LUID_AND_ATTRIBUTES
-                    tkp.Privileges[0].Attributes = (uint)(privNameToSet.Value ? SE_PRIVILEGE_ENABLED : SE_PRIVILEGE_DISABLED);
+                    tkp.Privileges[0].Attributes = privNameToSet.Value ? SE_PRIVILEGE_ENABLED : SE_PRIVILEGE_DISABLED;
                     tkp.Privileges[0].Luid = luid;
 
                     if (!dllImports.AdjustTokenPrivileges(tokenHandle, false, ref tkp, 0, IntPtr.Zero, IntPtr.Zero))

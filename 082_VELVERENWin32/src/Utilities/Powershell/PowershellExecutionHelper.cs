@@ -121,7 +121,7 @@ namespace VELVEREN.Win32.Utilities.Powershell
                             var token = JsonConvert.DeserializeObject<JToken>(json, new JsonSerializerSettings { DateTimeZoneHandling = DateTimeZoneHandling.Local });
                             foreach (var item in token is JArray array ? (IEnumerable<JToken>)array : new[] { token })
                             {
-                                result.PsObjects.Add(new PSObject(item is JObject obj ? (object)obj.ToObject<Dictionary<string, object>>() : ((JValue)item).Value));
+                                result.PsObjects.Add(new PSObject(item is JObject obj ? obj.ToObject<Dictionary<string, object>>() : ((JValue)item).Value));
                             }
                         }
                         catch (JsonReaderException ex)

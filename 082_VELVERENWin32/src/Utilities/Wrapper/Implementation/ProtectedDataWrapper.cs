@@ -31,7 +31,7 @@ namespace VELVEREN.Win32.Utilities.Wrapper.Implementation
         {
             // The default true gives CurrentUser, so only the same Windows user can decrypt; false
             // gives LocalMachine, which any user on this computer can decrypt.
-            var scope = (DataProtectionScope)(isCurrentUserScope ? DataProtectionScope.CurrentUser : DataProtectionScope.LocalMachine);
+            var scope = isCurrentUserScope ? DataProtectionScope.CurrentUser : DataProtectionScope.LocalMachine;
             return ProtectedData.Protect(userData, optionalEntropy, scope);
         }
 
@@ -46,7 +46,7 @@ namespace VELVEREN.Win32.Utilities.Wrapper.Implementation
         public byte[] Unprotect(byte[] encryptedData, byte[] optionalEntropy = null, bool isCurrentUserScope = true)
         {
             // Must match the scope and entropy that were given to Protect.
-            var scope = (DataProtectionScope)(isCurrentUserScope ? DataProtectionScope.CurrentUser : DataProtectionScope.LocalMachine);
+            var scope = isCurrentUserScope ? DataProtectionScope.CurrentUser : DataProtectionScope.LocalMachine;
             return ProtectedData.Unprotect(encryptedData, optionalEntropy, scope);
         }
     }

@@ -266,7 +266,7 @@ namespace EvviNo.Hub.Win32Agent.DI
             serviceCollection.TryAddSingleton<ICreateProcessAsUserWrapper, CreateProcessAsUserWrapper>();
             serviceCollection.TryAddSingleton<IUserProcessWrapper, UserProcessWrapper>();
             serviceCollection.TryAddSingleton<IWebProxyAsync, AwProxy>();
-            serviceCollection.TryAddSingleton<IWebProxy>(x => (IWebProxy)x.GetService<IWebProxyAsync>());
+            serviceCollection.TryAddSingleton<IWebProxy>(x => x.GetService<IWebProxyAsync>());
             serviceCollection.TryAddSingleton<IEventManager, EventManager>();
             serviceCollection.TryAddTransient<IUnifiedAppSampleUtility, UnifiedAppSampleUtility>();
             serviceCollection.TryAddTransient<ITargetedSystemUpdateUtility, TargetedSystemUpdateUtility>();
