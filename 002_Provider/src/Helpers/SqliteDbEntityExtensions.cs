@@ -787,8 +787,8 @@ namespace Provider.Helpers
             {
                 LanvaRen.UEM.WorkflowEngine.Entity.WorkflowTrigger workflowTriggerModel = new LanvaRen.UEM.WorkflowEngine.Entity.WorkflowTrigger();
                 workflowTriggerModel.TriggerId = entity.WorkflowTriggerId;
-                workflowTriggerModel.TriggerType = (LanvaRen.UEM.WorkflowEngine.Entity.TriggerType)(Enum.TryParse(entity.TriggerType, out LanvaRen.UEM.WorkflowEngine.Entity.TriggerType triggerType) ? triggerType : 0);
-                workflowTriggerModel.TriggerEventValue = (LanvaRen.UEM.WorkflowEngine.Entity.TriggerEvent)(Enum.TryParse(entity.EventTriggerValue, out LanvaRen.UEM.WorkflowEngine.Entity.TriggerEvent eventTriggerValue) ? eventTriggerValue : 0);
+                workflowTriggerModel.TriggerType = Enum.TryParse(entity.TriggerType, out LanvaRen.UEM.WorkflowEngine.Entity.TriggerType triggerType) ? triggerType : 0;
+                workflowTriggerModel.TriggerEventValue = Enum.TryParse(entity.EventTriggerValue, out LanvaRen.UEM.WorkflowEngine.Entity.TriggerEvent eventTriggerValue) ? eventTriggerValue : 0;
                 workflowTriggerModel.ScheduleTriggerValueInMins = (long)(int.TryParse(entity.SchedulerTriggerValue, out int schedulerTriggerValue) ? schedulerTriggerValue : 0);
                 workflowTriggerModelList.Add(workflowTriggerModel);
             }
