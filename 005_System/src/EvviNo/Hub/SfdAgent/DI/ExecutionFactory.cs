@@ -36,13 +36,13 @@ namespace EvviNo.Hub.SfdAgent.DI
             switch (executionRecord.ExecutionId.ToString("D").ToUpper())
             {
                 case "86F015B1-7076-4125-89BC-A7EB552F3C34":
-                    return new CacheConsistencyExecItem((IExecutionPlan)executionPlan, executionRecord)
+                    return new CacheConsistencyExecItem(executionPlan, executionRecord)
                     {
                         DeploymentCacheUtility = DeploymentCacheUtility,
                         DeploymentObjectCache = DeploymentObjectCache
                     };
                 case "FA5BBDDB-72E3-4668-ACCB-C83D7409EC75":
-                    return new ConditionEvalExecItem((IExecutionPlan)executionPlan, executionRecord)
+                    return new ConditionEvalExecItem(executionPlan, executionRecord)
                     {
                         DeploymentObjectCache = DeploymentObjectCache,
                         StateStore = StateStore,
@@ -53,7 +53,7 @@ namespace EvviNo.Hub.SfdAgent.DI
                         RuleEvaluator = RuleEvaluator
                     };
                 case "7FFD4465-8D86-4EB3-8C15-D2BA59CF2AB7":
-                    return new DeployExecItem((IExecutionPlan)executionPlan, executionRecord, DeploymentCacheUtility)
+                    return new DeployExecItem(executionPlan, executionRecord, DeploymentCacheUtility)
                     {
                         DeploymentObjectCache = DeploymentObjectCache,
                         StateStore = StateStore,
@@ -64,7 +64,7 @@ namespace EvviNo.Hub.SfdAgent.DI
                         Kernel32 = Kernel32Wrapper
                     };
                 case "CAE94EF9-6FD5-40CD-8A94-1578E42D77B1":
-                    return new DetectionExecItem((IExecutionPlan)executionPlan, executionRecord)
+                    return new DetectionExecItem(executionPlan, executionRecord)
                     {
                         DeploymentObjectCache = DeploymentObjectCache,
                         DeploymentCacheUtility = DeploymentCacheUtility,
@@ -81,20 +81,20 @@ namespace EvviNo.Hub.SfdAgent.DI
                         DeploymentObjectCache = DeploymentObjectCache
                     };
                 case "07089917-3758-4250-9E0E-C13EF38F0385":
-                    return new RefCountEvalExecItem((IExecutionPlan)executionPlan, executionRecord)
+                    return new RefCountEvalExecItem(executionPlan, executionRecord)
                     {
                         DeploymentManager = DeploymentManager,
                         StateStore = StateStore,
                     };
                 case "9E3FC939-1517-45DD-9EEB-C09D943C183B":
-                    return new SanitizeCacheExecItem((IExecutionPlan)executionPlan, executionRecord)
+                    return new SanitizeCacheExecItem(executionPlan, executionRecord)
                     {
                         DeploymentCacheUtility = DeploymentCacheUtility,
                         DeploymentObjectCache = DeploymentObjectCache,
                         StateStore = StateStore
                     };
                 case "CA57AFFB-4512-49C2-A048-C7D76826364F":
-                    return new TransformCacheExecItem((IExecutionPlan)executionPlan, executionRecord)
+                    return new TransformCacheExecItem(executionPlan, executionRecord)
                     {
                         DeploymentCacheUtility = DeploymentCacheUtility,
                         DeploymentObjectCache = DeploymentObjectCache,
