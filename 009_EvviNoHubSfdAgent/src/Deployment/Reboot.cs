@@ -49,7 +49,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 if (opCtx.SuspendState == PendingState.Reboot)
                 {
                     IOperationContext relatedOperationDmId = !opCtx.RelatedManifestId.IsEmpty()
-                        ? (IOperationContext)opCtx.Dependencies.FirstOrDefault(x => x.ManifestId == opCtx.RelatedManifestId)
+                        ? opCtx.Dependencies.FirstOrDefault(x => x.ManifestId == opCtx.RelatedManifestId)
                         : opCtx;
 
                     if (relatedOperationDmId != null && RebootStatusMap.TryAdd(relatedOperationDmId.ManifestId, relatedOperationDmId))

@@ -1639,7 +1639,7 @@ namespace EvviNo.Hub.SfdAgent.Hub
         {
             var operationParameters = new DeploymentQueryExecDeferralParameters()
             {
-                RemainingDeferrals = context.DeferralLimit > context.DeferralCurrentCount ? (uint)(context.DeferralLimit - context.DeferralCurrentCount) : 0,
+                RemainingDeferrals = context.DeferralLimit > context.DeferralCurrentCount ? context.DeferralLimit - context.DeferralCurrentCount : 0,
                 DeferralDeadline = context.DeferralDeadline.ToString("O")
             };
 

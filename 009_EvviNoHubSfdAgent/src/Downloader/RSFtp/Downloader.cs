@@ -321,7 +321,7 @@ namespace EvviNo.Hub.SfdAgent.Downloader.RSFtp
                 request.EnableSsl = enableSsl;
                 request.KeepAlive = false;
 
-                using (var response = (IFtpWebResponse)await request.GetResponseAsync().ConfigureAwait(false))
+                using (var response = await request.GetResponseAsync().ConfigureAwait(false))
                 using (var responseStream = response.GetResponseStream())
                 using (var fileStream = fileStreamFactory.Create(tmpFile, FileMode.Create, FileAccess.Write, FileShare.None, 8192, true))
                 {
