@@ -119,7 +119,7 @@ namespace EvviNo.Hub.Device.Management.Models
 
 		public uint AddAttackSurfaceReductionOnlyExclusions(string[] attackSurfaceReductionOnlyExclusions)
 		{
-			using (var session = CimSession.Create((string)null))
+			using (var session = CimSession.Create(null))
 			{
 				var parameters = new CimMethodParametersCollection();
 
@@ -131,7 +131,7 @@ namespace EvviNo.Hub.Device.Management.Models
 
 		public uint AddAttackSurfaceReductionRules_Actions(byte[] attackSurfaceReductionRules_Actions)
 		{
-			using (var session = CimSession.Create((string)null))
+			using (var session = CimSession.Create(null))
 			{
 				var parameters = new CimMethodParametersCollection();
 
@@ -143,7 +143,7 @@ namespace EvviNo.Hub.Device.Management.Models
 
 		public uint AddAttackSurfaceReductionRules_Ids(string[] attackSurfaceReductionRules_Ids)
 		{
-			using (var session = CimSession.Create((string)null))
+			using (var session = CimSession.Create(null))
 			{
 				var parameters = new CimMethodParametersCollection();
 
@@ -155,7 +155,7 @@ namespace EvviNo.Hub.Device.Management.Models
 
 		public uint AddControlledFolderAccessAllowedApplications(string[] controlledFolderAccessAllowedApplications)
 		{
-			using (var session = CimSession.Create((string)null))
+			using (var session = CimSession.Create(null))
 			{
 				var parameters = new CimMethodParametersCollection();
 
@@ -167,7 +167,7 @@ namespace EvviNo.Hub.Device.Management.Models
 
 		public uint AddControlledFolderAccessProtectedFolders(string[] controlledFolderAccessProtectedFolders)
 		{
-			using (var session = CimSession.Create((string)null))
+			using (var session = CimSession.Create(null))
 			{
 				var parameters = new CimMethodParametersCollection();
 
@@ -179,7 +179,7 @@ namespace EvviNo.Hub.Device.Management.Models
 
 		public uint AddExclusionExtension(string[] exclusionExtension)
 		{
-			using (var session = CimSession.Create((string)null))
+			using (var session = CimSession.Create(null))
 			{
 				var parameters = new CimMethodParametersCollection();
 
@@ -191,7 +191,7 @@ namespace EvviNo.Hub.Device.Management.Models
 
 		public uint AddExclusionIpAddress(string[] exclusionIpAddress)
 		{
-			using (var session = CimSession.Create((string)null))
+			using (var session = CimSession.Create(null))
 			{
 				var parameters = new CimMethodParametersCollection();
 
@@ -203,7 +203,7 @@ namespace EvviNo.Hub.Device.Management.Models
 
 		public uint AddExclusionPath(string[] exclusionPath)
 		{
-			using (var session = CimSession.Create((string)null))
+			using (var session = CimSession.Create(null))
 			{
 				var parameters = new CimMethodParametersCollection();
 
@@ -215,7 +215,7 @@ namespace EvviNo.Hub.Device.Management.Models
 
 		public uint AddExclusionProcess(string[] exclusionProcess)
 		{
-			using (var session = CimSession.Create((string)null))
+			using (var session = CimSession.Create(null))
 			{
 				var parameters = new CimMethodParametersCollection();
 
@@ -227,7 +227,7 @@ namespace EvviNo.Hub.Device.Management.Models
 
 		public uint AddForce(bool force)
 		{
-			using (var session = CimSession.Create((string)null))
+			using (var session = CimSession.Create(null))
 			{
 				var parameters = new CimMethodParametersCollection();
 
@@ -239,7 +239,7 @@ namespace EvviNo.Hub.Device.Management.Models
 
 		public uint AddSharedSignaturesPath(string sharedSignaturesPath)
 		{
-			using (var session = CimSession.Create((string)null))
+			using (var session = CimSession.Create(null))
 			{
 				var parameters = new CimMethodParametersCollection();
 
@@ -251,7 +251,7 @@ namespace EvviNo.Hub.Device.Management.Models
 
 		public uint AddThreatIDDefaultAction_Actions(byte[] threatIDDefaultAction_Actions)
 		{
-			using (var session = CimSession.Create((string)null))
+			using (var session = CimSession.Create(null))
 			{
 				var parameters = new CimMethodParametersCollection();
 
@@ -263,7 +263,7 @@ namespace EvviNo.Hub.Device.Management.Models
 
 		public uint AddThreatIDDefaultAction_Ids(long[] threatIDDefaultAction_Ids)
 		{
-			using (var session = CimSession.Create((string)null))
+			using (var session = CimSession.Create(null))
 			{
 				var parameters = new CimMethodParametersCollection();
 
@@ -275,7 +275,7 @@ namespace EvviNo.Hub.Device.Management.Models
 
 		public uint RemoveAllowDatagramProcessingOnWinServer(bool allowDatagramProcessingOnWinServer)
 		{
-			using (var session = CimSession.Create((string)null))
+			using (var session = CimSession.Create(null))
 			{
 				var parameters = new CimMethodParametersCollection();
 
@@ -287,7 +287,7 @@ namespace EvviNo.Hub.Device.Management.Models
 
 		public uint RemoveAllowNetworkProtectionDownLevel(bool allowNetworkProtectionDownLevel)
 		{
-			using (var session = CimSession.Create((string)null))
+			using (var session = CimSession.Create(null))
 			{
 				var parameters = new CimMethodParametersCollection();
 
@@ -299,7 +299,7 @@ namespace EvviNo.Hub.Device.Management.Models
 
 		public uint RemoveAllowNetworkProtectionOnWinServer(bool allowNetworkProtectionOnWinServer)
 		{
-			using (var session = CimSession.Create((string)null))
+			using (var session = CimSession.Create(null))
 			{
 				var parameters = new CimMethodParametersCollection();
 
@@ -311,7 +311,7 @@ namespace EvviNo.Hub.Device.Management.Models
 
 		public uint RemoveAllowSwitchToAsyncInspection(bool allowSwitchToAsyncInspection)
 		{
-			using (var session = CimSession.Create((string)null))
+			using (var session = CimSession.Create(null))
 			{
 				var parameters = new CimMethodParametersCollection();
 
@@ -323,7 +323,7 @@ namespace EvviNo.Hub.Device.Management.Models
 
 		public uint RemoveAttackSurfaceReductionOnlyExclusions(string[] attackSurfaceReductionOnlyExclusions)
 		{
-			using (var session = CimSession.Create((string)null))
+			using (var session = CimSession.Create(null))
 			{
 				var parameters = new CimMethodParametersCollection();
 
@@ -335,7 +335,7 @@ namespace EvviNo.Hub.Device.Management.Models
 
 		public uint RemoveAttackSurfaceReductionRules_Actions(byte[] attackSurfaceReductionRules_Actions)
 		{
-			using (var session = CimSession.Create((string)null))
+			using (var session = CimSession.Create(null))
 			{
 				var parameters = new CimMethodParametersCollection();
 
@@ -347,7 +347,7 @@ namespace EvviNo.Hub.Device.Management.Models
 
 		public uint RemoveAttackSurfaceReductionRules_Ids(string[] attackSurfaceReductionRules_Ids)
 		{
-			using (var session = CimSession.Create((string)null))
+			using (var session = CimSession.Create(null))
 			{
 				var parameters = new CimMethodParametersCollection();
 
@@ -359,7 +359,7 @@ namespace EvviNo.Hub.Device.Management.Models
 
 		public uint RemoveCheckForSignaturesBeforeRunningScan(bool checkForSignaturesBeforeRunningScan)
 		{
-			using (var session = CimSession.Create((string)null))
+			using (var session = CimSession.Create(null))
 			{
 				var parameters = new CimMethodParametersCollection();
 
@@ -371,7 +371,7 @@ namespace EvviNo.Hub.Device.Management.Models
 
 		public uint RemoveCloudBlockLevel(bool cloudBlockLevel)
 		{
-			using (var session = CimSession.Create((string)null))
+			using (var session = CimSession.Create(null))
 			{
 				var parameters = new CimMethodParametersCollection();
 
@@ -383,7 +383,7 @@ namespace EvviNo.Hub.Device.Management.Models
 
 		public uint RemoveCloudExtendedTimeout(bool cloudExtendedTimeout)
 		{
-			using (var session = CimSession.Create((string)null))
+			using (var session = CimSession.Create(null))
 			{
 				var parameters = new CimMethodParametersCollection();
 
@@ -395,7 +395,7 @@ namespace EvviNo.Hub.Device.Management.Models
 
 		public uint RemoveControlledFolderAccessAllowedApplications(string[] controlledFolderAccessAllowedApplications)
 		{
-			using (var session = CimSession.Create((string)null))
+			using (var session = CimSession.Create(null))
 			{
 				var parameters = new CimMethodParametersCollection();
 
@@ -407,7 +407,7 @@ namespace EvviNo.Hub.Device.Management.Models
 
 		public uint RemoveControlledFolderAccessProtectedFolders(string[] controlledFolderAccessProtectedFolders)
 		{
-			using (var session = CimSession.Create((string)null))
+			using (var session = CimSession.Create(null))
 			{
 				var parameters = new CimMethodParametersCollection();
 
@@ -419,7 +419,7 @@ namespace EvviNo.Hub.Device.Management.Models
 
 		public uint RemoveDefinitionUpdatesChannel(bool definitionUpdatesChannel)
 		{
-			using (var session = CimSession.Create((string)null))
+			using (var session = CimSession.Create(null))
 			{
 				var parameters = new CimMethodParametersCollection();
 
