@@ -210,7 +210,7 @@ namespace EvviNo.Hub.DeviceManagementResources.Apps
                 var applicationDetail = MapApplicationData(applicationData);
                 return applicationDetail?.UserApp == true &&
                        !string.Equals(userSid, applicationData.UserId, StringComparison.OrdinalIgnoreCase)
-                    ? (ApplicationDetail)null
+                    ? null
                     : applicationDetail;
             }
             catch (Exception ex)
