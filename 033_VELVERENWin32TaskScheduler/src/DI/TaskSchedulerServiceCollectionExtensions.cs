@@ -199,7 +199,7 @@ namespace VELVEREN.Win32.TaskScheduler.DI
             serviceCollection.TryAddSingleton<IWebProxyAsync, AwProxy>();
 
             // Register IWebProxy as Singleton
-            serviceCollection.TryAddSingleton<IWebProxy>(x => (IWebProxy)x.GetService<IWebProxyAsync>());
+            serviceCollection.TryAddSingleton<IWebProxy>(x => x.GetService<IWebProxyAsync>());
 
             // External App Installation
             serviceCollection.TryAddSingleton<ExternalAppsScheduler>();
@@ -237,7 +237,7 @@ namespace VELVEREN.Win32.TaskScheduler.DI
 
             Log.Logger.LogDebug("Loaded Assemblies via {loader}", forceAssemblyLoader.GetType());
 
-            serviceCollection.AddHostCommunicationToCollection<IWin32Agent>((IPluginResolver)pluginResolver);
+            serviceCollection.AddHostCommunicationToCollection<IWin32Agent>(pluginResolver);
 
             return serviceCollection;
         }

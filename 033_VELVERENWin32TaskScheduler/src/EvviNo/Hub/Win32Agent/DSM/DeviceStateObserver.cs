@@ -67,7 +67,7 @@ namespace EvviNo.Hub.Win32Agent.DSM
         /// </summary>
         public void Subscribe()
         {
-            ((IObservable<IStateInfo>)this.watcher).Subscribe(this);
+            this.watcher.Subscribe(this);
         }
     }
 }
