@@ -311,7 +311,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Mapper
                             ? (long?)application.DynamicSizeKilobytes
                             : null,
                         VersionCode = application.VersionCode != null
-                            ? (int?)application.VersionCode
+                            ? application.VersionCode
                             : null,
                         IsSystemApp = application.IsSystemApp,
                         IsProvisioningEnabled = GetBooleanValue(application.IsInstalledViaProvisioningProduct),
@@ -360,7 +360,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Mapper
                         ? (long?)application.DynamicSizeKilobytes
                         : null,
                     VersionCode = application.VersionCode != null
-                        ? (int?)application.VersionCode
+                        ? application.VersionCode
                         : null,
                     IsSystemApp = application.IsSystemApp,
                     IsProvisioningEnabled = GetBooleanValue(application.IsInstalledViaProvisioningProduct),

@@ -44,12 +44,12 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DeviceSampling
                     {
                         CoreAttribute = new CoreAttribute
                         {
-                            LastSeenAt = deviceActivityParameters.OfflineCheckinCall || deviceActivityParameters.SimulatedCheckInCall || deviceActivityParameters.NonDeviceCheckInCall ? (DateTimeOffset?)null
+                            LastSeenAt = deviceActivityParameters.OfflineCheckinCall || deviceActivityParameters.SimulatedCheckInCall || deviceActivityParameters.NonDeviceCheckInCall ? null
                                 : deviceActivityParameters.LastSeenAt
                         },
                         DeviceActivityAttribute = new DeviceActivityAttribute
                         {
-                            LastCheckinAt = deviceActivityParameters.OfflineCheckinCall || deviceActivityParameters.SimulatedCheckInCall || deviceActivityParameters.NonDeviceCheckInCall ? (DateTimeOffset?)null
+                            LastCheckinAt = deviceActivityParameters.OfflineCheckinCall || deviceActivityParameters.SimulatedCheckInCall || deviceActivityParameters.NonDeviceCheckInCall ? null
                                 : deviceActivityParameters.LastCheckinAt,
                             LastEntitlementEvaluationAt = deviceActivityParameters.LastEntitlementEvalAt
                         },

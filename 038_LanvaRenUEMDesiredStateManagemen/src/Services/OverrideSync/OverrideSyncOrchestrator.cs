@@ -146,7 +146,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.OverrideSync
                 OverrideId = entity.OverrideId,
                 UserUuid = entity.UserUuid,
                 DeviceUuid = entity.DeviceUuid,
-                ResourceUuid = entity.ResourceUuid == Guid.Empty ? (Guid?)null : entity.ResourceUuid,
+                ResourceUuid = entity.ResourceUuid == Guid.Empty ? null : entity.ResourceUuid,
                 ResourceType = entity.ResourceType,
                 ActionType = entity.ActionType,
                 OverrideType = entity.OverrideType,
