@@ -762,8 +762,6 @@ namespace EvviNo.Hub.UpdateManager
 
         public async Task VerifyUpdateVersionForHubAndSfdAsync(UpdateContext updateContext)
         {
-            // This variable holds the installed hub version, not the update
-            // version.
             var installedHubVersion = new Version(agentVersion);
             // Each product is needed only when its staged version is strictly newer. If either one
             // is needed, the pair passes.

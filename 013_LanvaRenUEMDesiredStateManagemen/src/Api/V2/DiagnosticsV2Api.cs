@@ -59,10 +59,9 @@ namespace LanvaRen.UEM.DesiredStateManagement.APIClient.Api.V2
                 GlobalConfiguration.Instance,
                 new Client.Configuration { BasePath = basePath }
             );
-            // Passed as plain ILogger, the logger loses its category type. One ApiClient object is
-            // assigned to both Client and AsynchronousClient, so Dispose releases the single
-            // instance behind both; it must exist before the retry policy is attached at the end
-            // of the constructor.
+            // One ApiClient object is assigned to both Client and AsynchronousClient, so Dispose
+            // releases the single instance behind both; it must exist before the retry policy is
+            // attached at the end of the constructor.
             this.ApiClient = new ApiClient(this.Configuration.BasePath, logger);
             this.Client = this.ApiClient;
             this.AsynchronousClient = this.ApiClient;
