@@ -359,7 +359,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                         }
                     }
                 }
-                else if ((executionPlan.GetState().Equals(ExecutionPlanState.Aborted)) ||
+                else if ((executionPlan.GetState().Equals(ExecutionPlanState.Completed)) ||
                          (executionPlan.GetState().Equals(ExecutionPlanState.Aborted)))
                 {
                     //set cache dir permissions to user
