@@ -61,7 +61,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
             {
                 Logger.TraceSource.Error($"Unable to create volatile Operation Context for id: {operationId}");
             }
-            else if (!stateStore.OpenRecord("Queue", operationId.AsString(), readOnly, create, out record))
+            else if (!isVolatile && !stateStore.OpenRecord("Queue", operationId.AsString(), readOnly, create, out record))
             {
                 Logger.TraceSource.Error($"Unable to open Operation Context for id: {operationId}");
             }
