@@ -357,7 +357,7 @@ namespace EvviNo.Hub.SfdAgent.Hub
                 };
 
       
-                if (context.Stage == DeploymentStage.DownloadFailed)
+                if (context.Stage == DeploymentStage.DownloadFailed || context.Stage == DeploymentStage.PendingReboot)
                 {
                     // Set the value of "StatusDetail" in the table from "context.SuspendState"
 
