@@ -1015,13 +1015,13 @@ public class DriftOutputProcessor : IDriftOutputProcessor
             action.Properties.TryGetValue("version", out var version);
 
             var blockedResponse = resourceValidationResponses.FirstOrDefault(res =>
-                (res.ResourceUuid == action.ResourceUuid && res.ResourceUuid != Guid.Empty) ||
+                ((res.ResourceUuid == action.ResourceUuid && res.ResourceUuid != Guid.Empty) ||
                 (res.ResourceAlternateIdentifiers != null &&
                     res.ResourceAlternateIdentifiers.ResourceIdentifier.Equals(packageIdentifier, StringComparison.OrdinalIgnoreCase) &&
                     VersionHelper.Equals(res.ResourceAlternateIdentifiers.ResourceVersion,
                         version,
                         false,
-                        ResourceType.APPS)) &&
+                        ResourceType.APPS))) &&
                 res.Action == ResourceValidationAction.NOT_ALLOWED
             );
 
