@@ -53,9 +53,9 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DesiredState.DriftActionP
                             );
                             continue; // Skip this processor
                         }
-
-                        await actionProcessor.ProcessActionsAsync(actions, resourcesResponse, device, desiredResources, cancellationToken).ConfigureAwait(false);
                     }
+
+                    await actionProcessor.ProcessActionsAsync(actions, resourcesResponse, device, desiredResources, cancellationToken).ConfigureAwait(false);
                 }
             }
             catch (System.Exception ex)
