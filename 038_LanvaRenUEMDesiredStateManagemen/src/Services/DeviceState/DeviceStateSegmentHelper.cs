@@ -38,7 +38,7 @@ namespace LanvaRen.UEM.DesiredStateManagement.Services.DeviceState
                 },
                 { "certificate",
                     new []{
-                        "avro://device_ns/cell_information"
+                        "avro://device_ns/certificate"
                     }
                 },
                 { "custom_attribute",
