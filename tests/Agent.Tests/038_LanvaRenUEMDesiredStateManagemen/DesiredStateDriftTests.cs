@@ -10,7 +10,14 @@ using DeviceSegmentEntity = LanvaRen.UEM.DesiredStateManagement.Entity.DeviceSta
 using DeviceStateEntity = LanvaRen.UEM.DesiredStateManagement.Entity.DeviceState.DeviceStateEntity;
 using GlobalOverrideEntity = LanvaRen.UEM.DesiredStateManagement.Entity.GlobalOverride.GlobalOverrideEntity;
 using LanvaRen.UEM.DesiredStateManagement.Entity.Overrides;
+using LanvaRen.UEM.DesiredStateManagement.Entity.ResourceValidation;
+using LanvaRen.UEM.DesiredStateManagement.Provider.ResourceValidation;
+using LanvaRen.UEM.DesiredStateManagement.Result.Generic;
 using LanvaRen.UEM.DesiredStateManagement.Services.DesiredState;
+using LanvaRen.UEM.DesiredStateManagement.Services.DesiredState.DriftActionProcessors;
+using LanvaRen.UEM.DesiredStateManagement.Services.DesiredState.DriftActionProcessors.ProcessorExecutionPolicies;
+using LanvaRen.UEM.DesiredStateManagement.Services.DeviceState;
+using Microsoft.Extensions.Logging.Abstractions;
 using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 
@@ -68,6 +75,41 @@ namespace Agent.Tests.DesiredStateManagement
                 .CalculateDriftAsync(entitlements, device, 4 * 60 * 60, new List<ResourceType>(), CancellationToken.None);
 
             Assert.Empty(actions);
+        }
+
+        [Fact]
+        public async Task ARemovalThatResourceValidationAllowsIsNotBlocked()
+        {
+            var host = new DsmTestHost();
+            var validation = new Fake<IResourceValidationProvider>();
+            var remove = new ResourceAction(null) { ResourceUuid = Guid.NewGuid(), Action = "REMOVE", Type = ResourceType.APPS };
+            var allowed = new List<ResourceValidationResponse> { new ResourceValidationResponse { ResourceUuid = remove.ResourceUuid, Action = ResourceValidationAction.ALLOWED } };
+            validation.Handlers["ValidateResourceAsync"] = _ => Task.FromResult(Result<List<ResourceValidationResponse>>.Ok(allowed));
+
+            await host.Build(s => s.AddSingleton(validation.Object)).GetRequiredService<IDriftOutputProcessor>().ProcessDriftOutputToGenerateActionsAsync(
+                Device(installedVersion: null), new[] { new DriftOutput { ResourceActions = new[] { remove } } }, Entitlements(), new DesiredResources(), 4 * 60 * 60, new List<ResourceType>(), CancellationToken.None);
+
+            Assert.Single(validation.Calls);
+            Assert.NotEqual(ActionStatus.BLOCKED, remove.Status);
+        }
+
+        [Fact]
+        public async Task AProcessorWithoutAnExecutionPolicyRuns()
+        {
+            var processor = new Fake<IDriftActionProcessor>();
+            processor.Handlers["get_ProcessorName"] = _ => "UnlistedProcessor";
+            var factory = new DriftActionProcessorExecutionPoliciesFactory(new IDriftActionProcessorExecutionPolicy[0], NullLogger<DriftActionProcessorExecutionPoliciesFactory>.Instance);
+
+            await new DriftActionProcessorPipeline(new[] { processor.Object }, factory, NullLogger<DriftActionProcessorPipeline>.Instance)
+                .ExecuteAsync(new List<ResourceAction>(), Entitlements(), Device(installedVersion: null), new List<DesiredResource>(), CancellationToken.None);
+
+            Assert.Contains(processor.Calls, c => c.Method == "ProcessActionsAsync");
+        }
+
+        [Fact]
+        public void TheCertificateSegmentAsksForTheCertificateSchema()
+        {
+            Assert.Equal(new[] { "avro://device_ns/certificate" }, DeviceStateSegmentHelper.GetSchemasForSegments(new[] { "certificate" }));
         }
 
         private static async Task<List<ResourceAction>> CalculateDriftAsync(DsmTestHost host, string installedVersion)
