@@ -254,6 +254,19 @@ namespace Agent.Tests.DataMigration
         }
 
         [Fact]
+        public async Task Profilex_AGroupWithoutItsProfile_KeepsItsProfileId()
+        {
+            Seed("ProfilexModel", new BsonDocument { ["_id"] = "p2", ["Name"] = "device.profile", ["UniqueId"] = "p2", ["ProfileContext"] = "Device" });
+            Seed("ProfileGroupModel",
+                new BsonDocument { ["_id"] = "g1", ["Name"] = "device.profile", ["ProfileId"] = "p2" },
+                new BsonDocument { ["_id"] = "g2", ["Name"] = "removed.profile", ["ProfileId"] = "p9" },
+                new BsonDocument { ["_id"] = "g3", ["Name"] = "RegistryOperation", ["ProfileId"] = "p8" });
+
+            Assert.Equal("p2_S-1-5-18", (await MigrateAndReadAsync("ProfilexModel")).Single()["_id"].AsString);
+            Assert.Equal(new[] { "p2_S-1-5-18", "p9", "p8" }, Read("ProfileGroupModel").OrderBy(d => d["_id"].AsString).Select(d => d["ProfileId"].AsString));
+        }
+
+        [Fact]
         public async Task Profilex_DeviceProfilesWithoutUserOrGroups_AreKeyedBySystemSid()
         {
             Seed("ProfilexModel", new BsonDocument { ["_id"] = "p2", ["Name"] = "device.profile", ["UniqueId"] = "p2", ["ProfileContext"] = "Device" });

@@ -133,12 +133,12 @@ namespace EvviNo.Hub.Storage.LiteDB.Migration.DataMigration
                             if (record.Name == "RegistryOperation")
                             {
                                 record.ProfileId = profilex.FirstOrDefault(
-                                    pxm => pxm.Name == "com.lanvaren.winrt.registryoperation").CompositeKey;
+                                    pxm => pxm.Name == "com.lanvaren.winrt.registryoperation")?.CompositeKey ?? record.ProfileId;
                             }
                             else
                             {
                                 //Update groupid mapping
-                                record.ProfileId = profilex.FirstOrDefault(pxm => pxm.Name == record.Name).CompositeKey;
+                                record.ProfileId = profilex.FirstOrDefault(pxm => pxm.Name == record.Name)?.CompositeKey ?? record.ProfileId;
                             }
                         }
 
