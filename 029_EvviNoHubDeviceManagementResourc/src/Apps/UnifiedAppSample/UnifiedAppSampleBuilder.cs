@@ -75,16 +75,15 @@ namespace EvviNo.Hub.DeviceManagementResources.Apps.UnifiedAppSample
                 foreach (var managedApp in managedApps)
                 {
                     // Product code for EXE App and Bundle Identifier for MSI app will be same.
-                    var identifiedInventoryApp = inventoryApplicationSamples.FirstOrDefault(a => a.VersionIdentifier.Equals(managedApp.BuildVersion, StringComparison.InvariantCultureIgnoreCase) ||
-                                                (a.BundleIdentifier.Equals(managedApp.ProductCode, StringComparison.InvariantCultureIgnoreCase) && a.Version.Equals(managedApp.Version, StringComparison.InvariantCultureIgnoreCase)));
+                    var identifiedInventoryApp = inventoryApplicationSamples.FirstOrDefault(a => (a.VersionIdentifier.Equals(managedApp.BuildVersion, StringComparison.InvariantCultureIgnoreCase) ||
+                                                (a.BundleIdentifier.Equals(managedApp.ProductCode, StringComparison.InvariantCultureIgnoreCase) && a.Version.Equals(managedApp.Version, StringComparison.InvariantCultureIgnoreCase))) && a.ReportedName.Equals(managedApp.Name!, StringComparison.InvariantCulture));
                                                 
-                    // The candidate is the first inventory entry whose VersionIdentifier equals
+                    // The match is the first inventory entry whose VersionIdentifier equals
                     // the managed BuildVersion, or whose BundleIdentifier equals the managed
-                    // ProductCode with an equal Version, all compared ignoring case. It is merged
-                    // only if its reported name also equals the managed name exactly, case
-                    // included. For example, inventory "Foo" and managed "foo" with the same build
-                    // version give two separate entries. Merging edits the inventory entry in
-                    // place.
+                    // ProductCode with an equal Version, all compared ignoring case, and whose
+                    // reported name also equals the managed name exactly, case included. For
+                    // example, inventory "Foo" and managed "foo" with the same build version give
+                    // two separate entries. Merging edits the inventory entry in place.
                     if (identifiedInventoryApp != null && identifiedInventoryApp.ReportedName.Equals(managedApp.Name!, StringComparison.InvariantCulture))
                     {
                         _logger.LogDebug("Managed app found in inventory : {@managedApp} for user : {userUuid}", managedApp, appCollectionEntity.UserUuid);
