@@ -99,7 +99,7 @@ namespace Provider.SqlLite
             {
                 using (var dbEntities = new awWindowsAgentProviderDbEntities(_helper))
                 {
-                    foreach (var item in dbEntities.profileGroupSettings.Where(pgs => pgs.profileGpId == profileGroupSettingId && string.Compare(pgs.name, keyName, StringComparison.OrdinalIgnoreCase) == 0))
+                    foreach (var item in dbEntities.profileGroupSettings.Where(pgs => pgs.profileGpId == profileGroupSettingId && pgs.name.ToLower() == keyName.ToLower()))
                         dbEntities.profileGroupSettings.Remove(item);
                     return dbEntities.SaveChanges() > 0;
                 }

@@ -38,6 +38,22 @@ namespace Agent.Tests.LegacySqliteProvider
         }
 
         /// <summary>
+        /// A profile group setting saved again under a new id, its key in another case, replaces the old row.
+        /// </summary>
+        [Fact]
+        public void ProfileGroupSettingSavedAgainReplacesTheOldRow()
+        {
+            var file = LegacyDatabase.Create("CREATE TABLE profileGroupSetting (name nvarchar, value nvarchar, profileGpId nvarchar, profileGpSettingsId nvarchar PRIMARY KEY NOT NULL)");
+            var provider = new ProfileGroupSettingProvider(LegacyDatabase.Helper(file), NullLogger<ProfileGroupSettingProvider>.Instance);
+
+            Assert.True(provider.SaveProfileGroupSetting(new ProfileGroupSettingModel { Id = "1", ProfileGroupId = "g1", Name = "Password", Value = "old" }));
+            Assert.True(provider.SaveProfileGroupSetting(new ProfileGroupSettingModel { Id = "2", ProfileGroupId = "g1", Name = "PASSWORD", Value = "new" }));
+
+            var setting = Assert.Single(provider.SelectProfileGroupSettingByPgId("g1"));
+            Assert.Equal("new", setting.Value);
+        }
+
+        /// <summary>
         /// A workflow comes back with its steps (the model's Workflow-WorkflowStep association).
         /// </summary>
         [Fact]
