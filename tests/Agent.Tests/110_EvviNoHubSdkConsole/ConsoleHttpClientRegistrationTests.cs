@@ -58,7 +58,7 @@ namespace Agent.Tests.SdkConsoleHttp
             Assert.Equal("https://ds.test/deviceservices/EvviNoOtaHandler.aws", request.RequestUri.ToString());
             Assert.Equal("com.test.hub", Header("aw-auth-group-id"));
             Assert.Equal("HMAC-SHA256", Header("aw-auth-signature-method"));
-            Assert.Equal("hmac-key", Header("x-lanvaren-authtoken"));
+            Assert.False(request.Headers.Contains("x-lanvaren-authtoken"));
             Assert.Equal("application/json; charset=utf-8", request.Content.Headers.ContentType.ToString());
             string bodyHash;
             using (var sha = SHA256.Create())

@@ -372,12 +372,6 @@ namespace EvviNo.Hub.Sdk.Http.DelegatingHandlers
                 { "Accept-Language", System.Globalization.CultureInfo.CurrentUICulture.TwoLetterISOLanguageName },
             };
 
-            // Only POST requests carry the key itself in an extra header.
-            if (IsHmac && httpRequestMessage.Method == HttpMethod.Post)
-            {
-                requiredHeaderParams.Add("x-lanvaren-authtoken", HMAC);
-            }
-
             return requiredHeaderParams;
         }
 
