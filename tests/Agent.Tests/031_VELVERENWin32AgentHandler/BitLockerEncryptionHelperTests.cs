@@ -5,7 +5,9 @@ using Core.Business;
 using Core.Model;
 using EvviNo.Hub.Sdk.ClientPlatform.MicrosoftPluginResolver;
 using EvviNo.Hub.Win32Agent.DI;
+using LanvaRen.UEM.SamplesDataModel.BitLocker;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging.Abstractions;
 using Microsoft.Win32;
 using VELVEREN.Win32.AgentHandler.Interrogator.Bitlocker;
 using VELVEREN.Win32.Utilities.FeatureHelper;
@@ -74,6 +76,20 @@ namespace Agent.Tests.AgentHandler
             var details = services.GetRequiredService<IBitLockerEncryptionHelper>().GetBitLockerDetails(DriveState.DecryptionInProgress);
 
             Assert.Equal(30, details.EncryptDecryptPercentage);
+        }
+
+        [Theory]
+        [InlineData(0u, ConversionStatusType.FullyDecrypted)]
+        [InlineData(1u, ConversionStatusType.FullyEncrypted)]
+        [InlineData(2u, ConversionStatusType.EncryptionInProgress)]
+        [InlineData(3u, ConversionStatusType.DecryptionInProgress)]
+        [InlineData(4u, ConversionStatusType.Paused)]
+        [InlineData(5u, ConversionStatusType.Paused)]
+        public void ConversionStatus_OfTheVolume_IsReportedByWhatThePlatformsStatusMeans(uint status, ConversionStatusType expected)
+        {
+            var helper = new DriveManagementObjectHelper(null, NullLogger<DriveManagementObjectHelper>.Instance);
+
+            Assert.Equal(expected, helper.GetConversionStatus(true, status, 0));
         }
 
         private void Volume(string name, params (string name, object value)[] values)

@@ -48,27 +48,31 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator.Bitlocker
         {
             if (result)
             {
-                // Status 1 is a running conversion; the encryption flag separates an active pass
-                // (1) from a paused one (any other value).
-                if (status == 1)
+                // The platform's statuses: 0 fully decrypted, 1 fully encrypted, 2 and 3 encryption
+                // and decryption in progress, 4 and 5 the same paused.
+                if (status == 2)
                 {
-                    return encryptionFlag == 1 ? ConversionStatusType.EncryptionInProgress : ConversionStatusType.Paused;
+                    return ConversionStatusType.EncryptionInProgress;
                 }
                 else if (status == 0)
                 {
                     return ConversionStatusType.FullyDecrypted;
                 }
-                else if (status == 2)
+                else if (status == 1)
                 {
                     return ConversionStatusType.FullyEncrypted;
                 }
                 else if (status == 3)
                 {
-                    return ConversionStatusType.InRecovery;
+                    return ConversionStatusType.DecryptionInProgress;
+                }
+                else if (status == 4 || status == 5)
+                {
+                    return ConversionStatusType.Paused;
                 }
             }
-            // A failed call and any status outside 0 to 3 both report FullyDecrypted, so a query
-            // error looks the same as an unencrypted volume.
+            // A failed call and any other status both report FullyDecrypted, so a query error
+            // looks the same as an unencrypted volume.
             return ConversionStatusType.FullyDecrypted;
         }
 
