@@ -531,7 +531,7 @@ namespace C2CClientModule.Core
 
         /// <summary>
         /// Serializing the raw string wraps it in quotes and escapes inner quotes as \". These
-        /// become doubled quotes and all spaces are dropped, so spaces inside values are lost too.
+        /// become doubled quotes, so the whole JSON stays one quoted argument, spaces included.
         /// </summary>
         private bool JsonArrayTryParseToString(string wifiSettingsJsonValue)
         {
@@ -539,7 +539,6 @@ namespace C2CClientModule.Core
             {
                 var sb = new StringBuilder(JsonConvert.SerializeObject(wifiSettingsJsonValue));
                 sb.Replace("\\\"", "\"\"");
-                sb.Replace(" ", "");
                 _wifiSettingsJson = sb.ToString();
 
                 return true;

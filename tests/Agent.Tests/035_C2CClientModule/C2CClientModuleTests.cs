@@ -66,6 +66,22 @@ namespace Agent.Tests.C2CClientModule
             Assert.Throws<DllNotFoundException>(() => Call(configuration, "Add8021XConfiguration", properties));
         }
 
+        [Fact]
+        public void WifiConfiguration_KeepsTheSpaceInsideAnSsid()
+        {
+            var configuration = Create("C2CClientModule.Core.WifiConfiguration", new NullLogger(),
+                Create("C2CClientModule.wrappers.RpcClientWrapper"));
+            var properties = new Properties
+            {
+                ["amt_password"] = "Amt-Pass99",
+                ["wifisettings"] = WifiSettings.Replace("{0}", "7").Replace("{1}", "tls").Replace("CorpNet", "Corp Net")
+            };
+
+            Assert.Throws<DllNotFoundException>(() => Call(configuration, "Add8021XConfiguration", properties));
+            var command = (string)configuration.GetType().GetField("_rpcCmd", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(configuration);
+            Assert.Contains(@"""""ssid"""":""""Corp Net""""", command);
+        }
+
         [Theory]
         [InlineData("short", "7", "tls")]
         [InlineData("Amt-Pass99", "6", "tls")]
