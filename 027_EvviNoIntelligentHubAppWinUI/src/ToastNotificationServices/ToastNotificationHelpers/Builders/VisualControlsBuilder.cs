@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Microsoft.Toolkit.Uwp.Notifications;
 using HubToastNotification = EvviNo.Hub.HubApi.HubToastNotification;
 
@@ -124,7 +125,7 @@ namespace EvviNo.IntelligentHub.App.WinUI.ToastNotificationServices.ToastNotific
             {
                 // Incoming values are percentages while the toast takes a fraction: 45 becomes
                 // "0.45".
-                string progressBarValue = Convert.ToString(((double)progressBarField.Value) / 100);
+                string progressBarValue = Convert.ToString(((double)progressBarField.Value) / 100, CultureInfo.InvariantCulture);
                 bindableStrings.Add(bindableValue.BindingName, progressBarValue);
                 progressBar.Value = bindableValue;
             }
