@@ -600,10 +600,12 @@ namespace EvviNo.IntelligentHub.App.WinUI.ViewModels.WebViews
                         if (cookieList[i].Name == "USER_CATALOG_CONTEXT" && !string.IsNullOrWhiteSpace(userCatalogContext))
                         {
                             cookieList[i].Value = userCatalogContext;
+                            WebView.CoreWebView2.CookieManager.AddOrUpdateCookie(cookieList[i]);
                         }
                         if (cookieList[i].Name == "HZN" && !string.IsNullOrWhiteSpace(accessToken))
                         {
                             cookieList[i].Value = accessToken;
+                            WebView.CoreWebView2.CookieManager.AddOrUpdateCookie(cookieList[i]);
                         }
                     }
                 }
