@@ -89,7 +89,7 @@ namespace Agent.Tests.AgentHandler
         {
             var helper = new DriveManagementObjectHelper(null, NullLogger<DriveManagementObjectHelper>.Instance);
 
-            Assert.Equal(expected, helper.GetConversionStatus(true, status, 0));
+            Assert.Equal(expected, helper.GetConversionStatus(true, status));
         }
 
         private void Volume(string name, params (string name, object value)[] values)

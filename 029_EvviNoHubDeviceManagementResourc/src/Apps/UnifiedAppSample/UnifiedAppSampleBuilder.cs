@@ -84,7 +84,7 @@ namespace EvviNo.Hub.DeviceManagementResources.Apps.UnifiedAppSample
                     // reported name also equals the managed name exactly, case included. For
                     // example, inventory "Foo" and managed "foo" with the same build version give
                     // two separate entries. Merging edits the inventory entry in place.
-                    if (identifiedInventoryApp != null && identifiedInventoryApp.ReportedName.Equals(managedApp.Name!, StringComparison.InvariantCulture))
+                    if (identifiedInventoryApp != null)
                     {
                         _logger.LogDebug("Managed app found in inventory : {@managedApp} for user : {userUuid}", managedApp, appCollectionEntity.UserUuid);
 

@@ -44,7 +44,7 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator.Bitlocker
             return GetBitLockerVersion(returnValue == (uint)ManagementMethodErrorCodes.Success, version);
         }
 
-        public ConversionStatusType GetConversionStatus(bool result, uint status, uint encryptionFlag)
+        public ConversionStatusType GetConversionStatus(bool result, uint status)
         {
             if (result)
             {
@@ -86,7 +86,7 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator.Bitlocker
             logger.LogInformation("MMI call Result. MethodName:GetConversionStatus; ReturnValue:{ReturnValue}; PrecisionFactor:{PrecisionFactor}; ConversionStatus:{ConversionStatus}; EncryptionFlags:{EncryptionFlags}; EncryptionPercentage:{EncryptionPercentage};", returnValue, 0, conversionStatus, encryptionFlag, encryptionPercentage);
             bool result = returnValue == (uint)ManagementMethodErrorCodes.Success;
 
-            ConversionStatusType retConversionStatus = GetConversionStatus(result, conversionStatus, encryptionFlag); ;
+            ConversionStatusType retConversionStatus = GetConversionStatus(result, conversionStatus); ;
             int retEncryptionPercentage = GetEncryptionPercentage(result, encryptionPercentage);
 
             return (retConversionStatus, retEncryptionPercentage);

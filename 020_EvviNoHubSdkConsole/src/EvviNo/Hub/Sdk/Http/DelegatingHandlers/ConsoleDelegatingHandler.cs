@@ -284,7 +284,7 @@ namespace EvviNo.Hub.Sdk.Http.DelegatingHandlers
                 // Algorithms must be set before the default headers are built, since the signature
                 // method header reads HmacSha.
                 SetupHashingAlgorithms();
-                var defaultHeaders = GetDefaultHeaders(httpRequestMessage);
+                var defaultHeaders = GetDefaultHeaders();
                 // Headers already on the request win; defaults are added only for names not yet
                 // present, so a caller-set Date is kept and signed.
                 var headers = defaultHeaders.Where(header => !httpRequestMessage.Headers?.Contains(header.Key) == true);
@@ -357,11 +357,10 @@ namespace EvviNo.Hub.Sdk.Http.DelegatingHandlers
         /// <summary>
         /// Gets the default headers.
         /// </summary>
-        /// <param name="httpRequestMessage"></param>
         /// <returns></returns>
-        private Dictionary<string, string> GetDefaultHeaders(HttpRequestMessage httpRequestMessage)
+        private Dictionary<string, string> GetDefaultHeaders()
         {
-            var requiredHeaderParams = new Dictionary<string, string>
+            return new Dictionary<string, string>
             {
                 { "aw-auth-signature-version", "1" },
                 { "aw-auth-signature-method", HmacSha },
@@ -371,8 +370,6 @@ namespace EvviNo.Hub.Sdk.Http.DelegatingHandlers
                 { "Date", GetHmacDate() },
                 { "Accept-Language", System.Globalization.CultureInfo.CurrentUICulture.TwoLetterISOLanguageName },
             };
-
-            return requiredHeaderParams;
         }
 
         #endregion
