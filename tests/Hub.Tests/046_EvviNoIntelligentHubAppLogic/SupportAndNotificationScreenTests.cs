@@ -4,6 +4,8 @@ using EvviNo.IntelligentHub.App.Logic.Apis;
 using EvviNo.IntelligentHub.App.Logic.Interfaces;
 using EvviNo.IntelligentHub.App.Logic.Models.Support;
 using EvviNo.IntelligentHub.App.Logic.Services;
+using EvviNo.IntelligentHub.App.Logic.ViewModels.Native;
+using EvviNo.IntelligentHub.Modules.Infra.Contract.DataContract;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.DataContract.EnrollmentEula;
 using EvviNo.IntelligentHub.App.Logic.ViewModels.Support;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Enums;
@@ -92,6 +94,23 @@ namespace Hub.Tests.AppLogic
             confirmation = ContentMessageDialogResult.Secondary;
             await flow.ExecuteViewEulaFlowAsync(device);
             Assert.Equal(new object[] { "udid-1", "eula-1" }, Assert.Single(eulas.CallsTo(nameof(IEnrollmentEulaApi.DeclineEnrollmentEulaAsync))));
+        }
+
+        [Fact]
+        public void AddDevice_AQRCodeRequestThatReturnsNothing_ShowsNoImage()
+        {
+            QRCodeData answer = new QRCodeData { QRCodeImageUri = "data:image/png;base64,AAAA" };
+            var api = Fake<IDeviceSupportApi>.Create().On(nameof(IDeviceSupportApi.PostQRCodeRegisterDeviceAsync), _ => answer);
+            var resources = Fake<IResourceLoader>.Create().On(nameof(IResourceLoader.GetString), _ => "{0}");
+            var dialog = new AppLogicHost(api, resources).Get<AddNewDeviceContentDialogViewModel>();
+
+            dialog.QRCodeRegisterDeviceCommand.Execute(null);
+            Assert.True(dialog.IsQRCodeImageVisible);
+            Assert.Equal("AAAA", dialog.QRCodeBase64ImageString);
+
+            answer = null;
+            dialog.QRCodeRegisterDeviceCommand.Execute(null);
+            Assert.False(dialog.IsQRCodeImageVisible);
         }
     }
 }

@@ -498,10 +498,8 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
                     // keeps only the payload after the first comma; with no comma the indexing
                     // throws and the image stays hidden.
                     QRCodeBase64ImageString = data.QRCodeImageUri.Split(',')[1];
+                    IsQRCodeImageVisible = true;
                 }
-                // Shown even when data is null, in which case the previous image string is
-                // displayed.
-                IsQRCodeImageVisible = true;
             }
             catch (Exception exception)
             {
