@@ -112,5 +112,33 @@ namespace Hub.Tests.AppLogic
             dialog.QRCodeRegisterDeviceCommand.Execute(null);
             Assert.False(dialog.IsQRCodeImageVisible);
         }
+
+        [Fact]
+        public async Task SupportPage_AcceptingTheLastPendingEula_ClearsTheDevicesBadge()
+        {
+            var pendingList = new PendingEnrollmentEulaRootResponse { Eulas = new List<PendingEnrollmentEula> { new() { EulaUUID = "eula-1", Devices = new List<PendingEnrollmentEulaDevice> { new() { DeviceUdid = "udid-1" } } } } };
+            var eulas = Fake<IEnrollmentEulaApi>.Create()
+                .On(nameof(IEnrollmentEulaApi.GetPendingEnrollmentEulaAsync), _ => pendingList)
+                .On(nameof(IEnrollmentEulaApi.GetEnrollmentEulaContentAsync), _ => new EnrollmentEulaContent { EulaUUID = "eula-1" })
+                .On(nameof(IEnrollmentEulaApi.AcceptEnrollmentEulaAsync), _ => true);
+            var devices = Fake<IDeviceSupportApi>.Create().On(nameof(IDeviceSupportApi.GetMyDevicesAsync),
+                _ => new List<MyDevice> { new() { DeviceUdid = "udid-1", DeviceName = "Laptop", EnrollmentStatus = "Enrolled" } });
+            var settings = Fake<IAppSettings>.Create()
+                .On(nameof(IAppSettings.TenantCustomizationResponse), _ => new FeatureCustomizationResponse())
+                .On(nameof(IAppSettings.MdmUdid), _ => "udid-1");
+            var resources = Fake<IResourceLoader>.Create().On(nameof(IResourceLoader.GetString), _ => "{0}");
+            var page = new AppLogicHost(eulas, devices, settings, resources).Get<SupportPageViewModel>();
+
+            await page.LoadSupportPageDataAsync();
+            Assert.True(Assert.Single(page.MyDevices).HasPendingEula);
+            Assert.True(page.EulaOverlayViewModel.IsVisible);
+
+            pendingList = new PendingEnrollmentEulaRootResponse { Eulas = new List<PendingEnrollmentEula>() };
+            page.EulaOverlayViewModel.AcceptCommand.Execute(null);
+
+            Assert.False(page.MyDevices[0].HasPendingEula);
+            Assert.False(page.IsDeviceNeedActionSectionVisible);
+            Assert.Empty(page.DevicesNeedAction);
+        }
     }
 }

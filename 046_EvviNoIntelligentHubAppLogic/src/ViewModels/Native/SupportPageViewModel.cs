@@ -346,9 +346,9 @@ namespace EvviNo.IntelligentHub.App.Logic.ViewModels.Native
 
                 PendingEnrollmentEulaRootResponse devicesWithEulaResponse = await this.enrollmentEulaService.GetPendingEnrollmentEulaAsync().ConfigureAwait(false);
 
-                // When the response has no EULAs, existing HasPendingEula flags are left unchanged
-                // rather than reset to false.
-                if (devicesWithEulaResponse?.Eulas == null || !devicesWithEulaResponse.Eulas.Any())
+                // A failed fetch leaves the HasPendingEula flags unchanged; an empty list clears
+                // them below.
+                if (devicesWithEulaResponse?.Eulas == null)
                 {
                     return;
                 }
