@@ -1,11 +1,13 @@
 using System;
 using System.Text;
+using System.Threading.Tasks;
 using EvviNo.Hub.HubApi.Apps;
 using EvviNo.Hub.Sdk.ClientPlatform.Api;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.DataContract;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Enums;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Extensions;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.HubClientPlatformCommunication.Extensions;
+using EvviNo.IntelligentHub.Modules.Infra.Contract.HubClientPlatformCommunication.Models;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Models;
 using EvviNo.IntelligentHub.Storage.Contract.Enums;
 using Newtonsoft.Json;
@@ -103,6 +105,16 @@ namespace Hub.Tests.InfraContract
 
             Assert.False(new HubMessage().TryGetRequest(out string _));
             Assert.False(new HubMessage { Content = 0.ToHubData() }.TryGetRequest(out int _));
+        }
+
+        [Fact]
+        public async Task ResponseRecord_AResponseStoredBeforeTheWaitBegins_EndsTheWait()
+        {
+            var record = new ResponseRecord<string>("request-1");
+            record.UpdateResponse("done");
+
+            Assert.True(await record.WaitForResponse().WaitAsync(TimeSpan.FromSeconds(10)));
+            Assert.Equal("done", record.Response);
         }
     }
 }

@@ -50,12 +50,10 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Contract.HubClientPlatformCommunic
         }
 
         /// <summary>
-        /// Resets the event first, so a response set before this call is not seen and the wait
-        /// lasts until the next UpdateResponse or Cancel.
+        /// Completes at once when UpdateResponse already ran; otherwise waits for it or Cancel.
         /// </summary>
         public async Task<bool> WaitForResponse()
         {
-            this.ResponseEvent.Reset();
             return await this.ResponseEvent.WaitOneAsync(this.CancellationTokenSource.Token).ConfigureAwait(false);
         }
 
