@@ -85,17 +85,6 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Contract.Extensions
                     // The first 8 hex characters are Unix seconds. Fewer than 8 characters, or
                     // non-hex text, lands in the catch and the fallback is used.
                     timeStamp = DateTimeOffset.FromUnixTimeSeconds(long.Parse(bsonObjectId[..8], NumberStyles.HexNumber)).UtcDateTime;
-                    try
-                    {
-                        // The last 6 hex characters are added as milliseconds. A failure there is
-                        // ignored, and the seconds-only time is kept.
-                        var milliseconds = Convert.ToInt32(bsonObjectId[(bsonObjectId.Length - 6)..], 16);
-                        timeStamp = timeStamp.AddMilliseconds(milliseconds);
-                    }
-                    catch
-                    {
-                        // ignored
-                    }
                     return true;
                 }
                 timeStamp = fallbackValueIfFails;

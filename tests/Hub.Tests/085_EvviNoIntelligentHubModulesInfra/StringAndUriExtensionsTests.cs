@@ -28,11 +28,11 @@ namespace Hub.Tests.InfraContract
         }
 
         [Fact]
-        public void TryParseToDateTime_ReadsUnixSecondsAndMillisecondsFromAnObjectId()
+        public void TryParseToDateTime_ReadsUnixSecondsFromAnObjectId()
         {
-            // 0x5F5E1000 seconds = 2020-09-13T12:26:40Z; the last six hex digits (0x0000FA) add 250 ms.
+            // 0x5F5E1000 seconds = 2020-09-13T12:26:40Z; the last six hex digits are a counter, not a time.
             Assert.True("5f5e1000aaaabbbb000000fa".TryParseToDateTime(out var time));
-            Assert.Equal(new DateTime(2020, 9, 13, 12, 26, 40, 250, DateTimeKind.Utc), time);
+            Assert.Equal(new DateTime(2020, 9, 13, 12, 26, 40, DateTimeKind.Utc), time);
 
             var fallback = new DateTime(2001, 1, 1);
             Assert.False("12ab".TryParseToDateTime(out time, fallback));
