@@ -31,8 +31,7 @@ namespace Hub.Tests.HubClientCommunicationPlatform
         [Fact]
         public async Task RequestWhoseHandlerFailsIsAnsweredAsAClientError()
         {
-            // The handler fails a moment after it starts, as a real step does: a response stored before the
-            // caller begins its wait is not seen (085 ResponseRecord.WaitForResponse resets the event first).
+            // The handler fails a moment after it starts, as a real step does.
             var handler = Fake<IHubMessageHandler>.With((_, _) => { Thread.Sleep(50); throw new InvalidOperationException("step failed"); });
             var factory = Fake<IHubMessageHandlerFactory>.With((_, _) => handler);
             using var service = new HubMessageService(NullLogger<HubMessageService>.Instance, new HubMessageQueue(), factory, new WeakReferenceMessenger());
