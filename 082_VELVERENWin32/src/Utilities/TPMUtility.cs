@@ -118,7 +118,11 @@ namespace VELVEREN.Win32.Utilities
 
         public static void InitializeTPM()
         {
-            if (IsTPMInitialized() == false)
+            if (IsTPMPresent() == false)
+            {
+                Log.Logger.LogDebug("TPM is not present on the device.");
+            }
+            else if (IsTPMInitialized() == false)
             {
                 ManagementObject TPM = TPMInstance;
 
