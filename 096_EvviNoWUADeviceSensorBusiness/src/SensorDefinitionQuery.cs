@@ -99,8 +99,13 @@ namespace EvviNo.WUA.DeviceSensor.Business
                         return await this.GetDefinitionForMetaDataAsync(sensorMetadata, serverDateTime).ConfigureAwait(false);
                     }
                 default:
-                    // Any other status, including errors, is deserialized as a definition; a body
-                    // that is not a definition yields null or throws.
+                    // An error status carries no definition: like a failed retry above, it gives
+                    // an empty one; a success body is deserialized as the definition.
+                    if (!response.IsSuccessStatusCode)
+                    {
+                        return new SensorDefinition();
+                    }
+
                     var json = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
                     return JsonConvert.DeserializeObject<SensorDefinition>(json);
             }

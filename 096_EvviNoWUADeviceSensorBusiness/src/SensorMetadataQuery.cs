@@ -92,8 +92,7 @@ namespace EvviNo.WUA.DeviceSensor.Business
                 return await this.GetSensorMetadataQueryAsync(serverDateTime);
             }
 
-            // Unlike the definition query, other failures are logged and return empty instead of
-            // being deserialized.
+            // Other failures are logged and return empty instead of being deserialized.
             if (!response.IsSuccessStatusCode)
             {
                 this.logger.LogDebug("Error from the sensor metadata endpoint :  {StatusCode}", response.StatusCode);

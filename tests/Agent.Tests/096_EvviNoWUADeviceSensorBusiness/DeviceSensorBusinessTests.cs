@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
+using System.Net.Http;
 using System.Reactive.Subjects;
 using System.Threading;
 using System.Threading.Tasks;
@@ -121,6 +122,15 @@ namespace Agent.Tests.WuaDeviceSensorBusiness
             public Task<string> GetDataAsync(string url) => throw new NotSupportedException();
         }
 
+        /// <summary>
+        /// A server that answers every request with an error page.
+        /// </summary>
+        private class ErrorPage : HttpMessageHandler
+        {
+            protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken) =>
+                Task.FromResult(new HttpResponseMessage(HttpStatusCode.InternalServerError) { Content = new StringContent("<html><body>Internal Server Error</body></html>") });
+        }
+
         private static ServiceProvider Services(IWin32TaskScheduler scheduler = null, IDeviceSensorFacade facade = null, IApiWrapper server = null)
         {
             var services = new ServiceCollection()
@@ -188,6 +198,17 @@ namespace Agent.Tests.WuaDeviceSensorBusiness
                 Assert.Equal(DateTime.MinValue, serverDateTime);
                 Assert.False(registry.GetSensorUnassignedRegistryKeyForUser(UserSid));
             }
+        }
+
+        [Fact]
+        public async Task Definition_AnsweredWithAServerError_IsTheEmptyDefinition_NotTheErrorPageRead()
+        {
+            var query = new SensorDefinitionQuery(new Device(), new AwHttpClient(new HttpClient(new ErrorPage())), (IHelper)new HelperStandIn().GetTransparentProxy());
+
+            var definition = await query.GetDefinitionForMetaDataAsync(new DeviceSensorMetaData { Links = new List<Link> { new Link { Href = "devicesensors/definition/1" } } });
+
+            Assert.Equal(Guid.Empty, definition.Uuid);
+            Assert.Null(definition.ScriptData);
         }
 
         [Theory]
