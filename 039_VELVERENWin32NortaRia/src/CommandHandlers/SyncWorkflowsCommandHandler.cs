@@ -30,9 +30,12 @@ namespace VELVEREN.Win32.NortaRia.CommandHandlers
                     return result;
                 }
 
-                await ipcHelper.DelegateToSystemProcessIpcAsync(
+                var response = await ipcHelper.DelegateToSystemProcessIpcAsync(
                     new IpcEntity { IpcTypes = IpcTypes.SyncWorkflowsCommand }).ConfigureAwait(false);
-                result.ExecutionStatus = ExecutionStatus.Completed;
+                if (response != null && !response.IsFailed && !response.IsCancelled)
+                {
+                    result.ExecutionStatus = ExecutionStatus.Completed;
+                }
             }
             catch (Exception ex)
             {

@@ -243,6 +243,22 @@ namespace Agent.Tests.NortaRia
         }
 
         [Fact]
+        public async Task SyncWorkflows_ReportsWhetherTheSystemProcessTookTheRequest()
+        {
+            // The system process's answer as it comes over the Hub: taken, refused, or none (the service not reached).
+            foreach (var (sent, expected) in new[] { (new IpcResponse { Response = "Success" }, ExecutionStatus.Completed), (new IpcResponse(true), ExecutionStatus.Failed), (null, ExecutionStatus.Failed) })
+            {
+                var answer = sent?.ToHubData().ExtractValue<IpcResponse>();
+                using (var provider = Collection().AddSingleton(StandIn<IIpcHelper>.Of((name, args) => answer)).BuildServiceProvider())
+                {
+                    var result = await provider.GetRequiredService<ICommandHandlerFactory>().CreateObject(DeviceQueueCommandType.SyncWorkflows).ProcessCommandAsync(Command((int)DeviceQueueCommandType.SyncWorkflows, string.Empty));
+                    Assert.Equal(expected, result.ExecutionStatus);
+                    await provider.DisposeAsync();
+                }
+            }
+        }
+
+        [Fact]
         public async Task QueuedJob_DeferredPastItsRetries_IsSavedAsFailed()
         {
             var jobs = services.GetRequiredService<IProvisionJobBusiness>();
