@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.Http;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading.Tasks;
+using System.Xml;
 using Agent.Tests.AgentHandler;
 using Agent.Tests.DorriVel;
 using Core.Business;
@@ -19,14 +20,18 @@ using EvviNo.Hub.Win32Agent.Bitlocker.Business.Managers.RecoveryKey;
 using EvviNo.Hub.Win32Agent.Common.Rest;
 using EvviNo.Hub.Win32Agent.IntelCloudIntegration;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using VELVEREN.Win32.Agent.Entity;
 using VELVEREN.Win32.Agent.Entity.Ipc;
 using VELVEREN.Win32.Agent.Entity.ProvisionJob.Conditions;
 using VELVEREN.Win32.NortaRia;
+using VELVEREN.Win32.AgentHandler.Interrogator.Oem;
 using VELVEREN.Win32.AppManagerBusiness.Handlers;
 using VELVEREN.Win32.NortaRia.CommandHandlers;
+using VELVEREN.Win32.NortaRia.ProfileEntity.WinRT;
+using VELVEREN.Win32.NortaRia.Profiles.WinRT.Handlers.OemUpdate;
 using VELVEREN.Win32.NortaRia.ProvisionHandlers;
 using VELVEREN.Win32.Unified.Rest;
 using VELVEREN.Win32.Utilities;
@@ -256,6 +261,18 @@ namespace Agent.Tests.NortaRia
                     await provider.DisposeAsync();
                 }
             }
+        }
+
+        [Fact]
+        public void OemUpdatePolicy_ListsEveryCatalogOfTheProfileInOneValueList()
+        {
+            var dcu = StandIn<IDcuHelper>.Of((name, args) => name == nameof(IDcuHelper.GetVersionOfDcu) ? new Version(4, 0) : (object)@"C:\Program Files\Updater");
+            var handler = new DcuV31And40FileHandler(dcu, services.GetRequiredService<ILogger<DcuV31And40FileHandler>>());
+
+            Assert.True(handler.CreatePolicyXml(new OemUpdateProfileEntity { Catalog = @"\\share\dcu\catalog.xml;https://updates.contoso.com/catalog.xml", ScheduledFrequency = 1, AutomationMode = 1 }));
+
+            var list = Assert.Single(handler.XmlDoc.SelectNodes("//Property[@Name='CustomCatalogPaths']/ValueList").Cast<XmlNode>());
+            Assert.Equal(new[] { @"\\share\dcu\catalog.xml", "https://updates.contoso.com/catalog.xml" }, list.ChildNodes.Cast<XmlNode>().Select(value => value.InnerText));
         }
 
         [Fact]

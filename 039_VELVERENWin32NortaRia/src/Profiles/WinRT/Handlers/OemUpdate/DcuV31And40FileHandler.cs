@@ -204,12 +204,12 @@ namespace VELVEREN.Win32.NortaRia.Profiles.WinRT.Handlers.OemUpdate
                 XmlNode catalogNode = CreateElementNode(XmlDoc, groupNodeGeneral, "Property", propertyName);
 
                 var catalogUrls = profileEntity.Catalog.Split(CatalogLocationDelimiter).ToList<string>();
+                XmlNode urlListNode = catalogNode.AppendChild(XmlDoc.CreateElement("ValueList"));
 
                 foreach (string catalogUrl in catalogUrls)
                 {
                     if (!string.IsNullOrEmpty(catalogUrl))
                     {
-                        XmlNode urlListNode = catalogNode.AppendChild(XmlDoc.CreateElement("ValueList"));
                         CreateValueNode(XmlDoc, urlListNode, catalogUrl.Trim());
                     }
                 }
