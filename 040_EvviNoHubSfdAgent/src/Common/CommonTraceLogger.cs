@@ -8,7 +8,7 @@ namespace EvviNo.Hub.SfdAgent.Common
     {
         public void Log(LogLevel logLevel, string logMessage)
         {
-            // Trace, Critical and None are dropped. Debug is logged at information level.
+            // Trace and None are dropped. Debug is logged at information level, Critical at error level.
             switch (logLevel)
             {
                 case LogLevel.Debug:
@@ -19,6 +19,7 @@ namespace EvviNo.Hub.SfdAgent.Common
                     Trace.TraceWarning(logMessage);
                     break;
                 case LogLevel.Error:
+                case LogLevel.Critical:
                     Trace.TraceError(logMessage);
                     break;
             }

@@ -1,11 +1,14 @@
 using System;
+using System.Diagnostics;
 using System.Globalization;
+using System.IO;
 using EvviNo.Hub.HubApi.Apps;
 using EvviNo.Hub.SfdAgent.Common;
 using EvviNo.Hub.SfdAgent.Common.Converters;
 using EvviNo.Hub.SfdAgent.Common.Security;
 using EvviNo.Hub.SfdAgent.Deployment;
 using EvviNo.Hub.SfdAgent.Hub;
+using Microsoft.Extensions.Logging;
 using Xunit;
 using OperationStatus = EvviNo.Hub.SfdAgent.Deployment.OperationStatus;
 using OperationType = EvviNo.Hub.SfdAgent.Deployment.OperationType;
@@ -139,6 +142,25 @@ namespace Agent.Tests.SfdAgentCommon
             var text = UrlSanitizer.SanitizeForLogging("GET https://user:pw@cdn.example/app.msi?token=abc failed; retry token=xyz");
             Assert.Equal("GET cdn.example failed; retry token=<redacted>", text);
             Assert.Equal("ftp://host/x", UrlSanitizer.StripUserCredentials("ftp://me:p@ss@host/x"));
+        }
+
+        [Fact]
+        public void CriticalMessagesReachTheTraceAsErrors()
+        {
+            var trace = new StringWriter();
+            var listener = new TextWriterTraceListener(trace);
+            Trace.Listeners.Add(listener);
+            try
+            {
+                new CommonTraceLogger().Log(LogLevel.Critical, "Hub settings could not be read.");
+                Trace.Flush();
+            }
+            finally
+            {
+                Trace.Listeners.Remove(listener);
+            }
+
+            Assert.Contains("Error: 0 : Hub settings could not be read.", trace.ToString());
         }
     }
 }
