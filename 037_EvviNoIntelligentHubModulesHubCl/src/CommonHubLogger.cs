@@ -12,7 +12,7 @@ namespace EvviNo.IntelligentHub.Modules.HubClientCommunicationPlatform.Logic.DI
     {
         public void Log(LogLevel logLevel, string logMessage)
         {
-            // Only Debug, Information, Warning and Error are forwarded; Trace, Critical and None
+            // Only Debug, Information, Warning, Error and Critical are forwarded; Trace and None
             // are dropped silently, and nothing is logged while Utils.Logger is null.
             switch (logLevel)
             {
@@ -27,6 +27,9 @@ namespace EvviNo.IntelligentHub.Modules.HubClientCommunicationPlatform.Logic.DI
                     break;
                 case LogLevel.Error:
                     Utils.Logger?.LogError("{logMessage}", logMessage);
+                    break;
+                case LogLevel.Critical:
+                    Utils.Logger?.LogCritical("{logMessage}", logMessage);
                     break;
             }
 
