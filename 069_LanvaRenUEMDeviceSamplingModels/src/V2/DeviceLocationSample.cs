@@ -8,11 +8,7 @@ namespace LanvaRen.UEM.DeviceSampling.Models.V2
     [Serializable]
     public class DeviceLocationSample : InterrogatorTypedSample
     {
-        /// <summary>
-        /// Reports IbeaconAreaSample as its type, so the hash prefix matches
-        /// DeviceIBeaconAreaSample.
-        /// </summary>
-        public override SampleTypes SampleType => SampleTypes.IbeaconAreaSample;
+        public override SampleTypes SampleType => SampleTypes.DeviceLocation;
 
         [JsonConverter(typeof(NumberConverter<double>))]
         public double Latitude { get; set; }

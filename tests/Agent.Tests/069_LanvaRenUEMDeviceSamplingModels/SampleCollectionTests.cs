@@ -146,5 +146,13 @@ namespace Agent.Tests.DeviceSamplingModels
             Assert.Equal(group.SampleType + first.GetSampleValueToComputeHash(new StringBuilder()) + second.GetSampleValueToComputeHash(new StringBuilder()),
                 group.GetSampleValueToComputeHash(new StringBuilder()));
         }
+
+        [Fact]
+        public void LocationHash_StartsWithTheLocationKind()
+        {
+            var location = new DeviceLocationSample { Latitude = 48, Longitude = 11 };
+
+            Assert.Equal(SampleTypes.DeviceLocation + "4811", location.GetSampleValueToComputeHash(new StringBuilder()));
+        }
     }
 }
