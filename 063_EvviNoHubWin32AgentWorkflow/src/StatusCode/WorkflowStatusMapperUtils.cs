@@ -26,11 +26,11 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StatusCode
                 case ScriptErrorCode.InvalidOutputFileHeader:
                     return WorkflowStepStatusCode.Invalid_Script_Output_File_Format;
                 case ScriptErrorCode.ScriptBlockExecutionFailed:
-                    return WorkflowStepStatusCode.Script_Workflow_Map_Save_Failed;
+                    return WorkflowStepStatusCode.Script_block_execution_failed;
                 case ScriptErrorCode.ParameterUpdating_InTemplateFailed:
                     return WorkflowStepStatusCode.Update_Parameter_In_Temp_file_failed;
                 case ScriptErrorCode.ScriptMapSave_Failed:
-                    return WorkflowStepStatusCode.Script_block_execution_failed;
+                    return WorkflowStepStatusCode.Script_Workflow_Map_Save_Failed;
                 default:
                     return WorkflowStepStatusCode.Script_block_execution_failed;
             }

@@ -2,14 +2,19 @@ using System;
 using System.Collections.Concurrent;
 using System.Threading.Tasks;
 using Agent.Tests.DorriVel;
+using Core.Provider.Scripts;
+using EvviNo.Hub.DeviceManagementResources.Scripts.ScriptExecutor;
 using EvviNo.Hub.HubApi.Apps;
 using EvviNo.Hub.Win32Agent.Workflow.ApplicationProvider;
 using EvviNo.Hub.Win32Agent.Workflow.Entities;
 using EvviNo.Hub.Win32Agent.Workflow.EventHandlers.Application;
 using EvviNo.Hub.Win32Agent.Workflow.EventHandlers.DomainJoin;
 using EvviNo.Hub.Win32Agent.Workflow.ProfileProvider;
+using EvviNo.Hub.Win32Agent.Workflow.ScriptExecutionProvider;
 using EvviNo.Hub.Win32Agent.Workflow.StepExecutors;
 using LanvaRen.UEM.WorkflowEngine;
+using LanvaRen.UEM.WorkflowEngine.Enums;
+using LanvaRen.UEM.WorkflowEngine.Extensions;
 using LanvaRen.UEM.WorkflowEngine.Interfaces;
 using Microsoft.Extensions.Logging.Abstractions;
 using VELVEREN.Win32.Utilities.FeatureHelper;
@@ -21,7 +26,8 @@ namespace Agent.Tests.Win32AgentWorkflow
 {
     /// <summary>
     /// The events from the Hub's cache that move tracked workflow steps on: an app's deployment status
-    /// and the offline domain join's state.
+    /// and the offline domain join's state; and what a step's run leaves for the status report: a script
+    /// step's failure code.
     /// </summary>
     public class WorkflowEventHandlerTests
     {
@@ -61,6 +67,19 @@ namespace Agent.Tests.Win32AgentWorkflow
 
             Assert.Equal(new[] { published }, publisher.ToArray());
             Assert.Empty(tracking.GetallTrackedSteps());
+        }
+
+        [Fact]
+        public async Task Script_step_whose_workflow_map_cannot_be_saved_fails_with_the_map_save_code()
+        {
+            var processor = new ScriptProcessor(StandIn<IScriptExecutor>.Of(NotUsed),
+                StandIn<IScriptWorkflowMapProvider>.Of((name, args) => false), NullLogger<ScriptProcessor>.Instance);
+            var step = new ExecuteScript(processor, NullLogger<ExecuteScript>.Instance) { Parameter = new ScriptExecutorParameters { ScriptUuid = Guid.NewGuid() } };
+
+            var result = await step.ExecuteAsync(new StepExecutionContext(Guid.NewGuid(), Guid.NewGuid(), Guid.NewGuid(), "Script", null, Guid.NewGuid(), 60));
+
+            Assert.Equal(WorkflowStepStatus.Failed, result.Status);
+            Assert.Equal(WorkflowStepStatusCode.Script_Workflow_Map_Save_Failed.GetValue(), result.StepExecutionInfo.StatusInfo.Code);
         }
 
         private sealed class Handled<T> : ConcurrentQueue<string>, IWorkflowStepScheduleHandler<T> where T : BaseApplicationSchedule
