@@ -52,6 +52,8 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StepLogs
         /// <returns>The operation result</returns>
         public async Task<bool> SendWorkflowStepLogAsync(IReadOnlyCollection<Entities.WorkflowStatus> statuses)
         {
+            var result = true;
+
             try
             {
                 foreach (var status in statuses)
@@ -66,11 +68,11 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StepLogs
                         this.logger.LogDebug("The workflow step log count : {count}", stepIds.Count());
                         var workflowStepLogsModels = await this.workflowStepLogProvider.GetWorkflowStepLogsAsync(stepIds).ConfigureAwait(false);
 
-                        await this.deviceLogSender.SendDeviceLogsAsync(this.MapToLogEntity(workflowStepLogsModels)).ConfigureAwait(false);
+                        result &= await this.deviceLogSender.SendDeviceLogsAsync(this.MapToLogEntity(workflowStepLogsModels)).ConfigureAwait(false);
                     }
                 }
 
-                return true;
+                return result;
             }
             catch (Exception ex)
             {
@@ -107,7 +109,7 @@ namespace EvviNo.Hub.Win32Agent.Workflow.StepLogs
                             .GetWorkflowStepLogsAsync(stepIds)
                             .ConfigureAwait(false);
 
-                        result = await this.deviceLogSender.SendDeviceLogsAsync(this.MapToLogEntity(workflowStepLogsModels)).ConfigureAwait(false);
+                        result &= await this.deviceLogSender.SendDeviceLogsAsync(this.MapToLogEntity(workflowStepLogsModels)).ConfigureAwait(false);
                     }
                     else
                     {

@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using Agent.Tests.DorriVel;
 using Core.Provider.Scripts;
+using EvviNo.Hub.DeviceManagementResources.DeviceLogs;
 using EvviNo.Hub.DeviceManagementResources.Scripts.ScriptExecutor;
 using EvviNo.Hub.HubApi.Apps;
 using EvviNo.Hub.Win32Agent.Workflow.ApplicationProvider;
@@ -12,10 +14,12 @@ using EvviNo.Hub.Win32Agent.Workflow.EventHandlers.DomainJoin;
 using EvviNo.Hub.Win32Agent.Workflow.ProfileProvider;
 using EvviNo.Hub.Win32Agent.Workflow.ScriptExecutionProvider;
 using EvviNo.Hub.Win32Agent.Workflow.StepExecutors;
+using EvviNo.Hub.Win32Agent.Workflow.StepLogs;
 using LanvaRen.UEM.WorkflowEngine;
 using LanvaRen.UEM.WorkflowEngine.Enums;
 using LanvaRen.UEM.WorkflowEngine.Extensions;
 using LanvaRen.UEM.WorkflowEngine.Interfaces;
+using LanvaRen.UEM.WorkflowEngine.Models;
 using Microsoft.Extensions.Logging.Abstractions;
 using VELVEREN.Win32.Utilities.FeatureHelper;
 using VELVEREN.Win32.Utilities.OfflineDomainJoin;
@@ -27,7 +31,7 @@ namespace Agent.Tests.Win32AgentWorkflow
     /// <summary>
     /// The events from the Hub's cache that move tracked workflow steps on: an app's deployment status
     /// and the offline domain join's state; and what a step's run leaves for the status report: a script
-    /// step's failure code.
+    /// step's failure code and the step logs sent with the workflow statuses.
     /// </summary>
     public class WorkflowEventHandlerTests
     {
@@ -80,6 +84,29 @@ namespace Agent.Tests.Win32AgentWorkflow
 
             Assert.Equal(WorkflowStepStatus.Failed, result.Status);
             Assert.Equal(WorkflowStepStatusCode.Script_Workflow_Map_Save_Failed.GetValue(), result.StepExecutionInfo.StatusInfo.Code);
+        }
+
+        [Fact]
+        public async Task Step_logs_report_a_failed_send_when_a_later_workflow_sends_its_logs()
+        {
+            var sends = new Queue<bool>(new[] { false, true, false, true });
+            var handler = new WorkflowStepLogHandler(
+                StandIn<IWorkflowStepLogRepository>.Of((name, args) => new List<WorkflowStepLogModel>()),
+                StandIn<ISendDeviceLogs>.Of((name, args) => sends.Dequeue()),
+                NullLogger<WorkflowStepLogHandler>.Instance);
+            var run = new StatusInfo { ExecutionId = Guid.NewGuid() };
+
+            Assert.False(await handler.SendWorkflowStepLogAsync(new[]
+            {
+                new WorkflowStatusReportingModel { Steps = new List<WorkflowStepStatusReportingModel> { new WorkflowStepStatusReportingModel { StatusInfo = run } } },
+                new WorkflowStatusReportingModel { Steps = new List<WorkflowStepStatusReportingModel> { new WorkflowStepStatusReportingModel { StatusInfo = run } } },
+            }));
+            Assert.False(await handler.SendWorkflowStepLogAsync(new[]
+            {
+                new EvviNo.Hub.Win32Agent.Workflow.Entities.WorkflowStatus { Steps = new List<EvviNo.Hub.Win32Agent.Workflow.Entities.WorkflowStep> { new EvviNo.Hub.Win32Agent.Workflow.Entities.WorkflowStep { StatusInfo = run } } },
+                new EvviNo.Hub.Win32Agent.Workflow.Entities.WorkflowStatus { Steps = new List<EvviNo.Hub.Win32Agent.Workflow.Entities.WorkflowStep> { new EvviNo.Hub.Win32Agent.Workflow.Entities.WorkflowStep { StatusInfo = run } } },
+            }));
+            Assert.Empty(sends);
         }
 
         private sealed class Handled<T> : ConcurrentQueue<string>, IWorkflowStepScheduleHandler<T> where T : BaseApplicationSchedule
