@@ -161,14 +161,13 @@ namespace LanvaRen.UEM.RulesEngine.QueryBuilder
             }
             // NOT NULL takes no value and puts the attribute in parentheses, e.g. "NOT NULL
             // (a.b)".
-            var rule =
-                $"{OperatorSymbolMap[@operator]} ({fullyQualifiedPropertyName})" +
-                $"{(connector == LogicOperator.NONE ? string.Empty : $" {connector.ToString()} ")}";
+            var rule = $"{OperatorSymbolMap[@operator]} ({fullyQualifiedPropertyName})";
             
             // Validated before appending, so a rejected rule leaves the accumulated query
             // unchanged.
             ValidateRuleAgainstGrammar(rule, @operator);
             stringBuilder.Append(rule);
+            stringBuilder.Append(connector == LogicOperator.NONE ? string.Empty : $" {connector.ToString()} ");
             return this;
         }
 

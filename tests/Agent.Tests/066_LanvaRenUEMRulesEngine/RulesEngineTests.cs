@@ -144,6 +144,18 @@ namespace Agent.Tests.RulesEngine
         }
 
         [Fact]
+        public void Query_builder_joins_a_not_null_rule_to_the_next_with_its_connector()
+        {
+            var query = QueryBuilderFactory.GetRuleEngineQueryBuilder<JToken>()
+                .By("device_ns.p2p_branch_cache.bytes_from_cache", Operator.Not_Null, LogicOperator.AND)
+                .By("device_ns.p2p_branch_cache.bytes_from_server", Operator.Greater_Than, 1L)
+                .Build();
+
+            Assert.Equal("NOT NULL (device_ns.p2p_branch_cache.bytes_from_cache) AND device_ns.p2p_branch_cache.bytes_from_server > 1", query);
+            Assert.True(Compile(RulesEngineFactory.GetRulesEngine<JToken>(), query).Success);
+        }
+
+        [Fact]
         public void Query_builder_rejects_what_the_schema_or_grammar_forbids()
         {
             var builder = QueryBuilderFactory.GetRuleEngineQueryBuilder<JToken>();
