@@ -61,8 +61,9 @@ public class ConfigurationService : IConfigurationService
         var collectorConfig = features
             .Where(f => f.Enabled)
             .Select(f => f.Settings.CollectorConfig)
+            .Where(c => c != null)
             .DefaultIfEmpty()
-            .Aggregate(_jsonMerger.MergeJsonSettings);
+            .Aggregate((merged, next) => merged == null ? null : _jsonMerger.MergeJsonSettings(merged, next));
 
         if (collectorConfig == null)
         {

@@ -36,8 +36,7 @@ public class JsonMerger : IJsonMerger
         if (settings1 == null)
         {
             _logger.LogMessage(LogLevel.Debug, "The first settings object is null, using the second settings");
-            // Returning the other side lets a null configuration pass through Aggregate without a
-            // failed merge.
+            // Returning the other side lets a null configuration pass without a failed merge.
             return settings2;
         }
 
@@ -50,8 +49,7 @@ public class JsonMerger : IJsonMerger
         if (!AreValidConfigs(settings1, settings2))
         {
             _logger.LogMessage(LogLevel.Error, "The collector configurations are not valid to be merged.");
-            // A null result ends the merge and makes the configuration service return empty. Later
-            // features merged onto it pass through as the second argument.
+            // A null result ends the merge and makes the configuration service return empty.
             return null;
         }
 

@@ -64,6 +64,12 @@ namespace Agent.Tests.IntelCcsCollector
         }
 
         [Fact]
+        public void CollectorConfig_IsEmpty_WhenALaterFeatureFollowsAFailedMerge()
+        {
+            Assert.Equal(string.Empty, CollectorConfig(SettingsOf(("a", FeatureA, true), ("other", OtherRevision, true), ("b", FeatureB, true))));
+        }
+
+        [Fact]
         public void CollectorConfig_KeepsTheProviderParametersBothFeaturesShare()
         {
             const string parameters = @"{""_rev"":6,""_ver"":2,""Platform.AMT.provider_parameters"":{""timeout"":5,""options"":{""mode"":""fast""}}}";
