@@ -246,9 +246,12 @@ namespace VELVEREN.Win32.AppManagerBusiness.Handlers
 
                 var agentBinaryNetFxPath = Path.Combine(helper.AgentBinaryNet462Path, "NativeEnrollment.exe");
 
+                // DriveMounted is set to "2" before the prompt starts, so the result it writes stands.
+                registryHelper.UpdateFileEncryptionRegistry("DriveMounted", "2");
+                var promptRunning = false;
                 using var safeToken = helper.GetLoggedInUserToken();
-                // With a logged-in user the prompt is started through userProcess. Otherwise it is
-                // started directly from this process.
+                // With a logged-in user the prompt is started through userProcess, which returns once
+                // the prompt has closed. Otherwise it is started directly from this process.
                 if (!safeToken.IsInvalid)
                 {
                     userProcess.CreateProcessAsUser("\"" + agentBinaryNetFxPath + "\" EncryptionPromptPassord", null, "winlogon", out _);
@@ -266,6 +269,7 @@ namespace VELVEREN.Win32.AppManagerBusiness.Handlers
                     {
                         if (awProcess.Start(processStartInfo))
                         {
+                            promptRunning = true;
                             Log.Logger.LogDebug($"Process Launched with ID : {awProcess.Id}");
                         }
                     }
@@ -275,13 +279,12 @@ namespace VELVEREN.Win32.AppManagerBusiness.Handlers
                     }
                 }
 
-                // DriveMounted is set to "2" before polling. The loop then re-reads it until it
-                // reads "1" or "0", with no delay and no other exit, so this call blocks until
-                // another writer sets one of those values.
-                registryHelper.UpdateFileEncryptionRegistry("DriveMounted", "2");
+                // The loop re-reads DriveMounted until it reads "1" or "0" or the prompt started
+                // here has exited.
                 encResult = (string?)registryManager.GetValue(baseKeySec, "DriveMounted");
-                while (encResult != "1" && encResult != "0")
+                while (promptRunning && encResult != "1" && encResult != "0")
                 {
+                    promptRunning = !awProcess.WaitForExit(200);
                     encResult = (string?)registryManager.GetValue(baseKeySec, "DriveMounted");
                 }
             }

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
+using System.Text;
 using System.Threading.Tasks;
 using EvviNo.Hub.Common;
 using EvviNo.Hub.Device.Management.WinMock.Extensions;
@@ -11,6 +12,7 @@ using EvviNo.Hub.Win32Agent.UserProcess.Business.Handlers;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
 using Microsoft.Extensions.Logging.Abstractions;
+using Microsoft.Win32;
 using Microsoft.Win32.SafeHandles;
 using Newtonsoft.Json;
 using VELVEREN.Win32.Agent.Entity;
@@ -23,7 +25,10 @@ using VELVEREN.Win32.AppManagerBusiness.Parsers;
 using VELVEREN.Win32.AppManagerBusiness.ProvisionEntity;
 using VELVEREN.Win32.Utilities;
 using VELVEREN.Win32.Utilities.GenericHelper;
+using VELVEREN.Win32.Utilities.Platforms.Windows.Wrapper.Abstract;
 using VELVEREN.Win32.Utilities.Platforms.Windows.Wrapper.Implementation;
+using VELVEREN.Win32.Utilities.ProcessStartHelper;
+using VELVEREN.Win32.Utilities.RegistryManager;
 using VELVEREN.Win32.Utilities.Wrapper.Abstract;
 using Xunit;
 
@@ -37,6 +42,7 @@ namespace Agent.Tests.AppManagerBusiness
     {
         private readonly string root = Path.Combine(Path.GetTempPath(), "appmgr-" + Guid.NewGuid().ToString("N"));
         private readonly string folder;
+        private const string EncryptionKey = @"SOFTWARE\LANVAREN\Encryption";
         private readonly ServiceProvider provider;
 
         public AppManagerTests()
@@ -57,6 +63,7 @@ namespace Agent.Tests.AppManagerBusiness
 
         public void Dispose()
         {
+            Registry.LocalMachine.DeleteSubKeyTree(EncryptionKey, false);
             provider.Dispose();
             Directory.Delete(root, true);
         }
@@ -123,6 +130,36 @@ namespace Agent.Tests.AppManagerBusiness
         }
 
         [Fact]
+        public void EncryptedDriveMount_EndsWhenThePromptClosesWithoutAnAnswer()
+        {
+            File.WriteAllText(Path.Combine(root, "NativeEnrollment.exe"), "#!/bin/sh\nexit 0\n");
+            Process.Start("chmod", $"+x '{Path.Combine(root, "NativeEnrollment.exe")}'").WaitForExit();
+
+            Assert.True(Mount(signedIn: false, userProcess: null).Wait(TimeSpan.FromSeconds(30)));
+        }
+
+        [Fact]
+        public void EncryptedDriveMount_KeepsTheAnswerOfThePromptInTheUsersSession()
+        {
+            var registryHelper = provider.GetService<IRegistryHelper>();
+
+            Assert.True(Mount(signedIn: true, new AnsweringPrompt(registryHelper)).Wait(TimeSpan.FromSeconds(30)));
+            Assert.Equal("1", registryHelper.GetFileEncryptionRegistry("DriveMounted"));
+        }
+
+        private Task Mount(bool signedIn, IUserProcessWrapper userProcess)
+        {
+            using (var key = Registry.LocalMachine.CreateSubKey(EncryptionKey))
+            {
+                key.SetValue("EncryptedVirtualDrive", "E");
+            }
+
+            var handler = new FilePathHandler((IHelper)new AgentFolder(root, signedIn).GetTransparentProxy(), provider.GetService<IRegistryManager>(),
+                provider.GetService<IRegistryHelper>(), provider.GetService<IFileSystemWrapper>(), new AwProcess(), userProcess, NullLogger<FilePathHandler>.Instance);
+            return Task.Run(() => handler.EncryptedDriveMount("E"));
+        }
+
+        [Fact]
         public void RunAction_TakesItsContextByName()
         {
             var parsed = new RunCommandParser(NullLogger<RunCommandParser>.Instance).ParseXml(
@@ -144,6 +181,49 @@ namespace Agent.Tests.AppManagerBusiness
                 Assert.Equal(nameof(IHelper.GetLoggedInUserToken), call.MethodName);
                 return new ReturnMessage(new SafeAccessTokenHandle(new IntPtr(1)), null, 0, call.LogicalCallContext, call);
             }
+        }
+
+        /// <summary>The agent's binaries are in the test's folder; a user is signed on or not.</summary>
+        private sealed class AgentFolder : RealProxy
+        {
+            private readonly string path;
+            private readonly bool signedIn;
+
+            public AgentFolder(string path, bool signedIn) : base(typeof(IHelper))
+            {
+                this.path = path;
+                this.signedIn = signedIn;
+            }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                object result = call.MethodName == nameof(IHelper.GetLoggedInUserToken)
+                    ? new SafeAccessTokenHandle(signedIn ? new IntPtr(1) : IntPtr.Zero)
+                    : (object)path;
+                return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
+            }
+        }
+
+        /// <summary>The prompt in the user's session answers that the drive is mounted and closes.</summary>
+        private sealed class AnsweringPrompt : IUserProcessWrapper
+        {
+            private readonly IRegistryHelper registryHelper;
+
+            public AnsweringPrompt(IRegistryHelper registryHelper) => this.registryHelper = registryHelper;
+
+            public bool CreateProcessAsUser(string commandLine, string workingDirectory, string userAppName, out StringBuilder output)
+            {
+                registryHelper.UpdateFileEncryptionRegistry("DriveMounted", "1");
+                output = new StringBuilder();
+                return true;
+            }
+
+            public string GetLoggedInUserName() => throw new NotSupportedException();
+
+            public bool CreateHiddenProcessAsUser(string commandLine, string workingDirectory, string userAppName, out StringBuilder output) => throw new NotSupportedException();
+
+            public bool CreateProcessAsUserGeneric(string commandLine, string workingDirectory, string userAppName, out StringBuilder output, bool hidden = false) => throw new NotSupportedException();
         }
 
         /// <summary>Starts the command in the user's session and returns once it has started.</summary>
