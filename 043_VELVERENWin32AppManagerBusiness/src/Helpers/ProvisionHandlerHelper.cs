@@ -121,14 +121,12 @@ namespace VELVEREN.Win32.AppManagerBusiness.Helpers
                             continue;
                         }
 
-                        // An OnErrorContinue action is skipped when the previous one succeeded,
-                        // and this skip also marks the product as failed.
+                        // An OnErrorContinue action is skipped when the previous one succeeded.
+                        // The skip is no failure and passes that success on to the next action.
                         if (actionRequest.Critical == CriticalActionEnum.OnErrorContinue && previousActionRequest.ProcessResponse.Success)
                         {
-                            productSuccess = false;
                             var description = actionRequest.ProvisionEnum.ToString() + ": " + "Continue On error. ";
-                            failureDescriptionBuilder.AppendLine(description);
-                            actionRequest.ProcessResponse = new ProcessResponse { Description = description };
+                            actionRequest.ProcessResponse = new ProcessResponse { Description = description, Success = true };
                             continue;
                         }
                     }
@@ -144,7 +142,7 @@ namespace VELVEREN.Win32.AppManagerBusiness.Helpers
                 }
             }
 
-            // True only if no action failed and none was skipped by a continue rule.
+            // True only if no action failed and none was skipped because the one before it failed.
             productProvisionEntity.Success = productSuccess;
             productProvisionEntity.FailureDescription = failureDescriptionBuilder.ToString();
         }

@@ -1,10 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Text;
 using System.Threading.Tasks;
+using Core.Business;
+using Core.Model;
 using EvviNo.Hub.Common;
 using EvviNo.Hub.Device.Management.WinMock.Extensions;
 using EvviNo.Hub.Win32Agent.DI;
@@ -130,6 +133,31 @@ namespace Agent.Tests.AppManagerBusiness
         }
 
         [Fact]
+        public async Task OnErrorActionAfterASuccess_IsSkippedWithoutFailingTheProduct()
+        {
+            var store = new PackageStore();
+            var product = new ProductProvisionEntity
+            {
+                Name = "p",
+                Version = "1",
+                ExistingProvisionPackage = new ProductProvisionModel(),
+                ActionRequests = new BaseProvisionEntity[]
+                {
+                    new CreateFolderEntity { ProvisionEnum = ProvisionEnum.CreateFolder, Path = folder },
+                    new DeleteFileEntity { ProvisionEnum = ProvisionEnum.DeleteFiles, Critical = CriticalActionEnum.OnErrorContinue, Path = Path.Combine(folder, "absent.txt") },
+                    new CreateFolderEntity { ProvisionEnum = ProvisionEnum.CreateFolder, Critical = CriticalActionEnum.OnSuccessContinue, Path = Path.Combine(folder, "next") },
+                },
+            };
+            var helper = new ProvisionHandlerHelper(store, provider.GetService<IAppManagerProvisionHandlerFactory>(), null, NullLogger<ProvisionHandlerHelper>.Instance);
+
+            await helper.ProcessAllProvisionsAsync(new ManifestEntity(null, null) { ProductProvisionEntities = new[] { product } });
+
+            Assert.True(Directory.Exists(Path.Combine(folder, "next")));
+            Assert.Equal(1, store.Saved.Status);
+            Assert.Equal(string.Empty, store.Saved.FailureDescription);
+        }
+
+        [Fact]
         public void EncryptedDriveMount_EndsWhenThePromptClosesWithoutAnAnswer()
         {
             File.WriteAllText(Path.Combine(root, "NativeEnrollment.exe"), "#!/bin/sh\nexit 0\n");
@@ -224,6 +252,19 @@ namespace Agent.Tests.AppManagerBusiness
             public bool CreateHiddenProcessAsUser(string commandLine, string workingDirectory, string userAppName, out StringBuilder output) => throw new NotSupportedException();
 
             public bool CreateProcessAsUserGeneric(string commandLine, string workingDirectory, string userAppName, out StringBuilder output, bool hidden = false) => throw new NotSupportedException();
+        }
+
+        private sealed class PackageStore : IProductProvisionBusiness
+        {
+            public ProductProvisionModel Saved { get; private set; }
+
+            public Task<List<ProductProvisionModel>> GetAllPackagesAsync() => throw new NotSupportedException();
+
+            public Task SaveProductProvisionPackageAsync(ProductProvisionModel productProvisionModel)
+            {
+                Saved = productProvisionModel;
+                return Task.CompletedTask;
+            }
         }
 
         /// <summary>Starts the command in the user's session and returns once it has started.</summary>
