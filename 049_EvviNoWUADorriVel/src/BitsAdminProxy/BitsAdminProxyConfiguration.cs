@@ -74,8 +74,9 @@ namespace EvviNo.WUA.DorriVel.BitsAdminProxy
                     if (currentBitsProxy != null && systemProxy != null && !currentBitsProxy.JsonCompare(systemProxy))
                     {
                         logger.LogInformation("INet settings are changed...configuring bits admin");
-                        // The SID is the current process identity's, which names whose internet
-                        // settings are copied.
+                        // The SID is the current process identity's (the system account's): the
+                        // logged-on user's internet settings, read through the user's process, are
+                        // copied into that account's hive, whose proxy BITS reads above.
                         var securityIdentifier = WindowsIdentity.GetCurrent().User;
                         if (securityIdentifier != null)
                         {
