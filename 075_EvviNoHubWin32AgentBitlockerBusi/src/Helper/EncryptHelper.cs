@@ -437,16 +437,14 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Helper
             try
             {
                 // Each timer that fires re-checks the whole stored list. It removes every
-                // protector whose generation time plus grace period has passed, so one firing can
-                // remove several protectors.
+                // protector whose generation time plus grace and rotation periods has passed, so
+                // one firing can remove several protectors.
                 foreach (var protectorModel in bitLockerProtectorModelRemovalList)
                 {
                     if (DateTime.TryParse(protectorModel.GenerationTime, CultureInfo.InvariantCulture, DateTimeStyles.None, out var generationDate))
                     {
-                        // Only the grace period is used here, not grace plus rotation as in the
-                        // scheduling step. Any timer firing at or after the scheduled time
-                        // therefore passes this check.
-                        var timeOfRemoval = generationDate.ToLocalTime().AddDays(protectorModel.GracePeriod);
+                        // The same time as in the scheduling step: grace plus rotation period.
+                        var timeOfRemoval = generationDate.ToLocalTime().AddDays(protectorModel.GracePeriod + protectorModel.RotationPeriod);
 
                         if (timeOfRemoval < DateTime.Now)
                         {

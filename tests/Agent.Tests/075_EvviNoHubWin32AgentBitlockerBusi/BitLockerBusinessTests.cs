@@ -172,6 +172,26 @@ namespace Agent.Tests.BitlockerBusiness
             Assert.Empty(await drives.GetAllBitLockerRemovableDrivesAsync());
         }
 
+        [Fact]
+        public async Task Removal_AReplacedKeyStaysUntilItsRotationAndGracePeriodsHavePassed()
+        {
+            var protectors = agent.GetRequiredService<IBitLockerProtectorBusiness>();
+            foreach (var (id, daysAgo) in new[] { ("due", 40), ("kept", 10) })
+            {
+                await protectors.SaveBitLockerProtectorAsync(new BitLockerProtectorModel
+                {
+                    ProtectorId = id, Status = nameof(BitlockerProtectorStatus.PendingRemoval), GracePeriod = 7, RotationPeriod = 30,
+                    GenerationTime = DateTime.UtcNow.AddDays(-daysAgo).ToString("o"),
+                });
+            }
+
+            var helper = (EncryptHelper)agent.GetRequiredService<IEncryptHelper>();
+            await helper.AddTimerEventToRemoveGracePeriodBitlockerProtectorAsync(agent.GetRequiredService<ITimerTask>());
+            await helper.RemoveExpiredBitlockerProtectorAsync();
+
+            Assert.Equal("kept", Assert.Single(await protectors.GetBitLockerProtectorModelAsync(BitlockerProtectorStatus.PendingRemoval)).ProtectorId);
+        }
+
         /// <summary>
         /// A system volume holding a recovery password the agent added and has not yet sent; its drive is
         /// Mono's root, as the drive details read the drive's size and label.
