@@ -30,12 +30,17 @@ using VELVEREN.Win32.Agent.Entity.Profiles;
 using VELVEREN.Win32.Unified.Handlers;
 using VELVEREN.Win32.Unified.Rest;
 using VELVEREN.Win32.AgentHandler.Interrogator.Sender;
+using VELVEREN.Win32.AgentHandler.Interrogator.Bitlocker;
 using EvviNo.Hub.Win32Agent.Bitlocker.Business.Helper.HubBitlockerInput;
 using VELVEREN.Win32.Utilities;
 using VELVEREN.Win32.Utilities.EventAggregator;
 using VELVEREN.Win32.Utilities.EventDiagnostics;
 using VELVEREN.Win32.Utilities.GenericHelper;
 using VELVEREN.Win32.Utilities.WMI;
+using VELVEREN.Win32.Utilities.DI;
+using VELVEREN.Win32.Utilities.Platforms.Windows.Wrapper.Implementation;
+using VELVEREN.Win32.Utilities.Pipes;
+using Microsoft.Extensions.Logging;
 using VELVEREN.Win32.Utilities.FeatureHelper;
 using VELVEREN.Win32.Utilities.MonitorTPMStatus;
 using VELVEREN.Win32.Utilities.Platforms.Windows.Environment;
@@ -94,6 +99,7 @@ namespace Agent.Tests.BitlockerBusiness
 
         public void Dispose()
         {
+            ServiceProviderHandle.ServiceProvider = null;
             agent.Dispose();
             baseKey.DeleteSubKeyTree(VolumesPath, false);
             if (Directory.Exists(commonData))
@@ -192,6 +198,21 @@ namespace Agent.Tests.BitlockerBusiness
             Assert.Equal("kept", Assert.Single(await protectors.GetBitLockerProtectorModelAsync(BitlockerProtectorStatus.PendingRemoval)).ProtectorId);
         }
 
+        [Fact]
+        public async Task Prompt_APasswordPromptThatDoesNotStartGivesNoPassword()
+        {
+            ServiceProviderHandle.ServiceProvider = new ServiceCollection().AddSingleton((IPipeServer)new ListeningPipe().GetTransparentProxy()).BuildServiceProvider();
+            // Only the native prompt's members are used: the process start in the user's session (here no user
+            // is signed on, so nothing starts) and the agent's folder.
+            var prompt = new HubUserInputHelper(null, agent.GetRequiredService<IHelper>(), null, null, null, null,
+                agent.GetRequiredService<ICreateProcessAsUserWrapper>(), agent.GetRequiredService<ILogger<HubUserInputHelper>>());
+
+            var password = prompt.GetInputFromUserAsync(8, ProtectorType.Passphrase, false, true, "E:");
+
+            Assert.Same(password, await Task.WhenAny(password, Task.Delay(TimeSpan.FromSeconds(20))));
+            Assert.Empty(await password);
+        }
+
         /// <summary>
         /// A system volume holding a recovery password the agent added and has not yet sent; its drive is
         /// Mono's root, as the drive details read the drive's size and label.
@@ -283,6 +304,24 @@ namespace Agent.Tests.BitlockerBusiness
                 return answers.TryGetValue(call.MethodName, out var value)
                     ? new ReturnMessage(value, null, 0, call.LogicalCallContext, call)
                     : new ReturnMessage(new NotSupportedException(call.MethodName), call);
+            }
+        }
+
+        /// <summary>
+        /// The prompt's pipe as it listens on Windows: until the prompt replies or the wait is cancelled (under Mono a
+        /// pipe's wait for a client goes on when it is cancelled).
+        /// </summary>
+        private sealed class ListeningPipe : RealProxy
+        {
+            public ListeningPipe() : base(typeof(IPipeServer)) { }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                var answer = call.MethodName == nameof(IPipeServer.StartAsync)
+                    ? Task.Delay(Timeout.Infinite, (CancellationToken)call.Args[4]).ContinueWith(_ => { })
+                    : null;
+                return new ReturnMessage(answer, null, 0, call.LogicalCallContext, call);
             }
         }
 

@@ -213,7 +213,11 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Helper.HubBitlockerInput
                 // /C makes cmd.exe run the prompt program and then exit.
                 additionalArguments = $"/C NativeEnrollment.exe {additionalArguments}";
                 this.logger.LogDebug("GetInputFromNativeEnrollmentAsync AgentBinaryPath={path}, commandToRun={cmd}", this.helper.AgentBinaryPath, additionalArguments);
-                this.createProcessAsUserWrapper.ExecuteCommand("cmd.exe", this.helper.AgentBinaryNet462Path, additionalArguments);
+                // A prompt that did not start sends no reply, so the pipe stops listening.
+                if (!this.createProcessAsUserWrapper.ExecuteCommand("cmd.exe", this.helper.AgentBinaryNet462Path, additionalArguments))
+                {
+                    cancellation.Cancel();
+                }
 
                 // Waits until the prompt process delivers its reply over the pipe.
                 await task.ConfigureAwait(false);
