@@ -87,8 +87,8 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Managers.ProtectorModel
             foreach (var volume in VolumeProvider.EncryptableVolumes.ToList())
             {
                 var encryptionStatus = DriveManagementObjectHelper.GetEncryptionPercentage(volume);
-                // Same rule as rotation clean-up: integer division means only a volume at 100
-                // percent or more stops the removal.
+                // Same rule as rotation clean-up: the percentage is in hundredths, so any volume
+                // at 1 percent or more stops the removal.
                 if (encryptionStatus / 100 != 0)
                 {
                     return false;

@@ -85,16 +85,16 @@ namespace EvviNo.Hub.Win32Agent.Bitlocker.Business.Managers.RecoveryKeyRotation
             {
                 var encryptionStatus = DriveManagementObjectHelper.GetEncryptionPercentage(volume);
 
-                // Integer division makes this true only at 100 percent or more, e.g. 99 / 100 is 0
-                // and 100 / 100 is 1, so one fully encrypted volume blocks the clean-up. With no
-                // encryptable volumes the records are always removed.
+                // The percentage comes in hundredths of a percent (50 percent reads 5000), so any
+                // volume at 1 percent or more, fully or partly encrypted, blocks the clean-up. With
+                // no encryptable volumes the records are always removed.
                 if (encryptionStatus / 100 != 0)
                 {
                     return false;
                 }
             }
 
-            // Reached only when no volume reports full encryption. The result of the store is
+            // Reached only when every volume reports 0 percent. The result of the store is
             // returned as it stands.
             var isRemoveFromDBSuccessfull = await BitLockerRecoveryKeyRotationProvider.RemoveAllRecoveryKeyRotationsAsync();
             logger.LogDebug("Removing All Recovery Key Rotation {status}", isRemoveFromDBSuccessfull);
