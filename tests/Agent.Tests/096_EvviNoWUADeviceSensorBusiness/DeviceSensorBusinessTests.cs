@@ -6,6 +6,7 @@ using System.Net.Http;
 using System.Reactive.Subjects;
 using System.Threading;
 using System.Threading.Tasks;
+using Agent.Tests.SdkConsole;
 using CustomQueryDetailModel = Core.Model.CustomQueryDetailModel;
 using Core.Provider;
 using EvviNo.Hub.Win32Agent.DI;
@@ -122,15 +123,6 @@ namespace Agent.Tests.WuaDeviceSensorBusiness
             public Task<string> GetDataAsync(string url) => throw new NotSupportedException();
         }
 
-        /// <summary>
-        /// A server that answers every request with an error page.
-        /// </summary>
-        private class ErrorPage : HttpMessageHandler
-        {
-            protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken) =>
-                Task.FromResult(new HttpResponseMessage(HttpStatusCode.InternalServerError) { Content = new StringContent("<html><body>Internal Server Error</body></html>") });
-        }
-
         private static ServiceProvider Services(IWin32TaskScheduler scheduler = null, IDeviceSensorFacade facade = null, IApiWrapper server = null)
         {
             var services = new ServiceCollection()
@@ -203,7 +195,8 @@ namespace Agent.Tests.WuaDeviceSensorBusiness
         [Fact]
         public async Task Definition_AnsweredWithAServerError_IsTheEmptyDefinition_NotTheErrorPageRead()
         {
-            var query = new SensorDefinitionQuery(new Device(), new AwHttpClient(new HttpClient(new ErrorPage())), (IHelper)new HelperStandIn().GetTransparentProxy());
+            var query = new SensorDefinitionQuery(new Device(), new AwHttpClient(new HttpClient(new StubHandler(request =>
+                new HttpResponseMessage(HttpStatusCode.InternalServerError) { Content = new StringContent("<html><body>Internal Server Error</body></html>") }))), (IHelper)new HelperStandIn().GetTransparentProxy());
 
             var definition = await query.GetDefinitionForMetaDataAsync(new DeviceSensorMetaData { Links = new List<Link> { new Link { Href = "devicesensors/definition/1" } } });
 
