@@ -11,6 +11,7 @@ using EvviNo.Hub.HubApi.Enrollment;
 using EvviNo.Hub.HubApi.TargetedUpdates;
 using EvviNo.Hub.Sdk.ClientPlatform.Api;
 using EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations;
+using EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.AppReboot;
 using EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.Enums;
 using EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.Extension;
 using EvviNo.Hub.Win32Agent.Business.Events.DownloadProgress;
@@ -37,8 +38,10 @@ using VELVEREN.Win32.Unified.Handlers;
 using VELVEREN.Win32.Utilities;
 using VELVEREN.Win32.Utilities.DeviceEventPublisherContract;
 using VELVEREN.Win32.Utilities.FeatureHelper;
+using VELVEREN.Win32.Utilities.RebootManagement.Interfaces;
 using Xunit;
 using OperationType = EvviNo.Hub.HubApi.Apps.OperationType;
+using PolicyData = EvviNo.Hub.HubApi.Apps.PolicyData;
 
 namespace Agent.Tests.Win32Agent
 {
@@ -140,6 +143,22 @@ namespace Agent.Tests.Win32Agent
             var result = await handler.HandleRefreshTargetedSystemUpdateDetailsAsync(new RefreshAppDetails { ProductCode = update, ResourceType = RefreshDetailsResourceType.TargetedSystemUpdate });
 
             Assert.Equal((false, VELVEREN.Win32.Agent.Entity.AppMetadata.AppStatus.Fail), result);
+        }
+
+        [Fact]
+        public async Task AppRebootDelay_OfDaysAndHoursOnly_IsRejectedAsInvalid()
+        {
+            var calls = new List<string>();
+            var handler = EnrolledStart.Build<ResourceRebootHandler>((name, args) =>
+            {
+                calls.Add(name);
+                return name == nameof(IFeatureHelper.IsFeatureEnabledAsync) ? (object)true : null;
+            });
+            var app = new ApplicationData { Stage = DeploymentStage.PendingReboot, PolicyInfo = new PolicyData { RestartInfo = new RestartData { DelayAfter = "1:2" } } };
+
+            // Days[:Hours:Minutes:Seconds]; an invalid delay, as any, asks for the reboot now (the manager here records the call only).
+            Assert.True(await handler.HandleRebootsAsync(app));
+            Assert.Contains(nameof(IManageReboots.InitiateRebootAsync), calls);
         }
 
         [Fact]

@@ -239,7 +239,7 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.AppDeploymentOperations.AppReboo
             }
 
             string[] delayAfterArray = delayAfter.Split(':');
-            if (delayAfterArray.Length < 1 || delayAfterArray.Length > 4)
+            if (delayAfterArray.Length != 1 && delayAfterArray.Length != 4)
             {
                 this.logger.LogError("Invalid value for RestartOptions DelayAfter {DelayAfter}", delayAfter);
                 timeSpan = default(TimeSpan);
