@@ -63,7 +63,7 @@ namespace Agent.Tests.Win32Agent
             .AddDeviceManagement()
             .AddSingleton(StandIn<IHelper>.Of((name, args) => name == "get_AgentBinaryPath" ? AppDomain.CurrentDomain.BaseDirectory
                 : name == "GetServerName" ? "server.test" : name == "IsEnrolledConsoleServerCompatibleAsync" ? Task.FromResult(false) : (object)false))
-            .AddSingleton(StandIn<IAgentSettingBusiness>.Of((name, args) => Task.FromResult(new AgentSettingModel { Value = "help@support.test" })))
+            .AddSingleton(StandIn<IAgentSettingBusiness>.Of((name, args) => Task.FromResult(new AgentSettingModel { Value = Equals(args.FirstOrDefault(), "GroupId") ? "GROUP1" : "help@support.test" })))
             .AddSingleton(StandIn<IUnifiedHandler>.Of((name, args) => name.EndsWith("Async") ? Task.FromResult("UDID-1") : null))
             .AddSingleton(StandIn<IIpcHelper>.Of((name, args) => Task.FromResult<IpcResponse>(null)))
             .AddDiagnosticBusiness()
@@ -109,7 +109,7 @@ namespace Agent.Tests.Win32Agent
             }
 
             var mail = Assert.Single(powershell.Commands, c => c.StartsWith("Start-Process 'mailto:"));
-            Assert.StartsWith("Start-Process 'mailto:help@support.test?subject=Logs%20for%20%20server.test", mail);
+            Assert.StartsWith("Start-Process 'mailto:help@support.test?subject=Logs%20for%20%20server.test%2C%20GROUP1%2C%20UDID-1&body=Logs%20for%20%20server.test%2C%20GROUP1%2C%20UDID-1", mail);
             var explorer = Assert.Single(powershell.Commands, c => c.StartsWith("Start-Process 'explorer.exe'"));
             var zip = Regex.Match(explorer, "/select,\"(.*)\"").Groups[1].Value;
             Assert.EndsWith(".zip", zip);

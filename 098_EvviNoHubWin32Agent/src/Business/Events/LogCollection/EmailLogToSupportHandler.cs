@@ -294,9 +294,11 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.LogCollection
         {
             // Get actual values from SDK
             string udid = await this.unifiedHandler.FetchDeviceUdidAsync().ConfigureAwait(false);
+            var groupSetting = await this.agentSettingBusiness.GetSettingsAsync("GroupId").ConfigureAwait(false);
             var replacements = new Dictionary<string, string>
             {
                 { "<DeviceService>", this.helper.GetServerName() },
+                { "<Organisation Group>", groupSetting?.Value ?? string.Empty },
                 { "<DeviceID>", udid ?? string.Empty },
                 { "<DateTime>", DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss") },
             };
