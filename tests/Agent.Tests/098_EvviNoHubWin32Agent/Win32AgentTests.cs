@@ -34,6 +34,7 @@ using Microsoft.Win32;
 using Newtonsoft.Json;
 using VELVEREN.Win32.Agent.Entity.Ipc;
 using VELVEREN.Win32.Agent.Entity.Process;
+using VELVEREN.Win32.Agent.Entity.TimerThread;
 using VELVEREN.Win32.Unified.Handlers;
 using VELVEREN.Win32.Utilities;
 using VELVEREN.Win32.Utilities.DeviceEventPublisherContract;
@@ -112,6 +113,7 @@ namespace Agent.Tests.Win32Agent
                 // The download progress five minutes on, the batched app alerts one minute on.
                 Assert.InRange((timerTask.GetEventInfoBySubscriptionId(1).DateTime - DateTimeOffset.UtcNow).TotalMinutes, 4.9, 5);
                 Assert.InRange((timerTask.GetEventInfoBySubscriptionId(2).DateTime - DateTimeOffset.UtcNow).TotalMinutes, 0.9, 1);
+                Assert.Equal(1, timerTask.GetThreadCountByEventKey(EventKey.DownloadProgress));
             }
         }
 

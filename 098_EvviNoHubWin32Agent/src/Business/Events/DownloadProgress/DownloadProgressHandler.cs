@@ -72,7 +72,7 @@ namespace EvviNo.Hub.Win32Agent.Business.Events.DownloadProgress
             appDownloadProgress = downloadProgress;
             if (!isSubscribedToDownloadProgress)
             {
-                timerTask.SubscribeAsyncFromTime(EventKey.DeviceCompliance,
+                timerTask.SubscribeAsyncFromTime(EventKey.DownloadProgress,
                     DateTime.Now.AddMinutes(5), 0, Recurrence.Once, PublishDownloadInProgressAsync);
                 isSubscribedToDownloadProgress = true;
             }
