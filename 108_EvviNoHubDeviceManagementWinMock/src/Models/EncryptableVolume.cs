@@ -338,14 +338,13 @@ namespace EvviNo.Hub.Device.Management.WinMock.Models
         }
 
         /// <summary>
-        /// GetRegistryValue returns empty rather than null for a missing value, so this branch also
-        /// runs for unset slots. The first delete passes true, which makes it depend on how the
-        /// registry manager treats a missing value.
+        /// GetRegistryValue returns empty rather than null for a missing value, so an unset slot
+        /// is skipped by its empty ID.
         /// </summary>
         private void DeleteKeyProtectors(string protectorType)
         {
             var agent = GetRegistryValue(protectorType);
-            if (agent != null)
+            if (!string.IsNullOrEmpty(agent))
             {
                 registryManager.DeleteValue(key, protectorType, true);
                 registryManager.DeleteValue(key, agent.ToString(), false);
@@ -407,13 +406,12 @@ namespace EvviNo.Hub.Device.Management.WinMock.Models
         }
 
         /// <summary>
-        /// A missing slot reads as empty, not null, so this reports true for every type, whether
-        /// set or not.
+        /// A missing slot reads as empty, so only a slot that holds an ID reports true.
         /// </summary>
         public (uint, bool) IsKeyProtectorAvailable(uint keyProtectorType)
         {
             var value = GetRegistryValue("ProtectorType" + keyProtectorType);
-            return (0, value != null);
+            return (0, !string.IsNullOrEmpty(value));
         }
 
         /// <summary>

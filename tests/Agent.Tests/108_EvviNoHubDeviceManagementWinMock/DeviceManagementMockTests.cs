@@ -151,6 +151,18 @@ namespace Agent.Tests.DeviceManagementWinMock
         }
 
         [Fact]
+        public void EncryptableVolume_UnsetProtectorSlots_AreNotAvailable_AndDeletingAllSkipsThem()
+        {
+            Write(@"EncryptableVolume\C", ("DriveLetter", "C:"));
+            var volume = Assert.Single(Provider(mockFeature: true).GetEncryptableVolumes());
+            var (_, id) = volume.ProtectKeyWithNumericalPassword("recovery", "111111-222222");
+
+            Assert.Equal(((0u, true), (0u, false)), (volume.IsKeyProtectorAvailable(3), volume.IsKeyProtectorAvailable(1)));
+            Assert.Equal(0u, volume.DeleteKeyProtectors());
+            Assert.Equal(((0u, ""), (0u, false)), (volume.GetKeyProtectorNumericalPassword(id), volume.IsKeyProtectorAvailable(3)));
+        }
+
+        [Fact]
         public void ProcessAndService_AreFoundByPidAndNameAndKeepWhatTheyAreTold()
         {
             Write(@"Process\4321", ("Name", "explorer.exe"), ("Domain", "CONTOSO"), ("User", "alice"));
