@@ -189,6 +189,23 @@ namespace Agent.Tests.ProviderLiteDb
         }
 
         [Fact]
+        public async Task ActionUpdates_SkipAnActionWithNoStoredRecord()
+        {
+            ActionEntity Action() => new ActionEntity { ActionType = "Install", ResourceType = ResourceType.APPS, ActionStatus = new ActionStatusEntity { Status = ActionStatus.INITIALIZED } };
+            using (var agent = Start())
+            {
+                var actions = agent.GetRequiredService<ActionProvider>();
+                var stored = Action();
+                Assert.True(await actions.SaveAsync(new[] { stored }, CancellationToken.None));
+                stored.ActionStatus.Status = ActionStatus.IN_PROGRESS;
+
+                Assert.True(await actions.UpdateActionAsync(new[] { Action(), stored }, CancellationToken.None));
+
+                Assert.Equal(ActionStatus.IN_PROGRESS, (await actions.LoadAllAsync(a => true, CancellationToken.None)).Single().ActionStatus.Status);
+            }
+        }
+
+        [Fact]
         public async Task Script_SavedAgainWithoutVariables_IsSaved_AndItsOldVariablesAreGone()
         {
             var scriptUuid = Guid.NewGuid();

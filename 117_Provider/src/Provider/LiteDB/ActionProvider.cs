@@ -132,9 +132,9 @@ namespace Provider.LiteDB
                         storeModel.LastModifiedOn = DateTime.UtcNow;
                         storeModel.Version = entity.Version;
                         storeModel.Target = entity.Target;
+                        var result = await storageContext.ActionRepository.UpdateAsync(storeModel);
+                        succeeded = succeeded && result;
                     }
-                    var result = await storageContext.ActionRepository.UpdateAsync(storeModel);
-                    succeeded = succeeded && result;
                 }
             }
             return succeeded;
