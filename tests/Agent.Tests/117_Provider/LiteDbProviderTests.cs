@@ -200,8 +200,12 @@ namespace Agent.Tests.ProviderLiteDb
                 stored.ActionStatus.Status = ActionStatus.IN_PROGRESS;
 
                 Assert.True(await actions.UpdateActionAsync(new[] { Action(), stored }, CancellationToken.None));
-
                 Assert.Equal(ActionStatus.IN_PROGRESS, (await actions.LoadAllAsync(a => true, CancellationToken.None)).Single().ActionStatus.Status);
+
+                stored.ActionStatus.Status = ActionStatus.PROCESSED;
+                Assert.True(await actions.UpdateActionStatusAsync(new[] { Action(), stored }, CancellationToken.None));
+                Assert.True(await actions.UpdateActionAndActionStatusAsync(new ActionEntity[0], new[] { new ActionStatusEntity { ActionId = -1, Status = ActionStatus.FAILED } }, CancellationToken.None));
+                Assert.Equal(ActionStatus.PROCESSED, (await actions.LoadAllAsync(a => true, CancellationToken.None)).Single().ActionStatus.Status);
             }
         }
 

@@ -155,10 +155,9 @@ namespace Provider.LiteDB
                         Log.Logger.LogDebug("Updating entity Status : {@entity}", entity);
                         storeModel.Status = entity.ActionStatus.Status.ToString();
                         storeModel.LastModifiedOn = DateTime.UtcNow;
+                        var result = await storageContext.ActionRepository.UpdateAsync(storeModel);
+                        succeeded = succeeded && result;
                     }
-                    
-                    var result = await storageContext.ActionRepository.UpdateAsync(storeModel);
-                    succeeded = succeeded && result;
                 }
             }
             return succeeded;
@@ -185,10 +184,9 @@ namespace Provider.LiteDB
                             this.logger.LogDebug("Updating entity Status : {@entity}", entity);
                             storeModel.Status = entity.Status.ToString();
                             storeModel.LastModifiedOn = DateTime.UtcNow;
+                            var result = await storageContext.ActionRepository.UpdateAsync(storeModel);
+                            succeeded = succeeded && result;
                         }
-
-                        var result = await storageContext.ActionRepository.UpdateAsync(storeModel);
-                        succeeded = succeeded && result;
                     }
                 }
             }
