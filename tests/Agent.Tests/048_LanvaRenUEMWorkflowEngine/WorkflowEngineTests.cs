@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Agent.Tests.DorriVel;
 using LanvaRen.UEM.DesiredStateManagement.Messaging.Contracts.Enums;
 using LanvaRen.UEM.Microsoft.DependencyInjection.Extensions;
 using LanvaRen.UEM.WorkflowEngine;
@@ -17,6 +18,7 @@ using LanvaRen.UEM.WorkflowEngine.Interfaces.Host;
 using LanvaRen.UEM.WorkflowEngine.Repositories;
 using LanvaRen.UEM.WorkflowEngine.Services;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging.Abstractions;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using Task = System.Threading.Tasks.Task;
@@ -190,6 +192,26 @@ namespace Agent.Tests.WorkflowEngine
 
             Assert.Equal(new[] { "Install" }, executed.ToArray());
             Assert.Equal(WorkflowStatus.Failed, (await status.GetWorkflowStatusAsync(workflowUuid, deviceUuid)).Status);
+        }
+
+        [Fact]
+        public async Task Parallel_branch_result_whose_parent_step_cannot_be_processed_fails_its_handling()
+        {
+            var parallel = new WorkflowStep { StepUuid = Guid.NewGuid(), StepName = "Apps" };
+            var workflow = new Workflow { WorkflowUuid = Guid.NewGuid(), Steps = new List<WorkflowStep> { parallel, new WorkflowStep { StepUuid = Guid.NewGuid(), StepName = "Install", Scope = parallel.StepUuid.ToString() } } };
+            var handler = new WorkflowStepEventResultHandler(
+                StandIn<IWorkflowRepository>.Of((name, args) => workflow),
+                StandIn<IParallelProcessor>.Of((name, args) => throw new InvalidOperationException("step statuses cannot be read")),
+                StandIn<IWorkflowFeatureFlagProvider>.Of((name, args) => true),
+                StandIn<IWorkflowEngine>.Of((name, args) => true),
+                null,
+                StandIn<IExecutionResultProcessor>.Of((name, args) => args[0]),
+                null,
+                NullLogger<WorkflowStepEventResultHandler>.Instance,
+                StandIn<IWorkflowStatusRepository>.Of((name, args) => null));
+
+            await Assert.ThrowsAsync<InvalidOperationException>(() =>
+                handler.HandleAsync(new WorkflowStepSuccessEvent("Install", workflow.WorkflowUuid, Guid.NewGuid(), Guid.NewGuid()), WorkflowStepExecutionResult.Next()));
         }
     }
 }

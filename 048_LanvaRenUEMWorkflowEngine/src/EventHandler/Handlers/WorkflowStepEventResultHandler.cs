@@ -145,6 +145,7 @@ namespace LanvaRen.UEM.WorkflowEngine.EventHandler.Handlers
             catch (Exception e)
             {
                 logger.LogError(e, "Exception processing parallel step for step:{Stepname} workflow:{WorkflowUuid}", currentStep.StepName, workflow.WorkflowUuid);
+                throw;
             }
             finally
             {
