@@ -11,7 +11,9 @@ using EvviNo.IntelligentHub.App.Logic.ViewModels.Native;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.DataContract;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.DataContract.WebLinkBookmark;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Enums;
+using EvviNo.IntelligentHub.Modules.Infra.Contract.Events;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.HubClientPlatformCommunication;
+using EvviNo.IntelligentHub.Modules.Infra.Contract.Resources;
 using EvviNo.IntelligentHub.Modules.Infra.Contract.Services;
 using EvviNo.IntelligentHub.Storage.Contract.Enums;
 using EvviNo.IntelligentHub.Storage.Contract.Models;
@@ -112,6 +114,22 @@ namespace Hub.Tests.AppLogic
             Assert.Equal(new object[] { "https://tenant.test/apps/app-1/install" }, Assert.Single(api.CallsTo(nameof(IAppActionApi.InstallAppAsync))));
             Assert.Equal(new object[] { "LORDADEX.Hub.DSM.Sync", "APPS" }, Assert.Single(agent.CallsTo(nameof(IHubClientPlatformCommunicationOperations.PublishEventAsync))));
             Assert.Same(stored, Assert.Single(status.CallsTo(nameof(IEntitlementStatusService.UpdateApplicationStatus)))[0]);
+        }
+
+        [Fact]
+        public void AnApprovalRequestTheServerRejects_IsShownInTheInfoBar()
+        {
+            var texts = Fake<IResourceLoader>.Create().On(nameof(IResourceLoader.GetString), a => a[0]);
+            var host = new AppLogicHost(Fake<IEntitlementApi>.Create(), texts);
+            var shown = new List<(string, bool)>();
+            host.Get<IMessenger>().Register<List<(string, bool)>, InfoBarNotifyEvent>(shown, (r, m) => r.Add(m.Value));
+            var dialog = host.Get<AppApprovalContentDialogViewModel>();
+            dialog.SetData(new EntitlementTile { AppId = "app-1", Name = "Tool" });
+
+            // The fake API answers null, as CreateAppApprovalRequestAsync does for a rejected request.
+            dialog.SendForApprovalCommand.Execute(null);
+
+            Assert.Equal(("RequestFailed/Text", true), Assert.Single(shown));
         }
 
         [Fact]
