@@ -9,8 +9,6 @@ using Microsoft.UI.Xaml.Controls;
 using Microsoft.Web.WebView2.Core;
 using Newtonsoft.Json;
 using Windows.UI.Core;
-using Windows.Web.Http;
-using Windows.Web.Http.Filters;
 using EvviNo.Hub.Sdk.Exceptions;
 using EvviNo.Hub.Sdk.Navigation;
 using EvviNo.Hub.Sdk.Validation;
@@ -623,18 +621,14 @@ namespace EvviNo.IntelligentHub.App.WinUI.ViewModels.WebViews
         {
             try
             {
-                using (HttpBaseProtocolFilter httpBaseProtocolFilter = new HttpBaseProtocolFilter())
-                {
-                    // Reads cookies from the shared WinRT HTTP cookie store, not the WebView2
-                    // cookie manager used when the cookies were written.
-                    HttpCookieCollection cookieCollection = httpBaseProtocolFilter.CookieManager.GetCookies(new Uri(uri));
+                // Reads the cookies of the WebView2 itself, where the server set them.
+                IReadOnlyList<CoreWebView2Cookie> cookieCollection = await WebView?.CoreWebView2?.CookieManager?.GetCookiesAsync(uri);
 
-                    for (int i = 0; i < cookieCollection.Count; i++)
+                for (int i = 0; i < cookieCollection.Count; i++)
+                {
+                    if (cookieCollection[i].Name == "USER_CATALOG_CONTEXT" && !string.IsNullOrWhiteSpace(cookieCollection[i].Value))
                     {
-                        if (cookieCollection[i].Name == "USER_CATALOG_CONTEXT" && !string.IsNullOrWhiteSpace(cookieCollection[i].Value))
-                        {
-                            await this.TokenService.SetUserCatalogContextAsync(cookieCollection[i].Value);
-                        }
+                        await this.TokenService.SetUserCatalogContextAsync(cookieCollection[i].Value);
                     }
                 }
             }
