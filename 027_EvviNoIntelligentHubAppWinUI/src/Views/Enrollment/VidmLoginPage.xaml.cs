@@ -337,15 +337,13 @@ namespace EvviNo.IntelligentHub.App.WinUI.Views.Enrollment
             }
 
             this.viewModel.Logger.LogDebug("In WebView_NavigationStarting, handling unsupported URI, {uri}", uri);
-            if (await this.viewModel.HandleUnsupportedUriAsync(uri))
-            {
-                // Cancelling is done only when the view model claims the URI. Unclaimed schemes
-                // are left for WebView2 to handle.
-                args.Cancel = true;
-                return true;
-            }
+            var handled = this.viewModel.HandleUnsupportedUriAsync(uri);
 
-            return false;
+            // NavigationStarting offers no deferral, so Cancel counts only when set before the
+            // first await. The view model claims a URI before its own first await, so a call still
+            // running has claimed it. Unclaimed schemes are left for WebView2 to handle.
+            args.Cancel = handled.IsCompletedSuccessfully ? handled.Result : !handled.IsCompleted;
+            return await handled;
         }
 
         /// <summary>
