@@ -11,6 +11,8 @@ using DeviceStateEntity = LanvaRen.UEM.DesiredStateManagement.Entity.DeviceState
 using GlobalOverrideEntity = LanvaRen.UEM.DesiredStateManagement.Entity.GlobalOverride.GlobalOverrideEntity;
 using LanvaRen.UEM.DesiredStateManagement.Entity.Overrides;
 using LanvaRen.UEM.DesiredStateManagement.Entity.ResourceValidation;
+using LanvaRen.UEM.DesiredStateManagement.Messaging;
+using LanvaRen.UEM.DesiredStateManagement.Messaging.Contracts.Onboarding;
 using LanvaRen.UEM.DesiredStateManagement.Provider.ResourceValidation;
 using LanvaRen.UEM.DesiredStateManagement.Result.Generic;
 using LanvaRen.UEM.DesiredStateManagement.Services.DesiredState;
@@ -91,6 +93,24 @@ namespace Agent.Tests.DesiredStateManagement
 
             Assert.Single(validation.Calls);
             Assert.NotEqual(ActionStatus.BLOCKED, remove.Status);
+        }
+
+        [Fact]
+        public async Task AnOnboardingWorkflowOnADeviceWithoutAWorkflowSegmentIsPublishedAsNotStarted()
+        {
+            var onboarding = new Fake<IOnboardingStateChangePublisher>();
+            var workflow = new MutableDesiredResource().SetUuid(Guid.NewGuid()).SetType(ResourceType.WORKFLOWS)
+                .SetProperties(new Dictionary<string, string> { ["deployment_mode"] = "ONBOARDING", ["version"] = "1" });
+            var entitlements = Entitlements();
+            entitlements.SupportedTypes.Add(ResourceType.WORKFLOWS);
+
+            await new DsmTestHost().Build(s => s.AddSingleton(onboarding.Object)).GetRequiredService<IDriftOutputProcessor>().ProcessDriftOutputToGenerateActionsAsync(
+                Device(installedVersion: null), new DriftOutput[0], entitlements, new DesiredResources { AutoResources = { workflow } }, 4 * 60 * 60, new List<ResourceType>(), CancellationToken.None,
+                new Dictionary<string, string> { ["WindowsOnboardingEntitlementsInWorkflowsFeatureFlag"] = "true" });
+
+            var detail = (OnboardingDetail)onboarding.Calls.Single(c => c.Method == "PublishAsync").Args[1];
+            Assert.Equal(OnboardingStatus.IN_PROGRESS, detail.Status);
+            Assert.Equal("NOT_STARTED", Assert.Single(detail.Resources).Status);
         }
 
         [Fact]

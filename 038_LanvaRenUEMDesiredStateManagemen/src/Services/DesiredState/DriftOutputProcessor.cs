@@ -280,7 +280,7 @@ public class DriftOutputProcessor : IDriftOutputProcessor
             return (resourceActionsFromDrift, true);
         }
 
-        var workflowSegment = deviceState.GetSegmentAs<WorkflowSegmentEntity>("workflow");
+        var workflowSegment = deviceState.GetSegmentAs<WorkflowSegmentEntity>("workflow") ?? new WorkflowSegmentEntity { Workflows = [] };
 
         // If all resources are completed, notify the device state orchestrator that onboarding is completed
         if (AllOnboardingResourcesCompleted(onboardingResources, workflowSegment))
