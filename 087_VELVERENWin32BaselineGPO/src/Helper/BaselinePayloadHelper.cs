@@ -775,7 +775,7 @@ public class BaselinePayloadHelper : IBaselinePayloadHelper
         // still included.
         return (
             allBaselineStatuses.Where(s => appliedStatuses.Contains(s.Status)
-                    && (s.HasUserPolicies ?? true
+                    && ((s.HasUserPolicies ?? true)
                     || s.IsBaselineUpgradedInNoUserSession()
                     || s.IsBaselineWithOnlyMachinePoliciesInstalledInNoUserSession())),
             true);

@@ -2,17 +2,23 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Agent.Tests.DesiredStateManagement;
 using Core.Model;
 using Core.Provider;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging.Abstractions;
 using VELVEREN.Win32.BaselineGPO;
+using VELVEREN.Win32.BaselineGPO.CommandExecutor.Interface;
 using VELVEREN.Win32.BaselineGPO.DI;
+using VELVEREN.Win32.BaselineGPO.Helper;
 using VELVEREN.Win32.BaselineGPO.Interface;
 using VELVEREN.Win32.BaselineGPO.Model;
 using VELVEREN.Win32.BaselineGPO.Model.Compliance;
 using VELVEREN.Win32.BaselineGPO.Model.Sample.V2;
 using VELVEREN.Win32.BaselineGPO.PolicyCompliance.Extensions;
+using VELVEREN.Win32.Utilities.GenericHelper;
+using VELVEREN.Win32.Utilities.HashValidator;
+using VELVEREN.Win32.Utilities.Wrapper.Abstract;
 using Xunit;
 
 namespace Agent.Tests.BaselineGpo
@@ -84,6 +90,24 @@ namespace Agent.Tests.BaselineGpo
             var saved = await store.GetBaselineStatusAsync(payload.BaselineUuid.ToString());
             Assert.Equal(Status.CONFIRMED_INSTALL, saved.Status);
             Assert.False(saved.HasPrerequisiteFailures);
+        }
+
+        [Fact]
+        public async Task UserSessionRunReappliesAMachineOnlyBaselineInstalledWithoutAUser()
+        {
+            var applied = new HashSet<Status> { Status.InstalledInMachineSession };
+            await store.SaveBaselineStatusAsync(new BaselineStatusModel { BaselineId = Guid.NewGuid(), BaselineVersion = 1, Status = Status.InstalledInMachineSession,
+                HasUserPolicies = false, InstalledInUserSession = false, UserSessionInstalledVersion = 0, HashType = HashAlgorithm.SHA256, BaselineHash = "h" });
+            var (helper, baselineHelper, lgpo) = (new Fake<IHelper>(), new Fake<IBaselineHelper>(), new Fake<ILgpoCommandExecutor>());
+            helper.Handlers["get_AgentBinaryPath"] = _ => "agent";
+            baselineHelper.Handlers["GetAppliedStatuses"] = baselineHelper.Handlers["GetAppliedAndFailedStatuses"] = _ => applied;
+            baselineHelper.Handlers["ContainsMetadataFile"] = lgpo.Handlers["IsLgpoRequired"] = lgpo.Handlers["IsLgpoRequiredForRequest"] = _ => false;
+
+            var request = await new BaselinePayloadHelper(NullLogger<BaselinePayloadHelper>.Instance, helper.Object, baselineHelper.Object, Service(), null, null,
+                new Fake<IFileSystemWrapper>().Object, new Fake<IHashValidator>().Object, lgpo.Object, null, null, null)
+                .GetBaselineRequestForExistingBaselinesAsync(new BaselineConfiguration(onlyApplyUserSession: true, isBaselineNoUserFeatureEnabled: true));
+
+            Assert.Single(request.Baselines);
         }
 
         [Fact]
