@@ -510,7 +510,7 @@ namespace VELVEREN.Win32.AppManagerBusiness.Handlers
 
                     try
                     {
-                        if (downloadFtpOffset == ftpResponse.ContentLength)
+                        if (ftpResponse.ContentLength == 0)
                         {
                             errorMessage = string.Empty;
                             return true;
