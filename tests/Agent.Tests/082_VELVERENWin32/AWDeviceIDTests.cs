@@ -38,11 +38,13 @@ namespace Agent.Tests.Win32Utilities
         {
             private readonly IRegistryManager registry;
             private readonly string root;
+            private readonly bool writable;
 
-            public RegistryViews(IRegistryManager registry, string root) : base(typeof(IRegistryManager))
+            public RegistryViews(IRegistryManager registry, string root, bool writable = true) : base(typeof(IRegistryManager))
             {
                 this.registry = registry;
                 this.root = root;
+                this.writable = writable;
             }
 
             public override IMessage Invoke(IMessage msg)
@@ -51,7 +53,7 @@ namespace Agent.Tests.Win32Utilities
                 try
                 {
                     var result = call.MethodName == nameof(IRegistryManager.OpenBaseKey) && call.ArgCount == 2
-                        ? Registry.LocalMachine.CreateSubKey($@"{root}\{call.Args[0]}{call.Args[1]}")
+                        ? OpenView($@"{root}\{call.Args[0]}{call.Args[1]}")
                         : call.MethodBase.Invoke(registry, call.Args);
                     return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
                 }
@@ -59,6 +61,13 @@ namespace Agent.Tests.Win32Utilities
                 {
                     return new ReturnMessage(e.InnerException, call);
                 }
+            }
+
+            /// <summary>The view's key, made where missing; read-only, as for a user without admin rights, unless writable.</summary>
+            private RegistryKey OpenView(string path)
+            {
+                Registry.LocalMachine.CreateSubKey(path).Dispose();
+                return Registry.LocalMachine.OpenSubKey(path, writable);
             }
         }
 
@@ -86,6 +95,15 @@ namespace Agent.Tests.Win32Utilities
             {
                 Assert.Null(key64.GetValue("awmdm"));
             }
+        }
+
+        [Fact]
+        public async Task AUdidTheRegistryCannotKeep_IsNotHandedOut()
+        {
+            var registry = (IRegistryManager)new RegistryViews(services.GetRequiredService<IRegistryManager>(), testKey, writable: false).GetTransparentProxy();
+            var deviceId = new AWDeviceID(registry, NullLogger<AWDeviceID>.Instance, new NotDeferred());
+
+            Assert.Empty(await deviceId.GetUdidAsync());
         }
     }
 }

@@ -49,7 +49,11 @@ namespace VELVEREN.Win32.Utilities.UDID
                     logger.LogDebug("DeviceUdid is null or empty, and enrollment is not deferred. Attempting to generate a new Udid.");
                     deviceudid = GenerateUdid();
                     var scrambledValue = GetScrambledValue(deviceudid);
-                    WriteToRegistry(scrambledValue);
+                    if (!WriteToRegistry(scrambledValue))
+                    {
+                        return string.Empty;
+                    }
+
                     logger.LogDebug("Successfully obtained Fresh Udid from new algorithm.");
                     return deviceudid;
                 }
@@ -69,9 +73,9 @@ namespace VELVEREN.Win32.Utilities.UDID
             return Guid.NewGuid().ToString().Replace("-", string.Empty);
         }
 
-        private void WriteToRegistry(string encryptedUdid)
+        private bool WriteToRegistry(string encryptedUdid)
         {
-            WriteRegistry(Registrykey, encryptedUdid);
+            return WriteRegistry(Registrykey, encryptedUdid);
         }
 
         private string GetDecryptedIdFromRegistry()
