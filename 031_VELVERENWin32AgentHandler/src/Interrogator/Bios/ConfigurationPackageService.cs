@@ -97,10 +97,10 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator.Bios
                     error = await errorTask.ConfigureAwait(false);
                 }
 
-                // The tool's output is logged but not inspected, so a finished run returns true
-                // whatever it printed.
+                // The tool's output is logged; a finished run counts as applied only when the
+                // tool exits with 0.
                 logger.LogDebug("output - {output} Error - {error}", output, error);
-                return true;
+                return AwProcess.ExitCode == 0;
             }
             catch (Exception ex)
             {
