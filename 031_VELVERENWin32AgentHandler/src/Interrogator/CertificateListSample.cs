@@ -283,38 +283,43 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator
                                     }
                                 }
                             }
-                            // The read happens whether or not impersonation succeeded; its result
-                            // is only logged, not checked.
-                            certificate2Collection = certificateCollectionReader.ReadCertificates(certificateEntry.UserAccount ? StoreLocation.CurrentUser : StoreLocation.LocalMachine, 
-                                helper.GetStore(certificateEntry.CertificateStore), OpenFlags.MaxAllowed);
-
-                            logger.LogDebug ("Certificate count in store {Count}", certificate2Collection?.Count);
-                            logger.LogDebug ("Matching Profile and Device Certificate");
                             bool found = false;
-                            if (certificate2Collection is not null)
+                            try
                             {
-                                foreach (var certFromStore in certificate2Collection)
+                                // The read happens whether or not impersonation succeeded; its result
+                                // is only logged, not checked.
+                                certificate2Collection = certificateCollectionReader.ReadCertificates(certificateEntry.UserAccount ? StoreLocation.CurrentUser : StoreLocation.LocalMachine, 
+                                    helper.GetStore(certificateEntry.CertificateStore), OpenFlags.MaxAllowed);
+
+                                logger.LogDebug ("Certificate count in store {Count}", certificate2Collection?.Count);
+                                logger.LogDebug ("Matching Profile and Device Certificate");
+                                if (certificate2Collection is not null)
                                 {
-                                    // Thumbprints are compared without regard to case, and every
-                                    // matching store certificate is added, so duplicates in the
-                                    // store produce duplicate entries.
-                                    if (string.Compare(certificateEntry.CertificateThumbprint, certFromStore.Thumbprint, StringComparison.OrdinalIgnoreCase) == 0)
+                                    foreach (var certFromStore in certificate2Collection)
                                     {
-                                        // The emitted entry uses store data: IsIdentity depends on
-                                        // having a private key, and the name is the full subject
-                                        // distinguished name rather than a common name.
-                                        certificateEntriesFromProfile.Add(new CertificateEntry { IsIdentity = certFromStore.HasPrivateKey, CommonName = certFromStore.SubjectName.Name, CertificateData = certFromStore.RawData, CertificateThumbprint = certFromStore.Thumbprint});
-                                        found = true; 
-                                        logger.LogDebug ("Certificate Match Found. Certificate Thumb print: {CertificateThumbprint} ", certificateEntry.CertificateThumbprint);
+                                        // Thumbprints are compared without regard to case, and every
+                                        // matching store certificate is added, so duplicates in the
+                                        // store produce duplicate entries.
+                                        if (string.Compare(certificateEntry.CertificateThumbprint, certFromStore.Thumbprint, StringComparison.OrdinalIgnoreCase) == 0)
+                                        {
+                                            // The emitted entry uses store data: IsIdentity depends on
+                                            // having a private key, and the name is the full subject
+                                            // distinguished name rather than a common name.
+                                            certificateEntriesFromProfile.Add(new CertificateEntry { IsIdentity = certFromStore.HasPrivateKey, CommonName = certFromStore.SubjectName.Name, CertificateData = certFromStore.RawData, CertificateThumbprint = certFromStore.Thumbprint});
+                                            found = true; 
+                                            logger.LogDebug ("Certificate Match Found. Certificate Thumb print: {CertificateThumbprint} ", certificateEntry.CertificateThumbprint);
+                                        }
                                     }
                                 }
                             }
-                            // Reverting must run after every user-store read. It sits outside any
-                            // finally block, so an exception thrown between impersonation and this
-                            // line leaves the thread impersonating.
-                            if(certificateEntry.UserAccount)
+                            finally
                             {
-                                CreateProcessAsUserWrapper.RevertToSelf();
+                                // Reverting runs after every user-store read, also when the read or
+                                // the matching throws, so the thread never stays impersonating.
+                                if(certificateEntry.UserAccount)
+                                {
+                                    CreateProcessAsUserWrapper.RevertToSelf();
+                                }
                             }
 
                             if(!found)
