@@ -179,6 +179,19 @@ namespace Agent.Tests.NortaRia
         }
 
         [Fact]
+        public async Task CredentialProfile_RemovedWhileNoUserIsSignedOn_IsNotReportedRemoved()
+        {
+            using (var certificate = new X509Certificate2(Convert.FromBase64String(CertificateData)))
+            {
+                var group = await UserCertificateProfileAsync(certificate);
+                var handler = services.GetRequiredService<VELVEREN.Win32.NortaRia.Profiles.Handlers.IProfileHandlerFactory>()
+                    .CreateObject(new VELVEREN.Win32.Agent.Entity.Profiles.Characteristic { Type = "com.lanvaren.winrt.certificate" });
+
+                Assert.Equal(ExecutionStatus.Failed, (await handler.UnInstallProfileAsync(group)).ExecutionStatus);
+            }
+        }
+
+        [Fact]
         public async Task FileActions_FetchTheirFilesThroughTheDownloadHandler()
         {
             var product = new ProvisionProduct
@@ -552,8 +565,8 @@ esac", DeviceQueueCommandType.QueryWindowsUpdateSample, string.Empty);
             Status = UserState.Active
         });
 
-        /// <summary>A credential profile the signed-on user got earlier, its certificate in the user's store.</summary>
-        private async Task UserCertificateProfileAsync(X509Certificate2 certificate)
+        /// <summary>A credential profile the signed-on user got earlier, its certificate in the user's store; gives its group's id.</summary>
+        private async Task<string> UserCertificateProfileAsync(X509Certificate2 certificate)
         {
             var profile = new ProfilexModel { Name = "Certificate", UniqueId = Guid.NewGuid().ToString(), Status = "Success", ProfileContext = "USER", Version = "1" };
             profile.SetUserSidIfUserContextProfileOrDefault(UserSid);
@@ -565,6 +578,8 @@ esac", DeviceQueueCommandType.QueryWindowsUpdateSample, string.Empty);
                 await services.GetRequiredService<IProfileGroupSettingBusiness>().SaveProfileGroupSettingsBusinessAsync(
                     new ProfileGroupSettingModel { Id = Guid.NewGuid().ToString(), ProfileGroupId = group.Id, Name = name, Value = value });
             }
+
+            return group.Id;
         }
 
         private const string CertificateData =

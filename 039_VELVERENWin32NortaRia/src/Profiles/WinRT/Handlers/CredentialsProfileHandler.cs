@@ -106,11 +106,11 @@ namespace VELVEREN.Win32.NortaRia.Profiles.WinRT.Handlers
                     };
                 }
 
-                RemoveCertFromStoreLocation(credentialsProfileEntity);
+                var removed = RemoveCertFromStoreLocation(credentialsProfileEntity);
 
                 return new ExecutionResult()
                 {
-                    ExecutionStatus = ExecutionStatus.Success
+                    ExecutionStatus = removed ? ExecutionStatus.Success : ExecutionStatus.Failed
                 };
             }
             catch (Exception ex)
@@ -251,7 +251,7 @@ namespace VELVEREN.Win32.NortaRia.Profiles.WinRT.Handlers
             }
         }
 
-        private void RemoveCertFromStoreLocation(CredentialProfileEntity credentialEntity)
+        private bool RemoveCertFromStoreLocation(CredentialProfileEntity credentialEntity)
         {
             try
             {
@@ -307,10 +307,12 @@ namespace VELVEREN.Win32.NortaRia.Profiles.WinRT.Handlers
                 }
 
                 logger.LogDebug("{removed} {info}", removed ? "Successfully removed" : "Unable to remove", certificateInfo);
+                return removed;
             }
             catch (Exception ex)
             {
                 logger.LogError(ex, "Exception");
+                return false;
             }
             finally
             {
