@@ -127,8 +127,7 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
             try
             {
                 // Silently skipped when no GreenBox URL is configured or notifications are
-                // disabled for the tenant. The cast throws if the settings object is not a
-                // TenantCustomizationResponse, and that is logged by the catch.
+                // disabled for the tenant.
                 if (string.IsNullOrEmpty(GreenBoxEndpoints.GreenBoxUrl) || !AppSettings.TenantCustomizationResponse.NotificationsEnabled)
                 {
                     return;
