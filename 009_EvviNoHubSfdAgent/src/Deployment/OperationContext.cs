@@ -189,7 +189,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
         public string SourceUrl
         {
             get => Record.GetValue("SourceUrl", (string)null);
-            set => CheckAndSet("SourceUrl", value.ToString());
+            set => CheckAndSet("SourceUrl", value);
         }
 
         /// <summary>

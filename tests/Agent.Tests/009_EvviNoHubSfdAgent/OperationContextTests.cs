@@ -25,5 +25,18 @@ namespace Agent.Tests.SfdAgent
 
             Assert.Equal("S-1-5-21-1-2-3-1001", context.UserSid);
         }
+
+        [Fact]
+        public void AnOperationWithoutADownloadSourceTakesNoSourceUrl()
+        {
+            using var provider = new ServiceCollection().AddLogging().UseSfdAgent()
+                .AddSingleton<IWindowsIdentity>(sp => new ServiceAccountIdentity(sp.GetRequiredService<WindowsIdentity>()))
+                .BuildServiceProvider();
+
+            using var context = new OperationContext(provider.GetRequiredService<IStateStore>(), true);
+            context.SourceUrl = null;
+
+            Assert.Null(context.SourceUrl);
+        }
     }
 }
