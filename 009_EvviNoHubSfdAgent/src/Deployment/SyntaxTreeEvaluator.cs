@@ -159,12 +159,12 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 // compare only single value type
                 if (left.IsEnumerable(out leftItems) && !right.IsEnumerable(out IEnumerable _))
                 {
-                    left = leftItems.Cast<object>().SingleOrDefault();
+                    left = leftItems.SingleOrDefault();
                 }
 
                 if (right.IsEnumerable(out rightItems) && !left.IsEnumerable(out IEnumerable _))
                 {
-                    right = rightItems.Cast<object>().SingleOrDefault();
+                    right = rightItems.SingleOrDefault();
                 }
 
                 // null check for the following operator types
@@ -180,7 +180,7 @@ namespace EvviNo.Hub.SfdAgent.Deployment
                 }
 
                 // cast to the same type as left.
-                if (!right.TryCast(left.GetType(), out right))
+                if (left == null || !right.TryCast(left.GetType(), out right))
                 {
                     Logger.TraceSource.Information($"ChangeType from {right?.GetType()} to {left?.GetType()} failed");
                     result = false;
