@@ -96,6 +96,19 @@ namespace Agent.Tests.DesiredStateManagement
         }
 
         [Fact]
+        public async Task AnAppRemovalWithoutAPackageIdentifierIsKeptWhileAnAppIsEntitledOnDemand()
+        {
+            var entitlements = Entitlements();
+            entitlements.Resources.Single().Properties["deployment_mode"] = "ON_DEMAND";
+            var remove = new ResourceAction(null) { ResourceUuid = Guid.NewGuid(), Action = "REMOVE", Type = ResourceType.APPS };
+
+            var actions = await new DsmTestHost().Build().GetRequiredService<IDriftOutputProcessor>().ProcessDriftOutputToGenerateActionsAsync(
+                Device(installedVersion: null), new[] { new DriftOutput { ResourceActions = new[] { remove } } }, entitlements, new DesiredResources(), 4 * 60 * 60, new List<ResourceType>(), CancellationToken.None);
+
+            Assert.Equal(remove.ResourceUuid, Assert.Single(actions).ResourceUuid);
+        }
+
+        [Fact]
         public async Task AnOnboardingWorkflowOnADeviceWithoutAWorkflowSegmentIsPublishedAsNotStarted()
         {
             var onboarding = new Fake<IOnboardingStateChangePublisher>();

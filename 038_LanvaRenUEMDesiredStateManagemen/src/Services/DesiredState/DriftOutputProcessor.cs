@@ -492,7 +492,8 @@ public class DriftOutputProcessor : IDriftOutputProcessor
     {
         var isResourceApps = resourceAction.Type == ResourceType.APPS && onDemandResource.Type == ResourceType.APPS;
 
-        return isResourceApps && resourceAction.Properties["package_identifier"].EqualsIgnoreCase(onDemandResource.Properties["package_identifier"]);
+        return isResourceApps && resourceAction.Properties.TryGetValue("package_identifier", out var actionPackageIdentifier) &&
+               onDemandResource.Properties.TryGetValue("package_identifier", out var resourcePackageIdentifier) && actionPackageIdentifier.EqualsIgnoreCase(resourcePackageIdentifier);
     }
 
     private bool IsRemoveAction(ResourceAction resourceAction)
