@@ -1184,9 +1184,8 @@ public class BaselinePayloadHelper : IBaselinePayloadHelper
             && metadata.Type == GPOFileType.UEM).Count() > 1;
 
     /// <summary>
-    /// Returns the merged UEM entries followed by all non-UEM entries. When nothing was merged, or
-    /// when there are no non-UEM entries, the original list is returned unchanged; in that case the
-    /// unmerged UEM files stay listed.
+    /// Returns the merged UEM entries followed by all non-UEM entries. When nothing was merged, the
+    /// original list is returned unchanged.
     /// </summary>
     private static List<Metadata> ConsolidateMetadataCollection(
         List<Metadata> mergedMetadataCollection,
@@ -1196,8 +1195,7 @@ public class BaselinePayloadHelper : IBaselinePayloadHelper
 
         // If mergedMetadataCollection is empty or contains no added Uem metadata, then use the original metadata collection
         if (mergedMetadataCollection == null
-            || mergedMetadataCollection.Count == 0
-            || !nonUemMetadata.Any())
+            || mergedMetadataCollection.Count == 0)
         {
             return sourceMetadataCollection;
         }

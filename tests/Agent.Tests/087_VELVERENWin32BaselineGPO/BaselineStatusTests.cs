@@ -16,6 +16,7 @@ using VELVEREN.Win32.BaselineGPO.Model;
 using VELVEREN.Win32.BaselineGPO.Model.Compliance;
 using VELVEREN.Win32.BaselineGPO.Model.Sample.V2;
 using VELVEREN.Win32.BaselineGPO.PolicyCompliance.Extensions;
+using VELVEREN.Win32.BaselineGPO.Utilities.Uem;
 using VELVEREN.Win32.Utilities.GenericHelper;
 using VELVEREN.Win32.Utilities.HashValidator;
 using VELVEREN.Win32.Utilities.Wrapper.Abstract;
@@ -108,6 +109,29 @@ namespace Agent.Tests.BaselineGpo
                 .GetBaselineRequestForExistingBaselinesAsync(new BaselineConfiguration(onlyApplyUserSession: true, isBaselineNoUserFeatureEnabled: true));
 
             Assert.Single(request.Baselines);
+        }
+
+        [Fact]
+        public async Task TwoMachineUemFilesWithoutOtherFilesAreListedAsTheOneMergedFile()
+        {
+            var applied = new HashSet<Status> { Status.CONFIRMED_INSTALL };
+            await store.SaveBaselineStatusAsync(new BaselineStatusModel { BaselineId = Guid.NewGuid(), BaselineVersion = 1, Status = Status.CONFIRMED_INSTALL, HashType = HashAlgorithm.SHA256, BaselineHash = "h" });
+            var (helper, baselineHelper, lgpo, files) = (new Fake<IHelper>(), new Fake<IBaselineHelper>(), new Fake<ILgpoCommandExecutor>(), new Fake<IFileSystemWrapper>());
+            helper.Handlers["get_AgentBinaryPath"] = _ => "agent";
+            baselineHelper.Handlers["GetAppliedStatuses"] = baselineHelper.Handlers["GetAppliedAndFailedStatuses"] = _ => applied;
+            lgpo.Handlers["IsLgpoRequired"] = lgpo.Handlers["IsLgpoRequiredForRequest"] = _ => false;
+            var compression = new Compression();
+            var uemFile = "<userEnvironmentSettings><setting type=\"Gpo\" p=\"" + compression.Compress("<setting><Settings><s/></Settings></setting>") + "\"/></userEnvironmentSettings>";
+            files.Handlers["ReadAllText"] = args => ((string)args[0]).EndsWith("Metadata.json")
+                ? "[{\"name\":\"a.xml\",\"type\":\"UEM\",\"hasMachinePolicies\":true},{\"name\":\"b.xml\",\"type\":\"UEM\",\"hasMachinePolicies\":true}]"
+                : uemFile;
+
+            var request = await new BaselinePayloadHelper(NullLogger<BaselinePayloadHelper>.Instance, helper.Object, baselineHelper.Object, Service(), compression, null,
+                files.Object, new Fake<IHashValidator>().Object, lgpo.Object, null, null, null)
+                .GetBaselineRequestForExistingBaselinesAsync(new BaselineConfiguration());
+
+            // b.xml's settings are merged into a.xml, so b.xml is not applied a second time.
+            Assert.Equal("a.xml", Assert.Single(Assert.Single(request.Baselines).MetadataCollection).Name);
         }
 
         [Fact]
