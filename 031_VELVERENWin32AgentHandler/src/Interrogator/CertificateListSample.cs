@@ -133,8 +133,8 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator
             {
                 var certificateEntries = await GetCertificateListDetailsAsync().ConfigureAwait(false);
 
-                // A null list reaches here when profile lookup fails, because that failure is
-                // logged and swallowed below, so it is handled the same way as finding no matches.
+                // A failed profile lookup is logged and swallowed below, so it is handled the same
+                // way as finding no matches.
                 if (certificateEntries == null || certificateEntries.Count < 1)
                 {
                     logger.LogDebug ("No certificates found. Returning empty sample message.");
@@ -334,9 +334,8 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator
             catch (Exception ex)
             {
                 logger.LogError (ex, "GetCertificateFromProfileAsync");
-                // Returns null rather than any partial matches, and callers treat that as no
-                // certificates.
-                return null;
+                // The matches found before the error are kept.
+                return certificateEntriesFromProfile;
             }
         }
 
