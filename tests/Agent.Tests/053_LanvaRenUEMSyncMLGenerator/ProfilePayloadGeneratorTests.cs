@@ -232,6 +232,14 @@ namespace Agent.Tests.SyncMLGenerator
         }
 
         [Fact]
+        public void PassportWithoutAContextTenantIsRemovedFromThePayloadsTenant_AsInstallUsed()
+        {
+            var passport = Profile("Device", Payload("com.lanvaren.winrt.passport", "TenantId", "t1", "UsePassport", "false"));
+
+            Assert.Equal("true", Data(Body(generator.GenerateRemovePayload(passport, Device()).Body), "./Device/Vendor/MSFT/PassportForWork/t1/Policies/UsePassportForWork"));
+        }
+
+        [Fact]
         public void DduiSettingWithCommasIsSentAsItsText()
         {
             const string setting = "./Device/Vendor/MSFT/Policy/Config/Browser/HomePages";

@@ -28,7 +28,7 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
 
         /// <summary>
         /// The remove payload depends only on scope, tenant, model family and prefix, not on the
-        /// profile's settings.
+        /// profile's other settings.
         /// </summary>
         public bool IsRemovePayloadCacheable => true;
 		
@@ -69,13 +69,17 @@ namespace LanvaRen.UEM.SyncML.Generator.Profiles.PayloadGenerators
             string payloadContextFolder = string.Equals(profileContextData.ProfilePayloadSettings.ProfileContext, nameof(Context.User), StringComparison.OrdinalIgnoreCase)
                 ? "./User/"
                 : "./Device/";
+            string tenantId = string.IsNullOrEmpty(profileContextData.IdentityProviderTenantId)
+                ? profileContextData.ProfilePayloadSettings.ProfilePayload.Where(x => x["PayloadType"] == "com.lanvaren.winrt.passport")
+                    .SelectMany(payloadGroup => payloadGroup.Where(x => x.Key.Equals("TenantId")).Select(y => y.Value)).FirstOrDefault()
+                : profileContextData.IdentityProviderTenantId;
             foreach (string key in passportKeys)
             {
                 // No key in the list is TenantId, so this check never skips anything. It mirrors
                 // the install loop.
                 if (!key.Equals("TenantId", StringComparison.CurrentCultureIgnoreCase))
                 {
-                    this.GenerateCommandsFromKeys(xml, payloadContextFolder, profileContextData.IdentityProviderTenantId, deviceContext.ModelFamily, key);
+                    this.GenerateCommandsFromKeys(xml, payloadContextFolder, tenantId, deviceContext.ModelFamily, key);
                 }
             }
             // The resets go inside one Atomic block so the device applies all of them or none. The
