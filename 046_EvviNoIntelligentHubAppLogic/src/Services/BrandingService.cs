@@ -321,9 +321,9 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
                     // not customized
                     await StorageOperations.DeleteFileFromLocal("logo.jpg").ConfigureAwait(false);
 
-                    // In the dark theme, fixed dark defaults are written. These early returns skip
-                    // the event at the end, so a light theme sends no ApplyBrandingEvent from this
-                    // path.
+                    // In the dark theme, fixed dark defaults are written and the event is sent
+                    // here. In the light theme the colours are removed and the event at the end is
+                    // sent.
                     if (IsThemeColorDark)
                     {
                         SettingsCache.Set("NavBackgroundColor", "#141414");
@@ -335,7 +335,11 @@ namespace EvviNo.IntelligentHub.App.Logic.Services
                         return brandingUpdate;
                     }
 
-                    return false;
+                    SettingsCache.Delete("NavBackgroundColor");
+                    SettingsCache.Delete("BackgroundColor");
+                    SettingsCache.Delete("NavForegroundColor");
+                    SettingsCache.Delete("InteractiveColor");
+                    brandingUpdate = true;
                 }
                 else
                 {
