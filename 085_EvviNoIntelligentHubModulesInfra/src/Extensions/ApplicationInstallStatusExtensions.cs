@@ -16,15 +16,15 @@ namespace EvviNo.IntelligentHub.Modules.Infra.Contract.Extensions
         /// </summary>
         private static readonly Dictionary<ApplicationInstallStatus, string> AppToGBstatusMapping = new()
         {
-            { ApplicationInstallStatus.Decoding, "ACTIVATED" },
+            { ApplicationInstallStatus.Decoding, "ACTIVATION_IN_PROGRESS" },
             { ApplicationInstallStatus.NotInstalled, "ACTIVATION_IN_PROGRESS" },
             { ApplicationInstallStatus.Decoded, NotActivated },
             { ApplicationInstallStatus.NotApplicable, NotActivated },
             { ApplicationInstallStatus.Downloading, "ACTIVATION_IN_PROGRESS" },
             { ApplicationInstallStatus.ReadyToInstall, "ACTIVATION_IN_PROGRESS" },
-            { ApplicationInstallStatus.Installed, "ACTIVATION_IN_PROGRESS" },
+            { ApplicationInstallStatus.Installed, "ACTIVATED" },
             { ApplicationInstallStatus.InstallFailed, NotActivated },
-            { ApplicationInstallStatus.Installing, "DEACTIVATION_REQUESTED" },
+            { ApplicationInstallStatus.Installing, "ACTIVATION_IN_PROGRESS" },
             { ApplicationInstallStatus.PreparedToDecode, "DEACTIVATION_FAILED" },
             { ApplicationInstallStatus.Uninstalled, NotActivated },
             { ApplicationInstallStatus.DownloadedWaiting, "ACTIVATION_IN_PROGRESS" },

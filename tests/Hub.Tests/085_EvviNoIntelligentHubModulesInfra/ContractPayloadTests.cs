@@ -97,6 +97,26 @@ namespace Hub.Tests.InfraContract
         }
 
         [Fact]
+        public void InstallOperation_ReachesTheCatalogAsActivatedOnlyOnceInstalled()
+        {
+            var installing = new DeploymentOperation
+            {
+                Action = OperationType.OperationInstall,
+                State = OperationStateType.Running,
+                Status = new DeploymentStatus { DeploymentState = DeploymentStateType.DeploymentInProgress, Execution = DeploymentExecutionState.Started },
+            };
+            var installed = new DeploymentOperation
+            {
+                Action = OperationType.OperationInstall,
+                State = OperationStateType.OperationCompleted,
+                Status = new DeploymentStatus { DeploymentState = DeploymentStateType.DeploymentSucceeded },
+            };
+
+            Assert.Equal("ACTIVATION_IN_PROGRESS", installing.GetStatus(false).ToGBAppInstallStatus());
+            Assert.Equal("ACTIVATED", installed.GetStatus(true).ToGBAppInstallStatus());
+        }
+
+        [Fact]
         public void HubMessage_TryGetRequestReadsTheContent_AndTreatsDefaultAsAbsent()
         {
             var message = new HubMessage { Content = "enroll".ToHubData() };
