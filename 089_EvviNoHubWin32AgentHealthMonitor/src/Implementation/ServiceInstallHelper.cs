@@ -197,7 +197,7 @@ namespace EvviNo.Hub.Win32Agent.HealthMonitoringServiceBusiness.Implementation
                 using (ServiceController serviceController = new ServiceController(serviceName))
                 {
                     serviceController.Start();
-                    serviceController.WaitForStatus(ServiceControllerStatus.Running);
+                    serviceController.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(30));
                     logger.LogDebug("Service Status for {serviceName} is {Status}.", serviceName, serviceController.Status.ToString());
                     return true;
                 }
@@ -222,7 +222,7 @@ namespace EvviNo.Hub.Win32Agent.HealthMonitoringServiceBusiness.Implementation
                         serviceController.WaitForStatus(ServiceControllerStatus.Stopped);
                     }
                     serviceController.Start();
-                    serviceController.WaitForStatus(ServiceControllerStatus.Running);
+                    serviceController.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(30));
                     logger.LogDebug("Service Status for {serviceName} is {Status}.", serviceName, serviceController.Status.ToString());
                     return true;
                 }
