@@ -268,7 +268,7 @@ namespace VELVEREN.Win32.Utilities
                 using (ServiceController serviceController = new ServiceController(serviceName))
                 {
                     serviceController.Start();
-                    serviceController.WaitForStatus(ServiceControllerStatus.Running);
+                    serviceController.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(30));
 
                     Log.Logger.LogDebug("Service Status for {serviceName} is {Status}.",
                         serviceName, serviceController.Status.ToString());
@@ -305,7 +305,7 @@ namespace VELVEREN.Win32.Utilities
                         serviceController.WaitForStatus(ServiceControllerStatus.Stopped);
                     }
                     serviceController.Start();
-                    serviceController.WaitForStatus(ServiceControllerStatus.Running);
+                    serviceController.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(30));
 
                     Log.Logger.LogDebug("Service Status for {serviceName} is {ServiceStatus}.",
                         serviceName, serviceController.Status.ToString());
