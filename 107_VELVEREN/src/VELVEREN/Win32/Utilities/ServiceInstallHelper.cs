@@ -146,7 +146,7 @@ namespace VELVEREN.Win32.Utilities
                 using (ServiceController controller = new ServiceController(serviceName))
                 {
                     controller.Start();
-                    controller.WaitForStatus(ServiceControllerStatus.Running);
+                    controller.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(30));
                     Log.Logger.LogDebug("Service Status for {serviceName} is {Status}.", serviceName, controller.Status.ToString());
                     return true;
                 }
@@ -171,7 +171,7 @@ namespace VELVEREN.Win32.Utilities
                         controller.WaitForStatus(ServiceControllerStatus.Stopped);
                     }
                     controller.Start();
-                    controller.WaitForStatus(ServiceControllerStatus.Running);
+                    controller.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(30));
                     Log.Logger.LogDebug("Service Status for {serviceName} is {ServiceStatus}.", serviceName, controller.Status.ToString());
                     return true;
                 }
