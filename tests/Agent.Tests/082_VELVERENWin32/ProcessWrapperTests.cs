@@ -1,6 +1,7 @@
 using System.Diagnostics;
 using System.IO;
 using System.Threading.Tasks;
+using Agent.Tests.DorriVel;
 using Microsoft.Extensions.Logging.Abstractions;
 using VELVEREN.Win32.Agent.Entity.Process;
 using VELVEREN.Win32.Utilities.ProcessStartHelper;
@@ -10,7 +11,7 @@ using Xunit;
 namespace Agent.Tests.Win32Utilities
 {
     /// <summary>
-    /// The process wrapper's start and wait, with real processes.
+    /// The process wrapper's start, wait and kill, with real processes (taskkill, not here, is a stand-in).
     /// </summary>
     public class ProcessWrapperTests
     {
@@ -49,6 +50,30 @@ namespace Agent.Tests.Win32Utilities
             finally
             {
                 File.Delete(marker);
+            }
+        }
+
+        [Fact]
+        public async Task KillAsync_EntireTree_NamesOnlyThatProcessToTaskkill()
+        {
+            ProcessStartInfo taskkill = null;
+            var tool = StandIn<IAwProcess>.Of((name, args) =>
+            {
+                taskkill = (ProcessStartInfo)args[0];
+                return false;
+            });
+            using (var target = Process.Start("sleep", "30"))
+            {
+                try
+                {
+                    await new ProcessWrapper(tool, NullLogger<ProcessWrapper>.Instance).KillAsync(target, true);
+                }
+                finally
+                {
+                    target.Kill();
+                }
+
+                Assert.Equal("/F /T /PID " + target.Id, taskkill.Arguments);
             }
         }
     }

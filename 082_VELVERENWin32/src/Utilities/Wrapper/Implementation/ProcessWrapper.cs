@@ -213,8 +213,8 @@ namespace VELVEREN.Win32.Utilities.Wrapper.Implementation
         }
 
         /// <summary>
-        /// Ends one process, or, when entireProcessTree is true, runs taskkill against its image
-        /// name. Every exception is logged and none is thrown, and a process that has already ended
+        /// Ends one process, or, when entireProcessTree is true, runs taskkill against its process
+        /// id. Every exception is logged and none is thrown, and a process that has already ended
         /// is left alone.
         /// </summary>
         public async Task KillAsync(System.Diagnostics.Process process, bool entireProcessTree)
@@ -235,14 +235,12 @@ namespace VELVEREN.Win32.Utilities.Wrapper.Implementation
 
                 string fileName = "taskkill.exe";
                 string taskKillExePath = System.IO.Path.Combine(Environment.SystemDirectory, fileName);
-                // taskkill /IM matches by image name, so every running process with that name is
-                // ended along with its children, not only this one.
                 string executableName = process.ProcessName + ".exe";
 
                 // # /F Force Process Termination
                 // # /T Terminates child process
-                // # /IM Filtering option to get process with image name matching
-                var arguments = $"/F /T /IM \"{executableName.Replace("\"", string.Empty)}\"";
+                // # /PID Filtering option to get the process with this id
+                var arguments = $"/F /T /PID {process.Id}";
 
                 // The object initializer sets TimeOut, so StartProcessAsync waits up to 30000 ms
                 // for taskkill and captures both redirected streams.
