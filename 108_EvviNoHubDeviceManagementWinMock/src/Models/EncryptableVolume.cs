@@ -352,13 +352,12 @@ namespace EvviNo.Hub.Device.Management.WinMock.Models
         }
 
         /// <summary>
-        /// An empty or null protector ID does not match a stored GUID, but an empty ID matches an
-        /// unset slot, which is then deleted.
+        /// An empty or null protector ID matches no slot: an unset slot reads as empty and is skipped.
         /// </summary>
         private void DeleteKeyProtectors(string protectorType, string volumeProtectorId)
         {
             var agent = GetRegistryValue(protectorType);
-            if (agent == volumeProtectorId)
+            if (!string.IsNullOrEmpty(agent) && agent == volumeProtectorId)
             {
                 registryManager.DeleteValue(key, protectorType, true);
                 registryManager.DeleteValue(key, agent.ToString(), false);
@@ -416,10 +415,14 @@ namespace EvviNo.Hub.Device.Management.WinMock.Models
 
         /// <summary>
         /// Checks the slots in the order 1, 2, 3, 4, 8 and returns the first match. An empty ID
-        /// matches the first unset slot. Returns 0 when no slot matches.
+        /// matches no slot. Returns 0 when no slot matches.
         /// </summary>
         public (uint, uint) GetKeyProtectorType(string volumeKeyProtectorID)
         {
+            if (string.IsNullOrEmpty(volumeKeyProtectorID))
+            {
+                return (0, 0);
+            }
             if (GetRegistryValue("ProtectorType1") == volumeKeyProtectorID)
             {
                 return (0, 1);

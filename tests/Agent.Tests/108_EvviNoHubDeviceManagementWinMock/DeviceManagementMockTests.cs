@@ -151,13 +151,16 @@ namespace Agent.Tests.DeviceManagementWinMock
         }
 
         [Fact]
-        public void EncryptableVolume_UnsetProtectorSlots_AreNotAvailable_AndDeletingAllSkipsThem()
+        public void EncryptableVolume_UnsetProtectorSlots_AreNotAvailable_AndDeletesSkipThem()
         {
             Write(@"EncryptableVolume\C", ("DriveLetter", "C:"));
             var volume = Assert.Single(Provider(mockFeature: true).GetEncryptableVolumes());
             var (_, id) = volume.ProtectKeyWithNumericalPassword("recovery", "111111-222222");
 
             Assert.Equal(((0u, true), (0u, false)), (volume.IsKeyProtectorAvailable(3), volume.IsKeyProtectorAvailable(1)));
+            // An empty protector id names no slot, unset ones included.
+            Assert.Equal(((0u, 0u), 0u), (volume.GetKeyProtectorType(""), volume.DeleteKeyProtector("")));
+            Assert.Equal((0u, true), volume.IsKeyProtectorAvailable(3));
             Assert.Equal(0u, volume.DeleteKeyProtectors());
             Assert.Equal(((0u, ""), (0u, false)), (volume.GetKeyProtectorNumericalPassword(id), volume.IsKeyProtectorAvailable(3)));
         }
