@@ -122,6 +122,32 @@ namespace Agent.Tests.ProviderLiteDb
         }
 
         [Fact]
+        public async Task WorkflowSteps_CountAsExecutionCompletedOnlyWhenEachStepIs()
+        {
+            var workflowUuid = Guid.NewGuid();
+            var device = Guid.NewGuid();
+            var steps = new[] { Guid.NewGuid(), Guid.NewGuid() };
+            using (var agent = Start())
+            {
+                Assert.True(await agent.GetRequiredService<IWorkflowRepository>().SaveWorkflowAsync(new Workflow
+                {
+                    WorkflowUuid = workflowUuid,
+                    WorkflowName = "install",
+                    StartAt = steps[0],
+                    Steps = steps.Select(s => new WorkflowStep { StepUuid = s, WorkflowUuid = workflowUuid, StepName = "step" }).ToList(),
+                }));
+                var statuses = agent.GetRequiredService<LanvaRen.UEM.WorkflowEngine.Interfaces.IWorkflowStatusRepository>();
+                DeviceWorkflowStep Status(Guid step, WorkflowStepStatus status) => new DeviceWorkflowStep { StepUuid = step, WorkflowUuid = workflowUuid, DeviceUuid = device, Status = status };
+
+                await statuses.AddOrUpdateWorkflowStepStatusAsync(new[] { Status(steps[0], WorkflowStepStatus.ExecutionCompleted), Status(steps[1], WorkflowStepStatus.InProgress) });
+                Assert.False(await statuses.CheckAllStepsInExecutionCompletedAsync(workflowUuid, device));
+
+                await statuses.AddOrUpdateWorkflowStepStatusAsync(new[] { Status(steps[1], WorkflowStepStatus.ExecutionCompleted) });
+                Assert.True(await statuses.CheckAllStepsInExecutionCompletedAsync(workflowUuid, device));
+            }
+        }
+
+        [Fact]
         public async Task OverridePurge_TakesOnlyFinishedUemOverridesOfTheNamedResources()
         {
             Guid user = Guid.NewGuid(), device = Guid.NewGuid(), resource = Guid.NewGuid();

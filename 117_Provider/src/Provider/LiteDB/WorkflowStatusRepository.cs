@@ -275,7 +275,7 @@ namespace Provider.LiteDB
         /// <param name="workflowUuid">The workflow uuid.</param>
         /// <param name="contextIdentifier">The context uuid.</param>
         /// <param name="scope">The Step Scope.</param>
-        /// <returns>true if the workflow has steps in ExecutionCompleted status otherwise false.</returns>
+        /// <returns>true if the workflow has step statuses and all of them are ExecutionCompleted otherwise false.</returns>
         public async Task<bool> CheckAllStepsInExecutionCompletedAsync(Guid workflowUuid, Guid contextIdentifier, string scope = null)
         {
             var workflowUuidString = workflowUuid.ToString();
@@ -290,7 +290,7 @@ namespace Provider.LiteDB
                 var contextIdentifierString = contextIdentifier.ToString();
                 var statusString = WorkflowStepStatus.ExecutionCompleted.ToString();
                 var statuses = (await storageContext.WorkflowStepStatusRepository
-                                    .GetManyAsync(ws => ws.ContextIdentifier == contextIdentifierString && ws.Status == statusString).ConfigureAwait(false)).ToList();
+                                    .GetManyAsync(ws => ws.ContextIdentifier == contextIdentifierString).ConfigureAwait(false)).ToList();
 
                 var status = workflowStepsList.Join(
                     statuses,
@@ -298,7 +298,7 @@ namespace Provider.LiteDB
                     ws => ws.StepUuid,
                     (step, ws) => new { step.Scope, ws.Status });
 
-                return status.Any();
+                return status.Any() && status.All(s => s.Status == statusString);
             }
         }
 
