@@ -105,9 +105,9 @@ namespace EvviNo.Hub.Sdk.ClientPlatform.SqliteCache
 
         }
         
-        public override int SetData<T>(string name, T data, ICacheConnection connection = null) => this.SetData(name, data, null, null);
+        public override int SetData<T>(string name, T data, ICacheConnection connection = null) => this.SetData(name, data, null, connection);
 
-        public override Task<int> SetDataAsync<T>(string name, T data, ICacheConnection connection = null) => this.SetDataAsync(name, data, null, null);
+        public override Task<int> SetDataAsync<T>(string name, T data, ICacheConnection connection = null) => this.SetDataAsync(name, data, null, connection);
 
         public override T GetData<T>(string name, ICacheConnection connection = null) => DataCacheExtensions.GetData<T>(this, name, connection);
 

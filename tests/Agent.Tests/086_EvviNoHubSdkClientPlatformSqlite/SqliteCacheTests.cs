@@ -1,5 +1,7 @@
 using System;
+using System.Data.SQLite;
 using System.IO;
+using System.Threading.Tasks;
 using EvviNo.Hub.Sdk.ClientPlatform.Api.DataCache;
 using EvviNo.Hub.Sdk.ClientPlatform.CommonUtilities;
 using EvviNo.Hub.Sdk.ClientPlatform.LiteDbCache;
@@ -18,15 +20,7 @@ namespace Agent.Tests.ClientPlatformSqliteCache
         [Fact]
         public void PersistentDataOfAnSqliteCacheIsCarriedIntoTheLiteDbCache()
         {
-            Utils.Initialize(NullLogger.Instance, null);
-            // The test runner loads System.Data.SQLite from a shadow copy, where Mono then looks for the native
-            // SQLite.Interop.dll that the program finds in its own folder.
-            var shadowFolder = Path.GetDirectoryName(typeof(System.Data.SQLite.SQLiteConnection).Assembly.Location);
-            var nativeLibrary = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SQLite.Interop.dll");
-            if (File.Exists(nativeLibrary) && !File.Exists(Path.Combine(shadowFolder, "SQLite.Interop.dll")))
-                File.Copy(nativeLibrary, Path.Combine(shadowFolder, "SQLite.Interop.dll"));
-            var folder = Path.Combine(Path.GetTempPath(), "hubcache_" + ObjectId.GenerateNewId());
-            Directory.CreateDirectory(folder);
+            var folder = NewFolder();
             var sqliteSettings = new CacheFileDbSettings { DbFile = Path.Combine(folder, "HubClientDb.sqlite") };
 
             using (var provider = new SqliteCacheProviderFactory(sqliteSettings).CreateProvider())
@@ -51,6 +45,43 @@ namespace Agent.Tests.ClientPlatformSqliteCache
                 using (var apps = liteDb.GetCache("Apps", false))
                     Assert.Equal("notepad", apps.GetData<string>("app"));
             }
+        }
+
+        /// <summary>
+        /// Data set through a connection handed to the table goes through that connection: inside its transaction,
+        /// and undone with it.
+        /// </summary>
+        [Fact]
+        public async Task DataSetOnAGivenConnectionIsPartOfItsTransaction()
+        {
+            using (var provider = new SqliteCacheProvider(new CacheFileDbSettings { DbFile = Path.Combine(NewFolder(), "HubClientDb.sqlite") }))
+            using (var apps = (SqliteCacheTable)provider.GetCache("Apps"))
+            using (var connection = provider.CreateConnection())
+            {
+                using (var transaction = ((SQLiteConnection)connection.Connection).BeginTransaction())
+                {
+                    Assert.Equal(1, apps.SetData("app", "notepad", connection));
+                    Assert.Equal(1, await apps.SetDataAsync("tool", "paint", connection));
+                    transaction.Rollback();
+                }
+
+                Assert.Null(apps.GetData<string>("app"));
+                Assert.Null(apps.GetData<string>("tool"));
+            }
+        }
+
+        private static string NewFolder()
+        {
+            Utils.Initialize(NullLogger.Instance, null);
+            // The test runner loads System.Data.SQLite from a shadow copy, where Mono then looks for the native
+            // SQLite.Interop.dll that the program finds in its own folder.
+            var shadowFolder = Path.GetDirectoryName(typeof(SQLiteConnection).Assembly.Location);
+            var nativeLibrary = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SQLite.Interop.dll");
+            if (File.Exists(nativeLibrary) && !File.Exists(Path.Combine(shadowFolder, "SQLite.Interop.dll")))
+                File.Copy(nativeLibrary, Path.Combine(shadowFolder, "SQLite.Interop.dll"));
+            var folder = Path.Combine(Path.GetTempPath(), "hubcache_" + ObjectId.GenerateNewId());
+            Directory.CreateDirectory(folder);
+            return folder;
         }
     }
 }
