@@ -40,6 +40,7 @@ namespace Provider.SqlLite
                     dbEntities.CustomQueryDetails.AddOrUpdate(customQueryDetailModel);
                     if (detailModel.LastReportedValue != null)
                     {
+                        dbEntities.SaveChanges();
                         dbEntities.CustomQueryLatestValues.AddOrUpdate(new CustomQueryLatestValue
                         {
                             AttributeId = customQueryDetailModel.Id,

@@ -9,6 +9,7 @@ using Core.Model;
 using LanvaRen.UEM.WorkflowEngine;
 using Microsoft.Extensions.Logging.Abstractions;
 using Provider.SqlLite;
+using VELVEREN.Win32.Agent.Entity.DeviceSensors;
 using VELVEREN.Win32.Utilities.GenericHelper;
 using Xunit;
 
@@ -101,6 +102,29 @@ namespace Agent.Tests.LegacySqliteProvider
             var queries = new CustomQueryProvider(LegacyDatabase.Helper(file)).GetCustomQueriesFromReferencePoint("reference");
 
             Assert.Equal(new[] { "c" }, queries);
+        }
+
+        /// <summary>
+        /// Each saved sensor keeps its own last reported value, under the id of its own row.
+        /// </summary>
+        [Fact]
+        public void SavedSensorsKeepTheirOwnLastReportedValues()
+        {
+            var file = LegacyDatabase.Create(
+                "CREATE TABLE CustomQueryDetails (Id INTEGER PRIMARY KEY AUTOINCREMENT NOT NULL, Uuid nvarchar NOT NULL, QueryType nvarchar, AttributeGroup nvarchar, ValueDataType nvarchar, IncludeInSmartGroups boolean, UseAsLookupValue boolean, [MaxLength] int, CommandDefinition nvarchar, ExecutionContext nvarchar, [Timeout] int, SampleTrigger int, TriggerEvent nvarchar, TriggerSchedule nvarchar, Name VARCHAR, OrganizationGroupUuid VARCHAR, ExecutionArchitecture nvarchar, ScriptUuid VARCHAR (255))",
+                "CREATE TABLE CustomQueryLatestValues (AttributeId int PRIMARY KEY, [Value] nvarchar)");
+            var provider = new CustomQueryProvider(LegacyDatabase.Helper(file));
+
+            Assert.True(provider.SaveCustomQuery(new CustomQueryDetailModel { Uuid = "disk-uuid", Name = "disk", SubscribedEvents = new List<CustomQueryEvent>(), LastReportedValue = "10" }));
+            Assert.True(provider.SaveCustomQuery(new CustomQueryDetailModel { Uuid = "memory-uuid", Name = "memory", SubscribedEvents = new List<CustomQueryEvent>(), LastReportedValue = "20" }));
+
+            using (var connection = new SQLiteConnection("data source=" + file))
+            {
+                connection.Open();
+                var value = "select v.[Value] from CustomQueryLatestValues v join CustomQueryDetails d on d.Id = v.AttributeId where d.Uuid = ";
+                Assert.Equal("10", new SQLiteCommand(value + "'disk-uuid'", connection).ExecuteScalar());
+                Assert.Equal("20", new SQLiteCommand(value + "'memory-uuid'", connection).ExecuteScalar());
+            }
         }
 
         /// <summary>
