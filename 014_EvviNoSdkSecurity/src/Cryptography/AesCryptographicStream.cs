@@ -249,7 +249,7 @@ namespace EvviNo.Sdk.Security.Cryptography
                     var decryptedBlock = CryptographicEngine.Decrypt( Key, encryptedBlock, workingIv );
 
                     // Remove the padding when we are reading the end of the file/stream.
-                    if ( stream.Position >= Size || stream.Position >= stream.Size )
+                    if ( stream.Position >= stream.Size )
                     {
                         // Padding exists only in the final block, so it is stripped only when this
                         // read reached the end.
@@ -386,7 +386,8 @@ namespace EvviNo.Sdk.Security.Cryptography
                         Size = Position + buffer.Length;
                     }
 
-                    var paddedBuffer = PadBuffer( buffer, bufferSizeOfBlock );
+                    // A write that ends the data is always padded, by a whole block when aligned.
+                    var paddedBuffer = PadBuffer( buffer, decryptedBuffer is null ? WriteBlockSize( buffer.Length + 1 ) : bufferSizeOfBlock );
 
                     // The IV is the ciphertext block before filePosition, or the base IV at the
                     // start of the file.
@@ -572,18 +573,17 @@ namespace EvviNo.Sdk.Security.Cryptography
         {
             try
             {
-                // The number of pad bytes needed to reach a multiple of 16, from 0 to 15. For
-                // example, 11 bytes gives 5 and 32 bytes gives 0.
-                var valueToAdd = ( SizeOfCipherBlock - ( buffer.Length % SizeOfCipherBlock ) ) % SizeOfCipherBlock;
-                // sizeOfBlock must be at least buffer.Length rounded up to 16, or Array.Copy
-                // throws.
+                // The number of pad bytes needed to reach sizeOfBlock. For example, 11 bytes in
+                // 16 gives 5, 32 bytes in 48 gives 16 and 32 bytes in 32 gives 0.
+                var valueToAdd = sizeOfBlock - buffer.Length;
+                // sizeOfBlock must be at least buffer.Length, or Array.Copy throws.
                 var data = new byte[sizeOfBlock];
                 Array.Copy( buffer.ToArray(), data, buffer.Length );
                 var convertedToAdd = Convert.ToByte( valueToAdd );
 
                 var i = sizeOfBlock;
                 // Fills the last valueToAdd bytes with that value. When valueToAdd is 0, nothing
-                // is written and no extra block is added.
+                // is written.
                 while ( sizeOfBlock - valueToAdd < i )
                 {
                     data[--i] = convertedToAdd;
