@@ -338,9 +338,8 @@ namespace LanvaRen.UEM.RulesEngine.QueryBuilder
             switch (logicalType)
             {
                 case UemLogicalType.ISO_8601_UTC:
-                    // The cast throws InvalidCastException if a date-time attribute receives
-                    // anything other than a DateTimeOffset.
-                    return ((DateTimeOffset)value).ToString(Iso8601Format, CultureInfo.InvariantCulture);
+                    // Text that passed the type check is read back as a DateTimeOffset the same way.
+                    return (value is DateTimeOffset dateTimeOffset ? dateTimeOffset : DateTimeOffset.Parse(value.ToString())).ToString(Iso8601Format, CultureInfo.InvariantCulture);
                 case UemLogicalType.UUID:
                     return value.ToString();
                 case UemLogicalType.IP_ADDRESS_V4:

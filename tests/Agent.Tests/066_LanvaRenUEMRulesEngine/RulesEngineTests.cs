@@ -156,6 +156,17 @@ namespace Agent.Tests.RulesEngine
         }
 
         [Fact]
+        public void Query_builder_writes_a_date_given_as_text_as_a_timestamp()
+        {
+            var query = QueryBuilderFactory.GetRuleEngineQueryBuilder<JToken>()
+                .By("device_ns.activity.last_checkin_at", Operator.Greater_Than, "2024-01-05T10:30:00+02:00")
+                .Build();
+
+            Assert.Equal("device_ns.activity.last_checkin_at > 2024-01-05T10:30:00+02:00", query);
+            Assert.True(Compile(RulesEngineFactory.GetRulesEngine<JToken>(), query).Success);
+        }
+
+        [Fact]
         public void Query_builder_rejects_what_the_schema_or_grammar_forbids()
         {
             var builder = QueryBuilderFactory.GetRuleEngineQueryBuilder<JToken>();
