@@ -99,8 +99,8 @@ namespace LanvaRen.UEM.Extensions.Json
         public override void Write(Utf8JsonWriter writer, TEnum value, JsonSerializerOptions options)
         {
             // Combined flag values or values that are not declared members have no map entry and
-            // throw KeyNotFoundException.
-            writer.WriteStringValue(transformedNameMaps[value.ToString()]);
+            // are written as their own text, "A, B" or a number, which Read takes back.
+            writer.WriteStringValue(transformedNameMaps.TryGetValue(value.ToString(), out var name) ? name : value.ToString());
         }
 
         private TEnum ReadEnumFromString(string value)
