@@ -106,7 +106,7 @@ namespace LanvaRen.UEM.DeviceSampling.Models.V2
                 stringBuilder.Append(deviceProfileDevicePoolEntry.InstalledStatusID);
                 stringBuilder.Append(deviceProfileDevicePoolEntry.IsEncrypted);
                 stringBuilder.Append(deviceProfileDevicePoolEntry.DisplayName);
-                // A profile with no certificate list adds nothing past DisplayName.
+                // A profile with no certificate list adds no certificate text.
                 if (deviceProfileDevicePoolEntry.SigningCertificateList != null)
                 {
                     foreach (var deviceCertificateEntity in deviceProfileDevicePoolEntry.SigningCertificateList)
@@ -120,11 +120,9 @@ namespace LanvaRen.UEM.DeviceSampling.Models.V2
                         foreach (var b in deviceCertificateEntity.Data)
                         stringBuilder.Append(b);
                     }
-
-                    // This sits inside the certificate-list check, so HasRemovalPasscode only
-                    // affects the hash when SigningCertificateList is not null.
-                    stringBuilder.Append(deviceProfileDevicePoolEntry.HasRemovalPasscode);
                 }
+
+                stringBuilder.Append(deviceProfileDevicePoolEntry.HasRemovalPasscode);
             }
 
             return stringBuilder.ToString();

@@ -148,6 +148,17 @@ namespace Agent.Tests.DeviceSamplingModels
         }
 
         [Fact]
+        public void ProfilePoolHash_ChangesWithTheRemovalPasscodeOfAProfileWithoutCertificates()
+        {
+            string Text(bool hasRemovalPasscode) => new DeviceProfileDevicePoolSample
+            {
+                DeviceProfileDevicePoolEntries = new List<DeviceProfileDevicePoolEntry> { new DeviceProfileDevicePoolEntry { DisplayName = "Wi-Fi", HasRemovalPasscode = hasRemovalPasscode } }
+            }.GetSampleValueToComputeHash(new StringBuilder());
+
+            Assert.NotEqual(Text(false), Text(true));
+        }
+
+        [Fact]
         public void LocationHash_StartsWithTheLocationKind()
         {
             var location = new DeviceLocationSample { Latitude = 48, Longitude = 11 };
