@@ -226,7 +226,7 @@ namespace VELVEREN.Win32.AgentHandler.Interrogator
             var profileGroupBusiness = serviceProvider.GetService<IProfileGroupBusiness>();
 
             // This call sits outside the try below, so its exceptions go to
-            // GetCertificateListDetailsAsync rather than the null return.
+            // GetCertificateListDetailsAsync rather than the catch below.
             var profilex = await profilexBusiness.SelectAllProfilexAsync(sid).ConfigureAwait(false);
             try
             {
